@@ -1,0 +1,387 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using OpenTK.Graphics.OpenGL;
+using SimpleEngineDotNet;
+
+internal abstract class ElementRegistry<T> where T : ScreenElement
+{
+    LevelMap owner;
+    Dictionary<string, T> items = new Dictionary<string, T>();
+
+    public ElementRegistry(LevelMap owner)
+    {
+        this.owner = owner;
+    }
+
+    protected LevelMap Owner
+    {
+        get
+        {
+            return this.owner;
+        }
+    }
+
+    protected Dictionary<string, T> Items
+    {
+        get
+        {
+            return this.items;
+        }
+    }
+
+    public abstract void AddItem(string key, T item);
+
+    public abstract void RemoveItem(string key);
+
+    protected virtual void OnItemAdded(ScreenElement element)
+    {
+    }
+
+    protected virtual void OnItemRemoving(ScreenElement element)
+    {
+    }
+
+    public void UpdateSelectionInRect(Vec2 from, Vec2 to, SelectMode mode)
+    {
+        foreach (T item in this.items.Values)
+        {
+            switch (mode)
+            {
+                case SelectMode.Replace:
+                case SelectMode.Toggle:
+                    item.Selected = item.Overlaps(from, to);
+                    break;
+                case SelectMode.Add:
+                    if (item.Overlaps(from, to))
+                    {
+                        item.Selected = true;
+                    }
+                    break;
+                case SelectMode.Remove:
+                    if (item.Overlaps(from, to))
+                    {
+                        item.Selected = false;
+                    }
+                    break;
+            }
+        }
+    }
+
+    public bool SelectAtPoint(Vec2 point, float tolerance, SelectMode mode)
+    {
+        bool result = false;
+        foreach (T item in this.items.Values)
+        {
+            if (item.ContainsPoint(point, tolerance))
+            {
+                switch (mode)
+                {
+                    case SelectMode.Replace:
+                        item.Selected = true;
+                        break;
+                    case SelectMode.Toggle:
+                        item.Toggle();
+                        break;
+                    case SelectMode.Add:
+                        item.Selected = true;
+                        break;
+                    case SelectMode.Remove:
+                        item.Selected = false;
+                        break;
+                }
+                result = true;
+            }
+            else if (mode == SelectMode.Replace)
+            {
+                item.Selected = false;
+            }
+        }
+        return result;
+    }
+
+    public void SelectAll()
+    {
+        foreach (T item in this.items.Values)
+        {
+            item.Selected = true;
+        }
+    }
+
+    public uint SelectedCount
+    {
+        get
+        {
+            uint num = 0u;
+            foreach (T item in this.items.Values)
+            {
+                if (item.Selected)
+                {
+                    num += 1u;
+                }
+            }
+            return num;
+        }
+    }
+
+    public bool TryGetFirstSelected(ref object selected)
+    {
+        foreach (T item in this.items.Values)
+        {
+            if (item.Selected)
+            {
+                selected = item;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public void DeselectAll()
+    {
+        foreach (T item in this.items.Values)
+        {
+            item.Deselect();
+        }
+    }
+
+    public bool IsSelectedAt(Vec2 point, float tolerance)
+    {
+        foreach (T item in this.items.Values)
+        {
+            if (item.Selected && item.ContainsPoint(point, tolerance))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public void CloneSelected(Vec2 offset, CompositeHandler actions, CompositeHandler restoreActions)
+    {
+        foreach (string key in this.items.Keys)
+        {
+            ItemCell cell = new ItemCell();
+            cell.Item = this.items[key];
+            if (cell.Item.Selected)
+            {
+                ItemChange change = new ItemChange();
+                change.cell = cell;
+                change.owner = this;
+                change.key = key;
+                change.element = (T)((object)cell.Item.OffsetBy(offset));
+                change.element.Selected = true;
+                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Undo), new LevelMap.MapActionDelegate(change.Redo)));
+                restoreActions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Restore), new LevelMap.MapActionDelegate(change.RestoreCell)));
+            }
+        }
+    }
+
+    public void DeleteSelected(CompositeHandler actions)
+    {
+        foreach (string key in this.items.Keys)
+        {
+            ElementCell cell = new ElementCell();
+            cell.element = this.items[key];
+            if (cell.element.Selected)
+            {
+                ElementChange change = new ElementChange();
+                change.cell = cell;
+                change.owner = this;
+                change.key = key;
+                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Remove), new LevelMap.MapActionDelegate(change.Add)));
+            }
+        }
+    }
+
+    public bool ReplaceItem(ScreenElement original, ScreenElement replacement, CompositeHandler actions)
+    {
+        SwapContext context = new SwapContext();
+        context.second = replacement;
+        context.owner = this;
+        context.first = original.Origin();
+        foreach (string key in this.items.Keys)
+        {
+            SwapStep step = new SwapStep();
+            step.context = context;
+            step.key = key;
+            if (this.items[step.key] == original)
+            {
+                this.OnItemRemoving(context.second);
+                this.OnItemAdded(original);
+                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(step.RemoveFirst), new LevelMap.MapActionDelegate(step.RemoveSecond)));
+                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(step.SelectFirst), new LevelMap.MapActionDelegate(step.SelectSecond)));
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public virtual void DrawAll(Renderer renderer, IRenderTarget target, bool editing)
+    {
+        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
+        foreach (T item in this.items.Values)
+        {
+            ScreenElement element = (ScreenElement)item;
+            if (renderer.IsVisible || element.TryHit(camera, renderer.Width, renderer.Height))
+            {
+                element.Draw(renderer, target, editing);
+            }
+        }
+    }
+
+    public virtual void DrawLabels(Renderer renderer, Renderer2 target, bool editing)
+    {
+        foreach (T item in this.items.Values)
+        {
+            ScreenElement element = (ScreenElement)item;
+            element.OnInput(renderer, target, editing);
+        }
+    }
+
+    public void DrawOutlines(Renderer renderer, Renderer2 target)
+    {
+        foreach (T item in this.items.Values)
+        {
+            ScreenElement element = (ScreenElement)item;
+            element.DrawOverlay(renderer, target);
+        }
+    }
+
+    public void TickAll(float delta)
+    {
+        foreach (T item in this.items.Values)
+        {
+            ScreenElement element = (ScreenElement)item;
+            element.Tick(delta);
+        }
+    }
+
+    public void ClickAll(ShotController shot, ClickInfo click)
+    {
+        foreach (T item in this.items.Values)
+        {
+            ScreenElement element = (ScreenElement)item;
+            if (element.IsVisible)
+            {
+                element.Layout(shot, click);
+            }
+        }
+    }
+
+    public void SaveItems(ElementWriter writer, XmlWriter xml)
+    {
+        foreach (string key in this.items.Keys)
+        {
+            T item = this.items[key];
+            ScreenElement element = (ScreenElement)item;
+            xml.WriteStartElement(element.Label);
+            element.Save(writer);
+            xml.WriteString(key);
+            xml.WriteEndElement();
+        }
+    }
+
+    public uint ComputeChecksum()
+    {
+        uint num = 0u;
+        foreach (string key in this.items.Keys)
+        {
+            foreach (char c in key)
+            {
+                num += (uint)c;
+            }
+        }
+        return num;
+    }
+
+    sealed class ItemCell
+    {
+        public T Item;
+    }
+
+    sealed class ItemChange
+    {
+        public ItemCell cell;
+        public string key;
+        public T element;
+        public ElementRegistry<T> owner;
+
+        public void Undo()
+        {
+            this.owner.RemoveItem(this.key);
+        }
+
+        public void Redo()
+        {
+            this.owner.RemoveItem(this.key);
+        }
+
+        public void Restore()
+        {
+            this.owner.AddItem(this.key, this.element);
+        }
+
+        public void RestoreCell()
+        {
+            this.owner.AddItem(this.key, this.cell.Item);
+        }
+    }
+
+    sealed class ElementCell
+    {
+        public T element;
+    }
+
+    sealed class ElementChange
+    {
+        public ElementCell cell;
+        public string key;
+        public ElementRegistry<T> owner;
+
+        public void Remove()
+        {
+            this.owner.RemoveItem(this.key);
+        }
+
+        public void Add()
+        {
+            this.owner.AddItem(this.key, this.cell.element);
+        }
+    }
+
+    sealed class SwapContext
+    {
+        public ScreenElement first;
+        public ElementRegistry<T> owner;
+        public ScreenElement second;
+    }
+
+    sealed class SwapStep
+    {
+        public SwapContext context;
+        public string key;
+
+        public void RemoveFirst()
+        {
+            this.context.owner.RemoveItem(this.key);
+        }
+
+        public void RemoveSecond()
+        {
+            this.context.owner.RemoveItem(this.key);
+        }
+
+        public void SelectFirst()
+        {
+            this.context.owner.AddItem(this.key, (T)((object)this.context.first));
+            this.context.first.Selected = true;
+        }
+
+        public void SelectSecond()
+        {
+            this.context.owner.AddItem(this.key, (T)((object)this.context.second));
+            this.context.second.Selected = true;
+        }
+    }
+}

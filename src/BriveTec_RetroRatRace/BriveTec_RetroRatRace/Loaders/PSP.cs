@@ -1,0 +1,1010 @@
+using System;
+using System.IO;
+
+class PspImageReader
+{
+    private Stream stream;
+
+    private bool DebugOutput => false;
+
+    public PspImageReader(Stream input)
+    {
+        stream = input;
+    }
+
+    public PixelBuffer ReadImage()
+    {
+        System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
+        ImageInfo info = ReadHeader(reader);
+        ValidateImageInfo(info);
+
+        bool opaque = true;
+        if ((info.Flags & 268435456u) != 0u)
+        {
+            opaque = false;
+        }
+
+        PixelBuffer image = new PixelBuffer((uint)info.Width, (uint)info.Height, false);
+        if (!opaque)
+        {
+            image.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)128));
+        }
+
+        ReadBlocks(reader, info, image, opaque);
+        return image;
+    }
+
+    private ImageInfo ReadHeader(BinaryReader reader)
+    {
+        FileHeader header = new FileHeader();
+        byte[] expected = System.Text.Encoding.ASCII.GetBytes(StringTable.fdf(25897));
+        header.Signature = reader.ReadBytes(header.Signature.Length);
+        header.MajorVersion = reader.ReadUInt16();
+        header.MinorVersion = reader.ReadUInt16();
+        CheckSignature(header.Signature, expected, StringTable.fdf(25866));
+        if (header.MajorVersion != 5 || header.MinorVersion != 0)
+        {
+            throw new EngineException(StringTable.fdf(25982));
+        }
+
+        LogFileHeader(header);
+        BlockHeader block = ReadBlockHeader(reader);
+        if (block.BlockId != 0)
+        {
+            throw new EngineException(StringTable.fdf(26031));
+        }
+
+        ImageInfo info = new ImageInfo();
+        long start = reader.BaseStream.Position;
+        info.DataLength = reader.ReadUInt32();
+        info.Width = reader.ReadInt32();
+        info.Height = reader.ReadInt32();
+        info.Dpi = reader.ReadDouble();
+        info.Reserved1 = reader.ReadByte();
+        info.Compression = reader.ReadUInt16();
+        info.BitsPerPixel = reader.ReadUInt16();
+        info.Planes = reader.ReadUInt16();
+        info.MaxColors = reader.ReadUInt32();
+        info.Reserved2 = reader.ReadByte();
+        info.ExtraDataLength = reader.ReadUInt32();
+        info.ExtraDataOffset = reader.ReadInt32();
+        info.Version = reader.ReadUInt16();
+        info.Flags = reader.ReadUInt32();
+        if (info.DataLength != block.BlockLength)
+        {
+            throw new EngineException(StringTable.fdf(26058));
+        }
+
+        SkipToEnd(reader, start, info.DataLength);
+        return info;
+    }
+
+    private void CheckSignature(byte[] actual, byte[] expected, string name)
+    {
+        if (actual.Length != expected.Length)
+        {
+            throw new EngineException(StringTable.fdf(26213));
+        }
+
+        for (int index = 0; index < expected.Length; index++)
+        {
+            if (expected[index] != actual[index])
+            {
+                string[] parts = new string[5];
+                parts[0] = StringTable.fdf(26201);
+                parts[1] = name;
+                parts[2] = StringTable.fdf(26295);
+                parts[3] = index.ToString();
+                parts[4] = StringTable.fdf(32228);
+                throw new EngineException(String.Concat(parts));
+            }
+        }
+    }
+
+    private BlockHeader ReadBlockHeader(BinaryReader reader)
+    {
+        BlockHeader block = new BlockHeader();
+        byte[] expected = System.Text.Encoding.ASCII.GetBytes(StringTable.fdf(26258));
+        block.Tag = reader.ReadBytes(block.Tag.Length);
+        block.BlockId = reader.ReadUInt16();
+        block.BlockLength = reader.ReadUInt32();
+        CheckSignature(block.Tag, expected, StringTable.fdf(26271));
+        return block;
+    }
+
+    private void ValidateImageInfo(ImageInfo info)
+    {
+        if (info.Width <= 0)
+        {
+            throw new EngineException(StringTable.fdf(26252));
+        }
+
+        if (info.Height <= 0)
+        {
+            throw new EngineException(StringTable.fdf(26365));
+        }
+
+        if (info.Compression != 0 && info.Compression != 1)
+        {
+            throw new EngineException(StringTable.fdf(26351));
+        }
+
+        if (info.BitsPerPixel != 24)
+        {
+            throw new EngineException(StringTable.fdf(26404));
+        }
+
+        if (info.Planes != 1)
+        {
+            throw new EngineException(StringTable.fdf(26399));
+        }
+
+        if (info.MaxColors != 16777216u)
+        {
+            throw new EngineException(StringTable.fdf(26485));
+        }
+
+        if (info.Reserved2 != 0)
+        {
+            throw new EngineException(StringTable.fdf(26476));
+        }
+
+        if (info.Version != 1)
+        {
+            throw new EngineException(StringTable.fdf(26437));
+        }
+
+        if ((info.Flags & 1u) == 0u)
+        {
+            throw new EngineException(StringTable.fdf(26547));
+        }
+
+        if ((info.Flags & 2147483648u) == 2147483648u)
+        {
+            throw new EngineException(StringTable.fdf(26499));
+        }
+
+        LogImageInfo(info);
+    }
+
+    private void ValidateLayer(BinaryReader reader, LayerBlock layer, ImageInfo info)
+    {
+        if (layer.Type != 1)
+        {
+            throw new EngineException(StringTable.fdf(26584));
+        }
+
+        if (layer.Bounds.Left < 0 || layer.Bounds.Top < 0 || layer.Bounds.Right > info.Width || layer.Bounds.Bottom > info.Height)
+        {
+            throw new EngineException(StringTable.fdf(26680));
+        }
+
+        if (layer.ChannelBounds.Left < 0 || layer.ChannelBounds.Top < 0 || layer.ChannelBounds.Right > info.Width || layer.ChannelBounds.Bottom > info.Height)
+        {
+            throw new EngineException(StringTable.fdf(26633));
+        }
+
+        if (layer.Opacity != 255)
+        {
+            throw new EngineException(StringTable.fdf(26714));
+        }
+
+        if (layer.Visible != 1)
+        {
+            throw new EngineException(StringTable.fdf(26788));
+        }
+
+        if (layer.Reserved5 != 0)
+        {
+            throw new EngineException(StringTable.fdf(26766));
+        }
+
+        LogLayer(layer);
+    }
+
+    private void ValidateLayerHeader(BinaryReader reader, LayerHeader header, bool opaque)
+    {
+        if (opaque)
+        {
+            if (header.Type != 2)
+            {
+                throw new EngineException(StringTable.fdf(26862));
+            }
+
+            if (header.ChannelCount != 4)
+            {
+                throw new EngineException(StringTable.fdf(26911));
+            }
+        }
+        else
+        {
+            if (header.Type != 1)
+            {
+                throw new EngineException(StringTable.fdf(26953));
+            }
+
+            if (header.ChannelCount != 3)
+            {
+                throw new EngineException(StringTable.fdf(27122));
+            }
+        }
+
+        LogLayerHeader(header);
+    }
+
+    private void ValidateChannel(ChannelHeader channel)
+    {
+        if (channel.Compression != 0 && channel.Compression != 1)
+        {
+            throw new EngineException(StringTable.fdf(27172));
+        }
+
+        if (channel.Compression == 0)
+        {
+            if (channel.ChannelType != 1 && channel.ChannelType != 2 && channel.ChannelType != 3)
+            {
+                throw new EngineException(StringTable.fdf(27237));
+            }
+        }
+        else if (channel.ChannelType != 0)
+        {
+            throw new EngineException(StringTable.fdf(27321));
+        }
+
+        LogChannel(channel);
+    }
+
+    private void ReadBlocks(System.IO.BinaryReader reader, ImageInfo info, PixelBuffer image,
+        bool opaque)
+    {
+        while (HasMoreData(reader))
+        {
+            BlockHeader block = ReadBlockHeader(reader);
+            if (DebugOutput)
+            {
+                LogWriter log = LogWriter.Instance;
+                object[] parts = new object[5];
+                parts[0] = StringTable.fdf(27376);
+                parts[1] = GetBlockName(block.BlockId);
+                parts[2] = StringTable.fdf(27387);
+                parts[3] = block.BlockId;
+                parts[4] = StringTable.fdf(20882);
+                log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+            }
+
+            if (block.BlockId == 3)
+            {
+                ReadLayerStart(reader, info, image, opaque);
+                return;
+            }
+
+            Skip(reader, block.BlockLength);
+        }
+    }
+
+    private void ReadLayerStart(BinaryReader reader, ImageInfo info, PixelBuffer image, bool opaque)
+    {
+        BlockHeader block = ReadBlockHeader(reader);
+        if (block.BlockId != 4)
+        {
+            throw new EngineException(StringTable.fdf(27363));
+        }
+
+        long blockStart = reader.BaseStream.Position;
+        LayerBlock layer = new LayerBlock();
+        ushort nameLength;
+        long layerStart = reader.BaseStream.Position;
+        layer.Length = reader.ReadUInt32();
+        nameLength = reader.ReadUInt16();
+        Skip(reader, nameLength);
+        layer.Type = reader.ReadByte();
+        layer.Bounds = ReadRect(reader);
+        layer.ChannelBounds = ReadRect(reader);
+        layer.Opacity = reader.ReadByte();
+        layer.Blend = reader.ReadByte();
+        layer.Visible = reader.ReadByte();
+        layer.Reserved1 = reader.ReadByte();
+        layer.Reserved2 = reader.ReadByte();
+        layer.MaskBounds = ReadRect(reader);
+        layer.ClipBounds = ReadRect(reader);
+        layer.Group = reader.ReadByte();
+        layer.Reserved3 = reader.ReadByte();
+        layer.Reserved4 = reader.ReadByte();
+        layer.Reserved5 = reader.ReadUInt16();
+        layer.Extra1 = reader.ReadBytes(4);
+        layer.Extra2 = reader.ReadBytes(4);
+        layer.Extra3 = reader.ReadBytes(4);
+        layer.Extra4 = reader.ReadBytes(4);
+        layer.Extra5 = reader.ReadBytes(4);
+        layer.Extra6 = reader.ReadBytes(4);
+        layer.Extra7 = reader.ReadBytes(4);
+        layer.Extra8 = reader.ReadBytes(4);
+        layer.Extra9 = reader.ReadBytes(4);
+        layer.Extra10 = reader.ReadBytes(4);
+        SkipToEnd(reader, layerStart, layer.Length);
+        ValidateLayer(reader, layer, info);
+        LayerHeader layerHeader = ReadLayerHeader(reader);
+        ValidateLayerHeader(reader, layerHeader, (info.Flags & 268435456u) == 0u);
+        ReadChannels(reader, layer.ChannelBounds, (CompressionMode)info.Compression, layerHeader.ChannelCount, image);
+        SkipToEnd(reader, blockStart, block.BlockLength);
+    }
+
+    private LayerHeader ReadLayerHeader(BinaryReader reader)
+    {
+        LayerHeader header = new LayerHeader();
+        long start = reader.BaseStream.Position;
+        header.Length = reader.ReadUInt32();
+        header.Type = reader.ReadUInt16();
+        header.ChannelCount = reader.ReadUInt16();
+        SkipToEnd(reader, start, header.Length);
+        return header;
+    }
+
+    private void ReadChannels(BinaryReader reader, Rect2 bounds, CompressionMode compression, int channelCount, PixelBuffer image)
+    {
+        for (int channel = 0; channel < channelCount; channel++)
+        {
+            BlockHeader block = ReadBlockHeader(reader);
+            object[] parts;
+            if (DebugOutput)
+            {
+                LogWriter log = LogWriter.Instance;
+                parts = new object[5];
+                parts[0] = StringTable.fdf(27376);
+                parts[1] = GetBlockName(block.BlockId);
+                parts[2] = StringTable.fdf(27387);
+                parts[3] = block.BlockId;
+                parts[4] = StringTable.fdf(20882);
+                log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+            }
+
+            ushort blockId = block.BlockId;
+            if (blockId == 5)
+            {
+                ReadChannel(reader, bounds, compression, image);
+            }
+            else
+            {
+                throw new EngineException(StringTable.fdf(27416));
+            }
+        }
+    }
+
+    private void ReadChannel(BinaryReader reader, Rect2 bounds, CompressionMode compression,
+        PixelBuffer image)
+    {
+        ChannelHeader channel = new ChannelHeader();
+        long start = reader.BaseStream.Position;
+        channel.Length = reader.ReadUInt32();
+        channel.PixelCount = reader.ReadUInt32();
+        channel.Offset = reader.ReadUInt32();
+        channel.Compression = reader.ReadUInt16();
+        channel.ChannelType = reader.ReadUInt16();
+        SkipToEnd(reader, start, channel.Length);
+        ValidateChannel(channel);
+        uint channelOffset;
+        switch (channel.ChannelType)
+        {
+            case 0:
+                channelOffset = 3u;
+                break;
+            case 1:
+                channelOffset = 0u;
+                break;
+            case 2:
+                channelOffset = 1u;
+                break;
+            case 3:
+                channelOffset = 2u;
+                break;
+            default:
+                throw new EngineException(StringTable.fdf(27456));
+        }
+
+        if (compression == CompressionMode.Raw)
+        {
+            ReadRawChannel(reader, bounds, channel.PixelCount, channelOffset, image);
+            return;
+        }
+
+        if (compression == CompressionMode.Rle)
+        {
+            ReadRleChannel(reader, bounds, channel.PixelCount, channelOffset, image);
+            return;
+        }
+
+        throw new EngineException(StringTable.fdf(27538));
+    }
+
+    private void ReadRawChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
+        uint channelOffset, PixelBuffer image)
+    {
+        uint pixelCount = (uint)((bounds.Right - bounds.Left) * (bounds.Bottom - bounds.Top));
+        if (pixelCount != dataLength)
+        {
+            throw new EngineException(StringTable.fdf(27624));
+        }
+
+        if (bounds.Left < 0 || bounds.Top < 0 || bounds.Right > image.PaddedWidth ||
+            bounds.Bottom > image.PaddedHeight)
+        {
+            throw new EngineException(StringTable.fdf(27655));
+        }
+
+        int start = (bounds.Left + (int)image.PaddedWidth * bounds.Top) * (int)image.BytesPerPixel;
+        int rowSkip = ((int)image.PaddedWidth - (bounds.Right - bounds.Left)) * (int)image.BytesPerPixel;
+        byte[] pixels = image.RawPixels();
+        int position = start;
+        position += (int)channelOffset;
+        for (int row = bounds.Top; row < bounds.Bottom; row++)
+        {
+            for (int column = bounds.Left; column < bounds.Right; column++)
+            {
+                pixels[position] = reader.ReadByte();
+                position += (int)image.BytesPerPixel;
+            }
+
+            position += rowSkip;
+        }
+    }
+
+    private void ReadRleChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
+        uint channelOffset, PixelBuffer image)
+    {
+        if (bounds.Left < 0 || bounds.Top < 0 || bounds.Right > image.PaddedWidth ||
+            bounds.Bottom > image.PaddedHeight)
+        {
+            throw new EngineException(StringTable.fdf(27655));
+        }
+
+        int start = (bounds.Left + (int)image.PaddedWidth * bounds.Top) * (int)image.BytesPerPixel;
+        int rowSkip = ((int)image.PaddedWidth - (bounds.Right - bounds.Left)) * (int)image.BytesPerPixel;
+        byte[] pixels = image.RawPixels();
+        int position = start;
+        int remaining = bounds.Right - bounds.Left;
+        long pixelsLeft = (long)(bounds.Right - bounds.Left) * (bounds.Bottom - bounds.Top);
+        byte count = 0;
+        RleState state = RleState.Start;
+        position += (int)channelOffset;
+        for (uint index = 0u; index < dataLength; index++)
+        {
+            byte value = reader.ReadByte();
+            byte repeat;
+            RleState current = state;
+            switch (current)
+            {
+                case RleState.Start:
+                    if (value > 128)
+                    {
+                        state = RleState.Repeat;
+                        count = (byte)(value - 128);
+                    }
+                    else
+                    {
+                        state = RleState.Literal;
+                        count = value;
+                    }
+
+                    if (count == 0)
+                    {
+                        throw new EngineException(StringTable.fdf(27825));
+                    }
+
+                    break;
+                case RleState.Repeat:
+                    for (repeat = 0; repeat < count; repeat++)
+                    {
+                        if (pixelsLeft <= 0L || position < 0 || position >= pixels.Length)
+                        {
+                            throw new EngineException(StringTable.fdf(27655));
+                        }
+
+                        pixelsLeft--;
+                        pixels[position] = value;
+                        position += (int)image.BytesPerPixel;
+                        remaining--;
+                        if (remaining == 0)
+                        {
+                            remaining = bounds.Right - bounds.Left;
+                            position += rowSkip;
+                        }
+                    }
+
+                    state = RleState.Start;
+                    count = 0;
+                    break;
+                case RleState.Literal:
+                    if (pixelsLeft <= 0L || position < 0 || position >= pixels.Length)
+                    {
+                        throw new EngineException(StringTable.fdf(27655));
+                    }
+
+                    pixelsLeft--;
+                    pixels[position] = value;
+                    position += (int)image.BytesPerPixel;
+                    remaining--;
+                    if (remaining == 0)
+                    {
+                        remaining = bounds.Right - bounds.Left;
+                        position += rowSkip;
+                    }
+
+                    count--;
+                    if (count == 0)
+                    {
+                        state = RleState.Start;
+                    }
+
+                    break;
+                default:
+                    throw new EngineException(StringTable.fdf(27862));
+            }
+        }
+
+        if (state != RleState.Start)
+        {
+            throw new EngineException(StringTable.fdf(28023));
+        }
+    }
+
+    private Rect2 ReadRect(BinaryReader reader)
+    {
+        Rect2 rect = new Rect2();
+        rect.Left = reader.ReadInt32();
+        rect.Top = reader.ReadInt32();
+        rect.Right = reader.ReadInt32();
+        rect.Bottom = reader.ReadInt32();
+        return rect;
+    }
+
+    private void LogFileHeader(FileHeader header)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[5];
+        parts[0] = StringTable.fdf(28059);
+        parts[1] = header.MajorVersion;
+        parts[2] = StringTable.fdf(28112);
+        parts[3] = header.MinorVersion;
+        parts[4] = StringTable.fdf(28111);
+        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+    }
+
+    private void LogImageInfo(ImageInfo info)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[25];
+        parts[0] = StringTable.fdf(28106);
+        parts[1] = info.DataLength;
+        parts[2] = StringTable.fdf(28192);
+        parts[3] = info.Width;
+        parts[4] = StringTable.fdf(28191);
+        parts[5] = info.Height;
+        parts[6] = StringTable.fdf(28278);
+        parts[7] = info.Compression;
+        parts[8] = StringTable.fdf(28269);
+        parts[9] = info.BitsPerPixel;
+        parts[10] = StringTable.fdf(28228);
+        parts[11] = info.Planes;
+        parts[12] = StringTable.fdf(28339);
+        parts[13] = info.MaxColors;
+        parts[14] = StringTable.fdf(28330);
+        parts[15] = info.Reserved2;
+        parts[16] = StringTable.fdf(28289);
+        parts[17] = info.ExtraDataLength;
+        parts[18] = StringTable.fdf(28408);
+        parts[19] = info.ExtraDataOffset;
+        parts[20] = StringTable.fdf(28375);
+        parts[21] = info.Version;
+        parts[22] = StringTable.fdf(28366);
+        parts[23] = info.Flags;
+        parts[24] = StringTable.fdf(20882);
+        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        LogFlags(info.Flags);
+        LogWriter.Instance.NewLine();
+    }
+
+    private void LogLayer(LayerBlock layer)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(String.Concat(StringTable.fdf(28453), layer.Type, StringTable.fdf(20882)));
+        LogRect(StringTable.fdf(28528), layer.Bounds);
+        LogRect(StringTable.fdf(28502), layer.ChannelBounds);
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[11];
+        parts[0] = StringTable.fdf(28596);
+        parts[1] = layer.Opacity;
+        parts[2] = StringTable.fdf(28586);
+        parts[3] = layer.Blend;
+        parts[4] = StringTable.fdf(28553);
+        parts[5] = layer.Visible;
+        parts[6] = StringTable.fdf(28648);
+        parts[7] = layer.Reserved1;
+        parts[8] = StringTable.fdf(28623);
+        parts[9] = layer.Reserved2;
+        parts[10] = StringTable.fdf(20882);
+        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        LogRect(StringTable.fdf(4142), layer.MaskBounds);
+        LogRect(StringTable.fdf(4108), layer.ClipBounds);
+        LogWriter groupLog = LogWriter.Instance;
+        object[] groupParts = new object[9];
+        groupParts[0] = StringTable.fdf(4194);
+        groupParts[1] = layer.Group;
+        groupParts[2] = StringTable.fdf(4160);
+        groupParts[3] = layer.Reserved3;
+        groupParts[4] = StringTable.fdf(4263);
+        groupParts[5] = layer.Reserved4;
+        groupParts[6] = StringTable.fdf(4230);
+        groupParts[7] = layer.Reserved5;
+        groupParts[8] = StringTable.fdf(20882);
+        groupLog.__nfbe22f8ae0cd70535fb732d4(String.Concat(groupParts));
+    }
+
+    private void LogLayerHeader(LayerHeader header)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[7];
+        parts[0] = StringTable.fdf(4325);
+        parts[1] = header.Length;
+        parts[2] = StringTable.fdf(4409);
+        parts[3] = header.Type;
+        parts[4] = StringTable.fdf(4358);
+        parts[5] = header.ChannelCount;
+        parts[6] = StringTable.fdf(20882);
+        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+    }
+
+    private void LogChannel(ChannelHeader channel)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[11];
+        parts[0] = StringTable.fdf(4451);
+        parts[1] = channel.Length;
+        parts[2] = StringTable.fdf(4512);
+        parts[3] = channel.PixelCount;
+        parts[4] = StringTable.fdf(4493);
+        parts[5] = channel.Offset;
+        parts[6] = StringTable.fdf(4586);
+        parts[7] = channel.Compression;
+        parts[8] = StringTable.fdf(4663);
+        parts[9] = channel.ChannelType;
+        parts[10] = StringTable.fdf(20882);
+        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+    }
+
+    private void LogRect(string name, Rect2 rect)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[10];
+        parts[0] = name;
+        parts[1] = StringTable.fdf(25812);
+        parts[2] = rect.Left;
+        parts[3] = StringTable.fdf(19842);
+        parts[4] = rect.Top;
+        parts[5] = StringTable.fdf(4636);
+        parts[6] = rect.Right;
+        parts[7] = StringTable.fdf(19842);
+        parts[8] = rect.Bottom;
+        parts[9] = StringTable.fdf(25158);
+        log.__nfbe22f8ae0cd70535fb732d4(string.Concat(parts));
+    }
+
+    private void Skip(BinaryReader reader, long count)
+    {
+        if (count == 0L)
+        {
+            return;
+        }
+
+        for (long index = 0L; index < count; index++)
+        {
+            reader.ReadByte();
+        }
+    }
+
+    private void
+        SkipToEnd(BinaryReader reader, long start, uint length)
+    {
+        long position = reader.BaseStream.Position;
+        long consumed = position - start;
+        long remaining = length - consumed;
+        if (remaining < 0L)
+        {
+            throw new EngineException(StringTable.fdf(4634));
+        }
+
+        Skip(reader, remaining);
+    }
+
+    private bool HasMoreData(BinaryReader reader)
+    {
+        return !(reader.PeekChar() == -1);
+    }
+
+    private string GetBlockName(ushort blockId)
+    {
+        try
+        {
+            PSPBlockID id = (PSPBlockID)blockId;
+            return id.ToString();
+        }
+        catch
+        {
+            return StringTable.fdf(4677);
+        }
+    }
+
+    private void LogFlags(uint flags)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        if ((flags & 1u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4784));
+        }
+
+        if ((flags & 2u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4743));
+        }
+
+        if ((flags & 4u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4822));
+        }
+
+        if ((flags & 16777216u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4901));
+        }
+
+        if ((flags & 33554432u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4980));
+        }
+
+        if ((flags & 67108864u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4955));
+        }
+
+        if ((flags & 134217728u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5034));
+        }
+
+        if ((flags & 268435456u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5113));
+        }
+
+        if ((flags & 536870912u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5064));
+        }
+
+        if ((flags & 1073741824u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5151));
+        }
+
+        if ((flags & 2147483648u) != 0u)
+        {
+            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5230));
+        }
+    }
+
+    private class Rect2
+    {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+    }
+
+    private class FileHeader
+    {
+        public ushort MajorVersion;
+        public ushort MinorVersion;
+        public byte[] Signature = new byte[32];
+    }
+
+    private class BlockHeader
+    {
+        public ushort BlockId;
+        public uint BlockLength;
+        public byte[] Tag = new byte[4];
+    }
+
+    private class ImageInfo
+    {
+        public uint DataLength;
+        public int Width;
+        public int Height;
+        public double Dpi;
+        public byte Reserved1;
+        public ushort Compression;
+        public ushort BitsPerPixel;
+        public ushort Planes;
+        public uint MaxColors;
+        public byte Reserved2;
+        public uint ExtraDataLength;
+        public int ExtraDataOffset;
+        public ushort Version;
+        public uint Flags;
+    }
+
+    private class LayerBlock
+    {
+        public uint Length;
+        public byte Type;
+        public Rect2 Bounds;
+        public Rect2 ChannelBounds;
+        public byte Opacity;
+        public byte Blend;
+        public byte Visible;
+        public byte Reserved1;
+        public byte Reserved2;
+        public Rect2 MaskBounds;
+        public Rect2 ClipBounds;
+        public byte Group;
+        public byte Reserved3;
+        public byte Reserved4;
+        public ushort Reserved5;
+        public byte[] Extra1 = new byte[4];
+        public byte[] Extra2 = new byte[4];
+        public byte[] Extra3 = new byte[4];
+        public byte[] Extra4 = new byte[4];
+        public byte[] Extra5 = new byte[4];
+        public byte[] Extra6 = new byte[4];
+        public byte[] Extra7 = new byte[4];
+        public byte[] Extra8 = new byte[4];
+        public byte[] Extra9 = new byte[4];
+        public byte[] Extra10 = new byte[4];
+    }
+
+    private class LayerHeader
+    {
+        public uint Length;
+        public ushort Type;
+        public ushort ChannelCount;
+    }
+
+    private class ChannelHeader
+    {
+        public uint Length;
+        public uint PixelCount;
+        public uint Offset;
+        public ushort Compression;
+        public ushort ChannelType;
+    }
+
+    private enum PSPBlockID : ushort
+    {
+        PSP_IMAGE_BLOCK = 0,
+        PSP_CREATOR_BLOCK,
+        PSP_COLOR_BLOCK,
+        PSP_LAYER_START_BLOCK,
+        PSP_LAYER_BLOCK,
+        PSP_CHANNEL_BLOCK,
+        PSP_SELECTION_BLOCK,
+        PSP_ALPHA_BANK_BLOCK,
+        PSP_ALPHA_CHANNEL_BLOCK,
+        PSP_COMPOSITE_IMAGE_BLOCK,
+        PSP_EXTENDED_DATA_BLOCK,
+        PSP_TUBE_BLOCK,
+        PSP_ADJUSTMENT_EXTENSION_BLOCK,
+        PSP_VECTOR_EXTENSION_BLOCK,
+        PSP_SHAPE_BLOCK,
+        PSP_PAINTSTYLE_BLOCK,
+        PSP_COMPOSITE_IMAGE_BANK_BLOCK,
+        PSP_COMPOSITE_ATTRIBUTES_BLOCK,
+        PSP_JPEG_BLOCK,
+        PSP_LINESTYLE_BLOCK,
+        PSP_TABLE_BANK_BLOCK,
+        PSP_TABLE_BLOCK,
+        PSP_PAPER_BLOCK,
+        PSP_PATTERN_BLOCK,
+    }
+
+    private enum CompressionMode : ushort
+    {
+        Raw,
+        Rle,
+        Reserved2,
+        Reserved3
+    }
+
+    private enum ImageFlags : uint
+    {
+        Bit0 = 1u,
+        Bit1 = 2u,
+        Bit2 = 4u,
+        Bit24 = 16777216u,
+        Bit25 = 33554432u,
+        Bit26 = 67108864u,
+        Bit27 = 134217728u,
+        Bit28 = 268435456u,
+        Bit29 = 536870912u,
+        Bit30 = 1073741824u,
+        Bit31 = 2147483648u
+    }
+
+    private enum SampleKind : byte
+    {
+        Kind0 = 0,
+        Kind1 = 1,
+        Kind2 = 2,
+        Kind3 = 3,
+        Kind4 = 4
+    }
+
+    private enum ChunkKind : byte
+    {
+        Kind1 = 1,
+        Kind2
+    }
+
+    private enum MaskKind : ushort
+    {
+        Kind0 = 0,
+        Kind1 = 1,
+        Kind2 = 2,
+        Kind3 = 3
+    }
+
+    private enum EffectKind : ushort
+    {
+        Kind0,
+        Kind1 = 1,
+        Kind2 = 2,
+        Kind3 = 3,
+        Kind4 = 4,
+        Kind5 = 5,
+        Kind6 = 6,
+        Kind7 = 7,
+        Kind8 = 8,
+        Kind9 = 9,
+        Kind10 = 10,
+        Kind11 = 11,
+        Kind12 = 12
+    }
+
+    private enum RleState
+    {
+        Start = 0,
+        Repeat,
+        Literal
+    }
+}

@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+
+class PspThumbnailReader
+{
+    private Stream stream;
+
+    private bool DebugOutput => false;
+
+    public PspThumbnailReader(Stream input)
+    {
+        stream = input;
+    }
+
+    public PixelBuffer ReadImage()
+    {
+        BinaryReader reader = new BinaryReader(stream);
+        ImageHeader header = ReadHeader(reader);
+        PixelBuffer image = CreateImage(header);
+        SkipExtraData(reader, header);
+        if (IsCompressed(header))
+        {
+            ReadRlePixels(reader, header, image);
+        }
+        else
+        {
+            ReadRawPixels(reader, header, image);
+        }
+
+        image.FlipVertical();
+        return image;
+    }
+
+    private ImageHeader
+        ReadHeader(BinaryReader reader)
+    {
+        ImageHeader header = new ImageHeader();
+        header.HeaderPadding = reader.ReadByte();
+        header.Reserved1 = reader.ReadByte();
+        header.Compression = reader.ReadByte();
+        header.Version = reader.ReadUInt16();
+        header.ExtraLength = reader.ReadUInt16();
+        header.Reserved2 = reader.ReadByte();
+        header.XResolution = reader.ReadUInt16();
+        header.YResolution = reader.ReadUInt16();
+        header.Width = reader.ReadUInt16();
+        header.Height = reader.ReadUInt16();
+        header.BitsPerPixel = reader.ReadByte();
+        header.Reserved3 = reader.ReadByte();
+        LogHeader(header);
+        return header;
+    }
+
+    private PixelBuffer CreateImage(ImageHeader header)
+    {
+        if (header.Compression != 2 && header.Compression != 10)
+        {
+            throw new EngineException(StringTable.fdf(5309));
+        }
+
+        if (header.Reserved1 != 0)
+        {
+            throw new EngineException(StringTable.fdf(5269));
+        }
+
+        if (header.Width <= 0)
+        {
+            throw new EngineException(StringTable.fdf(26252));
+        }
+
+        if (header.Height <= 0)
+        {
+            throw new EngineException(StringTable.fdf(26365));
+        }
+
+        if (header.BitsPerPixel != 24 && header.BitsPerPixel != 32)
+        {
+            throw new EngineException(StringTable.fdf(5350));
+        }
+
+        return new PixelBuffer(header.Width, header.Height, false);
+    }
+
+    private void SkipExtraData(BinaryReader reader, ImageHeader header)
+    {
+        int count = header.HeaderPadding + header.ExtraLength;
+        if (count == 0)
+        {
+            return;
+        }
+
+        for (int index = 0; index < count; index++)
+        {
+            reader.ReadByte();
+        }
+    }
+
+    private bool
+        IsCompressed(ImageHeader header)
+    {
+        if (header.Compression == 10)
+        {
+            return true;
+        }
+
+        if (header.Compression == 2)
+        {
+            return false;
+        }
+
+        throw new EngineException(StringTable.fdf(5309));
+    }
+
+    private void
+        ReadRlePixels(BinaryReader reader, ImageHeader header, PixelBuffer image)
+    {
+        int bytesPerPixel = header.BitsPerPixel / 8;
+        byte[] pixels = image.RawPixels();
+        int offset = 0;
+        int total = (int)(image.PaddedWidth * image.PaddedHeight) * 4;
+        while (offset < total)
+        {
+            byte packet = reader.ReadByte();
+            int count = (packet & 127) + 1;
+            if (count > (total - offset) / 4 || offset + count * 4 > pixels.Length)
+            {
+                throw new EngineException(StringTable.fdf(27655));
+            }
+            byte red;
+            byte green;
+            byte blue;
+            byte alpha;
+            if ((packet & 128) == 128)
+            {
+                blue = reader.ReadByte();
+                green = reader.ReadByte();
+                red = reader.ReadByte();
+                if (bytesPerPixel == 3)
+                {
+                    for (int n = 0; n < count; n++)
+                    {
+                        pixels[offset] = red;
+                        pixels[offset + 1] = green;
+                        pixels[offset + 2] = blue;
+                        pixels[offset + 3] = 255;
+                        offset += 4;
+                    }
+                }
+                else
+                {
+                    alpha = reader.ReadByte();
+                    for (int n = 0; n < count; n++)
+                    {
+                        pixels[offset] = red;
+                        pixels[offset + 1] = green;
+                        pixels[offset + 2] = blue;
+                        pixels[offset + 3] = alpha;
+                        offset += 4;
+                    }
+                }
+            }
+            else if (bytesPerPixel == 3)
+            {
+                for (int n = 0; n < count; n++)
+                {
+                    blue = reader.ReadByte();
+                    green = reader.ReadByte();
+                    red = reader.ReadByte();
+                    pixels[offset] = red;
+                    pixels[offset + 1] = green;
+                    pixels[offset + 2] = blue;
+                    pixels[offset + 3] = 255;
+                    offset += 4;
+                }
+            }
+            else
+            {
+                for (int n = 0; n < count; n++)
+                {
+                    blue = reader.ReadByte();
+                    green = reader.ReadByte();
+                    red = reader.ReadByte();
+                    alpha = reader.ReadByte();
+                    pixels[offset] = red;
+                    pixels[offset + 1] = green;
+                    pixels[offset + 2] = blue;
+                    pixels[offset + 3] = alpha;
+                    offset += 4;
+                }
+            }
+        }
+    }
+
+    private void
+        ReadRawPixels(BinaryReader reader, ImageHeader header, PixelBuffer image)
+    {
+        int bytesPerPixel = header.BitsPerPixel / 8;
+        byte[] pixels = image.RawPixels();
+        int offset = 0;
+        int total = (int)(image.PaddedWidth * image.PaddedHeight) * 4;
+        if (bytesPerPixel == 3)
+        {
+            while (offset < total)
+            {
+                byte blue = reader.ReadByte();
+                byte green = reader.ReadByte();
+                byte red = reader.ReadByte();
+                pixels[offset] = red;
+                pixels[offset + 1] = green;
+                pixels[offset + 2] = blue;
+                pixels[offset + 3] = 255;
+                offset += 4;
+            }
+
+            return;
+        }
+
+        while (offset < total)
+        {
+            byte blue = reader.ReadByte();
+            byte green = reader.ReadByte();
+            byte red = reader.ReadByte();
+            byte alpha = reader.ReadByte();
+            pixels[offset] = red;
+            pixels[offset + 1] = green;
+            pixels[offset + 2] = blue;
+            pixels[offset + 3] = alpha;
+            offset += 4;
+        }
+    }
+
+    private void LogHeader(ImageHeader header)
+    {
+        if (!DebugOutput)
+        {
+            return;
+        }
+
+        LogWriter log = LogWriter.Instance;
+        object[] parts = new object[25];
+        parts[0] = StringTable.fdf(5428);
+        parts[1] = header.HeaderPadding;
+        parts[2] = StringTable.fdf(5401);
+        parts[3] = header.Reserved1;
+        parts[4] = StringTable.fdf(5502);
+        parts[5] = header.Compression;
+        parts[6] = StringTable.fdf(5459);
+        parts[7] = header.Version;
+        parts[8] = StringTable.fdf(5543);
+        parts[9] = header.ExtraLength;
+        parts[10] = StringTable.fdf(5508);
+        parts[11] = header.Reserved2;
+        parts[12] = StringTable.fdf(5625);
+        parts[13] = header.XResolution;
+        parts[14] = StringTable.fdf(5581);
+        parts[15] = header.YResolution;
+        parts[16] = StringTable.fdf(5666);
+        parts[17] = header.Width;
+        parts[18] = StringTable.fdf(5639);
+        parts[19] = header.Height;
+        parts[20] = StringTable.fdf(5732);
+        parts[21] = header.BitsPerPixel;
+        parts[22] = StringTable.fdf(5721);
+        parts[23] = header.Reserved3;
+        parts[24] = StringTable.fdf(28111);
+        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+    }
+
+    private class ImageHeader
+    {
+        public byte HeaderPadding;
+        public byte Reserved1;
+        public byte Compression;
+        public ushort Version;
+        public ushort ExtraLength;
+        public byte Reserved2;
+        public ushort XResolution;
+        public ushort YResolution;
+        public ushort Width;
+        public ushort Height;
+        public byte BitsPerPixel;
+        public byte Reserved3;
+    }
+}

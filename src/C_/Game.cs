@@ -1,0 +1,127 @@
+using System.Diagnostics.CodeAnalysis;
+
+internal class GameServices
+{
+	private static GameServices instance;
+	EffectsManager mapCache = new EffectsManager();
+	SaveSlotsScreen rosterStore = new SaveSlotsScreen();
+	ConfirmSaveScreen audioPlayer = new ConfirmSaveScreen();
+	RenameSaveScreen inputState = new RenameSaveScreen();
+	ProfileNameScreen saveProfile = new ProfileNameScreen();
+	ResultsScreen settingsStore = new ResultsScreen();
+	AudioMenuScreen spriteAtlas = new AudioMenuScreen();
+	OptionsPanel cameraRig = new OptionsPanel();
+	VideoMenuScreen physicsWorld = new VideoMenuScreen();
+	ControlsMenuScreen scoreBoard = new ControlsMenuScreen();
+	SpeedMenuScreen timerService = new SpeedMenuScreen();
+	DocumentsScreen levelCatalog = new DocumentsScreen();
+	MainMenuScreen tutorialFlow = new MainMenuScreen();
+	SettingsMenuScreen medalRules = new SettingsMenuScreen();
+	ProgressScreen menuNavigator = new ProgressScreen();
+	GameMenuPanel progressTracker = new GameMenuPanel();
+	MapEditorScreen assetMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.AssetStorage);
+	MapEditorScreen documentMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.DocumentStorage);
+	GameServices()
+	{
+	}
+
+	public static GameServices Instance
+	{
+		get
+		{
+			if (instance == null)
+				instance = new GameServices();
+			return instance;
+		}
+	}
+
+	public EffectsManager MapCache
+	{
+		get { return mapCache; }
+	}
+
+	public SaveSlotsScreen RosterStore
+	{
+		get { return rosterStore; }
+	}
+
+	public ConfirmSaveScreen AudioPlayer
+	{
+		get { return audioPlayer; }
+	}
+
+	public RenameSaveScreen InputState
+	{
+		get { return inputState; }
+	}
+
+	public ProfileNameScreen SaveProfile
+	{
+		get { return saveProfile; }
+	}
+
+	public ResultsScreen SettingsStore
+	{
+		get { return settingsStore; }
+	}
+
+	public AudioMenuScreen SpriteAtlas
+	{
+		get { return spriteAtlas; }
+	}
+
+	public OptionsPanel CameraRig
+	{
+		get { return cameraRig; }
+	}
+
+	public VideoMenuScreen PhysicsWorld
+	{
+		get { return physicsWorld; }
+	}
+
+	public ControlsMenuScreen ScoreBoard
+	{
+		get { return scoreBoard; }
+	}
+
+	public SpeedMenuScreen TimerService
+	{
+		get { return timerService; }
+	}
+
+	public DocumentsScreen LevelCatalog
+	{
+		get { return levelCatalog; }
+	}
+
+	public MainMenuScreen TutorialFlow
+	{
+		get { return tutorialFlow; }
+	}
+
+	public SettingsMenuScreen MedalRules
+	{
+		get { return medalRules; }
+	}
+
+	public GameMenuPanel ProgressTracker
+	{
+		get { return progressTracker; }
+	}
+
+	public ProgressScreen MenuNavigator
+	{
+		get { return menuNavigator; }
+	}
+
+	public MapEditorScreen AssetMapScreen
+	{
+		get { return assetMapScreen; }
+	}
+
+	public MapEditorScreen DocumentMapScreen
+	{
+		get { return documentMapScreen; }
+	}
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+
+using System.IO;
+using System.Drawing;
+using System.Drawing.Text;
+
+class ArgumentReader
+{
+    public const string AssetPathKey = "AssetPath";
+    public const string ProfileClassKey = "ProfileClass";
+    public const string ProfileBlockKey = "ProfileBlock";
+
+    // SpriteConvert [Sprite File] [Output File]
+    public const string SpriteConvertKey = "SpriteConvert";
+
+    // FontConvert [Font File] [Output File] [Height]
+    public const string FontConvertKey = "FontConvert";
+
+    // WavConvert [Wav File] [Output File]
+    public const string WavConvertKey = "WavConvert";
+
+    private string[] mArgs;
+
+    public ArgumentReader(string[] pargs)
+    {
+        mArgs = pargs;
+    }
+
+    public uint ArgumentCount { get { return (uint)mArgs.Length; } }
+
+    public bool OptionF { get { return IsName(StringTable.fdf(17024)); } }
+
+    public bool OptionG { get { return IsName(StringTable.fdf(5822)); } }
+
+    public bool OptionH { get { return IsName(StringTable.fdf(5798)); } }
+
+    public bool OptionI { get { return IsName(StringTable.fdf(5806)); } }
+
+    public bool OptionJ { get { return IsName(StringTable.fdf(5782)); } }
+
+    public bool OptionK { get { return IsName(StringTable.fdf(5788)); } }
+
+    public bool OptionL { get { return IsName(StringTable.fdf(5764)); } }
+
+    public bool OptionM { get { return IsName(StringTable.fdf(5763)); } }
+
+    public bool OptionN { get { return IsName(StringTable.fdf(5775)); } }
+
+    public bool IsAssetPathArgument(uint num) { return IsName(num, AssetPathKey); }
+
+    public bool IsProfileClassArgument(uint num) { return IsName(num, ProfileClassKey); }
+
+    public bool IsProfileBlockArgument(uint num) { return IsName(num, ProfileBlockKey); }
+
+    public bool IsSpriteConvertArgument(uint num) { return IsName(num, SpriteConvertKey); }
+
+    public bool OptionO { get { return IsName(StringTable.fdf(5827)); } }
+
+    public bool IsFontConvertArgument(uint num) { return IsName(num, FontConvertKey); }
+
+    public bool IsWavConvertArgument(uint num) { return IsName(num, WavConvertKey); }
+
+    public string GetRequiredArgument(string name, string name2, uint num)
+    {
+        if (IsValid(num))
+        {
+            return mArgs[num];
+        }
+        throw new System.ArgumentException(@"Failed to get value with following name: '" + name2
+            + @"' from " + name + @", because there is no such element.");
+    }
+
+    public uint GetRequiredUIntArgument(string name, string name2, uint num)
+    {
+        string str = GetRequiredArgument(name, name2, num);
+        uint result;
+        if (!UInt32.TryParse(str, out result))
+        {
+            throw new System.ArgumentException(@"Failed to convert value with following name: '" + name2
+                + @"' from " + name + @", because the value"
+                + @" for this name is: '" + str + @"'.");
+        }
+        return result;
+    }
+
+    public void PrintArgumentList()
+    {
+
+        LogWriter.Instance.WriteError(@"Found the following command line arguments:");
+        foreach (string arg in mArgs)
+        {
+            LogWriter.Instance.WriteError(@"  " + arg);
+        }
+        LogWriter.Instance.WriteError(@"");
+
+    }
+
+    public void ReportErrorAndExit()
+    {
+        string msg = @"Invalid command line arguments:";
+        LogWriter.Instance.WriteError(msg);
+        LogWriter.Instance.NewLine();
+
+    }
+
+    private bool IsName(string name)
+    {
+        bool found = mArgs.Contains(@"-" + name, StringComparer.OrdinalIgnoreCase);
+        if (found)
+        {
+            return true;
+        }
+        found = mArgs.Contains(@"/" + name, StringComparer.OrdinalIgnoreCase);
+        if (found)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    private bool IsName(uint num, string name)
+    {
+        return (mArgs[num].ToUpper() == (@"-" + name.ToUpper()));
+    }
+
+    private bool IsValid(uint num)
+    {
+        return (num < mArgs.Length);
+    }
+}

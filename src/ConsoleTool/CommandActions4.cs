@@ -1,0 +1,129 @@
+using System;
+
+using System.IO;
+using System.Drawing;
+using System.Drawing.Text;
+using System.Windows.Media;
+
+using System.Xml.XPath;
+
+// ProfileClass [Name]
+
+// ProfileBlock [Name]
+
+// SpriteConvert [sprite file name] [output file name]
+
+// FontConvert [Font File] [Output File] [Height]
+
+// WavConvert [Wav File] [Output File]
+
+class CommandProcessor
+{
+    /// <summary>
+    /// Runs the sprite, font and wav conversions given on the command line.
+    /// </summary>
+    public bool RunConversions(ArgumentReader args, ConverterRegistry registry)
+    {
+        try
+        {
+            for (uint i = 0; i < args.ArgumentCount; i++)
+            {
+                //---- Sprites ----
+
+                if (args.IsSpriteConvertArgument(i))
+                {
+                    string file_name = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.fdf(6665), i + 1);
+                    string output_file = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.fdf(6781), i + 2);
+
+                    SpriteConverter fact = new SpriteConverter();
+
+                    fact.fcp(file_name, output_file, args.OptionO);
+
+                }
+
+                //---- Fonts ----
+
+                if (args.IsFontConvertArgument(i))
+                {
+                    string file_name = args.GetRequiredArgument(ArgumentReader.FontConvertKey, StringTable.fdf(6665), i + 1);
+                    string output_file = args.GetRequiredArgument(ArgumentReader.FontConvertKey, StringTable.fdf(6781), i + 2);
+                    uint height = args.GetRequiredUIntArgument(ArgumentReader.FontConvertKey, StringTable.fdf(18208), i + 3);
+
+                    FontConverter converter = new FontConverter();
+                    converter.ConvertFont(file_name, output_file, height, registry.FindConverter(output_file));
+                }
+
+                //---- Sound Fx ----
+
+                if (args.IsWavConvertArgument(i))
+                {
+                    string file_name = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.fdf(6665), i + 1);
+                    string output_file = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.fdf(6781), i + 2);
+
+                    SoundBuffer editor;
+
+                    using (Stream stream = new FileStream(file_name, FileMode.Open))
+                    {
+                        editor = WavReader.LoadWav(stream);
+                    }
+
+                    editor.ApplyXorMask();
+
+                    using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, StringTable.fdf(6766)))
+                    {
+                        WavWriter.WriteClip(output_stream, editor);
+                    }
+                }
+            }
+        }
+        catch (System.Exception e1)
+        {
+            LogWriter.Instance.WriteError(@"Failed at following programming error:");
+            LogWriter.Instance.WriteError(e1.Message);
+            LogWriter.Instance.NewLine();
+            return false;
+        }
+
+        LogWriter.Instance.WriteError(@"Done without problems...");
+        return true;
+
+    }
+
+    /// <summary>
+    /// Applies the asset path and the profile names given on the command line.
+    /// </summary>
+    public bool ApplySettings(ArgumentReader args)
+    {
+        try
+        {
+            for (uint i = 0; i < args.ArgumentCount; i++)
+            {
+                if (args.IsAssetPathArgument(i))
+                {
+                    string path = args.GetRequiredArgument(ArgumentReader.AssetPathKey, StringTable.fdf(6815), i + 1);
+                    AssetLocator.PathRegistry.dus(path);
+                }
+
+                if (args.IsProfileClassArgument(i))
+                {
+                    Profiler.Instance.ContextName = args.GetRequiredArgument(ArgumentReader.ProfileClassKey, StringTable.fdf(6786), i + 1);
+                }
+
+                if (args.IsProfileBlockArgument(i))
+                {
+                    Profiler.Instance.ContextDetail = args.GetRequiredArgument(ArgumentReader.ProfileBlockKey, StringTable.fdf(6896), i + 1);
+                }
+            }
+        }
+        catch (System.Exception e1)
+        {
+            LogWriter.Instance.WriteError(@"Failed at following programming error:");
+            LogWriter.Instance.WriteError(e1.Message);
+            LogWriter.Instance.NewLine();
+            return false;
+        }
+
+        LogWriter.Instance.WriteError(@"Done without problems...");
+        return true;
+    }
+}

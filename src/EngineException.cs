@@ -1,0 +1,6 @@
+using System;
+
+class EngineException : ApplicationException {
+    public EngineException(string message) : base(message) {
+    }
+}

@@ -1,0 +1,47 @@
+using SimpleEngineDotNet;
+using System.Collections.Generic;
+using System.Linq;
+
+class GradientFilter
+{
+    public static PixelBuffer ApplyRamp(PixelBuffer source, float scale, SortedDictionary<float, RgbaColor> stops)
+    {
+        if (stops.Count == 0)
+            return source;
+        if ((double)scale <= 0.0)
+            throw new EngineException(StringTable.GetString(31159));
+        PixelBuffer result = new PixelBuffer(source);
+        for (uint row = 0U; row < result.Height; ++row)
+        {
+            float offset = row - result.OriginY + 0.5f;
+            float position = offset / scale;
+            for (uint column = 0U; column < result.Width; ++column)
+            {
+                RgbaColor color = GradientFilter.Sample(stops, position);
+                color.AlphaF = color.AlphaF * result.GetPixel(column, row).AlphaF;
+                result.SetPixel(column, row, color);
+            }
+        }
+        return result;
+    }
+
+    private static RgbaColor Sample(SortedDictionary<float, RgbaColor> stops, float position)
+    {
+        float previousKey = float.MinValue;
+        RgbaColor previous = stops.First<KeyValuePair<float, RgbaColor>>().Value;
+        foreach (KeyValuePair<float, RgbaColor> keyValuePair in stops)
+        {
+            if ((double)position >= (double)previousKey && (double)position < (double)keyValuePair.Key)
+            {
+                float fraction = (position - previousKey) / (keyValuePair.Key - previousKey);
+                return previous.LerpPercent(keyValuePair.Value, fraction * 100f);
+            }
+            else
+            {
+                previousKey = keyValuePair.Key;
+                previous = keyValuePair.Value;
+            }
+        }
+        return previous;
+    }
+}

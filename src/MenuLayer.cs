@@ -1,0 +1,38 @@
+using System;
+using System.Xml.Serialization;
+using SimpleEngineDotNet;
+
+internal abstract class MenuLayer : Dialog
+{
+    private MenuScreen screen;
+    public MenuLayer(MenuScreen screen)
+    {
+        this.screen = screen;
+    }
+    public override void OnUpdate()
+    {
+    }
+    public override void OnStateChanged(bool value)
+    {
+    }
+    public override void OnDraw(Renderer2 renderer)
+    {
+    }
+    public override void Deactivate()
+    {
+    }
+    public override float Progress
+    {
+        get
+        {
+            return SessionRunner.Instance.Compositor.GetProgress(this.screen);
+        }
+    }
+    public override bool IsVisible
+    {
+        get
+        {
+            return SessionRunner.Instance.Compositor.IsShown(this.screen);
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using SimpleEngineDotNet;
+
+/// <summary>
+/// What is referred to as an interactive.
+/// The game keeps an "Active Actor" at ALL times; an snap/rail enabled
+/// interface for player control in tool areas.
+/// </summary>
+abstract class Actor : IInputSink
+{
+    string m_typeName;
+
+    public abstract void Activate();
+
+    public abstract void Refresh();
+
+    public abstract void Deactivate();
+
+    public abstract void Render(Renderer2 in__renderer);
+
+    public abstract bool IsActive
+    { get; }
+
+    public Actor()
+    {
+        m_typeName = this.GetType().Name;
+    }
+
+    public string TypeName
+    {
+        get { return m_typeName; }
+    }
+
+    /// <summary>
+	/// Usually used for pseudo object destruction in replacement to properly destroy.
+	/// </summary>
+	public virtual void OnEnter()
+	{ }
+
+    public virtual bool IsOverlay
+    { get { return false; } }
+
+    public virtual float DefaultSpeed
+    { get { return 0.75f; } }
+
+    public virtual float DefaultDistance 
+    { get { return 50.0f; } }
+
+    public virtual bool IsVisible
+    {
+        get { return SessionRunner.Instance.Compositor.IsVisible(this); }
+    }
+
+    public Actor RootActor
+    {
+        get { return SessionRunner.Instance.Compositor.RootActor; }
+    }
+
+    public Actor NextActor
+    {
+        get { return SessionRunner.Instance.Compositor.GetNextActor(this); }
+    }
+
+    /// <summary>
+    /// 100% maximum.
+    /// </summary>
+    public virtual float Progress
+    {
+        get { return SessionRunner.Instance.Compositor.GetProgress(this); }
+    }
+
+    /// <summary>
+    /// The 0 to 1.0f float version of the above.
+    /// </summary>
+    public float ProgressFraction
+    {
+        get { return Progress / 100f; }
+    }
+
+    public bool IsPaused
+    { get { return SessionRunner.Instance.Compositor.IsPaused; } }
+
+    // Input virtuals.
+
+    public virtual void OnControlPressed(FixedControl in_code)
+    {
+    }
+
+    public virtual void OnControlReleased(FixedControl in_code)
+    {
+    }
+
+    public virtual void OnCharTyped(char in_char)
+    {
+    }
+
+    public virtual void OnPointerDown(uint in__mouseButton, BoundingBox in__mousetap)
+    {
+    }
+
+    public virtual void OnPointerUp(uint in__mouseButton, BoundingBox in__mousetap)
+    {
+    }
+
+    public virtual void OnPointerMove(uint in__mouseButton, BoundingBox in__mousetap)
+    {
+    }
+
+    public virtual void OnPointerCancel(uint in__mouseButton, BoundingBox in__mousetap)
+    {
+    }
+
+    // Hard coded actions; hijacks internal menu navigation abilities.
+
+    protected void TransitionTo(Actor __nextActor, bool in__addOverhead = false)
+    {
+        StartTransitionWith(__nextActor, DefaultSpeed, DefaultDistance, in__addOverhead);
+    }
+
+    protected void StartTransitionWith(Actor __nextActor, float __switchTimeAdvance, float __switchOverheadTime, bool in__addOverhead = false)
+    {
+        SessionRunner.Instance.Compositor.StartTransition(__nextActor, __switchTimeAdvance, __switchOverheadTime, in__addOverhead);
+    }
+}

@@ -1,0 +1,28 @@
+/// <summary>
+/// Autonomous input/animator actor.
+/// </summary>
+abstract class Page : Actor, IBindingHost
+{
+    /// <summary>
+    /// Scene has changed so reset internal delta time stuff.
+    /// </summary>
+    public abstract void Initialize();
+
+    public virtual float HalfDefaultSpeed
+    { get { return DefaultSpeed / 2.0f; } }
+
+    public virtual void AddItem(ModalDialog __oobVolumeComponent)
+    { }
+
+    /// <summary>
+    /// Supplies any back modification needed in regards to
+    /// an oob volume.
+    /// </summary>
+    /// <param name="__oobVolumeComponent"></param>
+    public virtual void RemoveItem(ModalDialog __oobVolumeComponent)
+    { }
+
+    protected Page()
+    {
+    }
+}

@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// Scrolling Text UI element.
+/// </summary>
+class AnimatedCachedText : CachedTextDrawable
+{
+    private uint m_textScrollIndex;
+    private float m_scrollTimeCounter;
+    private List<StringBuilder> m_textBuffer = new List<StringBuilder>();
+    private float m_scrollInTime = 0.5f;
+    private float m_scrollWaitTime = 3f;
+
+    // Fade in, wait and fade out of a single line.
+    private float TotalLineTime
+    {
+        get { return m_scrollInTime + m_scrollWaitTime + m_scrollInTime; }
+    }
+
+    public AnimatedCachedText(ControlData toolComponents)
+        : this(toolComponents.ButtonHover)
+    {
+    }
+
+    public AnimatedCachedText(ControlData.ButtonHoverStyle toolComponents)
+        : base(toolComponents)
+    {
+    }
+
+    public AnimatedCachedText(ControlData.ButtonHoverStyle toolComponents, float __lineScale)
+        : base(toolComponents)
+    {
+        SizeY = toolComponents.Wide * __lineScale;
+    }
+
+    public AnimatedCachedText(ControlData toolComponents, float __lineScale)
+        : this(toolComponents.ButtonHover, __lineScale)
+    {
+    }
+
+    #region Public Interface
+
+    public float HoldTime
+    {
+        get { return m_scrollInTime; }
+        set
+        {
+            // No meaningful in-time would exist, so set it to default;
+            // Instantaneous appearance.
+            if(value <= 0)
+                m_scrollInTime = 0.01f;
+            else
+                m_scrollInTime = value;
+        }
+    }
+
+    public float TransitionTime
+    {
+        get { return m_scrollWaitTime; }
+        set
+        {
+            // No meaningful wait time would exist, so set it to default.
+            if(value <= 0)
+                m_scrollWaitTime = 0.01f;
+            else
+                m_scrollWaitTime = value;
+        }
+    }
+
+    /// <summary>
+    /// Resets the scroll buffer and index.
+    /// </summary>
+    public virtual void ResetAnimation()
+    {
+        m_textScrollIndex = 0;
+        m_scrollTimeCounter = 0.0f;
+        ApplyCurrentLine();
+    }
+
+    #endregion
+
+    #region Scroll Control UI.
+
+    public override bool ContainsPoint(MenuScreen in__scene, float in__x,
+        float in__y, float in__pointX, float in__pointY)
+    {
+        // Test visiblity.
+        if(!IsEnabled)
+            return false;
+
+        if(in__pointX < in__x)
+            return false;
+        if(in__pointX > (in__x + SizeX))
+            return false;
+        if(in__pointY < in__y)
+            return false;
+        if(in__pointY > (in__y + SizeY))
+            return false;
+
+        return true;
+    }
+
+    #endregion
+
+    #region Line Scroll Logic
+
+    /// <summary>
+    /// Clears all currently held strings.
+    /// </summary>
+    public void ClearFrames()
+    {
+        m_textBuffer = new List<StringBuilder>();
+        m_textScrollIndex = 0;
+        m_scrollTimeCounter = 0.0f;
+    }
+
+    /// <summary>
+    /// <para>Adds each of the strings in the provided array to the
+    /// internal buffer.</para>
+    /// </summary>
+    /// <param name="lines"></param>
+    public void SetFrames(string[] lines)
+    {
+        foreach(string line in lines)
+        {
+            AddFrameText(line);
+        }
+    }
+
+    /// <summary>
+    /// <para>Adds a string as a line in the buffer.</para>
+    /// <para>If this is the first line displayed, it also
+    /// begins the line drawing process.</para>
+    /// </summary>
+    /// <param name="line"></param>
+    public void AddFrame(StringBuilder line)
+    {
+        m_textBuffer.Add(line);
+
+        if(m_textBuffer.Count == 1)
+            SetBuilder(line);
+    }
+
+    public void AddFrameText(string line)
+    {
+        AddFrame(new StringBuilder(line));
+    }
+
+    public void AddFrameId(uint string_id)
+    {
+        AddFrame(SessionRunner.Instance.Registry.GetText(string_id));
+    }
+
+    /// <summary>
+    /// Timer and control for reading the lines of text.
+    /// </summary>
+    public override void Apply(MenuScreen in__scene, float in__x, float in__y, bool in__pressed)
+    {
+        // Ignore mouse inputs during the fade in time.
+
+        if (m_scrollTimeCounter > m_scrollInTime && m_scrollTimeCounter < (TotalLineTime - m_scrollInTime))
+        {
+            // If mouse over element, jump to after fade.
+            if(SessionRunner.Instance.Source.IsButtonDown(0))
+                if (ContainsPoint(in__scene, in__x, in__y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
+                {
+                    m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
+                    return; // Do not increment the timer.
+                }
+
+            if(SessionRunner.Instance.Source.IsKeyDown(0))
+                if(ContainsPoint(in__scene, in__x, in__y,
+                    SessionRunner.Instance.Source.GetKeyValue(0), SessionRunner.Instance.Source.GetAxisValue(0)))
+                {
+                    m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
+                    return;
+                }
+        }
+
+        m_scrollTimeCounter += 1.0f / 60.0f;
+
+        if (m_scrollTimeCounter >= TotalLineTime)
+        {
+            m_scrollTimeCounter = 0.0f;
+
+            // Get the next line.
+            AdvanceLine();
+        }
+    }
+
+    private void AdvanceLine()
+    {
+        m_textScrollIndex++;
+
+        if (m_textScrollIndex >= m_textBuffer.Count)
+            m_textScrollIndex = 0;
+
+        // We're displaying a new line.
+        ApplyCurrentLine();
+    }
+
+    /// <summary>
+    /// Applies the current string in the buffer for display.
+    /// </summary>
+    private void ApplyCurrentLine()
+    {
+        if (m_textScrollIndex < m_textBuffer.Count)
+            SetBuilder(m_textBuffer[(int)m_textScrollIndex]);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Renders the string in the buffer with calculated scroll color/alpha.
+    /// </summary>
+    public override void DrawEntity(MenuScreen in__scene, Renderer2 in__renderer, float in__x, float in__y, float in__layer)
+    {
+        float timeRatio;
+
+        if(m_scrollTimeCounter < m_scrollInTime)
+        {
+            timeRatio = m_scrollTimeCounter / m_scrollInTime;
+        }
+        else if(m_scrollTimeCounter > (TotalLineTime - m_scrollInTime))
+        {
+            timeRatio = (TotalLineTime - m_scrollTimeCounter) / m_scrollInTime;
+        }
+        else
+        {
+            timeRatio = 1.0f;
+        }
+
+        RgbaColor fadeColors;
+
+        RgbaColor scrollColors = Tint;
+        fadeColors = scrollColors.ScaleAlpha(timeRatio);
+
+        if(!IsEnabled)	// Grey out.
+        {
+            fadeColors = this.Fade(fadeColors).ScaleAlpha(timeRatio);
+        }
+
+        in__renderer.DrawTextLayout(GlyphId, LineSpacing, in__x, in__y,
+            SizeX, SizeY, TextBuilder, Alignment, Font, fadeColors.ScaleAlphaPercent(in__scene.Progress), false, WrapWidth);
+    }
+}

@@ -1,0 +1,1332 @@
+using SimpleEngineDotNet;
+using SimpleEngineDotNet.Sound;
+using System;
+using System.Web;
+using System.Collections.Generic;
+using System.Dynamic;
+using OpenTK;
+using OpenTK.Audio;
+using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
+using OpenTK.Input;
+using System.Drawing;
+using System.Security.Cryptography;
+using System.Diagnostics.CodeAnalysis;
+using System.Timers;
+using Microsoft.Win32;
+using System.Windows.Forms;
+
+struct Vec2
+{
+	//actual values
+	public float X, Y;
+	//copy from another Vec2 struct
+	public Vec2(Vec2 _other)
+	{
+		X = _other.X;
+		Y = _other.Y;
+	}
+	public override int GetHashCode()
+	{
+		return ToString().GetHashCode();
+	}
+	public override string ToString()
+	{
+		return string.Format("{0}/{1}", X, Y);
+	}
+	//check for equality with objects
+	public override bool Equals(Object obj)
+	{
+		//same datatype?
+		if (obj is Vec2)
+		{
+			if (obj == null)
+				return false;
+			Vec2 check = (Vec2)obj;
+			return ((check.X == X) && (check.Y == Y));
+		}
+		else
+			return false;
+	}
+	//test vectors for equality
+	public static Boolean operator ==(Vec2 v1, Vec2 v2)
+	{
+		return v1.Equals(v2);
+	}
+	//test vectors for inequality
+	public static Boolean operator !=(Vec2 v1, Vec2 v2)
+	{
+		return !(v1.Equals(v2));
+	}
+	// produces a vector with all parameters set to the given values
+	public Vec2(float _x, float _y)
+	{
+		X = _x;
+		Y = _y;
+	}
+	// produces the given vector based on angle and length, offset by the given position
+	public Vec2(float _x, float _y, float _angle, float _length)
+	{
+		X = _x + MathUtil.SinOffset(_angle, _length);
+		Y = _y + MathUtil.CosOffset(_angle, _length);
+	}
+	// sets the vector parameters to be the same as the given vector
+	public void CopyFrom(Vec2 _other)
+	{
+		X = _other.X;
+		Y = _other.Y;
+	}
+	// sets the vector the the given parameter values
+	public void Set(float _x, float _y)
+	{
+		X = _x;
+		Y = _y;
+	}
+	//sets the vector given the angle and length
+	public void SetPolar(float _angle, float _length)
+	{
+		X = MathUtil.SinOffset(_angle, _length);
+		Y = MathUtil.CosOffset(_angle, _length);
+	}
+	public void SetPolarOffset(float _x, float _y, float _angle, float _length)
+	{
+		X = _x + MathUtil.SinOffset(_angle, _length);
+		Y = _y + MathUtil.CosOffset(_angle, _length);
+	}
+	// returns the vector's angle
+	public float Angle
+	{
+		get
+		{
+			return (MathUtil.AngleOf(X, Y));
+		}
+	}
+	// returns the vector's length
+	public float Length
+	{
+		get
+		{
+			return (MathUtil.Magnitude(X, Y));
+		}
+	}
+	// sets the vector to have a length of 1, as long as the vector is not {0, 0}
+	public void Normalize()
+	{
+		if ((X == 0) && (Y == 0))
+			return;
+		float length = Length;
+		X /= length;
+		Y /= length;
+	}
+	// returns the vector's normalized representation
+	public Vec2 Normalized
+	{
+		get
+		{
+			if ((X == 0) && (Y == 0))
+				return (new Vec2(0,0));
+			float length = Length;
+			return (new Vec2(X / length, Y / length));
+		}
+	}
+	// rotate the vector 180 degrees
+	public void Negate()
+	{
+		X = -X;
+		Y = -Y;
+	}
+	// add another vector to this one
+	public void Add(Vec2 _other)
+	{
+		X += _other.X;
+		Y += _other.Y;
+	}
+	// add the given values to the vector values
+	public void AddXY(float _x, float _y)
+	{
+		X += _x;
+		Y += _y;
+	}
+	// subtract another vector from this one
+	public void Subtract(Vec2 _other)
+	{
+		X -= _other.X;
+		Y -= _other.Y;
+	}
+	// subtract the given values from the vector values
+	public void SubtractXY(float _x, float _y)
+	{
+		X -= _x;
+		Y -= _y;
+	}
+	// multiplies both or all values by the given value
+	public void Scale(float _scale)
+	{
+		X *= _scale;
+		Y *= _scale;
+	}
+	// multiplies the vector component-wise by another vector
+	public void Multiply(Vec2 _other)
+	{
+		X *= _other.X;
+		Y *= _other.Y;
+	}
+	// multiplies the vector component-wise by the absolute values of another vector
+	public void MultiplyAbs(Vec2 _other)
+	{
+		X *= Math.Abs(_other.X);
+		Y *= Math.Abs(_other.Y);
+	}
+	// slide towards a parameter by a given value
+	public void MoveXTowards(float _target, float _speed)
+	{
+		if (X < _target)
+		{
+			X += _speed;
+			if (X > _target)
+				X = _target;
+		}
+		else
+			if (X > _target)
+			{
+				X -= _speed;
+				if (X < _target)
+					X = _target;
+			}
+	}
+	public void MoveYTowards(float _target, float _speed)
+	{
+		if (Y < _target)
+		{
+			Y += _speed;
+			if (Y > _target)
+				Y = _target;
+		}
+		else
+			if (Y > _target)
+			{
+				Y -= _speed;
+				if (Y < _target)
+					Y = _target;
+			}
+	}
+	// Reduces the length of the vector by a given value.
+	public void ReduceLength(float _toSubtract)
+	{
+		float len = Length;
+		if (len <= _toSubtract)
+			len = 0;
+		else
+			len -= _toSubtract;
+		SetPolar(Angle, len);
+	}
+	// rotates the vector
+	public void Rotate(float _angle)
+	{
+		_angle = MathUtil.ToRadians(_angle);
+		float cos = (float)Math.Cos(_angle);
+		float sin = (float)Math.Sin(_angle);
+		float newX = X * cos - Y * sin;
+		float newY = X * sin + Y * cos;
+		Set(newX, newY);
+	}
+	// returns the vector pointing from this vector to the other one
+	public Vec2 VectorTo(Vec2 _other)
+	{
+		return (new Vec2(_other.X - X, _other.Y - Y));
+	}
+	public Vec2 VectorToXY(float _x, float _y)
+	{
+		return (new Vec2(_x - X, _y - Y));
+	}
+	// calculate the dot product
+	public float Dot(Vec2 _other)
+	{
+		return (X * _other.X + Y * _other.Y);
+	}
+	// calculate the projection of a vector onto another one
+	public Vec2 Project(Vec2 _other)
+	{
+		float otherLength = _other.Dot(_other);
+		if (otherLength > 0)
+		{
+			float dotProduct = Dot(_other);
+			Vec2 actualVector = new Vec2(_other);
+			actualVector.Scale(dotProduct / otherLength);
+			return actualVector;
+		}
+		return new Vec2(_other);
+	}
+	// calculate the reflection of a vector onto another one
+	public void Reflect(Vec2 _other)
+	{
+		float doubleDot = -2 * Dot(_other);
+		X += _other.X * doubleDot;
+		Y += _other.Y * doubleDot;
+	}
+
+	// add two vectors and return the result
+	public static Vec2 Sum(Vec2 _to, Vec2 _add)
+	{
+		return new Vec2(_to.X + _add.X, _to.Y + _add.Y);
+	}
+	// substract one vector from another and return the result
+	public static Vec2 Difference(Vec2 _from, Vec2 _substract)
+	{
+		return new Vec2(_from.X - _substract.X, _from.Y - _substract.Y);
+	}
+	// scale a vector and return the result
+	public static Vec2 Scaled(Vec2 _vector, float _scale)
+	{
+		return new Vec2(_vector.X * _scale, _vector.Y * _scale);
+	}
+	// return a perpendicular of the vector
+	public static Vec2 Perpendicular(Vec2 _vector)
+	{
+		return new Vec2(-_vector.Y, _vector.X);
+	}
+	// returns an inverted copy of the vector
+	public static Vec2 Negated(Vec2 _vector)
+	{
+		return new Vec2(-_vector.X, -_vector.Y);
+	}
+	// returns the normal of the given line that faces the given point
+	public static Vec2 FacingNormal(Vec2 _intersectionOriginPoint, Vec2 _intersectionEndPoint, Vec2 _vectorFrom)
+	{
+		Vec2 intersectionMovement = Difference(_intersectionEndPoint, _intersectionOriginPoint);
+		Vec2 perpendicular = Vec2.Perpendicular(intersectionMovement);
+		Vec2 fromMovement = Difference(_vectorFrom, _intersectionOriginPoint);
+		float dotProduct = perpendicular.Dot(fromMovement);
+		if (dotProduct < 0)
+			perpendicular = Vec2.Negated(perpendicular);
+		perpendicular.Normalize();
+		return perpendicular;
+	}
+	// returns how much the distance between two points changes when both are moved
+	public static float LengthDelta(Vec2 _pointFrom, Vec2 _pointInDirection, Vec2 _intersectionPoint1, Vec2 _intersectionPoint2)
+	{
+		Vec2 movement = Difference(_pointFrom, _intersectionPoint1);
+		float originalDistance = movement.Length;
+		movement.Add(_pointInDirection);
+		movement.Subtract(_intersectionPoint2);
+		return movement.Length - originalDistance;
+
+	}
+	// splits the given range between two bodies along the line between them, weighted by their masses
+	public static void SplitByMass(float _min, float _max, Vec2 _position1, float _mass1, Vec2 _position2, float _mass2, out Vec2 _result1, out Vec2 _result2)
+	{
+		float totalMass = _mass1 + _mass2;
+		if (totalMass > 0)
+		{
+			float range = _max - _min;
+			Vec2 direction = Difference(_position2, _position1);
+			direction.Normalize();
+			float share1 = _mass2 / totalMass * range;
+			float share2 = _mass1 / totalMass * range;
+			_result1 = Scaled(direction, -share1);
+			_result2 = Scaled(direction, share2);
+			return;
+		}
+		_result1 = new Vec2(0,0);
+		_result2 = new Vec2(0,0);
+	}
+}
+
+struct BoundingBox
+{
+	private bool visible;
+	// first corner
+	private float x1, y1;
+	private long frameId;
+	// second corner
+	private float x2, y2;
+	//initialisation
+	public BoundingBox(bool _visible, float _x1, float _y1, long _frameId, float _x2, float _y2)
+	{
+		visible = _visible;
+		x1 = _x1;
+		y1 = _y1;
+		frameId = _frameId;
+		x2 = _x2;
+		y2 = _y2;
+	}
+	public bool IsVisible { get { return (visible);  } }
+	public float X1 { get { return (x1);  } set { x1 = value; } }
+	public float Y1 { get { return (y1);  } set { y1 = value; } }
+	public long FrameId { get { return (frameId);  } }
+	public float X2 { get { return (x2);  } set { x2 = value; } }
+	public float Y2 { get { return (y2);  } set { y2 = value; } }
+	// return the left boundary
+	public float MinX { get { return (System.Math.Min(x2, x1));  } }
+	// return the upper boundary
+	public float MinY { get { return (System.Math.Min(y2, y1)); } }
+	// return the dimensions
+	public float Width { get { return (System.Math.Abs(x2 - x1));  } }
+	public float Height {get { return (System.Math.Abs(y2 - y1)); } }
+	// offset the box
+	public void Translate(float _byX, float _byY)
+	{
+		x1 += _byX;
+		y1 += _byY;
+		x2 += _byX;
+		y2 += _byY;
+	}
+}
+class Scene
+{
+	/// <summary>
+	/// Returns the number of nodes that are currently stored
+	/// </summary>
+	public uint NodeCount { get { return ((uint)myVertices.Count); } }
+	/// <summary>
+	/// Returns the node with the given index
+	/// Returns null if the index is out of range
+	/// </summary>
+	public Point3 GetNode(uint _index)
+	{
+		if (_index >= myVertices.Count)
+			return (null);
+		return (myVertices[(int)_index]);
+	}
+	/// <summary>
+	/// Returns the transformed node with the given index
+	/// Returns null if the index is out of range
+	/// </summary>
+	public Point3 GetTransformedNode(uint _index)
+	{
+		if (_index >= myVertices.Count)
+			return (null);
+		return (myBoundingVertices[(int)_index]);
+	}
+	/// <summary>
+	/// Returns the number of links that are currently stored
+	/// </summary>
+	public uint LinkCount { get { return ((uint)myLines.Count); } }
+	/// <summary>
+	/// Returns the transformed end points of the link with the given index, or two zero vectors
+	/// if the given index does not reference an existing link.
+	/// </summary>
+	public void GetLinkEndpoints(uint _index, out Vec2 _p1, out Vec2 _p2)
+	{
+		// no such line data
+		if (_index >= myLines.Count)
+		{
+			_p1 = new Vec2();
+			_p2 = new Vec2();
+			return;
+		}
+		Link result = myLines[(int)_index];
+		_p1 = new Vec2(myBoundingVertices[(int)result.StartIndex].X, myBoundingVertices[(int)result.StartIndex].Y);
+		_p2 = new Vec2(myBoundingVertices[(int)result.EndIndex].X, myBoundingVertices[(int)result.EndIndex].Y);
+	}
+	/// <summary>
+	/// Puts a node into the storage and returns its index
+	/// </summary>
+	public uint AddNode(Point3 _vertex)
+	{
+		uint result = (uint)myVertices.Count;
+		myVertices.Add(_vertex);
+		myBoundingVertices.Add(new Point3(_vertex.X, _vertex.Y, _vertex.Z));
+		return (result);
+	}
+	/// <summary>
+	/// Puts a link into the storage which refers to two stored nodes
+	/// </summary>
+	public void AddLink(Link _line)
+	{
+		// sanity check - refering to existing vertices, of course
+		if (_line.StartIndex >= myVertices.Count)
+			return;
+		if (_line.EndIndex >= myVertices.Count)
+			return;
+		myLines.Add(_line);
+	}
+
+	public AffineMatrix Transform
+	{
+		set
+		{
+			myService = value;
+		}
+	}
+	/// <summary>
+	/// Transforms all nodes by the current transformation
+	/// </summary>
+	public void ApplyTransform()
+	{
+		for (int index = 0; index < myVertices.Count; index++)
+			myBoundingVertices[index] = myService.TransformPoint(myVertices[index]);
+	}
+	/// <summary>
+	/// Transforms all nodes and applies perspective for the given depth
+	/// <param name="_depth">Z-axis dependent scaling.</param>
+	/// <param name="_translate">Whether to move the nodes by the depth first.</param>
+	/// </summary>
+	public void ApplyCamera(float _depth, bool _translate)
+	{
+		AffineMatrix translation = default(AffineMatrix);
+		AffineMatrix combined = default(AffineMatrix);
+		if (_translate)
+		{
+			translation.MakeTranslation(0.0f, 0.0f, _depth);
+			AffineMatrix.Multiply(myService, translation, out combined);
+		}
+		else
+			combined.CopyFrom(myService);
+		for (int index = 0; index < myVertices.Count; index++)
+		{
+			myBoundingVertices[index] = combined.TransformPoint(myVertices[index]);
+			myBoundingVertices[index].ApplyPerspective(_depth);
+		}
+	}
+	/// <summary>
+	/// Draws all links and then all nodes at their transformed positions
+	/// </summary>
+	/// <param name="_target">Rendering target.</param>
+	/// <param name="_alpha">The opacity to draw with.</param>
+	public void Draw(IRenderTarget _target, float _alpha = 1.0f)
+	{
+		// iterate across all lines and render them
+		for (int index = 0; index < myLines.Count; index++)
+		{
+			Link line = myLines[index];
+			Point3 v1 = myBoundingVertices[(int)line.StartIndex];
+			Point3 v2 = myBoundingVertices[(int)line.EndIndex];
+			line.DrawLink(_target, v1.X, v1.Y, v2.X, v2.Y, _alpha);
+		}
+		for (int index = 0; index < myVertices.Count; index++)
+			myVertices[index].DrawNode(_target, myBoundingVertices[index].X, myBoundingVertices[index].Y, _alpha);
+	}
+
+	// the transformed nodes
+	System.Collections.Generic.List<Point3> myBoundingVertices = new System.Collections.Generic.List<Point3>();
+	// the collection filled with nodes
+	System.Collections.Generic.List<Point3> myVertices = new System.Collections.Generic.List<Point3>();
+	// the collection filled with links
+	System.Collections.Generic.List<Link> myLines = new System.Collections.Generic.List<Link>();
+	// the transformation applied to the nodes
+	AffineMatrix myService = default(AffineMatrix);
+};
+struct AffineMatrix
+{
+	// our data which is part of the matrix: [4,3]
+	float m11;
+	float m12;
+	float m13;
+
+	float m21;
+	float m22;
+	float m23;
+
+	float m31;
+	float m32;
+	float m33;
+
+	float m41;
+	float m42;
+	float m43;
+
+	// initializes a transformation as:
+	///  1  0  0
+	///  0  1  0
+	///  0  0  1
+	///  0  0  0
+	public void SetIdentity()
+	{
+		m11 = 1.0f;
+		m12 = 0.0f;
+		m13 = 0.0f;
+		m21 = 0.0f;
+		m22 = 1.0f;
+		m23 = 0.0f;
+		m31 = 0.0f;
+		m32 = 0.0f;
+		m33 = 1.0f;
+		m41 = 0.0f;
+		m42 = 0.0f;
+		m43 = 0.0f;
+	}
+
+	public void Translate(float _x, float _y, float _z)
+	{
+		AffineMatrix changeBy = default(AffineMatrix);
+		AffineMatrix newMatrix = default(AffineMatrix);
+		changeBy.MakeTranslation(_x, _y, _z);
+		Multiply(this, changeBy, out newMatrix);
+		CopyFrom(newMatrix);
+	}
+
+	public void ScaleUniform(float _scale)
+	{
+		Scale(_scale, _scale, _scale);
+	}
+
+	public void Scale(float _x, float _y, float _z)
+	{
+		AffineMatrix changeBy = default(AffineMatrix);
+		AffineMatrix newMatrix = default(AffineMatrix);
+		changeBy.MakeScale(_x, _y, _z);
+		Multiply(this, changeBy, out newMatrix);
+		CopyFrom(newMatrix);
+	}
+
+	public void RotateX(float _rotate)
+	{
+		AffineMatrix changeBy = default(AffineMatrix);
+		AffineMatrix newMatrix = default(AffineMatrix);
+		changeBy.MakeRotationX(_rotate);
+		Multiply(this, changeBy, out newMatrix);
+		CopyFrom(newMatrix);
+	}
+
+	public void RotateY(float _rotate)
+	{
+		AffineMatrix changeBy = default(AffineMatrix);
+		AffineMatrix newMatrix = default(AffineMatrix);
+		changeBy.MakeRotationY(_rotate);
+		Multiply(this, changeBy, out newMatrix);
+		CopyFrom(newMatrix);
+	}
+
+	public void RotateZ(float _rotate)
+	{
+		AffineMatrix changeBy = default(AffineMatrix);
+		AffineMatrix newMatrix = default(AffineMatrix);
+		changeBy.MakeRotationZ(_rotate);
+		Multiply(this, changeBy, out newMatrix);
+		CopyFrom(newMatrix);
+	}
+
+	public Point3 TransformPoint(Point3 _vector)
+	{
+		return (new Point3(_vector.X * m11 + _vector.Y * m21 + _vector.Z * m31 + m41,
+					   _vector.X * m12 + _vector.Y * m22 + _vector.Z * m32 + m42,
+					   _vector.X * m13 + _vector.Y * m23 + _vector.Z * m33 + m43));
+	}
+
+	public void MakeTranslation(float _x, float _y, float _z)
+	{
+		m11 = 1.0f;
+		m12 = 0.0f;
+		m13 = 0.0f;
+		m21 = 0.0f;
+		m22 = 1.0f;
+		m23 = 0.0f;
+		m31 = 0.0f;
+		m32 = 0.0f;
+		m33 = 1.0f;
+		m41 = _x;
+		m42 = _y;
+		m43 = _z;
+	}
+
+	public void MakeScale(float _x, float _y, float _z)
+	{
+		m11 = _x;
+		m12 = 0.0f;
+		m13 = 0.0f;
+		m21 = 0.0f;
+		m22 = _y;
+		m23 = 0.0f;
+		m31 = 0.0f;
+		m32 = 0.0f;
+		m33 = _z;
+		m41 = 0.0f;
+		m42 = 0.0f;
+		m43 = 0.0f;
+	}
+
+	public void MakeRotationX(float _x)
+	{
+		// convert the rotation to radians
+		float sin = (float)Math.Sin(MathUtil.ToRadians(_x));
+		float cos = (float)Math.Cos(MathUtil.ToRadians(_x));
+
+		m11 = 1.0f;
+		m12 = 0.0f;
+		m13 = 0.0f;
+		m21 = 0.0f;
+		m22 = cos;
+		m23 = sin;
+		m31 = 0.0f;
+		m32 = -sin;
+		m33 = cos;
+		m41 = 0.0f;
+		m42 = 0.0f;
+		m43 = 0.0f;
+	}
+
+	public void MakeRotationY(float _y)
+	{
+		// convert the rotation to radians
+		float sin = (float)Math.Sin(MathUtil.ToRadians(_y));
+		float cos = (float)Math.Cos(MathUtil.ToRadians(_y));
+
+		m11 = cos;
+		m12 = 0.0f;
+		m13 = -sin;
+		m21 = 0.0f;
+		m22 = 1.0f;
+		m23 = 0.0f;
+		m31 = sin;
+		m32 = 0.0f;
+		m33 = cos;
+		m41 = 0.0f;
+		m42 = 0.0f;
+		m43 = 0.0f;
+	}
+
+	public void MakeRotationZ(float _z)
+	{
+		// convert the rotation to radians
+		float sin = (float)Math.Sin(MathUtil.ToRadians(_z));
+		float cos = (float)Math.Cos(MathUtil.ToRadians(_z));
+
+		m11 = cos;
+		m12 = sin;
+		m13 = 0.0f;
+		m21 = -sin;
+		m22 = cos;
+		m23 = 0.0f;
+		m31 = 0.0f;
+		m32 = 0.0f;
+		m33 = 1.0f;
+		m41 = 0.0f;
+		m42 = 0.0f;
+		m43 = 0.0f;
+	}
+
+	/// <summary>
+	/// Combines two transformations so that the first one is applied before the second one
+	/// </summary>
+	public static void Multiply(AffineMatrix _m1, AffineMatrix _m2, out AffineMatrix _result)
+	{
+		_result.m11 = _m1.m11 * _m2.m11 + _m1.m12 * _m2.m21 + _m1.m13 * _m2.m31;
+		_result.m12 = _m1.m11 * _m2.m12 + _m1.m12 * _m2.m22 + _m1.m13 * _m2.m32;
+		_result.m13 = _m1.m11 * _m2.m13 + _m1.m12 * _m2.m23 + _m1.m13 * _m2.m33;
+
+		_result.m21 = _m1.m21 * _m2.m11 + _m1.m22 * _m2.m21 + _m1.m23 * _m2.m31;
+		_result.m22 = _m1.m21 * _m2.m12 + _m1.m22 * _m2.m22 + _m1.m23 * _m2.m32;
+		_result.m23 = _m1.m21 * _m2.m13 + _m1.m22 * _m2.m23 + _m1.m23 * _m2.m33;
+
+		_result.m31 = _m1.m31 * _m2.m11 + _m1.m32 * _m2.m21 + _m1.m33 * _m2.m31;
+		_result.m32 = _m1.m31 * _m2.m12 + _m1.m32 * _m2.m22 + _m1.m33 * _m2.m32;
+		_result.m33 = _m1.m31 * _m2.m13 + _m1.m32 * _m2.m23 + _m1.m33 * _m2.m33;
+
+		_result.m41 = _m1.m41 * _m2.m11 + _m1.m42 * _m2.m21 + _m1.m43 * _m2.m31 + _m2.m41;
+		_result.m42 = _m1.m41 * _m2.m12 + _m1.m42 * _m2.m22 + _m1.m43 * _m2.m32 + _m2.m42;
+		_result.m43 = _m1.m41 * _m2.m13 + _m1.m42 * _m2.m23 + _m1.m43 * _m2.m33 + _m2.m43;
+	}
+
+	public void CopyFrom(AffineMatrix _other)
+	{
+		m11 = _other.m11;
+		m12 = _other.m12;
+		m13 = _other.m13;
+		m21 = _other.m21;
+		m22 = _other.m22;
+		m23 = _other.m23;
+		m31 = _other.m31;
+		m32 = _other.m32;
+		m33 = _other.m33;
+		m41 = _other.m41;
+		m42 = _other.m42;
+		m43 = _other.m43;
+	}
+}
+
+class Point3
+{
+	public float X;
+	public float Y;
+	public float Z;
+
+	public Point3(float _x, float _y, float _z)
+	{
+		X = _x;
+		Y = _y;
+		Z = _z;
+	}
+
+	public Point3(float _x, float _y)
+	{
+		X = MathUtil.SinOffset(_x, _y);
+		Y = MathUtil.CosOffset(_x, _y);
+		Z = 0.0f;
+	}
+
+	public void Set(float _x, float _y, float _z)
+	{
+		X = _x;
+		Y = _y;
+		Z = _z;
+	}
+
+	public void SetPolar(float _x, float _y)
+	{
+		X = MathUtil.SinOffset(_x, _y);
+		Y = MathUtil.CosOffset(_x, _y); 
+		Z = 0.0f;
+	}
+
+	/// <summary>
+	/// Applies the perspective for the given depth to the current coordinates
+	/// </summary>
+	public void ApplyPerspective(float _z)
+	{
+		if (Z == 0.0f)
+			Z = 0.000001f;
+		X = _z * X / Z;
+		Y = _z * Y / Z;
+	}
+
+	public Vec2 ToVector2()
+	{
+		return (new Vec2(X, Y));
+	}
+
+	public Vec2 Offset(Vec2 _by)
+	{
+		return (new Vec2(X + _by.X, Y + _by.Y));
+	}
+
+	/// <summary>
+	/// Draws the node at the given position
+	/// </summary>
+	public virtual void DrawNode(IRenderTarget _target, float _x, float _y, float _alpha)
+	{
+	}
+};
+class Link
+{
+	uint startIndex;
+	uint endIndex;
+
+	public Link(uint _line1, uint _line2)
+	{
+		startIndex = _line1;
+		endIndex = _line2;
+	}
+
+	public uint StartIndex { get { return (startIndex);  } }
+	public uint EndIndex { get { return (endIndex);  } }
+
+	/// <summary>
+	/// Draws the link between the given points
+	/// </summary>
+	public virtual void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
+	{
+	}
+};
+class ArcLink : Link
+{
+	public uint Style;
+	public float Width;
+
+	public ArcLink(uint _l1, uint _l2, uint _c, float _th) : base(_l1, _l2)
+	{
+		Style = _c;
+		Width = _th;
+	}
+
+	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
+	{
+		_target.DrawSegment(Style, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
+	}
+};
+class ColoredArcLink : ArcLink
+{
+	public RgbaColor Tint;
+
+	public ColoredArcLink(uint _l1, uint _l2, uint _c, float _th, RgbaColor _c1) : base(_l1, _l2, _c, _th)
+	{
+		Tint = _c1;
+	}
+
+	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
+	{
+		_target.DrawSegment(Style, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
+	}
+};
+class CircleNode : Point3
+{
+	public uint Image;
+	public float Size;
+
+	public CircleNode(float _x, float _y, float _z, uint _i, float _t) : base(_x, _y, _z)
+	{
+		Image = _i;
+		Size = _t;
+	}
+
+	public CircleNode(float _x, float _y, uint _i, float _t) : base(_x, _y)
+	{
+		Image = _i;
+		Size = _t;
+	}
+
+	public override void DrawNode(IRenderTarget _target, float _x, float _y, float _alpha)
+	{
+		_target.DrawQuad(Image, _x, _y, Size, new RgbaColor(_alpha));
+	}
+};
+class ColoredCircleNode : CircleNode
+{
+	public RgbaColor Tint;
+
+	public ColoredCircleNode(float _x, float _y, float _z, uint _i, float _t, RgbaColor _c) : base(_x, _y, _z, _i, _t)
+	{
+		Tint = _c;
+	}
+
+	public ColoredCircleNode(float _x, float _y, uint _i, float _t, RgbaColor _c) : base(_x, _y, _i, _t)
+	{
+		Tint = _c;
+	}
+
+	public override void DrawNode(IRenderTarget _target, float _x, float _y, float _alpha)
+	{
+		_target.DrawQuad(Image, _x, _y, Size, Tint.ScaleAlpha(_alpha));
+	}
+};
+
+class SoundBuffer
+{
+	SoundDataFormat rw;
+	// samples per second
+	int sw;
+	byte[] tw; 
+
+	/// <summary>
+	/// Allocate a new sound buffer with enough memory for _dataSize sound bytes.
+	/// </summary>
+	public SoundBuffer(SoundDataFormat _format, int _samplesPerSecond, int _dataSize)
+	{
+		sw = _samplesPerSecond;
+		rw = _format;
+		tw = new byte[_dataSize];
+	}
+
+	/// <summary>
+	/// Create a sound buffer with the given data.
+	/// </summary>
+	internal SoundBuffer(SoundDataFormat _format, int _samplesPerSecond, byte[] _data)
+	{
+		sw = _samplesPerSecond;
+		rw = _format;
+		tw = _data;
+	}
+
+	/// <summary>
+	/// Retrieve the data format of the sound.
+	/// </summary>
+	public SoundDataFormat Format { get { return (rw);  } }
+	/// <summary>
+	/// Retrieve the number of bits (bps) each sample takes.
+	/// </summary>
+	public int BitsPerSample
+	{
+		get
+		{
+			if ((Format == SoundDataFormat.Mono16) || (Format == SoundDataFormat.Stereo16))
+				return (16);
+			if ((Format == SoundDataFormat.Mono8) || (Format == SoundDataFormat.Stereo8))
+				return (8);
+			throw (new EngineException("Bad sound data format " + Format.ToString()));
+		}
+	}
+
+	/// <summary>
+	/// Retrieve the number of channels the sound has.
+	/// </summary>
+	public int Channels
+	{
+		get
+		{
+			if ((Format == SoundDataFormat.Mono8) || (Format == SoundDataFormat.Mono16))
+				return (1);
+			if ((Format == SoundDataFormat.Stereo8) || (Format == SoundDataFormat.Stereo16))
+				return (2);
+			throw (new EngineException("Bad sound data format " + Format.ToString()));
+		}
+	}
+
+	/// <summary>
+	/// Retrieve the sample rate in hz.
+	/// </summary>
+	public int SampleRate { get { return (sw);  } }
+
+	/// <summary>
+	/// Access the underlying data.
+	/// </summary>
+	public byte[] Data { get { return (tw);  } }
+	/// <summary>
+	/// Retrieve the size of the data in bytes.
+	/// </summary>
+	public int Length { get { return (tw.Length);  } }
+	/// <summary>
+	/// XOR-Decrypt the whole sound data.
+	/// </summary>
+	public void ApplyXorMask()
+	{
+		byte[] key = new byte[] {
+			(byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00
+		};
+		// just run through it
+		for (uint _index = 0; _index < tw.Length; _index++)
+			tw[_index] = (byte)(tw[_index] ^ key[_index % key.Length]);
+	}
+	
+	/// <summary>
+	/// Fills the sound data with random bytes.
+	/// </summary>
+	public void FillRandom()
+	{
+		Random rnd = new Random();
+		rnd.NextBytes(tw);
+	}
+
+	/// <summary>
+	/// Calculates the format from the number of channels and bits (bit depth)
+	/// </summary>
+	public static SoundDataFormat GetFormat(int _channels, int _bits)
+	{
+		if (_channels == 1)
+		{
+			if (_bits == 8)
+				return (SoundDataFormat.Mono8);
+			if (_bits == 16)
+				return (SoundDataFormat.Mono16);
+			throw (new EngineException("Sound data must be 8 bits or 16 bits, not " + _bits));
+		}
+		if (_channels == 2)
+		{
+			if (_bits == 8)
+				return (SoundDataFormat.Stereo8);
+			if (_bits == 16)
+				return (SoundDataFormat.Stereo16);
+			throw (new EngineException("Sound data must be 8 bits or 16 bits, not " + _bits));
+		}
+		throw(new EngineException("Internal format can only support 1 channel (mono) and 2 channels (stereo), not " + _channels));
+	}
+};
+class SpriteBatch : IRenderTarget
+{
+	const int FloatsPerQuad = 8;
+	const int IndicesPerQuad = 6;
+	const int ColorBytesPerQuad = 16;
+	string fileName;
+	uint sheetId;
+	TextStyle texture;
+	bool tinted;
+	// maximum of quads the buffers currently hold space for (4 vertices per quad)
+	uint capacity = 0;
+	float[] positions;
+	float[] texCoords;
+	byte[] colors;
+	ushort[] indices;
+	SpriteSheet sheet;
+	// number of quads in buffer
+	uint quadCount;
+	RgbaColor tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+
+	public SpriteBatch(string _file, uint _slot, bool _allocat = true)
+	{
+		fileName = _file;
+		Allocate(_slot);
+	}
+	// starts a new batch for the given sheet
+	public void Begin(uint _image, TextStyle _sizes)
+	{
+		sheetId = _image;
+		texture = _sizes;
+		tinted = false;
+		tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+		quadCount = 0;
+		sheet = SessionRunner.Instance.ActiveEncoder.GetSheet(_image);
+	}
+	// starts a new tinted batch for the given sheet
+	public void BeginTinted(uint _image, TextStyle _sizes, RgbaColor _tint)
+	{
+		sheetId = _image;
+		texture = _sizes;
+		tinted = true;
+		tint = _tint;
+		quadCount = 0;
+		sheet = SessionRunner.Instance.ActiveEncoder.GetSheet(_image);
+	}
+
+	public uint SheetId { get { return (sheetId);  } }
+	public TextStyle Texture { get { return (texture);  } }
+	public bool IsTinted { get { return (tinted);  } }
+	public RgbaColor Tint { get { return (tint);  } }
+	internal float[] Positions { get { return (positions);  } }
+	internal float[] TexCoords { get { return (texCoords);  } }
+	internal byte[] Colors { get { return (colors);  } }
+	internal ushort[] Indices { get { return (indices);  } }
+	internal uint QuadCount { get { return (quadCount);  } }
+	/// <summary>
+	/// Draw the first image of the sheet at the given position, scaled by _depth
+	/// </summary>
+	public void SetColor(float _x, float _y, float _depth)
+	{
+		if (sheet.Count > 0)
+			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _depth, sheet[0u].SourceHeight * _depth, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+	}
+	/// <summary>
+	/// Draw a _s sized image centered at the given position
+	/// </summary>
+	public void DrawQuad(uint _image, float _x, float _y, float _s)
+	{
+		// distance from the center is half the size
+		float dist = _s/2;
+		AddRect(_image, _x - dist, _y - dist, _s, _s, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+	}
+	/// <summary>
+	/// Draw an image stretched between the two given points with the given width
+	/// </summary>
+	public void DrawSegment(uint _image, float _x, float _y, float _x2, float _y2, float _width)
+	{
+		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
+		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
+		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+	}
+	public void DrawQuad(uint _image, float _x, float _y, float _s, RgbaColor _color)
+	{
+		float dist = _s/2;
+		AddRect(_image, _x - dist, _y - dist, _s, _s, _color);
+	}
+	public void DrawSegment(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
+	{
+		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
+		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
+		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, _color);
+	}
+	public void DrawSegment(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _start, RgbaColor _end)
+	{
+		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
+		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
+		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, _end, _end, _start, _start);
+	}
+	public void DrawPoint(uint _image, float _x, float _y)
+	{
+		DrawPointColored(_image, _x, _y, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+	}
+	public void DrawLine(uint _image, float _x, float _y, float _angle, float _scale)
+	{
+		DrawLineColored(_image, _x, _y, _angle, _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+	}
+	public void DrawLine(uint _image, float _x, float _y, float _angle, float _xs, float _ys)
+	{
+		DrawLineColored(_image, _x, _y, _angle, _xs, _ys, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+	}
+	/// <summary>
+	/// Draw an image at the given position, placed by its origin
+	/// </summary>
+	public void DrawPointColored(uint _image, float _x, float _y, RgbaColor _border)
+	{
+		float tileWidth = 10.0f;
+		float tileHeight = 10.0f;
+		float myTileOffsetx = 5.0f;
+		float myTileOffsety = 5.0f;
+		if ((sheet != null) && (_image < sheet.Count))
+		{
+			tileWidth = sheet[_image].Width;
+			tileHeight = sheet[_image].Height;
+			myTileOffsetx = sheet[_image].OriginX;
+			myTileOffsety = sheet[_image].OriginY;
+		}
+		AddRect(_image, _x - myTileOffsetx, _y - myTileOffsety, tileWidth, tileHeight, _border);
+	} 
+	/// <summary>
+	/// Draw an image at the given position, placed by its origin and scaled by _scale
+	/// </summary>
+	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _scale, RgbaColor _border)
+	{
+		float tileWidth = 10.0f;
+		float tileHeight = 10.0f;
+		float myTileOffsetx = 5.0f;
+		float myTileOffsety = 5.0f;
+		if ((sheet != null) && (_image < sheet.Count))
+		{
+			tileWidth = sheet[_image].Width * _scale;
+			tileHeight = sheet[_image].Height * _scale;
+			myTileOffsetx = sheet[_image].OriginX * _scale;
+			myTileOffsety = sheet[_image].OriginY * _scale;
+		}
+		AddRect(_image, _x - myTileOffsetx, _y - myTileOffsety, tileWidth, tileHeight, _border);
+	}
+
+	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _border)
+	{
+		float tileWidth = 10.0f;
+		float tileHeight = 10.0f;
+		float myTileOffsetx = 5.0f;
+		float myTileOffsety = 5.0f;
+		if ((sheet != null) && (_image < sheet.Count))
+		{
+			tileWidth = sheet[_image].Width * _xs;
+			tileHeight = sheet[_image].Height * _ys;
+			myTileOffsetx = sheet[_image].OriginX * _xs;
+			myTileOffsety = sheet[_image].OriginY * _ys;
+		}
+		AddRect(_image, _x - myTileOffsetx, _y - myTileOffsety, tileWidth, tileHeight, _border);
+	}
+	public void DrawRectColored(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color)
+	{
+		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color, _color, _color);
+	}
+
+	public void DrawRectGradient(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
+	{
+		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color2, _color3, _color4);
+	}
+	// hands the collected quads to the renderer
+	public void Accept(Renderer2 _renderer)
+	{
+		if (quadCount == 0)
+			return;
+		_renderer.DrawText(this);
+	}
+
+	private void AddRect(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color)
+	{
+		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color, _color, _color);
+	}
+
+	private void AddRect(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
+	{
+		AddQuad(_image, _x, _y, _x + _xsize, _y, _x, _y + _ysize, _x + _xsize, _y + _ysize, _color, _color2, _color3, _color4);
+	}
+
+	private void AddRotated(uint _image, float _x, float _y, float _angle, float _width, float _height, float _originX, float _originY, RgbaColor _border)
+	{
+		AddRotated(_image, _x, _y, _angle, _width, _height, _originX, _originY, _border, _border, _border, _border);
+	}
+
+	private void AddRotated(uint _image, float _x, float _y, float _angle, float _width, float _height, float _originX, float _originY, RgbaColor _border, RgbaColor _border2, RgbaColor _border3, RgbaColor _border4)
+	{
+		double radians = MathUtil.ToRadians(_angle);
+		float cos = (float)System.Math.Cos(radians);
+		float sin = (float)System.Math.Sin(radians);
+		// corners relative to the origin
+		float x1 = -_originX;
+		float y1 = -_originY;
+		float x2 = _width - _originX;
+		float y2 = -_originY;
+		float x3 = -_originX;
+		float y3 = _height - _originY;
+		float x4 = _width - _originX;
+		float y4 = _height - _originY;
+		AddQuad(_image,
+			_x + x1 * cos - y1 * sin, _y + x1 * sin + y1 * cos,
+			_x + x2 * cos - y2 * sin, _y + x2 * sin + y2 * cos,
+			_x + x3 * cos - y3 * sin, _y + x3 * sin + y3 * cos,
+			_x + x4 * cos - y4 * sin, _y + x4 * sin + y4 * cos,
+			_border, _border2, _border3, _border4);
+	}
+	// adds a quad with the given corners to the buffers
+	private void AddQuad(uint _image, float _x, float _y, float _x2, float _y2, float _x3, float _y3, float _x4, float _y4, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
+	{
+		// texture coordinates of the image in the sheet
+		float scaleX = 0.0f;
+		float scaleY = 0.0f;
+		float depthX = 1.0f;
+		float depthY = 1.0f;
+		if (sheet != null)
+			sheet.GetTexCoords(_image, out scaleX, out scaleY, out depthX, out depthY);
+		// optinally resize the quad buffers for our quads (- each quad has 4 vertices!)
+		if (quadCount == capacity)
+		{
+			uint grow = capacity / 10;
+			// arbitrary growth rule: at least 10 quads
+			if (grow < 10)
+				grow = 10;
+			Allocate(capacity + grow);
+		}
+		// first vertice of our quad
+		ushort quadFirst = (ushort)(quadCount * 4);
+		// quad index
+		uint firstIntOfQuad = quadCount * (8);
+		// index of first rgba integer of image
+		uint firstColorOfQuad = quadCount * (16);
+		// vertice indices of our quad
+		uint firstVertex = quadCount * (6);
+		// add vertex coordinates to our array
+		positions[firstIntOfQuad] = _x;
+		positions[firstIntOfQuad + 1] = _y;
+		positions[firstIntOfQuad + 2] = _x2;
+		positions[firstIntOfQuad + 3] = _y2;
+		positions[firstIntOfQuad + 4] = _x3;
+		positions[firstIntOfQuad + 5] = _y3;
+		positions[firstIntOfQuad + 6] = _x4;
+		positions[firstIntOfQuad + 7] = _y4;
+		// texture coordinates needed to match up this 'quad' image with 2 triangles
+		texCoords[firstIntOfQuad] = scaleX;
+		texCoords[firstIntOfQuad + 1] = scaleY;
+		texCoords[firstIntOfQuad + 2] = depthX;
+		texCoords[firstIntOfQuad + 3] = scaleY;
+		texCoords[firstIntOfQuad + 4] = scaleX;
+		texCoords[firstIntOfQuad + 5] = depthY;
+		texCoords[firstIntOfQuad + 6] = depthX;
+		texCoords[firstIntOfQuad + 7] = depthY;
+		// per-vertex colors are only stored when the batch is not tinted
+		if (!IsTinted)
+		{
+			SetColorAt(firstColorOfQuad, _color);
+			SetColorAt(firstColorOfQuad + 4, _color2);
+			SetColorAt(firstColorOfQuad + 8, _color3);
+			SetColorAt(firstColorOfQuad + 12, _color4);
+		}
+		// add indexes, pointing to vertices (and indirectly also texture indexes) for rendering
+		indices[firstVertex] = quadFirst;
+		indices[firstVertex + 1] = (ushort)(quadFirst + 1);
+		indices[firstVertex + 2] = (ushort)(quadFirst + 2);
+		indices[firstVertex + 3] = (ushort)(quadFirst + 1);
+		indices[firstVertex + 4] = (ushort)(quadFirst + 3);
+		indices[firstVertex + 5] = (ushort)(quadFirst + 2);
+		quadCount++;
+	}
+
+	private void SetColorAt(uint _position, RgbaColor _color)
+	{
+		colors[_position] = _color.Red;
+		colors[_position + 1] = _color.Green;
+		colors[_position + 2] = _color.Blue;
+		colors[_position + 3] = _color.Alpha;
+	}
+
+	private void Allocate(uint _s)
+	{
+		using (new TraceScope("Graphical Resources Adjustment", "Size allocated", ""))
+		{
+			if (positions == null)
+				positions = new float[_s * 8];
+			else
+				System.Array.Resize<float>(ref positions, (int)_s * 8);
+			if (texCoords == null)
+				texCoords = new float[_s * 8];
+			else
+				System.Array.Resize<float>(ref texCoords, (int)_s * 8);
+
+			if (indices == null)
+				indices = new ushort[_s * 6];
+			else
+				System.Array.Resize<ushort>(ref indices, (int)_s * 6);
+
+			if (colors == null)
+				colors = new byte[_s * 16];
+			else
+				System.Array.Resize<byte>(ref colors, (int)_s * 16);
+
+			capacity = _s;
+		}
+	}
+};
+class ErrorHandler
+{
+	public static void Report(System.Exception _e)
+	{
+		Application.Current.HandleException(_e);
+	}
+};

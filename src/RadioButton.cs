@@ -1,0 +1,175 @@
+using System;
+using OpenTK;
+using SimpleEngineDotNet;
+
+class RadioButton : Button
+{
+    public RadioButton(ControlData data)
+      : this(data.Pressed, StringRegistry.DefaultKey)
+    {
+    }
+    public RadioButton(ControlData data, uint key)
+      : this(data.Pressed, key)
+    {
+    }
+    public RadioButton(ControlData.PressedStyle style)
+      : this(style, StringRegistry.DefaultKey)
+    {
+    }
+    public RadioButton(ControlData.PressedStyle style, uint key)
+      : base((ControlData.HighlightStyle)style, key)
+    {
+        this.selected = false;
+        this.groupIndex = 0;
+        this.selectedColor = style.Shade;
+    }
+
+    public RgbaColor SelectedColor
+    {
+        get
+        {
+            return this.selectedColor;
+        }
+        set
+        {
+            this.selectedColor = value;
+        }
+    }
+
+    public int GroupIndex
+    {
+        get
+        {
+            return this.groupIndex;
+        }
+        set
+        {
+            this.groupIndex = value;
+        }
+    }
+
+    public void ClearGroupSelection()
+    {
+        if (this.Owner == null)
+            return;
+        uint? start = this.FindGroupStart();
+        if (!start.HasValue)
+            return;
+        for (uint index = start.Value; (long)index < (long)this.Owner.ItemCount; ++index)
+        {
+            RadioButton button = this.Owner.GetItem(index) as RadioButton;
+            if (button == null)
+                break;
+            button.selected = false;
+        }
+    }
+
+    public void Select()
+    {
+        this.ClearGroupSelection();
+        this.selected = true;
+    }
+
+    public void SelectIndex(int groupIndex)
+    {
+        this.ClearGroupSelection();
+        if (this.Owner == null)
+            return;
+        uint? start = this.FindGroupStart();
+        if (!start.HasValue)
+            return;
+        for (uint index = start.Value; (long)index < (long)this.Owner.ItemCount; ++index)
+        {
+            RadioButton button = this.Owner.GetItem(index) as RadioButton;
+            if (button == null)
+                break;
+            if (button.GroupIndex == groupIndex)
+            {
+                button.selected = true;
+                break;
+            }
+        }
+    }
+
+    public bool IsSelected
+    {
+        get
+        {
+            return this.selected;
+        }
+    }
+
+    public RadioButton SelectedButton
+    {
+        get
+        {
+            if (this.Owner == null)
+                return (RadioButton)null;
+            uint? start = this.FindGroupStart();
+            if (!start.HasValue)
+                return (RadioButton)null;
+            for (uint index = start.Value; (long)index < (long)this.Owner.ItemCount; ++index)
+            {
+                RadioButton button = this.Owner.GetItem(index) as RadioButton;
+                if (button == null)
+                    return (RadioButton)null;
+                if (button.selected)
+                    return button;
+            }
+            return (RadioButton)null;
+        }
+    }
+
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
+    {
+        RgbaColor color;
+        if (this.IsSelected)
+        {
+            color = this.SelectedColor;
+        }
+        else
+        {
+            color = this.Tint;
+            if ((double)highlight > 0.0)
+                color = color.LerpPercent(this.Tint2, highlight);
+        }
+        if (!this.IsEnabled)
+            color = this.Fade(color);
+        renderer.DrawTextLayout(this.GlyphId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Font, color.ScaleAlphaPercent(screen.Progress), false, new float?(this.WrapWidth));
+    }
+
+    internal override void OnActivated()
+    {
+        base.OnActivated();
+        if (this.selected)
+            return;
+        this.Select();
+        if (this.Owner == null)
+            return;
+        this.Owner.OnItemFocused(this);
+    }
+
+    private uint? FindGroupStart()
+    {
+        if (this.Owner == null)
+            return new uint?();
+        for (uint index = 0U; (long)index < (long)this.Owner.ItemCount; ++index)
+        {
+            if (this.Owner.GetItem(index) == this)
+            {
+                for (; index > 0U; --index)
+                {
+                    RadioButton button = this.Owner.GetItem(index - 1U) as RadioButton;
+                    if (button == null)
+                        return new uint?(index);
+                }
+                return new uint?(0U);
+            }
+        }
+        return new uint?();
+    }
+
+    private bool selected;
+    private int groupIndex;
+    private RgbaColor selectedColor;
+}

@@ -1,0 +1,188 @@
+using System;
+using SimpleEngineDotNet;
+
+class ColorBand : SizedElement
+{
+    protected const string BottomZKey = "bottomZ";
+    protected const string HeightZKey = "heightZ";
+    protected const string ColorKey = "color";
+    protected const string AlphaBottomKey = "alphapercentagebottom";
+    protected const string AlphaTopKey = "alphapercentagetop";
+
+    private float bandBottomZ;
+    private float bandHeightZ;
+    private Colors bandColor;
+    private float alphaBottom;
+    private float alphaTop;
+
+
+    public ColorBand(LevelMap level, float x, float y, float width, float height, float bottomZ, float heightZ, Colors color,
+        float alphaPercentageBottom, float alphaPercentageTop)
+        : base(level, x, y, width, height)
+    {
+        bandBottomZ = bottomZ;
+        bandHeightZ = heightZ;
+        bandColor = color;
+        alphaBottom = alphaPercentageBottom;
+        alphaTop = alphaPercentageTop;
+
+        Validate();
+    }
+
+    public ColorBand(LevelMap level, ElementReader entry)
+        : base(level, entry)
+    {
+        bandBottomZ = entry.ReadFloat("bottomZ", 0);
+        bandHeightZ = entry.ReadFloat("heightZ", 10);
+        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), entry.ReadString("color", "Red")));
+        alphaBottom = entry.ReadFloat("alphapercentagetop", 15);
+        alphaTop = entry.ReadFloat("alphapercentagebottom", 50);
+
+        Validate();
+    }
+
+
+    public override void Save(ElementWriter saveFile)
+    {
+        base.Save(saveFile);
+
+        saveFile.SetValue(BottomZKey, bandBottomZ);
+        saveFile.SetValue(HeightZKey, bandHeightZ);
+        saveFile.SetValue("color", this.Color.ToString());
+        saveFile.SetValue("alphapercentagetop", alphaBottom);
+        saveFile.SetValue("alphapercentagebottom", alphaTop);
+    }
+
+
+    [Property(169)]
+    public float BottomZ
+    {
+        get { return bandBottomZ; }
+        set
+        {
+            if (bandBottomZ != value)
+            {
+                ColorBand prev = (ColorBand)(this.Origin());
+                bandBottomZ = value;
+                this.Validate();
+
+                this.Owner.RecordChange(this, prev);
+            }
+        }
+    }
+
+    [Property(170)]
+    public float HeightZ
+    {
+        get { return bandHeightZ; }
+        set
+        {
+            if (bandHeightZ != value)
+            {
+                ColorBand prev = (ColorBand)(this.Origin());
+                bandHeightZ = value;
+                this.Validate();
+
+                this.Owner.RecordChange(this, prev);
+            }
+        }
+    }
+
+    [Property(165)]
+    public Colors Color
+    {
+        get { return bandColor; }
+        set
+        {
+            if (bandColor != value)
+            {
+                ColorBand prev = (ColorBand)(this.Origin());
+                bandColor = value;
+                this.Validate();
+
+                this.Owner.RecordChange(this, prev);
+            }
+        }
+    }
+
+    [Property(167)]
+    public float AlphaBottomPercent
+    {
+        get { return alphaBottom; }
+        set
+        {
+            if (alphaBottom != value)
+            {
+                ColorBand prev = (ColorBand)(this.Origin());
+                alphaBottom = value;
+                this.Validate();
+
+                this.Owner.RecordChange(this, prev);
+            }
+        }
+    }
+
+    [Property(168)]
+    public float AlphaTopPercent
+    {
+        get { return alphaTop; }
+        set
+        {
+            if (alphaTop != value)
+            {
+                ColorBand prev = (ColorBand)(this.Origin());
+                alphaTop = value;
+                this.Validate();
+
+                this.Owner.RecordChange(this, prev);
+            }
+        }
+    }
+
+
+    private void Validate()
+    {
+        if (Width <= 0 || Height <= 0)
+            throw new InvalidEntityException("Theme widths/heights must be greater than zero");
+
+        if (alphaBottom <= 0)
+            throw new InvalidEntityException("Theme alpha percentage bottom must be greater than zero");
+
+        if (alphaTop <= 0)
+            throw new InvalidEntityException("Theme alpha percentage top must be greater than zero");
+    }
+
+    public override ScreenElement OffsetBy(Vec2 setPoint)
+    {
+        return new ColorBand(Owner, X + setPoint.X, Y + setPoint.Y, Width, Height, bandBottomZ, bandHeightZ, bandColor, alphaBottom, alphaTop);
+    }
+
+    public override string Label
+    {
+        get { return "dyTheme"; }
+    }
+
+    public override void Tick(float gameSecondsDelta)
+    {
+        // do nothing, aesthetic only
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    {
+        renderer.DrawColorBand(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, bandBottomZ, bandHeightZ, new RgbaColor(bandColor, alphaBottom / 100), new RgbaColor(bandColor, alphaTop / 100));
+    }
+
+    public override bool IsVisible
+    {
+        get { return false; }
+    }
+
+    public override bool IsEnabled
+    {
+        get { return false; }
+    }
+
+    public override void Layout(ShotController player, ClickInfo layer)
+    {
+    }
+}

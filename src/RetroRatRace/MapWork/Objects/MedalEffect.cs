@@ -1,0 +1,177 @@
+using System;
+
+using SimpleEngineDotNet;
+
+class MedalEffect : ScreenElement
+{
+    private Scene scene;
+    private float sparkScale;
+    private float sparkLength;
+    private bool isLeftSide;
+    private Random random = new Random();
+    private Angle spin = new Angle(0);
+
+
+    public MedalEffect(LevelMap level, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool doingLeftPart)
+        : base(level)
+    {
+        isLeftSide = doingLeftPart;
+
+        uint vas;
+        uint hor;
+        float horx1;
+        float horx2;
+
+        float vasWidth = 20;
+        float horHeight = 10;
+
+        switch (medal)
+        {
+            case RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Gold:
+                {
+                    sparkScale = 0.55f;
+                    sparkLength = 125;
+                    vas = 12;
+                    hor = 13;
+                    horx1 = UiMetrics.Instance.LineHeightA;
+                    horx2 = UiMetrics.Instance.LineHeightE;
+                    vasWidth = 12;
+                    horHeight = 6;
+                    break;
+                }
+            case RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver:
+                {
+                    sparkScale = 0.45f;
+                    sparkLength = 100;
+                    vas = 14;
+                    hor = 15;
+                    horx1 = UiMetrics.Instance.LineHeightB;
+                    horx2 = UiMetrics.Instance.LineHeightF;
+                    vasWidth = 11;
+                    horHeight = 5.5f;
+                    break;
+                }
+            default:
+                {
+                    sparkScale = 0.65f;
+                    sparkLength = 75;
+                    vas = 16;
+                    hor = 17;
+                    horx1 = UiMetrics.Instance.LineHeightC;
+                    horx2 = UiMetrics.Instance.LineHeightG;
+                    vasWidth = 10;
+                    horHeight = 5;
+                    break;
+                }
+        }
+
+        scene = new Scene();
+        BuildPentagon(scene, vasWidth, horHeight, vas, horx1, hor, horx2);
+    }
+
+    public static void BuildPentagon(Scene polygon, float vasWidth, float horHeight, uint vas, float vasx, uint hor, float horx)
+    {
+        float gap = 360.0f / 5.0f;
+
+        for (uint i = 0; i < 5; i++)
+            polygon.AddNode(new CircleNode(i * gap, vasWidth, vas, vasx));
+
+        for (uint i = 0; i < 5; i++)
+            polygon.AddNode(new CircleNode((i + 0.5f) * gap, horHeight, vas, vasx));
+
+        for (uint i = 0; i < 5; i++)
+        {
+            uint idx2 = i + 1;
+            if (idx2 >= 5)
+                idx2 = 0;
+
+            polygon.AddLink(new ArcLink(i, i + 5, hor, horx));
+            polygon.AddLink(new ArcLink(idx2, i + 5, hor, horx));
+        }
+    }
+
+    public override bool ContainsPoint(Vec2 position, float rad)
+    {
+        return false;
+    }
+
+    public override bool Overlaps(Vec2 point1, Vec2 point2)
+    {
+        return false;
+    }
+
+    public override void DrawOverlay(Renderer renderer, Renderer2 camera)
+    {
+    }
+
+    public override ScreenElement OffsetBy(Vec2 setPoint)
+    {
+        throw new EngineException("Prototype used in game");
+    }
+
+    public override string Label
+    {
+        get { throw new EngineException("Prototype used in game"); }
+    }
+
+    public override void Tick(float gameSecondsDelta)
+    {
+        if (GameSession.Instance.Player.Stage.Amount == 0)
+            return;
+
+        AffineMatrix rx = new AffineMatrix();
+        rx.SetIdentity();
+        rx.RotateY(spin.Degrees);
+        spin.Degrees += 4;
+
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
+        float y = cam.Z + 65 - GameSession.Instance.Hud.SlideOffset * 1.75f;
+        float x;
+        if (isLeftSide)
+            x = cam.Y - 40 + GameSession.Instance.Hud.SlideOffset;
+        else
+            x = cam.X + 40 - GameSession.Instance.Hud.SlideOffset;
+
+        rx.Translate(x, y, -GameSession.Instance.Hud.SlideOffset * 10);
+        scene.Transform = rx;
+        scene.ApplyCamera(800f, true);
+
+        if (GameSession.Instance.Hud.SlideOffset <= 0)
+        {
+            for (uint i = 0; i < 2; i++)
+            {
+                uint randomIdx = (uint)random.Next((int)scene.NodeCount);
+                Point3 nodePoint = scene.GetTransformedNode(randomIdx);
+
+                CircleNode firstNode = (CircleNode)(scene.GetNode(0));
+                GameSession.Instance.Layers.AddSpark(GameSession.Instance.Hud.OriginX + x, GameSession.Instance.Hud.OriginY + y,
+                    GameSession.Instance.Hud.OriginX + nodePoint.X, GameSession.Instance.Hud.OriginY + nodePoint.Y, // end x, end y
+                    firstNode.Texture, GameSession.Instance.Hud.Scale(sparkScale), sparkLength);
+            }
+        }
+    }
+
+    public override bool TryHit(HitTestTarget start, float winLeft, float winTop)
+    {
+        return true;
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    {
+        scene.Draw(layer, GameSession.Instance.Hud.Scale(0.8f));
+    }
+
+    public override bool IsVisible
+    {
+        get { return false; }
+    }
+
+    public override bool IsEnabled
+    {
+        get { return false; }
+    }
+
+    public override void Layout(ShotController player, ClickInfo layer)
+    {
+    }
+}

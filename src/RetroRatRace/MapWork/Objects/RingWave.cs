@@ -1,0 +1,37 @@
+using SimpleEngineDotNet;
+
+class RingWave : WaveSpawner
+{
+    public RingWave(LevelMap level)
+        : base(level)
+    {
+    }
+
+    override protected uint SpriteIndex
+    {
+        get { return 96; }
+    }
+
+    protected override void BuildFormation(LevelMap level)
+    {
+        uint vas = 20;
+        uint hor = 19;
+        float horx1 = UiMetrics.Instance.LineHeightD;
+        float horx2 = UiMetrics.Instance.LineHeightH;
+
+        float startX = 0;
+        float endx = 170;
+
+        for (uint i = 0; i < 10; i++)
+        {
+            Vec2 point = new Vec2(0, 0, startX, 50);
+            Vec2 start = point;
+            start.Y = start.Y + endx;
+            AddEntity(level, new Hovercraft(level, start, new Vec2(0, -1),
+                new Vec2(0, -0.005f), point.Y, 100, vas, hor, horx1, horx2));
+
+            startX += 36;
+            endx += 20;
+        }
+    }
+}

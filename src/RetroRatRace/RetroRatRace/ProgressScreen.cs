@@ -1,0 +1,717 @@
+using System;
+using System.Collections.Generic;
+using OpenTK.Graphics.OpenGL;
+using SimpleEngineDotNet;
+
+class ProgressScreen : Actor
+{
+    private bool resourcesRegistered;
+    private float progress;
+    private Scene holderScene;
+    private static kg primarySheetGenerator;
+    private static kg secondarySheetGenerator;
+    private static kg accentSheetGenerator;
+
+    public override void Activate()
+    {
+    }
+
+    public override void Refresh()
+    {
+        ISettings settings = SessionRunner.Instance.Settings;
+        if (!this.resourcesRegistered)
+        {
+            IRegistry registry = SessionRunner.Instance.Registry;
+            registry.SetText(0x00000004u, StringTable.fdf(20875));
+            registry.SetText(0x00000000u, StringTable.fdf(20976));
+            registry.SetText(0x00000001u, StringTable.fdf(20979));
+            registry.SetText(0x00000002u, StringTable.fdf(20986));
+            registry.SetText(0x00000003u, StringTable.fdf(20966));
+            registry.SetText(0x00000005u, StringTable.fdf(20961));
+            registry.SetText(0x00000006u, StringTable.fdf(20944));
+            registry.SetText(0x00000007u, StringTable.fdf(20929));
+            registry.SetText(0x00000008u, StringTable.fdf(21043));
+            registry.SetText(0x00000009u, StringTable.fdf(21050));
+            registry.SetText(0x0000000au, StringTable.fdf(21025));
+            registry.SetText(0x0000000bu, StringTable.fdf(21017));
+            registry.SetText(0x0000000cu, StringTable.fdf(21078));
+            registry.SetText(0x0000000du, StringTable.fdf(21067));
+            registry.SetText(0x0000000eu, StringTable.fdf(21155));
+            registry.SetText(0x0000000fu, StringTable.fdf(21155));
+            registry.SetText(0x00000010u, StringTable.fdf(21240));
+            registry.SetText(0x00000011u, StringTable.fdf(21224));
+            registry.SetText(0x00000012u, StringTable.fdf(21211));
+            registry.SetText(0x00000013u, StringTable.fdf(21192));
+            registry.SetText(0x00000014u, StringTable.fdf(21294));
+            registry.SetText(0x00000015u, StringTable.fdf(21255));
+            registry.SetText(0x00000016u, StringTable.fdf(21335));
+            registry.SetText(0x00000017u, StringTable.fdf(21434));
+            registry.SetText(0x00000018u, StringTable.fdf(21501));
+            registry.SetText(0x00000019u, StringTable.fdf(21498));
+            registry.SetText(0x0000001au, StringTable.fdf(21484));
+            registry.SetText(0x0000001bu, StringTable.fdf(21443));
+            registry.SetText(0x0000001cu, StringTable.fdf(21544));
+            registry.SetText(0x0000001du, StringTable.fdf(21521));
+            registry.SetText(0x0000001eu, StringTable.fdf(21511));
+            registry.SetText(0x0000001fu, StringTable.fdf(21591));
+            registry.SetText(0x00000020u, StringTable.fdf(21599));
+            registry.SetText(0x00000021u, StringTable.fdf(21578));
+            registry.SetText(0x00000022u, StringTable.fdf(21693));
+            registry.SetText(0x00000023u, StringTable.fdf(21667));
+            registry.SetText(0x00000024u, StringTable.fdf(21675));
+            registry.SetText(0x00000025u, StringTable.fdf(21661));
+            registry.SetText(0x00000026u, StringTable.fdf(21641));
+            registry.SetText(0x00000027u, StringTable.fdf(21755));
+            registry.SetText(0x00000028u, StringTable.fdf(21699));
+            registry.SetText(0x00000029u, StringTable.fdf(21790));
+            registry.SetText(0x0000002au, StringTable.fdf(21767));
+            registry.SetText(0x0000002bu, StringTable.fdf(21876));
+            registry.SetText(0x0000002cu, StringTable.fdf(21866));
+            registry.SetText(0x0000002du, StringTable.fdf(21839));
+            registry.SetText(0x0000002eu, StringTable.fdf(21948));
+            registry.SetText(0x0000002fu, StringTable.fdf(21667));
+            registry.SetText(0x00000030u, StringTable.fdf(21927));
+            registry.SetText(0x00000031u, StringTable.fdf(21933));
+            registry.SetText(0x00000032u, StringTable.fdf(21931));
+            registry.SetText(0x00000033u, StringTable.fdf(21916));
+            registry.SetText(0x00000034u, StringTable.fdf(21892));
+            registry.SetText(0x00000035u, StringTable.fdf(21898));
+            registry.SetText(0x00000036u, StringTable.fdf(22015));
+            registry.SetText(0x00000037u, StringTable.fdf(21996));
+            registry.SetText(0x00000038u, StringTable.fdf(21982));
+            registry.SetText(0x00000039u, StringTable.fdf(21966));
+            registry.SetText(0x0000003au, StringTable.fdf(21996));
+            registry.SetText(0x0000003bu, StringTable.fdf(22049));
+            registry.SetText(0x0000003cu, StringTable.fdf(22039));
+            registry.SetText(0x0000003du, StringTable.fdf(22016));
+            registry.SetText(0x0000003eu, StringTable.fdf(22116));
+            registry.SetText(0x0000003fu, StringTable.fdf(22103));
+            registry.SetText(0x00000040u, StringTable.fdf(22169));
+            registry.SetText(0x00000041u, StringTable.fdf(22159));
+            registry.SetText(0x00000042u, StringTable.fdf(21916));
+            registry.SetText(0x00000043u, string.Concat(StringTable.fdf(22261), SessionRunner.Instance.ActiveConsole.gdy, StringTable.fdf(20882), SessionRunner.Instance.ActiveConsole.gdz, StringTable.fdf(22246)));
+            registry.SetText(0x00000044u, StringTable.fdf(22382));
+            registry.SetText(0x00000045u, StringTable.fdf(21599));
+            registry.SetText(0x00000046u, StringTable.fdf(22655));
+            registry.SetText(0x00000047u, StringTable.fdf(22639));
+            registry.SetText(0x00000048u, StringTable.fdf(22613));
+            registry.SetText(0x00000049u, StringTable.fdf(22719));
+            registry.SetText(0x0000004au, StringTable.fdf(22842));
+            registry.SetText(0x0000004bu, StringTable.fdf(22804));
+            registry.SetText(0x0000004cu, StringTable.fdf(22784));
+            registry.SetText(0x0000004du, StringTable.fdf(22911));
+            registry.SetText(0x0000004eu, StringTable.fdf(22867));
+            registry.SetText(0x0000004fu, StringTable.fdf(22966));
+            registry.SetText(0x00000050u, StringTable.fdf(22974));
+            registry.SetText(0x00000051u, StringTable.fdf(21599));
+            registry.SetText(0x00000052u, StringTable.fdf(22946));
+            registry.SetText(0x00000053u, StringTable.fdf(22957));
+            registry.SetText(0x00000054u, StringTable.fdf(22952));
+            registry.SetText(0x00000055u, StringTable.fdf(22932));
+            registry.SetText(0x00000056u, StringTable.fdf(23030));
+            registry.SetText(0x00000057u, StringTable.fdf(22992));
+            registry.SetText(0x00000058u, StringTable.fdf(23088));
+            registry.SetText(0x00000059u, StringTable.fdf(23084));
+            registry.SetText(0x0000005au, StringTable.fdf(23071));
+            registry.SetText(0x0000005bu, StringTable.fdf(23158));
+            registry.SetText(0x0000005cu, StringTable.fdf(23137));
+            registry.SetText(0x0000005du, StringTable.fdf(23134));
+            registry.SetText(0x0000005eu, StringTable.fdf(23222));
+            registry.SetText(0x0000005fu, StringTable.fdf(23215));
+            registry.SetText(0x00000060u, StringTable.fdf(23170));
+            registry.SetText(0x00000061u, StringTable.fdf(23291));
+            registry.SetText(0x00000062u, StringTable.fdf(23234));
+            registry.SetText(0x00000063u, StringTable.fdf(23337));
+            registry.SetText(0x00000064u, StringTable.fdf(23304));
+            registry.SetText(0x00000065u, StringTable.fdf(23418));
+            registry.SetText(0x00000066u, StringTable.fdf(23388));
+            registry.SetText(0x00000067u, StringTable.fdf(23368));
+            registry.SetText(0x00000068u, StringTable.fdf(23452));
+            registry.SetText(0x00000069u, StringTable.fdf(23525));
+            registry.SetText(0x0000006au, StringTable.fdf(23594));
+            registry.SetText(0x0000006bu, StringTable.fdf(23617));
+            registry.SetText(0x0000006cu, StringTable.fdf(23708));
+            registry.SetText(0x0000006du, StringTable.fdf(23687));
+            registry.SetText(0x0000006eu, StringTable.fdf(23923));
+            registry.SetText(0x0000006fu, StringTable.fdf(24022));
+            registry.SetText(0x00000070u, StringTable.fdf(24254));
+            registry.SetText(0x00000071u, StringTable.fdf(24331));
+            registry.SetText(0x00000072u, StringTable.fdf(24446));
+            registry.SetText(0x00000073u, StringTable.fdf(24502));
+            registry.SetText(0x00000074u, StringTable.fdf(24575));
+            registry.SetText(0x00000075u, StringTable.fdf(16446));
+            registry.SetText(0x00000076u, StringTable.fdf(16508));
+            registry.SetText(0x00000077u, StringTable.fdf(16566));
+            registry.SetText(0x00000078u, StringTable.fdf(16626));
+            registry.SetText(0x00000079u, StringTable.fdf(16694));
+            registry.SetText(0x0000007au, StringTable.fdf(16654));
+            registry.SetText(0x0000007bu, StringTable.fdf(16815));
+            registry.SetText(0x0000007cu, StringTable.fdf(16865));
+            registry.SetText(0x0000007du, StringTable.fdf(16940));
+            registry.SetText(0x0000007eu, StringTable.fdf(16983));
+            registry.SetText(0x0000007fu, StringTable.fdf(21050));
+            registry.SetText(0x00000080u, StringTable.fdf(17024));
+            registry.SetText(0x00000081u, StringTable.fdf(17037));
+            registry.SetText(0x00000082u, StringTable.fdf(17143));
+            registry.SetText(0x00000083u, StringTable.fdf(17151));
+            registry.SetText(0x00000084u, StringTable.fdf(17123));
+            registry.SetText(0x00000085u, StringTable.fdf(17108));
+            registry.SetText(0x00000086u, StringTable.fdf(17115));
+            registry.SetText(0x00000087u, StringTable.fdf(17100));
+            registry.SetText(0x00000088u, StringTable.fdf(17097));
+            registry.SetText(0x00000089u, StringTable.fdf(17206));
+            registry.SetText(0x000000bfu, StringTable.fdf(17374));
+            registry.SetText(0x000000c0u, StringTable.fdf(17446));
+            registry.SetText(0x000000c1u, StringTable.fdf(17433));
+            registry.SetText(0x000000c2u, StringTable.fdf(17418));
+            registry.SetText(0x000000c3u, StringTable.fdf(17511));
+            registry.SetText(0x000000c4u, StringTable.fdf(17575));
+            registry.SetText(0x000000c5u, StringTable.fdf(17629));
+            registry.SetText(0x000000c6u, StringTable.fdf(17703));
+            registry.SetText(0x000000c7u, StringTable.fdf(17666));
+            registry.SetText(0x000000c8u, StringTable.fdf(17789));
+            registry.SetText(0x000000c9u, StringTable.fdf(17775));
+            registry.SetText(0x0000008au, StringTable.fdf(17753));
+            registry.SetText(0x0000008bu, StringTable.fdf(17740));
+            registry.SetText(0x0000008cu, StringTable.fdf(17737));
+            registry.SetText(0x0000008du, StringTable.fdf(17850));
+            registry.SetText(0x0000008eu, StringTable.fdf(17811));
+            registry.SetText(0x0000008fu, StringTable.fdf(17792));
+            registry.SetText(0x00000090u, StringTable.fdf(17911));
+            registry.SetText(0x00000091u, StringTable.fdf(17894));
+            registry.SetText(0x00000092u, StringTable.fdf(17884));
+            registry.SetText(0x00000093u, StringTable.fdf(17865));
+            registry.SetText(0x00000094u, StringTable.fdf(17978));
+            registry.SetText(0x00000095u, StringTable.fdf(17943));
+            registry.SetText(0x00000096u, StringTable.fdf(18038));
+            registry.SetText(0x00000097u, StringTable.fdf(18004));
+            registry.SetText(0x00000098u, StringTable.fdf(17999));
+            registry.SetText(0x00000099u, StringTable.fdf(18104));
+            registry.SetText(0x0000009au, StringTable.fdf(18094));
+            registry.SetText(0x0000009bu, StringTable.fdf(18074));
+            registry.SetText(0x0000009cu, StringTable.fdf(18160));
+            registry.SetText(0x0000009du, StringTable.fdf(18171));
+            registry.SetText(0x0000009eu, StringTable.fdf(18153));
+            registry.SetText(0x0000009fu, StringTable.fdf(18112));
+            registry.SetText(0x000000a0u, StringTable.fdf(18225));
+            registry.SetText(0x000000a1u, StringTable.fdf(18234));
+            registry.SetText(0x000000a2u, StringTable.fdf(18208));
+            registry.SetText(0x000000a3u, StringTable.fdf(18223));
+            registry.SetText(0x000000a4u, StringTable.fdf(18196));
+            registry.SetText(0x000000a5u, StringTable.fdf(18193));
+            registry.SetText(0x000000a6u, StringTable.fdf(18180));
+            registry.SetText(0x000000a7u, StringTable.fdf(18293));
+            registry.SetText(0x000000a8u, StringTable.fdf(18285));
+            registry.SetText(0x000000a9u, StringTable.fdf(18266));
+            registry.SetText(0x000000aau, StringTable.fdf(18243));
+            registry.SetText(0x000000abu, StringTable.fdf(18356));
+            registry.SetText(0x000000acu, StringTable.fdf(18361));
+            registry.SetText(0x000000adu, StringTable.fdf(18347));
+            registry.SetText(0x000000aeu, StringTable.fdf(18310));
+            registry.SetText(0x000000afu, StringTable.fdf(18426));
+            registry.SetText(0x000000b0u, StringTable.fdf(20966));
+            registry.SetText(0x000000b1u, StringTable.fdf(20986));
+            registry.SetText(0x000000b2u, StringTable.fdf(18390));
+            registry.SetText(0x000000b3u, StringTable.fdf(18386));
+            registry.SetText(0x000000b4u, StringTable.fdf(18397));
+            registry.SetText(0x000000b5u, StringTable.fdf(18375));
+            registry.SetText(0x000000b6u, StringTable.fdf(18376));
+            registry.SetText(0x000000b7u, StringTable.fdf(18483));
+            registry.SetText(0x000000b8u, StringTable.fdf(18469));
+            registry.SetText(0x000000b9u, StringTable.fdf(18475));
+            registry.SetText(0x000000bau, StringTable.fdf(18457));
+            registry.SetText(0x000000bbu, StringTable.fdf(18438));
+            registry.SetText(0x000000bcu, StringTable.fdf(18549));
+            registry.SetText(0x000000bdu, StringTable.fdf(18532));
+            registry.SetText(0x000000beu, StringTable.fdf(18537));
+            settings.__n67c7f5daed65ce3ccdcefd45(0x00000000u, StringTable.fdf(18525), false);
+            settings.__n67c7f5daed65ce3ccdcefd45(0x00000001u, StringTable.fdf(18497), false);
+            if (SessionRunner.Instance.ActiveConsole.gdx)
+            {
+                settings.__n67c7f5daed65ce3ccdcefd45(0x00000002u, StringTable.fdf(18506), false);
+                settings.__n67c7f5daed65ce3ccdcefd45(0x00000003u, StringTable.fdf(18593), false);
+            } else
+            {
+                settings.__n67c7f5daed65ce3ccdcefd45(0x00000002u, StringTable.fdf(18586), false);
+                settings.__n67c7f5daed65ce3ccdcefd45(0x00000003u, StringTable.fdf(18572), false);
+            }
+            settings.__n67c7f5daed65ce3ccdcefd45(0x00000004u, StringTable.fdf(18672), false);
+            this.RegisterTextureGenerators();
+            settings.PlayLooped(0x00000000u, StringTable.fdf(18686), false);
+            settings.PlayLooped(0x00000001u, StringTable.fdf(18661), false);
+            settings.PlayLooped(0x00000002u, StringTable.fdf(18658), false);
+            settings.PlayLooped(0x00000003u, StringTable.fdf(18644), false);
+            settings.PlayLooped(0x00000004u, StringTable.fdf(18641), false);
+            settings.PlayLooped(0x00000005u, StringTable.fdf(18654), false);
+            settings.Queue(0x00000000u, StringTable.fdf(18626));
+            settings.Queue(0x00000001u, StringTable.fdf(18739));
+            settings.Queue(0x00000002u, StringTable.fdf(18709));
+            settings.Queue(0x00000003u, StringTable.fdf(18696));
+            settings.Queue(0x00000004u, StringTable.fdf(18810));
+            this.resourcesRegistered = true;
+        }
+        if (!settings.IsMuted())
+        {
+            this.BuildHolderScene();
+            SessionRunner.Instance.Output.__nf4dd5fcd608b1eac968bdc71(new DrawHandler(this.DrawHolder));
+            if (this.NextActor != null)
+            {
+                this.TransitionTo(this.NextActor, true);
+            } else
+            {
+                ISession session = SessionRunner.Instance.Session;
+                if (session.SlotCount == 0U)
+                {
+                    this.TransitionTo(GameServices.Instance.AudioPlayer, false);
+                } else
+                {
+                    if (session.SlotCount == 1U)
+                    {
+                        try
+                        {
+                            session.SaveProfile(session.__n673513ec885120a8cabb9aa8(0U));
+                            this.TransitionTo(GameServices.Instance.SettingsStore, false);
+                            return;
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                    this.TransitionTo(GameServices.Instance.RosterStore, false);
+                }
+                return;
+            }
+        } else if (settings.ChannelCount != 0U)
+        {
+            this.progress = (float)settings.MaxChannels / settings.ChannelCount;
+        } else
+        {
+            this.progress = 1f;
+        }
+    }
+
+    public override void Deactivate()
+    {
+    }
+
+    public override bool IsActive
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override void Render(Renderer2 renderer)
+    {
+        if (this.IsVisible)
+        {
+            renderer.SetTint(new RgbaColor(0f, 0f, 0f));
+        } else if (GameSession.Instance.IsActive)
+        {
+            GameSession.Instance.Draw(renderer, false);
+            renderer.SetTint(new RgbaColor(0f, 0f, 0f, this.ProgressFraction));
+        } else
+        {
+            renderer.SetTint(new RgbaColor(0f, 0f, 0f));
+        }
+        if (SessionRunner.Instance.Frames.__n17afd8cc08103d25e6cbd156(0U, 0U) > 0f)
+        {
+            renderer.__nc677eda113d49b327a7109f5(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.giw, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
+        }
+        float width = renderer.Bounds.gny;
+        float height = renderer.Bounds.gnz;
+        float marginX = 0.25f * width;
+        float barY = 0.8f * height;
+        float barWidth = width - marginX * 2f;
+        float barHeight = height * 0.035f;
+        float inset = height * 0.0025f;
+        renderer.DrawGradientQuad(renderer.Bounds.gns + marginX, renderer.Bounds.gnu + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor((byte)0, (byte)16, (byte)16, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)12, (byte)12, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)32, (byte)64, (byte)64, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)24, (byte)48, (byte)48, (byte)255).ScaleAlpha(this.ProgressFraction));
+        if (this.progress > 0f)
+        {
+            byte bright = (byte)(96 + (int)(96f * this.progress));
+            byte dim = (byte)(64 + (int)(64f * this.progress));
+            byte brightHalf = (byte)(bright / 2);
+            byte dimHalf = (byte)(dim / 2);
+            renderer.DrawGradientQuad(renderer.Bounds.gns + marginX + inset, renderer.Bounds.gnu + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor((byte)0, (byte)64, (byte)64).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)48, (byte)48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.gns + marginX + inset, renderer.Bounds.gnu + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)32, (byte)32).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)24, (byte)24).ScaleAlpha(this.ProgressFraction));
+        }
+    }
+
+    public override void OnControlReleased(FixedControl control)
+    {
+        if (control == FixedControl.Reserved_Escape)
+        {
+            SessionRunner.Instance.Shutdown();
+        }
+    }
+
+    private void RegisterTextureGenerators()
+    {
+        ISettings settings = SessionRunner.Instance.Settings;
+        ISettings primaryTarget = settings;
+        uint primarySlot = 0x00000005u;
+        if (ProgressScreen.primarySheetGenerator == null)
+        {
+            ProgressScreen.primarySheetGenerator = new kg(ProgressScreen.GeneratePrimarySheet);
+        }
+        primaryTarget.__n67c7f5daed65ce3ccdcefd45(primarySlot, ProgressScreen.primarySheetGenerator, false);
+        ISettings secondaryTarget = settings;
+        uint secondarySlot = 0x00000006u;
+        if (ProgressScreen.secondarySheetGenerator == null)
+        {
+            ProgressScreen.secondarySheetGenerator = new kg(ProgressScreen.GenerateSecondarySheet);
+        }
+        secondaryTarget.__n67c7f5daed65ce3ccdcefd45(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
+        ISettings accentTarget = settings;
+        uint accentSlot = 0x00000007u;
+        if (ProgressScreen.accentSheetGenerator == null)
+        {
+            ProgressScreen.accentSheetGenerator = new kg(ProgressScreen.GenerateAccentSheet);
+        }
+        accentTarget.__n67c7f5daed65ce3ccdcefd45(accentSlot, ProgressScreen.accentSheetGenerator, false);
+    }
+
+    private void BuildHolderScene()
+    {
+        if (this.holderScene != null)
+        {
+            return;
+        }
+        this.holderScene = new Scene();
+        this.holderScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.KnobSize));
+        this.holderScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
+        this.holderScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
+        this.holderScene.AddLink(new ArcLink(0U, 1U, 1U, UiMetrics.TickSize));
+        this.holderScene.AddLink(new ArcLink(0U, 2U, 1U, UiMetrics.TickSize));
+        this.holderScene.AddLink(new ArcLink(1U, 2U, 1U, UiMetrics.TickSize));
+    }
+
+    private SpriteBatch holderBatch = new SpriteBatch(StringTable.fdf(18775), 0x00000006u, true);
+
+    private void DrawHolder(Renderer2 renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
+    {
+        if (this.holderScene == null)
+        {
+            return;
+        }
+        AffineMatrix transform;
+        transform = default(AffineMatrix);
+        transform.SetIdentity();
+        transform.RotateZ(-15f);
+        transform.Translate(x, y, 0f);
+        this.holderScene.Transform = transform;
+        this.holderScene.ApplyCamera(GameSession.Instance.Hud.fvc, true);
+        this.holderBatch.Begin(0x00000007u, TextStyle.giw);
+        this.holderScene.Draw(this.holderBatch, 0.85f);
+        this.holderBatch.Accept(renderer);
+    }
+
+    private static void GeneratePrimarySheet(uint sheetId, IEngineBase engine)
+    {
+        PixelBuffer atlas = new PixelBuffer(1024U, 64U, 31f, 31f, false);
+        atlas.Width = 62U;
+        atlas.Height = 62U;
+        uint column = 1U;
+        uint row = 1U;
+        ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile0.midStart = 1f;
+        tile0.midTarget = 0.35f;
+        tile0.midWeight = 0.065f;
+        tile0.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)192, (byte)192, (byte)192));
+        tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        column += 64U;
+        ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile1.detailStart = 0.8f;
+        tile1.detailTarget = 0.2f;
+        tile1.detailWeight = 0.065f;
+        tile1.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)192, (byte)192, (byte)192));
+        tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
+        column += 64U;
+        GradientPainter tile2 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        SortedList<float, FloatColor> stops2 = new SortedList<float, FloatColor>();
+        stops2.Add(1f, new FloatColor(0f, 0f, 0f, 0f));
+        stops2.Add(0.95f, new FloatColor(0.1f, 0.8f, 1f, 0.5f));
+        stops2.Add(0f, new FloatColor(1f, 1f, 1f, 1f));
+        tile2.PaintRadialGradientSorted(stops2);
+        tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
+        column += 64U;
+        GradientPainter tile3 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        tile3.PaintRadialGradient(new FloatColor(1f, 1f, 1f, 0.4f), new FloatColor(0.6f, 0.8f, 1f, 0f), 1f);
+        tile3.PaintRadialGradient(new FloatColor(1f, 1f, 1f, 0.8f), new FloatColor(0.6f, 0.8f, 1f, 0f), 0.95f);
+        tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
+        column += 64U;
+        GradientPainter tile4 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        SortedList<float, FloatColor> stops4 = new SortedList<float, FloatColor>();
+        stops4.Add(1f, new FloatColor(0f, 0f, 0f, 0f));
+        stops4.Add(0.95f, new FloatColor(1f, 1f, 1f, 1f));
+        stops4.Add(0.85f, new FloatColor(0.5f, 1f, 1f, 0.75f));
+        stops4.Add(0.75f, new FloatColor(0f, 0f, 0f, 0f));
+        tile4.PaintRadialGradientSorted(stops4);
+        tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
+        column += 64U;
+        GradientPainter tile5 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        tile5.BlendOperation = BlendMode.gwg;
+        tile5.PaintRadialGradient(new FloatColor(0.2f, 0.6f, 1f, 0.15f), new FloatColor(0.1f, 0.5f, 1f, 0f), 1f);
+        tile5.PaintRadialGradient(new FloatColor(0.8f, 0.9f, 1f, 0.3f), new FloatColor(0.1f, 0.7f, 1f, 0f), 0.45f);
+        tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile6.ApplyHighlights(new RgbColor(0.1f, 0.7f, 1f), new RgbColor(0.1f, 0.7f, 1f));
+        GradientPainter tile6Glow = new GradientPainter(tile6.Bitmap);
+        tile6Glow.BlendOperation = BlendMode.gwg;
+        tile6Glow.PaintRadialGradient(new FloatColor(0.2f, 0.6f, 1f, 0.05f), new FloatColor(0.1f, 0.5f, 1f, 0f), 1f);
+        tile6Glow.PaintRadialGradient(new FloatColor(0.8f, 0.9f, 1f, 0.15f), new FloatColor(0.1f, 0.7f, 1f, 0f), 0.45f);
+        tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile7.detailStart = 0.8f;
+        tile7.detailTarget = 0.1f;
+        tile7.detailWeight = 0.35f;
+        tile7.ApplyHighlights(new RgbColor((byte)255, (byte)0, (byte)0), new RgbColor((byte)255, (byte)0, (byte)0));
+        GradientPainter tile7Fade = new GradientPainter(tile7.Bitmap);
+        tile7Fade.FadeTopRows(tile7Fade.Bitmap.PaddedHeight / 3U);
+        tile7Fade.FadeBottomRows(tile7Fade.Bitmap.PaddedHeight / 3U);
+        tile7.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
+        column += 64U;
+        GradientPainter tile8 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        SortedList<float, FloatColor> stops8 = new SortedList<float, FloatColor>();
+        stops8.Add(1f, new FloatColor(0f, 0f, 0f, 0f));
+        stops8.Add(0.95f, new FloatColor(1f, 0.25f, 0.25f, 1f));
+        stops8.Add(0.85f, new FloatColor(1f, 0.15f, 0.15f, 1f));
+        stops8.Add(0.65f, new FloatColor(1f, 0.1f, 0.1f, 0.75f));
+        stops8.Add(0.45f, new FloatColor(0f, 0f, 0f, 0f));
+        tile8.PaintRadialGradientSorted(stops8);
+        tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
+        column += 64U;
+        GradientPainter tile9 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        SortedList<float, FloatColor> stops9 = new SortedList<float, FloatColor>();
+        stops9.Add(1f, new FloatColor(0f, 0f, 0f, 0f));
+        stops9.Add(0.95f, new FloatColor(1f, 1f, 1f, 1f));
+        stops9.Add(0.85f, new FloatColor(0.5f, 0.5f, 0.55f, 0.9f));
+        stops9.Add(0.55f, new FloatColor(0.25f, 0.25f, 0.25f, 0.8f));
+        stops9.Add(0.35f, new FloatColor(0f, 0f, 0f, 0f));
+        tile9.PaintRadialGradientSorted(stops9);
+        tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile10.ApplyShadows(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)255, (byte)32, (byte)0));
+        tile10.lowStart = 0.25f;
+        tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile11.lowStart = 0.1f;
+        tile11.ApplyShadows(new RgbColor((byte)192, (byte)192, (byte)192), new RgbColor((byte)192, (byte)192, (byte)192));
+        tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
+        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+    }
+
+    private static void GenerateSecondarySheet(uint sheetId, IEngineBase engine)
+    {
+        PixelBuffer atlas = new PixelBuffer(512U, 256U, 31f, 31f, false);
+        atlas.Width = 62U;
+        atlas.Height = 62U;
+        uint column = 1U;
+        uint row = 1U;
+        ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile0.ApplyShadows(new RgbColor((byte)64, (byte)255, (byte)64), new RgbColor((byte)0, (byte)255, (byte)0));
+        tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        column += 64U;
+        ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile1.ApplyHighlights(new RgbColor((byte)64, (byte)255, (byte)64), new RgbColor((byte)0, (byte)255, (byte)0));
+        tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile2.midWeight = 0.35f;
+        tile2.midTarget = 0f;
+        tile2.lowStart = 0.25f;
+        tile2.ApplyShadows(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)192, (byte)128, (byte)64));
+        tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile3.detailWeight = 0.025f;
+        tile3.splitRatio = 0f;
+        tile3.ApplyHighlights(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)255, (byte)32, (byte)0));
+        GradientPainter tile3Fade = new GradientPainter(tile3.Bitmap);
+        tile3Fade.FadeTopRows(tile3Fade.Bitmap.PaddedHeight / 16U);
+        tile3Fade.FadeBottomRows(tile3Fade.Bitmap.PaddedHeight / 16U);
+        tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile4.midWeight = 0.35f;
+        tile4.midTarget = 0f;
+        tile4.lowStart = 0.25f;
+        tile4.ApplyShadows(new RgbColor((byte)224, (byte)255, (byte)255), new RgbColor((byte)128, (byte)192, (byte)128));
+        tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile5.detailWeight = 0.15f;
+        tile5.splitRatio = 0f;
+        tile5.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)96, (byte)128, (byte)128));
+        GradientPainter tile5Fade = new GradientPainter(tile5.Bitmap);
+        tile5Fade.FadeTopRows(tile5Fade.Bitmap.PaddedHeight / 16U);
+        tile5Fade.FadeBottomRows(tile5Fade.Bitmap.PaddedHeight / 16U);
+        tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile6.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile7.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile7.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
+        row += 64U;
+        column = 1U;
+        ToneMapper tile8 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile8.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        GradientPainter tile8Fade = new GradientPainter(tile8.Bitmap);
+        tile8Fade.FadeTopRows(tile8Fade.Bitmap.PaddedHeight / 8U);
+        tile8Fade.FadeBottomRows(tile8Fade.Bitmap.PaddedHeight / 8U);
+        tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile9 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile9.detailWeight = 0.0625f;
+        tile9.ApplyBlended(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)224, (byte)224, (byte)224), new RgbColor((byte)192, (byte)192, (byte)192), new RgbColor((byte)192, (byte)192, (byte)192), 0.05f);
+        GradientPainter tile9Fade = new GradientPainter(tile9.Bitmap);
+        tile9Fade.FadeBottomRows(tile9Fade.Bitmap.PaddedHeight / 16U);
+        tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile10.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)0), new RgbColor((byte)255, (byte)255, (byte)64));
+        tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile11.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)64), new RgbColor((byte)255, (byte)255, (byte)128));
+        tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile12 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile12.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)128), new RgbColor((byte)255, (byte)255, (byte)192));
+        tile12.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 12U, tile12.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile13 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile13.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)128), new RgbColor((byte)255, (byte)255, (byte)0));
+        tile13.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 13U, tile13.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile14 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile14.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)224, (byte)224, (byte)255));
+        tile14.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 14U, tile14.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile15 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile15.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)192, (byte)192, (byte)255));
+        tile15.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 15U, tile15.Bitmap, column, row);
+        row += 64U;
+        column = 1U;
+        ToneMapper tile16 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile16.ApplyShadows(new RgbColor((byte)192, (byte)128, (byte)96), new RgbColor((byte)192, (byte)128, (byte)64));
+        tile16.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 16U, tile16.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile17 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile17.ApplyHighlights(new RgbColor((byte)192, (byte)128, (byte)64), new RgbColor((byte)192, (byte)128, (byte)32));
+        tile17.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 17U, tile17.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile20 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile20.ApplyShadows(new RgbColor((byte)255, (byte)0, (byte)0), new RgbColor((byte)224, (byte)0, (byte)0));
+        tile20.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 20U, tile20.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile19 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile19.ApplyHighlights(new RgbColor((byte)224, (byte)0, (byte)0), new RgbColor((byte)192, (byte)0, (byte)0));
+        tile19.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 19U, tile19.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile18 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile18.lowStart = 0.1f;
+        tile18.ApplyShadows(new RgbColor((byte)96, (byte)96, (byte)96), new RgbColor((byte)128, (byte)128, (byte)128));
+        tile18.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 18U, tile18.Bitmap, column, row);
+        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+    }
+
+    private static void GenerateAccentSheet(uint sheetId, IEngineBase engine)
+    {
+        PixelBuffer atlas = new PixelBuffer(512U, 128U, 31f, 31f, false);
+        atlas.Width = 62U;
+        atlas.Height = 62U;
+        uint column = 1U;
+        uint row = 1U;
+        ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile0.ApplyShadows(new RgbColor((byte)128, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        column += 64U;
+        ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile1.ApplyHighlights(new RgbColor((byte)128, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile2.ApplyShadows(new RgbColor((byte)0, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile3.ApplyHighlights(new RgbColor((byte)0, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile4.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile5.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
+        column += 64U;
+        ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
+        tile6.detailWeight = 0.3125f;
+        tile6.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)140, (byte)150, (byte)160));
+        GradientPainter tile6Fade = new GradientPainter(tile6.Bitmap);
+        tile6Fade.FadeTopRows(tile6Fade.Bitmap.PaddedHeight / 4U);
+        tile6Fade.FadeBottomRows(tile6Fade.Bitmap.PaddedHeight / 4U);
+        tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
+        column += 64U;
+        PixelBuffer tile7 = new PixelBuffer(62U, 62U, false);
+        tile7.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+        tile7.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 7U, tile7, column, row);
+        row += 64U;
+        column = 1U;
+        GradientPainter tile8 = new GradientPainter(new PixelBuffer(62U, 62U, false));
+        tile8.PaintHorizontalBlend(new FloatColor((byte)0, (byte)255, (byte)255, (byte)255), new FloatColor((byte)128, (byte)255, (byte)255, (byte)32), 1f, new FloatColor((byte)64, (byte)255, (byte)255, (byte)255), new FloatColor((byte)192, (byte)255, (byte)255, (byte)32), 1f);
+        tile8.FadeLeftColumns(46U);
+        tile8.FadeRightColumns(1U);
+        tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
+        engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
+        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+    }
+}

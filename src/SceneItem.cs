@@ -1,0 +1,933 @@
+using System;
+using System.Collections.Generic;
+using SimpleEngineDotNet;
+
+abstract class SceneItem {
+    public abstract bool IsVisible { get; }
+    
+    public SceneItem() {
+        ResetState();
+    }
+    
+    public abstract void ResetState();
+    
+    public abstract void DrawOnMap(IRenderTarget target, float offsetX, float offsetY);
+    public abstract void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha);
+}
+
+abstract class Sprite : SceneItem {
+    public Vec2 Position;
+    float W;
+    float H;
+    uint Texture;
+    RgbaColor Tint;
+
+    public void Move(float dx, float dy) {
+        Position.X += dx;
+        Position.Y += dy;
+    }
+
+    public void Offset(Vec2 v) {
+        Position.Add(v);
+    }
+
+    public float Width {
+        get {
+            return W;
+        }
+        set {
+            W = value;
+        }
+    }
+    
+    public float Height {
+        get {
+            return H;
+        }
+        set {
+            H = value;
+        }
+    }
+
+    public uint TextureId {
+        get {
+            return Texture;
+        }
+        set {
+            Texture = value;
+        }
+    }
+
+    public RgbaColor GetColor() {
+        return Tint;
+    }
+
+    public void SetColor(RgbaColor v) {
+        Tint = v;
+    }
+    
+    public Sprite() {
+        ResetState();
+    }
+    
+    public override void ResetState() {
+        Position = new Vec2(0, 0);
+        W = 0;
+        H = 1;
+        Texture = 0;
+        Tint = new RgbaColor(255, 255, 255, 255);
+    }
+    
+    public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
+        target.DrawLineColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint);
+    }
+    
+    public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
+        target.DrawLineColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint.ScaleAlpha(alpha));
+    }
+}
+
+abstract class Line : SceneItem {
+    public Vec2 start, end;
+    float LineThickness;
+    uint Texture;
+    RgbaColor Tint;
+
+    public void SetPoints(Vec2 v1, Vec2 v2) {
+        start = v1;
+        end = v2;
+    }
+    
+    public void SetPoints(float x1, float y1, float x2, float y2) {
+        start = new Vec2(x1, y1);
+        end = new Vec2(x2, y2);
+    }
+
+    public void SetBounds(float x, float y, float w, float h) {
+        start = new Vec2(x, y);
+        end = new Vec2(x, y, w, h);
+    }
+
+    public void Move(float dx, float dy) {
+        start.X += dx;
+        start.Y += dy;
+        end.X += dx;
+        end.Y += dy;
+    }
+
+    public float Thickness {
+        get {
+            return LineThickness;
+        }
+        set {
+            LineThickness = value;
+        }
+    }
+
+    public uint TextureId {
+        get {
+            return Texture;
+        }
+        set {
+            Texture = value;
+        }
+    }
+
+    public RgbaColor GetColor() {
+        return Tint;
+    }
+
+    public void SetColor(RgbaColor v) {
+        Tint = v;
+    }
+
+    public Line() {
+        ResetState();
+    }
+
+    public override void ResetState() {
+        start.Set(0, 0);
+        end.Set(0, 0);
+        LineThickness = 1;
+        Texture = 0;
+        Tint = new RgbaColor(255, 255, 255, 255);
+    }
+    
+    public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
+        target.DrawSegment(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
+    }    
+    
+    public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
+        target.DrawSegment(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
+    }
+}
+
+class ObjectPool<T> where T : SceneItem, new() {
+    string PoolName;
+    List<T> PoolItems;
+
+    public ObjectPool(string name, uint count) {
+        PoolName = name;
+        PoolItems = new List<T>((int)count);
+        for (uint i = 0; i < count; i++) {
+            PoolItems.Add(new T());
+        }
+        
+        ResetAll();
+    }
+    
+    public string Name {
+        get {
+            return PoolName;
+        }
+    }
+    
+    public int Count {
+        get {
+            return PoolItems.Count;
+        }
+    }
+
+    public virtual void ResetAll() {
+        foreach (T item in PoolItems) {
+            item.ResetState();
+        }
+    }
+    
+    public T this[int i] {
+        get {
+            return PoolItems[i];
+        }
+    }
+
+    public List<T> Items {
+        get {
+            return PoolItems;
+        }
+    }
+
+    public T Acquire() {
+        foreach (T item in PoolItems) {
+            if (!item.IsVisible) {
+                return item;
+            }
+        }
+
+        T created = new T();
+        PoolItems.Add(created);
+        return created;
+    }
+
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style) {
+        batch.Begin(i, style);
+        DrawItems(batch, x, y);
+        batch.Accept(renderer);
+    }
+
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style, float z) {
+        batch.Begin(i, style);
+        DrawItems(batch, x, y, z);
+        batch.Accept(renderer);
+    }
+
+    public virtual void DrawItems(IRenderTarget target, float offsetX, float offsetY) {
+        using (new TraceScope(StringTable.Get(29984), StringTable.Get(29977) + PoolName, StringTable.Get(29959))) { 
+            foreach (T item in PoolItems) {
+                if (item.IsVisible) {
+                    item.DrawOnMap(target, offsetX, offsetY);
+                }
+            }
+        }
+    }
+
+    public virtual void DrawItems(IRenderTarget target, float offsetX, float offsetY, float alpha) {
+        using (new TraceScope(StringTable.Get(29984), StringTable.Get(29977) + PoolName, StringTable.Get(29959))) { 
+            foreach (T item in PoolItems) {
+                if (item.IsVisible) {
+                    item.DrawOnMap(target, offsetX, offsetY, alpha);
+                }
+            }
+        }
+    }
+}
+
+abstract class Panel {
+    Dialog OwnerDialog;
+    List<Widget> Children = new List<Widget>();
+    
+    public abstract float X { get; }
+    public abstract float Y { get; }
+    
+    public abstract float Width { get; set; }
+    public abstract float Height { get; set; }
+
+    internal void SetOwner(Dialog v) {
+        OwnerDialog = v;
+    }
+    
+    protected virtual void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float w, float h) {
+        RgbaColor oc = new RgbaColor(255, 255, 255, 32);
+        batch.DrawRectColored(0, x, y, w, h, oc.ScaleAlphaPercent(dialog.Progress));
+    }
+    
+    public virtual void Prepare() {
+    }
+
+    internal Dialog Owner {
+        get {
+            return OwnerDialog;
+        }
+    }
+
+    public void ClearChildren() {
+        Children = new List<Widget>();
+    }
+
+    public void AddChild(Widget child) {
+        Children.Add(child);
+        child.SetParent(this);
+    }
+    
+    public uint ChildCount {
+        get {
+            return (uint)Children.Count;
+        }
+    }
+    
+    public Widget GetChild(uint j) {
+        if (j >= Children.Count) {
+            return null;
+        }
+        return Children[(int)j];
+    }
+
+    public bool Contains(float x, float y) {
+        return x >= X && x <= X + Width && y >= Y && y <= Y + Height;
+    }
+    
+    internal void UpdateAll() {
+        foreach (Widget child in Children) {
+            child.Update();
+        }
+    }
+    
+    internal bool TryHitTest(out Widget w) {
+        Prepare();
+
+        foreach (Widget child in Children) {
+            child.BeginUpdate();
+        }
+
+        InputState input = SessionRunner.Instance.Source;
+        if (input.IsKeyDown(0)) {
+            if (Contains(input.GetKeyValue(0), input.GetAxisValue(0))) {
+                foreach (Widget child in Children) {
+                    if (child.HitTest(input.GetKeyValue(0), input.GetAxisValue(0))) {
+                        w = child;
+                        return true;
+                    }
+                }
+                w = null;
+                return true;
+            }
+        } else {
+            if (Contains(input.LeftStickX, input.LeftStickY)) {
+                foreach (Widget child in Children) {
+                    if (child.HitTest(input.LeftStickX, input.LeftStickY)) {
+                        w = child;
+                        return true;
+                    }
+                }
+                w = null;
+                return true;
+            }
+        }
+
+        w = null;
+        return false;
+    }
+    
+    internal void DrawAll(Dialog dialog, SpriteBatch batch) {
+        DrawBackground(dialog, batch, X, Y, Width, Height);
+        foreach (Widget child in Children) {
+            if (child.IsVisible) {
+                child.DrawWidget(dialog, batch, child.X, child.Y, child.Charge);
+            }
+        }
+    }
+    
+    internal void DrawAllWith(Dialog dialog, Renderer2 renderer) {
+        foreach (Widget child in Children) {
+            if (child.IsVisible) {
+                child.DrawOverlay(dialog, renderer, child.X, child.Y, child.Charge);
+            }
+        }
+    }
+
+    internal void FocusChild(Widget focused, float change) {
+        foreach (Widget child in Children) {
+            if (child == focused) {
+                child.AddCharge(change);
+                continue;
+            }
+            child.AddCharge(-change);
+        }
+    }
+}
+
+class AnchoredPanel : Panel {
+    public const float UnsetValue = -1000000;
+    
+    AnchoredPanel.VerticalAlign2 VAlign;
+    AnchoredPanel.HorizontalAlign2 HAlign;
+    float PanelWidth;
+    float PanelHeight;
+    
+    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, -1000000, h, HorizontalAlign2.Left) {
+    }
+    
+    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float w, float h, AnchoredPanel.HorizontalAlign2 al) {
+        VAlign = position;
+        HAlign = al;
+        PanelWidth = w;
+        PanelHeight = h;
+        
+    }
+    
+    public override float X {
+        get {
+            HitTestTarget view = SessionRunner.Instance.Output.Viewport;
+
+            if (PanelWidth == UnsetValue) {
+                return view.X;
+            }
+            
+            switch (HAlign) {
+                case HorizontalAlign2.Left:
+                    return view.X;
+                case HorizontalAlign2.Center:
+                    return view.X + (view.Rotation - PanelWidth) / 2.0f;
+                default:
+                    return view.Y - PanelWidth;
+            }
+        }
+    }
+    
+    public override float Y {
+        get {
+            switch (VAlign) {
+                case VerticalAlign2.Top:
+                    return SessionRunner.Instance.Output.Viewport.Z;
+                default:
+                    return SessionRunner.Instance.Output.Viewport.ScaleX - Height;
+            }
+        }
+    }
+    
+    public override float Width {
+        get {
+            if (PanelWidth == UnsetValue) {
+                return SessionRunner.Instance.Output.Viewport.Rotation;
+            }
+            return PanelWidth;
+        }
+        set {
+            PanelWidth = value;
+        }
+    }
+    
+    public override float Height {
+        get {
+            return PanelHeight;
+        }
+        set {
+            PanelHeight = value;
+        }
+    }
+
+    public AnchoredPanel.VerticalAlign2 VerticalAlign {
+        get {
+            return VAlign;
+        }
+    }
+    
+    public AnchoredPanel.HorizontalAlign2 HorizontalAlign {
+        get {
+            return HAlign;
+        }
+    }
+    
+    public enum VerticalAlign2 {
+        Top,
+        Bottom
+    }
+    
+    public enum HorizontalAlign2 {
+        Left,
+        Center,
+        Right
+    }
+}
+
+class ColorBar : AnchoredPanel {
+    ColorBar.ColorBarItem BarItem;
+    
+    public ColorBar(float s, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, s) {
+        BarItem = new ColorBar.ColorBarItem(s, color, texture);
+        AddChild(BarItem);
+    }
+    
+    public ColorBar.ColorBarItem Bar {
+        get {
+            return BarItem;
+        }
+    }
+    
+    protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float w, float h) {
+    
+    }
+    public class ColorBarItem : RectItem {
+        uint BarTexture;
+        
+        public ColorBarItem(float w, uint color, uint texture) : base(0, 0, w, w, color) {
+            BarTexture = texture;
+        }
+        
+        public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
+            float size = SessionRunner.Instance.Frames.GetTextureHeight(dialog.DefaultId, BarTexture);
+            if (size == 0) {
+                size = 1;
+            }
+            
+            float scale = Height / size;
+            RgbaColor color = new RgbaColor(dialog.ProgressFraction * 1.0f);
+            batch.DrawLineColored(BarTexture, x + Width / 2.0f, y + Height / 2.0f, 0, scale, color);
+        }
+    }
+}
+
+abstract class Widget {
+    Panel ParentPanel;
+    float OffX;
+    float OffY;
+    float W;
+    float H;
+    float ChargeValue;
+    bool Visible;
+    bool Enabled;
+    
+    public abstract void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge);
+    public abstract void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge);
+    
+    internal void SetParent(Panel p) {
+        ParentPanel = p;
+    }
+
+    public Widget(float x, float y, float w, float h) {
+        OffX = x;
+        OffY = y;
+        W = w;
+        H = h;
+        Visible = true;
+        Enabled = true;
+    }
+    
+    internal Panel Parent {
+        get {
+            return ParentPanel;
+        }
+    }
+    
+    internal Dialog Host {
+        get {
+            return ParentPanel.Owner;
+        }
+    }
+    
+    public void SetOffset(float x, float y) {
+        OffX = x;
+        OffY = y;
+    }
+    
+    public void SetSize(float w, float h) {
+        W = w;
+        H = h;
+    }
+    
+    public float X {
+        get {
+            return ParentPanel.X + OffsetX;
+        }
+    }
+    
+    public float Y {
+        get {
+            return ParentPanel.Y + OffsetY;
+        }
+    }
+    
+    public float OffsetX {
+        get {
+            return OffX;
+        }
+        set {
+            OffX = value;
+        }
+    }
+    
+    public float OffsetY {
+        get {
+            return OffY;
+        }
+        set {
+            OffY = value;
+        }
+    }
+    
+    public float Width {
+        get {
+            return W;
+        }
+        set {
+            W = value;
+        }
+    }
+    
+    public float Height {
+        get {
+            return H;
+        }
+        set {
+            H = value;
+        }
+    }
+    
+    public float Charge {
+        get {
+            return ChargeValue;
+        }
+    }
+    
+    public bool IsVisible {
+        get {
+            return Visible;
+        }
+        set {
+            Visible = value;
+        }
+    }
+    
+    public bool IsEnabled {
+        get {
+            if (!Visible) {
+                return false;
+            }
+            return Enabled;
+        }
+        set {
+            Enabled = value;
+        }
+    }
+    
+    public virtual void Update() {
+    }
+
+    public virtual void BeginUpdate() {
+    }
+
+    public virtual void Activate() {
+    }
+
+    public virtual void Deactivate() {
+    }
+
+    public virtual bool IsHittable() {
+        return true;
+    }
+    
+    public virtual bool IsHovered {
+        get {
+            return false;
+        }
+    }
+
+    internal bool HitTest(float x, float y) {
+        if (!IsEnabled) {
+            return false;
+        }
+        return x >= X && x <= X + Width && y >= Y && y <= Y + Height;
+    }
+    
+    public bool IsTopmost {
+        get {
+            return Host.IsFocused(this);
+        }
+    }
+
+    internal void AddCharge(float change) {
+        ChargeValue += change;
+        if (ChargeValue < 0) {
+            ChargeValue = 0;
+        }
+        if (ChargeValue > 100) {
+            ChargeValue = 100;
+        }
+    }
+    internal virtual void OnKeyPress(char c) {
+    }
+    internal virtual void OnFocus() {
+    }
+    internal virtual void OnBlur() {
+    }
+}
+
+class RectItem : Widget {
+    uint Texture;
+
+    public RectItem(float x, float y, float w, float h) : this(x, y, w, h, StringRegistry.DefaultKey) {
+    }
+
+    public RectItem(float x, float y, float w, float h, uint c) : base(x, y, w, h) {
+        Texture = c;
+    }
+
+    public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
+        float shade = 1.0f;
+        if (!IsEnabled) {
+            shade = 0.5f;
+        }
+        RgbaColor oc = new RgbaColor(shade, shade, shade, 0.25f + 0.25f * charge / 100.0f);
+        batch.DrawRectColored(0, x, y, Width, Height, oc.ScaleAlphaPercent(dialog.Progress));
+    }
+
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge) {
+    }
+    
+    public void ResetTextureId() {
+        Texture = StringRegistry.DefaultKey;
+    }
+    public void SetTextureId(uint c) {
+        Texture = c;
+    }
+    
+    public uint TextureId {
+        get {
+            return Texture;
+        }
+        set {
+            Texture = value;
+        }
+    }
+}
+
+abstract class Entity {
+    MenuScreen OwnerScreen;
+    float X;
+    float Y;
+    float W;
+    float H;
+    bool Visible;
+    bool Enabled;
+    float ChargeValue;
+    Entity.MovedHandler Moved;
+    Entity.ActionHandler Acted;
+
+    public abstract void Apply(MenuScreen screen, float x, float y, bool flag);
+    public abstract void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float alpha);
+    public abstract bool IsBlocking { get; }
+    public abstract bool Intersects(MenuScreen screen, float x, float y, float w, float h);
+        
+    public Entity(ControlData.ElementStyle style) {
+        OwnerScreen = null;
+        X = style.X;
+        Y = style.Tall;
+        W = style.Y;
+        H = style.Wide;
+        Visible = true;
+        Enabled = true;
+        ChargeValue = 0;
+        Moved = style.Background;
+        Acted = style.Foreground;
+    }
+
+    internal void SetOwner(MenuScreen screen) {
+        OwnerScreen = screen;
+    }
+    
+    public MenuScreen Owner {
+        get {
+            return OwnerScreen;
+        }
+    }
+
+    public void SetBounds(float x, float y, float w, float h) {
+        SetPosition(x, y);
+        SetSize(w, h);
+    }
+
+    public void SetPosition(float v1, float v2) {
+        X = v1;
+        Y = v2;
+    }
+        
+    public void SetSize(float v1, float v2) {
+        W = v1;
+        H = v2;
+    }
+        
+    public float PosX {
+        get {
+            return X;
+        }
+        set {
+            X = value;
+        }
+    }
+        
+    public float PosY {
+        get {
+            return Y;
+        }
+        set {
+            Y = value;
+        }
+    }
+
+    public float SizeX {
+        get {
+            return W;
+        }
+        set {
+            W = value;
+        }
+    }
+
+    public float SizeY {
+        get {
+            return H;
+        }
+        set {
+            H = value;
+        }
+    }
+
+    public bool IsVisible {
+        get {
+            return Visible;
+        }
+        set {
+            Visible = value;
+        }
+    }
+
+    public bool IsEnabled {
+        get {
+            if (!Visible) {
+                return false;
+            }
+            return Enabled;
+        }
+        set {
+            Enabled = value;
+        }
+    }
+
+    public virtual void OnLinked(MenuScreen screen, Entity entity) {
+    }
+    
+    public virtual bool IsStatic {
+        get {
+            return false;
+        }
+    }
+    
+    public bool IsInside {
+        get {
+            if (OwnerScreen == null) {
+                return false;
+            }
+            return OwnerScreen.IsFocused(this);
+        }
+    }
+    
+    public bool IsActive {
+        get {
+            if (OwnerScreen == null) {
+                return false;
+            }
+            return OwnerScreen.IsActive2(this);
+        }
+    }
+    
+    internal void RaiseMoved(float x, float y) {
+        if (Moved != null) {
+            Moved(x, y, Charge, this);
+        }
+    }
+    
+    internal void RaiseActed(Renderer2 renderer, float x, float y, float alpha) {
+        if (Acted != null) {
+            Acted(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
+        }
+    }
+
+    public RgbaColor Fade(RgbaColor color) {
+        return new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF / 3.0f);
+    }
+
+    public float Charge {
+        get {
+            return ChargeValue;
+        }
+    }
+
+    internal void ResetCharge() {
+        ChargeValue = 0;
+    }
+
+    internal void AddCharge(float amount) {
+        ChargeValue += amount;
+        if (ChargeValue > 100) {
+            ChargeValue = 100;
+        }
+        if (ChargeValue < 0) {
+            ChargeValue = 0;
+        }
+    }
+    
+    internal virtual void OnActivated() {
+        if (Activated != null) {
+            Activated(this);
+        }
+    }
+
+    internal virtual void OnDeactivated() {
+        if (Deactivated != null) {
+            Deactivated(this);
+        }
+    }
+
+    internal virtual void OnFinished() {
+        if (Finished != null) {
+            Finished(this);
+        }
+    }
+    
+    internal event Entity.EntityHandler Activated;
+    
+    internal event Entity.EntityHandler Deactivated;
+    
+    internal event Entity.EntityHandler Finished;
+    
+    internal virtual void OnKeyPress(char c) {
+    }
+    
+    internal virtual void OnFocus() {
+    }
+    
+    internal virtual void OnBlur() {
+    }
+    public delegate void MovedHandler(float x, float y, float charge, Entity entity);
+    public delegate void ActionHandler(Renderer2 renderer, float x, float y, float alpha, Entity entity);
+    public delegate void EntityHandler(Entity entity);
+}

@@ -1,0 +1,510 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using RetroRatRace.GameWorld.Entities.PreResultsReward;
+using RetroRatRace.GameWorld.Entities.ResultsIntermission;
+
+class GameSession
+{
+    public const string HubLocation = "hub";
+    public const string IncrementMarker = "<<INC>>";
+    public const string HubMarker = "<<HUB>>";
+    public const string RetryMarker = "<<RETRY>>";
+    public const string NextMarker = "<<NEXT>>";
+
+    private bool enabled = false;
+
+    private LevelMap.MapStorageLocations level_storage;
+    private bool recordingDisabled;
+    private bool isReplay;
+    private float bestTime;
+    private uint frameCount;
+    private HudOverlayRenderer.RenderFlags hudFlags;
+
+    private HudOverlayRenderer hud = new HudOverlayRenderer(true);
+    private RingBatchPool batchPool = new RingBatchPool();
+    private SpriteBatch overlayBatch = new SpriteBatch(StringTable.Get(29644), 16u, true);
+
+    private string levelId = StringTable.Get(20840);
+    private string recordingId = "";
+
+    private LevelMap map = new LevelMap();
+    private ShotController player = new ShotController();
+
+    private StringBuilder history = new StringBuilder(10);
+    private Vec2 stick = default(Vec2);
+    private ActorLayer layers = new ActorLayer();
+    private Tween titleFade = new Tween(0f);
+
+    private StringBuilder details = new StringBuilder();
+
+    private static Dictionary<string, uint> levels = new Dictionary<string, uint>();
+
+    /// <summary>
+    /// Singleton
+    /// </summary>
+    private static GameSession instance = null;
+    public static GameSession Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new GameSession();
+            }
+
+            return instance;
+        }
+    }
+    private GameSession() { }
+
+    public bool IsActive
+    {
+        get
+        {
+            return enabled;
+        }
+    }
+
+    public bool ExistsInStorage(LevelMap.MapStorageLocations storage, string id)
+    {
+        return LevelMap.MapExists(storage, id);
+    }
+
+    public void Deactivate()
+    {
+        enabled = false;
+    }
+
+    public void StartSession(bool fromMenu, LevelMap.MapStorageLocations levelStorage, string levelName, string replayPath = "")
+    {
+        bool badMap = false;
+
+        layers.Clear();
+        if (replayPath != "")
+        {
+            LevelMap previousMap = map;
+            map = new LevelMap(levelStorage, replayPath, false);
+            ResultsMedalOverlay overlay = new ResultsMedalOverlay(map, previousMap);
+            map.AddObjectEntity(Guid.NewGuid().ToString(), overlay);
+            map.AddObject(StringTable.Get(20244), levelId, "");
+            map.AddObject(StringTable.Get(20229), recordingId, "");
+            map.AddObject(StringTable.Get(20252), levelName, recordingId);
+
+            map.Name = previousMap.Name;
+            map.Order = previousMap.Order;
+
+            recordingDisabled = true;
+            isReplay = true;
+
+            if (player.PendingEffects != PreResultsEffects.None && overlay.CurrentMedal != Medal.None)
+            {
+                AddRewardEffect(player.PendingEffects);
+                player.Reset(map.Time);
+                player.SetState(IdleState.Instance);
+            }
+            else
+            {
+                player.Reset(map.Time);
+            }
+        }
+        else
+        {
+            map = new LevelMap(levelStorage, levelName, false);
+            if (!ValidMap(levelName, map.Revision) && !SessionRunner.Instance.InputState.IsDeveloperMode)
+            {
+                levelName = StringTable.Get(20840);
+                map = new LevelMap(levelStorage, levelName, false);
+                badMap = true;
+            }
+
+            map.AddObject(StringTable.Get(20268), LevelMap.IncrementName(levelName), "");
+            recordingDisabled = (map.GoldThreshold == 0f && map.SilverThreshold == 0f && map.BronzeThreshold == 0f);
+            isReplay = false;
+
+            if (!recordingDisabled)
+            {
+                bestTime = LevelProgress.Instance.GetBestTime(levelStorage, levelName);
+                LevelProgress.Instance.IncrementGoldCount(levelStorage, levelName);
+            }
+            else
+            {
+                levelId = levelName;
+                bestTime = 0f;
+            }
+
+            ResetFrames();
+            UpdateCamera();
+            player.Reset(map.Time);
+
+            if (badMap)
+            {
+                GameServices.Instance.TutorialFlow.Start();
+            }
+        }
+
+        level_storage = levelStorage;
+        recordingId = levelName;
+        batchPool.Reset();
+        map.ConnectRegistries();
+        details = new StringBuilder(map.Name);
+        titleFade.Amount = 0f;
+        hudFlags = HudOverlayRenderer.RenderFlags.None;
+        if (LevelProgress.Instance.HasUnlockFlag)
+        {
+            hudFlags |= HudOverlayRenderer.RenderFlags.Unlocked;
+        }
+        if (LevelProgress.Instance.IsBonusUnlocked)
+        {
+            hudFlags |= HudOverlayRenderer.RenderFlags.Bonus;
+        }
+        enabled = true;
+    }
+
+    private static bool ValidMap(string levelName, uint revision)
+    {
+        if(levels.Count == 0)
+        {
+            levels.Add(StringTable.Get(29750), 225574);
+            levels.Add(StringTable.Get(20840), 1291628);
+            levels.Add(StringTable.Get(29758), 288790);
+            levels.Add(StringTable.Get(29755), 423106);
+            levels.Add(StringTable.Get(29728), 238350);
+            levels.Add(StringTable.Get(29737), 554383);
+            levels.Add(StringTable.Get(29714), 381592);
+            levels.Add(StringTable.Get(29723), 337435);
+            levels.Add(StringTable.Get(29708), 248549);
+            levels.Add(StringTable.Get(29813), 395868);
+        }
+
+        return (levels.ContainsKey(levelName) && levels[levelName] == revision);
+    }
+
+    private void AddRewardEffect(PreResultsEffects effect)
+    {
+        switch (effect)
+        {
+            case PreResultsEffects.RedFlyover:
+                map.AddObjectEntity(Guid.NewGuid().ToString(), new RingWave(map));
+                break;
+            case PreResultsEffects.GoldFlyover:
+                map.AddObjectEntity(Guid.NewGuid().ToString(), new PairWave(map));
+                break;
+            case PreResultsEffects.SilverFlyover:
+                map.AddObjectEntity(Guid.NewGuid().ToString(), new ArchWave(map));
+                break;
+            default:
+                map.AddObjectEntity(Guid.NewGuid().ToString(), new SweepWave(map));
+                break;
+        }
+    }
+
+    public void StartDefaultSession()
+    {
+        layers.Clear();
+        map = new LevelMap();
+        for (int i = 0; i < 1000; i++)
+        {
+            layers.Simulate();
+        }
+
+        recordingDisabled = true;
+        isReplay = false;
+        bestTime = 0f;
+        ResetFrames();
+
+        level_storage = LevelMap.MapStorageLocations.AssetStorage;
+        recordingId = StringTable.Get(29822);
+        player.Reset(0f);
+        batchPool.Reset();
+        enabled = true;
+    }
+
+    public void UpdateCamera()
+    {
+        SessionRunner.Instance.ImageOutput.ConfigureCamera(Instance.MapOrder, 100f, 2f, false);
+    }
+
+    private uint MapOrder
+    {
+        get
+        {
+            if (map == null)
+            {
+                return 0;
+            }
+            return (uint)map.Order;
+        }
+    }
+
+    public float CurrentDistance
+    {
+        get
+        {
+            return map.Time;
+        }
+    }
+
+    public void Restart()
+    {
+        if (isReplay)
+        {
+            player.Reset(map.Time);
+        }
+        else
+        {
+            StartSession(false, level_storage, recordingId, "");
+        }
+        batchPool.Reset();
+    }
+
+    public void FinishSave()
+    {
+        map.ProcessObjects();
+    }
+
+    public bool IsBatchFull
+    {
+        get
+        {
+            return batchPool.IsRingFull;
+        }
+    }
+
+    public void Step(bool allowInput)
+    {
+        stick.Set(SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
+        player.Tick(hud.ReferenceSize, allowInput);
+        map.UpdateTimers(hud.ReferenceSize);
+        layers.Update();
+        map.RenderVisible(player, SessionRunner.Instance.ImageOutput);
+        map.RenderLinkLabels(layers, SessionRunner.Instance.ImageOutput);
+        layers.TrackPlayer(player, SessionRunner.Instance.ImageOutput);
+
+        if (!Player.HasMotion && Player.IsTerminal)
+        {
+            titleFade.Amount += 0.03f;
+        }
+        else
+        {
+            titleFade.Amount -= 0.03f;
+        }
+
+        if (player.ShouldReset)
+        {
+            batchPool.Tick(player.SubState);
+        }
+    }
+
+    public void CountFrame()
+    {
+        if (!recordingDisabled)
+        {
+            frameCount++;
+        }
+    }
+
+    public void ResetFrames()
+    {
+        frameCount = 0;
+    }
+
+    public float BestTime
+    {
+        get
+        {
+            return bestTime;
+        }
+        set
+        {
+            LevelProgress.Instance.RecordFirstTime(level_storage, recordingId, ElapsedSeconds);
+            bestTime = ElapsedSeconds;
+            LevelProgress.Instance.SetBestTime(level_storage, recordingId, bestTime);
+        }
+    }
+
+    public Medal EarnedMedal
+    {
+        set
+        {
+            LevelProgress.Instance.SetMedal(level_storage, recordingId, value);
+        }
+    }
+
+    public void RecordAttempt()
+    {
+        if (!recordingDisabled)
+        {
+            LevelProgress.Instance.IncrementSilverCount(level_storage, recordingId);
+        }
+    }
+
+    public void RecordRetry()
+    {
+        if (!recordingDisabled)
+        {
+            LevelProgress.Instance.IncrementBronzeCount(level_storage, recordingId);
+        }
+    }
+
+    public void SaveMedal(Medal medal)
+    {
+        if (medal == Medal.Gold)
+        {
+            LevelProgress.Instance.IncrementPerfectCount(level_storage, recordingId);
+            return;
+        }
+        if (medal == Medal.Silver)
+        {
+            LevelProgress.Instance.IncrementSecretCount(level_storage, recordingId);
+            return;
+        }
+        if (medal == Medal.Bronze)
+        {
+            LevelProgress.Instance.IncrementSkipCount(level_storage, recordingId);
+            return;
+        }
+        if (medal == Medal.None)
+        {
+            LevelProgress.Instance.IncrementRetryCount(level_storage, recordingId);
+        }
+    }
+
+    public void Draw(Renderer2 renderer, bool display)
+    {
+        hud.SetOffset(player.Position.X, player.Position.Y);
+        renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+
+        bool record = player.CanAdvanceStage;
+        if (player.ShouldReset)
+        {
+            batchPool.DrawBatches(renderer);
+            uint depth = 201;
+            if (SessionRunner.Instance.ActiveConsole.IsVisible)
+            {
+                depth = 200;
+            }
+            renderer.DrawTextAligned(3, 16f, renderer.Bounds.X, renderer.Bounds.Y, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
+            if (player.State == JumpButtonState.Instance)
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.X, renderer.Bounds.Y + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+        }
+        else
+        {
+            IRenderTarget backTarget = batchPool.BeginLongPass(record);
+            using (TraceScope scope = new TraceScope(StringTable.Get(20340), StringTable.Get(20263), ""))
+            {
+                map.ProcessFrame(hud, backTarget, renderer, false);
+            }
+
+            using (TraceScope scope = new TraceScope(StringTable.Get(29819), StringTable.Get(29780), ""))
+            {
+                layers.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+            }
+            batchPool.EndLongPass(renderer);
+
+            IRenderTarget frontTarget = batchPool.BeginShortPass(record);
+            using (TraceScope scope = new TraceScope(StringTable.Get(29769), StringTable.Get(20263), ""))
+            {
+                player.Draw(hud, renderer, frontTarget);
+            }
+
+            using (TraceScope scope = new TraceScope(StringTable.Get(29872), StringTable.Get(29857), ""))
+            {
+                layers.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+            }
+            batchPool.EndShortPass(renderer);
+        }
+
+        // Text Strings
+        float marginSpacing = 25;
+        if (frameCount > 0)
+        {
+            history.Length = 0;
+            history.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Y + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, history, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+        }
+        if (bestTime > 0.0f)
+        {
+            history.Length = 0;
+            history.AppendFormat(StringTable.Get(29853), bestTime);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Y + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, history, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+        }
+        if (titleFade.EasedAmount > 0.0f)
+        {
+            if (!isReplay)
+            {
+                hud.DrawIconImage(renderer, titleFade.EasedAmount, hudFlags);
+            }
+
+            hud.DrawTextBlock(renderer, details, titleFade.EasedAmount);
+        }
+        else if (player.ShouldReset)
+        {
+            hud.DrawTextBlock(renderer, details, 1f);
+        }
+
+        using (TraceScope scope = new TraceScope(StringTable.Get(29830), StringTable.Get(20263), ""))
+        {
+            overlayBatch.Begin(7, TextStyle.Counted);
+            hud.DrawFrame(renderer, overlayBatch);
+            if (player.ShouldReset)
+            {
+                float x = renderer.Bounds.X + (renderer.Bounds.Width * 0.25f);
+                float y = renderer.Bounds.Y + (renderer.Bounds.Height * 0.25f);
+                float width = renderer.Bounds.Width * 0.5f;
+                float height = renderer.Bounds.Height * 0.5f;
+                RgbaColor c = new RgbaColor(0.4f);
+                overlayBatch.DrawLine(3, x, y, x + width, y, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawLine(3, x, y + height, x + width, y + height, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawLine(3, x, y, x, y + height, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawLine(3, x + width, y, x + width, y + height, UiMetrics.ShadowOffset, c);
+            }
+
+            if (display)
+            {
+                hud.DrawIcon(overlayBatch, stick.X, stick.Y, titleFade.EasedAmount, hudFlags, player.IsTerminal);
+            }
+
+            overlayBatch.Accept(renderer);
+        }
+    }
+
+    public float ConvertRatio(float x, float y)
+    {
+        Vec2 _point = new Vec2(x, y);
+        float _segment = _point.Length;
+        return hud.GetProgress(_segment);
+    }
+
+    public ShotController Player
+    {
+        get
+        {
+            return player;
+        }
+    }
+
+    public ActorLayer Layers
+    {
+        get
+        {
+            return layers;
+        }
+    }
+
+    public HudOverlayRenderer Hud
+    {
+        get
+        {
+            return hud;
+        }
+    }
+
+    public float ElapsedSeconds
+    {
+        get
+        {
+            return (float)Math.Round(frameCount / 60f, 2);
+        }
+    }
+}

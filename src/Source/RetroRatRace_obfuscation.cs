@@ -1,0 +1,726 @@
+#pragma warning disable 1591
+using System;
+
+enum ResourceId : uint {
+Id0 = 0, Id1 = 1, Id2 = 2, Id3 = 3, Id4 = 4, Id5 = 5, Id6 = 6, Id7 = 7, Id8 = 8, Id9 = 9,
+Id10 = 10, Id11 = 11, Id12 = 12, Id13 = 13, Id14 = 14, Id15 = 15, Id16 = 16, Id17 = 17, Id18 = 18, Id19 = 19,
+Id20 = 20, Id21 = 21, Id22 = 22, Id23 = 23, Id24 = 24, Id25 = 25, Id26 = 26, Id27 = 27, Id28 = 28, Id29 = 29,
+Id30 = 30, Id31 = 31, Id32 = 32, Id33 = 33, Id34 = 34, Id35 = 35, Id36 = 36, Id37 = 37, Id38 = 38, Id39 = 39,
+Id40 = 40, Id41 = 41, Id42 = 42, Id43 = 43, Id44 = 44, Id45 = 45, Id46 = 46, Id47 = 47, Id48 = 48, Id49 = 49,
+Id50 = 50, Id51 = 51, Id52 = 52, Id53 = 53, Id54 = 54, Id55 = 55, Id56 = 56, Id57 = 57, Id58 = 58, Id59 = 59,
+Id60 = 60, Id61 = 61, Id62 = 62, Id63 = 63, Id64 = 64, Id65 = 65, Id66 = 66, Id67 = 67, Id68 = 68, Id69 = 69,
+Id70 = 70, Id71 = 71, Id72 = 72, Id73 = 73, Id74 = 74, Id75 = 75, Id76 = 76, Id77 = 77, Id78 = 78, Id79 = 79,
+Id80 = 80, Id81 = 81, Id82 = 82, Id83 = 83, Id84 = 84, Id85 = 85, Id86 = 86, Id87 = 87, Id88 = 88, Id89 = 89,
+Id90 = 90, Id91 = 91, Id92 = 92, Id93 = 93, Id94 = 94, Id95 = 95, Id96 = 96, Id97 = 97, Id98 = 98, Id99 = 99,
+Id100 = 100, Id101 = 101, Id102 = 102, Id103 = 103, Id104 = 104, Id105 = 105, Id106 = 106, Id107 = 107, Id108 = 108, Id109 = 109,
+Id110 = 110, Id111 = 111, Id112 = 112, Id113 = 113, Id114 = 114, Id115 = 115, Id116 = 116, Id117 = 117, Id118 = 118, Id119 = 119,
+Id120 = 120, Id121 = 121, Id122 = 122, Id123 = 123, Id124 = 124, Id125 = 125, Id126 = 126, Id127 = 127, Id128 = 128, Id129 = 129,
+Id130 = 130, Id131 = 131, Id132 = 132, Id133 = 133, Id134 = 134, Id135 = 135, Id136 = 136, Id137 = 137, Id138 = 138, Id139 = 139,
+Id140 = 140, Id141 = 141, Id142 = 142, Id143 = 143, Id144 = 144, Id145 = 145, Id146 = 146, Id147 = 147, Id148 = 148, Id149 = 149,
+Id150 = 150, Id151 = 151, Id152 = 152, Id153 = 153, Id154 = 154, Id155 = 155, Id156 = 156, Id157 = 157, Id158 = 158, Id159 = 159,
+Id160 = 160, Id161 = 161, Id162 = 162, Id163 = 163, Id164 = 164, Id165 = 165, Id166 = 166, Id167 = 167, Id168 = 168, Id169 = 169,
+Id170 = 170, Id171 = 171, Id172 = 172, Id173 = 173, Id174 = 174, Id175 = 175, Id176 = 176, Id177 = 177, Id178 = 178, Id179 = 179,
+Id180 = 180, Id181 = 181, Id182 = 182, Id183 = 183, Id184 = 184, Id185 = 185, Id186 = 186, Id187 = 187, Id188 = 188, Id189 = 189,
+Id190 = 190, Id191 = 191, Id192 = 192, Id193 = 193, Id194 = 194, Id195 = 195, Id196 = 196, Id197 = 197, Id198 = 198, Id199 = 199,
+Id200 = 200, Id201 = 201,
+}
+
+namespace RetroRatRace.GameWorld.Entities.PreResultsReward {
+    enum PreResultsEffects {
+        [CodeAttribute(186u)]
+        None,
+        [CodeAttribute(187u)]
+        BronzeFlyover,
+        [CodeAttribute(188u)]
+        SilverFlyover,
+        [CodeAttribute(189u)]
+        GoldFlyover,
+        [CodeAttribute(190u)]
+        RedFlyover
+    }
+}
+
+namespace RetroRatRace.GameWorld.Entities.ResultsIntermission {
+    public enum Medal {
+        None,
+        Bronze,
+        Silver,
+        Gold
+    }
+}
+
+interface IMapComponent {
+    void UpdateSelectionInRect(Vec2 start, Vec2 end, SelectMode mode);
+    bool SelectAtPoint(Vec2 point, float radius, SelectMode mode);
+    void SelectAll();
+    uint CommandCount
+    {
+        get;
+    }
+    bool TryGetSelection(ref object selection);
+    void ClearSelection();
+    bool IsSelectedAt(Vec2 point, float radius);
+    void CloneSelected(Vec2 offset, CompositeHandler undo, CompositeHandler redo);
+    void DeleteSelected(CompositeHandler handler);
+    bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeHandler handler);
+    void DrawAll(Renderer renderer, IRenderTarget target, bool selected);
+    void DrawLabels(Renderer renderer, Renderer2 target, bool selected);
+    void DrawOutlines(Renderer renderer, Renderer2 target);
+    void Update(float elapsed);
+    void ClickAll(ShotController controller, ClickInfo info);
+    void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
+    void Attach(ScreenElement element);
+    void Attach(Wire wire);
+    uint ComputeChecksum();
+}
+
+interface Renderer {
+    BoundingBox Transform(BoundingBox box, bool inverse = false);
+    float Scale(float value);
+    void GetOffset(ref float x, ref float y);
+    void GetOffset(float depth, ref float x, ref float y);
+    bool IsVisible {
+        get;
+    }
+    float Width {
+        get;
+    }
+    float Height {
+        get;
+    }
+    void DrawRect(IRenderTarget target, float x, float y, float width, float height, float alpha);
+    void DrawText(IRenderTarget target, uint textId, float x, float y, float width, float height, float size);
+    void DrawLabel(IRenderTarget target, uint textId, float x, float y, float size);
+    void DrawText(IRenderTarget target, uint textId, float x, float y, float width, float height, float size, RgbaColor color);
+    void DrawText(IRenderTarget target, uint textId, float x, float y, float width, float height, float size, RgbaColor color, RgbaColor shadowColor);
+    void DrawTextShadowed(IRenderTarget target, uint textId, float x, float y, float width, float height, float size, RgbaColor color);
+    void DrawLabel(IRenderTarget target, uint textId, float x, float y, float size, RgbaColor color);
+    void DrawBar(IRenderTarget target, float x, float y, float width, float height, float value = 0f, float maximum = 1f);
+    void DrawMedal(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, global::RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool animated = true);
+    void DrawGradientRect(IRenderTarget target, float x, float y, float width, float height, float depth, float alpha, RgbaColor topColor, RgbaColor bottomColor);
+    void DrawPanel(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor color, bool highlighted);
+    void DrawButton(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor color, bool highlighted, bool pressed);
+    void DrawGauge(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor fillColor, RgbColor backColor, float value, bool vertical);
+    void DrawGrid(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor lineColor, RgbColor backColor, int columns, int rows, bool showColumns, bool showRows);
+    Vec2 Camera {
+        get;
+        set;
+    }
+    void DrawImage(Renderer2 target, float x, float y, float width, float height, bool flip);
+    void DrawImage(Renderer2 target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
+    void DrawImageTinted(Renderer2 target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
+    void DrawImageFlipped(Renderer2 target, float x, float y, bool flip, float alpha, RgbaColor tint);
+    void DrawIcon(IRenderTarget target, float x, float y, float size, HudOverlayRenderer.RenderFlags flags, bool enabled);
+    void DrawIconImage(Renderer2 target, float size, HudOverlayRenderer.RenderFlags flags);
+    void DrawTextBlock(Renderer2 target, System.Text.StringBuilder text, float size);
+}
+
+interface ElementReader {
+    string GetString(string name, string defaultValue = "");
+    int GetInt(string name, int defaultValue = 0);
+    float GetFloat(string name, float defaultValue = 0f);
+    bool GetBool(string name, bool defaultValue = false);
+}
+
+interface ElementWriter {
+    void SetValue(string name, string value);
+    void SetValue(string name, float value);
+    void SetValue(string name, bool value);
+}
+
+interface IActionHandler {
+    void OnStateEntered(LevelMap map);
+    void OnStateExited(LevelMap map);
+}
+
+enum SelectMode : int
+{
+    Default,
+    Immediate,
+    Queued,
+    Cancelled
+}
+
+interface InputSource {
+    void SetSpeed(float speed);
+    void SetLooping(bool looping);
+    bool IsPlaying {
+        get;
+    }
+    float Duration {
+        get;
+    }
+    float Progress {
+        get;
+    }
+}
+
+enum PairIndex : uint {
+    First = 0, Second = 1
+}
+enum QuarterIndex : uint {
+    First = 0, Second = 1, Third = 2, Fourth = 3
+}
+enum SixthIndex : uint {
+    First = 0, Second = 1, Third = 2, Fourth = 3, Fifth = 4, Sixth = 5
+}
+enum EighthIndex : uint {
+    First = 0, Second = 1, Third = 2, Fourth = 3, Fifth = 4, Sixth = 5, Seventh = 6, Eighth = 7
+}
+
+enum TextStyle : int
+{
+    Regular,
+    Bold,
+    Italic
+}
+
+enum EngineTextCode : uint
+{
+    Code0 = 2000000000,
+    Code1,
+    Code2,
+    Code3,
+    Code4,
+    Code5,
+    Code6,
+    Code7,
+    Code8,
+    Code9,
+    Code10,
+    Code11,
+    Code12
+}
+
+interface Controller {
+    void Save();
+    bool IsLoaded {
+        get;
+    }
+    bool Exists(string name);
+    string Name {
+        get;
+    }
+    uint Version {
+        get;
+    }
+}
+
+interface IRenderTarget {
+    void SetColor(float red, float green, float blue);
+    void DrawQuad(uint textureId, float x, float y, float size);
+    void DrawShape(uint textureId, float x, float y, float width, float height, float rotation);
+    void DrawQuad(uint textureId, float x, float y, float size, RgbaColor color);
+    void DrawShape(uint textureId, float x, float y, float width, float height, float rotation, RgbaColor color);
+    void DrawShape(uint textureId, float x, float y, float width, float height, float rotation, RgbaColor startColor, RgbaColor endColor);
+    void DrawPoint(uint textureId, float x, float y);
+    void DrawLine(uint textureId, float x1, float y1, float x2, float y2);
+    void DrawLine(uint textureId, float x1, float y1, float x2, float y2, float width);
+    void DrawPointColored(uint textureId, float x, float y, RgbaColor color);
+    void DrawLineColored(uint textureId, float x1, float y1, float x2, float y2, RgbaColor color);
+    void DrawLineColored(uint textureId, float x1, float y1, float x2, float y2, float width, RgbaColor color);
+    void DrawRectColored(uint textureId, float x, float y, float width, float height, RgbaColor color);
+    void DrawRectGradient(uint textureId, float x, float y, float width, float height, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
+}
+
+enum QualityLevel : int
+{
+    [CodeAttribute(2000000008u)]
+    Red = 0,
+    [CodeAttribute(2000000009u)]
+    Green,
+    [CodeAttribute(2000000010u)]
+    Blue
+}
+
+interface IInputSink {
+    void OnControlPressed(SimpleEngineDotNet.FixedControl control);
+    void OnControlReleased(SimpleEngineDotNet.FixedControl control);
+    void OnCharTyped(char character);
+    void OnPointerDown(uint pointerId, BoundingBox area);
+    void OnPointerUp(uint pointerId, BoundingBox area);
+    void OnPointerMove(uint pointerId, BoundingBox area);
+    void OnPointerCancel(uint pointerId, BoundingBox area);
+}
+
+interface IBindingHost {
+    void AddItem(ModalDialog dialog);
+    void RemoveItem(ModalDialog dialog);
+}
+
+interface IBinding {
+    void BindProperty(object target, System.Reflection.PropertyInfo property);
+    object BoundValue
+    {
+        get;
+    }
+    string BoundName
+    {
+        get;
+    }
+    bool IsBound
+    {
+        get;
+    }
+}
+
+interface IFileSystem {
+    string RootPath
+    {
+        get;
+    }
+    string ResolvePath(string path);
+    System.Collections.Generic.List<string> ListFiles(string directory, string pattern, bool recursive);
+    bool CopyFile(string source, string destination);
+    System.IO.StreamWriter OpenWrite(string directory, string fileName);
+    System.IO.StreamReader OpenRead(string directory, string fileName);
+    bool MoveFile(string directory, string oldName, string newName);
+    bool DeleteFile(string directory, string fileName);
+}
+
+interface IHost {
+    bool IsReadOnly
+    {
+        get;
+    }
+    System.Collections.Generic.List<string> ListDirectories(string path, bool recursive);
+    bool DirectoryExists(string path);
+    System.IO.StreamWriter CreateWriter(string path);
+    System.IO.StreamReader CreateReader(string path);
+    bool CopyDirectory(string source, string destination);
+    bool DeleteDirectory(string path);
+}
+
+interface LogSinkBase {
+    void WriteInfo(string message);
+    void WriteError(string message);
+}
+
+interface HostConsole {
+    bool IsFullscreen
+    {
+        get;
+    }
+    bool IsVsync
+    {
+        get;
+    }
+    string AdapterName
+    {
+        get;
+    }
+    string Resolution
+    {
+        get;
+    }
+    string[] GetModes(uint width, uint height);
+    string GetCurrentMode();
+    string DeviceName
+    {
+        get;
+    }
+    void Apply();
+}
+
+interface ImageSource {
+    System.Collections.Generic.List<string> GetKeys();
+    int GetInt(string key);
+    int GetInt(string key, int defaultValue);
+    string GetString(string key);
+    string GetString(string key, string defaultValue);
+    void SetValue(string key, int value, bool save = true);
+    void SetValue(string key, string value, bool save = true);
+}
+
+enum BlendMode : int
+{
+    Ascending = 0,
+    Descending
+}
+
+interface ISession {
+    uint SlotCount
+    {
+        get;
+    }
+    string GetProfileName(uint slot);
+    bool HasProfile(string name);
+    bool DeleteProfile(string name);
+    bool RenameProfile(string oldName, string newName);
+    bool LoadProfile(string name);
+    void SaveProfile(string name);
+    void ClearAll();
+    bool HasChanges
+    {
+        get;
+    }
+    string LastSavedName
+    {
+        get;
+    }
+}
+
+delegate void PlaybackCallback(uint channel, IEngineBase engine);
+
+interface ISettings {
+    void Play(uint channel, PlaybackCallback callback, bool loop = false);
+    void Play(uint channel, string name, bool loop = false);
+    void Play(uint channel, string name, bool loop, bool fadeIn, bool restart = false);
+    void PlayLooped(uint channel, string name, bool restart = false);
+    void Queue(uint channel, string name);
+    uint ChannelCount
+    {
+        get;
+    }
+    uint MaxChannels
+    {
+        get;
+    }
+    bool IsMuted();
+    void StopAll();
+}
+
+interface FrameSink {
+    float MeasureWidth(uint fontId, uint textId);
+    float MeasureHeight(uint fontId, uint textId);
+    float MeasureAscent(uint fontId, uint textId);
+    float MeasureDescent(uint fontId, uint textId);
+    float MeasureLineSpacing(uint fontId, uint textId);
+    RgbColor GetGlyphBounds(uint fontId, uint glyph);
+    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> maxWidth = null);
+    float MeasureLines(uint fontId, float size, uint textId);
+    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> maxWidth = null);
+    float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
+}
+
+interface IEngineBase {
+    void Start(uint id);
+    void Spawn(uint id, uint kind, PixelBuffer buffer, bool flipX = false, bool flipY = false);
+    void SpawnAt(uint id, PixelBuffer buffer, uint x, uint y, bool flipX = false, bool flipY = false);
+    void Schedule(uint id, uint kind, PixelBuffer buffer, uint x, uint y);
+    void Fill(uint id, uint kind, float size, float spacing, System.Collections.Generic.List<KerningPair> pairs, uint count);
+    bool IsActive(uint id);
+}
+
+interface IRegistry {
+    void SetText(uint id, string text);
+    System.Text.StringBuilder GetText(uint id);
+}
+
+interface Theme {
+    ResolutionChoice PrimaryScreen
+    {
+        get;
+    }
+    ResolutionChoice SecondaryScreen
+    {
+        get;
+    }
+    System.Collections.Generic.List<ResolutionChoice> GetScreensByKind(QualityLevel kind);
+    void AddScreen(ResolutionChoice choice);
+    void ShowAll();
+    void HideAll();
+    SimpleEngineDotNet.VideoModeVerticalSync VerticalSync
+    {
+        get;
+        set;
+    }
+}
+
+interface IRenderer {
+    bool FileExists(string path);
+    bool FilesEqual(string first, string second);
+    string ReadAllText(string path);
+    void CreateDirectory(string path);
+    void Reset();
+    void Sync();
+    void Dispose();
+}
+
+[System.Flags]
+enum TextAlign : int
+{
+    None = 0, Outline = 1, Shadow = 5, Glow = 9, Normal = 0, Bold = 1, Italic = 2, Plain = 0, Underline = 4, Strike = 8, Highlight = 16
+}
+
+interface RunnerBase {
+    long FrameTicks
+    {
+        get;
+    }
+    Controller Profile
+    {
+        get;
+    }
+    HostConsole DisplayInfo
+    {
+        get;
+    }
+    LogSinkBase Logger
+    {
+        get;
+    }
+    IRegistry TextWriter
+    {
+        get;
+    }
+    ISettings AudioPlayer
+    {
+        get;
+    }
+    IFileSystem ReadStore
+    {
+        get;
+    }
+    IFileSystem WriteStore
+    {
+        get;
+    }
+    ISession ProfileStore
+    {
+        get;
+    }
+    ImageSource ConfigStore
+    {
+        get;
+    }
+    ITimed Input
+    {
+        get;
+    }
+    FrameSink TextMeasurer
+    {
+        get;
+    }
+    InputState Camera2D
+    {
+        get;
+    }
+    ClickInfo Transform2D
+    {
+        get;
+    }
+    IRenderer FileSystem
+    {
+        get;
+    }
+    void Start();
+    bool Handle(Actor actor);
+    void Shutdown();
+}
+
+interface InputState {
+    float GetWheelDelta();
+    float Sensitivity
+    {
+        get;
+        set;
+    }
+    string GetControlName(SimpleEngineDotNet.FixedControl control);
+    bool IsControlDown(SimpleEngineDotNet.FixedControl control);
+    float GetControlValue(SimpleEngineDotNet.FixedControl control);
+    bool WasControlPressed(SimpleEngineDotNet.FixedControl control);
+    bool HasGamepad
+    {
+        get;
+    }
+    bool IsButtonDown(uint button = 0u);
+    float LeftStickX
+    {
+        get;
+    }
+    float LeftStickY
+    {
+        get;
+    }
+    BoundingBox GetButtonState(uint button = 0u);
+    void Poll();
+    uint GetDeviceId();
+    bool IsKeyDown(uint key);
+    float GetKeyValue(uint key);
+    float GetAxisValue(uint axis);
+    BoundingBox GetKeyState(uint key);
+    void Reset();
+}
+
+interface ClickInfo {
+    float GetMasterVolume();
+    float MasterVolume
+    {
+        get;
+        set;
+    }
+    void PlayTone(uint soundId, uint channel, float volume, float pitch = 1f);
+    void PlayToneFaded(uint soundId, uint channel, float volume, float fadeIn, float fadeOut, float pitch = 1f);
+    void PlayVoice(uint soundId, uint channel, float volume, float pitch = 1f);
+    void PlayVoiceFaded(uint soundId, uint channel, float volume, float fadeIn, float fadeOut, float pitch = 1f);
+    float GetMusicVolume();
+    float MusicVolume
+    {
+        get;
+        set;
+    }
+    void PlaySound(uint soundId, float volume, float pan, bool loop);
+    bool IsPlaying(uint soundId);
+    float SfxVolume
+    {
+        get;
+    }
+    float VoiceVolume
+    {
+        get;
+    }
+    float Pan
+    {
+        set;
+    }
+    float Pitch
+    {
+        get;
+    }
+    float Balance
+    {
+        get;
+    }
+}
+
+interface Renderer2 {
+    void SetTint(RgbColor color);
+    void SetTint(RgbaColor color);
+    HitTestTarget Bounds
+    {
+        get;
+    }
+    void SetClipRect(float x, float y, float width, float height);
+    void ResetClip();
+    void Flush();
+    void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style);
+    void DrawCellStyled(uint textureId, uint cell, float x, float y, float width, float height, float rotation, TextStyle style);
+    void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style, RgbaColor color);
+    void DrawCellStyled(uint textureId, uint cell, float x, float y, float width, float height, float rotation, TextStyle style, RgbaColor color);
+    void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style);
+    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, TextStyle style);
+    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, float rotation, TextStyle style);
+    void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style, RgbaColor color);
+    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, TextStyle style, RgbaColor color);
+    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, float rotation, TextStyle style, RgbaColor color);
+    void DrawText(SpriteBatch batch);
+    void DrawLabel(uint textId, float x, float y, float size, TextStyle style);
+    void DrawLabelAligned(uint textId, float x, float y, float size, TextStyle style, uint fontId, RgbaColor color);
+    void DrawQuad(float x, float y, float width, float height, TextStyle style, RgbaColor color);
+    void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
+    void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha);
+    void DrawLine(float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
+    void DrawTextAligned(uint fontId, float x, float y, float width, float height, float size, uint textId, TextAlign align, TextStyle style, RgbaColor color, System.Nullable<float> maxWidth = null);
+    void DrawTextLayout(uint fontId, float x, float y, float width, float height, float size, System.Text.StringBuilder text, TextAlign align, TextStyle style, RgbaColor color, bool wrap = false, System.Nullable<float> maxWidth = null);
+    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> maxWidth = null);
+    float MeasureLines(uint fontId, float size, uint textId);
+    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> maxWidth = null);
+    float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
+    void DrawMarkers(float size, RgbaColor color, uint count);
+}
+
+interface HitTestTarget {
+    void Translate(float x, float y, float z);
+    void Rotate(float x, float y, float z);
+    float X
+    {
+        get;
+    }
+    float Y
+    {
+        get;
+    }
+    float Z
+    {
+        get;
+    }
+    float ScaleX
+    {
+        get;
+    }
+    float ScaleY
+    {
+        get;
+    }
+    float ScaleZ
+    {
+        get;
+    }
+    float Rotation
+    {
+        get;
+    }
+    float Depth
+    {
+        get;
+    }
+    bool Contains(float x, float y, float z);
+    bool IntersectsBox(float x, float y, float width, float height, float depth);
+    bool IntersectsRect(float x, float y, float width, float height);
+    bool IntersectsRect(float x, float y, float width, float height, float depth);
+}
+
+delegate void DrawHandler(Renderer2 target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+
+interface ITimed {
+    HitTestTarget Camera
+    {
+        get;
+    }
+    void DrawScene(uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+    void RegisterLayout(DrawHandler handler);
+    void Enter();
+    void Exit();
+    void SetPaused(bool paused);
+    Theme Layers
+    {
+        get;
+    }
+    int Index
+    {
+        get;
+        set;
+    }
+    void Update();
+}
+
+interface IVoiceMixer : ClickInfo, System.IDisposable {
+    bool HasSound(uint soundId);
+    void Stop(uint soundId);
+    void LoadStream(uint soundId, string path);
+    bool IsLoaded(uint soundId);
+    void Unload(uint soundId);
+    void LoadFile(uint soundId, string path);
+    void PauseAll();
+    void ResumeAll();
+    void StopAllSounds();
+    void ReleaseDevice();
+    void SetPosition(uint soundId, uint channel, float x, float y);
+}
+
+struct IntPoint {
+    public int X;
+    public int Y;
+}
+
+namespace SimpleEngineDotNet {
+    internal enum Colors : int
+    {
+        [CodeAttribute(2000000001u)]
+        Red,
+        [CodeAttribute(2000000002u)]
+        Green,
+        [CodeAttribute(2000000003u)]
+        Blue,
+        [CodeAttribute(2000000004u)]
+        Yellow,
+        [CodeAttribute(2000000005u)]
+        Cyan,
+        [CodeAttribute(2000000006u)]
+        Magenta,
+        [CodeAttribute(2000000007u)]
+        White
+    }
+}
+#pragma warning restore 1591

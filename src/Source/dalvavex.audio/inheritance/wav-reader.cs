@@ -1,0 +1,58 @@
+using System.IO;
+
+internal class WavReader
+{
+    public const string WavExtension = "wav";
+    public const string SwvExtension = "swv";
+
+    public static SoundBuffer LoadWav(Stream stream)
+    {
+        int channels, bitsPerSample, sampleRate;
+        byte[] data = ReadWavData(stream, out channels, out bitsPerSample, out sampleRate);
+        SoundBuffer buffer = new SoundBuffer(SoundBuffer.GetFormat(channels, bitsPerSample), sampleRate, data);
+        return buffer;
+    }
+
+    public static byte[] ReadWavData(Stream stream, out int channels, out int bitsPerSample, out int sampleRate)
+    {
+        if (stream == null)
+            throw new System.ArgumentNullException(StringTable.fdf(1790));
+
+        using (BinaryReader reader = new BinaryReader(stream))
+        {
+            string riff = new string(reader.ReadChars(4));
+
+            if (riff != StringTable.fdf(1765))
+                throw new System.NotSupportedException(StringTable.fdf(1762));
+
+            reader.ReadInt32();
+            string wave = new string(reader.ReadChars(4));
+
+            if (wave != StringTable.fdf(1743))
+                throw new System.NotSupportedException(StringTable.fdf(1762));
+
+            string format = new string(reader.ReadChars(4));
+
+            if (format != StringTable.fdf(1844))
+                throw new System.NotSupportedException(StringTable.fdf(1841));
+
+            reader.ReadInt32();
+            reader.ReadInt16();
+            int channelCount = reader.ReadInt16();
+            int rate = reader.ReadInt32();
+            reader.ReadInt32();
+            reader.ReadInt16();
+            int bits = reader.ReadInt16();
+            string dataSignature = new string(reader.ReadChars(4));
+
+            if (dataSignature != StringTable.fdf(1823))
+                throw new System.NotSupportedException(StringTable.fdf(1841));
+
+            reader.ReadInt32();
+            channels = channelCount;
+            bitsPerSample = bits;
+            sampleRate = rate;
+            return reader.ReadBytes((int)reader.BaseStream.Length);
+        }
+    }
+}

@@ -1,0 +1,508 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+
+internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoiceMixer, ClickInfo, IDisposable
+    where TPlayer : IVoicePlayer<TSound>, new()
+    where TSound : ISoundData, new()
+    where TTween : Tween2<TTrack>, new()
+    where TTrack : ResourceBase, new()
+{
+    private const int ChannelCount = 16;
+    private const int ReservedChannelCount = 16;
+
+    private float soundVolumeScale = 1.0f;
+    private float lastMusicVolume = 100.0f;
+    private TPlayer[] tonePlayersA = new TPlayer[ChannelCount];
+    private TPlayer[] tonePlayersB = new TPlayer[ChannelCount];
+    private bool[] toneUseA = new bool[ChannelCount];
+    private TPlayer[] voicePlayers = new TPlayer[ChannelCount];
+    private VoicePriority<TPlayer, TSound>[] voicePriorities = new VoicePriority<TPlayer, TSound>[ChannelCount];
+    private TTween primaryMusic = default(TTween);
+    private TTween secondaryMusic = default(TTween);
+    private TTween currentMusic = default(TTween);
+
+    private List<TSound> sounds;
+    private List<TTrack> tracks;
+
+    private bool disposed;
+
+    public AudioChannelPool(bool enabled)
+    {
+        if (!enabled)
+            return;
+
+        if (HasCapability(32))
+        {
+            for (uint i = 0; i < ChannelCount; i++) 
+            {
+                tonePlayersA[i] = new TPlayer();
+                tonePlayersB[i] = new TPlayer();
+            }
+
+            for (uint i = 0; i < ChannelCount; i++)
+            {
+                voicePlayers[i] = new TPlayer();
+                voicePriorities[i] = new VoicePriority<TPlayer, TSound>();
+            }
+
+            primaryMusic = new TTween();
+            secondaryMusic = new TTween();
+
+            sounds = new List<TSound>();
+            tracks = new List<TTrack>();
+        }
+    }
+
+    ~AudioChannelPool()
+    {
+        Dispose(false);
+    }
+
+    public void Dispose()
+    {
+        Dispose(true);
+        GC.SuppressFinalize(this);
+    }
+
+    protected virtual void Dispose(bool disposing)
+    {
+        if (disposed)
+            return;
+
+        if (disposing)
+        {
+            if (tonePlayersA != null)
+            {
+                foreach (TPlayer v in tonePlayersA)
+                    if (v != null)
+                        v.Dispose();
+            }
+
+            if (tonePlayersB != null)
+            {
+                foreach (TPlayer v in tonePlayersB)
+                    if (v != null)
+                        v.Dispose();
+            }
+
+            if (voicePlayers != null)
+            {
+                foreach (TPlayer v in voicePlayers)
+                    if (v != null)
+                        v.Dispose();
+            }
+
+            if (sounds != null)
+            {
+                foreach (TSound v in sounds)
+                    if (v != null)
+                        v.Dispose();
+            }
+
+            if (primaryMusic != null)
+                primaryMusic.Dispose();
+
+            if (secondaryMusic != null)
+                secondaryMusic.Dispose();
+
+            if (tracks != null)
+            {
+                foreach (TTrack v in tracks)
+                    if (v != null)
+                        v.Close();
+            }
+
+            OnReleaseResources();
+        }
+
+        disposed = true;
+    }
+
+    protected abstract bool HasCapability(uint capability);
+    protected abstract void OnReleaseResources();
+
+    public void PauseAll()
+    {
+        if (sounds != null)
+        {
+            for (uint i = 0; i < ChannelCount; i++)
+            {
+                voicePlayers[i].__n63811db690319dd62c216dbb();
+                voicePriorities[i].Reset();
+            }
+        }
+
+        if (primaryMusic != null)
+            primaryMusic.Reset();
+
+        if (secondaryMusic != null)
+            secondaryMusic.Reset();
+    }
+
+    public void ResumeAll()
+    {
+        if (currentMusic != null)
+            currentMusic.Rewind();
+    }
+
+    public void StopAllSounds()
+    {
+        if (sounds == null)
+            return;
+
+        soundVolumeScale = SoundVolume / 100.0f;
+
+        for (uint i = 0; i < ChannelCount; i++)
+            voicePriorities[i].Apply(voicePlayers[i], soundVolumeScale, this, i);
+    }
+
+    public void ReleaseDevice()
+    {
+        float volume = MusicVolume2 / 100.0f;
+
+        if (primaryMusic != null)
+            primaryMusic.Advance(volume);
+
+        if (secondaryMusic != null)
+            secondaryMusic.Advance(volume);
+    }
+
+    private bool IsToneChannelValid(uint channel)
+    {
+        if (tonePlayersA == null || tonePlayersB == null)
+            return false;
+
+        if (channel >= ChannelCount)
+            return false;
+
+        return true;
+    }
+
+    private bool IsVoiceChannelValid(uint channel)
+    {
+        if (voicePlayers == null)
+            return false;
+
+        if (channel >= ChannelCount)
+            return false;
+
+        return true;
+    }
+
+    private bool IsSoundIndexValid(uint index)
+    {
+        if (sounds == null)
+            return false;
+
+        if (index >= sounds.Count)
+            return false;
+
+        return true;
+    }
+
+    private bool IsTrackIndexValid(uint index)
+    {
+        if (tracks == null)
+            return false;
+
+        if (index >= tracks.Count)
+            return false;
+
+        return true;
+    }
+
+    public bool IsSoundLoaded(uint index)
+    {
+        if (sounds == null)
+            return true;
+
+        if (!IsSoundIndexValid(index))
+            return false;
+
+        TSound sound = sounds[(int)index];
+        return sound.gqh;
+    }
+
+    public void Stop(uint index)
+    {
+        if (sounds == null)
+            return;
+
+        if (!IsSoundIndexValid(index))
+            return;
+
+        TSound sound = sounds[(int)index];
+        sound.__nc59582f9267722e5fe04187e();
+    }
+
+    public void LoadSound(uint index, string path)
+    {
+        if (sounds == null)
+            return;
+
+        while (sounds.Count < (index + 1))
+            sounds.Add(new TSound());
+
+        TSound sound = sounds[(int)index];
+        LogWriter.Instance.WriteError(StringTable.fdf(1485) + path + StringTable.fdf(1597) + index + StringTable.fdf(25158));
+
+        sound.__nce9c58d0a1be345e8a4bddf1(path);
+    }
+
+    public bool IsLoaded(uint index)
+    {
+        if (tracks == null)
+            return true;
+
+        if (!IsTrackIndexValid(index))
+            return false;
+
+        TTrack track = tracks[(int)index];
+        return track.IsActive;
+    }
+
+    public void Unload(uint index)
+    {
+        if (tracks == null)
+            return;
+
+        if (!IsTrackIndexValid(index))
+            return;
+
+        TTrack track = tracks[(int)index];
+        track.Activate();
+    }
+
+    public void LoadFile(uint index, string path)
+    {
+        if (tracks == null)
+            return;
+
+        while (tracks.Count < (index + 1))
+            tracks.Add(new TTrack());
+
+        TTrack track = tracks[(int)index];
+        LogWriter.Instance.WriteError(StringTable.fdf(1572) + path + StringTable.fdf(1597) + index + StringTable.fdf(25158));
+
+        track.__n0678c194712e8cefc5c25692(path);
+    }
+
+    public float GetMasterVolume()
+    {
+        SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth, true);
+        return SessionRunner.Instance.PreviewWidth;
+    }
+
+    public float SoundVolume
+    {
+        get
+        {
+            if (!SessionRunner.Instance.Session.gej)
+                return SessionRunner.Instance.PreviewWidth;
+
+            return SessionRunner.Instance.PrimaryFrame.__n2d7b253e4c2d88d42e84b8d5(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth);
+        }
+
+        set
+        {
+            SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1556), (int)value, true);
+        }
+    }
+
+    public void PlayTone(uint channel, uint sound, float volume, float pitch = 1.0f)
+    {
+        if (!IsToneChannelValid(channel))
+            return;
+
+        if (!IsSoundIndexValid(sound))
+            return;
+
+        if (volume <= 0.0f)
+            return;
+
+        if (pitch <= 0.0f)
+            return;
+
+        TPlayer player;
+
+        if (toneUseA[channel])
+            player = tonePlayersA[channel];
+
+        else
+            player = tonePlayersB[channel];
+
+        toneUseA[channel] = !toneUseA[channel];
+        player.__n2f485ecfcaf45d88f873a621(sounds[(int)sound], volume * soundVolumeScale, pitch, false);
+    }
+
+    public void PlayToneFaded(uint channel, uint sound, float volume, float range, float distance, float pitch = 1.0f)
+    {
+        PlayTone(channel, sound, Attenuate(volume, range, distance), pitch);
+    }
+
+    public void PlayVoice(uint channel, uint sound, float volume, float pitch = 1.0f)
+    {
+        if (!IsVoiceChannelValid(channel))
+            return;
+
+        if (!IsSoundIndexValid(sound))
+            return;
+
+        if (volume <= 0.0f)
+            return;
+
+        if (pitch <= 0.0f)
+            return;
+
+        voicePriorities[channel].Request(sound, volume, pitch);
+    }
+
+    public void PlayVoiceFaded(uint channel, uint sound, float volume, float range, float distance, float pitch = 1.0f)
+    {
+        PlayVoice(channel, sound, Attenuate(volume, range, distance), pitch);
+    }
+
+    public float GetMusicVolume()
+    {
+        SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight, true);
+        return SessionRunner.Instance.PreviewHeight;
+    }
+
+    public float MusicVolume2
+    {
+        get
+        {
+            float volume;
+
+            if (!SessionRunner.Instance.Session.gej)
+                volume = SessionRunner.Instance.PreviewHeight;
+
+            else
+                volume = SessionRunner.Instance.PrimaryFrame.__n2d7b253e4c2d88d42e84b8d5(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight);
+
+            if (lastMusicVolume != volume)
+            {
+                float ratio;
+
+                if (lastMusicVolume == 0.0f)
+                    ratio = 0.0f;
+
+                else
+                    ratio = volume / lastMusicVolume;
+
+                if (primaryMusic != null)
+                    primaryMusic.Scale(ratio);
+
+                if (secondaryMusic != null)
+                    secondaryMusic.Scale(ratio);
+
+                lastMusicVolume = volume;
+            }
+
+            return volume;
+        }
+
+        set
+        {
+            SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1538), (int)value, true);
+        }
+    }
+
+    public void PlayMusic(uint index, float fadeIn, float fadeOut, bool restart)
+    {
+        if (!IsTrackIndexValid(index))
+            return;
+
+        if (currentMusic == null)
+            currentMusic = secondaryMusic;
+
+        if (IsMusicPlaying(index) && !restart)
+            return;
+
+        currentMusic.Halt(fadeOut);
+
+        if (currentMusic == primaryMusic)
+            currentMusic = secondaryMusic;
+
+        else
+            currentMusic = primaryMusic;
+
+        currentMusic.Play(tracks[(int)index], index, fadeIn, fadeOut, restart, MusicVolume2 / 100.0f);
+    }
+
+    public bool IsMusicPlaying(uint index)
+    {
+        if (currentMusic == null)
+            return false;
+
+        return currentMusic.IsOwnedBy(index);
+    }
+
+    public float MusicTime
+    {
+        get
+        {
+            if (currentMusic == null)
+                return 0;
+
+            return currentMusic.MinValue;
+        }
+    }
+
+    public float MusicLength
+    {
+        get
+        {
+            if (currentMusic == null)
+                return 0;
+
+            return currentMusic.MaxValue;
+        }
+    }
+
+    public float MusicPitch
+    {
+        set
+        {
+            if (currentMusic == null)
+                return;
+
+            currentMusic.Target = value;
+        }
+    }
+
+    public float PrimaryMusicLevel
+    {
+        get
+        {
+            return primaryMusic.Value;
+        }
+    }
+
+    public float SecondaryMusicLevel
+    {
+        get
+        {
+            return secondaryMusic.Value;
+        }
+    }
+
+    private float Attenuate(float volume, float range, float distance)
+    {
+        if (distance < 0.0f)
+            distance = -distance;
+
+        if (distance >= range)
+            return 0.0f;
+
+        if (distance <= 0.0f)
+            return 1.0f;
+
+        if (range <= 0.0f)
+            return 0.0f;
+
+        return volume * (1.0f - (distance / range));
+    }
+}

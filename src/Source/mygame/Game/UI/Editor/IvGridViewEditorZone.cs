@@ -1,0 +1,110 @@
+internal class IconControl : Panel
+{
+    #region Constant and Readonly Data
+
+    public const float NoValue = -1000000.0f;
+    public enum IconStyle
+    {
+        Absolute = 0,
+        Relative = 1,
+    }
+
+    public enum IconAlign
+    {
+        Start = 0,
+        Center = 1,
+        End = 2,
+    }
+    #endregion
+
+    #region Fields
+
+    private IconStyle mode;
+    private IconAlign align;
+    private float width;
+    private float height;
+
+    #endregion
+
+    #region Constructors
+
+    public IconControl(IconStyle mode, float width) :
+        this(mode, width, NoValue, IconAlign.Start)
+    {
+    }
+    public IconControl(IconStyle mode,
+        float width, float height, IconAlign align)
+    {
+        this.mode = mode;
+        this.align = align;
+        this.width = width;
+        this.height = height;
+    }
+
+    #endregion
+
+    #region Properties
+
+    public override float X
+    {
+        get
+        {
+            if (mode == IconStyle.Absolute)
+            {
+                return SessionRunner.Instance.Output.Viewport.X;
+            }
+            return SessionRunner.Instance.Output.Viewport.Y - Width;
+        }
+    }
+
+    public override float Y
+    {
+        get
+        {
+            HitTestTarget viewport = SessionRunner.Instance.Output.Viewport;
+            if (height == NoValue)
+            {
+                return viewport.Z;
+            }
+            if (align == IconAlign.Start)
+            {
+                return viewport.Z;
+            }
+            else if (align == IconAlign.Center)
+            {
+                return viewport.Z + (viewport.Depth - height) / 2f;
+            }
+            return viewport.ScaleX - height;
+        }
+    }
+
+    public override float Width
+    {
+        get { return width; }
+        set { width = value; }
+    }
+
+    public override float Height
+    {
+        get
+        {
+            if (height == NoValue)
+            {
+                return SessionRunner.Instance.Output.Viewport.Depth;
+            }
+            return height;
+        }
+        set { height = value; }
+    }
+
+    public IconStyle Mode
+    {
+        get { return mode; }
+    }
+
+    public IconAlign Align
+    {
+        get { return align; }
+    }
+    #endregion
+}

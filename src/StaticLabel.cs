@@ -1,0 +1,25 @@
+using System.Xml.Serialization;
+using SimpleEngineDotNet;
+
+internal class StaticLabel : Button
+{
+    public StaticLabel(ControlData data) : this(data.Scrollbar, StringRegistry.DefaultKey)
+    {
+    }
+    public StaticLabel(ControlData data, uint textId) : this(data.Scrollbar, textId)
+    {
+    }
+    public StaticLabel(ControlData.ScrollbarStyle style) : this(style, StringRegistry.DefaultKey)
+    {
+    }
+    public StaticLabel(ControlData.ScrollbarStyle style, uint textId) : base((ControlData.HighlightStyle)style, textId)
+    {
+    }
+    public override bool IsBlocking
+    {
+        get
+        {
+            return false;
+        }
+    }
+}

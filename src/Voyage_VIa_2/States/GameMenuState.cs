@@ -1,0 +1,362 @@
+using System.Collections.Generic;
+using System.Text;
+using RetroRatRace.GameWorld;
+using RetroRatRace.GameWorld.Entities;
+
+/// <summary>
+/// Shows the completion statistics and medals, and links to the other menus.
+/// </summary>
+internal class ResultsScreen : BaseMenuScreen
+{
+    private const float MedalSize = 16f;
+    private const float RowSpacing = 20f;
+
+    private ResultsPanel resultsPanel;
+    private CachedTextDrawable titleLabel;
+    private Button savesButton;
+    private Button signInButton;
+    private Button medalRulesButton;
+    private Button playButton;
+    private Button resumeButton;
+    private Button atlasButton;
+    private Button quitButton;
+    private ModalDialog quitConfirmDialog;
+    private ModalDialog leaveSessionDialog;
+    private SpriteBatch medalBatch = new SpriteBatch(StringTable.Get(20744), 60u, true);
+    private CompletionStatistics stats = new CompletionStatistics();
+    private SortedList<float, FloatColor> completionColors = new SortedList<float, FloatColor>();
+
+    public override void OnInitialize()
+    {
+        base.OnInitialize();
+
+        resultsPanel = new ResultsPanel(this);
+        SetChildLayer(resultsPanel);
+
+        titleLabel = new CachedTextDrawable((ControlData)HudTheme.Instance);
+        AddItem(titleLabel, true);
+        savesButton = new Button(HudTheme.Instance.HeaderBar);
+        AddItem(savesButton, true);
+
+        AddItem(new Spacer2((ControlData)HudTheme.Instance, 3f), true);
+        playButton = new Button((ControlData)HudTheme.Instance);
+        playButton.SetId(33u);
+        AddItem(playButton, true);
+        resumeButton = new Button((ControlData)HudTheme.Instance);
+        resumeButton.SetId(34u);
+        AddItem(resumeButton, true);
+
+        AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
+        atlasButton = new Button((ControlData)HudTheme.Instance);
+        atlasButton.SetId(35u);
+        AddItem(atlasButton, true);
+
+        if (SessionRunner.Instance.ActiveConsole.SupportsQuit)
+        {
+            AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
+            quitButton = new Button(HudTheme.Instance.HeaderBar);
+            quitButton.SetId(36u);
+            AddItem(quitButton, true);
+        }
+
+        if (SessionRunner.Instance.ActiveConsole.SupportsSignIn)
+        {
+            AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
+            signInButton = new Button(HudTheme.Instance.AccentBar);
+            signInButton.SetId(31u);
+            AddItem(signInButton, true);
+            AddItem(new Spacer2((ControlData)HudTheme.Instance, 0.5f), true);
+            medalRulesButton = new Button(HudTheme.Instance.HeaderBar);
+            medalRulesButton.SetId(32u);
+            AddItem(medalRulesButton, true);
+        }
+
+        quitConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
+        leaveSessionDialog = new ModalDialog((ControlData)HudTheme.Instance);
+
+        if (completionColors.Count == 0)
+        {
+            completionColors.Add(0f, new FloatColor((byte)128, (byte)128, (byte)128, (byte)128));
+            completionColors.Add(0.33f, new FloatColor((byte)224, (byte)144, (byte)64, (byte)170));
+            completionColors.Add(0.66f, new FloatColor((byte)224, (byte)224, (byte)255, (byte)212));
+            completionColors.Add(1f, new FloatColor((byte)255, (byte)255, (byte)128, (byte)255));
+        }
+    }
+
+    public override void OnStart()
+    {
+        ((Entity)resumeButton).IsEnabled = GameSession.Instance.IsActive;
+        GameServices.Instance.MapCache.SetVisible(!(((Actor)this).RootActor is MenuScreen));
+        stats.Refresh();
+        if (signInButton != null)
+        {
+            ((Entity)signInButton).IsVisible = !SessionRunner.Instance.InputState.IsSignedIn;
+        }
+        if (medalRulesButton != null)
+        {
+            ((Entity)medalRulesButton).IsVisible = ((Entity)signInButton).IsVisible;
+        }
+    }
+
+    public override void OnShow()
+    {
+        SessionRunner.Instance.ImageOutput.Transition(0u, 100f, 2f, false);
+        titleLabel.SetId(28u);
+        titleLabel.AppendText(SessionRunner.Instance.Session.LastSavedName);
+        savesButton.SetId(29u);
+        if (((Entity)resumeButton).IsEnabled)
+        {
+            SetFocus(resumeButton, false);
+            return;
+        }
+        SetFocus(playButton, false);
+    }
+
+    public override void DrawOverlay(Renderer2 renderer, float left, float top, float width, float height)
+    {
+        HitTestTarget bounds = renderer.Bounds;
+        float progress = ((Actor)this).ProgressFraction;
+
+        RgbaColor percentColor = FloatColor.Sample(completionColors, stats.PercentageCompleteDecimal).ScaleAlpha(progress * 0.9f);
+        RgbaColor captionColor = percentColor;
+        float textY = ContentTop;
+        float columnWidth = ColumnWidth;
+        float textSize = bounds.Depth * (0.13f - 0.02f * progress);
+        StringBuilder measureText = new StringBuilder(StringTable.Get(20835));
+        float lineHeight = renderer.MeasureBuilderLines(3u, textSize, measureText);
+        renderer.DrawTextLayout(3u, textSize, bounds.X, textY, columnWidth, lineHeight, stats.PercentageCompleteText, TextAlign.TopCenter, TextStyle.Plain, percentColor, false, null);
+        textY += lineHeight;
+        renderer.DrawTextAligned(3u, textSize * 0.4f, bounds.X, textY, columnWidth, 1000f, 41u, TextAlign.TopCenter, TextStyle.Plain, captionColor, null);
+
+        RgbaColor labelColor = new RgbaColor(1f, 1f, 1f, progress * 0.5f);
+        float medalX = MedalColumnX;
+        float rowY = ContentTop;
+        float labelSize = bounds.Depth * 0.04f;
+
+        medalBatch.Begin(6u, TextStyle.Shadowed);
+        GameSession.Instance.Hud.DrawMedal(medalBatch, medalX, rowY, MedalSize, MedalSize, 0f, SpinAngle(30f, 120L), progress * 0.9f, ResultsIntermission.Medal.Bronze, false);
+        rowY += RowSpacing;
+        GameSession.Instance.Hud.DrawMedal(medalBatch, medalX, rowY, MedalSize, MedalSize, 0f, SpinAngle(60f, 118L), progress * 0.85f, ResultsIntermission.Medal.Silver, false);
+        rowY += RowSpacing;
+        GameSession.Instance.Hud.DrawMedal(medalBatch, medalX, rowY, MedalSize, MedalSize, 0f, SpinAngle(0f, 116L), progress * 0.8f, ResultsIntermission.Medal.Gold, false);
+        medalBatch.Accept(renderer);
+
+        medalX = MedalColumnX + 20f;
+        rowY = ContentTop;
+        float labelWidth = labelSize * 3f;
+        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.BronzeCompleteText, TextAlign.MiddleLeft, TextStyle.Shadowed, labelColor, false, null);
+        rowY += RowSpacing;
+        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.SilverCompleteText, TextAlign.MiddleLeft, TextStyle.Shadowed, labelColor, false, null);
+        rowY += RowSpacing;
+        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.GoldCompleteText, TextAlign.MiddleLeft, TextStyle.Shadowed, labelColor, false, null);
+    }
+
+    private float ContentTop
+    {
+        get { return ScreenY + ((Entity)titleLabel).PosY + ((Entity)titleLabel).SizeY * 1.5f; }
+    }
+
+    private float ColumnWidth
+    {
+        get { return (SessionRunner.Instance.Output.Viewport.Rotation - SessionRunner.Instance.Output.Viewport.Depth * 0.5f) * 0.5f; }
+    }
+
+    private float MedalColumnX
+    {
+        get { return SessionRunner.Instance.Output.Viewport.Y - ColumnWidth * 0.5f - 20f; }
+    }
+
+    private float SpinAngle(float baseAngle, long period)
+    {
+        if (period == 0L)
+        {
+            return baseAngle;
+        }
+        long phase = SessionRunner.Instance.EncodedFrameCount % period;
+        return baseAngle + (float)phase / (float)period * 360f;
+    }
+
+    public override void OnItemActivated(Entity item)
+    {
+        if ((object)item == savesButton)
+        {
+            if (GameSession.Instance.IsActive)
+            {
+                leaveSessionDialog.ShowChoice(this, 30u, 2u, 3u);
+                return;
+            }
+            EndSessionAndShowSaves();
+        }
+
+        if ((object)item == signInButton)
+        {
+            SessionRunner.Instance.InputState.SignIn();
+        }
+
+        if ((object)item == medalRulesButton)
+        {
+            TransitionTo(GameServices.Instance.MedalRules, false);
+        }
+
+        if ((object)item == playButton)
+        {
+            GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840), "");
+            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+        }
+
+        if ((object)item == resumeButton)
+        {
+            Close();
+        }
+
+        if ((object)item == atlasButton)
+        {
+            TransitionTo(GameServices.Instance.SpriteAtlas, false);
+        }
+
+        if ((object)item == quitButton)
+        {
+            quitConfirmDialog.ShowChoice(this, 39u, 2u, 3u);
+        }
+    }
+
+    public override void AddItem(ModalDialog dialog)
+    {
+        if (dialog == quitConfirmDialog)
+        {
+            SessionRunner.Instance.Shutdown();
+        }
+
+        if (dialog == leaveSessionDialog)
+        {
+            EndSessionAndShowSaves();
+        }
+    }
+
+    public override void Close()
+    {
+        if (GameSession.Instance.IsActive)
+        {
+            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+        }
+    }
+
+    private void EndSessionAndShowSaves()
+    {
+        ((Entity)resumeButton).IsEnabled = false;
+        GameSession.Instance.Deactivate();
+        TransitionTo(GameServices.Instance.RosterStore, false);
+        GameServices.Instance.RosterStore.RefreshSlots(SessionRunner.Instance.Session.LastSavedName);
+    }
+
+    public void GoToLevelSelect()
+    {
+        if (IsNavigationAllowed())
+        {
+            StartTransitionWith(GameServices.Instance.AssetMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
+        }
+    }
+
+    public void GoToMainMenu()
+    {
+        if (IsNavigationAllowed())
+        {
+            StartTransitionWith(GameServices.Instance.DocumentMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
+        }
+    }
+
+    private bool IsNavigationAllowed()
+    {
+        SessionRunner.Instance.Log.WriteLine("");
+        SessionRunner.Instance.Log.WriteLine(StringTable.Get(20820));
+        return false;
+    }
+
+    private class ResultsPanel : MenuLayer
+    {
+        private LayoutConstants.SpacerControl leftGroup;
+        private RectItem scaleUpIcon;
+        private RectItem scaleDownIcon;
+        private RectItem profileIcon;
+        private LayoutConstants.SpacerControl rightGroup;
+        private RectItem fullscreenIcon;
+        private ColorBar footerBar;
+
+        public ResultsPanel(MenuScreen owner) : base(owner)
+        {
+        }
+
+        public override uint DefaultId
+        {
+            get { return 4u; }
+        }
+
+        public override void OnStart()
+        {
+            leftGroup = new LayoutConstants.SpacerControl(AnchoredPanel.HorizontalAlign2.Left);
+            AddListener(leftGroup);
+            float leftX = LayoutConstants.HeaderInset;
+            scaleUpIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 43u, 1u);
+            leftGroup.AddChild(scaleUpIcon);
+            leftX += IconSpacing;
+            scaleDownIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 44u, 0u);
+            leftGroup.AddChild(scaleDownIcon);
+            leftX += IconSpacing;
+            profileIcon = new IconPainter.ChargeIcon(leftX, LayoutConstants.HeaderInset, 45u);
+            leftGroup.AddChild(profileIcon);
+            leftX += profileIcon.Width + LayoutConstants.HeaderInset * 2f;
+            leftGroup.Width = leftX;
+
+            footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
+            AddListener(footerBar);
+
+            rightGroup = new LayoutConstants.SpacerControl(AnchoredPanel.HorizontalAlign2.Right);
+            AddListener(rightGroup);
+            float rightX = LayoutConstants.HeaderInset;
+            fullscreenIcon = new IconPainter.ChargeIcon(rightX, LayoutConstants.HeaderInset, 46u);
+            rightGroup.AddChild(fullscreenIcon);
+            rightX += fullscreenIcon.Width + LayoutConstants.HeaderInset * 2f;
+            rightGroup.Width = rightX - LayoutConstants.HeaderInset;
+        }
+
+        private float IconSpacing
+        {
+            get { return LayoutConstants.FooterHeight + LayoutConstants.HeaderInset * 2f; }
+        }
+
+        public override void OnCommit(Widget widget)
+        {
+            if ((object)widget == footerBar.Bar)
+            {
+                SessionRunner.Instance.Start();
+            }
+
+            if ((object)widget == scaleUpIcon)
+            {
+                SessionRunner.Instance.Renderer.IncreaseScale();
+                return;
+            }
+
+            if ((object)widget == scaleDownIcon)
+            {
+                SessionRunner.Instance.Renderer.DecreaseScale();
+                return;
+            }
+
+            if ((object)widget == profileIcon)
+            {
+                TransitionTo(GameServices.Instance.SaveProfile, false);
+                return;
+            }
+
+            if ((object)widget == fullscreenIcon)
+            {
+                SessionRunner.Instance.Renderer.ToggleFullscreen();
+            }
+        }
+
+        public override void OnDraw(Renderer2 renderer)
+        {
+        }
+    }
+}

@@ -1,0 +1,110 @@
+class TimedSwitch : Wire
+{
+    protected const string AlphaPercentageKey = "alphapercentage";
+
+    private SwitchStates switchState;
+    private float signalPhaseLength = 40f;
+
+    public TimedSwitch(LevelMap gameWorld, float x, float y, float hx, float hy) : base(gameWorld, x, y, hx, hy)
+    {
+    }
+
+    public TimedSwitch(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    {
+    }
+
+    public override void WriteProperties(ElementWriter writer)
+    {
+        base.WriteProperties(writer);
+    }
+
+    public override ScreenElement OffsetBy(Vec2 shift)
+    {
+        return new TimedSwitch(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y);
+    }
+
+    public override string Label
+    {
+        get
+        {
+            return StringTable.Get(19689);
+        }
+    }
+
+    public override bool IsFocusable
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Notify(SwitchStates newState, float signalPhaseLength, uint sourceId)
+    {
+        switchState = newState;
+        this.signalPhaseLength = signalPhaseLength;
+        glow.Value = 1f;
+        NotifyChildren(newState, signalPhaseLength, sourceId);
+    }
+
+    public override bool IsModal
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Tick(float numTicks)
+    {
+        glow.Value -= 1f / signalPhaseLength;
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    {
+        float alpha = glow.Interpolate(0.5f, 0.85f);
+        RgbaColor colourUsed = new RgbaColor(HighlightColor, alpha);
+
+        if (glow.Value != 0f)
+        {
+            if (switchState == SwitchStates.On)
+            {
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(ErrorColor, alpha), glow.Value * 100f);
+            }
+            else
+            {
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(IdleColor, alpha), glow.Value * 100f);
+            }
+        }
+
+        renderer.DrawText(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.CaptionSize, colourUsed);
+
+        if (glow.Value != 0f)
+        {
+            RgbColor pulseColour = IdleColor;
+            if (switchState == SwitchStates.On)
+            {
+                pulseColour = ErrorColor;
+            }
+            RgbaColor flashColour = new RgbaColor(pulseColour, glow.Value * 0.4f);
+            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateSmooth(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
+            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateSmooth(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
+        }
+    }
+
+    public override bool IsVisible
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool AllowsEditing
+    {
+        get
+        {
+            return false;
+        }
+    }
+}

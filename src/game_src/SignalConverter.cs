@@ -1,0 +1,177 @@
+using System;
+
+class SignalConverter : StatefulElement
+{
+    protected const string SignalConverterTypeKey = "signalconvertertype";
+
+    private SignalConverterType signalConverterType;
+    private SwitchStates switchState;
+
+    public SignalConverter(LevelMap gameWorld, float x, float y, float width, float height, SignalConverterType signalConverterType) : base(gameWorld, x, y, width, height)
+    {
+        this.signalConverterType = signalConverterType;
+        validateProperties();
+    }
+
+    public SignalConverter(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    {
+        signalConverterType = (SignalConverterType)Enum.Parse(typeof(SignalConverterType), reader.GetString(SignalConverterTypeKey, StringTable.Get(19618)));
+        validateProperties();
+    }
+
+    public override string Label
+    {
+        get
+        {
+            return StringTable.Get(19626);
+        }
+    }
+
+    public override void WriteProperties(ElementWriter writer)
+    {
+        base.WriteProperties(writer);
+        writer.SetValue(SignalConverterTypeKey, ConverterType.ToString());
+    }
+
+    [Property(155u)]
+    public SignalConverterType ConverterType
+    {
+        get
+        {
+            return signalConverterType;
+        }
+        set
+        {
+            if (signalConverterType != value)
+            {
+                SignalConverter previousState = (SignalConverter)Origin();
+                signalConverterType = value;
+                Owner.RecordChange(this, previousState);
+            }
+        }
+    }
+
+    private void validateProperties()
+    {
+        if (Width <= 0f || Height <= 0f)
+        {
+            throw new InvalidEntityException(StringTable.Get(19589));
+        }
+    }
+
+    public override void ApplyState(SwitchStates newState, uint sourceId)
+    {
+        Highlight.Value = 1f;
+        switch (signalConverterType)
+        {
+            case SignalConverterType.NotGate:
+                switchState = (newState == SwitchStates.On ? SwitchStates.Off : SwitchStates.On);
+                break;
+
+            case SignalConverterType.OffSender:
+                switchState = SwitchStates.Off;
+                break;
+
+            case SignalConverterType.OnSender:
+                switchState = SwitchStates.On;
+                break;
+
+            case SignalConverterType.OnOffSender:
+                switchState = SwitchStates.On;
+                signalConverterType = SignalConverterType.OffOnSender;
+                break;
+
+            case SignalConverterType.OffOnSender:
+                switchState = SwitchStates.Off;
+                signalConverterType = SignalConverterType.OnOffSender;
+                break;
+
+            default:
+                switchState = newState;
+                break;
+        }
+
+        NotifyChildren(switchState, Duration, sourceId);
+    }
+
+    public override bool IsFocusable
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override bool IsModal
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    {
+        renderer.DrawButton(target, X, Y, X + Width, Y + Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, Highlight.Interpolate(0.5f, 1f), HighlightColor, signalConverterType == SignalConverterType.NotGate, true);
+
+        float symbolSquareSize = UiMetrics.FocusOffset * 2f;
+        float symbolTriangleSize = UiMetrics.FocusOffset * 1.5f;
+        switch (signalConverterType)
+        {
+            case SignalConverterType.OffSender:
+                renderer.DrawLabel(target, 6u, X + Width * 0.5f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, 1f));
+                break;
+
+            case SignalConverterType.OnSender:
+                renderer.DrawLabel(target, 6u, X + Width * 0.5f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, 1f));
+                break;
+
+            case SignalConverterType.OffOnSender:
+                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, Highlight.Interpolate(1f, 0.25f)));
+                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(ErrorColor, Highlight.Interpolate(0.25f, 1f)));
+                break;
+
+            case SignalConverterType.OnOffSender:
+                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(IdleColor, Highlight.Interpolate(0.25f, 1f)));
+                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, Highlight.Interpolate(1f, 0.25f)));
+                break;
+
+            case SignalConverterType.NotGate:
+                break;
+        }
+
+        if (Highlight.Value != 0f)
+        {
+            float newPatternInclination = Highlight.Interpolate(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float newPatternCyclePerSecond = Highlight.Interpolate(UiMetrics.MediumText, UiMetrics.TabHeight);
+
+            RgbColor drawAround = IdleColor;
+            if (switchState == SwitchStates.On)
+            {
+                drawAround = ErrorColor;
+            }
+            renderer.DrawButton(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Value * 0.65f, drawAround, signalConverterType == SignalConverterType.NotGate, true);
+        }
+    }
+
+    public override ScreenElement OffsetBy(Vec2 shift)
+    {
+        return new SignalConverter(Owner, X + shift.X, Y + shift.Y, Width, Height, signalConverterType);
+    }
+
+    public enum SignalConverterType
+    {
+        [Code(180u)]
+        NoChange = 0,
+        [Code(181u)]
+        NotGate = 1,
+        [Code(182u)]
+        OffSender = 2,
+        [Code(183u)]
+        OnSender = 3,
+        [Code(184u)]
+        OffOnSender = 4,
+        [Code(185u)]
+        OnOffSender = 5,
+    }
+}

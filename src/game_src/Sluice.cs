@@ -1,0 +1,163 @@
+using System;
+using System.Text;
+
+class SignalCounter : StatefulElement
+{
+    protected const string SignalsRequiredKey = "signalsrequired";
+    protected const string SwitchStateSentKey = "switchstatesent";
+
+    private int signalsRequired;
+    private SwitchStates switchStateToSend;
+    private int numSignalsReceived;
+    private StringBuilder debugText = new StringBuilder(6);
+
+    public SignalCounter(LevelMap gameWorld, float x, float y, float width, float height, int signalsNeeded, SwitchStates switchStateToSend) : base(gameWorld, x, y, width, height)
+    {
+        signalsRequired = signalsNeeded;
+        this.switchStateToSend = switchStateToSend;
+        validateProperties();
+    }
+
+    public SignalCounter(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    {
+        signalsRequired = reader.GetInt(SignalsRequiredKey, 2);
+        switchStateToSend = (SwitchStates)Enum.Parse(typeof(SwitchStates), reader.GetString(SwitchStateSentKey, StringTable.Get(18390)));
+        validateProperties();
+    }
+
+    public override string Label
+    {
+        get
+        {
+            return StringTable.Get(19467);
+        }
+    }
+
+    public override void WriteProperties(ElementWriter writer)
+    {
+        base.WriteProperties(writer);
+        writer.SetValue(SignalsRequiredKey, SignalsRequired);
+        writer.SetValue(SwitchStateSentKey, SwitchState.ToString());
+    }
+
+    [Property(159u)]
+    public int SignalsRequired
+    {
+        get
+        {
+            return signalsRequired;
+        }
+        set
+        {
+            if (value < 0)
+            {
+                value = 0;
+            }
+
+            if (signalsRequired != value)
+            {
+                SignalCounter previousState = (SignalCounter)Origin();
+                signalsRequired = value;
+                Owner.RecordChange(this, previousState);
+            }
+        }
+    }
+
+    [Property(172u)]
+    public SwitchStates SwitchState
+    {
+        get
+        {
+            return switchStateToSend;
+        }
+        set
+        {
+            if (switchStateToSend != value)
+            {
+                SignalCounter previousState = (SignalCounter)Origin();
+                switchStateToSend = value;
+                Owner.RecordChange(this, previousState);
+            }
+        }
+    }
+
+    private void validateProperties()
+    {
+        if (Width <= 0f || Height <= 0f)
+        {
+            throw new InvalidEntityException(StringTable.Get(19552));
+        }
+    }
+
+    public override void ApplyState(SwitchStates newState, uint sourceId)
+    {
+        if (newState == SwitchStates.On)
+        {
+            numSignalsReceived++;
+
+            if (numSignalsReceived >= signalsRequired)
+            {
+                NotifyChildren(switchStateToSend, Duration, sourceId);
+                Highlight.Value = 1f;
+                SessionRunner.Instance.ImageOutput.PlayTone(1u, 5u, 60f, 1f);
+            }
+            else if (Highlight.Value < 0.5f)
+            {
+                Highlight.Value = 0.5f;
+            }
+        }
+        else
+        {
+            numSignalsReceived = 0;
+        }
+    }
+
+    public override bool IsFocusable
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override bool IsModal
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    {
+        RgbColor arrowColour = IdleColor;
+        if (switchStateToSend == SwitchStates.On)
+        {
+            arrowColour = ErrorColor;
+        }
+
+        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Interpolate(0.5f, 1f), HighlightColor, arrowColour, signalsRequired, numSignalsReceived, true, true);
+
+        if (Highlight.Value > 0f)
+        {
+            float newPatternInclination = Highlight.Interpolate(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float newPatternCyclePerSecond = Highlight.Interpolate(UiMetrics.MediumText, UiMetrics.TabHeight);
+            renderer.DrawGrid(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Value * 0.65f, arrowColour, arrowColour, signalsRequired, numSignalsReceived, false, true);
+        }
+    }
+
+    public override void OnInput(Renderer renderer, Renderer2 overlay, bool debug)
+    {
+        if (debug)
+        {
+            debugText.Length = 0;
+            debugText.Append(signalsRequired);
+            DrawLabel(renderer, overlay, debugText, new RgbaColor(255, 192, 255, 192));
+        }
+    }
+
+    public override ScreenElement OffsetBy(Vec2 shift)
+    {
+        return new SignalCounter(Owner, X + shift.X, Y + shift.Y, Width, Height, signalsRequired, switchStateToSend);
+    }
+}

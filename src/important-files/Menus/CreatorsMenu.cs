@@ -1,0 +1,90 @@
+abstract class BaseMenuScreen : MenuScreen
+{
+    PhaseCycle pulse = new PhaseCycle();
+
+    public BaseMenuScreen() : base(HudTheme.Instance)
+    {
+        Anchor = MenuScreen.Alignment.Center;
+        Top = SessionRunner.Instance.ActiveConsole.IsSmallScreen ? 50f : 40f;
+    }
+
+    public override float DefaultSpeed { get { return 0.75f; } }
+
+    public override float HalfDefaultSpeed { get { return 0.5f; } }
+
+    public override void OnUpdate()
+    {
+        pulse.Percent += 1f;
+    }
+
+    public override void OnPostUpdate()
+    {
+        GameServices.Instance.MapCache.ReleaseParticles();
+
+        HitTestTarget viewport = SessionRunner.Instance.Output.Viewport;
+        if (IsVisible)
+            GameServices.Instance.MapCache.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
+    }
+
+    public override void DrawBackground(Renderer2 renderer)
+    {
+        if (GameSession.Instance.IsActive)
+        {
+            GameSession.Instance.Draw(renderer, false);
+        }
+        else
+        {
+            renderer.SetTint(new RgbColor(0f, 0f, 0f));
+        }
+
+        float percent = 100f;
+        if (RootActor is MenuScreen == false)
+            percent = Progress;
+
+        //Information box
+        DrawInfoBox(renderer, percent, IsVisible);
+    }
+
+    public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
+    {
+        if (Progress != 100f)
+        {
+            if (NextActor != null && NextActor is MenuScreen == false)
+            {
+                DrawInfoBox(renderer, Progress, IsVisible);
+            }
+        }
+    }
+
+    //Information box
+    void DrawInfoBox(Renderer2 renderer, float percent, bool withSparks)
+    {
+        HitTestTarget bounds = renderer.Bounds;
+        RgbaColor tint = new RgbaColor(4, 12, 12, 200).ScaleAlphaPercent(percent);
+        RgbaColor edgeOuter = new RgbaColor(0, 16, 16, 0).ScaleAlphaPercent(percent);
+        RgbaColor edgeInner = new RgbaColor(0, 8, 8, 0).ScaleAlphaPercent(percent);
+        RgbaColor lidLight = new RgbaColor(32, 128, 128, 208).ScaleAlphaPercent(percent);
+        RgbaColor lidDark = new RgbaColor(16, 64, 64, 208).ScaleAlphaPercent(percent);
+
+        renderer.SetTint(tint);
+
+        //Lids
+        float lidHeight = bounds.Depth * 0.1f;
+        renderer.DrawGradientQuad(bounds.X, bounds.ScaleX - lidHeight, bounds.Rotation, lidHeight, TextStyle.Additive, edgeOuter, edgeInner, lidLight, lidDark);
+        renderer.DrawGradientQuad(bounds.X, bounds.Z, bounds.Rotation, lidHeight, TextStyle.Additive, lidDark, lidLight, edgeInner, edgeOuter);
+
+        if (withSparks)
+            GameServices.Instance.MapCache.DrawSparks(renderer, percent / 100f);
+
+        GameServices.Instance.MapCache.DrawSmoke(renderer, percent / 100f);
+
+        float fade = percent * 0.01f;
+        float scaleX = 1f + 0.004f * pulse.EasedPhase * fade;
+        float scaleY = 1f + 0.002f * pulse.EasedPhase * fade;
+        float glow = 0.85f + 0.15f * pulse.EasedPhase;
+        float width = 0.65f * (4f - 3f * fade) * scaleX;
+        float height = 0.50f * (8f - 7f * fade) * scaleY;
+        renderer.DrawSprite(1u, 0u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
+        renderer.DrawSprite(1u, 1u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
+    }
+}

@@ -1,0 +1,71 @@
+class MainMenuScreen : BaseMenuScreen
+{
+    CachedTextDrawable titleText;
+    CachedTextDrawable subtitleText;
+    CachedTextDrawable creditText1;
+    CachedTextDrawable creditText2;
+    CachedTextDrawable creditText3;
+    Button supportButton;
+    Button backButton;
+    Button nextButton;
+
+    public override void OnInitialize()
+    {
+        base.OnInitialize();
+
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 74u);
+        AddItem(titleText, true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+
+        subtitleText = new CachedTextDrawable(HudTheme.Instance.SmallFrame, 75u);
+        AddItem(subtitleText, true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+
+        creditText1 = new CachedTextDrawable(HudTheme.Instance.TinyFrame, 76u);
+        AddItem(creditText1, true);
+        creditText2 = new CachedTextDrawable(HudTheme.Instance.TinyFrame, 77u);
+        AddItem(creditText2, true);
+        creditText3 = new CachedTextDrawable(HudTheme.Instance.TinyFrame, 78u);
+        AddItem(creditText3, true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+
+        supportButton = new Button(HudTheme.Instance.AccentBar, 79u);
+        AddItem(supportButton, true);
+        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
+
+        nextButton = new Button(HudTheme.Instance.HeaderBar, 81u);
+        AddItem(nextButton, true);
+        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
+
+        backButton = new Button(HudTheme.Instance.HeaderBar, 80u);
+        AddItem(backButton, true);
+    }
+
+    public void StartFadeIn()
+    {
+        StartTransitionWith(this, DefaultSpeed, 100f, false);
+    }
+
+    public override void OnItemActivated(Entity item)
+    {
+        if (item == supportButton)
+        {
+            SessionRunner.Instance.InputState.OpenSupportPage();
+        }
+
+        if (item == nextButton)
+        {
+            TransitionTo(GameServices.Instance.MedalRules, false);
+        }
+
+        if (item == backButton)
+        {
+            Close();
+        }
+    }
+
+    public override void Close()
+    {
+        TransitionTo(GameServices.Instance.SettingsStore, false);
+    }
+}

@@ -1,0 +1,46 @@
+class SpeedMenuScreen : BaseMenuScreen
+{
+    CachedTextDrawable titleText;
+    AnimatedCachedText infoText;
+    Button backButton;
+
+    public override void OnInitialize()
+    {
+        base.OnInitialize();
+
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 66u);
+        AddItem(titleText, true);
+
+        infoText = new AnimatedCachedText(HudTheme.Instance, 10f);
+        infoText.AddFrameId(67u);
+        infoText.AddFrameId(68u);
+        infoText.SetFrames(SessionRunner.Instance.ActiveConsole.GetStrings(100u, 75u));
+        infoText.TransitionTime = 8f;
+        AddItem(infoText, true);
+
+        AddItem(new Spacer2(HudTheme.Instance), true);
+        backButton = new Button(HudTheme.Instance.HeaderBar, 4u);
+        AddItem(backButton, true);
+    }
+
+    public override void OnShow()
+        //Reset menu
+    {
+        base.OnShow();
+
+        infoText.ResetAnimation();
+    }
+
+    public override void OnItemActivated(Entity item)
+    {
+        if (item == backButton)
+        {
+            Close();
+        }
+    }
+
+    public override void Close()
+    {
+        TransitionTo(GameServices.Instance.SpriteAtlas, false);
+    }
+}

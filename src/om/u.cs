@@ -1,0 +1,246 @@
+using System;
+using System.IO;
+using System.Reflection;
+using OpenTK;
+
+internal class SessionRunner : RunnerBase
+{
+    private static SessionRunner instance;
+    private DateTime startTime;
+    private Assembly callingAssembly;
+    private ComponentBase layout;
+    private DebugConsole console;
+    private Pipeline pipeline;
+    private Compositor compositor = new Compositor();
+    private StringRegistry registry = new StringRegistry();
+    private SettingsStore settings = new SettingsStore();
+    private Encoder encoder;
+    private IVoiceMixer voiceMixer;
+    private Controller controller;
+    private ButtonPoller buttonPoller = new ButtonPoller();
+
+    private SessionRunner()
+    {
+        startTime = System.DateTime.Now;
+    }
+
+    // singleton
+    public static SessionRunner Instance { get { if (instance == null) { instance = new SessionRunner(); } return instance; } }
+
+    // when program was started
+    public DateTime StartTime { get { return startTime; } }
+
+    // elapsed since startup (milliseconds)
+    public long ElapsedMilliseconds { get { return (long)(DateTime.Now - StartTime).TotalMilliseconds; } }
+
+    public void Launch(string[] args, Actor initialActor, ComponentBase layout, ConverterRegistry converters)
+    {
+        try
+        {
+            callingAssembly = Assembly.GetCallingAssembly();
+            this.layout = layout;
+            console = new DebugConsole(layout.GroupId, layout.FontSize, layout.LineSpacing, layout.Children);
+            controller = new LicenseFeature(layout.Name, layout.Caption);
+            IRegistry texts = Instance.Registry;
+            texts.SetText(2000000001U, StringTable.Get(7874));
+            texts.SetText(2000000002U, StringTable.Get(7886));
+            texts.SetText(2000000003U, StringTable.Get(7988));
+            texts.SetText(2000000004U, StringTable.Get(7985));
+            texts.SetText(2000000005U, StringTable.Get(18964));
+            texts.SetText(2000000006U, StringTable.Get(7992));
+            texts.SetText(2000000007U, StringTable.Get(7968));
+            texts.SetText(2000000008U, StringTable.Get(7982));
+            texts.SetText(2000000009U, StringTable.Get(7978));
+            texts.SetText(2000000010U, StringTable.Get(7961));
+            texts.SetText(2000000011U, StringTable.Get(18390));
+            texts.SetText(2000000012U, StringTable.Get(18386));
+            Platform.Instance.SetPadding(layout.PaddingX);
+            ArgumentReader arguments = new ArgumentReader(args);
+            CommandProcessor ccParse = new CommandProcessor();
+            if (!ccParse.ApplySettings(arguments))
+            {
+                // error parsing command line - user may need help
+                return;
+            }
+
+            if (arguments.OptionI || arguments.OptionF)
+            {
+                ShowHelp(arguments, converters);
+                return;
+            }
+
+            if (arguments.OptionG)
+            {
+                LogWriter.Instance.EnableConsoleEcho();
+                LogWriter.Instance.WriteError(StringTable.Get(7948));
+                LogWriter.Instance.WriteError(StringTable.Get(8000));
+            }
+
+            encoder = Application.CreateEncoder();
+            voiceMixer = Application.CreateVoiceMixer(!arguments.OptionH);
+            pipeline = new Pipeline(Application.FileSystem);
+            if (arguments.OptionK)
+            {
+                Profiler.Instance.Start();
+            }
+
+            compositor.TransitionTo(initialActor, 0.0f, 0.0f, false);
+            string title = CallingAssembly.GetName().Name + StringTable.Get(8069) + CallingAssembly.GetName().Version.ToString();
+            encoder.Configure(title, arguments.OptionL, arguments.OptionM, arguments.OptionN);
+            Shutdown2();
+            if (arguments.OptionG && arguments.OptionJ)
+            {
+                LogWriter.Instance.Release();
+            }
+        }
+        catch (Exception e)
+        {
+            Application.ErrorHandler.Report(e);
+        }
+    }
+
+    private void ShowHelp(ArgumentReader arguments, ConverterRegistry converters)
+    {
+        LogWriter.Instance.WriteError(StringTable.Get(8064));
+        LogWriter.Instance.EnableConsoleEcho();
+        LogWriter.Instance.WriteError(StringTable.Get(8141));
+        LogWriter.Instance.WriteError(StringTable.Get(39));
+        if (arguments.OptionF)
+        {
+            arguments.ReportErrorAndExit();
+        }
+
+        arguments.PrintArgumentList();
+        LogWriter.Instance.WriteError(StringTable.Get(25));
+        LogWriter.Instance.Release();
+    }
+
+    public void Shutdown2()
+    {
+        if (encoder != null)
+        {
+            encoder.Dispose();
+            encoder = null;
+        }
+
+        if (voiceMixer != null)
+        {
+            voiceMixer.Dispose();
+            voiceMixer = null;
+        }
+
+        Profiler.Instance.Stop();
+    }
+
+    internal uint FrameLimit { get { return layout.Id; } }
+
+    internal int PreviewWidth { get { return layout.Width; } }
+
+    internal int PreviewHeight { get { return layout.Height; } }
+
+    internal int BatchSize { get { return layout.PaddingY; } }
+
+    // show the console's command list, or bring the console up
+    public void ApplyView()
+    {
+        if (compositor.Current == console)
+        {
+            console.ShowCommandList();
+        }
+        else
+        {
+            Start();
+        }
+    }
+
+    public void ResetRecorder()
+    {
+        buttonPoller.ResetPressed();
+    }
+
+    public void Record(IInputSink sink)
+    {
+        buttonPoller.PollButtons(sink);
+    }
+
+    // stop all sounds and release the audio device
+    public void FlushOutput()
+    {
+        if (voiceMixer != null)
+        {
+            voiceMixer.StopAllSounds();
+            voiceMixer.ReleaseDevice();
+        }
+    }
+
+    public ImageSource PrimaryFrame { get { return pipeline.Frames.Primary; } }
+
+    public string SessionLabel { get { return pipeline.Label; } }
+
+    public long EncodedFrameCount { get { return encoder.FrameCount; } }
+
+    public Controller InputState { get { return controller; } }
+
+    public HostConsole ActiveConsole { get { return Application.HostConsole; } }
+
+    public LogSinkBase Log { get { return LogWriter.Instance; } }
+
+    public IRegistry Registry { get { return registry; } }
+
+    public ISettings Settings { get { return settings; } }
+
+    public IFileSystem FileSystem2 { get { return Application.FileSystem; } }
+
+    public IFileSystem TempFileSystem { get { return Application.TempFileSystem; } }
+
+    public IHost Host { get { return Application.ResourceProvider; } }
+
+    public ISession Session { get { return pipeline; } }
+
+    public ImageSource SecondaryFrame { get { return pipeline.Frames.Secondary; } }
+
+    public ITimed Output { get { return encoder; } }
+
+    public FrameSink Frames { get { return encoder; } }
+
+    public InputState Source { get { return encoder; } }
+
+    public ClickInfo ImageOutput { get { return voiceMixer; } }
+
+    public IRenderer Renderer { get { return Application.Renderer; } }
+
+    public void Start()
+    {
+        if (compositor.Current != console)
+        {
+            compositor.TransitionTo(console, 0.35f, 0.0f, false);
+        }
+    }
+
+    public bool Handle(Actor actor)
+    {
+        if (compositor.Current != console)
+        {
+            return false;
+        }
+
+        return compositor.GetActiveChild(console) == actor;
+    }
+
+    public void Shutdown()
+    {
+        encoder.Refresh();
+    }
+
+    internal Assembly CallingAssembly { get { return callingAssembly; } }
+
+    internal Encoder ActiveEncoder { get { return encoder; } }
+
+    internal IEngineBase Exporter { get { return encoder; } }
+
+    internal IVoiceMixer Stream { get { return voiceMixer; } }
+
+    internal Compositor Compositor { get { return compositor; } }
+
+    internal bool IsViewportActive { get { return compositor.Current == console; } }
+}

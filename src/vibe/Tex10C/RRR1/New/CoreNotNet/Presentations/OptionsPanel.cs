@@ -1,0 +1,91 @@
+using SimpleEngineDotNet;
+
+internal class OptionsPanel : BaseMenuScreen
+{
+	private CachedTextDrawable titleLabel;
+	private CachedTextDrawable firstLabel;
+	private SliderControl firstSlider;
+	private CachedTextDrawable secondLabel;
+	private SliderControl secondSlider;
+	private Button resetButton;
+	private Button backButton;
+
+	public override void OnInitialize()
+	{
+		base.OnInitialize();
+
+		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 52);
+		AddItem(titleLabel, true);
+		AddItem(new Spacer2(HudTheme.Instance, 2), true);
+		firstLabel = new CachedTextDrawable(HudTheme.Instance, 53);
+		AddItem(firstLabel, true);
+
+		// First slider
+		firstSlider = new SliderControl(HudTheme.Instance);
+		AddItem(firstSlider, true);
+		AddItem(new Spacer2(HudTheme.Instance), true);
+		secondLabel = new CachedTextDrawable(HudTheme.Instance, 54);
+		AddItem(secondLabel, true);
+
+		// Second slider
+		secondSlider = new SliderControl(HudTheme.Instance);
+		AddItem(secondSlider, true);
+		AddItem(new Spacer2(HudTheme.Instance, 2), true);
+
+		resetButton = new Button(HudTheme.Instance.HeaderBar, 55);
+		AddItem(resetButton, true);
+		backButton = new Button(HudTheme.Instance.HeaderBar, 4);
+		AddItem(backButton, true);
+		backButton.PosY = Height - backButton.SizeY;
+	}
+
+	public override void OnStart()
+	{
+		firstSlider.Percent = SessionRunner.Instance.ImageOutput.gnk;
+		secondSlider.Percent = SessionRunner.Instance.ImageOutput.gnl;
+	}
+
+	public override void TickCountdown()
+	{
+		if (firstSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
+		{
+			SessionRunner.Instance.ImageOutput.__n4cb65dc9e1c32db99d49f9c6(
+				1,
+				4,
+				35.0f,
+				1
+			);
+		}
+	}
+
+	public override void OnItemFocused(Entity item)
+	{
+		if (ReferenceEquals(item, firstSlider))
+		{
+			SessionRunner.Instance.ImageOutput.gnk = firstSlider.Percent;
+		}
+		else if (ReferenceEquals(item, secondSlider))
+		{
+			SessionRunner.Instance.ImageOutput.gnl = secondSlider.Percent;
+		}
+	}
+
+	public override void OnItemActivated(Entity item)
+	{
+		if (ReferenceEquals(item, resetButton))
+		{
+			firstSlider.Percent = SessionRunner.Instance.ImageOutput.__n6209f00a2e4e4b7c4e713143();
+			secondSlider.Percent = SessionRunner.Instance.ImageOutput.__ne3a5ff210c78771f85561591();
+		}
+
+		if (ReferenceEquals(item, backButton))
+		{
+			Close();
+		}
+	}
+
+	public override void Close()
+	{
+		TransitionTo(GameServices.Instance.SpriteAtlas, false);
+	}
+}
