@@ -136,7 +136,7 @@ abstract class ComponentBase
         }
     }
 
-    public void AddChild(CommandMatcher child)
+    public void AddCommand(CommandMatcher child)
     {
         this.children.Add(child);
     }

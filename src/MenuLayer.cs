@@ -12,7 +12,7 @@ internal abstract class MenuLayer : Dialog
     public override void OnUpdate()
     {
     }
-    public override void OnStateChanged(bool value)
+    public override void OnPreUpdate(bool value)
     {
     }
     public override void OnDraw(Renderer2 renderer)
@@ -32,7 +32,7 @@ internal abstract class MenuLayer : Dialog
     {
         get
         {
-            return SessionRunner.Instance.Compositor.IsShown(this.screen);
+            return SessionRunner.Instance.Compositor.IsVisible(this.screen);
         }
     }
 }

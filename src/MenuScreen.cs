@@ -90,7 +90,7 @@ internal abstract class MenuScreen : Page
         this.height = style.Top;
         this.left = style.Width;
         this.top = style.Height;
-        this.right = style.RightMargin;
+        this.right = style.Padding;
         this.bottom = style.Spacing;
         this.anchor = style.BorderStyle;
         this.upRepeat = 0;
@@ -221,11 +221,11 @@ internal abstract class MenuScreen : Page
             ITimed output = SessionRunner.Instance.Output;
             if ((this.anchor & MenuScreen.Alignment.CenterX) != MenuScreen.Alignment.None)
             {
-                return output.Camera.X + this.left + (output.Camera.Width - this.left - this.right - this.Width) / 2f;
+                return output.Camera.X + this.left + (output.Camera.Rotation - this.left - this.right - this.Width) / 2f;
             }
             if ((this.anchor & MenuScreen.Alignment.Right) != MenuScreen.Alignment.None)
             {
-                return output.Camera.X + output.Camera.Width - this.right - this.Width;
+                return output.Camera.X + output.Camera.Rotation - this.right - this.Width;
             }
             return output.Camera.X + this.left;
         }
@@ -241,13 +241,13 @@ internal abstract class MenuScreen : Page
             ITimed output = SessionRunner.Instance.Output;
             if ((this.anchor & MenuScreen.Alignment.Up) != MenuScreen.Alignment.None)
             {
-                return output.Camera.Y + this.top + (output.Camera.Height - this.top - this.bottom - this.Height) / 2f;
+                return output.Camera.Z + this.top + (output.Camera.Depth - this.top - this.bottom - this.Height) / 2f;
             }
             if ((this.anchor & MenuScreen.Alignment.Bottom) != MenuScreen.Alignment.None)
             {
-                return output.Camera.Y + output.Camera.Height - this.bottom - this.Height;
+                return output.Camera.Z + output.Camera.Depth - this.bottom - this.Height;
             }
-            return output.Camera.Y + this.top;
+            return output.Camera.Z + this.top;
         }
     }
     public override void Initialize()
@@ -350,7 +350,7 @@ internal abstract class MenuScreen : Page
         InputState input = SessionRunner.Instance.Source;
         foreach (Entity item in this.items)
         {
-            if (item.HitTest(this, this.GetItemX(item), this.GetItemY(item), input.LeftStickX, input.LeftStickY))
+            if (item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.LeftStickX, input.LeftStickY))
             {
                 this.hoveredItem = item;
             }
@@ -499,7 +499,7 @@ internal abstract class MenuScreen : Page
                 }
                 if (this.focusedItem != null)
                 {
-                    this.focusedItem.Press();
+                    this.focusedItem.OnActivated();
                     this.OnItemActivated(this.focusedItem);
                     this.RegisterActivation(this.focusedItem);
                 }
@@ -507,7 +507,7 @@ internal abstract class MenuScreen : Page
                 {
                     if ((this.editItem != null) && (control == SimpleEngineDotNet.FixedControl.Key_Return))
                     {
-                        this.editItem.Press();
+                        this.editItem.OnActivated();
                         this.OnItemActivated(this.editItem);
                     }
                 }
@@ -522,7 +522,7 @@ internal abstract class MenuScreen : Page
         }
         if (this.editItem != null && control == SimpleEngineDotNet.FixedControl.Key_Backspace)
         {
-            this.editItem.DeleteChar();
+            this.editItem.OnFocus();
             this.SetFocus(this.editItem, true);
         }
     }
@@ -549,7 +549,7 @@ internal abstract class MenuScreen : Page
         }
         if (this.editItem != null)
         {
-            this.editItem.InsertChar(character);
+            this.editItem.OnKeyPress(character);
             this.SetFocus(this.editItem, true);
         }
     }
@@ -578,14 +578,14 @@ internal abstract class MenuScreen : Page
     }
     private void ClickAt(float x, float y)
     {
-        if (this.hoveredItem != null && this.hoveredItem.HitTest(this, this.GetItemX(this.hoveredItem), this.GetItemY(this.hoveredItem), x, y))
+        if (this.hoveredItem != null && this.hoveredItem.Intersects(this, this.GetItemX(this.hoveredItem), this.GetItemY(this.hoveredItem), x, y))
         {
             this.focusedItem = this.hoveredItem;
             if (this.hoveredItem.IsStatic)
             {
                 this.editItem = this.hoveredItem;
             }
-            this.hoveredItem.Press();
+            this.hoveredItem.OnActivated();
             if (!this.hoveredItem.IsStatic)
             {
                 this.OnItemActivated(this.hoveredItem);
@@ -652,7 +652,7 @@ internal abstract class MenuScreen : Page
         InputState input = SessionRunner.Instance.Source;
         foreach (Entity item in this.items)
         {
-            if (!object.ReferenceEquals(item, this.hoveredItem) && input.IsKeyDown(0u) && item.HitTest(this, this.GetItemX(item), this.GetItemY(item), input.GetKeyValue(0u), input.GetAxisValue(0u)))
+            if (!object.ReferenceEquals(item, this.hoveredItem) && input.IsKeyDown(0u) && item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.GetKeyValue(0u), input.GetAxisValue(0u)))
             {
                 this.hoveredItem = item;
                 this.SetFocus(item, false);
@@ -661,7 +661,7 @@ internal abstract class MenuScreen : Page
         }
         foreach (Entity pointedItem in this.items)
         {
-            if (!object.ReferenceEquals(pointedItem, this.hoveredItem) && pointedItem.HitTest(this, this.GetItemX(pointedItem), this.GetItemY(pointedItem), input.LeftStickX, input.LeftStickY))
+            if (!object.ReferenceEquals(pointedItem, this.hoveredItem) && pointedItem.Intersects(this, this.GetItemX(pointedItem), this.GetItemY(pointedItem), input.LeftStickX, input.LeftStickY))
             {
                 this.hoveredItem = pointedItem;
                 this.SetFocus(pointedItem, false);
@@ -831,6 +831,7 @@ internal abstract class MenuScreen : Page
         None = 0,
         Top = 1,
         TopCenter = 5,
+        Center = TopCenter,
         TopRight = 9,
         Left = 0,
         Up = 1,

@@ -154,11 +154,11 @@ abstract class Line : SceneItem {
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
-        target.DrawSegment(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
+        target.DrawShape(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
     }    
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
-        target.DrawSegment(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
+        target.DrawShape(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
     }
 }
 
@@ -396,7 +396,7 @@ class AnchoredPanel : Panel {
     
     public override float X {
         get {
-            HitTestTarget view = SessionRunner.Instance.Output.Viewport;
+            HitTestTarget view = SessionRunner.Instance.Output.Camera;
 
             if (PanelWidth == UnsetValue) {
                 return view.X;
@@ -417,9 +417,9 @@ class AnchoredPanel : Panel {
         get {
             switch (VAlign) {
                 case VerticalAlign2.Top:
-                    return SessionRunner.Instance.Output.Viewport.Z;
+                    return SessionRunner.Instance.Output.Camera.Z;
                 default:
-                    return SessionRunner.Instance.Output.Viewport.ScaleX - Height;
+                    return SessionRunner.Instance.Output.Camera.ScaleX - Height;
             }
         }
     }
@@ -427,7 +427,7 @@ class AnchoredPanel : Panel {
     public override float Width {
         get {
             if (PanelWidth == UnsetValue) {
-                return SessionRunner.Instance.Output.Viewport.Rotation;
+                return SessionRunner.Instance.Output.Camera.Rotation;
             }
             return PanelWidth;
         }
@@ -494,7 +494,7 @@ class ColorBar : AnchoredPanel {
         }
         
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
-            float size = SessionRunner.Instance.Frames.GetTextureHeight(dialog.DefaultId, BarTexture);
+            float size = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, BarTexture);
             if (size == 0) {
                 size = 1;
             }

@@ -208,7 +208,7 @@ class SliderControl : Entity
 
     public override bool IsBlocking { get { return true; } }
 
-    public override bool HitTest(MenuScreen screen, float left, float top, float pointX, float pointY)
+    public override bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY)
     {
         if (!this.IsEnabled)
             return false;

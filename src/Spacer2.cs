@@ -29,7 +29,7 @@ internal class Spacer2 : Entity
             return false;
         }
     }
-    public override bool HitTest(MenuScreen screen, float x, float y, float pointerX, float pointerY)
+    public override bool Intersects(MenuScreen screen, float x, float y, float pointerX, float pointerY)
     {
         return false;
     }

@@ -247,7 +247,7 @@ class TextInput : Entity
 
     public override bool IsStatic { get { return this.IsEnabled; } }
 
-    public override bool HitTest(MenuScreen screen, float left, float top, float pointX, float pointY)
+    public override bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY)
     {
         if (!this.IsEnabled)
             return false;
@@ -269,7 +269,7 @@ class TextInput : Entity
         SessionRunner.Instance.Output.BeginTextInput(this.sendOnBlur);
     }
 
-    internal override void OnCharEntered(char c)
+    internal override void OnKeyPress(char c)
     {
         if ((long)this.text.Length >= (long)this.maxLength)
             return;
@@ -280,7 +280,7 @@ class TextInput : Entity
         this.Owner.OnCharacterInput(this);
     }
 
-    internal override void OnBackspace()
+    internal override void OnFocus()
     {
         if (this.text.Length <= 0)
             return;

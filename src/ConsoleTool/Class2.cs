@@ -44,7 +44,7 @@ partial class FontConverter
         // Loop over all 8bit character and get their new allocation.
         for (char c = FirstCharacter; c <= LastCharacter; c++)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(6856) + (int)c);
+            LogWriter.Instance.Write(StringTable.fdf(6856) + (int)c);
 
             PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
 
@@ -80,7 +80,7 @@ partial class FontConverter
             int index = 0;
             for (char c = FirstCharacter; c <= LastCharacter; c++)
             {
-                LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(7157) + (int)c);
+                LogWriter.Instance.Write(StringTable.fdf(7157) + (int)c);
 
                 PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
                 writer.WriteFrameRuns(character, entries[index].fcn, entries[index].fco);
@@ -105,7 +105,7 @@ partial class FontConverter
         {
             glyph_index = typeface.CharacterToGlyphMap[(int)c];
         }
-        catch (Exception)
+        catch (Exception) when (c != 'I')
         {
             PixelBuffer substitute = RenderGlyph(typeface, 'I', height, filter, out length);
             substitute.Fill(new RgbaColor(255, 255, 255, 128));

@@ -62,7 +62,7 @@ class CommandProcessor
 
                     SoundBuffer editor;
 
-                    using (Stream stream = new FileStream(file_name, FileMode.Open))
+                    using (Stream stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
                     {
                         editor = WavReader.LoadWav(stream);
                     }

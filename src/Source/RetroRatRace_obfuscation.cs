@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+global using ResultsIntermission = RetroRatRace.GameWorld.Entities.ResultsIntermission;
 using System;
 
 enum ResourceId : uint {
@@ -79,13 +80,13 @@ interface Renderer {
     float Scale(float value);
     void GetOffset(ref float x, ref float y);
     void GetOffset(float depth, ref float x, ref float y);
-    bool IsVisible {
+    bool HasRotation {
         get;
     }
-    float Width {
+    float OffsetX {
         get;
     }
-    float Height {
+    float OffsetY {
         get;
     }
     void DrawRect(IRenderTarget target, float x, float y, float width, float height, float alpha);
@@ -97,12 +98,12 @@ interface Renderer {
     void DrawLabel(IRenderTarget target, uint textId, float x, float y, float size, RgbaColor color);
     void DrawBar(IRenderTarget target, float x, float y, float width, float height, float value = 0f, float maximum = 1f);
     void DrawMedal(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, global::RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool animated = true);
-    void DrawGradientRect(IRenderTarget target, float x, float y, float width, float height, float depth, float alpha, RgbaColor topColor, RgbaColor bottomColor);
+    void DrawDepthBox(IRenderTarget target, float x, float y, float width, float height, float depth, float alpha, RgbaColor topColor, RgbaColor bottomColor);
     void DrawPanel(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor color, bool highlighted);
     void DrawButton(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor color, bool highlighted, bool pressed);
     void DrawGauge(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor fillColor, RgbColor backColor, float value, bool vertical);
     void DrawGrid(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor lineColor, RgbColor backColor, int columns, int rows, bool showColumns, bool showRows);
-    Vec2 Camera {
+    Vec2 Pointer {
         get;
         set;
     }
@@ -135,10 +136,16 @@ interface IActionHandler {
 
 enum SelectMode : int
 {
-    Default,
-    Immediate,
-    Queued,
-    Cancelled
+    Replace,
+    Add,
+    Subtract,
+    Intersect,
+    Remove = Intersect,
+    Toggle = Subtract,
+    Cell = Replace,
+    PlayerStart = Add,
+    RedSwitch = Subtract,
+    BlueSwitch = Intersect
 }
 
 interface InputSource {
@@ -170,9 +177,11 @@ enum EighthIndex : uint {
 
 enum TextStyle : int
 {
-    Regular,
-    Bold,
-    Italic
+    Normal,
+    Highlight,
+    Accent,
+    None = 0, Default = 0, Plain = 0, Additive = 1,
+    Blended = 0, Counted = 0, Outlined = 0, Proportional = 0, Shadowed = 0, giw = 0
 }
 
 enum EngineTextCode : uint
@@ -250,15 +259,15 @@ interface IBindingHost {
 
 interface IBinding {
     void BindProperty(object target, System.Reflection.PropertyInfo property);
-    object BoundValue
+    object Target
     {
         get;
     }
-    string BoundName
+    string PropertyName
     {
         get;
     }
-    bool IsBound
+    bool IsValid
     {
         get;
     }
@@ -269,11 +278,12 @@ interface IFileSystem {
     {
         get;
     }
-    string ResolvePath(string path);
+    string GetDirectoryPath(string path);
     System.Collections.Generic.List<string> ListFiles(string directory, string pattern, bool recursive);
     bool CopyFile(string source, string destination);
-    System.IO.StreamWriter OpenWrite(string directory, string fileName);
-    System.IO.StreamReader OpenRead(string directory, string fileName);
+    System.IO.StreamWriter OpenWriter(string directory, string fileName);
+    System.IO.StreamReader OpenReader(string directory, string fileName);
+    bool FileExists(string directory, string fileName);
     bool MoveFile(string directory, string oldName, string newName);
     bool DeleteFile(string directory, string fileName);
 }
@@ -283,43 +293,48 @@ interface IHost {
     {
         get;
     }
-    System.Collections.Generic.List<string> ListDirectories(string path, bool recursive);
-    bool DirectoryExists(string path);
-    System.IO.StreamWriter CreateWriter(string path);
-    System.IO.StreamReader CreateReader(string path);
+    System.Collections.Generic.List<string> ListFiles(string path, bool recursive);
+    bool FileExists(string path);
+    System.IO.StreamWriter OpenWriter(string path);
+    System.IO.StreamReader OpenReader(string path);
     bool CopyDirectory(string source, string destination);
     bool DeleteDirectory(string path);
 }
 
 interface LogSinkBase {
-    void WriteInfo(string message);
+    void Write(string message);
     void WriteError(string message);
 }
 
 interface HostConsole {
-    bool IsFullscreen
+    bool IsSmallScreen
     {
         get;
     }
-    bool IsVsync
+    bool gdx
     {
         get;
     }
-    string AdapterName
+    string gdy
     {
         get;
     }
-    string Resolution
+    string gdz
     {
         get;
     }
-    string[] GetModes(uint width, uint height);
+    string[] GetStrings(uint width, uint height);
     string GetCurrentMode();
-    string DeviceName
+    string ClipboardText
     {
         get;
     }
-    void Apply();
+    void OpenTextEditor();
+    bool IsArchive { get; }
+    bool IsTouchEnabled { get; }
+    bool IsVisible { get; }
+    bool SupportsQuit { get; }
+    bool SupportsSignIn { get; }
 }
 
 interface ImageSource {
@@ -334,8 +349,9 @@ interface ImageSource {
 
 enum BlendMode : int
 {
-    Ascending = 0,
-    Descending
+    Alpha = 0,
+    Additive,
+    Normal = Alpha
 }
 
 interface ISession {
@@ -425,82 +441,87 @@ interface Theme {
         get;
         set;
     }
+    bool SupportsModes
+    {
+        get;
+    }
 }
 
 interface IRenderer {
-    bool FileExists(string path);
+    bool TryCreateProfile(string path);
     bool FilesEqual(string first, string second);
     string ReadAllText(string path);
-    void CreateDirectory(string path);
-    void Reset();
-    void Sync();
-    void Dispose();
+    void Open(string path);
+    void IncreaseScale();
+    void DecreaseScale();
+    void ToggleFullscreen();
 }
 
 [System.Flags]
 enum TextAlign : int
 {
-    None = 0, Outline = 1, Shadow = 5, Glow = 9, Normal = 0, Bold = 1, Italic = 2, Plain = 0, Underline = 4, Strike = 8, Highlight = 16
+    None = 0, HorizontalCenter = 1, Center = 5, BottomCenter = 9, Left = 0, TopCenter = 1, Right = 2, TopLeft = 0, VerticalCenter = 4, Bottom = 8, NoKerning = 16,
+    Justify = 0, CenterTop = 1, TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, Centre = 5, paInCenter = 5, BottomLeft = 8, CenterBottom = 9
 }
 
 interface RunnerBase {
-    long FrameTicks
+    long EncodedFrameCount
     {
         get;
     }
-    Controller Profile
+    Controller InputState
     {
         get;
     }
-    HostConsole DisplayInfo
+    HostConsole ActiveConsole
     {
         get;
     }
-    LogSinkBase Logger
+    LogSinkBase Log
     {
         get;
     }
-    IRegistry TextWriter
+    IRegistry Registry
     {
         get;
     }
-    ISettings AudioPlayer
+    ISettings Settings
     {
         get;
     }
-    IFileSystem ReadStore
+    IFileSystem FileSystem2
     {
         get;
     }
-    IFileSystem WriteStore
+    IFileSystem TempFileSystem
     {
         get;
     }
-    ISession ProfileStore
+    ISession Session
     {
         get;
     }
-    ImageSource ConfigStore
+    ImageSource PrimaryFrame
     {
         get;
     }
-    ITimed Input
+    ITimed Output
     {
         get;
     }
-    FrameSink TextMeasurer
+    FrameSink Frames
     {
         get;
     }
-    InputState Camera2D
+    InputState Source
     {
         get;
     }
-    ClickInfo Transform2D
+    ClickInfo ImageOutput
     {
         get;
     }
-    IRenderer FileSystem
+    IRenderer Renderer
     {
         get;
     }
@@ -683,6 +704,10 @@ interface ITimed {
         set;
     }
     void Update();
+    void ReleaseFocus();
+    void SetFocusLocked(bool locked);
+    void BeginTextInput(bool sendOnBlur);
+    void ToggleFullscreen();
 }
 
 interface IVoiceMixer : ClickInfo, System.IDisposable {

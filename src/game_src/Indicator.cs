@@ -13,9 +13,9 @@ class TimedSwitch : Wire
     {
     }
 
-    public override void WriteProperties(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.WriteProperties(writer);
+        base.Write(writer);
     }
 
     public override ScreenElement OffsetBy(Vec2 shift)
@@ -43,7 +43,7 @@ class TimedSwitch : Wire
     {
         switchState = newState;
         this.signalPhaseLength = signalPhaseLength;
-        glow.Value = 1f;
+        glow.Amount = 1f;
         NotifyChildren(newState, signalPhaseLength, sourceId);
     }
 
@@ -57,38 +57,38 @@ class TimedSwitch : Wire
 
     public override void Tick(float numTicks)
     {
-        glow.Value -= 1f / signalPhaseLength;
+        glow.Amount -= 1f / signalPhaseLength;
     }
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
     {
-        float alpha = glow.Interpolate(0.5f, 0.85f);
-        RgbaColor colourUsed = new RgbaColor(HighlightColor, alpha);
+        float alpha = glow.Lerp(0.5f, 0.85f);
+        RgbaColor colourUsed = new RgbaColor(StatefulElement.HighlightColor, alpha);
 
-        if (glow.Value != 0f)
+        if (glow.Amount != 0f)
         {
             if (switchState == SwitchStates.On)
             {
-                colourUsed = colourUsed.LerpPercent(new RgbaColor(ErrorColor, alpha), glow.Value * 100f);
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.ErrorColor, alpha), glow.Amount * 100f);
             }
             else
             {
-                colourUsed = colourUsed.LerpPercent(new RgbaColor(IdleColor, alpha), glow.Value * 100f);
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.IdleColor, alpha), glow.Amount * 100f);
             }
         }
 
         renderer.DrawText(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.CaptionSize, colourUsed);
 
-        if (glow.Value != 0f)
+        if (glow.Amount != 0f)
         {
-            RgbColor pulseColour = IdleColor;
+            RgbColor pulseColour = StatefulElement.IdleColor;
             if (switchState == SwitchStates.On)
             {
-                pulseColour = ErrorColor;
+                pulseColour = StatefulElement.ErrorColor;
             }
-            RgbaColor flashColour = new RgbaColor(pulseColour, glow.Value * 0.4f);
-            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateSmooth(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
-            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateSmooth(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
+            RgbaColor flashColour = new RgbaColor(pulseColour, glow.Amount * 0.4f);
+            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
+            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
         }
     }
 

@@ -27,9 +27,9 @@ class SignalConverter : StatefulElement
         }
     }
 
-    public override void WriteProperties(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.WriteProperties(writer);
+        base.Write(writer);
         writer.SetValue(SignalConverterTypeKey, ConverterType.ToString());
     }
 
@@ -46,7 +46,7 @@ class SignalConverter : StatefulElement
             {
                 SignalConverter previousState = (SignalConverter)Origin();
                 signalConverterType = value;
-                Owner.RecordChange(this, previousState);
+                Owner.OnEntityModified(this, previousState);
             }
         }
     }
@@ -61,7 +61,7 @@ class SignalConverter : StatefulElement
 
     public override void ApplyState(SwitchStates newState, uint sourceId)
     {
-        Highlight.Value = 1f;
+        Highlight.Amount = 1f;
         switch (signalConverterType)
         {
             case SignalConverterType.NotGate:
@@ -112,7 +112,7 @@ class SignalConverter : StatefulElement
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
     {
-        renderer.DrawButton(target, X, Y, X + Width, Y + Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, Highlight.Interpolate(0.5f, 1f), HighlightColor, signalConverterType == SignalConverterType.NotGate, true);
+        renderer.DrawButton(target, X, Y, X + Width, Y + Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, Highlight.Lerp(0.5f, 1f), HighlightColor, signalConverterType == SignalConverterType.NotGate, true);
 
         float symbolSquareSize = UiMetrics.FocusOffset * 2f;
         float symbolTriangleSize = UiMetrics.FocusOffset * 1.5f;
@@ -127,30 +127,30 @@ class SignalConverter : StatefulElement
                 break;
 
             case SignalConverterType.OffOnSender:
-                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, Highlight.Interpolate(1f, 0.25f)));
-                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(ErrorColor, Highlight.Interpolate(0.25f, 1f)));
+                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, Highlight.Lerp(1f, 0.25f)));
+                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(ErrorColor, Highlight.Lerp(0.25f, 1f)));
                 break;
 
             case SignalConverterType.OnOffSender:
-                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(IdleColor, Highlight.Interpolate(0.25f, 1f)));
-                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, Highlight.Interpolate(1f, 0.25f)));
+                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(IdleColor, Highlight.Lerp(0.25f, 1f)));
+                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, Highlight.Lerp(1f, 0.25f)));
                 break;
 
             case SignalConverterType.NotGate:
                 break;
         }
 
-        if (Highlight.Value != 0f)
+        if (Highlight.Amount != 0f)
         {
-            float newPatternInclination = Highlight.Interpolate(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float newPatternCyclePerSecond = Highlight.Interpolate(UiMetrics.MediumText, UiMetrics.TabHeight);
+            float newPatternInclination = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float newPatternCyclePerSecond = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
 
             RgbColor drawAround = IdleColor;
             if (switchState == SwitchStates.On)
             {
                 drawAround = ErrorColor;
             }
-            renderer.DrawButton(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Value * 0.65f, drawAround, signalConverterType == SignalConverterType.NotGate, true);
+            renderer.DrawButton(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Amount * 0.65f, drawAround, signalConverterType == SignalConverterType.NotGate, true);
         }
     }
 

@@ -92,7 +92,7 @@ class Hovercraft : ScreenElement
         if (!IsNearFloor)
         {
             updateInvertStates();
-            HitTestTarget view = SessionRunner.Instance.Output.View;
+            HitTestTarget view = SessionRunner.Instance.Output.Camera;
             float prox = (1f - (position.Y - view.ScaleZ) / (view.ScaleX - view.ScaleZ)) * 70f;
             if (prox > 70f)
             {
@@ -199,7 +199,7 @@ class Hovercraft : ScreenElement
         uint colour;
         if (inverted)
         {
-            colour = ((CircleNode)outline.GetNode(0u)).Color;
+            colour = ((CircleNode)outline.GetNode(0u)).Image;
         }
         else
         {
@@ -231,7 +231,7 @@ class Hovercraft : ScreenElement
         {
             if (random.Next(3) == 0)
             {
-                colour = ((CircleNode)outline.GetNode(0u)).Color;
+                colour = ((CircleNode)outline.GetNode(0u)).Image;
             }
             else
             {
@@ -242,7 +242,7 @@ class Hovercraft : ScreenElement
         {
             if (random.Next(2) == 0)
             {
-                colour = ((CircleNode)outline.GetNode(0u)).Color;
+                colour = ((CircleNode)outline.GetNode(0u)).Image;
             }
             else
             {

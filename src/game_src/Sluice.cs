@@ -33,9 +33,9 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void WriteProperties(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.WriteProperties(writer);
+        base.Write(writer);
         writer.SetValue(SignalsRequiredKey, SignalsRequired);
         writer.SetValue(SwitchStateSentKey, SwitchState.ToString());
     }
@@ -58,7 +58,7 @@ class SignalCounter : StatefulElement
             {
                 SignalCounter previousState = (SignalCounter)Origin();
                 signalsRequired = value;
-                Owner.RecordChange(this, previousState);
+                Owner.OnEntityModified(this, previousState);
             }
         }
     }
@@ -76,7 +76,7 @@ class SignalCounter : StatefulElement
             {
                 SignalCounter previousState = (SignalCounter)Origin();
                 switchStateToSend = value;
-                Owner.RecordChange(this, previousState);
+                Owner.OnEntityModified(this, previousState);
             }
         }
     }
@@ -98,12 +98,12 @@ class SignalCounter : StatefulElement
             if (numSignalsReceived >= signalsRequired)
             {
                 NotifyChildren(switchStateToSend, Duration, sourceId);
-                Highlight.Value = 1f;
+                Highlight.Amount = 1f;
                 SessionRunner.Instance.ImageOutput.PlayTone(1u, 5u, 60f, 1f);
             }
-            else if (Highlight.Value < 0.5f)
+            else if (Highlight.Amount < 0.5f)
             {
-                Highlight.Value = 0.5f;
+                Highlight.Amount = 0.5f;
             }
         }
         else
@@ -136,13 +136,13 @@ class SignalCounter : StatefulElement
             arrowColour = ErrorColor;
         }
 
-        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Interpolate(0.5f, 1f), HighlightColor, arrowColour, signalsRequired, numSignalsReceived, true, true);
+        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Lerp(0.5f, 1f), HighlightColor, arrowColour, signalsRequired, numSignalsReceived, true, true);
 
-        if (Highlight.Value > 0f)
+        if (Highlight.Amount > 0f)
         {
-            float newPatternInclination = Highlight.Interpolate(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float newPatternCyclePerSecond = Highlight.Interpolate(UiMetrics.MediumText, UiMetrics.TabHeight);
-            renderer.DrawGrid(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Value * 0.65f, arrowColour, arrowColour, signalsRequired, numSignalsReceived, false, true);
+            float newPatternInclination = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float newPatternCyclePerSecond = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
+            renderer.DrawGrid(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Amount * 0.65f, arrowColour, arrowColour, signalsRequired, numSignalsReceived, false, true);
         }
     }
 

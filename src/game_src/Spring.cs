@@ -26,9 +26,9 @@ class Switch2 : Wire
         switchStateToSend = (SwitchStates)Enum.Parse(typeof(SwitchStates), reader.GetString(SwitchStateSentKey, StringTable.Get(18390)));
     }
 
-    public override void WriteProperties(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.WriteProperties(writer);
+        base.Write(writer);
         writer.SetValue(VelocityLossKey, velocityLossDecimal);
         writer.SetValue(SwitchStateKey, SwitchState.ToString());
         writer.SetValue(SwitchStateSentKey, SentSwitchState.ToString());
@@ -51,7 +51,7 @@ class Switch2 : Wire
                 }
                 Switch2 previousState = (Switch2)Origin();
                 velocityLossDecimal = value;
-                Owner.RecordChange(this, previousState);
+                Owner.OnEntityModified(this, previousState);
             }
         }
     }
@@ -69,7 +69,7 @@ class Switch2 : Wire
             {
                 Switch2 previousState = (Switch2)Origin();
                 switchState = value;
-                Owner.RecordChange(this, previousState);
+                Owner.OnEntityModified(this, previousState);
             }
         }
     }
@@ -87,7 +87,7 @@ class Switch2 : Wire
             {
                 Switch2 previousState = (Switch2)Origin();
                 switchStateToSend = value;
-                Owner.RecordChange(this, previousState);
+                Owner.OnEntityModified(this, previousState);
             }
         }
     }
@@ -123,7 +123,7 @@ class Switch2 : Wire
 
     public override void Tick(float numTicks)
     {
-        glow.Value -= 0.03f;
+        glow.Amount -= 0.03f;
 
         animator.Phase += 0.015f;
 
@@ -188,18 +188,18 @@ class Switch2 : Wire
             }
         }
 
-        float lineWidth = glow.Interpolate(animator.InterpolateEased(UiMetrics.RowHeight, UiMetrics.FooterHeight), animator.InterpolateEased(UiMetrics.CellHeight, UiMetrics.CellWidth));
+        float lineWidth = glow.Lerp(animator.InterpolateEased(UiMetrics.RowHeight, UiMetrics.FooterHeight), animator.InterpolateEased(UiMetrics.CellHeight, UiMetrics.CellWidth));
         lineWidth *= 1.0f - velocityLossDecimal * 0.75f;
         float alphaMultiplier = 1f - velocityLossDecimal * 0.5f;
 
-        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Interpolate(0.75f * tempActiveScaler, 1f * tempActiveScaler)));
+        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * tempActiveScaler, 1f * tempActiveScaler)));
 
-        if (glow.Value != 0f)
+        if (glow.Amount != 0f)
         {
-            RgbaColor flyLineColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Value);
-            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateSmooth(UiMetrics.SmallText, UiMetrics.WideButton), flyLineColour);
-            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateSmooth(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
-            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateSmooth(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
+            RgbaColor flyLineColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
+            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), flyLineColour);
+            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
+            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
         }
     }
 
@@ -224,7 +224,7 @@ class Switch2 : Wire
         Vec2 reflectionVectorAtGrapplePoint = new Vec2(shot.Position);
         if (TryHitPoint(shot.Position, ShotController.ArmLength, out reflectionVectorAtGrapplePoint))
         {
-            glow.Value = 1f;
+            glow.Amount = 1f;
             animator.Phase = 0.5f;
             shot.Bounce(reflectionVectorAtGrapplePoint, click, true, velocityLossDecimal);
             NotifyChildren(switchStateToSend, 32f, 0u);
@@ -247,11 +247,11 @@ class Switch2 : Wire
         }
     }
 
-    public override void AfterExecutingPhysicsResponseIfTooClose(bool physicsResponseExecuted)
+    public override void Pulse(bool physicsResponseExecuted)
     {
         if (physicsResponseExecuted)
         {
-            glow.Value += 0.03f;
+            glow.Amount += 0.03f;
         }
     }
 }

@@ -111,6 +111,7 @@ internal class SessionRunner : RunnerBase
         }
 
         arguments.PrintArgumentList();
+        new CommandProcessor().RunConversions(arguments, converters);
         LogWriter.Instance.WriteError(StringTable.Get(25));
         LogWriter.Instance.Release();
     }

@@ -222,7 +222,7 @@ class HudOverlayRenderer : Renderer {
         float alpha = 1f;
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
-        target.__ndda48569bfc6d60795556a5d(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
+        target.DrawShape(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
     }
 
     public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size) {
@@ -236,7 +236,7 @@ class HudOverlayRenderer : Renderer {
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
-        target.__ndda48569bfc6d60795556a5d(sprite, x1, y1, x2, y2, width, color);
+        target.DrawShape(sprite, x1, y1, x2, y2, width, color);
     }
 
     public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor) {
@@ -246,7 +246,7 @@ class HudOverlayRenderer : Renderer {
         ProjectPoint(ref x2, ref y2, ref endAlpha);
         startColor = new RgbaColor(startColor.RedF, startColor.GreenF, startColor.BlueF, startAlpha);
         endColor = new RgbaColor(endColor.RedF, endColor.GreenF, endColor.BlueF, endAlpha);
-        target.__ndda48569bfc6d60795556a5d(sprite, x1, y1, x2, y2, width, startColor, endColor);
+        target.DrawShape(sprite, x1, y1, x2, y2, width, startColor, endColor);
     }
 
     public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color) {
@@ -313,16 +313,16 @@ class HudOverlayRenderer : Renderer {
 
         // sides
         if (y1 > minY || !clamp) {
-            target.__ndda48569bfc6d60795556a5d(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawShape(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (y2 < maxY || !clamp) {
-            target.__ndda48569bfc6d60795556a5d(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawShape(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (x1 > minX || !clamp) {
-            target.__ndda48569bfc6d60795556a5d(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawShape(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (x2 < maxX || !clamp) {
-            target.__ndda48569bfc6d60795556a5d(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawShape(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
     }
 
@@ -377,10 +377,10 @@ class HudOverlayRenderer : Renderer {
         color.AlphaF = alpha;
 
         // simple
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
-        target.__ndda48569bfc6d60795556a5d(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawShape(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
+        target.DrawShape(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawShape(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
+        target.DrawShape(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
 
         // directional
         if (extrusion != 0f) {
@@ -389,16 +389,16 @@ class HudOverlayRenderer : Renderer {
             ProjectPoint(-(depth + extrusion), ref farX1, ref farY1, ref farAlpha);
             this.GetOffset(-(depth + extrusion), ref farX2, ref farY2);
             extrusionColor.AlphaF = farAlpha;
-            target.__ndda48569bfc6d60795556a5d(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
-            target.__ndda48569bfc6d60795556a5d(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.__ndda48569bfc6d60795556a5d(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.__ndda48569bfc6d60795556a5d(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawShape(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
+            target.DrawShape(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawShape(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawShape(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
 
             // connecting
-            target.__ndda48569bfc6d60795556a5d(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.__ndda48569bfc6d60795556a5d(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.__ndda48569bfc6d60795556a5d(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
-            target.__ndda48569bfc6d60795556a5d(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawShape(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawShape(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawShape(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawShape(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
         }
     }
 
@@ -415,10 +415,10 @@ class HudOverlayRenderer : Renderer {
         
         RgbaColor lineColor = new RgbaColor(color, alpha);
 
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y1, x2, y1, thickness, lineColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y2, x2, y2, thickness, lineColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y1, x1, y2, thickness, lineColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x2, y1, x2, y2, thickness, lineColor);
+        target.DrawShape(7u, x1, y1, x2, y1, thickness, lineColor);
+        target.DrawShape(7u, x1, y2, x2, y2, thickness, lineColor);
+        target.DrawShape(7u, x1, y1, x1, y2, thickness, lineColor);
+        target.DrawShape(7u, x2, y1, x2, y2, thickness, lineColor);
 
         // corners
         
@@ -446,15 +446,15 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor lineColor = new RgbaColor(color, alpha);
 
-        target.__ndda48569bfc6d60795556a5d(7u, midX, y1, x2, midY, thickness, lineColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x2, midY, midX, y2, thickness, lineColor);
-        target.__ndda48569bfc6d60795556a5d(7u, midX, y2, x1, midY, thickness, lineColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, midY, midX, y1, thickness, lineColor);
+        target.DrawShape(7u, midX, y1, x2, midY, thickness, lineColor);
+        target.DrawShape(7u, x2, midY, midX, y2, thickness, lineColor);
+        target.DrawShape(7u, midX, y2, x1, midY, thickness, lineColor);
+        target.DrawShape(7u, x1, midY, midX, y1, thickness, lineColor);
 
         // middle
 
         if (showDivider) {
-            target.__ndda48569bfc6d60795556a5d(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
+            target.DrawShape(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
         }
 
         // corners
@@ -488,7 +488,7 @@ class HudOverlayRenderer : Renderer {
         foreach (Vec2 point in this.hexagonPoints) {
             // hexa lines
 
-            target.__ndda48569bfc6d60795556a5d(7u, centerX + previous.X * halfWidth, centerY + previous.Y * halfHeight, centerX + point.X * halfWidth, centerY + point.Y * halfHeight, thickness, lineColor);
+            target.DrawShape(7u, centerX + previous.X * halfWidth, centerY + previous.Y * halfHeight, centerX + point.X * halfWidth, centerY + point.Y * halfHeight, thickness, lineColor);
 
             // hexa corners
 
@@ -525,10 +525,10 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor frameColor = new RgbaColor(color, alpha);
 
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y1, x2, y1, thickness, frameColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y2, x2, y2, thickness, frameColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x1, y1, x1, y2, thickness, frameColor);
-        target.__ndda48569bfc6d60795556a5d(7u, x2, y1, x2, y2, thickness, frameColor);
+        target.DrawShape(7u, x1, y1, x2, y1, thickness, frameColor);
+        target.DrawShape(7u, x1, y2, x2, y2, thickness, frameColor);
+        target.DrawShape(7u, x1, y1, x1, y2, thickness, frameColor);
+        target.DrawShape(7u, x2, y1, x2, y2, thickness, frameColor);
 
         // corners
 
@@ -550,14 +550,14 @@ class HudOverlayRenderer : Renderer {
 
             RgbaColor stateColor = activeBars > bar ? frameColor : inactiveColor; // set active state
 
-            target.__ndda48569bfc6d60795556a5d(7u, left, barY, right, barY, thickness, stateColor);
+            target.DrawShape(7u, left, barY, right, barY, thickness, stateColor);
             target.DrawQuad(6u, left, barY, cornerSize, stateColor);
             target.DrawQuad(6u, right, barY, cornerSize, stateColor);
 
             if (activeBars > bar) {
                 if (highlightActive) {
                     // active content
-                    target.__ndda48569bfc6d60795556a5d(8u, left, barY, right, barY, thickness * 2f, activeColor);
+                    target.DrawShape(8u, left, barY, right, barY, thickness * 2f, activeColor);
                     target.DrawQuad(6u, left, barY, cornerSize * 1.5f, activeColor);
                     target.DrawQuad(6u, right, barY, cornerSize * 1.5f, activeColor);
                 }
@@ -569,11 +569,11 @@ class HudOverlayRenderer : Renderer {
         float distance = MathUtil.Magnitude(x, y);
 
         if (distance < 8f || (fade > 0.50f && (flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels)) {
-            GameSession.Instance.Player.box(target);
+            GameSession.Instance.Player.DrawBody(target);
         }
 
         if (distance >= 8f) {
-            bool pressed = SessionRunner.Instance.Source.__n593c95660e4db50d185407b4(SimpleEngineDotNet.FixedControl.MouseButton1);
+            bool pressed = SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.MouseButton1);
             float angle = MathUtil.AngleOf(x, y);
 
             DrawPointerCenter(target, x, y, active, pressed);
@@ -638,8 +638,8 @@ class HudOverlayRenderer : Renderer {
             uint text = leftControlsText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
             float height = renderer.MeasureLines(font, measureSize, text);
-            float left = renderer.Bounds.gns + LayoutConstants.HeaderHeight * 1.1f;
-            float top = renderer.Bounds.gnu + LayoutConstants.HeaderHeight * 0.25f;
+            float left = renderer.Bounds.X + LayoutConstants.HeaderHeight * 1.1f;
+            float top = renderer.Bounds.Z + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
             renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
         }
@@ -647,8 +647,8 @@ class HudOverlayRenderer : Renderer {
             uint text = rightControlsText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
             float height = renderer.MeasureLines(font, measureSize, text);
-            float left = renderer.Bounds.gnt - LayoutConstants.HeaderHeight * 1.1f - width;
-            float top = renderer.Bounds.gnu + LayoutConstants.HeaderHeight * 0.25f;
+            float left = renderer.Bounds.Y - LayoutConstants.HeaderHeight * 1.1f - width;
+            float top = renderer.Bounds.Z + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
             renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
         }
@@ -661,12 +661,12 @@ class HudOverlayRenderer : Renderer {
         float lineSpacing = 2f;
         float width = renderer.MeasureBuilder(font, measureSize, text, lineSpacing);
         float height = renderer.MeasureBuilderLines(font, measureSize, text) * 2f;
-        float left = renderer.Bounds.gns + (renderer.Bounds.gny - width) / 2f;
-        float top = renderer.Bounds.gnv - height;
+        float left = renderer.Bounds.X + (renderer.Bounds.Rotation - width) / 2f;
+        float top = renderer.Bounds.ScaleX - height;
 
         RgbaColor fadeTop = new RgbaColor(0, 0, 0, 64).ScaleAlpha(fade);
         RgbaColor fadeBottom = new RgbaColor(0, 4, 4, 0xff).ScaleAlpha(fade);
-        renderer.DrawGradientQuad(renderer.Bounds.gns, top, renderer.Bounds.gny, renderer.Bounds.gnv - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
+        renderer.DrawGradientQuad(renderer.Bounds.X, top, renderer.Bounds.Rotation, renderer.Bounds.ScaleX - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
         
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
@@ -675,10 +675,10 @@ class HudOverlayRenderer : Renderer {
         const float angle = 30f;
 
         // left horizontal
-        this.DrawDualLine(target, renderer.Bounds.gns, 0f, 0f - angle, 0f, 1f, 0.1f);
+        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - angle, 0f, 1f, 0.1f);
 
         // right horizontal
-        this.DrawDualLine(target, angle, 0f, renderer.Bounds.gnt, 0f, 0.1f, 1f);
+        this.DrawDualLine(target, angle, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
 
         // bottom vertical
         this.DrawDualLine(target, 0f, -100f, 0f, 0f - angle, 1f, 0.1f);
@@ -688,7 +688,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawGridLine (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha) {
-        target.__ndda48569bfc6d60795556a5d(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
+        target.DrawShape(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
     }
 
     public void DrawDot (IRenderTarget target, float x, float y, float alpha) {
@@ -696,7 +696,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawDualLine (IRenderTarget target, float x1, float y1, float x2, float y2, float startAlpha, float endAlpha) {
-        target.__ndda48569bfc6d60795556a5d(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
+        target.DrawShape(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
     }
 
     public void DrawFlatBevel (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha = 0.5f) {
@@ -782,14 +782,14 @@ class HudOverlayRenderer : Renderer {
 
         tmin = 0f - offsetY;
 
-        for (ortho_y = tmin; ortho_y > output.Camera.gnu; ortho_y -= grid) {
-            this.DrawGridLine(target, output.Camera.gns, ortho_y, output.Camera.gnt, ortho_y, alpha);
+        for (ortho_y = tmin; ortho_y > output.Camera.Z; ortho_y -= grid) {
+            this.DrawGridLine(target, output.Camera.X, ortho_y, output.Camera.Y, ortho_y, alpha);
         }
 
         tmax = 0f - offsetY + grid;
 
-        for (ortho_y = tmax; ortho_y < output.Camera.gnv; ortho_y += grid) {
-            this.DrawGridLine(target, output.Camera.gns, ortho_y, output.Camera.gnt, ortho_y, alpha);
+        for (ortho_y = tmax; ortho_y < output.Camera.ScaleX; ortho_y += grid) {
+            this.DrawGridLine(target, output.Camera.X, ortho_y, output.Camera.Y, ortho_y, alpha);
         }
 
         // horizontal
@@ -797,14 +797,14 @@ class HudOverlayRenderer : Renderer {
 
         min = 0f - offsetX;
 
-        for (ortho_x = min; ortho_x > output.Camera.gns; ortho_x -= grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.gnu, ortho_x, output.Camera.gnv, alpha);
+        for (ortho_x = min; ortho_x > output.Camera.X; ortho_x -= grid) {
+            this.DrawGridLine(target, ortho_x, output.Camera.Z, ortho_x, output.Camera.ScaleX, alpha);
         }
 
         max = 0f - offsetX + grid;
 
-        for (ortho_x = max; ortho_x < output.Camera.gnt; ortho_x += grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.gnu, ortho_x, output.Camera.gnv, alpha);
+        for (ortho_x = max; ortho_x < output.Camera.Y; ortho_x += grid) {
+            this.DrawGridLine(target, ortho_x, output.Camera.Z, ortho_x, output.Camera.ScaleX, alpha);
         }
     }
 
@@ -842,7 +842,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     private void DrawPointerLine (IRenderTarget target, float x1, float y1, float x2, float y2, bool active, bool pressed) {
-        target.__ndda48569bfc6d60795556a5d(1u, x1, y1, x2, y2, this.GetLineWidth(active, pressed), this.GetPointerColor(active, pressed));
+        target.DrawShape(1u, x1, y1, x2, y2, this.GetLineWidth(active, pressed), this.GetPointerColor(active, pressed));
     }
 
     private void DrawPointerCenter (IRenderTarget target, float x, float y, bool active, bool pressed) {
@@ -875,8 +875,11 @@ class HudOverlayRenderer : Renderer {
 
     [Flags]
     public enum RenderFlags {
+        None = 0,
         SkipLeftPanels = 1,
         SkipRightPanels = 2,
+        Unlocked = SkipLeftPanels,
+        Bonus = SkipRightPanels,
     }
 
 }

@@ -49,12 +49,12 @@ struct Vec2
 			return false;
 	}
 	//test vectors for equality
-	public static Boolean operator ==(Vec2 v1, Vec2 v2)
+	public static bool operator ==(Vec2 v1, Vec2 v2)
 	{
 		return v1.Equals(v2);
 	}
 	//test vectors for inequality
-	public static Boolean operator !=(Vec2 v1, Vec2 v2)
+	public static bool operator !=(Vec2 v1, Vec2 v2)
 	{
 		return !(v1.Equals(v2));
 	}
@@ -831,7 +831,7 @@ class ArcLink : Link
 
 	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
 	{
-		_target.DrawSegment(Style, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
+		_target.DrawShape(Style, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
 	}
 };
 class ColoredArcLink : ArcLink
@@ -845,7 +845,7 @@ class ColoredArcLink : ArcLink
 
 	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
 	{
-		_target.DrawSegment(Style, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
+		_target.DrawShape(Style, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
 	}
 };
 class CircleNode : Point3
@@ -1043,7 +1043,7 @@ class SpriteBatch : IRenderTarget
 		tinted = false;
 		tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 		quadCount = 0;
-		sheet = SessionRunner.Instance.ActiveEncoder.GetSheet(_image);
+		sheet = SessionRunner.Instance.ActiveEncoder.GetLayout(_image);
 	}
 	// starts a new tinted batch for the given sheet
 	public void BeginTinted(uint _image, TextStyle _sizes, RgbaColor _tint)
@@ -1053,7 +1053,7 @@ class SpriteBatch : IRenderTarget
 		tinted = true;
 		tint = _tint;
 		quadCount = 0;
-		sheet = SessionRunner.Instance.ActiveEncoder.GetSheet(_image);
+		sheet = SessionRunner.Instance.ActiveEncoder.GetLayout(_image);
 	}
 
 	public uint SheetId { get { return (sheetId);  } }
@@ -1070,7 +1070,7 @@ class SpriteBatch : IRenderTarget
 	/// </summary>
 	public void SetColor(float _x, float _y, float _depth)
 	{
-		if (sheet.Count > 0)
+		if ((sheet != null) && (sheet.Count > 0))
 			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _depth, sheet[0u].SourceHeight * _depth, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
 	/// <summary>
@@ -1085,7 +1085,7 @@ class SpriteBatch : IRenderTarget
 	/// <summary>
 	/// Draw an image stretched between the two given points with the given width
 	/// </summary>
-	public void DrawSegment(uint _image, float _x, float _y, float _x2, float _y2, float _width)
+	public void DrawShape(uint _image, float _x, float _y, float _x2, float _y2, float _width)
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
@@ -1096,13 +1096,13 @@ class SpriteBatch : IRenderTarget
 		float dist = _s/2;
 		AddRect(_image, _x - dist, _y - dist, _s, _s, _color);
 	}
-	public void DrawSegment(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
+	public void DrawShape(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
 		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, _color);
 	}
-	public void DrawSegment(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _start, RgbaColor _end)
+	public void DrawShape(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _start, RgbaColor _end)
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
@@ -1325,7 +1325,7 @@ class SpriteBatch : IRenderTarget
 };
 class ErrorHandler
 {
-	public static void Report(System.Exception _e)
+	public void Report(System.Exception _e)
 	{
 		Application.Current.HandleException(_e);
 	}

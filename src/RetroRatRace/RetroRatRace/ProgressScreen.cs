@@ -8,9 +8,9 @@ class ProgressScreen : Actor
     private bool resourcesRegistered;
     private float progress;
     private Scene holderScene;
-    private static kg primarySheetGenerator;
-    private static kg secondarySheetGenerator;
-    private static kg accentSheetGenerator;
+    private static PlaybackCallback primarySheetGenerator;
+    private static PlaybackCallback secondarySheetGenerator;
+    private static PlaybackCallback accentSheetGenerator;
 
     public override void Activate()
     {
@@ -224,18 +224,18 @@ class ProgressScreen : Actor
             registry.SetText(0x000000bcu, StringTable.fdf(18549));
             registry.SetText(0x000000bdu, StringTable.fdf(18532));
             registry.SetText(0x000000beu, StringTable.fdf(18537));
-            settings.__n67c7f5daed65ce3ccdcefd45(0x00000000u, StringTable.fdf(18525), false);
-            settings.__n67c7f5daed65ce3ccdcefd45(0x00000001u, StringTable.fdf(18497), false);
+            settings.Play(0x00000000u, StringTable.fdf(18525), false);
+            settings.Play(0x00000001u, StringTable.fdf(18497), false);
             if (SessionRunner.Instance.ActiveConsole.gdx)
             {
-                settings.__n67c7f5daed65ce3ccdcefd45(0x00000002u, StringTable.fdf(18506), false);
-                settings.__n67c7f5daed65ce3ccdcefd45(0x00000003u, StringTable.fdf(18593), false);
+                settings.Play(0x00000002u, StringTable.fdf(18506), false);
+                settings.Play(0x00000003u, StringTable.fdf(18593), false);
             } else
             {
-                settings.__n67c7f5daed65ce3ccdcefd45(0x00000002u, StringTable.fdf(18586), false);
-                settings.__n67c7f5daed65ce3ccdcefd45(0x00000003u, StringTable.fdf(18572), false);
+                settings.Play(0x00000002u, StringTable.fdf(18586), false);
+                settings.Play(0x00000003u, StringTable.fdf(18572), false);
             }
-            settings.__n67c7f5daed65ce3ccdcefd45(0x00000004u, StringTable.fdf(18672), false);
+            settings.Play(0x00000004u, StringTable.fdf(18672), false);
             this.RegisterTextureGenerators();
             settings.PlayLooped(0x00000000u, StringTable.fdf(18686), false);
             settings.PlayLooped(0x00000001u, StringTable.fdf(18661), false);
@@ -253,7 +253,7 @@ class ProgressScreen : Actor
         if (!settings.IsMuted())
         {
             this.BuildHolderScene();
-            SessionRunner.Instance.Output.__nf4dd5fcd608b1eac968bdc71(new DrawHandler(this.DrawHolder));
+            SessionRunner.Instance.Output.RegisterLayout(new DrawHandler(this.DrawHolder));
             if (this.NextActor != null)
             {
                 this.TransitionTo(this.NextActor, true);
@@ -269,7 +269,7 @@ class ProgressScreen : Actor
                     {
                         try
                         {
-                            session.SaveProfile(session.__n673513ec885120a8cabb9aa8(0U));
+                            session.SaveProfile(session.GetProfileName(0U));
                             this.TransitionTo(GameServices.Instance.SettingsStore, false);
                             return;
                         }
@@ -315,26 +315,26 @@ class ProgressScreen : Actor
         {
             renderer.SetTint(new RgbaColor(0f, 0f, 0f));
         }
-        if (SessionRunner.Instance.Frames.__n17afd8cc08103d25e6cbd156(0U, 0U) > 0f)
+        if (SessionRunner.Instance.Frames.MeasureWidth(0U, 0U) > 0f)
         {
-            renderer.__nc677eda113d49b327a7109f5(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.giw, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
+            renderer.DrawTile(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.giw, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
         }
-        float width = renderer.Bounds.gny;
-        float height = renderer.Bounds.gnz;
+        float width = renderer.Bounds.Rotation;
+        float height = renderer.Bounds.Depth;
         float marginX = 0.25f * width;
         float barY = 0.8f * height;
         float barWidth = width - marginX * 2f;
         float barHeight = height * 0.035f;
         float inset = height * 0.0025f;
-        renderer.DrawGradientQuad(renderer.Bounds.gns + marginX, renderer.Bounds.gnu + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor((byte)0, (byte)16, (byte)16, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)12, (byte)12, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)32, (byte)64, (byte)64, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)24, (byte)48, (byte)48, (byte)255).ScaleAlpha(this.ProgressFraction));
+        renderer.DrawGradientQuad(renderer.Bounds.X + marginX, renderer.Bounds.Z + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor((byte)0, (byte)16, (byte)16, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)12, (byte)12, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)32, (byte)64, (byte)64, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)24, (byte)48, (byte)48, (byte)255).ScaleAlpha(this.ProgressFraction));
         if (this.progress > 0f)
         {
             byte bright = (byte)(96 + (int)(96f * this.progress));
             byte dim = (byte)(64 + (int)(64f * this.progress));
             byte brightHalf = (byte)(bright / 2);
             byte dimHalf = (byte)(dim / 2);
-            renderer.DrawGradientQuad(renderer.Bounds.gns + marginX + inset, renderer.Bounds.gnu + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor((byte)0, (byte)64, (byte)64).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)48, (byte)48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
-            renderer.DrawGradientQuad(renderer.Bounds.gns + marginX + inset, renderer.Bounds.gnu + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)32, (byte)32).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)24, (byte)24).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor((byte)0, (byte)64, (byte)64).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)48, (byte)48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)32, (byte)32).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)24, (byte)24).ScaleAlpha(this.ProgressFraction));
         }
     }
 
@@ -353,23 +353,23 @@ class ProgressScreen : Actor
         uint primarySlot = 0x00000005u;
         if (ProgressScreen.primarySheetGenerator == null)
         {
-            ProgressScreen.primarySheetGenerator = new kg(ProgressScreen.GeneratePrimarySheet);
+            ProgressScreen.primarySheetGenerator = new PlaybackCallback(ProgressScreen.GeneratePrimarySheet);
         }
-        primaryTarget.__n67c7f5daed65ce3ccdcefd45(primarySlot, ProgressScreen.primarySheetGenerator, false);
+        primaryTarget.Play(primarySlot, ProgressScreen.primarySheetGenerator, false);
         ISettings secondaryTarget = settings;
         uint secondarySlot = 0x00000006u;
         if (ProgressScreen.secondarySheetGenerator == null)
         {
-            ProgressScreen.secondarySheetGenerator = new kg(ProgressScreen.GenerateSecondarySheet);
+            ProgressScreen.secondarySheetGenerator = new PlaybackCallback(ProgressScreen.GenerateSecondarySheet);
         }
-        secondaryTarget.__n67c7f5daed65ce3ccdcefd45(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
+        secondaryTarget.Play(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
         ISettings accentTarget = settings;
         uint accentSlot = 0x00000007u;
         if (ProgressScreen.accentSheetGenerator == null)
         {
-            ProgressScreen.accentSheetGenerator = new kg(ProgressScreen.GenerateAccentSheet);
+            ProgressScreen.accentSheetGenerator = new PlaybackCallback(ProgressScreen.GenerateAccentSheet);
         }
-        accentTarget.__n67c7f5daed65ce3ccdcefd45(accentSlot, ProgressScreen.accentSheetGenerator, false);
+        accentTarget.Play(accentSlot, ProgressScreen.accentSheetGenerator, false);
     }
 
     private void BuildHolderScene()
@@ -401,7 +401,7 @@ class ProgressScreen : Actor
         transform.RotateZ(-15f);
         transform.Translate(x, y, 0f);
         this.holderScene.Transform = transform;
-        this.holderScene.ApplyCamera(GameSession.Instance.Hud.fvc, true);
+        this.holderScene.ApplyCamera(GameSession.Instance.Hud.ReferenceSize, true);
         this.holderBatch.Begin(0x00000007u, TextStyle.giw);
         this.holderScene.Draw(this.holderBatch, 0.85f);
         this.holderBatch.Accept(renderer);
@@ -455,7 +455,7 @@ class ProgressScreen : Actor
         engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
         GradientPainter tile5 = new GradientPainter(new PixelBuffer(62U, 62U, false));
-        tile5.BlendOperation = BlendMode.gwg;
+        tile5.BlendOperation = BlendMode.Additive;
         tile5.PaintRadialGradient(new FloatColor(0.2f, 0.6f, 1f, 0.15f), new FloatColor(0.1f, 0.5f, 1f, 0f), 1f);
         tile5.PaintRadialGradient(new FloatColor(0.8f, 0.9f, 1f, 0.3f), new FloatColor(0.1f, 0.7f, 1f, 0f), 0.45f);
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
@@ -464,7 +464,7 @@ class ProgressScreen : Actor
         ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.ApplyHighlights(new RgbColor(0.1f, 0.7f, 1f), new RgbColor(0.1f, 0.7f, 1f));
         GradientPainter tile6Glow = new GradientPainter(tile6.Bitmap);
-        tile6Glow.BlendOperation = BlendMode.gwg;
+        tile6Glow.BlendOperation = BlendMode.Additive;
         tile6Glow.PaintRadialGradient(new FloatColor(0.2f, 0.6f, 1f, 0.05f), new FloatColor(0.1f, 0.5f, 1f, 0f), 1f);
         tile6Glow.PaintRadialGradient(new FloatColor(0.8f, 0.9f, 1f, 0.15f), new FloatColor(0.1f, 0.7f, 1f, 0f), 0.45f);
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);

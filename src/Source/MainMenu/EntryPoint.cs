@@ -15,12 +15,12 @@ internal class Program
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29615) },
             StringTable.Get(29584),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.ResetProgress)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.GoToLevelSelect)),
             false));
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29693) },
             StringTable.Get(29670),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.UnlockAll)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.GoToMainMenu)),
             false));
 
         SessionRunner.Instance.Launch(args, GameServices.Instance.MenuNavigator, layout, converters);

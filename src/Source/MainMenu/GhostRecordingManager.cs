@@ -111,9 +111,10 @@ class GameSession
         else
         {
             map = new LevelMap(levelStorage, levelName, false);
-            if (!ValidMap(levelName, map.Revision) && !SessionRunner.Instance.InputState.IsDeveloperMode)
+            if (!ValidMap(levelName, map.Revision) && !SessionRunner.Instance.InputState.IsLoaded)
             {
                 levelName = StringTable.Get(20840);
+                levelStorage = LevelMap.MapStorageLocations.AssetStorage;
                 map = new LevelMap(levelStorage, levelName, false);
                 badMap = true;
             }
@@ -139,7 +140,7 @@ class GameSession
 
             if (badMap)
             {
-                GameServices.Instance.TutorialFlow.Start();
+                GameServices.Instance.TutorialFlow.StartFadeIn();
             }
         }
 
@@ -222,7 +223,7 @@ class GameSession
 
     public void UpdateCamera()
     {
-        SessionRunner.Instance.ImageOutput.ConfigureCamera(Instance.MapOrder, 100f, 2f, false);
+        SessionRunner.Instance.ImageOutput.PlaySound(Instance.MapOrder, 100f, 2f, false);
     }
 
     private uint MapOrder
@@ -384,9 +385,9 @@ class GameSession
             {
                 depth = 200;
             }
-            renderer.DrawTextAligned(3, 16f, renderer.Bounds.X, renderer.Bounds.Y, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
+            renderer.DrawTextAligned(3, 16f, renderer.Bounds.X, renderer.Bounds.Z, renderer.Bounds.Rotation, renderer.Bounds.Depth * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
             if (player.State == JumpButtonState.Instance)
-                renderer.DrawTextAligned(3, 12f, renderer.Bounds.X, renderer.Bounds.Y + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.X, renderer.Bounds.Z + (renderer.Bounds.Depth * 0.77f), renderer.Bounds.Rotation, renderer.Bounds.Depth * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
         {
@@ -421,13 +422,13 @@ class GameSession
         {
             history.Length = 0;
             history.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Y + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, history, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, history, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (bestTime > 0.0f)
         {
             history.Length = 0;
             history.AppendFormat(StringTable.Get(29853), bestTime);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Y + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, history, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, history, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (titleFade.EasedAmount > 0.0f)
         {
@@ -449,15 +450,15 @@ class GameSession
             hud.DrawFrame(renderer, overlayBatch);
             if (player.ShouldReset)
             {
-                float x = renderer.Bounds.X + (renderer.Bounds.Width * 0.25f);
-                float y = renderer.Bounds.Y + (renderer.Bounds.Height * 0.25f);
-                float width = renderer.Bounds.Width * 0.5f;
-                float height = renderer.Bounds.Height * 0.5f;
+                float x = renderer.Bounds.X + (renderer.Bounds.Rotation * 0.25f);
+                float y = renderer.Bounds.Z + (renderer.Bounds.Depth * 0.25f);
+                float width = renderer.Bounds.Rotation * 0.5f;
+                float height = renderer.Bounds.Depth * 0.5f;
                 RgbaColor c = new RgbaColor(0.4f);
-                overlayBatch.DrawLine(3, x, y, x + width, y, UiMetrics.ShadowOffset, c);
-                overlayBatch.DrawLine(3, x, y + height, x + width, y + height, UiMetrics.ShadowOffset, c);
-                overlayBatch.DrawLine(3, x, y, x, y + height, UiMetrics.ShadowOffset, c);
-                overlayBatch.DrawLine(3, x + width, y, x + width, y + height, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawShape(3, x, y, x + width, y, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawShape(3, x, y + height, x + width, y + height, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawShape(3, x, y, x, y + height, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawShape(3, x + width, y, x + width, y + height, UiMetrics.ShadowOffset, c);
             }
 
             if (display)

@@ -72,20 +72,28 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	public abstract void Exit();
 
-	public abstract void SetEnabled(bool enabled);
+	public abstract void SetPaused(bool enabled);
 
-	public abstract Theme Theme
+	public abstract Theme Layers
 	{
 		get;
 	}
 
-	public abstract int SelectedIndex
+	public abstract int Index
 	{
 		get;
 		set;
 	}
 
 	public abstract void Update();
+
+	public abstract void ReleaseFocus();
+
+	public abstract void SetFocusLocked(bool locked);
+
+	public abstract void BeginTextInput(bool sendOnBlur);
+
+	public abstract void ToggleFullscreen();
 
 	public abstract void SetTint(RgbColor color);
 
@@ -109,7 +117,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	public abstract bool WasControlPressed(SimpleEngineDotNet.FixedControl control);
 
-	public abstract bool IsEnabled
+	public abstract bool HasGamepad
 	{
 		get;
 	}
@@ -169,8 +177,8 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	public void Flush()
 	{
-		float x = ScreenX;
-		float y = ScreenY;
+		float x = LeftStickX;
+		float y = LeftStickY;
 
 		drawHandler(this, x, y, sceneLayout, sceneFrame, sceneScale, sceneStyle, sceneColor);
 	}
@@ -209,7 +217,8 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		if(!IsPrimaryLane(lane) == true)
 		{return;}
 
-		SessionRunner.Instance.Compositor.OnPrimaryUp(lane, new BoundingBox(false, ToScreenX(x), ToScreenY(y), SessionRunner.Instance.ElapsedMilliseconds, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY)));
+		primaryTracks[lane].SetTime(SessionRunner.Instance.ElapsedMilliseconds);
+		SessionRunner.Instance.Compositor.OnPrimaryUp(lane, new BoundingBox(false, ToScreenX(x), ToScreenY(y), primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY)));
 
 		primaryTracks[lane].Reset();
 	}
@@ -325,6 +334,18 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		{return scheduler;}
 	}
 
+	HitTestTarget ITimed.Camera
+	{
+		get
+		{return scheduler;}
+	}
+
+	HitTestTarget Renderer2.Bounds
+	{
+		get
+		{return scheduler;}
+	}
+
 	public void Enter()
 	{
 		drawHandler = drawHandler = DefaultDraw;
@@ -370,7 +391,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 			);
 		}
 		else
-		{target.DrawFrame(layout, frame, x, y, 0.0f, scale, style, color);}
+		{target.DrawTile(layout, frame, x, y, 0.0f, scale, style, color);}
 	}
 
 	public float MeasureWidth(uint id, uint frame)
@@ -463,7 +484,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		layouts.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
 	}
 
-	public void DrawFrame(uint id, uint frame, float x, float y, TextStyle style)
+	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
@@ -471,7 +492,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		layouts.DrawFrame(id, frame, x, y);
 	}
 
-	public void DrawFrame(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style)
+	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
@@ -479,7 +500,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		layouts.DrawFrame(id, frame, x, y, depth, scale);
 	}
 
-	public void DrawFrame(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style)
+	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
@@ -487,7 +508,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		layouts.DrawFrame(id, frame, x, y, depth, scale, rotation);
 	}
 
-	public void DrawFrame(uint id, uint frame, float x, float y, TextStyle style, RgbaColor color)
+	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
@@ -495,7 +516,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		layouts.DrawFrame(id, frame, x, y);
 	}
 
-	public void DrawFrame(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style, RgbaColor color)
+	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
@@ -503,7 +524,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		layouts.DrawFrame(id, frame, x, y, depth, scale);
 	}
 
-	public void DrawFrame(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style, RgbaColor color)
+	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
@@ -740,20 +761,20 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		}
 	}
 
-	public float ResetScale()
+	public float GetWheelDelta()
 	{
 		SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(342), SessionRunner.Instance.BatchSize, true);
 		return SessionRunner.Instance.BatchSize;
 	}
 
-	public float Scale
+	public float Sensitivity
 	{
 		get
 		{
-			if(SessionRunner.Instance.Session.IsLoaded == false)
+			if(SessionRunner.Instance.Session.HasChanges == false)
 			{return SessionRunner.Instance.BatchSize;}
 		
-			return SessionRunner.Instance.PrimaryFrame.GetValue(StringTable.Get(342), SessionRunner.Instance.BatchSize);
+			return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(342), SessionRunner.Instance.BatchSize);
 		}
 
 		set
@@ -764,7 +785,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	protected float NormalizeDeadzone(float value)
 	{
-		float deadzone = Scale * 0.01f;
+		float deadzone = Sensitivity * 0.01f;
 		
 		if(value <= deadzone)
 		{return 0.0f;}
@@ -787,13 +808,13 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		return primaryTracks[lane].IsActive;
 	}
 
-	public float ScreenX
+	public float LeftStickX
 	{
 		get
 		{return ToScreenX(NormalizedX);}
 	}
 
-	public float ScreenY
+	public float LeftStickY
 	{
 		get
 		{return ToScreenY(NormalizedY);}
@@ -804,7 +825,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		if(!IsPrimaryLane(lane) == true)
 		{return new BoundingBox(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
 
-		return new BoundingBox(IsButtonDown(lane), ScreenX, ScreenY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
+		return new BoundingBox(IsButtonDown(lane), LeftStickX, LeftStickY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
 	}
 
 	public void Poll()
@@ -848,7 +869,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		return new BoundingBox(secondaryTracks[lane].IsActive, ToScreenX(secondaryTracks[lane].CurrentX), ToScreenY(secondaryTracks[lane].CurrentY), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY));
 	}
 
-	public void ClearSecondary()
+	public void Reset()
 	{
 		for(uint lane = 0; lane < LargeLaneCount; lane ++)
 		{secondaryTracks[lane].Reset();}

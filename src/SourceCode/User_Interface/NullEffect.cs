@@ -7,7 +7,7 @@ class NullEffect : AnchoredPanel
     {
     }
 
-    protected override void DrawContent(Dialog parent, SpriteBatch batch, float left, float top, float width, float height)
+    protected override void DrawBackground(Dialog parent, SpriteBatch batch, float left, float top, float width, float height)
     {
     }
 }

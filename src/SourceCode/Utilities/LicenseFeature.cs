@@ -18,7 +18,7 @@ class LicenseFeature : Controller
         SessionRunner.Instance.Renderer.Open(target);
     }
 
-    public bool IsValid
+    public bool IsLoaded
     {
         get
         {
@@ -37,7 +37,7 @@ class LicenseFeature : Controller
 
                 string file_content;
 
-                using (StreamReader file = SessionRunner.Instance.FileSystem2.GetStream(StringTable.Get(24909), KeyFileName))
+                using (StreamReader file = SessionRunner.Instance.FileSystem2.OpenReader(StringTable.Get(24909), KeyFileName))
                 {
                     file_content = file.ReadToEnd();
                     file.Close();
@@ -74,7 +74,7 @@ class LicenseFeature : Controller
                 string encoded_code = TextDecoder.Decode(code);
                 encoded_code = ReverseText(encoded_code);
 
-                using (StreamWriter file = SessionRunner.Instance.FileSystem2.GetFileCreationStream(StringTable.Get(24909), KeyFileName))
+                using (StreamWriter file = SessionRunner.Instance.FileSystem2.OpenWriter(StringTable.Get(24909), KeyFileName))
                 {
                     file.Write(encoded_code);
                     file.Close();
@@ -93,12 +93,12 @@ class LicenseFeature : Controller
         }
     }
 
-    public string DisplayName
+    public string Name
     {
         get { return StringTable.Get(25003); }
     }
 
-    public uint SortOrder
+    public uint Version
     {
         get { return 26; }
     }

@@ -75,6 +75,10 @@ internal abstract class ScreenElement
 	{
 	}
 
+	public virtual void Deactivate()
+	{
+	}
+
 	public virtual void OnInput(Renderer renderer, Renderer2 overlay, bool highlighted)
 	{ }
 
@@ -111,8 +115,8 @@ internal abstract class PositionedElement : ScreenElement
 
 	public PositionedElement(LevelMap owner, ElementReader reader) : base(owner)
 	{
-		x = reader.ReadFloat("x", 0);
-		y = reader.ReadFloat("y", 0);
+		x = reader.GetFloat("x", 0);
+		y = reader.GetFloat("y", 0);
 	}
 
 	public override void Write(ElementWriter writer)

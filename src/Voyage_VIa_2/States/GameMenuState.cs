@@ -86,11 +86,11 @@ internal class ResultsScreen : BaseMenuScreen
     public override void OnStart()
     {
         ((Entity)resumeButton).IsEnabled = GameSession.Instance.IsActive;
-        GameServices.Instance.MapCache.SetVisible(!(((Actor)this).RootActor is MenuScreen));
+        GameServices.Instance.MapCache.ResetParticles(!(((Actor)this).RootActor is MenuScreen));
         stats.Refresh();
         if (signInButton != null)
         {
-            ((Entity)signInButton).IsVisible = !SessionRunner.Instance.InputState.IsSignedIn;
+            ((Entity)signInButton).IsVisible = !SessionRunner.Instance.InputState.IsLoaded;
         }
         if (medalRulesButton != null)
         {
@@ -98,9 +98,9 @@ internal class ResultsScreen : BaseMenuScreen
         }
     }
 
-    public override void OnShow()
+    public override void OnLayout()
     {
-        SessionRunner.Instance.ImageOutput.Transition(0u, 100f, 2f, false);
+        SessionRunner.Instance.ImageOutput.PlaySound(0u, 100f, 2f, false);
         titleLabel.SetId(28u);
         titleLabel.AppendText(SessionRunner.Instance.Session.LastSavedName);
         savesButton.SetId(29u);
@@ -158,12 +158,12 @@ internal class ResultsScreen : BaseMenuScreen
 
     private float ColumnWidth
     {
-        get { return (SessionRunner.Instance.Output.Viewport.Rotation - SessionRunner.Instance.Output.Viewport.Depth * 0.5f) * 0.5f; }
+        get { return (SessionRunner.Instance.Output.Camera.Rotation - SessionRunner.Instance.Output.Camera.Depth * 0.5f) * 0.5f; }
     }
 
     private float MedalColumnX
     {
-        get { return SessionRunner.Instance.Output.Viewport.Y - ColumnWidth * 0.5f - 20f; }
+        get { return SessionRunner.Instance.Output.Camera.Y - ColumnWidth * 0.5f - 20f; }
     }
 
     private float SpinAngle(float baseAngle, long period)
@@ -190,7 +190,7 @@ internal class ResultsScreen : BaseMenuScreen
 
         if ((object)item == signInButton)
         {
-            SessionRunner.Instance.InputState.SignIn();
+            SessionRunner.Instance.InputState.Save();
         }
 
         if ((object)item == medalRulesButton)
@@ -267,8 +267,8 @@ internal class ResultsScreen : BaseMenuScreen
 
     private bool IsNavigationAllowed()
     {
-        SessionRunner.Instance.Log.WriteLine("");
-        SessionRunner.Instance.Log.WriteLine(StringTable.Get(20820));
+        SessionRunner.Instance.Log.WriteError("");
+        SessionRunner.Instance.Log.WriteError(StringTable.Get(20820));
         return false;
     }
 

@@ -8,7 +8,7 @@ internal class ConfirmSaveScreen : ScreenWithTextInput
         return 17u;
     }
 
-    public override void OnShow()
+    public override void OnLayout()
     {
         ((Entity)backButton).IsVisible = SessionRunner.Instance.Session.SlotCount != 0u;
     }
@@ -23,7 +23,7 @@ internal class ConfirmSaveScreen : ScreenWithTextInput
 
     protected override void OnConfirm()
     {
-        if (!SessionRunner.Instance.Session.IsNameAvailable(GetInputText()))
+        if (SessionRunner.Instance.Session.HasProfile(GetInputText()))
         {
             ShowError(14u);
             return;

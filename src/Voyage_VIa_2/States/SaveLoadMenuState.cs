@@ -55,7 +55,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
         RefreshSlots("");
     }
 
-    public override void OnShow()
+    public override void OnLayout()
     {
         if (SessionRunner.Instance.Session.SlotCount == 0u)
         {
@@ -74,7 +74,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             slotButtons[i].SetId(6u);
             if (i < session.SlotCount)
             {
-                slotButtons[i].SetText(session.GetSlotName(i));
+                slotButtons[i].SetText(session.GetProfileName(i));
                 ((Entity)slotButtons[i]).IsEnabled = true;
                 if (slotButtons[i].TextBuilder.ToString() == selectedName)
                 {
@@ -146,7 +146,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
         }
     }
 
-    public override void OnItemSubmitted(Entity item)
+    public override void OnItemDoubleActivated(Entity item)
     {
         for (uint i = 0u; i < MaxSlots; i++)
         {
@@ -166,7 +166,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             {
                 return;
             }
-            if (SessionRunner.Instance.Session.LoadProfile(GetSelectedName()))
+            if (SessionRunner.Instance.Session.DeleteProfile(GetSelectedName()))
             {
                 RefreshSlots("");
                 return;
@@ -199,7 +199,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
         }
         catch (Exception ex)
         {
-            SessionRunner.Instance.Log.WriteLine(ex.Message);
+            SessionRunner.Instance.Log.WriteError(ex.Message);
             noticeDialog.ShowNotice(this, 19u, 0u);
             return;
         }

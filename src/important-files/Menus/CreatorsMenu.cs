@@ -21,7 +21,7 @@ abstract class BaseMenuScreen : MenuScreen
     {
         GameServices.Instance.MapCache.ReleaseParticles();
 
-        HitTestTarget viewport = SessionRunner.Instance.Output.Viewport;
+        HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)
             GameServices.Instance.MapCache.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
     }
@@ -84,7 +84,7 @@ abstract class BaseMenuScreen : MenuScreen
         float glow = 0.85f + 0.15f * pulse.EasedPhase;
         float width = 0.65f * (4f - 3f * fade) * scaleX;
         float height = 0.50f * (8f - 7f * fade) * scaleY;
-        renderer.DrawSprite(1u, 0u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
-        renderer.DrawSprite(1u, 1u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.GetFrameHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
+        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
+        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
     }
 }

@@ -38,7 +38,7 @@ class ProfileNameScreen : BaseMenuScreen
         errorDialog = new ModalDialog(HudTheme.Instance);
     }
 
-    public override void OnShow()
+    public override void OnLayout()
     {
         nameInput.SetText("");
     }

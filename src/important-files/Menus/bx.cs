@@ -50,7 +50,7 @@ class MainMenuScreen : BaseMenuScreen
     {
         if (item == supportButton)
         {
-            SessionRunner.Instance.InputState.OpenSupportPage();
+            SessionRunner.Instance.InputState.Save();
         }
 
         if (item == nextButton)

@@ -21,8 +21,8 @@ class SettingsMenuScreen : BaseMenuScreen
 
         //Name edit
         nameInput = new TextInput(HudTheme.Instance);
-        nameInput.AllowedChars = SessionRunner.Instance.InputState.NameCharacters;
-        nameInput.MaxLength = SessionRunner.Instance.InputState.NameMaxLength;
+        nameInput.AllowedChars = SessionRunner.Instance.InputState.Name;
+        nameInput.MaxLength = SessionRunner.Instance.InputState.Version;
         AddItem(nameInput, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
@@ -65,7 +65,7 @@ class SettingsMenuScreen : BaseMenuScreen
     {
         if (item == confirmButton || item == nameInput)
         {
-            if (SessionRunner.Instance.InputState.TrySetName(nameInput.Text))
+            if (SessionRunner.Instance.InputState.Exists(nameInput.Text))
             {
                 successDialog.ShowNotice(this, 72u, 0u);
             }

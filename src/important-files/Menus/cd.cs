@@ -45,7 +45,7 @@ class ControlsMenuScreen : BaseMenuScreen
     {
         if (item == defaultButton)
         {
-            sensitivitySlider.Percent = SessionRunner.Instance.Source.GetDefaultSensitivity();
+            sensitivitySlider.Percent = SessionRunner.Instance.Source.GetWheelDelta();
         }
 
         if (item == backButton)

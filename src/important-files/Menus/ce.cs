@@ -23,10 +23,10 @@ class SpeedMenuScreen : BaseMenuScreen
         AddItem(backButton, true);
     }
 
-    public override void OnShow()
+    public override void OnLayout()
         //Reset menu
     {
-        base.OnShow();
+        base.OnLayout();
 
         infoText.ResetAnimation();
     }

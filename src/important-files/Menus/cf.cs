@@ -48,11 +48,11 @@ class VideoMenuScreen : BaseMenuScreen
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.Display.Capabilities.SupportsModes ? (System.Enum)QualityLevel.High : (System.Enum)QualityLevel.Low;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.Layers.SupportsModes ? (System.Enum)QualityLevel.Blue : (System.Enum)QualityLevel.Red;
         modePicker.SizeY *= 0.65f;
         modePicker.LineSpacing *= 0.65f;
 
-        if (SessionRunner.Instance.Output.Display.Capabilities.SupportsModes)
+        if (SessionRunner.Instance.Output.Layers.SupportsModes)
             AddItem(modePicker, true);
 
         //Resolution
@@ -91,20 +91,20 @@ class VideoMenuScreen : BaseMenuScreen
         confirmDialog.SetTimeout(7f, 60);
     }
 
-    public override void OnShow()
+    public override void OnLayout()
     {
-        scaleSlider.Percent = SessionRunner.Instance.Output.ScreenScale;
-        originalScale = SessionRunner.Instance.Output.ScreenScale;
+        scaleSlider.Percent = SessionRunner.Instance.Output.Index;
+        originalScale = SessionRunner.Instance.Output.Index;
         RefreshResolutions();
 
-        vsyncPicker.SelectedValue = SessionRunner.Instance.Output.Display.VerticalSync;
-        originalVerticalSync = SessionRunner.Instance.Output.Display.VerticalSync;
+        vsyncPicker.SelectedValue = SessionRunner.Instance.Output.Layers.VerticalSync;
+        originalVerticalSync = SessionRunner.Instance.Output.Layers.VerticalSync;
     }
 
     void RefreshResolutions()
     {
         resolutionNavigator.ClearLabels();
-        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.Display.GetModes((QualityLevel)modePicker.SelectedValue))
+        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.Layers.GetScreensByKind((QualityLevel)modePicker.SelectedValue))
             resolutionNavigator.AddLabel(mode.ToString());
 
         SelectCurrentResolution();
@@ -112,7 +112,7 @@ class VideoMenuScreen : BaseMenuScreen
 
     void SelectCurrentResolution()
     {
-        string current = SessionRunner.Instance.Output.Display.CurrentMode.ToString();
+        string current = SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString();
         foreach (RadioButton button in resolutionButtons)
             if (button.TextBuilder.ToString() == current)
                 button.Select();
@@ -123,7 +123,7 @@ class VideoMenuScreen : BaseMenuScreen
         if (item == fullscreenButton)
         {
             SessionRunner.Instance.Output.ToggleFullscreen();
-            scaleSlider.Percent = SessionRunner.Instance.Output.ScreenScale;
+            scaleSlider.Percent = SessionRunner.Instance.Output.Index;
         }
 
         if (item == previousLabel || item == nextLabel)
@@ -139,13 +139,13 @@ class VideoMenuScreen : BaseMenuScreen
             {
                 TransitionTo(GameServices.Instance.SpriteAtlas, false);
             }
-            else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.Display.CurrentMode.ToString())
+            else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString())
             {
                 TransitionTo(GameServices.Instance.SpriteAtlas, false);
             }
             else
             {
-                SessionRunner.Instance.Output.Display.SetPendingMode(new ResolutionChoice(selected.TextBuilder.ToString()));
+                SessionRunner.Instance.Output.Layers.AddScreen(new ResolutionChoice(selected.TextBuilder.ToString()));
                 confirmDialog.ShowChoice(this, 63u, 2u, 3u);
             }
         }
@@ -159,8 +159,8 @@ class VideoMenuScreen : BaseMenuScreen
     public override void Close()
         //Original values
     {
-        SessionRunner.Instance.Output.ScreenScale = originalScale;
-        SessionRunner.Instance.Output.Display.VerticalSync = originalVerticalSync;
+        SessionRunner.Instance.Output.Index = originalScale;
+        SessionRunner.Instance.Output.Layers.VerticalSync = originalVerticalSync;
         TransitionTo(GameServices.Instance.SpriteAtlas, false);
     }
 
@@ -168,7 +168,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (item == scaleSlider)
         {
-            SessionRunner.Instance.Output.ScreenScale = (int)scaleSlider.Percent;
+            SessionRunner.Instance.Output.Index = (int)scaleSlider.Percent;
         }
         else if (item == modePicker)
         {
@@ -176,7 +176,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
         else if (item == vsyncPicker)
         {
-            SessionRunner.Instance.Output.Display.VerticalSync = (VideoModeVerticalSync)vsyncPicker.SelectedValue;
+            SessionRunner.Instance.Output.Layers.VerticalSync = (VideoModeVerticalSync)vsyncPicker.SelectedValue;
         }
     }
 
@@ -184,7 +184,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (dialog == confirmDialog)
         {
-            SessionRunner.Instance.Output.Display.ApplyMode();
+            SessionRunner.Instance.Output.Layers.ShowAll();
 
             TransitionTo(GameServices.Instance.SpriteAtlas, false);
         }
@@ -194,7 +194,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (dialog == confirmDialog)
         {
-            SessionRunner.Instance.Output.Display.CancelMode();
+            SessionRunner.Instance.Output.Layers.HideAll();
         }
     }
 }

@@ -3,31 +3,31 @@ partial class LayoutConstants
     public class ToggleIconButton : IconControl
    {
        public ToggleIconButton(IconControl.IconStyle style, float size) : base(style, size) { }
-       protected override void DrawPanel(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
+       protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
            if (Mode == 0)
-               GameSession.Instance.Hud.DrawToggle(batch, x, y, width, height, dialog.ProgressFraction * 0.95f);
+               GameSession.Instance.Hud.DrawFlatBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.95f);
            else
-               GameSession.Instance.Hud.DrawToggleAlt(batch, x, y, width, height, dialog.ProgressFraction * 0.95f);
+               GameSession.Instance.Hud.DrawSideBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.95f);
        }
    }
 
     public class IconButton : IconControl
    {
        public IconButton(IconControl.IconStyle style) : base(style, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, IconControl.IconAlign.Center) { }
-       protected override void DrawPanel(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
+       protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
            if (Mode == 0)
-               GameSession.Instance.Hud.DrawIcon(batch, x, y, width, height, dialog.ProgressFraction * 0.5f);
+               GameSession.Instance.Hud.DrawCheckerBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.5f);
            else
-               GameSession.Instance.Hud.DrawIconAlt(batch, x, y, width, height, dialog.ProgressFraction * 0.5f);
+               GameSession.Instance.Hud.DrawAltCheckerBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.5f);
        }
    }
 
     public class SpacerControl : AnchoredPanel
    {
        public SpacerControl(AnchoredPanel.HorizontalAlign2 align) : base(AnchoredPanel.VerticalAlign2.Top, -1000000, LayoutConstants.HeaderHeight, align) { }
-       protected override void DrawPanel(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
+       protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
        }
    }

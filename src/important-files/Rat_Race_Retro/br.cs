@@ -12,18 +12,18 @@ class StatusGauge : PropertyPanel
     private const float CompactEditorSize = 6f;
     private const float SmallTextScale = 4.5f;
     private const float TextScale = 6f;
-    private static float PanelX { get { return SessionRunner.Instance.Output.Viewport.X + 48f; } }
+    private static float PanelX { get { return SessionRunner.Instance.Output.Camera.X + 48f; } }
 
-    public StatusGauge() : base(PanelX, SessionRunner.Instance.Output.Viewport.Z, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
+    public StatusGauge() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
 
     public override void Prepare()
     {
-        SetPosition(PanelX, SessionRunner.Instance.Output.Viewport.Z);
+        SetPosition(PanelX, SessionRunner.Instance.Output.Camera.Z);
     }
 
-    protected override void DrawPanel(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
+    protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
     {
-        GameSession.Instance.Hud.DrawGauge(batch, x, y, width, height, dialog.ProgressFraction * 0.8f);
+        GameSession.Instance.Hud.DrawSolidBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.8f);
     }
 
     protected override ColoredLabel CreateLabel(float x, float y, float width)
@@ -120,7 +120,7 @@ class StatusGauge : PropertyPanel
             renderer.DrawGradientQuad(x, y + Height / 2, Width, Height / 2, TextStyle.Normal, transparent, transparent, glow, glow);
 
             RgbaColor textColor;
-            if (IsEnabled2)
+            if (IsValid)
                 textColor = new RgbaColor(1f, 1f, 1f, 0.75f).ScaleAlphaPercent(dialog.Progress);
             else
                 textColor = new RgbaColor(1f, 0f, 0f, 0.75f).ScaleAlphaPercent(dialog.Progress);

@@ -132,7 +132,7 @@ internal class IconPainter
         /// </summary>
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
         {
-            float ratio = SessionRunner.Instance.Frames.GetAspectRatio(dialog.DefaultId, this.frameIndex);
+            float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, this.frameIndex);
             if (ratio == 0f)
             {
                 ratio = 1f;
@@ -261,9 +261,9 @@ internal class IconPainter
     {
         void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y);
 
-        void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area);
+        void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area);
 
-        void Place(Renderer renderer, LevelEditor host, BoundingBox area);
+        void Place(Renderer renderer, EditableLevelMap host, BoundingBox area);
     }
 
     /// <summary>
@@ -278,9 +278,9 @@ internal class IconPainter
         {
         }
 
-        public abstract void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area);
+        public abstract void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area);
 
-        public abstract void Place(Renderer renderer, LevelEditor host, BoundingBox area);
+        public abstract void Place(Renderer renderer, EditableLevelMap host, BoundingBox area);
 
         public virtual void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
@@ -343,7 +343,7 @@ internal class IconPainter
         public override void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
             BuildString(this.ActiveMode);
-            overlay.DrawTextLayout(2u, overlay.Bounds.Height * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
+            overlay.DrawTextLayout(2u, overlay.Bounds.Depth * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
         }
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
@@ -393,13 +393,13 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             host.DrawSelectionPreview(renderer, overlay, area);
             ShowValues(overlay, area.X1, area.Y1, area.Width, area.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             host.ApplySelection(renderer, area, this.ActiveMode);
         }
@@ -411,17 +411,17 @@ internal class IconPainter
         {
             get
             {
-                if (SessionRunner.Instance.Source.IsKeyDown(SimpleEngineDotNet.FixedControl.Key_LeftCtrl) || SessionRunner.Instance.Source.IsKeyDown(SimpleEngineDotNet.FixedControl.Key_RightCtrl))
+                if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftCtrl) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightCtrl))
                 {
                     return SelectMode.Add;
                 }
 
-                if (SessionRunner.Instance.Source.IsKeyDown(SimpleEngineDotNet.FixedControl.Key_LeftShift) || SessionRunner.Instance.Source.IsKeyDown(SimpleEngineDotNet.FixedControl.Key_RightShift))
+                if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftShift) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightShift))
                 {
                     return SelectMode.Subtract;
                 }
 
-                if (SessionRunner.Instance.Source.IsKeyDown(SimpleEngineDotNet.FixedControl.Key_LeftAlt) || SessionRunner.Instance.Source.IsKeyDown(SimpleEngineDotNet.FixedControl.Key_RightAlt))
+                if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftAlt) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightAlt))
                 {
                     return SelectMode.Intersect;
                 }
@@ -444,7 +444,7 @@ internal class IconPainter
         public LabelIcon(float x, float y)
             : base(x, y, 24f, 24f, 113u)
         {
-            this.textBuffer.Append(SessionRunner.Instance.Registry.Lookup(108u));
+            this.textBuffer.Append(SessionRunner.Instance.Registry.GetText(108u));
         }
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
@@ -478,7 +478,7 @@ internal class IconPainter
             }
         }
 
-        public void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             IconBase selected = FindSelected() as IconBase;
             if (selected != null)
@@ -487,7 +487,7 @@ internal class IconPainter
             }
         }
 
-        public void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             IconBase selected = FindSelected() as IconBase;
             if (selected != null)
@@ -510,8 +510,8 @@ internal class IconPainter
             hud.DrawGridLine(sprites, x1, y1, x1, y2, iconColor);
             hud.DrawGridLine(sprites, x2, y1, x2 + step, y1 - step, iconColor);
             hud.DrawGridLine(sprites, x2, y2, x2 + step, y2 + step, iconColor);
-            hud.DrawGridLine(sprites, x2 + step, y1 - step, x2 + step, SessionRunner.Instance.Output.Viewport.MinY, iconColor);
-            hud.DrawGridLine(sprites, x2 + step, y2 + step, x2 + step, SessionRunner.Instance.Output.Viewport.MaxY, iconColor);
+            hud.DrawGridLine(sprites, x2 + step, y1 - step, x2 + step, SessionRunner.Instance.Output.Camera.Z, iconColor);
+            hud.DrawGridLine(sprites, x2 + step, y2 + step, x2 + step, SessionRunner.Instance.Output.Camera.ScaleX, iconColor);
             hud.DrawDot(sprites, x1, y1, iconColor);
             hud.DrawDot(sprites, x2, y1, iconColor);
             hud.DrawDot(sprites, x1, y2, iconColor);
@@ -592,7 +592,7 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -619,7 +619,7 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.MediumText; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -651,7 +651,7 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.ScrollStep; } }
         public override RgbColor Tint { get { return new RgbColor(255, 64, 64); } }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -683,7 +683,7 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.ScrollSpeed; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -715,7 +715,7 @@ internal class IconPainter
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return new RgbColor(0, 255, 255); } }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -779,7 +779,7 @@ internal class IconPainter
             overlay.DrawCell(6u, 10u, x3, y3, activeHeight, TextStyle.Additive, new RgbaColor(clr));
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -788,7 +788,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -832,7 +832,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -842,7 +842,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -883,7 +883,7 @@ internal class IconPainter
             overlay.DrawTextLayout(3u, offsetY * 0.8f, x, y, offsetX, offsetY, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             float left = bounds.MinX;
@@ -895,7 +895,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -917,7 +917,7 @@ internal class IconPainter
     public class CrossIcon : IconBase
     {
         public CrossIcon(float x, float y)
-            : base(x, y, 118u)
+            : base(x, y, 121u)
         {
         }
 
@@ -947,7 +947,7 @@ internal class IconPainter
             overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -956,7 +956,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -988,7 +988,7 @@ internal class IconPainter
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return StatefulElement.HighlightColor; } }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -1038,7 +1038,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1054,7 +1054,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -1099,7 +1099,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1108,7 +1108,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -1152,7 +1152,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1161,7 +1161,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
@@ -1205,7 +1205,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, LevelEditor host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1214,7 +1214,7 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, LevelEditor host, BoundingBox area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();

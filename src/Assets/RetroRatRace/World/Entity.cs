@@ -17,9 +17,9 @@ internal abstract class SizedElement : PositionedElement
         this.height = reader.GetFloat(StringTable.Get(18835), 0.0f);
     }
 
-    public override void Save(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.Save(writer);
+        base.Write(writer);
         writer.SetValue(StringTable.Get(18837), this.width);
         writer.SetValue(StringTable.Get(18835), this.height);
     }
@@ -41,7 +41,7 @@ internal abstract class SizedElement : PositionedElement
             {
                 SizedElement previous = (SizedElement)base.Origin();
                 this.width = value;
-                base.Owner.RecordChange(this, previous);
+                base.Owner.OnEntityModified(this, previous);
             }
         }
     }
@@ -63,7 +63,7 @@ internal abstract class SizedElement : PositionedElement
             {
                 SizedElement previous = (SizedElement)base.Origin();
                 this.height = value;
-                base.Owner.RecordChange(this, previous);
+                base.Owner.OnEntityModified(this, previous);
             }
         }
     }

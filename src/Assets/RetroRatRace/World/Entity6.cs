@@ -47,9 +47,9 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Save(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.Save(writer);
+        base.Write(writer);
         writer.SetValue(StringTable.Get(19114), this.start.X);
         writer.SetValue(StringTable.Get(19093), this.start.Y);
         writer.SetValue(StringTable.Get(19088), this.end.X);
@@ -87,7 +87,7 @@ internal class Wire : ScreenElement
                 Wire previous = (Wire)base.Origin();
                 this.end.X = value;
                 this.Validate();
-                base.Owner.RecordChange(this, previous);
+                base.Owner.OnEntityModified(this, previous);
             }
         }
     }
@@ -107,7 +107,7 @@ internal class Wire : ScreenElement
                 Wire previous = (Wire)base.Origin();
                 this.end.Y = value;
                 this.Validate();
-                base.Owner.RecordChange(this, previous);
+                base.Owner.OnEntityModified(this, previous);
             }
         }
     }

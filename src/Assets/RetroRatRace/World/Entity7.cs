@@ -19,9 +19,9 @@ internal class Switch : Wire
         this.state = (ScreenElement.SwitchStates)Enum.Parse(typeof(ScreenElement.SwitchStates), reader.GetString(StringTable.Get(19165), StringTable.Get(18386)));
     }
 
-    public override void Save(ElementWriter writer)
+    public override void Write(ElementWriter writer)
     {
-        base.Save(writer);
+        base.Write(writer);
         writer.SetValue(StringTable.Get(19165), this.State.ToString());
     }
 
@@ -67,7 +67,7 @@ internal class Switch : Wire
             {
                 Switch previous = (Switch)base.Origin();
                 this.state = value;
-                base.Owner.RecordChange(this, previous);
+                base.Owner.OnEntityModified(this, previous);
             }
         }
     }
@@ -100,7 +100,7 @@ internal class Switch : Wire
                 distance = endDistance;
             }
             float pitch = this.glow.InterpolateEased(this.cycle.InterpolateEased(15f, 35f), this.cycle.InterpolateEased(55f, 75f));
-            SessionRunner.Instance.ImageOutput.Emit(2u, 3u, pitch, 75f, distance, 1f);
+            SessionRunner.Instance.ImageOutput.PlayVoiceFaded(2u, 3u, pitch, 75f, distance, 1f);
             return;
         }
         if (this.brightness > 0f)

@@ -108,7 +108,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public uint SelectedCount
+    public uint CommandCount
     {
         get
         {
@@ -124,7 +124,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public bool TryGetFirstSelected(ref object selected)
+    public bool TryGetSelection(ref object selected)
     {
         foreach (T item in this.items.Values)
         {
@@ -137,7 +137,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         return false;
     }
 
-    public void DeselectAll()
+    public void ClearSelection()
     {
         foreach (T item in this.items.Values)
         {
@@ -171,8 +171,8 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
                 change.key = key;
                 change.element = (T)((object)cell.Item.OffsetBy(offset));
                 change.element.Selected = true;
-                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Undo), new LevelMap.MapActionDelegate(change.Redo)));
-                restoreActions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Restore), new LevelMap.MapActionDelegate(change.RestoreCell)));
+                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Undo), new LevelMap.MapActionDelegate(change.Redo)));
+                restoreActions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Restore), new LevelMap.MapActionDelegate(change.RestoreCell)));
             }
         }
     }
@@ -189,12 +189,12 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
                 change.cell = cell;
                 change.owner = this;
                 change.key = key;
-                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Remove), new LevelMap.MapActionDelegate(change.Add)));
+                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Remove), new LevelMap.MapActionDelegate(change.Add)));
             }
         }
     }
 
-    public bool ReplaceItem(ScreenElement original, ScreenElement replacement, CompositeHandler actions)
+    public bool ReplaceElement(ScreenElement original, ScreenElement replacement, CompositeHandler actions)
     {
         SwapContext context = new SwapContext();
         context.second = replacement;
@@ -209,8 +209,8 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
             {
                 this.OnItemRemoving(context.second);
                 this.OnItemAdded(original);
-                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(step.RemoveFirst), new LevelMap.MapActionDelegate(step.RemoveSecond)));
-                actions.Add(new GuardedActionPair(new LevelMap.MapActionDelegate(step.SelectFirst), new LevelMap.MapActionDelegate(step.SelectSecond)));
+                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(step.RemoveFirst), new LevelMap.MapActionDelegate(step.RemoveSecond)));
+                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(step.SelectFirst), new LevelMap.MapActionDelegate(step.SelectSecond)));
                 return true;
             }
         }
@@ -223,7 +223,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         foreach (T item in this.items.Values)
         {
             ScreenElement element = (ScreenElement)item;
-            if (renderer.IsVisible || element.TryHit(camera, renderer.Width, renderer.Height))
+            if (renderer.HasRotation || element.TryHit(camera, renderer.OffsetX, renderer.OffsetY))
             {
                 element.Draw(renderer, target, editing);
             }
@@ -248,7 +248,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void TickAll(float delta)
+    public void Update(float delta)
     {
         foreach (T item in this.items.Values)
         {
@@ -276,7 +276,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
             T item = this.items[key];
             ScreenElement element = (ScreenElement)item;
             xml.WriteStartElement(element.Label);
-            element.Save(writer);
+            element.Write(writer);
             xml.WriteString(key);
             xml.WriteEndElement();
         }

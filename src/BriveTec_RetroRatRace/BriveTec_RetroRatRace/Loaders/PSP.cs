@@ -27,7 +27,7 @@ class PspImageReader
         PixelBuffer image = new PixelBuffer((uint)info.Width, (uint)info.Height, false);
         if (!opaque)
         {
-            image.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)128));
+            image.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
         }
 
         ReadBlocks(reader, info, image, opaque);
@@ -269,7 +269,7 @@ class PspImageReader
                 parts[2] = StringTable.fdf(27387);
                 parts[3] = block.BlockId;
                 parts[4] = StringTable.fdf(20882);
-                log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+                log.Write(String.Concat(parts));
             }
 
             if (block.BlockId == 3)
@@ -355,7 +355,7 @@ class PspImageReader
                 parts[2] = StringTable.fdf(27387);
                 parts[3] = block.BlockId;
                 parts[4] = StringTable.fdf(20882);
-                log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+                log.Write(String.Concat(parts));
             }
 
             ushort blockId = block.BlockId;
@@ -571,7 +571,7 @@ class PspImageReader
         parts[2] = StringTable.fdf(28112);
         parts[3] = header.MinorVersion;
         parts[4] = StringTable.fdf(28111);
-        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        log.Write(String.Concat(parts));
     }
 
     private void LogImageInfo(ImageInfo info)
@@ -608,7 +608,7 @@ class PspImageReader
         parts[22] = StringTable.fdf(28366);
         parts[23] = info.Flags;
         parts[24] = StringTable.fdf(20882);
-        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        log.Write(String.Concat(parts));
         LogFlags(info.Flags);
         LogWriter.Instance.NewLine();
     }
@@ -620,7 +620,7 @@ class PspImageReader
             return;
         }
 
-        LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(String.Concat(StringTable.fdf(28453), layer.Type, StringTable.fdf(20882)));
+        LogWriter.Instance.Write(String.Concat(StringTable.fdf(28453), layer.Type, StringTable.fdf(20882)));
         LogRect(StringTable.fdf(28528), layer.Bounds);
         LogRect(StringTable.fdf(28502), layer.ChannelBounds);
         LogWriter log = LogWriter.Instance;
@@ -636,7 +636,7 @@ class PspImageReader
         parts[8] = StringTable.fdf(28623);
         parts[9] = layer.Reserved2;
         parts[10] = StringTable.fdf(20882);
-        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        log.Write(String.Concat(parts));
         LogRect(StringTable.fdf(4142), layer.MaskBounds);
         LogRect(StringTable.fdf(4108), layer.ClipBounds);
         LogWriter groupLog = LogWriter.Instance;
@@ -650,7 +650,7 @@ class PspImageReader
         groupParts[6] = StringTable.fdf(4230);
         groupParts[7] = layer.Reserved5;
         groupParts[8] = StringTable.fdf(20882);
-        groupLog.__nfbe22f8ae0cd70535fb732d4(String.Concat(groupParts));
+        groupLog.Write(String.Concat(groupParts));
     }
 
     private void LogLayerHeader(LayerHeader header)
@@ -669,7 +669,7 @@ class PspImageReader
         parts[4] = StringTable.fdf(4358);
         parts[5] = header.ChannelCount;
         parts[6] = StringTable.fdf(20882);
-        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        log.Write(String.Concat(parts));
     }
 
     private void LogChannel(ChannelHeader channel)
@@ -692,7 +692,7 @@ class PspImageReader
         parts[8] = StringTable.fdf(4663);
         parts[9] = channel.ChannelType;
         parts[10] = StringTable.fdf(20882);
-        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        log.Write(String.Concat(parts));
     }
 
     private void LogRect(string name, Rect2 rect)
@@ -714,7 +714,7 @@ class PspImageReader
         parts[7] = StringTable.fdf(19842);
         parts[8] = rect.Bottom;
         parts[9] = StringTable.fdf(25158);
-        log.__nfbe22f8ae0cd70535fb732d4(string.Concat(parts));
+        log.Write(string.Concat(parts));
     }
 
     private void Skip(BinaryReader reader, long count)
@@ -771,57 +771,57 @@ class PspImageReader
 
         if ((flags & 1u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4784));
+            LogWriter.Instance.Write(StringTable.fdf(4784));
         }
 
         if ((flags & 2u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4743));
+            LogWriter.Instance.Write(StringTable.fdf(4743));
         }
 
         if ((flags & 4u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4822));
+            LogWriter.Instance.Write(StringTable.fdf(4822));
         }
 
         if ((flags & 16777216u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4901));
+            LogWriter.Instance.Write(StringTable.fdf(4901));
         }
 
         if ((flags & 33554432u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4980));
+            LogWriter.Instance.Write(StringTable.fdf(4980));
         }
 
         if ((flags & 67108864u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(4955));
+            LogWriter.Instance.Write(StringTable.fdf(4955));
         }
 
         if ((flags & 134217728u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5034));
+            LogWriter.Instance.Write(StringTable.fdf(5034));
         }
 
         if ((flags & 268435456u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5113));
+            LogWriter.Instance.Write(StringTable.fdf(5113));
         }
 
         if ((flags & 536870912u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5064));
+            LogWriter.Instance.Write(StringTable.fdf(5064));
         }
 
         if ((flags & 1073741824u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5151));
+            LogWriter.Instance.Write(StringTable.fdf(5151));
         }
 
         if ((flags & 2147483648u) != 0u)
         {
-            LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(StringTable.fdf(5230));
+            LogWriter.Instance.Write(StringTable.fdf(5230));
         }
     }
 

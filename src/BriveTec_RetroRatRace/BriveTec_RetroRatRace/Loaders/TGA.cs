@@ -263,7 +263,7 @@ class PspThumbnailReader
         parts[22] = StringTable.fdf(5721);
         parts[23] = header.Reserved3;
         parts[24] = StringTable.fdf(28111);
-        log.__nfbe22f8ae0cd70535fb732d4(String.Concat(parts));
+        log.Write(String.Concat(parts));
     }
 
     private class ImageHeader

@@ -220,7 +220,7 @@ internal class MapEditorScreen : Dialog
 			NewMap();
 	}
 
-	public override void HandleInput(bool active)
+	public override void OnPreUpdate(bool active)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (panStart.HasValue)
@@ -326,7 +326,7 @@ internal class MapEditorScreen : Dialog
 			{
 				if (SessionRunner.Instance.Source.HasGamepad)
 				{
-					tool.DrawGamepadCursor(view, renderer, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
+					tool.DrawCursor(view, renderer, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
 				}
 			}
 		}
@@ -404,7 +404,7 @@ internal class MapEditorScreen : Dialog
 	public override void OnKeyDown(SimpleEngineDotNet.FixedControl control)
 	{ }
 
-	public override void OnKeyReleased(SimpleEngineDotNet.FixedControl control)
+	public override void OnKeyUp(SimpleEngineDotNet.FixedControl control)
 	{
 		if (control == SimpleEngineDotNet.FixedControl.Reserved_Escape)
 		{ RequestExit(); }
@@ -430,7 +430,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnTouchBegan(uint button, BoundingBox box)
+	public override void OnPointerMove(uint button, BoundingBox box)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (button == 1 && input.IsKeyDown(0))
@@ -448,7 +448,7 @@ internal class MapEditorScreen : Dialog
 		{
 			if (button == 0 || button == 1)
 			{
-				SessionRunner.Instance.Source.ClearTouches();
+				SessionRunner.Instance.Source.Reset();
 				twoFingerPanStart = null;
 			}
 		}
@@ -495,7 +495,7 @@ internal class MapEditorScreen : Dialog
 		IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
-			tool.Apply(view, map, box);
+			tool.Place(view, map, box);
 		}
 	}
 
@@ -589,9 +589,9 @@ internal class MapEditorScreen : Dialog
 	public void LoadMap(string name)
 	{
 		NewMap();
+		map = new EditableLevelMap(storageLocation, name, false);
 		mapName.Length = 0;
 		mapName.Append(name);
-		map = new EditableLevelMap(storageLocation, name, false);
 	}
 
 	public void SaveMapAs(string name)

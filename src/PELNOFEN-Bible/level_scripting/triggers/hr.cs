@@ -119,6 +119,6 @@ abstract class Actor : IInputSink
 
     protected void StartTransitionWith(Actor __nextActor, float __switchTimeAdvance, float __switchOverheadTime, bool in__addOverhead = false)
     {
-        SessionRunner.Instance.Compositor.StartTransition(__nextActor, __switchTimeAdvance, __switchOverheadTime, in__addOverhead);
+        SessionRunner.Instance.Compositor.TransitionTo(__nextActor, __switchTimeAdvance, __switchOverheadTime, in__addOverhead);
     }
 }

@@ -205,7 +205,7 @@ class CachedTextDrawable : Entity
         get { return false; }
     }
 
-    public override bool ContainsPoint(MenuScreen in__scene, float in__x,
+    public override bool Intersects(MenuScreen in__scene, float in__x,
         float in__y, float in__pointX, float in__pointY)
     {
         return false;

@@ -84,7 +84,7 @@ class AnimatedCachedText : CachedTextDrawable
 
     #region Scroll Control UI.
 
-    public override bool ContainsPoint(MenuScreen in__scene, float in__x,
+    public override bool Intersects(MenuScreen in__scene, float in__x,
         float in__y, float in__pointX, float in__pointY)
     {
         // Test visiblity.
@@ -165,14 +165,14 @@ class AnimatedCachedText : CachedTextDrawable
         {
             // If mouse over element, jump to after fade.
             if(SessionRunner.Instance.Source.IsButtonDown(0))
-                if (ContainsPoint(in__scene, in__x, in__y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
+                if (Intersects(in__scene, in__x, in__y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
                     return; // Do not increment the timer.
                 }
 
             if(SessionRunner.Instance.Source.IsKeyDown(0))
-                if(ContainsPoint(in__scene, in__x, in__y,
+                if(Intersects(in__scene, in__x, in__y,
                     SessionRunner.Instance.Source.GetKeyValue(0), SessionRunner.Instance.Source.GetAxisValue(0)))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
@@ -240,7 +240,7 @@ class AnimatedCachedText : CachedTextDrawable
 
         if(!IsEnabled)	// Grey out.
         {
-            fadeColors = this.Fade(fadeColors).ScaleAlpha(timeRatio);
+            fadeColors = this.Fade(scrollColors).ScaleAlpha(timeRatio);
         }
 
         in__renderer.DrawTextLayout(GlyphId, LineSpacing, in__x, in__y,

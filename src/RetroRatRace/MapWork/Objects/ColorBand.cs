@@ -32,19 +32,19 @@ class ColorBand : SizedElement
     public ColorBand(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        bandBottomZ = entry.ReadFloat("bottomZ", 0);
-        bandHeightZ = entry.ReadFloat("heightZ", 10);
-        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), entry.ReadString("color", "Red")));
-        alphaBottom = entry.ReadFloat("alphapercentagetop", 15);
-        alphaTop = entry.ReadFloat("alphapercentagebottom", 50);
+        bandBottomZ = entry.GetFloat("bottomZ", 0);
+        bandHeightZ = entry.GetFloat("heightZ", 10);
+        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), entry.GetString("color", "Red")));
+        alphaBottom = entry.GetFloat("alphapercentagetop", 15);
+        alphaTop = entry.GetFloat("alphapercentagebottom", 50);
 
         Validate();
     }
 
 
-    public override void Save(ElementWriter saveFile)
+    public override void Write(ElementWriter saveFile)
     {
-        base.Save(saveFile);
+        base.Write(saveFile);
 
         saveFile.SetValue(BottomZKey, bandBottomZ);
         saveFile.SetValue(HeightZKey, bandHeightZ);
@@ -66,7 +66,7 @@ class ColorBand : SizedElement
                 bandBottomZ = value;
                 this.Validate();
 
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -83,7 +83,7 @@ class ColorBand : SizedElement
                 bandHeightZ = value;
                 this.Validate();
 
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -100,7 +100,7 @@ class ColorBand : SizedElement
                 bandColor = value;
                 this.Validate();
 
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -117,7 +117,7 @@ class ColorBand : SizedElement
                 alphaBottom = value;
                 this.Validate();
 
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -134,7 +134,7 @@ class ColorBand : SizedElement
                 alphaTop = value;
                 this.Validate();
 
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -169,7 +169,7 @@ class ColorBand : SizedElement
 
     public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
     {
-        renderer.DrawColorBand(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, bandBottomZ, bandHeightZ, new RgbaColor(bandColor, alphaBottom / 100), new RgbaColor(bandColor, alphaTop / 100));
+        renderer.DrawDepthBox(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, bandBottomZ, bandHeightZ, new RgbaColor(bandColor, alphaBottom / 100), new RgbaColor(bandColor, alphaTop / 100));
     }
 
     public override bool IsVisible

@@ -32,10 +32,10 @@ class DelayedSwitch : StatefulElement
     public DelayedSwitch(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.ReadString("isrunning", "isrunning")));
-        delay = entry.ReadFloat("delayseconds", 0);
-        elapsed = entry.ReadFloat("startingdelayseconds", 0);
-        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.ReadString("signalswitchsent", "signalswitchsent")));
+        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrunning", "isrunning")));
+        delay = entry.GetFloat("delayseconds", 0);
+        elapsed = entry.GetFloat("startingdelayseconds", 0);
+        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("signalswitchsent", "signalswitchsent")));
 
         Validate();
     }
@@ -45,9 +45,9 @@ class DelayedSwitch : StatefulElement
         get { return "dxTimer"; }
     }
 
-    public override void Save(ElementWriter saveFile)
+    public override void Write(ElementWriter saveFile)
     {
-        base.Save(saveFile);
+        base.Write(saveFile);
 
         saveFile.SetValue("isrunning", this.IsRunning.ToString());
         saveFile.SetValue("delayseconds", this.DelaySeconds);
@@ -66,7 +66,7 @@ class DelayedSwitch : StatefulElement
             {
                 DelayedSwitch prev = (DelayedSwitch)(this.Origin());
                 running = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -84,7 +84,7 @@ class DelayedSwitch : StatefulElement
             {
                 DelayedSwitch prev = (DelayedSwitch)(this.Origin());
                 delay = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -102,7 +102,7 @@ class DelayedSwitch : StatefulElement
             {
                 DelayedSwitch prev = (DelayedSwitch)(this.Origin());
                 elapsed = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -117,7 +117,7 @@ class DelayedSwitch : StatefulElement
             {
                 DelayedSwitch prev = (DelayedSwitch)(this.Origin());
                 signalSwitch = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }

@@ -125,18 +125,18 @@ class MedalEffect : ScreenElement
         spin.Degrees += 4;
 
         HitTestTarget cam = SessionRunner.Instance.Output.Camera;
-        float y = cam.Z + 65 - GameSession.Instance.Hud.SlideOffset * 1.75f;
+        float y = cam.Z + 65 - GameSession.Instance.Hud.Rotation * 1.75f;
         float x;
         if (isLeftSide)
-            x = cam.Y - 40 + GameSession.Instance.Hud.SlideOffset;
+            x = cam.Y - 40 + GameSession.Instance.Hud.Rotation;
         else
-            x = cam.X + 40 - GameSession.Instance.Hud.SlideOffset;
+            x = cam.X + 40 - GameSession.Instance.Hud.Rotation;
 
-        rx.Translate(x, y, -GameSession.Instance.Hud.SlideOffset * 10);
+        rx.Translate(x, y, -GameSession.Instance.Hud.Rotation * 10);
         scene.Transform = rx;
         scene.ApplyCamera(800f, true);
 
-        if (GameSession.Instance.Hud.SlideOffset <= 0)
+        if (GameSession.Instance.Hud.Rotation <= 0)
         {
             for (uint i = 0; i < 2; i++)
             {
@@ -144,9 +144,9 @@ class MedalEffect : ScreenElement
                 Point3 nodePoint = scene.GetTransformedNode(randomIdx);
 
                 CircleNode firstNode = (CircleNode)(scene.GetNode(0));
-                GameSession.Instance.Layers.AddSpark(GameSession.Instance.Hud.OriginX + x, GameSession.Instance.Hud.OriginY + y,
-                    GameSession.Instance.Hud.OriginX + nodePoint.X, GameSession.Instance.Hud.OriginY + nodePoint.Y, // end x, end y
-                    firstNode.Texture, GameSession.Instance.Hud.Scale(sparkScale), sparkLength);
+                GameSession.Instance.Layers.AddSpark(GameSession.Instance.Hud.OffsetX + x, GameSession.Instance.Hud.OffsetY + y,
+                    GameSession.Instance.Hud.OffsetX + nodePoint.X, GameSession.Instance.Hud.OffsetY + nodePoint.Y, // end x, end y
+                    firstNode.Image, GameSession.Instance.Hud.Scale(sparkScale), sparkLength);
             }
         }
     }

@@ -29,9 +29,9 @@ class ResetDelaySwitch : StatefulElement
     public ResetDelaySwitch(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.ReadString("switchstatesent", "switchstatesent")));
-        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.ReadString("isrepeatable", "isrepeatable")));
-        resetDelay = entry.ReadFloat("resetdelayseconds", 0);
+        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("switchstatesent", "switchstatesent")));
+        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrepeatable", "isrepeatable")));
+        resetDelay = entry.GetFloat("resetdelayseconds", 0);
 
         Validate();
     }
@@ -42,9 +42,9 @@ class ResetDelaySwitch : StatefulElement
     }
 
 
-    public override void Save(ElementWriter saveFile)
+    public override void Write(ElementWriter saveFile)
     {
-        base.Save(saveFile);
+        base.Write(saveFile);
 
         saveFile.SetValue("switchstatesent", this.SwitchState.ToString());
         saveFile.SetValue("isrepeatable", this.IsRepeatable.ToString());
@@ -62,7 +62,7 @@ class ResetDelaySwitch : StatefulElement
             {
                 ResetDelaySwitch prev = (ResetDelaySwitch)(this.Origin());
                 switchState = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -77,7 +77,7 @@ class ResetDelaySwitch : StatefulElement
             {
                 ResetDelaySwitch prev = (ResetDelaySwitch)(this.Origin());
                 repeatable = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }
@@ -95,7 +95,7 @@ class ResetDelaySwitch : StatefulElement
             {
                 ResetDelaySwitch prev = (ResetDelaySwitch)(this.Origin());
                 resetDelay = value;
-                this.Owner.RecordChange(this, prev);
+                this.Owner.OnEntityModified(this, prev);
             }
         }
     }

@@ -85,7 +85,7 @@ abstract class WaveSpawner : ScreenElement
             fade.Amount -= 0.01f;
 
         if (allFinished)
-            GameSession.Instance.Player.SetState(ReturnState.Instance);
+            GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
     public override bool TryHit(HitTestTarget ss, float winLeft, float winTop)

@@ -48,11 +48,11 @@ internal class WavReader
             if (dataSignature != StringTable.fdf(1823))
                 throw new System.NotSupportedException(StringTable.fdf(1841));
 
-            reader.ReadInt32();
+            int dataSize = reader.ReadInt32();
             channels = channelCount;
             bitsPerSample = bits;
             sampleRate = rate;
-            return reader.ReadBytes((int)reader.BaseStream.Length);
+            return reader.ReadBytes(dataSize);
         }
     }
 }

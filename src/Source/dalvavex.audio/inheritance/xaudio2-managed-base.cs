@@ -152,7 +152,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         if (sounds == null)
             return;
 
-        soundVolumeScale = SoundVolume / 100.0f;
+        soundVolumeScale = MasterVolume / 100.0f;
 
         for (uint i = 0; i < ChannelCount; i++)
             voicePriorities[i].Apply(voicePlayers[i], soundVolumeScale, this, i);
@@ -160,7 +160,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
 
     public void ReleaseDevice()
     {
-        float volume = MusicVolume2 / 100.0f;
+        float volume = MusicVolume / 100.0f;
 
         if (primaryMusic != null)
             primaryMusic.Advance(volume);
@@ -213,7 +213,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         return true;
     }
 
-    public bool IsSoundLoaded(uint index)
+    public bool HasSound(uint index)
     {
         if (sounds == null)
             return true;
@@ -237,7 +237,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         sound.__nc59582f9267722e5fe04187e();
     }
 
-    public void LoadSound(uint index, string path)
+    public void LoadStream(uint index, string path)
     {
         if (sounds == null)
             return;
@@ -286,28 +286,28 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         TTrack track = tracks[(int)index];
         LogWriter.Instance.WriteError(StringTable.fdf(1572) + path + StringTable.fdf(1597) + index + StringTable.fdf(25158));
 
-        track.__n0678c194712e8cefc5c25692(path);
+        track.Load(path);
     }
 
     public float GetMasterVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth, true);
+        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth, true);
         return SessionRunner.Instance.PreviewWidth;
     }
 
-    public float SoundVolume
+    public float MasterVolume
     {
         get
         {
-            if (!SessionRunner.Instance.Session.gej)
+            if (!SessionRunner.Instance.Session.HasChanges)
                 return SessionRunner.Instance.PreviewWidth;
 
-            return SessionRunner.Instance.PrimaryFrame.__n2d7b253e4c2d88d42e84b8d5(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth);
+            return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth);
         }
 
         set
         {
-            SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1556), (int)value, true);
+            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1556), (int)value, true);
         }
     }
 
@@ -364,23 +364,28 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         PlayVoice(channel, sound, Attenuate(volume, range, distance), pitch);
     }
 
+    public void SetPosition(uint channel, uint sound, float volume, float pitch)
+    {
+        voicePlayers[channel].__n2f485ecfcaf45d88f873a621(sounds[(int)sound], volume, pitch, true);
+    }
+
     public float GetMusicVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight, true);
+        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight, true);
         return SessionRunner.Instance.PreviewHeight;
     }
 
-    public float MusicVolume2
+    public float MusicVolume
     {
         get
         {
             float volume;
 
-            if (!SessionRunner.Instance.Session.gej)
+            if (!SessionRunner.Instance.Session.HasChanges)
                 volume = SessionRunner.Instance.PreviewHeight;
 
             else
-                volume = SessionRunner.Instance.PrimaryFrame.__n2d7b253e4c2d88d42e84b8d5(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight);
+                volume = SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight);
 
             if (lastMusicVolume != volume)
             {
@@ -406,11 +411,11 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
 
         set
         {
-            SessionRunner.Instance.PrimaryFrame.__n896a07f308ca0082cabd7083(StringTable.fdf(1538), (int)value, true);
+            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1538), (int)value, true);
         }
     }
 
-    public void PlayMusic(uint index, float fadeIn, float fadeOut, bool restart)
+    public void PlaySound(uint index, float fadeIn, float fadeOut, bool restart)
     {
         if (!IsTrackIndexValid(index))
             return;
@@ -418,7 +423,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         if (currentMusic == null)
             currentMusic = secondaryMusic;
 
-        if (IsMusicPlaying(index) && !restart)
+        if (IsPlaying(index) && !restart)
             return;
 
         currentMusic.Halt(fadeOut);
@@ -429,10 +434,10 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         else
             currentMusic = primaryMusic;
 
-        currentMusic.Play(tracks[(int)index], index, fadeIn, fadeOut, restart, MusicVolume2 / 100.0f);
+        currentMusic.Play(tracks[(int)index], index, fadeIn, fadeOut, restart, MusicVolume / 100.0f);
     }
 
-    public bool IsMusicPlaying(uint index)
+    public bool IsPlaying(uint index)
     {
         if (currentMusic == null)
             return false;
@@ -440,7 +445,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         return currentMusic.IsOwnedBy(index);
     }
 
-    public float MusicTime
+    public float SfxVolume
     {
         get
         {
@@ -451,7 +456,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         }
     }
 
-    public float MusicLength
+    public float VoiceVolume
     {
         get
         {
@@ -462,7 +467,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         }
     }
 
-    public float MusicPitch
+    public float Pan
     {
         set
         {
@@ -473,7 +478,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         }
     }
 
-    public float PrimaryMusicLevel
+    public float Pitch
     {
         get
         {
@@ -481,7 +486,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         }
     }
 
-    public float SecondaryMusicLevel
+    public float Balance
     {
         get
         {
@@ -498,7 +503,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             return 0.0f;
 
         if (distance <= 0.0f)
-            return 1.0f;
+            return volume;
 
         if (range <= 0.0f)
             return 0.0f;

@@ -67,7 +67,7 @@ sealed class Profiler
 
     public void Start()
     {
-        if (writer == null) { writer = Application.gqa.__na30f0ee949fe798b242ff513("Report.Profiling.txt"); }
+        if (writer == null) { writer = Application.FileSystem.OpenWrite("Report.Profiling.txt"); }
         writer.WriteLine("// Developed and Copyright Sam Example for the Ore Oil and Matter game, Project OOaM");
         writer.Write("// TicksPerSecond (ticks/second): ");
         writer.WriteLine(Stopwatch.Frequency);
@@ -252,8 +252,8 @@ sealed class Profiler
 
     private void __somethingWentWrong(String text)
     {
-        LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4("PROFILED.CS ISSUE -> ");
-        LogWriter.Instance.__nfbe22f8ae0cd70535fb732d4(text);
+        LogWriter.Instance.Write("PROFILED.CS ISSUE -> ");
+        LogWriter.Instance.Write(text);
         LogWriter.Instance.WriteError("   (call stack may give clue if profiling code is at fault?  Null them out?)...");
         enabled = false;
     }

@@ -78,7 +78,7 @@ internal class Button : CachedTextDrawable
             Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, WrapWidth);
     }
 
-    public override bool HitTest(MenuScreen screen, float left, float top, float pointX, float pointY)
+    public override bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY)
     {
         if (!IsEnabled)
         {

@@ -32,9 +32,9 @@ internal class ChoicePicker : Button
 
     #region Methods
 
-    internal override void Cycle()
+    internal override void OnActivated()
     {
-        base.Cycle();
+        base.OnActivated();
         Array values = Enum.GetValues(selectedValue.GetType());
         for (int index = 0; index < values.Length; index++)
         {

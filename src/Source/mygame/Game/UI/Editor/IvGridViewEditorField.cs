@@ -75,7 +75,7 @@ internal class EnumEditor : EnumSelector, IBinding
         get { return attachProperty.Name; }
     }
 
-    public bool IsEnabled2
+    public bool IsValid
     {
         get { return true; }
     }

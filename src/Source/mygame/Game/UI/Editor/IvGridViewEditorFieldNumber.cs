@@ -38,7 +38,7 @@ internal class BarBase : TextField, IBinding
         }
         else if (getter.ReturnType == typeof(float))
         {
-            CharacterSet = ".";
+            CharacterSet = "0123456789.";
             MaxLength = 32;
         }
         else if (getter.ReturnType == typeof(bool))

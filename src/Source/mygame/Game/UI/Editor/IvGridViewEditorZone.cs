@@ -7,6 +7,10 @@ internal class IconControl : Panel
     {
         Absolute = 0,
         Relative = 1,
+        Top = Absolute,
+        Primary = Absolute,
+        Left = Relative,
+        Secondary = Relative,
     }
 
     public enum IconAlign
@@ -51,9 +55,9 @@ internal class IconControl : Panel
         {
             if (mode == IconStyle.Absolute)
             {
-                return SessionRunner.Instance.Output.Viewport.X;
+                return SessionRunner.Instance.Output.Camera.X;
             }
-            return SessionRunner.Instance.Output.Viewport.Y - Width;
+            return SessionRunner.Instance.Output.Camera.Y - Width;
         }
     }
 
@@ -61,7 +65,7 @@ internal class IconControl : Panel
     {
         get
         {
-            HitTestTarget viewport = SessionRunner.Instance.Output.Viewport;
+            HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
             if (height == NoValue)
             {
                 return viewport.Z;
@@ -90,7 +94,7 @@ internal class IconControl : Panel
         {
             if (height == NoValue)
             {
-                return SessionRunner.Instance.Output.Viewport.Depth;
+                return SessionRunner.Instance.Output.Camera.Depth;
             }
             return height;
         }

@@ -38,7 +38,7 @@ internal class GameMenuPanel : Dialog
 		GameSession.Instance.UpdateCamera();
 	}
 
-	public override void __nff8c0dca41cfb35f2bafe21d(bool paused)
+	public override void OnPreUpdate(bool paused)
 	{
 		GameSession.Instance.Step(!paused);
 	}
@@ -68,7 +68,7 @@ internal class GameMenuPanel : Dialog
 		}
 	}
 
-	public override void __neac246d156cce3167223053c(FixedControl control)
+	public override void OnKeyUp(FixedControl control)
 	{
 		if ((control == FixedControl.Reserved_Escape) || (control == FixedControl.Reserved_Joystick1_Back))
 		{
@@ -100,11 +100,11 @@ internal class GameMenuPanel : Dialog
 
 	private void Restart()
 	{
-		if (GameSession.Instance.Player.ftr)
+		if (GameSession.Instance.Player.IsTerminal)
 		{
 			LevelProgress.Instance.IsBonusUnlocked = true;
 
-			GameSession.Instance.Player.bpg(
+			GameSession.Instance.Player.EnterSwing(
 				SessionRunner.Instance.ImageOutput
 			);
 

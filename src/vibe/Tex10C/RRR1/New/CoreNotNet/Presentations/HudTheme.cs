@@ -84,15 +84,15 @@ internal class HudTheme : ControlData
 
 	private HudTheme() : base(BaseWidth, BaseHeight)
 	{
-		largeFrame = new ControlData.ButtonStyle(Highlight.csv, Highlight.Y, Highlight.Wide * 1.25f, Highlight.Tall * 1.25f);
-		smallFrame = new ControlData.ButtonStyle(Highlight.csv, Highlight.Y, Highlight.Wide * 0.75f, Highlight.Tall * 0.75f);
-		tinyFrame = new ControlData.ButtonStyle(Highlight.csv, Highlight.Y, Highlight.Wide * 0.65f, Highlight.Tall * 0.65f);
-		headerBar = new ControlData.HighlightStyle(Button.csv, Button.Y, Button.Wide, Button.Tall);
-		accentBar = new ControlData.HighlightStyle(Highlight.csv, Highlight.Y, Highlight.Wide * 1.1f, Highlight.Tall * 1.25f);
+		largeFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Y, Highlight.Wide * 1.25f, Highlight.Tall * 1.25f);
+		smallFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Y, Highlight.Wide * 0.75f, Highlight.Tall * 0.75f);
+		tinyFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Y, Highlight.Wide * 0.65f, Highlight.Tall * 0.65f);
+		headerBar = new ControlData.HighlightStyle(Button.X, Button.Y, Button.Wide, Button.Tall);
+		accentBar = new ControlData.HighlightStyle(Highlight.X, Highlight.Y, Highlight.Wide * 1.1f, Highlight.Tall * 1.25f);
 
-		Base.ctb = new ModalDialog.AcceptHandler(OpenPanel);
-		Base.ctc = new ModalDialog.CancelHandler(ClosePanel);
-		Base.ctd = new ModalDialog.DrawHandler(DrawPanelFrame);
+		Base.Header = new ModalDialog.AcceptHandler(OpenPanel);
+		Base.Footer = new ModalDialog.CancelHandler(ClosePanel);
+		Base.Font = new ModalDialog.DrawHandler(DrawPanelFrame);
 
 		Button.Corner = 2;
 		Button.Color = SelectedTint;
@@ -100,9 +100,9 @@ internal class HudTheme : ControlData
 		ButtonHover.Color = SelectedTint;
 		ButtonHover.Margin *= 0.6f;
 
-		Slider.ctn = 2;
-		Slider.ctt = PressedColor;
-		Slider.ctu = PressedFillColor;
+		Slider.Corner = 2;
+		Slider.Color = PressedColor;
+		Slider.Fill = PressedFillColor;
 		Slider.Foreground = DrawShadow;
 		Slider.Background = DrawHalf;
 
@@ -122,7 +122,7 @@ internal class HudTheme : ControlData
 		Pressed.Corner = 2;
 		Pressed.Color = PressedColor;
 		Pressed.Fill = PressedFillColor;
-		Pressed.ctm = PressedActiveColor;
+		Pressed.Shade = PressedActiveColor;
 		Pressed.Foreground = DrawFrameBack;
 		Pressed.Background = DrawHalf;
 
@@ -160,11 +160,11 @@ internal class HudTheme : ControlData
 		accentBar.Foreground = DrawGlow;
 		accentBar.Background = DrawPlain;
 
-		Toggle.ctv = DrawBorderedBox;
-		Toggle.ctz = 1;
-		Toggle.cua = 1;
-		Toggle.ctx = ToggleTrackColor;
-		Toggle.cty = ToggleFillColor;
+		Toggle.Mode = DrawBorderedBox;
+		Toggle.Thickness = 1;
+		Toggle.Scale = 1;
+		Toggle.Color = ToggleTrackColor;
+		Toggle.Fill = ToggleFillColor;
 		Toggle.Foreground = DrawShadow;
 		Toggle.Background = DrawHalf;
 
@@ -212,12 +212,12 @@ internal class HudTheme : ControlData
 
 	public static void OpenPanel()
 	{
-		GameServices.Instance.MapCache.ahw(true);
+		GameServices.Instance.MapCache.ResetParticles(true);
 	}
 
 	public static void ClosePanel()
 	{
-		GameServices.Instance.MapCache.ahx();
+		GameServices.Instance.MapCache.ReleaseParticles();
 	}
 
 	public static void DrawPanelFrame(Renderer2 renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
@@ -233,7 +233,7 @@ internal class HudTheme : ControlData
 		RgbaColor capLight = new RgbaColor(32, 128, 128, 208).ScaleAlphaPercent(alpha);
 		RgbaColor capDark = new RgbaColor(12, 48, 48, 208).ScaleAlphaPercent(alpha);
 
-		renderer.SetTint(tint.ScaleAlphaPercent(alpha));
+		renderer.SetTint(tint);
 		renderer.DrawQuad(bounds.X, top, bounds.Rotation, height, TextStyle.Normal, fill);
 
 		float capHeight = height * 0.15f;
@@ -245,7 +245,7 @@ internal class HudTheme : ControlData
 			alpha = 100.0f;
 		}
 
-		GameServices.Instance.MapCache.ahz(renderer, alpha / 100.0f);
+		GameServices.Instance.MapCache.DrawSparks(renderer, alpha / 100.0f);
 	}
 
 	public static void DrawGlow(Renderer2 renderer, float x, float y, float alpha, Entity item)
@@ -386,10 +386,10 @@ internal class HudTheme : ControlData
 		float right = x + slider.SizeX - slider.BorderWidth * 0.5f;
 		float bottom = y + slider.SizeY - slider.BorderWidth * 0.5f;
 
-		spriteBatch.__ndda48569bfc6d60795556a5d(3, left, top, right, top, UiMetrics.CounterText, lineColor);
-		spriteBatch.__ndda48569bfc6d60795556a5d(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.__ndda48569bfc6d60795556a5d(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.__ndda48569bfc6d60795556a5d(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawShape(3, left, top, right, top, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawShape(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawShape(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawShape(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
 
 		spriteBatch.DrawQuad(2, left, top, UiMetrics.BadgeText, cornerColor);
 		spriteBatch.DrawQuad(2, right, top, UiMetrics.BadgeText, cornerColor);
@@ -437,6 +437,6 @@ internal class HudTheme : ControlData
 			width = item.SizeX;
 		}
 
-		GameServices.Instance.MapCache.aib(x, y, width, item.SizeY, strength);
+		GameServices.Instance.MapCache.EmitSparks(x, y, width, item.SizeY, strength);
 	}
 }

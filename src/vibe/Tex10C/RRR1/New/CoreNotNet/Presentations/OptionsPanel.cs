@@ -41,15 +41,15 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void OnStart()
 	{
-		firstSlider.Percent = SessionRunner.Instance.ImageOutput.gnk;
-		secondSlider.Percent = SessionRunner.Instance.ImageOutput.gnl;
+		firstSlider.Percent = SessionRunner.Instance.ImageOutput.MasterVolume;
+		secondSlider.Percent = SessionRunner.Instance.ImageOutput.MusicVolume;
 	}
 
 	public override void TickCountdown()
 	{
 		if (firstSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
 		{
-			SessionRunner.Instance.ImageOutput.__n4cb65dc9e1c32db99d49f9c6(
+			SessionRunner.Instance.ImageOutput.PlayTone(
 				1,
 				4,
 				35.0f,
@@ -62,11 +62,11 @@ internal class OptionsPanel : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, firstSlider))
 		{
-			SessionRunner.Instance.ImageOutput.gnk = firstSlider.Percent;
+			SessionRunner.Instance.ImageOutput.MasterVolume = firstSlider.Percent;
 		}
 		else if (ReferenceEquals(item, secondSlider))
 		{
-			SessionRunner.Instance.ImageOutput.gnl = secondSlider.Percent;
+			SessionRunner.Instance.ImageOutput.MusicVolume = secondSlider.Percent;
 		}
 	}
 
@@ -74,8 +74,8 @@ internal class OptionsPanel : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, resetButton))
 		{
-			firstSlider.Percent = SessionRunner.Instance.ImageOutput.__n6209f00a2e4e4b7c4e713143();
-			secondSlider.Percent = SessionRunner.Instance.ImageOutput.__ne3a5ff210c78771f85561591();
+			firstSlider.Percent = SessionRunner.Instance.ImageOutput.GetMasterVolume();
+			secondSlider.Percent = SessionRunner.Instance.ImageOutput.GetMusicVolume();
 		}
 
 		if (ReferenceEquals(item, backButton))

@@ -71,12 +71,12 @@ internal abstract class SlotNamePanel : MenuScreen
 	{
 		nameInput.SetText("");
 		pageNavigator.SetLabels(LevelMap.ListMapNames(Slot.StorageLocation));
-		GameServices.Instance.MapCache.ahw(true);
+		GameServices.Instance.MapCache.ResetParticles(true);
 	}
 
 	public override void OnPostUpdate()
 	{
-		GameServices.Instance.MapCache.ahx();
+		GameServices.Instance.MapCache.ReleaseParticles();
 	}
 
 	public override void DrawBackground(Renderer2 renderer)
@@ -90,7 +90,7 @@ internal abstract class SlotNamePanel : MenuScreen
 			renderer.SetTint(new RgbColor(0, 0, 0));
 		}
 
-		GameServices.Instance.MapCache.ahz(renderer, Progress / 100.0f);
+		GameServices.Instance.MapCache.DrawSparks(renderer, Progress / 100.0f);
 	}
 
 	public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
@@ -163,7 +163,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		else
 		{
 			StringBuilder text = new StringBuilder();
-			text.Append(SessionRunner.Instance.Registry.__n8881a555b0ec7ff63507524b(code));
+			text.Append(SessionRunner.Instance.Registry.GetText(code));
 			text.Append(StringTable.fdf(0x5192));
 			text.Append(message);
 

@@ -24,8 +24,8 @@ internal class ColorTintZone : Wire
     public ColorTintZone(LevelMap world, ElementReader reader)
         : base(world, reader)
     {
-        styleInterior = (Colors) Enum.Parse(typeof(Colors), reader.GetIniValue(ColorKey, "Black"));
-        fillInterior= reader.GetIniFloatKey(AlphaPercentageKey, 50.0f);
+        styleInterior = (Colors) Enum.Parse(typeof(Colors), reader.GetString(ColorKey, "Black"));
+        fillInterior= reader.GetFloat(AlphaPercentageKey, 50.0f);
 
         checkFill();
     }

@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The map the editor works on: a LevelMap with a selection and undo / redo of every change.
+/// </summary>
+internal class EditableLevelMap : LevelMap
+{
+    private const float PickRadius = 5f;
+
+    private List<IActionHandler> undoActions = new List<IActionHandler>();
+    private List<IActionHandler> redoActions = new List<IActionHandler>();
+
+    public EditableLevelMap()
+    {
+    }
+
+    public EditableLevelMap(MapStorageLocations location, string mapPathnameStem, bool loadXPSM)
+        : base(location, mapPathnameStem, loadXPSM)
+    {
+    }
+
+    /// <summary>
+    /// Runs a change and keeps it, with the action that takes it back, for undo.
+    /// </summary>
+    public void Execute(MapActionDelegate action, MapActionDelegate undo)
+    {
+        Record(new GuardedActionPair(action, undo), true);
+    }
+
+    private void Record(IActionHandler handler, bool run)
+    {
+        if (run)
+        {
+            handler.OnStateEntered(this);
+        }
+        undoActions.Add(handler);
+        redoActions.Clear();
+        IsDirty = true;
+    }
+
+    /// <summary>
+    /// Undo.
+    /// </summary>
+    public void ApplyShoe()
+    {
+        if (undoActions.Count > 0)
+        {
+            IActionHandler handler = undoActions[undoActions.Count - 1];
+            undoActions.RemoveAt(undoActions.Count - 1);
+            handler.OnStateExited(this);
+            redoActions.Add(handler);
+        }
+    }
+
+    /// <summary>
+    /// Redo.
+    /// </summary>
+    public void ApplyMirroredShoe()
+    {
+        if (redoActions.Count > 0)
+        {
+            IActionHandler handler = redoActions[redoActions.Count - 1];
+            redoActions.RemoveAt(redoActions.Count - 1);
+            handler.OnStateEntered(this);
+            undoActions.Add(handler);
+        }
+    }
+
+    /// <summary>
+    /// Selects everything.
+    /// </summary>
+    public void ApplyLabel()
+    {
+        foreach (IMapComponent formatter in Handlers)
+        {
+            formatter.SelectAll();
+        }
+    }
+
+    /// <summary>
+    /// Deletes the selected elements.
+    /// </summary>
+    public void CycleTimer()
+    {
+        CompositeHandler handler = new CompositeHandler();
+        foreach (IMapComponent formatter in Handlers)
+        {
+            formatter.DeleteSelected(handler);
+        }
+        if (handler.HandlerCount > 0)
+        {
+            Record(handler, true);
+        }
+    }
+
+    /// <summary>
+    /// The number of selected elements.
+    /// </summary>
+    public uint TimerCount
+    {
+        get
+        {
+            uint count = 0;
+            foreach (IMapComponent formatter in Handlers)
+            {
+                count += formatter.CommandCount;
+            }
+            return count;
+        }
+    }
+
+    /// <summary>
+    /// What the property grid shows: the one selected element, else the map.
+    /// </summary>
+    public object StatusValue
+    {
+        get
+        {
+            object selection = this;
+            if (TimerCount == 1)
+            {
+                foreach (IMapComponent formatter in Handlers)
+                {
+                    if (formatter.TryGetSelection(ref selection))
+                    {
+                        break;
+                    }
+                }
+            }
+            return selection;
+        }
+    }
+
+    public void ClearSelection()
+    {
+        foreach (IMapComponent formatter in Handlers)
+        {
+            formatter.ClearSelection();
+        }
+    }
+
+    /// <summary>
+    /// Records a change made to an element in place (by the property grid), so it can be undone.
+    /// </summary>
+    public override void OnEntityModified(ScreenElement member, ScreenElement orig)
+    {
+        CompositeHandler handler = new CompositeHandler();
+        foreach (IMapComponent formatter in Handlers)
+        {
+            if (formatter.ReplaceElement(member, orig, handler))
+            {
+                break;
+            }
+        }
+        Record(handler, false);
+    }
+
+    /// <summary>
+    /// A drag that starts on a selected element moves the selection.
+    /// </summary>
+    private bool IsMove(Renderer renderer, BoundingBox area, SelectMode mode)
+    {
+        BoundingBox bounds = renderer.Transform(area, false);
+        if (mode != SelectMode.Replace || IsClick(area))
+        {
+            return false;
+        }
+        foreach (IMapComponent formatter in Handlers)
+        {
+            if (formatter.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static bool IsClick(BoundingBox area)
+    {
+        return area.Width < PickRadius && area.Height < PickRadius;
+    }
+
+    public void DrawSelectionPreview(Renderer renderer, Renderer2 overlay, BoundingBox area)
+    {
+        RgbaColor color = new RgbaColor(0, 255, 255, 128);
+        if (IsMove(renderer, area, SelectMode.Replace))
+        {
+            overlay.DrawLine(area.X1, area.Y1, area.X2, area.Y2, 1f, TextStyle.Additive, color);
+            return;
+        }
+        overlay.DrawQuad(area.MinX, area.MinY, area.Width, area.Height, TextStyle.Additive, new RgbaColor(0, 255, 255, 32));
+        overlay.DrawLine(area.X1, area.Y1, area.X2, area.Y1, 1f, TextStyle.Additive, color);
+        overlay.DrawLine(area.X2, area.Y1, area.X2, area.Y2, 1f, TextStyle.Additive, color);
+        overlay.DrawLine(area.X2, area.Y2, area.X1, area.Y2, 1f, TextStyle.Additive, color);
+        overlay.DrawLine(area.X1, area.Y2, area.X1, area.Y1, 1f, TextStyle.Additive, color);
+    }
+
+    /// <summary>
+    /// Moves the selection, or selects at a point or in a rectangle.
+    /// </summary>
+    public void ApplySelection(Renderer renderer, BoundingBox area, SelectMode mode)
+    {
+        if (IsMove(renderer, area, mode))
+        {
+            BoundingBox snapped = renderer.Transform(area, true);
+            Vec2 offset = new Vec2(snapped.X2 - snapped.X1, snapped.Y2 - snapped.Y1);
+            CompositeHandler removals = new CompositeHandler();
+            CompositeHandler additions = new CompositeHandler();
+            foreach (IMapComponent formatter in Handlers)
+            {
+                formatter.CloneSelected(offset, removals, additions);
+            }
+            CompositeHandler move = new CompositeHandler();
+            move.AddHandler(removals);
+            move.AddHandler(additions);
+            Record(move, true);
+            return;
+        }
+        BoundingBox bounds = renderer.Transform(area, false);
+        foreach (IMapComponent formatter in Handlers)
+        {
+            if (IsClick(area))
+            {
+                formatter.SelectAtPoint(new Vec2(bounds.X2, bounds.Y2), PickRadius, mode);
+            }
+            else
+            {
+                formatter.UpdateSelectionInRect(new Vec2(bounds.MinX, bounds.MinY), new Vec2(bounds.Width, bounds.Height), mode);
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Kerning half of the font converter: reads the kerning pairs through gdi32 (Windows only).
+/// </summary>
+partial class FontConverter
+{
+    /// <summary>
+    /// Gets all kerning pairs of a font, the amounts in 1/1000 em (the font is selected 1000 pixels high).
+    /// </summary>
+    private static List<GlyphRange> ReadKerningRanges(Font font)
+    {
+        List<GlyphRange> ranges = new List<GlyphRange>();
+        using (Font em_font = new Font(font.FontFamily, 1000f, font.Style, GraphicsUnit.Pixel))
+        using (Bitmap bitmap = new Bitmap(1, 1))
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+        {
+            IntPtr hdc = graphics.GetHdc();
+            IntPtr old_font = SelectObject(hdc, em_font.ToHfont());
+            uint count = GetKerningPairsW(hdc, 0u, IntPtr.Zero);
+            int size = Marshal.SizeOf(typeof(GlyphRange));
+            IntPtr pairs = Marshal.AllocHGlobal(size * (int)Math.Max(count, 1u));
+            count = GetKerningPairsW(hdc, count, pairs);
+            for (int index = 0; index < count; index++)
+            {
+                ranges.Add((GlyphRange)Marshal.PtrToStructure(new IntPtr(pairs.ToInt64() + index * size), typeof(GlyphRange)));
+            }
+            Marshal.FreeHGlobal(pairs);
+            SelectObject(hdc, old_font);
+            graphics.ReleaseHdc(hdc);
+        }
+        return ranges;
+    }
+}

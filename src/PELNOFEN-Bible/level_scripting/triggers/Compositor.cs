@@ -1,0 +1,150 @@
+using System;
+
+/// <summary>
+/// Switches between actors: the current actor fades in over the one it came from,
+/// each frame the visible actors are updated, the current one is drawn (it draws
+/// the one below it), and pointer input goes to the current actor.
+/// </summary>
+internal class Compositor
+{
+    private Actor current;
+    private Actor previous;
+    private float step;             // transition advance per frame, in percent
+    private float position = 100f;  // transition position, 0 to 100
+    private float hold;             // progress the actor underneath keeps
+    private bool returning;         // the new actor is the one underneath
+    private bool started;           // the current actor has been activated
+
+    public Actor Current
+    {
+        get { return current; }
+    }
+
+    public Actor RootActor
+    {
+        get { return previous; }
+    }
+
+    public bool IsPaused
+    {
+        get { return position < 100f; }
+    }
+
+    public void TransitionTo(Actor next, float time, float distance, bool addOverhead)
+    {
+        if (next == null || next == current)
+        {
+            return;
+        }
+
+        previous = current;
+        current = next;
+        hold = distance;
+        returning = addOverhead;
+        position = time > 0f ? 0f : 100f;
+        step = time > 0f ? 100f / (time * 60f) : 100f;
+        started = false;
+    }
+
+    public float GetProgress(Actor actor)
+    {
+        if (actor == current)
+        {
+            return returning ? hold + (100f - hold) * position / 100f : position;
+        }
+
+        if (actor == previous)
+        {
+            return returning ? 100f - position : 100f - (100f - hold) * position / 100f;
+        }
+
+        return 0f;
+    }
+
+    public bool IsVisible(Actor actor)
+    {
+        return actor == current;
+    }
+
+    public Actor GetNextActor(Actor actor)
+    {
+        return actor == current ? previous : null;
+    }
+
+    public Actor GetActiveChild(Actor actor)
+    {
+        return GetNextActor(actor);
+    }
+
+    public void Update()
+    {
+        if (current == null)
+        {
+            return;
+        }
+
+        if (!started)
+        {
+            started = true;
+            current.Activate();
+        }
+        else if (position < 100f)
+        {
+            position = Math.Min(100f, position + step);
+            if (previous != null)
+            {
+                previous.OnEnter();
+            }
+        }
+
+        current.Refresh();
+    }
+
+    public void Render(Renderer2 renderer)
+    {
+        if (current != null)
+        {
+            current.Render(renderer);
+        }
+    }
+
+    public void Deactivate()
+    {
+        if (current != null)
+        {
+            current.Deactivate();
+        }
+    }
+
+    public void OnPrimaryDown(uint lane, BoundingBox box)
+    {
+        if (current != null)
+        {
+            current.OnPointerDown(lane, box);
+        }
+    }
+
+    public void OnPrimaryUp(uint lane, BoundingBox box)
+    {
+        if (current != null)
+        {
+            current.OnPointerUp(lane, box);
+        }
+    }
+
+    public void OnSecondaryDown(uint lane, BoundingBox box)
+    {
+        if (current != null)
+        {
+            current.OnPointerMove(lane, box);
+        }
+    }
+
+    public void OnSecondaryUp(uint lane, BoundingBox box)
+    {
+        if (current != null)
+        {
+            current.OnPointerCancel(lane, box);
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Text;
+using SimpleEngineDotNet;
+
+/// <summary>
+/// The in-game console: shows the log transcript, takes a typed command line
+/// and runs the first registered command that matches it.
+/// </summary>
+internal class DebugConsole : Actor
+{
+    private uint fontId;
+    private float size;
+    private float spacing;
+    private List<CommandMatcher> commands;
+    private StringBuilder line = new StringBuilder();
+
+    public DebugConsole(uint fontId, float size, float spacing, List<CommandMatcher> commands)
+    {
+        this.fontId = fontId;
+        this.size = size;
+        this.spacing = spacing;
+        this.commands = commands;
+    }
+
+    public StringBuilder Line
+    {
+        get { return line; }
+    }
+
+    public void ShowCommandList()
+    {
+        foreach (CommandMatcher command in commands)
+        {
+            LogWriter.Instance.WriteError(command.Pattern.PadRight(24) + command.HelpText);
+        }
+    }
+
+    public void Execute(string text)
+    {
+        foreach (CommandMatcher command in commands)
+        {
+            if (command.TryExecute(text))
+            {
+                return;
+            }
+        }
+
+        ShowCommandList();
+    }
+
+    public override void Activate()
+    {
+        line.Length = 0;
+    }
+
+    public override void Refresh()
+    {
+    }
+
+    public override void Deactivate()
+    {
+    }
+
+    public override bool IsActive
+    {
+        get { return Progress >= 100f; }
+    }
+
+    public override void OnControlPressed(FixedControl control)
+    {
+        if (control == FixedControl.Key_Backspace && line.Length > 0)
+        {
+            line.Length--;
+        }
+        else if (control == FixedControl.Key_Return && line.Length > 0)
+        {
+            string text = line.ToString();
+            line.Length = 0;
+            Execute(text);
+        }
+    }
+
+    public override void OnControlReleased(FixedControl control)
+    {
+        if (control == FixedControl.Reserved_Escape && NextActor != null)
+        {
+            StartTransitionWith(NextActor, 0.35f, 0f);
+        }
+    }
+
+    public override void OnCharTyped(char character)
+    {
+        if (!char.IsControl(character))
+        {
+            line.Append(character);
+        }
+    }
+
+    public override void Render(Renderer2 renderer)
+    {
+        if (NextActor != null && Progress < 100f)
+        {
+            NextActor.Render(renderer);
+        }
+
+        HitTestTarget bounds = renderer.Bounds;
+        float lineHeight = size + spacing;
+        renderer.DrawQuad(bounds.X, bounds.Z, bounds.Rotation, bounds.Depth, TextStyle.Normal, new RgbaColor((byte)0, (byte)0, (byte)0, (byte)224).ScaleAlphaPercent(Progress));
+        RgbaColor color = new RgbaColor((byte)160, (byte)255, (byte)255, (byte)255).ScaleAlphaPercent(Progress);
+        renderer.DrawTextLayout(fontId, size, bounds.X + spacing, bounds.Z, bounds.Rotation - spacing * 2f, bounds.Depth - lineHeight * 1.5f, LogWriter.Instance.Transcript, TextAlign.Bottom, TextStyle.Normal, color, false, null);
+        renderer.DrawTextLayout(fontId, size, bounds.X + spacing, bounds.ScaleX - lineHeight * 1.5f, bounds.Rotation - spacing * 2f, lineHeight, line, TextAlign.VerticalCenter, TextStyle.Normal, color, true, null);
+    }
+}

@@ -1,0 +1,480 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using OpenTK;
+using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
+using OpenTK.Input;
+using SimpleEngineDotNet;
+
+// the desktop window: an OpenTK GameWindow drawn with OpenGL, its keyboard, mouse and game pad, and the
+// display modes of the video menu. The screen is ScreenHeight units high, as wide as the window's
+// aspect, centred on (0, 0), and drawn on the window's middle ScreenScale part.
+internal class GameWindowEncoder : Encoder, Theme
+{
+	private const float ScreenHeight = 480.0f;
+
+	private const int FrameMilliseconds = 1000 / 60;
+
+	private GameWindow window;
+
+	private InputBindings bindings = new InputBindings();
+
+	private HashSet<Key> keysDown = new HashSet<Key>();
+
+	private HashSet<MouseButton> buttonsDown = new HashSet<MouseButton>();
+
+	// the picture rectangle in window pixels
+	private float pictureLeft, pictureTop, pictureWidth = 1.0f, pictureHeight = 1.0f;
+
+	private float mouseX, mouseY;
+
+	private int screenScale = 100;
+
+	private bool paused;
+
+	private bool quit;
+
+	private ResolutionChoice pendingMode;
+
+	// L: full screen; M: no vertical sync; N: draw the pointer markers
+	internal override void Configure(string name, bool firstOption, bool secondOption, bool thirdOption)
+	{
+		window = new GameWindow(1280, 720, GraphicsMode.Default, name);
+		window.VSync = secondOption ? VSyncMode.Off : VSyncMode.On;
+		window.CursorVisible = false;
+		window.Resize += (sender, e) => Update();
+		window.Closing += (sender, e) => quit = true;
+		window.FocusedChanged += (sender, e) => OnFocus();
+		window.KeyDown += OnKeyDown;
+		window.KeyUp += OnKeyUp;
+		window.KeyPress += (sender, e) => Deliver(actor => actor.OnCharTyped(e.KeyChar));
+		window.MouseDown += OnMouseDown;
+		window.MouseUp += OnMouseUp;
+		window.MouseMove += (sender, e) => OnMouseMove(e.X, e.Y);
+		window.Visible = true;
+		if(firstOption == true)
+		{window.WindowState = WindowState.Fullscreen;}
+
+		GL.Disable(EnableCap.DepthTest);
+		GL.Enable(EnableCap.Blend);
+		Update();
+
+		Stopwatch clock = new Stopwatch();
+		while(quit == false && window.Exists)
+		{
+			clock.Restart();
+			window.ProcessEvents();
+			if(quit == true || window.Exists == false)
+			{break;}
+
+			RunFrame(thirdOption);
+			window.SwapBuffers();
+
+			int rest = FrameMilliseconds - (int)clock.ElapsedMilliseconds;
+			if(rest > 0)
+			{Thread.Sleep(rest);}
+		}
+
+		SessionRunner.Instance.Compositor.Deactivate();
+		Dispose();
+		window.Dispose();
+	}
+
+	// one frame: input, the actors, the loading queue, sound and the cursor
+	private void RunFrame(bool markers)
+	{
+		Profiler.Instance.BeginFrame(1.0f);
+		Tick();
+
+		Actor actor = SessionRunner.Instance.Compositor.Current;
+		if(actor != null && paused == false)
+		{SessionRunner.Instance.Record(actor);}
+
+		if(paused == false)
+		{SessionRunner.Instance.Compositor.Update();}
+
+		GL.Disable(EnableCap.ScissorTest);
+		SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+		SessionRunner.Instance.Compositor.Render(this);
+		if(markers == true)
+		{DrawMarkers(Bounds2.Depth / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
+
+		((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
+		SessionRunner.Instance.FlushOutput();
+		ResetClip();
+		Flush();
+		Profiler.Instance.EndFrame();
+	}
+
+	private void Deliver(Action<Actor> send)
+	{
+		Actor actor = SessionRunner.Instance.Compositor.Current;
+		if(actor != null)
+		{send(actor);}
+	}
+
+	private void OnFocus()
+	{
+		keysDown.Clear();
+		buttonsDown.Clear();
+		ReleasePrimaryLanes();
+		if(window.Focused == true)
+		{SessionRunner.Instance.ResetRecorder();}
+	}
+
+	private void OnKeyDown(object sender, KeyboardKeyEventArgs e)
+	{
+		keysDown.Add(e.Key);
+		FixedControl control = bindings.FindControlByKey(e.Key);
+		if(control != FixedControl.None)
+		{Deliver(actor => actor.OnControlPressed(control));}
+	}
+
+	private void OnKeyUp(object sender, KeyboardKeyEventArgs e)
+	{
+		keysDown.Remove(e.Key);
+		FixedControl control = bindings.FindControlByKey(e.Key);
+		if(control != FixedControl.None)
+		{Deliver(actor => actor.OnControlReleased(control));}
+	}
+
+	private void OnMouseDown(object sender, MouseButtonEventArgs e)
+	{
+		OnMouseMove(e.X, e.Y);
+		buttonsDown.Add(e.Button);
+		BeginPrimaryTrack(Lane(e.Button), NormalizedX, NormalizedY);
+		FixedControl control = bindings.FindControlByMouseButton(e.Button);
+		if(control != FixedControl.None)
+		{Deliver(actor => actor.OnControlPressed(control));}
+	}
+
+	private void OnMouseUp(object sender, MouseButtonEventArgs e)
+	{
+		OnMouseMove(e.X, e.Y);
+		buttonsDown.Remove(e.Button);
+		EndPrimaryTrack(Lane(e.Button), NormalizedX, NormalizedY);
+		FixedControl control = bindings.FindControlByMouseButton(e.Button);
+		if(control != FixedControl.None)
+		{Deliver(actor => actor.OnControlReleased(control));}
+	}
+
+	// the left button draws on lane 0, the right one on lane 1
+	private static uint Lane(MouseButton button)
+	{
+		return button == MouseButton.Left ? 0u : button == MouseButton.Right ? 1u : uint.MaxValue;
+	}
+
+	private void OnMouseMove(int x, int y)
+	{
+		mouseX = x;
+		mouseY = y;
+		EndPrimaryTracks(NormalizedX, NormalizedY);
+	}
+
+	// the picture of the screen scale, centred in the window, and the screen in units
+	internal override void OnSchedulerTick()
+	{
+		GL.Viewport((int)pictureLeft, window.ClientSize.Height - (int)(pictureTop + pictureHeight), (int)pictureWidth, (int)pictureHeight);
+		GL.MatrixMode(MatrixMode.Projection);
+		GL.LoadIdentity();
+		GL.Ortho(Bounds2.X, Bounds2.Y, Bounds2.ScaleX, Bounds2.Z, -1.0, 1.0);
+		GL.MatrixMode(MatrixMode.Modelview);
+		GL.LoadIdentity();
+	}
+
+	internal override bool IsActive3
+	{
+		get
+		{return window != null && window.Exists;}
+	}
+
+	// quits at the end of the frame
+	internal override void Refresh()
+	{
+		quit = true;
+	}
+
+	// the OpenGL driver's names
+	internal override NamePair[] NamePairs
+	{
+		get
+		{
+			return new NamePair[]
+			{
+				new NamePair(StringName.Vendor.ToString(), GL.GetString(StringName.Vendor)),
+				new NamePair(StringName.Renderer.ToString(), GL.GetString(StringName.Renderer)),
+				new NamePair(StringName.Version.ToString(), GL.GetString(StringName.Version)),
+			};
+		}
+	}
+
+	protected override void ApplyColor(RgbaColor color)
+	{
+		GL.Color4(color.Red, color.Green, color.Blue, color.Alpha);
+	}
+
+	// alpha over
+	protected override void ApplyNormalStyle()
+	{
+		GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
+	}
+
+	// additive
+	protected override void ApplyHighlightStyle()
+	{
+		GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.One);
+	}
+
+	// multiplies
+	protected override void ApplyAccentStyle()
+	{
+		GL.BlendFunc(BlendingFactorSrc.DstColor, BlendingFactorDest.OneMinusSrcAlpha);
+	}
+
+	protected override float NormalizedX
+	{
+		get
+		{return (mouseX - pictureLeft) / pictureWidth;}
+	}
+
+	protected override float NormalizedY
+	{
+		get
+		{return (mouseY - pictureTop) / pictureHeight;}
+	}
+
+	// closes the window now
+	public override void Exit()
+	{
+		window.Close();
+	}
+
+	// a paused window draws but neither updates the actors nor gives them input
+	public override void SetPaused(bool enabled)
+	{
+		paused = enabled;
+	}
+
+	public override Theme Layers
+	{
+		get
+		{return this;}
+	}
+
+	// the share of the window the picture takes: 0 = half, 100 = all of it
+	public override int Index
+	{
+		get
+		{return screenScale;}
+
+		set
+		{
+			screenScale = value;
+			Update();
+		}
+	}
+
+	// lays the picture and the screen out for the window's size
+	public override void Update()
+	{
+		float share = 0.5f + 0.5f * screenScale / 100.0f;
+		pictureWidth = Math.Max(1.0f, window.ClientSize.Width * share);
+		pictureHeight = Math.Max(1.0f, window.ClientSize.Height * share);
+		pictureLeft = (window.ClientSize.Width - pictureWidth) / 2.0f;
+		pictureTop = (window.ClientSize.Height - pictureHeight) / 2.0f;
+
+		float width = ScreenHeight * pictureWidth / pictureHeight;
+		scheduler.Rotate(width, ScreenHeight, 0.0f);
+		scheduler.Translate(-width / 2.0f, -ScreenHeight / 2.0f, 0.0f);
+	}
+
+	// the keyboard types straight into the field: the platform has no text editor to show
+	public override void BeginTextInput(bool sendOnBlur)
+	{
+		SessionRunner.Instance.ActiveConsole.OpenTextEditor();
+	}
+
+	public override void ReleaseFocus()
+	{
+	}
+
+	public override void SetFocusLocked(bool locked)
+	{
+	}
+
+	public override void ToggleFullscreen()
+	{
+		window.WindowState = window.WindowState == WindowState.Fullscreen ? WindowState.Normal : WindowState.Fullscreen;
+	}
+
+	// clears the screen
+	public override void SetTint(RgbColor color)
+	{
+		GL.ClearColor(color.RedF, color.GreenF, color.BlueF, 1.0f);
+		GL.Clear(ClearBufferMask.ColorBufferBit);
+	}
+
+	public override void SetClipRect(float x, float y, float width, float height)
+	{
+		float scale = pictureHeight / Bounds2.Depth;
+		float left = pictureLeft + (x - Bounds2.X) * scale;
+		float bottom = pictureTop + (y + height - Bounds2.Z) * scale;
+		GL.Enable(EnableCap.ScissorTest);
+		GL.Scissor((int)left, window.ClientSize.Height - (int)bottom, (int)(width * scale), (int)(height * scale));
+	}
+
+	public override void ResetClip()
+	{
+		GL.Disable(EnableCap.ScissorTest);
+	}
+
+	public override void DrawQuad(float x, float y, float width, float height, TextStyle style, RgbaColor color)
+	{
+		DrawGradientQuad(x, y, width, height, style, color, color, color, color);
+	}
+
+	public override void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor firstColor, RgbaColor secondColor, RgbaColor thirdColor, RgbaColor fourthColor)
+	{
+		ApplyStyle(style);
+		GL.Begin(PrimitiveType.Quads);
+		ApplyColor(firstColor);
+		GL.Vertex2(x, y);
+		ApplyColor(secondColor);
+		GL.Vertex2(x + width, y);
+		ApplyColor(thirdColor);
+		GL.Vertex2(x + width, y + height);
+		ApplyColor(fourthColor);
+		GL.Vertex2(x, y + height);
+		GL.End();
+	}
+
+	public override void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha)
+	{
+		DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(color, alpha));
+	}
+
+	public override void DrawLine(float x1, float y1, float x2, float y2, float thickness, TextStyle style, RgbaColor color)
+	{
+		float length = MathUtil.Magnitude(x2 - x1, y2 - y1);
+		if(length == 0.0f)
+		{return;}
+
+		float nx = -(y2 - y1) / length * thickness / 2.0f;
+		float ny = (x2 - x1) / length * thickness / 2.0f;
+		ApplyStyle(style);
+		ApplyColor(color);
+		GL.Begin(PrimitiveType.Quads);
+		GL.Vertex2(x1 + nx, y1 + ny);
+		GL.Vertex2(x1 - nx, y1 - ny);
+		GL.Vertex2(x2 - nx, y2 - ny);
+		GL.Vertex2(x2 + nx, y2 + ny);
+		GL.End();
+	}
+
+	public override string GetControlName(FixedControl control)
+	{
+		return bindings.GetName(control);
+	}
+
+	public override bool IsControlDown(FixedControl control)
+	{
+		return GetControlValue(control) > 0.0f;
+	}
+
+	// keys and buttons give 0 or 1, the pad's sticks and triggers their travel past the dead zone
+	public override float GetControlValue(FixedControl control)
+	{
+		Key? key = bindings.GetKey(control);
+		if(key.HasValue == true)
+		{return keysDown.Contains(key.Value) ? 1.0f : 0.0f;}
+
+		MouseButton? button = bindings.GetMouseButton(control);
+		if(button.HasValue == true)
+		{return buttonsDown.Contains(button.Value) ? 1.0f : 0.0f;}
+
+		InputBinding.ValueSource reader = bindings.GetValueReader(control);
+		if(reader == null)
+		{return 0.0f;}
+
+		return NormalizeDeadzone(reader());
+	}
+
+	// reserved controls act when they are let go
+	public override bool WasControlPressed(FixedControl control)
+	{
+		return bindings.IsHeldDown(control);
+	}
+
+	public override bool HasGamepad
+	{
+		get
+		{return GamePad.GetState(0).IsConnected;}
+	}
+
+	// the display mode in use
+	public ResolutionChoice PrimaryScreen
+	{
+		get
+		{return new ResolutionChoice(DisplayDevice.Default.Width, DisplayDevice.Default.Height, DisplayDevice.Default.BitsPerPixel);}
+	}
+
+	// the display mode chosen but not yet applied
+	public ResolutionChoice SecondaryScreen
+	{
+		get
+		{return pendingMode;}
+	}
+
+	// the display's modes of a colour depth: Red 16, Green 24, Blue 32 bits
+	public List<ResolutionChoice> GetScreensByKind(QualityLevel kind)
+	{
+		int bits = 16 + 8 * (int)kind;
+		return DisplayDevice.Default.AvailableResolutions
+			.Where(mode => mode.BitsPerPixel == bits)
+			.Select(mode => new ResolutionChoice(mode.Width, mode.Height, mode.BitsPerPixel))
+			.GroupBy(mode => mode.ToString()).Select(group => group.First())
+			.OrderBy(mode => mode.Width).ThenBy(mode => mode.Height)
+			.ToList();
+	}
+
+	public void AddScreen(ResolutionChoice choice)
+	{
+		pendingMode = choice;
+	}
+
+	// switches the display to the chosen mode
+	public void ShowAll()
+	{
+		if(pendingMode == null)
+		{return;}
+
+		DisplayDevice.Default.ChangeResolution(pendingMode.Width, pendingMode.Height, pendingMode.BitsPerPixel, 0.0f);
+		Update();
+	}
+
+	// goes back to the display's own mode
+	public void HideAll()
+	{
+		pendingMode = null;
+		DisplayDevice.Default.RestoreResolution();
+		Update();
+	}
+
+	public VideoModeVerticalSync VerticalSync
+	{
+		get
+		{return window.VSync == VSyncMode.Off ? VideoModeVerticalSync.Off : VideoModeVerticalSync.On;}
+
+		set
+		{window.VSync = value == VideoModeVerticalSync.Off ? VSyncMode.Off : VSyncMode.On;}
+	}
+
+	public bool SupportsModes
+	{
+		get
+		{return DisplayDevice.Default.AvailableResolutions.Count > 1;}
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using Xunit;
+
+public class PlatformTests
+{
+    // user storage goes to a scratch folder, never to the real user's folders
+    private static readonly string Root = Path.Combine(Path.GetTempPath(), "RetroRatRaceTests-" + Guid.NewGuid().ToString("N"));
+
+    static PlatformTests()
+    {
+        Application.FileSystem = new UserFolder(Path.Combine(Root, "user"));
+    }
+
+    private static UserFolder NewFolder()
+    {
+        return new UserFolder(Path.Combine(Root, Guid.NewGuid().ToString("N")));
+    }
+
+    [Fact]
+    public void SaveProfilesAreCreatedListedRenamedDeletedAndLoadedFromDisk()
+    {
+        UserFolder folder = NewFolder();
+        Pipeline session = new Pipeline(folder);
+        Assert.False(session.HasChanges);
+        session.SaveProfile("Bob");
+        session.SaveProfile("Ann/1");
+        session.Frames.Primary.SetValue("best", 42);
+        Assert.True(session.RenameProfile("Ann/1", "Cat"));
+        Assert.False(session.RenameProfile("Bob", "Cat"));
+        Assert.Equal("Cat", session.LastSavedName);
+
+        Pipeline restarted = new Pipeline(folder);
+        Assert.Equal(2u, restarted.SlotCount);
+        Assert.Equal("Bob", restarted.GetProfileName(0));
+        Assert.Equal("Cat", restarted.GetProfileName(1));
+        Assert.True(restarted.LoadProfile("Cat"));
+        Assert.True(restarted.HasChanges);
+        Assert.Equal(42, restarted.Frames.Primary.GetInt("best", 0));
+        Assert.True(restarted.DeleteProfile("Bob"));
+        Assert.False(restarted.LoadProfile("Bob"));
+        Assert.Equal(1u, new Pipeline(folder).SlotCount);
+    }
+
+    [Fact]
+    public void SettingsAreReadBackAfterTheStoreRestarts()
+    {
+        UserFolder folder = NewFolder();
+        Pipeline session = new Pipeline(folder);
+        session.Frames.Secondary.SetValue(StringTable.Get(1556), 40);
+        session.SaveProfile("Ann");
+        session.Frames.Primary.SetValue(StringTable.Get(1538), 25);
+        session.Frames.Primary.SetValue(StringTable.Get(342), 99, false);
+
+        Pipeline restarted = new Pipeline(folder);
+        Assert.Equal(40, restarted.Frames.Secondary.GetInt(StringTable.Get(1556), 100));
+        restarted.SaveProfile("Ann");
+        Assert.Equal(25, restarted.Frames.Primary.GetInt(StringTable.Get(1538), 80));
+        Assert.Equal(20, restarted.Frames.Primary.GetInt(StringTable.Get(342), 20));
+    }
+
+    [Fact]
+    public void OptionsAreParsedAndAMissingValueIsReported()
+    {
+        ArgumentReader arguments = new ArgumentReader(new string[] { "/console", "-NOSOUND", "-ProfileClass", "LevelMap", "-profileblock", "Draw" });
+        Assert.True(arguments.OptionG);
+        Assert.True(arguments.OptionH);
+        Assert.False(arguments.OptionK);
+        Assert.True(new CommandProcessor().ApplySettings(arguments));
+        Assert.Equal("LevelMap", Profiler.Instance.ContextName);
+        Assert.Equal("Draw", Profiler.Instance.ContextDetail);
+
+        Assert.False(new CommandProcessor().ApplySettings(new ArgumentReader(new string[] { "-ProfileBlock" })));
+        Assert.Contains("'" + StringTable.fdf(6896) + "'", LogWriter.Instance.Transcript.ToString());
+    }
+
+    [Fact]
+    public void TheLogFileIsWritten()
+    {
+        LogWriter.Instance.WriteError("log line one");
+        LogWriter.Instance.Write("log line two");
+        string path = Path.Combine(Application.FileSystem.RootPath, StringTable.Get(7901));
+        using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+        {
+            Assert.Contains("log line one" + Environment.NewLine + "log line two", reader.ReadToEnd());
+        }
+    }
+
+    [Fact]
+    public void LicenceIsRefusedWithoutAKeyFileWithAWrongKeyAndForABadEntry()
+    {
+        ComponentBase layout = new DefaultLayout();
+        Controller licence = new LicenseFeature(layout.Name, layout.Caption);
+        Assert.False(licence.IsLoaded);
+
+        string wrongKey = "0123456789ABCDEF01234567";
+        using (StreamWriter file = Application.FileSystem.OpenWriter(StringTable.Get(24909), StringTable.Get(24972)))
+        {
+            file.Write(TextDecoder.Decode(wrongKey));
+        }
+        Assert.False(licence.IsLoaded);
+        Application.FileSystem.DeleteFile(StringTable.Get(24909), StringTable.Get(24972));
+
+        Assert.False(licence.Exists("not a key"));
+        Assert.False(licence.Exists(wrongKey));
+        Assert.False(Application.FileSystem.FileExists(StringTable.Get(24909), StringTable.Get(24972)));
+    }
+}
