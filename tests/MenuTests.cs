@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SimpleEngineDotNet;
 using Xunit;
 
@@ -17,7 +18,7 @@ public class MenuTests
     private class Driver : Actor
     {
         private readonly Action<Driver> script;
-        private bool done;
+        public bool Done;
         public Exception Failure;
 
         public Driver(Action<Driver> script)
@@ -31,11 +32,11 @@ public class MenuTests
 
         public override void Refresh()
         {
-            if (done)
+            if (Done)
             {
                 return;
             }
-            done = true;
+            Done = true;
             try
             {
                 script(this);
@@ -83,10 +84,11 @@ public class MenuTests
             return Reach(screen);
         }
 
-        // the loading screen up to the first menu it leads to
+        // the loading screen, as the program's first actor (nothing underneath), up to the first menu it leads to
         public Actor Load()
         {
-            Open(GameServices.Instance.MenuNavigator);
+            SessionRunner.Instance.Compositor.TransitionTo(GameServices.Instance.MenuNavigator, 0f, 0f, false);
+            typeof(Compositor).GetField("previous", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SessionRunner.Instance.Compositor, null);
             for (int frame = 0; frame < 2000 && Current == GameServices.Instance.MenuNavigator; frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
@@ -110,6 +112,40 @@ public class MenuTests
         }
     }
 
+    // OpenTK names its X window after the entry assembly, which a test host lacks; in an app domain named like
+    // the exe it finds RetroRatRace.exe instead. The domain also gives each start fresh statics.
+    private static void InProgram(string scenario)
+    {
+        AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+        setup.ApplicationBase = Path.GetDirectoryName(new Uri(typeof(MenuTests).Assembly.CodeBase).LocalPath);
+        AppDomain domain = AppDomain.CreateDomain("RetroRatRace.exe", null, setup);
+        try
+        {
+            domain.SetData("scenario", scenario);
+            domain.DoCallBack(RunScenario);
+            string failure = (string)domain.GetData("failure");
+            Assert.True(failure == null, failure);
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
+    // runs in the program's domain; a failure goes back to the test as text (assertions don't cross domains)
+    private static void RunScenario()
+    {
+        try
+        {
+            typeof(MenuTests).GetMethod((string)AppDomain.CurrentDomain.GetData("scenario"), BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+        catch (TargetInvocationException e)
+        {
+            AppDomain.CurrentDomain.SetData("failure", e.InnerException.ToString());
+        }
+    }
+
+    // starts the program on a fresh user folder with the given saves
     private static string Run(Action<Driver> script, params string[] saves)
     {
         string folder = Path.Combine(Path.GetTempPath(), "RetroRatRaceMenuTests-" + Guid.NewGuid().ToString("N"));
@@ -121,7 +157,8 @@ public class MenuTests
         }
         Driver driver = new Driver(script);
         SessionRunner.Instance.Launch(new string[0], driver, new DefaultLayout(), new ConverterRegistry());
-        Assert.Null(driver.Failure);
+        Assert.True(driver.Failure == null, driver.Failure == null ? "" : driver.Failure.ToString());
+        Assert.True(driver.Done, LogWriter.Instance.Transcript.ToString());
         return folder;
     }
 
@@ -132,6 +169,11 @@ public class MenuTests
 
     [Fact]
     public void TheLoadingScreenLoadsEverythingAndOpensTheOnlySaveInTheHub()
+    {
+        InProgram(nameof(TheLoadingScreenLoadsEverythingAndOpensTheOnlySaveInTheHubScenario));
+    }
+
+    private static void TheLoadingScreenLoadsEverythingAndOpensTheOnlySaveInTheHubScenario()
     {
         Run(driver =>
         {
@@ -146,6 +188,11 @@ public class MenuTests
 
     [Fact]
     public void ASaveIsCreatedRenamedAndDeletedThroughTheSaveScreens()
+    {
+        InProgram(nameof(ASaveIsCreatedRenamedAndDeletedThroughTheSaveScreensScenario));
+    }
+
+    private static void ASaveIsCreatedRenamedAndDeletedThroughTheSaveScreensScenario()
     {
         Run(driver =>
         {
@@ -177,7 +224,43 @@ public class MenuTests
     }
 
     [Fact]
+    public void WithTwoSavesTheLoadingScreenOpensTheSaveList()
+    {
+        InProgram(nameof(WithTwoSavesTheLoadingScreenOpensTheSaveListScenario));
+    }
+
+    private static void WithTwoSavesTheLoadingScreenOpensTheSaveListScenario()
+    {
+        Run(driver => Assert.Same(GameServices.Instance.RosterStore, driver.Load()), "Ann", "Bob");
+    }
+
+    [Fact]
+    public void ANewSaveWithATakenNameIsRefused()
+    {
+        InProgram(nameof(ANewSaveWithATakenNameIsRefusedScenario));
+    }
+
+    private static void ANewSaveWithATakenNameIsRefusedScenario()
+    {
+        Run(driver =>
+        {
+            driver.Load();
+            ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.AudioPlayer);
+            driver.Type(newSave, "Ann");
+            ModalDialog notice = driver.Dialog();
+            notice.OnItemActivated(notice.ConfirmItem);
+            driver.Reach(newSave);
+            Assert.Equal(1u, SessionRunner.Instance.Session.SlotCount);
+        }, "Ann");
+    }
+
+    [Fact]
     public void AVolumeSetInTheAudioMenuIsKeptInTheSave()
+    {
+        InProgram(nameof(AVolumeSetInTheAudioMenuIsKeptInTheSaveScenario));
+    }
+
+    private static void AVolumeSetInTheAudioMenuIsKeptInTheSaveScenario()
     {
         string folder = Run(driver =>
         {
@@ -194,6 +277,11 @@ public class MenuTests
 
     [Fact]
     public void AWrongLicenceKeyIsRefusedOnTheKeyScreen()
+    {
+        InProgram(nameof(AWrongLicenceKeyIsRefusedOnTheKeyScreenScenario));
+    }
+
+    private static void AWrongLicenceKeyIsRefusedOnTheKeyScreenScenario()
     {
         Run(driver =>
         {

@@ -2,14 +2,23 @@ using System;
 using System.IO;
 using Xunit;
 
+namespace System.Runtime.CompilerServices
+{
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
 public class PlatformTests
 {
-    // user storage goes to a scratch folder, never to the real user's folders
     private static readonly string Root = Path.Combine(Path.GetTempPath(), "RetroRatRaceTests-" + Guid.NewGuid().ToString("N"));
 
-    static PlatformTests()
+    // before any test runs: user storage and documents go to a scratch folder, never to the real user's folders
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void RedirectUserStorage()
     {
         Application.FileSystem = new UserFolder(Path.Combine(Root, "user"));
+        Application.TempFileSystem = new UserFolder(Path.Combine(Root, "documents"));
     }
 
     private static UserFolder NewFolder()
@@ -79,7 +88,7 @@ public class PlatformTests
     {
         LogWriter.Instance.WriteError("log line one");
         LogWriter.Instance.Write("log line two");
-        string path = Path.Combine(Application.FileSystem.RootPath, StringTable.Get(7901));
+        string path = Path.Combine(Root, "user", StringTable.Get(7901));
         using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
         {
             Assert.Contains("log line one" + Environment.NewLine + "log line two", reader.ReadToEnd());

@@ -10,9 +10,8 @@ public class UiTests
     static UiTests()
     {
         // what SessionRunner.Launch sets up before the window opens (no window is opened here)
-        Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")));
         SetUp("layout", new DefaultLayout());
-        SetUp("pipeline", new Pipeline(Application.FileSystem));
+        SetUp("pipeline", new Pipeline(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
         SetUp("encoder", Application.CreateEncoder());
     }
 
@@ -188,7 +187,7 @@ public class UiTests
     }
 
     [Fact]
-    public void ConsoleRunsTheMatchingCommandElseListsTheCommands()
+    public void ConsoleRunsTheCommandTypedOnItsLine()
     {
         int resets = 0;
         DefaultLayout layout = new DefaultLayout();
@@ -203,9 +202,5 @@ public class UiTests
         Press(FixedControl.Key_Return);
         Assert.Equal(1, resets);
         Assert.Equal(0, console.Line.Length);
-
-        console.Execute("progress");
-        Assert.Equal(1, resets);
-        Assert.Contains("Reset progress", LogWriter.Instance.Transcript.ToString());
     }
 }

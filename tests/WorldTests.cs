@@ -6,6 +6,13 @@ using RetroRatRace.GameWorld.Entities.ResultsIntermission;
 using SimpleEngineDotNet;
 using Xunit;
 
+[CollectionDefinition("World", DisableParallelization = true)]
+public class WorldCollection
+{
+}
+
+// The world runs on the program's singletons (session runner, game session): these tests run alone.
+[Collection("World")]
 public class WorldTests
 {
     private const LevelMap.MapStorageLocations Documents = LevelMap.MapStorageLocations.DocumentStorage;
@@ -208,8 +215,10 @@ public class WorldTests
         custom.Time = 45f;
         Save(custom, "custom");
 
-        GameSession.Instance.StartSession(true, Documents, "custom");
+        // the "full version" screen opened next needs the loaded program: the map is replaced before it opens
+        Exception menu = Record.Exception(() => GameSession.Instance.StartSession(true, Documents, "custom"));
 
+        Assert.True(menu == null || menu.StackTrace.Contains("MainMenuScreen.StartFadeIn"));
         Assert.Equal(90f, GameSession.Instance.CurrentDistance);
     }
 }

@@ -8,8 +8,8 @@ using RetroRatRace.GameWorld.Entities.PreResultsReward;
 /// </summary>
 internal class ShotController
 {
-    public const float ArmLength = 4f;
-    public const float LimbWidth = 2.5f;
+    public const float ArmLength = 6f;
+    public const float LimbWidth = 4f;
 
     private ShotState state;
     private Vec2 position;
@@ -35,13 +35,13 @@ internal class ShotController
     public static Scene BuildBodyMesh()
     {
         Scene mesh = new Scene();
-        mesh.AddNode(new CircleNode(0f, -ArmLength, 0f, 0u, 3f));
-        mesh.AddNode(new CircleNode(-ArmLength * 0.75f, ArmLength * 0.75f, 0f, 0u, 2f));
-        mesh.AddNode(new CircleNode(0f, ArmLength * 0.25f, 0f, 0u, 2f));
-        mesh.AddNode(new CircleNode(ArmLength * 0.75f, ArmLength * 0.75f, 0f, 0u, 2f));
+        mesh.AddNode(new CircleNode(0f, -ArmLength, 0f, 0u, 4f));
+        mesh.AddNode(new CircleNode(-ArmLength * 0.75f, ArmLength * 0.75f, 0f, 0u, 3f));
+        mesh.AddNode(new CircleNode(0f, ArmLength * 0.25f, 0f, 0u, 3f));
+        mesh.AddNode(new CircleNode(ArmLength * 0.75f, ArmLength * 0.75f, 0f, 0u, 3f));
         for (uint i = 0; i < 4; i++)
         {
-            mesh.AddLink(new ArcLink(i, (i + 1) % 4, 1u, 1.5f));
+            mesh.AddLink(new ArcLink(i, (i + 1) % 4, 1u, 2f));
         }
         return mesh;
     }
@@ -190,9 +190,14 @@ internal class ShotController
 
     public void ApplyPhysics(float weight)
     {
-        float push = thrust * MotionTuning.JumpTuning.GravityFactor * weight / ThresholdTables.ZoomLimits.ZoomMax;
+        float push = thrust * MotionTuning.JumpTuning.GravityFactor * MotionTuning.JumpTuning.DoubleFactor * weight / ThresholdTables.ZoomLimits.ZoomMax;
         velocity.Scale(MotionTuning.RunTuning.DampingFactor);
         velocity.AddXY(MathUtil.SinOffset(heading.Degrees, push), MathUtil.CosOffset(heading.Degrees, push));
+        if (velocity.Length > MotionTuning.JumpTuning.TopSpeed)
+        {
+            velocity.Normalize();
+            velocity.Scale(MotionTuning.JumpTuning.TopSpeed);
+        }
         position.Add(velocity);
     }
 

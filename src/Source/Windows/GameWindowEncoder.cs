@@ -63,24 +63,32 @@ internal class GameWindowEncoder : Encoder, Theme
 		Update();
 
 		Stopwatch clock = new Stopwatch();
-		while(quit == false && window.Exists)
+		try
 		{
-			clock.Restart();
-			window.ProcessEvents();
-			if(quit == true || window.Exists == false)
-			{break;}
+			while(quit == false && window.Exists)
+			{
+				clock.Restart();
+				window.ProcessEvents();
+				if(quit == true || window.Exists == false)
+				{break;}
 
-			RunFrame(thirdOption);
-			window.SwapBuffers();
+				RunFrame(thirdOption);
+				window.SwapBuffers();
 
-			int rest = FrameMilliseconds - (int)clock.ElapsedMilliseconds;
-			if(rest > 0)
-			{Thread.Sleep(rest);}
+				int rest = FrameMilliseconds - (int)clock.ElapsedMilliseconds;
+				if(rest > 0)
+				{Thread.Sleep(rest);}
+			}
+
+			SessionRunner.Instance.Compositor.Deactivate();
 		}
-
-		SessionRunner.Instance.Compositor.Deactivate();
-		Dispose();
-		window.Dispose();
+		finally
+		{
+			// the textures, the window and OpenTK's input thread go with the loop, also after an error
+			Dispose();
+			window.Dispose();
+			Toolkit.Init().Dispose();
+		}
 	}
 
 	// one frame: input, the actors, the loading queue, sound and the cursor

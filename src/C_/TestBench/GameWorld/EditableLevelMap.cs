@@ -160,11 +160,11 @@ internal class EditableLevelMap : LevelMap
     /// </summary>
     private bool IsMove(Renderer renderer, BoundingBox area, SelectMode mode)
     {
-        BoundingBox bounds = renderer.Transform(area, false);
         if (mode != SelectMode.Replace || IsClick(area))
         {
             return false;
         }
+        BoundingBox bounds = renderer.Transform(area, false);
         foreach (IMapComponent formatter in Handlers)
         {
             if (formatter.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))

@@ -13,7 +13,6 @@ internal class Compositor
     private float position = 100f;  // transition position, 0 to 100
     private float hold;             // progress the actor underneath keeps
     private bool returning;         // the new actor is the one underneath
-    private bool started;           // the current actor has been activated
 
     public Actor Current
     {
@@ -43,7 +42,7 @@ internal class Compositor
         returning = addOverhead;
         position = time > 0f ? 0f : 100f;
         step = time > 0f ? 100f / (time * 60f) : 100f;
-        started = false;
+        current.Activate();
     }
 
     public float GetProgress(Actor actor)
@@ -83,12 +82,7 @@ internal class Compositor
             return;
         }
 
-        if (!started)
-        {
-            started = true;
-            current.Activate();
-        }
-        else if (position < 100f)
+        if (position < 100f)
         {
             position = Math.Min(100f, position + step);
             if (previous != null)

@@ -1,6 +1,8 @@
+using System;
 using OpenTK.Audio;
 
-// the voice mixer over OpenAL (OpenTK.Audio): one context on the default device
+// the voice mixer over OpenAL (OpenTK.Audio): one context on the default device;
+// no OpenAL library or no device (OpenTK then throws DllNotFoundException): sound stays off
 internal class OpenALVoiceMixer : AudioChannelPool<pt, pr, ResourceController, ResourceHandle>
 {
     private AudioContext context;
@@ -16,7 +18,7 @@ internal class OpenALVoiceMixer : AudioChannelPool<pt, pr, ResourceController, R
         {
             context = new AudioContext();
         }
-        catch (AudioException)
+        catch (Exception e) when (e is AudioException || e is DllNotFoundException)
         {
             return false;
         }

@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Xunit;
+
+[CollectionDefinition("Sound", DisableParallelization = true)]
+public class SoundCollection
+{
+}
+
+// OpenAL Soft plays without a device with ALSOFT_DRIVERS=null
+[Collection("Sound")]
+public class SoundTests
+{
+    // the assets beside the program, and the settings store as the program has it after start (in a scratch folder)
+    public SoundTests()
+    {
+        AssetLocator.PathRegistry.dus(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
+        Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
+        SetRunner("layout", new DefaultLayout());
+        SetRunner("pipeline", new Pipeline(Application.FileSystem));
+    }
+
+    private static void SetRunner(string field, object value)
+    {
+        typeof(SessionRunner).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SessionRunner.Instance, value);
+    }
+
+    [Fact]
+    public void AWavPlayedOnAChannelPlaysThenStops()
+    {
+        using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
+        using (pr sound = new pr())
+        using (pt channel = new pt())
+        {
+            sound.__nce9c58d0a1be345e8a4bddf1(StringTable.Get(18641));
+            Assert.True(sound.gqh);
+
+            channel.__n2f485ecfcaf45d88f873a621(sound, 100f, 1f, false);
+            Assert.True(channel.gqp);
+
+            Thread.Sleep((int)(sound.Length * 1000f) + 500);
+            Assert.False(channel.gqp);
+        }
+    }
+
+    [Fact]
+    public void MusicCrossfadesFromOneTrackToTheNext()
+    {
+        using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
+        {
+            mixer.LoadFile(0, StringTable.Get(18626));
+            mixer.LoadFile(1, StringTable.Get(18739));
+            float full = mixer.MusicVolume;
+
+            mixer.PlaySound(0, 100f, 0f, false);
+            mixer.ReleaseDevice();
+            Assert.True(mixer.IsPlaying(0));
+            Assert.Equal(full, mixer.Pitch);
+
+            // half a second at 60 frames a second: half way after 15 frames, done after 30
+            mixer.PlaySound(1, 100f, 0.5f, false);
+            Assert.True(mixer.IsPlaying(1));
+            for (int frame = 0; frame < 15; frame++)
+            {
+                mixer.ReleaseDevice();
+            }
+            Assert.InRange(mixer.Pitch, full * 0.4f, full * 0.6f);
+            Assert.InRange(mixer.Balance, full * 0.4f, full * 0.6f);
+
+            for (int frame = 0; frame < 20; frame++)
+            {
+                mixer.ReleaseDevice();
+            }
+            Assert.Equal(0f, mixer.Pitch);
+            Assert.Equal(full, mixer.Balance);
+        }
+    }
+
+    [Fact]
+    public void MusicPausedWithEverythingResumesWhereItWas()
+    {
+        using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
+        {
+            mixer.LoadFile(0, StringTable.Get(18626));
+            mixer.PlaySound(0, 100f, 0f, false);
+            Thread.Sleep(200);
+
+            mixer.PauseAll();
+            float paused = mixer.SfxVolume;
+            Thread.Sleep(200);
+            mixer.ReleaseDevice();
+            Assert.Equal(0f, mixer.Pitch);
+            Assert.Equal(paused, mixer.SfxVolume);
+
+            mixer.ResumeAll();
+            mixer.ReleaseDevice();
+            Assert.Equal(mixer.MusicVolume, mixer.Pitch);
+            Thread.Sleep(100);
+            Assert.True(mixer.SfxVolume > paused);
+        }
+    }
+
+    [Fact]
+    public void AMusicVolumeSetIsReadBackFromTheSettings()
+    {
+        SessionRunner.Instance.Session.SaveProfile("Ann");
+        using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(false))
+        {
+            mixer.MusicVolume = 40f;
+            Assert.Equal(40f, mixer.MusicVolume);
+            Assert.Equal(40, SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), 0));
+
+            // reset: back to the default of the layout
+            Assert.Equal(80f, mixer.GetMusicVolume());
+            Assert.Equal(80f, mixer.MusicVolume);
+        }
+    }
+}

@@ -1,0 +1,236 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text;
+using OpenTK.Graphics.OpenGL;
+using OpenTK.Input;
+using SimpleEngineDotNet;
+using Xunit;
+
+// OpenTK 2.0 names its X11 window after the entry assembly; the test runner's domain has none, and OpenTK then
+// looks for an assembly whose file is named like the domain (and fails without one): an empty one is loaded
+// when the tests load
+internal static class EntryAssemblyStandIn
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Load()
+    {
+        string name = AppDomain.CurrentDomain.FriendlyName;
+        string folder = Path.Combine(Path.GetTempPath(), "RetroRatRaceEntry-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        AssemblyBuilder entry = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("RetroRatRace"), AssemblyBuilderAccess.Save, folder);
+        entry.DefineDynamicModule(name, name);
+        entry.Save(name);
+        Assembly.LoadFile(Path.Combine(folder, name));
+    }
+}
+
+[CollectionDefinition("Window", DisableParallelization = true)]
+public class WindowCollection
+{
+}
+
+// The program is started with a probe as its first actor: inside the window's loop (OpenGL ready) the probe
+// loads sheets through the loading queue, measures and draws them, reads the picture back and ends the program.
+[Collection("Window")]
+public class WindowTests
+{
+    private class Probe : Actor
+    {
+        private readonly Action script;
+        public bool Done;
+        public Exception Failure;
+
+        public Probe(Action script)
+        {
+            this.script = script;
+        }
+
+        public override void Activate()
+        {
+        }
+
+        public override void Refresh()
+        {
+            if (Done)
+            {
+                return;
+            }
+            Done = true;
+            try
+            {
+                script();
+            }
+            catch (Exception e)
+            {
+                Failure = e;
+            }
+            SessionRunner.Instance.Shutdown();
+        }
+
+        public override void Deactivate()
+        {
+        }
+
+        public override void Render(Renderer2 renderer)
+        {
+        }
+
+        public override bool IsActive
+        {
+            get { return true; }
+        }
+    }
+
+    private static void Run(Action script)
+    {
+        Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceWindowTests-" + Guid.NewGuid().ToString("N")));
+        AssetLocator.PathRegistry.dus(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assets"));
+        Probe probe = new Probe(script);
+        SessionRunner.Instance.Launch(new string[0], probe, new DefaultLayout(), new ConverterRegistry());
+        Assert.Null(probe.Failure);
+        Assert.True(probe.Done);
+    }
+
+    // queues a sheet file and lets the queue load it, as the loading screen does
+    private static void Load(uint id, int file)
+    {
+        SettingsStore settings = (SettingsStore)SessionRunner.Instance.Settings;
+        settings.StopAll();
+        uint loaded = settings.MaxChannels;
+        settings.Play(id, StringTable.Get(file), false);
+        Assert.True(settings.IsMuted());
+        while (settings.IsMuted())
+        {
+            settings.LoadNext();
+        }
+        Assert.Equal(loaded + 1, settings.MaxChannels);
+    }
+
+    // the columns of the picture (in screen units) that are not black along the given screen row band
+    private static float[] LitSpan(float top, float bottom)
+    {
+        HitTestTarget screen = SessionRunner.Instance.ActiveEncoder.Bounds2;
+        int[] view = new int[4];
+        GL.GetInteger(GetPName.Viewport, view);
+        float scale = view[3] / screen.Depth;
+        int y0 = view[1] + view[3] - (int)((bottom - screen.Z) * scale);
+        int rows = (int)((bottom - top) * scale);
+        byte[] pixels = new byte[view[2] * rows * 3];
+        GL.ReadPixels(view[0], y0, view[2], rows, PixelFormat.Rgb, PixelType.UnsignedByte, pixels);
+
+        int first = int.MaxValue, last = -1;
+        for (int i = 0; i < pixels.Length; i += 3)
+        {
+            if (pixels[i] + pixels[i + 1] + pixels[i + 2] > 96)
+            {
+                int column = (i / 3) % view[2];
+                first = Math.Min(first, column);
+                last = Math.Max(last, column);
+            }
+        }
+        return last < 0 ? new float[0] : new float[] { screen.X + first / scale, screen.X + (last + 1) / scale };
+    }
+
+    [Fact]
+    public void ASheetFileIsLoadedThroughTheQueueMeasuredAndDrawn()
+    {
+        Run(() =>
+        {
+            Encoder window = SessionRunner.Instance.ActiveEncoder;
+            Load(0u, 18525);
+            Assert.True(window.IsActive(0u));
+            Assert.Equal(1024f, window.MeasureWidth(0u, 0u));
+            Assert.Equal(256f, window.MeasureHeight(0u, 0u));
+
+            Load(2u, 18586);
+            float width = window.MeasureWidth(2u, 'W');
+            Assert.True(width > 20f);
+            window.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+            window.DrawTile(0u, 0u, 0f, 0f, 0f, 0.25f, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
+            window.DrawTile(2u, 'W', 0f, 0f, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
+            float[] span = LitSpan(-40f, 10f);
+            Assert.Equal(2, span.Length);
+            Assert.InRange(span[1] - span[0], width - 8f, width);
+        });
+    }
+
+    [Fact]
+    public void TextIsMeasuredWithTheFontSheetAndDrawnToThatWidth()
+    {
+        Run(() =>
+        {
+            Encoder window = SessionRunner.Instance.ActiveEncoder;
+            Load(2u, 18586);
+            StringBuilder hello = new StringBuilder("Hello Rat Race");
+            float width = window.MeasureBuilder(2u, 20f, hello);
+            Assert.Equal(2f * width, window.MeasureBuilder(2u, 40f, hello), 3);
+            Assert.True(window.MeasureBuilder(2u, 20f, new StringBuilder("AV")) < window.MeasureBuilder(2u, 20f, new StringBuilder("A")) + window.MeasureBuilder(2u, 20f, new StringBuilder("V")));
+            Assert.Equal(2f * window.MeasureBuilderLines(2u, 20f, hello), window.MeasureBuilderLines(2u, 20f, new StringBuilder("Hello\nRat Race")), 3);
+
+            window.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+            window.DrawTextLayout(2u, 40f, -200f, -50f, 400f, 100f, hello, TextAlign.None, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
+            float[] span = LitSpan(-50f, 50f);
+            Assert.Equal(2, span.Length);
+            Assert.InRange(span[0], -200f, -194f);
+            Assert.InRange(span[1], -200f + 2f * width - 8f, -200f + 2f * width + 2f);
+        });
+    }
+
+    [Fact]
+    public void KeysResolveToControlsAndControlsToTheirNames()
+    {
+        InputBindings bindings = new InputBindings();
+        Assert.Equal(FixedControl.Key_Space, bindings.FindControlByKey(Key.Space));
+        Assert.Equal(FixedControl.MouseButton2, bindings.FindControlByMouseButton(MouseButton.Right));
+        Assert.Equal(FixedControl.None, bindings.FindControlByKey(Key.LWin));
+        Assert.Equal('A', bindings.GetChar(FixedControl.Key_A));
+        Assert.Equal(Key.Escape, bindings.GetKey(FixedControl.Reserved_Escape));
+
+        Encoder window = Application.CreateEncoder();
+        Assert.Equal("A", window.GetControlName(FixedControl.Key_A));
+        Assert.Equal("Escape", window.GetControlName(FixedControl.Reserved_Escape));
+        Assert.Equal("Unknown", window.GetControlName((FixedControl)1000));
+        Assert.True(window.WasControlPressed(FixedControl.Reserved_Joystick1_Back));
+        Assert.False(window.WasControlPressed(FixedControl.Joystick1_A));
+        Assert.False(window.IsControlDown(FixedControl.Key_A));
+    }
+
+    [Fact]
+    public void TheQueueCountsWhatIsRegisteredAndLoadedAndDropsWhatIsStopped()
+    {
+        SettingsStore settings = new SettingsStore();
+        int made = 0;
+        settings.Play(5u, (id, engine) => made++);
+        settings.Play(6u, (id, engine) => made++);
+        settings.Play(7u, (id, engine) => made++);
+        Assert.True(settings.IsMuted());
+        settings.LoadNext();
+        Assert.Equal(1, made);
+        Assert.Equal(3u, settings.ChannelCount);
+        Assert.Equal(1u, settings.MaxChannels);
+
+        settings.StopAll();
+        Assert.False(settings.IsMuted());
+        Assert.Equal(1u, settings.ChannelCount);
+        settings.LoadNext();
+        Assert.Equal(1, made);
+    }
+
+    [Fact]
+    public void TheViewportIsCentredAndHitTestsRectanglesAndCircles()
+    {
+        Scheduler viewport = new Scheduler(() => { });
+        viewport.Rotate(800f, 480f, 0f);
+        viewport.Translate(-400f, -240f, 0f);
+        Assert.Equal(400f, viewport.Y);
+        Assert.Equal(240f, viewport.ScaleX);
+        Assert.Equal(0f, viewport.ScaleY);
+        Assert.True(viewport.IntersectsRect(390f, 230f, 50f, 50f));
+        Assert.False(viewport.IntersectsRect(401f, 0f, 10f, 10f));
+        Assert.True(viewport.IntersectsRect(405f, 0f, 10f, 10f, 6f));
+        Assert.True(viewport.Contains(-410f, 0f, 11f));
+        Assert.False(viewport.IntersectsBox(-500f, 300f, 500f, 260f, 10f));
+    }
+}
