@@ -44,6 +44,21 @@ public class FormatTests
     }
 
     [Fact]
+    public void PspFlatImageIsReadOpaqueWithItsOriginAtTheCentre()
+    {
+        byte[] file = ConverterTests.Psp(2, 1, new byte[] { 255, 1 }, new byte[] { 0, 2 }, new byte[] { 0, 3 });
+        PixelBuffer image = new PspImageReader(new MemoryStream(file)).ReadImage();
+
+        Assert.Equal(new RgbaColor(255, 0, 0, 255), image.GetPixel(0, 0));
+        Assert.Equal(new RgbaColor(1, 2, 3, 255), image.GetPixel(1, 0));
+        Assert.Equal(1f, image.OriginX);
+        Assert.Equal(0.5f, image.OriginY);
+
+        file[0] = (byte)'X';
+        Assert.Throws<EngineException>(() => new PspImageReader(new MemoryStream(file)).ReadImage());
+    }
+
+    [Fact]
     public void WavWrittenIsReadBack()
     {
         byte[] samples = { 1, 2, 3, 4, 5, 6, 7, 8 };
