@@ -40,8 +40,6 @@ internal static class StringTable
             switch (next)
             {
                 case 'n': builder.Append('\n'); break;
-                case 'r': builder.Append('\r'); break;
-                case 't': builder.Append('\t'); break;
                 case '0': builder.Append('\0'); break;
                 case 'x':
                     builder.Append((char)System.Convert.ToInt32(text.Substring(i + 1, 2), 16));

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Xunit;
 
 public class EditorTests
@@ -145,31 +143,6 @@ public class EditorTests
         Assert.Equal(100f, ((Wire)map.StatusValue).start.Y);
         map.ApplySelection(view, Drag(25f, 50f, 25f, 50f), SelectMode.Replace);
         Assert.Equal(0u, map.TimerCount);
-    }
-
-    [Fact]
-    public void MapSavedToTheDocumentsFolderOpensAgain()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "rrr-editor-" + Guid.NewGuid().ToString("N"));
-        Application.TempFileSystem = new UserFolder(folder);
-        try
-        {
-            EditableLevelMap map = MapWithWires(0f, 100f);
-            map.Name = "Two wires";
-            map.SaveMap(LevelMap.MapStorageLocations.DocumentStorage, "EditorTest");
-            Assert.False(map.IsDirty);
-            Assert.True(File.Exists(Path.Combine(folder, "custmaps", "EditorTest.map")));
-            Assert.Contains("EditorTest", LevelMap.ListMapNames(LevelMap.MapStorageLocations.DocumentStorage));
-
-            EditableLevelMap opened = new EditableLevelMap(LevelMap.MapStorageLocations.DocumentStorage, "EditorTest", false);
-            Assert.Equal("Two wires", opened.Name);
-            Assert.Equal(2u, CountAll(opened));
-            Assert.False(opened.IsDirty);
-        }
-        finally
-        {
-            Directory.Delete(folder, true);
-        }
     }
 
     [Fact]

@@ -97,9 +97,11 @@ public class MenuTests
             return Current;
         }
 
-        public ModalDialog Dialog()
+        // answers the dialog on screen with its confirm item
+        public void Confirm()
         {
-            return Reach(Assert.IsType<ModalDialog>(Current));
+            ModalDialog dialog = Reach(Assert.IsType<ModalDialog>(Current));
+            dialog.OnItemActivated(dialog.ConfirmItem);
         }
 
         public void Type(MenuScreen screen, string text)
@@ -112,17 +114,19 @@ public class MenuTests
         }
     }
 
-    // OpenTK names its X window after the entry assembly, which a test host lacks; in an app domain named like
-    // the exe it finds RetroRatRace.exe instead. The domain also gives each start fresh statics.
-    private static void InProgram(string scenario)
+    // starts the program on a fresh user folder with the given saves, in an app domain of its own for fresh
+    // statics (its name needs an extension for EntryAssemblyStandIn); a failure comes back as text (assertions
+    // don't cross domains)
+    private static string Run(Action<Driver> script, params string[] saves)
     {
-        AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
-        setup.ApplicationBase = Path.GetDirectoryName(new Uri(typeof(MenuTests).Assembly.CodeBase).LocalPath);
-        AppDomain domain = AppDomain.CreateDomain("RetroRatRace.exe", null, setup);
+        string folder = Path.Combine(Path.GetTempPath(), "RetroRatRaceMenuTests-" + Guid.NewGuid().ToString("N"));
+        AppDomain domain = AppDomain.CreateDomain("MenuTests.dll", null, AppDomain.CurrentDomain.SetupInformation);
         try
         {
-            domain.SetData("scenario", scenario);
-            domain.DoCallBack(RunScenario);
+            domain.SetData("folder", folder);
+            domain.SetData("saves", saves);
+            domain.SetData("script", script);
+            domain.DoCallBack(Start);
             string failure = (string)domain.GetData("failure");
             Assert.True(failure == null, failure);
         }
@@ -130,36 +134,29 @@ public class MenuTests
         {
             AppDomain.Unload(domain);
         }
+        return folder;
     }
 
-    // runs in the program's domain; a failure goes back to the test as text (assertions don't cross domains)
-    private static void RunScenario()
+    private static void Start()
     {
+        AppDomain domain = AppDomain.CurrentDomain;
         try
         {
-            typeof(MenuTests).GetMethod((string)AppDomain.CurrentDomain.GetData("scenario"), BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Application.FileSystem = new UserFolder((string)domain.GetData("folder"));
+            Pipeline existing = new Pipeline(Application.FileSystem);
+            foreach (string save in (string[])domain.GetData("saves"))
+            {
+                existing.SaveProfile(save);
+            }
+            Driver driver = new Driver((Action<Driver>)domain.GetData("script"));
+            SessionRunner.Instance.Launch(new string[0], driver, new DefaultLayout(), new ConverterRegistry());
+            Assert.True(driver.Failure == null, driver.Failure == null ? "" : driver.Failure.ToString());
+            Assert.True(driver.Done, LogWriter.Instance.Transcript.ToString());
         }
-        catch (TargetInvocationException e)
+        catch (Exception e)
         {
-            AppDomain.CurrentDomain.SetData("failure", e.InnerException.ToString());
+            domain.SetData("failure", e.ToString());
         }
-    }
-
-    // starts the program on a fresh user folder with the given saves
-    private static string Run(Action<Driver> script, params string[] saves)
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "RetroRatRaceMenuTests-" + Guid.NewGuid().ToString("N"));
-        Application.FileSystem = new UserFolder(folder);
-        Pipeline existing = new Pipeline(Application.FileSystem);
-        foreach (string save in saves)
-        {
-            existing.SaveProfile(save);
-        }
-        Driver driver = new Driver(script);
-        SessionRunner.Instance.Launch(new string[0], driver, new DefaultLayout(), new ConverterRegistry());
-        Assert.True(driver.Failure == null, driver.Failure == null ? "" : driver.Failure.ToString());
-        Assert.True(driver.Done, LogWriter.Instance.Transcript.ToString());
-        return folder;
     }
 
     private static T Item<T>(MenuScreen screen, int nth = 0) where T : Entity
@@ -169,11 +166,6 @@ public class MenuTests
 
     [Fact]
     public void TheLoadingScreenLoadsEverythingAndOpensTheOnlySaveInTheHub()
-    {
-        InProgram(nameof(TheLoadingScreenLoadsEverythingAndOpensTheOnlySaveInTheHubScenario));
-    }
-
-    private static void TheLoadingScreenLoadsEverythingAndOpensTheOnlySaveInTheHubScenario()
     {
         Run(driver =>
         {
@@ -188,11 +180,6 @@ public class MenuTests
 
     [Fact]
     public void ASaveIsCreatedRenamedAndDeletedThroughTheSaveScreens()
-    {
-        InProgram(nameof(ASaveIsCreatedRenamedAndDeletedThroughTheSaveScreensScenario));
-    }
-
-    private static void ASaveIsCreatedRenamedAndDeletedThroughTheSaveScreensScenario()
     {
         Run(driver =>
         {
@@ -216,8 +203,7 @@ public class MenuTests
             Assert.Equal("Bob", session.GetProfileName(0));
 
             slots.OnItemActivated(Item<Button>(slots, 3));
-            ModalDialog confirm = driver.Dialog();
-            confirm.OnItemActivated(confirm.ConfirmItem);
+            driver.Confirm();
             driver.Reach(slots);
             Assert.Equal(0u, session.SlotCount);
         });
@@ -226,29 +212,18 @@ public class MenuTests
     [Fact]
     public void WithTwoSavesTheLoadingScreenOpensTheSaveList()
     {
-        InProgram(nameof(WithTwoSavesTheLoadingScreenOpensTheSaveListScenario));
-    }
-
-    private static void WithTwoSavesTheLoadingScreenOpensTheSaveListScenario()
-    {
         Run(driver => Assert.Same(GameServices.Instance.RosterStore, driver.Load()), "Ann", "Bob");
     }
 
     [Fact]
     public void ANewSaveWithATakenNameIsRefused()
     {
-        InProgram(nameof(ANewSaveWithATakenNameIsRefusedScenario));
-    }
-
-    private static void ANewSaveWithATakenNameIsRefusedScenario()
-    {
         Run(driver =>
         {
             driver.Load();
             ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.AudioPlayer);
             driver.Type(newSave, "Ann");
-            ModalDialog notice = driver.Dialog();
-            notice.OnItemActivated(notice.ConfirmItem);
+            driver.Confirm();
             driver.Reach(newSave);
             Assert.Equal(1u, SessionRunner.Instance.Session.SlotCount);
         }, "Ann");
@@ -256,11 +231,6 @@ public class MenuTests
 
     [Fact]
     public void AVolumeSetInTheAudioMenuIsKeptInTheSave()
-    {
-        InProgram(nameof(AVolumeSetInTheAudioMenuIsKeptInTheSaveScenario));
-    }
-
-    private static void AVolumeSetInTheAudioMenuIsKeptInTheSaveScenario()
     {
         string folder = Run(driver =>
         {
@@ -278,18 +248,12 @@ public class MenuTests
     [Fact]
     public void AWrongLicenceKeyIsRefusedOnTheKeyScreen()
     {
-        InProgram(nameof(AWrongLicenceKeyIsRefusedOnTheKeyScreenScenario));
-    }
-
-    private static void AWrongLicenceKeyIsRefusedOnTheKeyScreenScenario()
-    {
         Run(driver =>
         {
             driver.Load();
             SettingsMenuScreen keyScreen = driver.Open(GameServices.Instance.MedalRules);
             driver.Type(keyScreen, "0123-4567-89AB-CDEF-0123-4567");
-            ModalDialog notice = driver.Dialog();
-            notice.OnItemActivated(notice.ConfirmItem);
+            driver.Confirm();
             driver.Reach(keyScreen);
             Assert.False(SessionRunner.Instance.InputState.IsLoaded);
         });

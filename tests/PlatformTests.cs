@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace System.Runtime.CompilerServices
@@ -92,6 +94,36 @@ public class PlatformTests
         using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
         {
             Assert.Contains("log line one" + Environment.NewLine + "log line two", reader.ReadToEnd());
+        }
+    }
+
+    [Fact]
+    public async Task SignUpPostsTheAddressToTheServerTheSettingNames()
+    {
+        Environment.SetEnvironmentVariable("RETRORATRACE_SIGNUP_URL", null);
+        Assert.False(Application.Renderer.TryCreateProfile("ann@example.com"));
+
+        string url = "http://127.0.0.1:" + new Random().Next(20000, 60000) + "/signup/";
+        HttpListener server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        Environment.SetEnvironmentVariable("RETRORATRACE_SIGNUP_URL", url);
+        try
+        {
+            Task<string> posted = Task.Run(() =>
+            {
+                HttpListenerContext request = server.GetContext();
+                string body = new StreamReader(request.Request.InputStream).ReadToEnd();
+                request.Response.Close();
+                return body;
+            });
+            Assert.True(Application.Renderer.TryCreateProfile("ann@example.com"));
+            Assert.Equal("email=ann%40example.com", await posted);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("RETRORATRACE_SIGNUP_URL", null);
+            server.Close();
         }
     }
 

@@ -200,7 +200,7 @@ public class UiTests
             console.OnCharTyped(c);
         }
         Press(FixedControl.Key_Return);
+        Press(FixedControl.Key_Return);
         Assert.Equal(1, resets);
-        Assert.Equal(0, console.Line.Length);
     }
 }

@@ -83,6 +83,7 @@ public class WorldTests
         map.AddObjectEntity("m", portal);
 
         string written = Save(map, "roundtrip");
+        Assert.Contains("roundtrip", LevelMap.ListMapNames(Documents));
         LevelMap read = new LevelMap(Documents, "roundtrip", false);
 
         Assert.Equal(written, Save(read, "roundtrip"));

@@ -105,7 +105,7 @@ partial class FontConverter
         {
             glyph_index = typeface.CharacterToGlyphMap[(int)c];
         }
-        catch (Exception) when (c != 'I')
+        catch (Exception)
         {
             PixelBuffer substitute = RenderGlyph(typeface, 'I', height, filter, out length);
             substitute.Fill(new RgbaColor(255, 255, 255, 128));

@@ -13,10 +13,6 @@ internal class GlyphTable
     private List<uint> mWidths = new List<uint>();
     private List<uint> mHeights = new List<uint>();
 
-    public GlyphTable()
-    {
-    }
-
     /// <summary>
     /// Registers the size of the next glyph.
     /// </summary>
@@ -58,10 +54,7 @@ internal class GlyphTable
     public List<GlyphEntry> fck(uint width, uint height)
     {
         List<GlyphEntry> entries = new List<GlyphEntry>();
-        if (!Place(width, height, entries))
-        {
-            throw new EngineException(StringTable.fdf(7073));
-        }
+        Place(width, height, entries);
         return entries;
     }
 

@@ -3,12 +3,10 @@ internal class Platform
 {
     private static Platform instance;
 
-    private int padding;
-
     public static Platform Instance { get { if (instance == null) { instance = new Platform(); } return instance; } }
 
+    // the desktop window has no padding
     public void SetPadding(int padding)
     {
-        this.padding = padding;
     }
 }

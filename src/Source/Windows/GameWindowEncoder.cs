@@ -97,12 +97,11 @@ internal class GameWindowEncoder : Encoder, Theme
 		Profiler.Instance.BeginFrame(1.0f);
 		Tick();
 
-		Actor actor = SessionRunner.Instance.Compositor.Current;
-		if(actor != null && paused == false)
-		{SessionRunner.Instance.Record(actor);}
-
 		if(paused == false)
-		{SessionRunner.Instance.Compositor.Update();}
+		{
+			Deliver(actor => SessionRunner.Instance.Record(actor));
+			SessionRunner.Instance.Compositor.Update();
+		}
 
 		GL.Disable(EnableCap.ScissorTest);
 		SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
@@ -124,6 +123,18 @@ internal class GameWindowEncoder : Encoder, Theme
 		{send(actor);}
 	}
 
+	// a bound key or button goes to the current actor as a press or a release
+	private void Deliver(FixedControl control, bool pressed)
+	{
+		if(control == FixedControl.None)
+		{return;}
+
+		if(pressed == true)
+		{Deliver(actor => actor.OnControlPressed(control));}
+		else
+		{Deliver(actor => actor.OnControlReleased(control));}
+	}
+
 	private void OnFocus()
 	{
 		keysDown.Clear();
@@ -136,17 +147,13 @@ internal class GameWindowEncoder : Encoder, Theme
 	private void OnKeyDown(object sender, KeyboardKeyEventArgs e)
 	{
 		keysDown.Add(e.Key);
-		FixedControl control = bindings.FindControlByKey(e.Key);
-		if(control != FixedControl.None)
-		{Deliver(actor => actor.OnControlPressed(control));}
+		Deliver(bindings.FindControlByKey(e.Key), true);
 	}
 
 	private void OnKeyUp(object sender, KeyboardKeyEventArgs e)
 	{
 		keysDown.Remove(e.Key);
-		FixedControl control = bindings.FindControlByKey(e.Key);
-		if(control != FixedControl.None)
-		{Deliver(actor => actor.OnControlReleased(control));}
+		Deliver(bindings.FindControlByKey(e.Key), false);
 	}
 
 	private void OnMouseDown(object sender, MouseButtonEventArgs e)
@@ -154,9 +161,7 @@ internal class GameWindowEncoder : Encoder, Theme
 		OnMouseMove(e.X, e.Y);
 		buttonsDown.Add(e.Button);
 		BeginPrimaryTrack(Lane(e.Button), NormalizedX, NormalizedY);
-		FixedControl control = bindings.FindControlByMouseButton(e.Button);
-		if(control != FixedControl.None)
-		{Deliver(actor => actor.OnControlPressed(control));}
+		Deliver(bindings.FindControlByMouseButton(e.Button), true);
 	}
 
 	private void OnMouseUp(object sender, MouseButtonEventArgs e)
@@ -164,9 +169,7 @@ internal class GameWindowEncoder : Encoder, Theme
 		OnMouseMove(e.X, e.Y);
 		buttonsDown.Remove(e.Button);
 		EndPrimaryTrack(Lane(e.Button), NormalizedX, NormalizedY);
-		FixedControl control = bindings.FindControlByMouseButton(e.Button);
-		if(control != FixedControl.None)
-		{Deliver(actor => actor.OnControlReleased(control));}
+		Deliver(bindings.FindControlByMouseButton(e.Button), false);
 	}
 
 	// the left button draws on lane 0, the right one on lane 1

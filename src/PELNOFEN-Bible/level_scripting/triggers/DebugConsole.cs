@@ -22,11 +22,6 @@ internal class DebugConsole : Actor
         this.commands = commands;
     }
 
-    public StringBuilder Line
-    {
-        get { return line; }
-    }
-
     public void ShowCommandList()
     {
         foreach (CommandMatcher command in commands)
