@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -90,7 +91,9 @@ public class PlatformTests
     {
         LogWriter.Instance.WriteError("log line one");
         LogWriter.Instance.Write("log line two");
-        string path = Path.Combine(Root, "user", StringTable.Get(7901));
+        // other test classes move the user folder, so the log is where the writer opened it
+        string path = ((FileStream)((StreamWriter)typeof(LogWriter).GetField("writer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LogWriter.Instance)).BaseStream).Name;
+        Assert.Equal(StringTable.Get(7901), Path.GetFileName(path));
         using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
         {
             Assert.Contains("log line one" + Environment.NewLine + "log line two", reader.ReadToEnd());

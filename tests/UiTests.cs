@@ -5,6 +5,9 @@ using System.Reflection;
 using SimpleEngineDotNet;
 using Xunit;
 
+// every test class shares SessionRunner.Instance, which is made lazily and not for two threads at once
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class UiTests
 {
     static UiTests()
