@@ -5,14 +5,8 @@ using System.Reflection;
 using SimpleEngineDotNet;
 using Xunit;
 
-[CollectionDefinition("Menus", DisableParallelization = true)]
-public class MenuCollection
-{
-}
-
 // Each test starts the program (window, sound, loading queue) with a driver as the first actor; the driver
 // runs the program's frames itself, steps through the menus like a player and then ends the program.
-[Collection("Menus")]
 public class MenuTests
 {
     private class Driver : Actor

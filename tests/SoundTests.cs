@@ -4,13 +4,7 @@ using System.Reflection;
 using System.Threading;
 using Xunit;
 
-[CollectionDefinition("Sound", DisableParallelization = true)]
-public class SoundCollection
-{
-}
-
 // OpenAL Soft plays without a device with ALSOFT_DRIVERS=null
-[Collection("Sound")]
 public class SoundTests
 {
     // the assets beside the program, and the settings store as the program has it after start (in a scratch folder)

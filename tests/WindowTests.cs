@@ -26,14 +26,8 @@ internal static class EntryAssemblyStandIn
     }
 }
 
-[CollectionDefinition("Window", DisableParallelization = true)]
-public class WindowCollection
-{
-}
-
 // The program is started with a probe as its first actor: inside the window's loop (OpenGL ready) the probe
 // loads sheets through the loading queue, measures and draws them, reads the picture back and ends the program.
-[Collection("Window")]
 public class WindowTests
 {
     private class Probe : Actor

@@ -6,13 +6,7 @@ using RetroRatRace.GameWorld.Entities.ResultsIntermission;
 using SimpleEngineDotNet;
 using Xunit;
 
-[CollectionDefinition("World", DisableParallelization = true)]
-public class WorldCollection
-{
-}
-
-// The world runs on the program's singletons (session runner, game session): these tests run alone.
-[Collection("World")]
+// The world runs on the program's singletons (session runner, game session).
 public class WorldTests
 {
     private const LevelMap.MapStorageLocations Documents = LevelMap.MapStorageLocations.DocumentStorage;
