@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using Xunit;
 
 public class EditorTests
@@ -160,5 +162,28 @@ public class EditorTests
         Assert.Equal(-50f, ((Wire)map.StatusValue).OffsetX);
         map.ApplyMirroredShoe();
         Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
+    }
+
+    [Fact]
+    public void AFloatTypedWithAPointIsKeptUnderACommaCulture()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            EditableLevelMap map = MapWithWires(0f);
+            map.ApplyLabel();
+            StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
+            editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
+            editor.SetContent("2.5");
+            Assert.True(editor.IsHittable());
+            Assert.Equal(2.5f, ((Wire)map.StatusValue).OffsetX);
+            editor.Deactivate();
+            Assert.Equal("2.5", editor.Content);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 }

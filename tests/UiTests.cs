@@ -77,15 +77,26 @@ public class UiTests
         public override void OnPointerDown(uint button, BoundingBox box) { Presses++; }
     }
 
+    private class CountingField : TextField
+    {
+        public int Deactivations;
+
+        public CountingField(float x) : base(x, 0f, 10f, 10f) { }
+
+        public override void Deactivate() { Deactivations++; }
+    }
+
     private class FieldDialog : Dialog
     {
-        public TextField Field = new TextField(0f, 0f, 10f, 10f);
+        public CountingField Field = new CountingField(0f);
+        public CountingField Other = new CountingField(20f);
         public List<Widget> Committed = new List<Widget>();
 
         public override void OnStart()
         {
             AnchoredPanel panel = new AnchoredPanel(AnchoredPanel.VerticalAlign2.Top, 20f);
             panel.AddChild(Field);
+            panel.AddChild(Other);
             AddListener(panel);
         }
 
@@ -187,6 +198,28 @@ public class UiTests
         Press(FixedControl.Key_Return);
         Assert.Equal(new List<Widget> { dialog.Field }, dialog.Committed);
         Assert.False(dialog.IsFocused(dialog.Field));
+    }
+
+    [Fact]
+    public void ClickingAnotherFieldMovesTheFocusAndDeactivatesTheOldField()
+    {
+        FieldDialog dialog = new FieldDialog();
+        Show(dialog);
+        dialog.Field.Activate();
+        // the pointer rests on the other field, as the frame's hover test found it
+        typeof(Dialog).GetField("m_hoverWidget", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, dialog.Other);
+        dialog.OnPointerUp(0, new BoundingBox(false, dialog.Other.X + 1f, dialog.Other.Y + 1f, 0L, dialog.Other.X + 1f, dialog.Other.Y + 1f));
+        Assert.True(dialog.IsFocused(dialog.Other));
+        Assert.Equal(1, dialog.Field.Deactivations);
+        Assert.Equal(0, dialog.Other.Deactivations);
+    }
+
+    [Fact]
+    public void APickerWithNoValueYetIgnoresActivation()
+    {
+        ChoicePicker picker = new ChoicePicker(new ControlData(100f, 80f));
+        picker.OnActivated();
+        Assert.Null(picker.SelectedValue);
     }
 
     [Fact]

@@ -86,7 +86,15 @@ internal class Wire : ScreenElement
             {
                 Wire previous = (Wire)base.Origin();
                 this.end.X = value;
-                this.Validate();
+                try
+                {
+                    this.Validate();
+                }
+                catch (InvalidEntityException)
+                {
+                    this.end.X = previous.end.X;
+                    throw;
+                }
                 base.Owner.OnEntityModified(this, previous);
             }
         }
@@ -106,7 +114,15 @@ internal class Wire : ScreenElement
             {
                 Wire previous = (Wire)base.Origin();
                 this.end.Y = value;
-                this.Validate();
+                try
+                {
+                    this.Validate();
+                }
+                catch (InvalidEntityException)
+                {
+                    this.end.Y = previous.end.Y;
+                    throw;
+                }
                 base.Owner.OnEntityModified(this, previous);
             }
         }

@@ -49,8 +49,13 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
             switch (mode)
             {
                 case SelectMode.Replace:
-                case SelectMode.Toggle:
                     item.Selected = item.Overlaps(from, to);
+                    break;
+                case SelectMode.Toggle:
+                    if (item.Overlaps(from, to))
+                    {
+                        item.Toggle();
+                    }
                     break;
                 case SelectMode.Add:
                     if (item.Overlaps(from, to))

@@ -181,7 +181,10 @@ abstract class Dialog : Page
 					if(m_focusedWidget.IsHittable())
 					{
 						if(m_hoverWidget.IsHovered)
+						{
+							m_focusedWidget.Deactivate();
 							m_focusedWidget = m_hoverWidget;
+						}
 						else
 							CloseField();
 					}

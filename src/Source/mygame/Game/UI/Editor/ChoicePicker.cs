@@ -35,6 +35,10 @@ internal class ChoicePicker : Button
     internal override void OnActivated()
     {
         base.OnActivated();
+        if (selectedValue == null)
+        {
+            return;
+        }
         Array values = Enum.GetValues(selectedValue.GetType());
         for (int index = 0; index < values.Length; index++)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using Ul = RetroRatRace.Utility.StringUtility;
 
@@ -63,7 +64,7 @@ internal class BarBase : TextField, IBinding
             throw new EngineException(Ul.Translate("[05048]"));
         }
 
-        SetContent(value.ToString());
+        SetContent(Convert.ToString(value, CultureInfo.InvariantCulture));
         isValid = true;
     }
 
@@ -140,7 +141,7 @@ internal class BarBase : TextField, IBinding
         else if (type == typeof(float))
         {
             float result;
-            if (Single.TryParse(Content, out result))
+            if (Single.TryParse(Content, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 objects[0] = result;
                 SetValueSafely(setter, objects);

@@ -37,7 +37,14 @@ internal class LoadSlotPanel : SlotNamePanel
 	{
 		if (ReferenceEquals(dialog, overwriteDialog))
 		{
-			StoreEnteredName();
+			try
+			{
+				StoreEnteredName();
+			}
+			catch (Exception ex)
+			{
+				ShowError(100, ex.Message);
+			}
 		}
 	}
 
