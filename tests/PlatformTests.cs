@@ -87,6 +87,34 @@ public class PlatformTests
     }
 
     [Fact]
+    public void TheProfilerReportsTimesInMicroseconds()
+    {
+        UserFolder previous = Application.FileSystem;
+        UserFolder folder = NewFolder();
+        Application.FileSystem = folder;
+        try
+        {
+            Profiler.Instance.ContextName = null;
+            Profiler.Instance.ContextDetail = null;
+            Profiler.Instance.Start();
+            Profiler.Instance.BeginFrame(1.0f);
+            Profiler.Instance.BeginScope("Test", "Sleep", "");
+            System.Threading.Thread.Sleep(30);
+            Profiler.Instance.EndScope("Test", "Sleep", "");
+            Profiler.Instance.EndFrame();
+            Profiler.Instance.Stop();
+        }
+        finally
+        {
+            typeof(Profiler).GetField("enabled", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Profiler.Instance, false);
+            Application.FileSystem = previous;
+        }
+
+        string line = Array.Find(File.ReadAllLines(Path.Combine(folder.RootPath, "Report.Profiling.txt")), l => l.Contains("Test: Sleep"));
+        Assert.InRange(float.Parse(line.Substring(0, line.IndexOf(':')), System.Globalization.NumberStyles.Any), 25000f, 1000000f);
+    }
+
+    [Fact]
     public void TheLogFileIsWritten()
     {
         LogWriter.Instance.WriteError("log line one");

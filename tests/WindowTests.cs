@@ -221,4 +221,36 @@ public class WindowTests
         Assert.True(viewport.Contains(-410f, 0f, 11f));
         Assert.False(viewport.IntersectsBox(-500f, 300f, 500f, 260f, 10f));
     }
+
+    [Fact]
+    public void ValuesApproachTheirLimitAndACircleIsBoxed()
+    {
+        Assert.Equal(-1f, MathUtil.Approach(0f, 1f, -3f));
+        Assert.Equal(-3f, MathUtil.Approach(-2.5f, 1f, -3f));
+        Assert.Equal(3f, MathUtil.Approach(2.5f, 1f, 3f));
+
+        Vec2 pos, size;
+        Geometry2.Inflate(new Vec2(10f, 20f), 5f, out pos, out size);
+        Assert.Equal(5f, pos.X);
+        Assert.Equal(15f, pos.Y);
+        Assert.Equal(10f, size.X);
+        Assert.Equal(10f, size.Y);
+    }
+
+    [Fact]
+    public void AnImageDrawnAtAnAngleIsTurnedAboutItsOrigin()
+    {
+        SpriteBatch batch = new SpriteBatch("", 4u);
+        batch.DrawLine(0u, 0f, 0f, 0f, 1f);
+        batch.DrawLine(0u, 0f, 0f, 90f, 1f);
+        batch.DrawLine(0u, 0f, 0f, 180f, 2f, 1f);
+        float[] corners = batch.Positions;
+        Assert.Equal(new float[] { -5f, -5f, 5f, -5f }, new float[] { corners[0], corners[1], corners[2], corners[3] });
+        Assert.Equal(5f, corners[8], 3);
+        Assert.Equal(-5f, corners[9], 3);
+        Assert.Equal(5f, corners[10], 3);
+        Assert.Equal(5f, corners[11], 3);
+        Assert.Equal(5f, corners[16], 3);
+        Assert.Equal(5f, corners[17], 3);
+    }
 }

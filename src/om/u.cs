@@ -96,6 +96,7 @@ internal class SessionRunner : RunnerBase
         catch (Exception e)
         {
             Application.ErrorHandler.Report(e);
+            Shutdown2();
         }
     }
 

@@ -158,7 +158,7 @@ class Geometry2
         aSize.Y = aSecond.Y - aFirst.Y;
     }
 
-    public static void Inflate(Vec2 aCenter, float aRadius, Vec2 aPos, Vec2 aSize)
+    public static void Inflate(Vec2 aCenter, float aRadius, out Vec2 aPos, out Vec2 aSize)
     {
         aPos.X = aCenter.X - aRadius;
         aPos.Y = aCenter.Y - aRadius;

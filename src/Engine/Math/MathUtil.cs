@@ -90,8 +90,8 @@ class MathUtil
         else
         {
             aValue -= aStep;
-            if (aValue < -aLimit)
-                aValue = -aLimit;
+            if (aValue < aLimit)
+                aValue = aLimit;
         }
         return aValue;
     }

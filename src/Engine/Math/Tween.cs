@@ -32,7 +32,7 @@ class Tween
     public float Percent
     {
         get { return m_Amount * 100.0f; }
-        set { m_Amount = value / 100.0f; }
+        set { Amount = value / 100.0f; }
     }
 
     public float Lerp(float aFrom, float aTo)

@@ -1154,7 +1154,7 @@ class SpriteBatch : IRenderTarget
 			myTileOffsetx = sheet[_image].OriginX * _scale;
 			myTileOffsety = sheet[_image].OriginY * _scale;
 		}
-		AddRect(_image, _x - myTileOffsetx, _y - myTileOffsety, tileWidth, tileHeight, _border);
+		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, myTileOffsetx, myTileOffsety, _border);
 	}
 
 	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _border)
@@ -1170,7 +1170,7 @@ class SpriteBatch : IRenderTarget
 			myTileOffsetx = sheet[_image].OriginX * _xs;
 			myTileOffsety = sheet[_image].OriginY * _ys;
 		}
-		AddRect(_image, _x - myTileOffsetx, _y - myTileOffsety, tileWidth, tileHeight, _border);
+		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, myTileOffsetx, myTileOffsety, _border);
 	}
 	public void DrawRectColored(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color)
 	{

@@ -221,7 +221,7 @@ sealed class Profiler
         writer.WriteLine("Profiled Method, F #: US(Pct), US/NF, Min, Max, F-Num:    Called By:");
         writer.WriteLine();
 
-        float ticks_per_microsecond = 1000000.0f / (float)(secondsPerReport) / (float)MaxNodes;
+        float ticks_per_microsecond = 1.0f;     // the times are kept in microseconds already
             
         if (ticks_per_microsecond == 0.0f)
         {
