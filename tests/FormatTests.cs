@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using Xunit;
 
 public class FormatTests
@@ -77,6 +78,27 @@ public class FormatTests
         Assert.Equal(16, sound.BitsPerSample);
         Assert.Equal(22050, sound.SampleRate);
         Assert.Equal(samples, sound.Data);
+    }
+
+    [Fact]
+    public void WavWithALongerFormatChunkAndAChunkBeforeTheDataIsRead()
+    {
+        // an 18 byte format chunk (extension size 0), then a LIST chunk, then the data
+        MemoryStream stream = new MemoryStream();
+        BinaryWriter b = new BinaryWriter(stream);
+        b.Write(Encoding.ASCII.GetBytes("RIFF")); b.Write(54); b.Write(Encoding.ASCII.GetBytes("WAVE"));
+        b.Write(Encoding.ASCII.GetBytes("fmt ")); b.Write(18);
+        b.Write((short)1); b.Write((short)1); b.Write(8000); b.Write(16000); b.Write((short)2); b.Write((short)16); b.Write((short)0);
+        b.Write(Encoding.ASCII.GetBytes("LIST")); b.Write(4); b.Write(Encoding.ASCII.GetBytes("INFO"));
+        b.Write(Encoding.ASCII.GetBytes("data")); b.Write(4); b.Write(new byte[] { 1, 2, 3, 4 });
+        stream.Position = 0;
+
+        SoundBuffer sound = WavReader.LoadWav(stream);
+
+        Assert.Equal(1, sound.Channels);
+        Assert.Equal(16, sound.BitsPerSample);
+        Assert.Equal(8000, sound.SampleRate);
+        Assert.Equal(new byte[] { 1, 2, 3, 4 }, sound.Data);
     }
 
     private static PixelBuffer TestFrame()

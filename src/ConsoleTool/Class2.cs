@@ -32,7 +32,7 @@ partial class FontConverter
         log.WriteError(StringTable.fdf(6886) + output_file + StringTable.fdf(6870) + height);
         LogWriter.Instance.WriteError(StringTable.fdf(6855) + file_name);
 
-        GlyphTypeface typeface = new GlyphTypeface(new Uri(file_name));
+        GlyphTypeface typeface = new GlyphTypeface(new Uri(Path.GetFullPath(file_name)));
         float line_height = (float)typeface.Height;
         float baseline = (float)typeface.Baseline;
         List<KerningPair> kerning = LoadKerningPairs(file_name);

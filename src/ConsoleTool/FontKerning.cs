@@ -8,6 +8,9 @@ using System.Runtime.InteropServices;
 /// </summary>
 partial class FontConverter
 {
+    [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+    private static extern bool DeleteObject([In] IntPtr obj);
+
     /// <summary>
     /// Gets all kerning pairs of a font, the amounts in 1/1000 em (the font is selected 1000 pixels high).
     /// </summary>
@@ -19,7 +22,8 @@ partial class FontConverter
         using (Graphics graphics = Graphics.FromImage(bitmap))
         {
             IntPtr hdc = graphics.GetHdc();
-            IntPtr old_font = SelectObject(hdc, em_font.ToHfont());
+            IntPtr hfont = em_font.ToHfont();
+            IntPtr old_font = SelectObject(hdc, hfont);
             uint count = GetKerningPairsW(hdc, 0u, IntPtr.Zero);
             int size = Marshal.SizeOf(typeof(GlyphRange));
             IntPtr pairs = Marshal.AllocHGlobal(size * (int)Math.Max(count, 1u));
@@ -30,6 +34,7 @@ partial class FontConverter
             }
             Marshal.FreeHGlobal(pairs);
             SelectObject(hdc, old_font);
+            DeleteObject(hfont);
             graphics.ReleaseHdc(hdc);
         }
         return ranges;

@@ -222,6 +222,12 @@ internal class PixelBuffer
                 row++;
             }
         }
+
+        if (totalAlpha == 0f)
+        {
+            return new RgbColor((byte)0, (byte)0, (byte)0);
+        }
+
         red /= totalAlpha;
         green /= totalAlpha;
         blue /= totalAlpha;
@@ -338,6 +344,12 @@ internal class PixelBuffer
         uint right;
         uint bottom;
         GetBounds(out left, out top, out right, out bottom);
+        if (left > right || top > bottom)
+        {
+            // no opaque pixel: keep the top left pixel
+            left = right = top = bottom = 0u;
+        }
+
         PixelBuffer cropped = new PixelBuffer(right - left + 1u, bottom - top + 1u, OriginX - left, OriginY - top, false);
         CopyRegion(left, top, cropped.PaddedWidth, cropped.PaddedHeight, cropped, 0u, 0u);
         return cropped;

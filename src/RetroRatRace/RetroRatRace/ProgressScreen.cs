@@ -504,8 +504,8 @@ class ProgressScreen : Actor
         engine.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
         column += 64U;
         ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile10.ApplyShadows(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)255, (byte)32, (byte)0));
         tile10.lowStart = 0.25f;
+        tile10.ApplyShadows(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)255, (byte)32, (byte)0));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;

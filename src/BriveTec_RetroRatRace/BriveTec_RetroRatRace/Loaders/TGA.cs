@@ -27,7 +27,12 @@ class PspThumbnailReader
             ReadRawPixels(reader, header, image);
         }
 
-        image.FlipVertical();
+        // descriptor bit 5: the rows are stored top row first
+        if ((header.Reserved3 & 0x20) == 0)
+        {
+            image.FlipVertical();
+        }
+
         return image;
     }
 

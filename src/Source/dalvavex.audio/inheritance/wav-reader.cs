@@ -36,14 +36,23 @@ internal class WavReader
             if (format != StringTable.fdf(1844))
                 throw new System.NotSupportedException(StringTable.fdf(1841));
 
-            reader.ReadInt32();
+            int formatSize = reader.ReadInt32();
             reader.ReadInt16();
             int channelCount = reader.ReadInt16();
             int rate = reader.ReadInt32();
             reader.ReadInt32();
             reader.ReadInt16();
             int bits = reader.ReadInt16();
+            reader.ReadBytes(formatSize - 16 + (formatSize & 1));
             string dataSignature = new string(reader.ReadChars(4));
+
+            // skip the chunks before the data (a chunk of odd size is padded to even)
+            while (dataSignature.Length == 4 && dataSignature != StringTable.fdf(1823))
+            {
+                int chunkSize = reader.ReadInt32();
+                reader.ReadBytes(chunkSize + (chunkSize & 1));
+                dataSignature = new string(reader.ReadChars(4));
+            }
 
             if (dataSignature != StringTable.fdf(1823))
                 throw new System.NotSupportedException(StringTable.fdf(1841));

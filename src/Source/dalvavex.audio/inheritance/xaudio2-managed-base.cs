@@ -482,6 +482,9 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
     {
         get
         {
+            if (primaryMusic == null)
+                return 0;
+
             return primaryMusic.Value;
         }
     }
@@ -490,6 +493,9 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
     {
         get
         {
+            if (secondaryMusic == null)
+                return 0;
+
             return secondaryMusic.Value;
         }
     }
