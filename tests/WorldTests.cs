@@ -187,6 +187,38 @@ public class WorldTests
     }
 
     [Fact]
+    public void BumperSignalsTheBarriersAtBothItsEnds()
+    {
+        LevelMap map = new LevelMap();
+        map.AddConnector("bumper", new Switch2(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
+        Switch atStart = new Switch(map, -30f, 20f, -10f, 20f, ScreenElement.SwitchStates.On);
+        Switch atEnd = new Switch(map, 10f, 20f, 30f, 20f, ScreenElement.SwitchStates.On);
+        map.AddConnector("start", atStart);
+        map.AddConnector("end", atEnd);
+        map.ConnectRegistries();
+        ShotController craft = new ShotController();
+        craft.Reset(180f);
+
+        Fly(craft, map, 300, () => craft.Velocity.Y < 0f);
+
+        Assert.Equal(ScreenElement.SwitchStates.Off, atEnd.State);
+        Assert.Equal(ScreenElement.SwitchStates.Off, atStart.State);
+    }
+
+    [Fact]
+    public void ReplayStepsOnceEveryIntervalTicks()
+    {
+        RingBatchPool replay = new RingBatchPool();
+
+        // nothing recorded: playback stays on the head until the third tick steps it off
+        replay.Tick(3);
+        replay.Tick(3);
+        Assert.True(replay.IsRingFull);
+        replay.Tick(3);
+        Assert.False(replay.IsRingFull);
+    }
+
+    [Fact]
     public void MedalAndBestTimeRecordedAreReadBackFromTheSavedProfile()
     {
         LevelProgress.Instance.SetMedal(Documents, "medalmap", Medal.Silver);

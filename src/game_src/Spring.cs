@@ -180,11 +180,11 @@ class Switch2 : Wire
         {
             if (switchState == SwitchStates.On)
             {
-                activeScaler = 1f;
+                tempActiveScaler = 1f;
             }
             else
             {
-                activeScaler = 0.35f;
+                tempActiveScaler = 0.35f;
             }
         }
 

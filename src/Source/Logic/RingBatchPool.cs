@@ -112,7 +112,6 @@ internal class RingBatchPool
         tickCounter++;
         if (tickCounter < interval)
         {
-            tickCounter++;
             return;
         }
         tickCounter = 0;

@@ -32,10 +32,10 @@ class DelayedSwitch : StatefulElement
     public DelayedSwitch(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrunning", "isrunning")));
+        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrunning", "No")));
         delay = entry.GetFloat("delayseconds", 0);
         elapsed = entry.GetFloat("startingdelayseconds", 0);
-        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("signalswitchsent", "signalswitchsent")));
+        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("signalswitchsent", "Off")));
 
         Validate();
     }
