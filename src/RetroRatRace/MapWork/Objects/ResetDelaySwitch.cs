@@ -29,8 +29,8 @@ class ResetDelaySwitch : StatefulElement
     public ResetDelaySwitch(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("switchstatesent", "switchstatesent")));
-        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrepeatable", "isrepeatable")));
+        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("switchstatesent", "Off")));
+        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrepeatable", "Yes")));
         resetDelay = entry.GetFloat("resetdelayseconds", 0);
 
         Validate();
