@@ -9,7 +9,7 @@ class GradientFilter
         if (stops.Count == 0)
             return source;
         if ((double)scale <= 0.0)
-            throw new EngineException(StringTable.GetString(31159));
+            throw new EngineException(StringTable.Get(31159));
         PixelBuffer result = new PixelBuffer(source);
         for (uint row = 0U; row < result.Height; ++row)
         {

@@ -21,7 +21,7 @@ class ImageFilters
                     totalWeight += entry.Weight;
                 }
                 if ((double)totalWeight == 0.0)
-                    throw new EngineException(StringTable.GetString(31146));
+                    throw new EngineException(StringTable.Get(31146));
                 if ((double)divisor == 0.0)
                     divisor = 1f;
                 float level = sum / (totalWeight * divisor);

@@ -14,7 +14,7 @@ class PixelWriter
         set
         {
             if (value == null)
-                throw new EngineException(StringTable.GetString(31222));
+                throw new EngineException(StringTable.Get(31222));
             this.bitmap = value;
         }
     }

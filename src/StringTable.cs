@@ -60,14 +60,4 @@ internal static class StringTable
         }
         return text;
     }
-
-    public static string fdf(int id) { return Get(id); }
-
-    public static string Lookup(int id) { return Get(id); }
-
-    public static string GetString(int id) { return Get(id); }
-
-    public static string GetId(int id) { return Get(id); }
-
-    public static string ConvertFromOtherUnicodeCodePage(int id) { return Get(id); }
 }

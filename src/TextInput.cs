@@ -20,7 +20,7 @@ class TextInput : Entity
         this.alignment = style.Alignment;
         this.text = new StringBuilder();
         this.maxLength = 10U;
-        this.allowedChars = StringTable.GetString(20673);
+        this.allowedChars = StringTable.Get(20673);
         this.background = style.Font;
         this.activeColor = style.Color;
         this.focusColor = style.Fill;

@@ -83,7 +83,7 @@ public class PlatformTests
         Assert.Equal("Draw", Profiler.Instance.ContextDetail);
 
         Assert.False(new CommandProcessor().ApplySettings(new ArgumentReader(new string[] { "-ProfileBlock" })));
-        Assert.Contains("'" + StringTable.fdf(6896) + "'", LogWriter.Instance.Transcript.ToString());
+        Assert.Contains("'" + StringTable.Get(6896) + "'", LogWriter.Instance.Transcript.ToString());
     }
 
     [Fact]

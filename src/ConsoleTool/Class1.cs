@@ -29,23 +29,23 @@ class ArgumentReader
 
     public uint ArgumentCount { get { return (uint)mArgs.Length; } }
 
-    public bool OptionF { get { return IsName(StringTable.fdf(17024)); } }
+    public bool OptionF { get { return IsName(StringTable.Get(17024)); } }
 
-    public bool OptionG { get { return IsName(StringTable.fdf(5822)); } }
+    public bool OptionG { get { return IsName(StringTable.Get(5822)); } }
 
-    public bool OptionH { get { return IsName(StringTable.fdf(5798)); } }
+    public bool OptionH { get { return IsName(StringTable.Get(5798)); } }
 
-    public bool OptionI { get { return IsName(StringTable.fdf(5806)); } }
+    public bool OptionI { get { return IsName(StringTable.Get(5806)); } }
 
-    public bool OptionJ { get { return IsName(StringTable.fdf(5782)); } }
+    public bool OptionJ { get { return IsName(StringTable.Get(5782)); } }
 
-    public bool OptionK { get { return IsName(StringTable.fdf(5788)); } }
+    public bool OptionK { get { return IsName(StringTable.Get(5788)); } }
 
-    public bool OptionL { get { return IsName(StringTable.fdf(5764)); } }
+    public bool OptionL { get { return IsName(StringTable.Get(5764)); } }
 
-    public bool OptionM { get { return IsName(StringTable.fdf(5763)); } }
+    public bool OptionM { get { return IsName(StringTable.Get(5763)); } }
 
-    public bool OptionN { get { return IsName(StringTable.fdf(5775)); } }
+    public bool OptionN { get { return IsName(StringTable.Get(5775)); } }
 
     public bool IsAssetPathArgument(uint num) { return IsName(num, AssetPathKey); }
 
@@ -55,7 +55,7 @@ class ArgumentReader
 
     public bool IsSpriteConvertArgument(uint num) { return IsName(num, SpriteConvertKey); }
 
-    public bool OptionO { get { return IsName(StringTable.fdf(5827)); } }
+    public bool OptionO { get { return IsName(StringTable.Get(5827)); } }
 
     public bool IsFontConvertArgument(uint num) { return IsName(num, FontConvertKey); }
 

@@ -29,8 +29,8 @@ partial class FontConverter
     public void ConvertFont(string file_name, string output_file, uint height, ConverterRegistry.GlyphFilter filter)
     {
         LogWriter log = LogWriter.Instance;
-        log.WriteError(StringTable.fdf(6886) + output_file + StringTable.fdf(6870) + height);
-        LogWriter.Instance.WriteError(StringTable.fdf(6855) + file_name);
+        log.WriteError(StringTable.Get(6886) + output_file + StringTable.Get(6870) + height);
+        LogWriter.Instance.WriteError(StringTable.Get(6855) + file_name);
 
         GlyphTypeface typeface = new GlyphTypeface(new Uri(Path.GetFullPath(file_name)));
         float line_height = (float)typeface.Height;
@@ -44,7 +44,7 @@ partial class FontConverter
         // Loop over all 8bit character and get their new allocation.
         for (char c = FirstCharacter; c <= LastCharacter; c++)
         {
-            LogWriter.Instance.Write(StringTable.fdf(6856) + (int)c);
+            LogWriter.Instance.Write(StringTable.Get(6856) + (int)c);
 
             PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
 
@@ -70,7 +70,7 @@ partial class FontConverter
         List<GlyphTable.GlyphEntry> entries = null;
         if (!packed)
         {
-            throw new EngineException(StringTable.fdf(7073));
+            throw new EngineException(StringTable.Get(7073));
         }
         entries = allo.fck(columns, rows);
 
@@ -80,7 +80,7 @@ partial class FontConverter
             int index = 0;
             for (char c = FirstCharacter; c <= LastCharacter; c++)
             {
-                LogWriter.Instance.Write(StringTable.fdf(7157) + (int)c);
+                LogWriter.Instance.Write(StringTable.Get(7157) + (int)c);
 
                 PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
                 writer.WriteFrameRuns(character, entries[index].fcn, entries[index].fco);
@@ -88,7 +88,7 @@ partial class FontConverter
             }
         }
 
-        LogWriter.Instance.WriteError(StringTable.fdf(7137));
+        LogWriter.Instance.WriteError(StringTable.Get(7137));
 
         // From here all new allocation are done and new sprite sheet is written out.
     }
@@ -109,10 +109,10 @@ partial class FontConverter
         {
             PixelBuffer substitute = RenderGlyph(typeface, 'I', height, filter, out length);
             substitute.Fill(new RgbaColor(255, 255, 255, 128));
-            LogWriter.Instance.WriteError(StringTable.fdf(7149) + substitute.PaddedWidth
-                + StringTable.fdf(7135) + substitute.PaddedHeight
-                + StringTable.fdf(7104) + substitute.OriginX
-                + StringTable.fdf(7115) + substitute.OriginY);
+            LogWriter.Instance.WriteError(StringTable.Get(7149) + substitute.PaddedWidth
+                + StringTable.Get(7135) + substitute.PaddedHeight
+                + StringTable.Get(7104) + substitute.OriginX
+                + StringTable.Get(7115) + substitute.OriginY);
             return substitute;
         }
 
@@ -152,11 +152,11 @@ partial class FontConverter
             bitmap.CopyPixels(buffer.RawPixels(), stride, 0);
             buffer.Unpremultiply();
 
-            LogWriter.Instance.WriteError(StringTable.fdf(7222) + c
-                + StringTable.fdf(7231) + buffer.PaddedWidth
-                + StringTable.fdf(7135) + buffer.PaddedHeight
-                + StringTable.fdf(7104) + buffer.OriginX
-                + StringTable.fdf(7115) + buffer.OriginY);
+            LogWriter.Instance.WriteError(StringTable.Get(7222) + c
+                + StringTable.Get(7231) + buffer.PaddedWidth
+                + StringTable.Get(7135) + buffer.PaddedHeight
+                + StringTable.Get(7104) + buffer.OriginX
+                + StringTable.Get(7115) + buffer.OriginY);
         }
 
         if (filter != null)

@@ -32,8 +32,8 @@ class CommandProcessor
 
                 if (args.IsSpriteConvertArgument(i))
                 {
-                    string file_name = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.fdf(6665), i + 1);
-                    string output_file = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.fdf(6781), i + 2);
+                    string file_name = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.Get(6665), i + 1);
+                    string output_file = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.Get(6781), i + 2);
 
                     SpriteConverter fact = new SpriteConverter();
 
@@ -45,9 +45,9 @@ class CommandProcessor
 
                 if (args.IsFontConvertArgument(i))
                 {
-                    string file_name = args.GetRequiredArgument(ArgumentReader.FontConvertKey, StringTable.fdf(6665), i + 1);
-                    string output_file = args.GetRequiredArgument(ArgumentReader.FontConvertKey, StringTable.fdf(6781), i + 2);
-                    uint height = args.GetRequiredUIntArgument(ArgumentReader.FontConvertKey, StringTable.fdf(18208), i + 3);
+                    string file_name = args.GetRequiredArgument(ArgumentReader.FontConvertKey, StringTable.Get(6665), i + 1);
+                    string output_file = args.GetRequiredArgument(ArgumentReader.FontConvertKey, StringTable.Get(6781), i + 2);
+                    uint height = args.GetRequiredUIntArgument(ArgumentReader.FontConvertKey, StringTable.Get(18208), i + 3);
 
                     FontConverter converter = new FontConverter();
                     converter.ConvertFont(file_name, output_file, height, registry.FindConverter(output_file));
@@ -57,8 +57,8 @@ class CommandProcessor
 
                 if (args.IsWavConvertArgument(i))
                 {
-                    string file_name = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.fdf(6665), i + 1);
-                    string output_file = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.fdf(6781), i + 2);
+                    string file_name = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.Get(6665), i + 1);
+                    string output_file = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.Get(6781), i + 2);
 
                     SoundBuffer editor;
 
@@ -69,7 +69,7 @@ class CommandProcessor
 
                     editor.ApplyXorMask();
 
-                    using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, StringTable.fdf(6766)))
+                    using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, StringTable.Get(6766)))
                     {
                         WavWriter.WriteClip(output_stream, editor);
                     }
@@ -100,18 +100,18 @@ class CommandProcessor
             {
                 if (args.IsAssetPathArgument(i))
                 {
-                    string path = args.GetRequiredArgument(ArgumentReader.AssetPathKey, StringTable.fdf(6815), i + 1);
+                    string path = args.GetRequiredArgument(ArgumentReader.AssetPathKey, StringTable.Get(6815), i + 1);
                     AssetLocator.PathRegistry.dus(path);
                 }
 
                 if (args.IsProfileClassArgument(i))
                 {
-                    Profiler.Instance.ContextName = args.GetRequiredArgument(ArgumentReader.ProfileClassKey, StringTable.fdf(6786), i + 1);
+                    Profiler.Instance.ContextName = args.GetRequiredArgument(ArgumentReader.ProfileClassKey, StringTable.Get(6786), i + 1);
                 }
 
                 if (args.IsProfileBlockArgument(i))
                 {
-                    Profiler.Instance.ContextDetail = args.GetRequiredArgument(ArgumentReader.ProfileBlockKey, StringTable.fdf(6896), i + 1);
+                    Profiler.Instance.ContextDetail = args.GetRequiredArgument(ArgumentReader.ProfileBlockKey, StringTable.Get(6896), i + 1);
                 }
             }
         }

@@ -11,8 +11,8 @@ internal class FormPoster
     public void AddField(string name, string value)
     {
         if (!string.IsNullOrEmpty(formData))
-            formData += StringTable.fdf(9844);
-        formData += HttpUtility.UrlEncode(name) + StringTable.fdf(32021) + HttpUtility.UrlEncode(value);
+            formData += StringTable.Get(9844);
+        formData += HttpUtility.UrlEncode(name) + StringTable.Get(32021) + HttpUtility.UrlEncode(value);
     }
     public string Post(string url)
     {
@@ -23,8 +23,8 @@ internal class FormPoster
         WebRequest request = null;
 
         request = WebRequest.Create(url);
-        request.Method = StringTable.fdf(9846);
-        request.ContentType = StringTable.fdf(9843);
+        request.Method = StringTable.Get(9846);
+        request.ContentType = StringTable.Get(9843);
         request.ContentLength = reqBytes.Length;
 
         Stream requestStream = null;

@@ -37,21 +37,21 @@ class PspImageReader
     private ImageInfo ReadHeader(BinaryReader reader)
     {
         FileHeader header = new FileHeader();
-        byte[] expected = System.Text.Encoding.ASCII.GetBytes(StringTable.fdf(25897));
+        byte[] expected = System.Text.Encoding.ASCII.GetBytes(StringTable.Get(25897));
         header.Signature = reader.ReadBytes(header.Signature.Length);
         header.MajorVersion = reader.ReadUInt16();
         header.MinorVersion = reader.ReadUInt16();
-        CheckSignature(header.Signature, expected, StringTable.fdf(25866));
+        CheckSignature(header.Signature, expected, StringTable.Get(25866));
         if (header.MajorVersion != 5 || header.MinorVersion != 0)
         {
-            throw new EngineException(StringTable.fdf(25982));
+            throw new EngineException(StringTable.Get(25982));
         }
 
         LogFileHeader(header);
         BlockHeader block = ReadBlockHeader(reader);
         if (block.BlockId != 0)
         {
-            throw new EngineException(StringTable.fdf(26031));
+            throw new EngineException(StringTable.Get(26031));
         }
 
         ImageInfo info = new ImageInfo();
@@ -72,7 +72,7 @@ class PspImageReader
         info.Flags = reader.ReadUInt32();
         if (info.DataLength != block.BlockLength)
         {
-            throw new EngineException(StringTable.fdf(26058));
+            throw new EngineException(StringTable.Get(26058));
         }
 
         SkipToEnd(reader, start, info.DataLength);
@@ -83,7 +83,7 @@ class PspImageReader
     {
         if (actual.Length != expected.Length)
         {
-            throw new EngineException(StringTable.fdf(26213));
+            throw new EngineException(StringTable.Get(26213));
         }
 
         for (int index = 0; index < expected.Length; index++)
@@ -91,11 +91,11 @@ class PspImageReader
             if (expected[index] != actual[index])
             {
                 string[] parts = new string[5];
-                parts[0] = StringTable.fdf(26201);
+                parts[0] = StringTable.Get(26201);
                 parts[1] = name;
-                parts[2] = StringTable.fdf(26295);
+                parts[2] = StringTable.Get(26295);
                 parts[3] = index.ToString();
-                parts[4] = StringTable.fdf(32228);
+                parts[4] = StringTable.Get(32228);
                 throw new EngineException(String.Concat(parts));
             }
         }
@@ -104,11 +104,11 @@ class PspImageReader
     private BlockHeader ReadBlockHeader(BinaryReader reader)
     {
         BlockHeader block = new BlockHeader();
-        byte[] expected = System.Text.Encoding.ASCII.GetBytes(StringTable.fdf(26258));
+        byte[] expected = System.Text.Encoding.ASCII.GetBytes(StringTable.Get(26258));
         block.Tag = reader.ReadBytes(block.Tag.Length);
         block.BlockId = reader.ReadUInt16();
         block.BlockLength = reader.ReadUInt32();
-        CheckSignature(block.Tag, expected, StringTable.fdf(26271));
+        CheckSignature(block.Tag, expected, StringTable.Get(26271));
         return block;
     }
 
@@ -116,52 +116,52 @@ class PspImageReader
     {
         if (info.Width <= 0)
         {
-            throw new EngineException(StringTable.fdf(26252));
+            throw new EngineException(StringTable.Get(26252));
         }
 
         if (info.Height <= 0)
         {
-            throw new EngineException(StringTable.fdf(26365));
+            throw new EngineException(StringTable.Get(26365));
         }
 
         if (info.Compression != 0 && info.Compression != 1)
         {
-            throw new EngineException(StringTable.fdf(26351));
+            throw new EngineException(StringTable.Get(26351));
         }
 
         if (info.BitsPerPixel != 24)
         {
-            throw new EngineException(StringTable.fdf(26404));
+            throw new EngineException(StringTable.Get(26404));
         }
 
         if (info.Planes != 1)
         {
-            throw new EngineException(StringTable.fdf(26399));
+            throw new EngineException(StringTable.Get(26399));
         }
 
         if (info.MaxColors != 16777216u)
         {
-            throw new EngineException(StringTable.fdf(26485));
+            throw new EngineException(StringTable.Get(26485));
         }
 
         if (info.Reserved2 != 0)
         {
-            throw new EngineException(StringTable.fdf(26476));
+            throw new EngineException(StringTable.Get(26476));
         }
 
         if (info.Version != 1)
         {
-            throw new EngineException(StringTable.fdf(26437));
+            throw new EngineException(StringTable.Get(26437));
         }
 
         if ((info.Flags & 1u) == 0u)
         {
-            throw new EngineException(StringTable.fdf(26547));
+            throw new EngineException(StringTable.Get(26547));
         }
 
         if ((info.Flags & 2147483648u) == 2147483648u)
         {
-            throw new EngineException(StringTable.fdf(26499));
+            throw new EngineException(StringTable.Get(26499));
         }
 
         LogImageInfo(info);
@@ -171,32 +171,32 @@ class PspImageReader
     {
         if (layer.Type != 1)
         {
-            throw new EngineException(StringTable.fdf(26584));
+            throw new EngineException(StringTable.Get(26584));
         }
 
         if (layer.Bounds.Left < 0 || layer.Bounds.Top < 0 || layer.Bounds.Right > info.Width || layer.Bounds.Bottom > info.Height)
         {
-            throw new EngineException(StringTable.fdf(26680));
+            throw new EngineException(StringTable.Get(26680));
         }
 
         if (layer.ChannelBounds.Left < 0 || layer.ChannelBounds.Top < 0 || layer.ChannelBounds.Right > info.Width || layer.ChannelBounds.Bottom > info.Height)
         {
-            throw new EngineException(StringTable.fdf(26633));
+            throw new EngineException(StringTable.Get(26633));
         }
 
         if (layer.Opacity != 255)
         {
-            throw new EngineException(StringTable.fdf(26714));
+            throw new EngineException(StringTable.Get(26714));
         }
 
         if (layer.Visible != 1)
         {
-            throw new EngineException(StringTable.fdf(26788));
+            throw new EngineException(StringTable.Get(26788));
         }
 
         if (layer.Reserved5 != 0)
         {
-            throw new EngineException(StringTable.fdf(26766));
+            throw new EngineException(StringTable.Get(26766));
         }
 
         LogLayer(layer);
@@ -208,24 +208,24 @@ class PspImageReader
         {
             if (header.Type != 2)
             {
-                throw new EngineException(StringTable.fdf(26862));
+                throw new EngineException(StringTable.Get(26862));
             }
 
             if (header.ChannelCount != 4)
             {
-                throw new EngineException(StringTable.fdf(26911));
+                throw new EngineException(StringTable.Get(26911));
             }
         }
         else
         {
             if (header.Type != 1)
             {
-                throw new EngineException(StringTable.fdf(26953));
+                throw new EngineException(StringTable.Get(26953));
             }
 
             if (header.ChannelCount != 3)
             {
-                throw new EngineException(StringTable.fdf(27122));
+                throw new EngineException(StringTable.Get(27122));
             }
         }
 
@@ -236,19 +236,19 @@ class PspImageReader
     {
         if (channel.Compression != 0 && channel.Compression != 1)
         {
-            throw new EngineException(StringTable.fdf(27172));
+            throw new EngineException(StringTable.Get(27172));
         }
 
         if (channel.Compression == 0)
         {
             if (channel.ChannelType != 1 && channel.ChannelType != 2 && channel.ChannelType != 3)
             {
-                throw new EngineException(StringTable.fdf(27237));
+                throw new EngineException(StringTable.Get(27237));
             }
         }
         else if (channel.ChannelType != 0)
         {
-            throw new EngineException(StringTable.fdf(27321));
+            throw new EngineException(StringTable.Get(27321));
         }
 
         LogChannel(channel);
@@ -264,11 +264,11 @@ class PspImageReader
             {
                 LogWriter log = LogWriter.Instance;
                 object[] parts = new object[5];
-                parts[0] = StringTable.fdf(27376);
+                parts[0] = StringTable.Get(27376);
                 parts[1] = GetBlockName(block.BlockId);
-                parts[2] = StringTable.fdf(27387);
+                parts[2] = StringTable.Get(27387);
                 parts[3] = block.BlockId;
-                parts[4] = StringTable.fdf(20882);
+                parts[4] = StringTable.Get(20882);
                 log.Write(String.Concat(parts));
             }
 
@@ -287,7 +287,7 @@ class PspImageReader
         BlockHeader block = ReadBlockHeader(reader);
         if (block.BlockId != 4)
         {
-            throw new EngineException(StringTable.fdf(27363));
+            throw new EngineException(StringTable.Get(27363));
         }
 
         long blockStart = reader.BaseStream.Position;
@@ -350,11 +350,11 @@ class PspImageReader
             {
                 LogWriter log = LogWriter.Instance;
                 parts = new object[5];
-                parts[0] = StringTable.fdf(27376);
+                parts[0] = StringTable.Get(27376);
                 parts[1] = GetBlockName(block.BlockId);
-                parts[2] = StringTable.fdf(27387);
+                parts[2] = StringTable.Get(27387);
                 parts[3] = block.BlockId;
-                parts[4] = StringTable.fdf(20882);
+                parts[4] = StringTable.Get(20882);
                 log.Write(String.Concat(parts));
             }
 
@@ -365,7 +365,7 @@ class PspImageReader
             }
             else
             {
-                throw new EngineException(StringTable.fdf(27416));
+                throw new EngineException(StringTable.Get(27416));
             }
         }
     }
@@ -398,7 +398,7 @@ class PspImageReader
                 channelOffset = 2u;
                 break;
             default:
-                throw new EngineException(StringTable.fdf(27456));
+                throw new EngineException(StringTable.Get(27456));
         }
 
         if (compression == CompressionMode.Raw)
@@ -413,7 +413,7 @@ class PspImageReader
             return;
         }
 
-        throw new EngineException(StringTable.fdf(27538));
+        throw new EngineException(StringTable.Get(27538));
     }
 
     private void ReadRawChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
@@ -422,13 +422,13 @@ class PspImageReader
         uint pixelCount = (uint)((bounds.Right - bounds.Left) * (bounds.Bottom - bounds.Top));
         if (pixelCount != dataLength)
         {
-            throw new EngineException(StringTable.fdf(27624));
+            throw new EngineException(StringTable.Get(27624));
         }
 
         if (bounds.Left < 0 || bounds.Top < 0 || bounds.Right > image.PaddedWidth ||
             bounds.Bottom > image.PaddedHeight)
         {
-            throw new EngineException(StringTable.fdf(27655));
+            throw new EngineException(StringTable.Get(27655));
         }
 
         int start = (bounds.Left + (int)image.PaddedWidth * bounds.Top) * (int)image.BytesPerPixel;
@@ -454,7 +454,7 @@ class PspImageReader
         if (bounds.Left < 0 || bounds.Top < 0 || bounds.Right > image.PaddedWidth ||
             bounds.Bottom > image.PaddedHeight)
         {
-            throw new EngineException(StringTable.fdf(27655));
+            throw new EngineException(StringTable.Get(27655));
         }
 
         int start = (bounds.Left + (int)image.PaddedWidth * bounds.Top) * (int)image.BytesPerPixel;
@@ -487,7 +487,7 @@ class PspImageReader
 
                     if (count == 0)
                     {
-                        throw new EngineException(StringTable.fdf(27825));
+                        throw new EngineException(StringTable.Get(27825));
                     }
 
                     break;
@@ -496,7 +496,7 @@ class PspImageReader
                     {
                         if (pixelsLeft <= 0L || position < 0 || position >= pixels.Length)
                         {
-                            throw new EngineException(StringTable.fdf(27655));
+                            throw new EngineException(StringTable.Get(27655));
                         }
 
                         pixelsLeft--;
@@ -516,7 +516,7 @@ class PspImageReader
                 case RleState.Literal:
                     if (pixelsLeft <= 0L || position < 0 || position >= pixels.Length)
                     {
-                        throw new EngineException(StringTable.fdf(27655));
+                        throw new EngineException(StringTable.Get(27655));
                     }
 
                     pixelsLeft--;
@@ -537,13 +537,13 @@ class PspImageReader
 
                     break;
                 default:
-                    throw new EngineException(StringTable.fdf(27862));
+                    throw new EngineException(StringTable.Get(27862));
             }
         }
 
         if (state != RleState.Start)
         {
-            throw new EngineException(StringTable.fdf(28023));
+            throw new EngineException(StringTable.Get(28023));
         }
     }
 
@@ -566,11 +566,11 @@ class PspImageReader
 
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[5];
-        parts[0] = StringTable.fdf(28059);
+        parts[0] = StringTable.Get(28059);
         parts[1] = header.MajorVersion;
-        parts[2] = StringTable.fdf(28112);
+        parts[2] = StringTable.Get(28112);
         parts[3] = header.MinorVersion;
-        parts[4] = StringTable.fdf(28111);
+        parts[4] = StringTable.Get(28111);
         log.Write(String.Concat(parts));
     }
 
@@ -583,31 +583,31 @@ class PspImageReader
 
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[25];
-        parts[0] = StringTable.fdf(28106);
+        parts[0] = StringTable.Get(28106);
         parts[1] = info.DataLength;
-        parts[2] = StringTable.fdf(28192);
+        parts[2] = StringTable.Get(28192);
         parts[3] = info.Width;
-        parts[4] = StringTable.fdf(28191);
+        parts[4] = StringTable.Get(28191);
         parts[5] = info.Height;
-        parts[6] = StringTable.fdf(28278);
+        parts[6] = StringTable.Get(28278);
         parts[7] = info.Compression;
-        parts[8] = StringTable.fdf(28269);
+        parts[8] = StringTable.Get(28269);
         parts[9] = info.BitsPerPixel;
-        parts[10] = StringTable.fdf(28228);
+        parts[10] = StringTable.Get(28228);
         parts[11] = info.Planes;
-        parts[12] = StringTable.fdf(28339);
+        parts[12] = StringTable.Get(28339);
         parts[13] = info.MaxColors;
-        parts[14] = StringTable.fdf(28330);
+        parts[14] = StringTable.Get(28330);
         parts[15] = info.Reserved2;
-        parts[16] = StringTable.fdf(28289);
+        parts[16] = StringTable.Get(28289);
         parts[17] = info.ExtraDataLength;
-        parts[18] = StringTable.fdf(28408);
+        parts[18] = StringTable.Get(28408);
         parts[19] = info.ExtraDataOffset;
-        parts[20] = StringTable.fdf(28375);
+        parts[20] = StringTable.Get(28375);
         parts[21] = info.Version;
-        parts[22] = StringTable.fdf(28366);
+        parts[22] = StringTable.Get(28366);
         parts[23] = info.Flags;
-        parts[24] = StringTable.fdf(20882);
+        parts[24] = StringTable.Get(20882);
         log.Write(String.Concat(parts));
         LogFlags(info.Flags);
         LogWriter.Instance.NewLine();
@@ -620,36 +620,36 @@ class PspImageReader
             return;
         }
 
-        LogWriter.Instance.Write(String.Concat(StringTable.fdf(28453), layer.Type, StringTable.fdf(20882)));
-        LogRect(StringTable.fdf(28528), layer.Bounds);
-        LogRect(StringTable.fdf(28502), layer.ChannelBounds);
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(28453), layer.Type, StringTable.Get(20882)));
+        LogRect(StringTable.Get(28528), layer.Bounds);
+        LogRect(StringTable.Get(28502), layer.ChannelBounds);
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[11];
-        parts[0] = StringTable.fdf(28596);
+        parts[0] = StringTable.Get(28596);
         parts[1] = layer.Opacity;
-        parts[2] = StringTable.fdf(28586);
+        parts[2] = StringTable.Get(28586);
         parts[3] = layer.Blend;
-        parts[4] = StringTable.fdf(28553);
+        parts[4] = StringTable.Get(28553);
         parts[5] = layer.Visible;
-        parts[6] = StringTable.fdf(28648);
+        parts[6] = StringTable.Get(28648);
         parts[7] = layer.Reserved1;
-        parts[8] = StringTable.fdf(28623);
+        parts[8] = StringTable.Get(28623);
         parts[9] = layer.Reserved2;
-        parts[10] = StringTable.fdf(20882);
+        parts[10] = StringTable.Get(20882);
         log.Write(String.Concat(parts));
-        LogRect(StringTable.fdf(4142), layer.MaskBounds);
-        LogRect(StringTable.fdf(4108), layer.ClipBounds);
+        LogRect(StringTable.Get(4142), layer.MaskBounds);
+        LogRect(StringTable.Get(4108), layer.ClipBounds);
         LogWriter groupLog = LogWriter.Instance;
         object[] groupParts = new object[9];
-        groupParts[0] = StringTable.fdf(4194);
+        groupParts[0] = StringTable.Get(4194);
         groupParts[1] = layer.Group;
-        groupParts[2] = StringTable.fdf(4160);
+        groupParts[2] = StringTable.Get(4160);
         groupParts[3] = layer.Reserved3;
-        groupParts[4] = StringTable.fdf(4263);
+        groupParts[4] = StringTable.Get(4263);
         groupParts[5] = layer.Reserved4;
-        groupParts[6] = StringTable.fdf(4230);
+        groupParts[6] = StringTable.Get(4230);
         groupParts[7] = layer.Reserved5;
-        groupParts[8] = StringTable.fdf(20882);
+        groupParts[8] = StringTable.Get(20882);
         groupLog.Write(String.Concat(groupParts));
     }
 
@@ -662,13 +662,13 @@ class PspImageReader
 
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[7];
-        parts[0] = StringTable.fdf(4325);
+        parts[0] = StringTable.Get(4325);
         parts[1] = header.Length;
-        parts[2] = StringTable.fdf(4409);
+        parts[2] = StringTable.Get(4409);
         parts[3] = header.Type;
-        parts[4] = StringTable.fdf(4358);
+        parts[4] = StringTable.Get(4358);
         parts[5] = header.ChannelCount;
-        parts[6] = StringTable.fdf(20882);
+        parts[6] = StringTable.Get(20882);
         log.Write(String.Concat(parts));
     }
 
@@ -681,17 +681,17 @@ class PspImageReader
 
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[11];
-        parts[0] = StringTable.fdf(4451);
+        parts[0] = StringTable.Get(4451);
         parts[1] = channel.Length;
-        parts[2] = StringTable.fdf(4512);
+        parts[2] = StringTable.Get(4512);
         parts[3] = channel.PixelCount;
-        parts[4] = StringTable.fdf(4493);
+        parts[4] = StringTable.Get(4493);
         parts[5] = channel.Offset;
-        parts[6] = StringTable.fdf(4586);
+        parts[6] = StringTable.Get(4586);
         parts[7] = channel.Compression;
-        parts[8] = StringTable.fdf(4663);
+        parts[8] = StringTable.Get(4663);
         parts[9] = channel.ChannelType;
-        parts[10] = StringTable.fdf(20882);
+        parts[10] = StringTable.Get(20882);
         log.Write(String.Concat(parts));
     }
 
@@ -705,15 +705,15 @@ class PspImageReader
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[10];
         parts[0] = name;
-        parts[1] = StringTable.fdf(25812);
+        parts[1] = StringTable.Get(25812);
         parts[2] = rect.Left;
-        parts[3] = StringTable.fdf(19842);
+        parts[3] = StringTable.Get(19842);
         parts[4] = rect.Top;
-        parts[5] = StringTable.fdf(4636);
+        parts[5] = StringTable.Get(4636);
         parts[6] = rect.Right;
-        parts[7] = StringTable.fdf(19842);
+        parts[7] = StringTable.Get(19842);
         parts[8] = rect.Bottom;
-        parts[9] = StringTable.fdf(25158);
+        parts[9] = StringTable.Get(25158);
         log.Write(string.Concat(parts));
     }
 
@@ -738,7 +738,7 @@ class PspImageReader
         long remaining = length - consumed;
         if (remaining < 0L)
         {
-            throw new EngineException(StringTable.fdf(4634));
+            throw new EngineException(StringTable.Get(4634));
         }
 
         Skip(reader, remaining);
@@ -758,7 +758,7 @@ class PspImageReader
         }
         catch
         {
-            return StringTable.fdf(4677);
+            return StringTable.Get(4677);
         }
     }
 
@@ -771,57 +771,57 @@ class PspImageReader
 
         if ((flags & 1u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(4784));
+            LogWriter.Instance.Write(StringTable.Get(4784));
         }
 
         if ((flags & 2u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(4743));
+            LogWriter.Instance.Write(StringTable.Get(4743));
         }
 
         if ((flags & 4u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(4822));
+            LogWriter.Instance.Write(StringTable.Get(4822));
         }
 
         if ((flags & 16777216u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(4901));
+            LogWriter.Instance.Write(StringTable.Get(4901));
         }
 
         if ((flags & 33554432u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(4980));
+            LogWriter.Instance.Write(StringTable.Get(4980));
         }
 
         if ((flags & 67108864u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(4955));
+            LogWriter.Instance.Write(StringTable.Get(4955));
         }
 
         if ((flags & 134217728u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(5034));
+            LogWriter.Instance.Write(StringTable.Get(5034));
         }
 
         if ((flags & 268435456u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(5113));
+            LogWriter.Instance.Write(StringTable.Get(5113));
         }
 
         if ((flags & 536870912u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(5064));
+            LogWriter.Instance.Write(StringTable.Get(5064));
         }
 
         if ((flags & 1073741824u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(5151));
+            LogWriter.Instance.Write(StringTable.Get(5151));
         }
 
         if ((flags & 2147483648u) != 0u)
         {
-            LogWriter.Instance.Write(StringTable.fdf(5230));
+            LogWriter.Instance.Write(StringTable.Get(5230));
         }
     }
 

@@ -60,27 +60,27 @@ class PspThumbnailReader
     {
         if (header.Compression != 2 && header.Compression != 10)
         {
-            throw new EngineException(StringTable.fdf(5309));
+            throw new EngineException(StringTable.Get(5309));
         }
 
         if (header.Reserved1 != 0)
         {
-            throw new EngineException(StringTable.fdf(5269));
+            throw new EngineException(StringTable.Get(5269));
         }
 
         if (header.Width <= 0)
         {
-            throw new EngineException(StringTable.fdf(26252));
+            throw new EngineException(StringTable.Get(26252));
         }
 
         if (header.Height <= 0)
         {
-            throw new EngineException(StringTable.fdf(26365));
+            throw new EngineException(StringTable.Get(26365));
         }
 
         if (header.BitsPerPixel != 24 && header.BitsPerPixel != 32)
         {
-            throw new EngineException(StringTable.fdf(5350));
+            throw new EngineException(StringTable.Get(5350));
         }
 
         return new PixelBuffer(header.Width, header.Height, false);
@@ -113,7 +113,7 @@ class PspThumbnailReader
             return false;
         }
 
-        throw new EngineException(StringTable.fdf(5309));
+        throw new EngineException(StringTable.Get(5309));
     }
 
     private void
@@ -129,7 +129,7 @@ class PspThumbnailReader
             int count = (packet & 127) + 1;
             if (count > (total - offset) / 4 || offset + count * 4 > pixels.Length)
             {
-                throw new EngineException(StringTable.fdf(27655));
+                throw new EngineException(StringTable.Get(27655));
             }
             byte red;
             byte green;
@@ -243,31 +243,31 @@ class PspThumbnailReader
 
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[25];
-        parts[0] = StringTable.fdf(5428);
+        parts[0] = StringTable.Get(5428);
         parts[1] = header.HeaderPadding;
-        parts[2] = StringTable.fdf(5401);
+        parts[2] = StringTable.Get(5401);
         parts[3] = header.Reserved1;
-        parts[4] = StringTable.fdf(5502);
+        parts[4] = StringTable.Get(5502);
         parts[5] = header.Compression;
-        parts[6] = StringTable.fdf(5459);
+        parts[6] = StringTable.Get(5459);
         parts[7] = header.Version;
-        parts[8] = StringTable.fdf(5543);
+        parts[8] = StringTable.Get(5543);
         parts[9] = header.ExtraLength;
-        parts[10] = StringTable.fdf(5508);
+        parts[10] = StringTable.Get(5508);
         parts[11] = header.Reserved2;
-        parts[12] = StringTable.fdf(5625);
+        parts[12] = StringTable.Get(5625);
         parts[13] = header.XResolution;
-        parts[14] = StringTable.fdf(5581);
+        parts[14] = StringTable.Get(5581);
         parts[15] = header.YResolution;
-        parts[16] = StringTable.fdf(5666);
+        parts[16] = StringTable.Get(5666);
         parts[17] = header.Width;
-        parts[18] = StringTable.fdf(5639);
+        parts[18] = StringTable.Get(5639);
         parts[19] = header.Height;
-        parts[20] = StringTable.fdf(5732);
+        parts[20] = StringTable.Get(5732);
         parts[21] = header.BitsPerPixel;
-        parts[22] = StringTable.fdf(5721);
+        parts[22] = StringTable.Get(5721);
         parts[23] = header.Reserved3;
-        parts[24] = StringTable.fdf(28111);
+        parts[24] = StringTable.Get(28111);
         log.Write(String.Concat(parts));
     }
 

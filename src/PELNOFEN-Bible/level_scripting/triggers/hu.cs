@@ -220,7 +220,7 @@ abstract class Dialog : Page
 		return false;
 	}
 
-	private static SpriteBatch s_spriteBatch = new SpriteBatch(StringTable.GetId(30069), 20, false);
+	private static SpriteBatch s_spriteBatch = new SpriteBatch(StringTable.Get(30069), 20, false);
 
 	// UI component members.
 

@@ -16,25 +16,25 @@ internal class WavReader
     public static byte[] ReadWavData(Stream stream, out int channels, out int bitsPerSample, out int sampleRate)
     {
         if (stream == null)
-            throw new System.ArgumentNullException(StringTable.fdf(1790));
+            throw new System.ArgumentNullException(StringTable.Get(1790));
 
         using (BinaryReader reader = new BinaryReader(stream))
         {
             string riff = new string(reader.ReadChars(4));
 
-            if (riff != StringTable.fdf(1765))
-                throw new System.NotSupportedException(StringTable.fdf(1762));
+            if (riff != StringTable.Get(1765))
+                throw new System.NotSupportedException(StringTable.Get(1762));
 
             reader.ReadInt32();
             string wave = new string(reader.ReadChars(4));
 
-            if (wave != StringTable.fdf(1743))
-                throw new System.NotSupportedException(StringTable.fdf(1762));
+            if (wave != StringTable.Get(1743))
+                throw new System.NotSupportedException(StringTable.Get(1762));
 
             string format = new string(reader.ReadChars(4));
 
-            if (format != StringTable.fdf(1844))
-                throw new System.NotSupportedException(StringTable.fdf(1841));
+            if (format != StringTable.Get(1844))
+                throw new System.NotSupportedException(StringTable.Get(1841));
 
             int formatSize = reader.ReadInt32();
             reader.ReadInt16();
@@ -47,15 +47,15 @@ internal class WavReader
             string dataSignature = new string(reader.ReadChars(4));
 
             // skip the chunks before the data (a chunk of odd size is padded to even)
-            while (dataSignature.Length == 4 && dataSignature != StringTable.fdf(1823))
+            while (dataSignature.Length == 4 && dataSignature != StringTable.Get(1823))
             {
                 int chunkSize = reader.ReadInt32();
                 reader.ReadBytes(chunkSize + (chunkSize & 1));
                 dataSignature = new string(reader.ReadChars(4));
             }
 
-            if (dataSignature != StringTable.fdf(1823))
-                throw new System.NotSupportedException(StringTable.fdf(1841));
+            if (dataSignature != StringTable.Get(1823))
+                throw new System.NotSupportedException(StringTable.Get(1841));
 
             int dataSize = reader.ReadInt32();
             channels = channelCount;

@@ -246,7 +246,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             sounds.Add(new TSound());
 
         TSound sound = sounds[(int)index];
-        LogWriter.Instance.WriteError(StringTable.fdf(1485) + path + StringTable.fdf(1597) + index + StringTable.fdf(25158));
+        LogWriter.Instance.WriteError(StringTable.Get(1485) + path + StringTable.Get(1597) + index + StringTable.Get(25158));
 
         sound.__nce9c58d0a1be345e8a4bddf1(path);
     }
@@ -284,14 +284,14 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             tracks.Add(new TTrack());
 
         TTrack track = tracks[(int)index];
-        LogWriter.Instance.WriteError(StringTable.fdf(1572) + path + StringTable.fdf(1597) + index + StringTable.fdf(25158));
+        LogWriter.Instance.WriteError(StringTable.Get(1572) + path + StringTable.Get(1597) + index + StringTable.Get(25158));
 
         track.Load(path);
     }
 
     public float GetMasterVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth, true);
+        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), SessionRunner.Instance.PreviewWidth, true);
         return SessionRunner.Instance.PreviewWidth;
     }
 
@@ -302,12 +302,12 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             if (!SessionRunner.Instance.Session.HasChanges)
                 return SessionRunner.Instance.PreviewWidth;
 
-            return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.fdf(1556), SessionRunner.Instance.PreviewWidth);
+            return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1556), SessionRunner.Instance.PreviewWidth);
         }
 
         set
         {
-            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1556), (int)value, true);
+            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), (int)value, true);
         }
     }
 
@@ -371,7 +371,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
 
     public float GetMusicVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight, true);
+        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), SessionRunner.Instance.PreviewHeight, true);
         return SessionRunner.Instance.PreviewHeight;
     }
 
@@ -385,7 +385,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
                 volume = SessionRunner.Instance.PreviewHeight;
 
             else
-                volume = SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.fdf(1538), SessionRunner.Instance.PreviewHeight);
+                volume = SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), SessionRunner.Instance.PreviewHeight);
 
             if (lastMusicVolume != volume)
             {
@@ -411,7 +411,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
 
         set
         {
-            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.fdf(1538), (int)value, true);
+            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), (int)value, true);
         }
     }
 

@@ -29,7 +29,7 @@ internal class pr : ISoundData
     {
         SoundBuffer sound;
 
-        using (Stream stream = Application.ResourceProvider.OpenStream(path, new string[] { StringTable.fdf(6766) }))
+        using (Stream stream = Application.ResourceProvider.OpenStream(path, new string[] { StringTable.Get(6766) }))
         {
             sound = WavReader.LoadWav(stream);
         }

@@ -1,6 +1,6 @@
 internal class DefaultLayout : ComponentBase
 {
-    public DefaultLayout() : base(StringTable.fdf(20602),StringTable.fdf(20579), 2) 
+    public DefaultLayout() : base(StringTable.Get(20602),StringTable.Get(20579), 2) 
     { 
 		PaddingY = 25; 
 	}

@@ -67,10 +67,10 @@ internal class ChoicePicker : Button
         }
         displayBuilder.Length = 0;
         displayBuilder.Append((object)TextBuilder);
-        displayBuilder.Append(StringTable.Lookup(31047));
+        displayBuilder.Append(StringTable.Get(31047));
         if (selectedValue == null)
         {
-            displayBuilder.Append(StringTable.Lookup(31042));
+            displayBuilder.Append(StringTable.Get(31042));
         }
         else
         {

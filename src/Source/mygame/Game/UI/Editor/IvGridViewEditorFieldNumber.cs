@@ -57,7 +57,7 @@ internal class BarBase : TextField, IBinding
         }
         else if (getter.ReturnType == typeof(string))
         {
-            CharacterSet = StringTable.Lookup(20673);
+            CharacterSet = StringTable.Get(20673);
         }
         else
         {

@@ -7,7 +7,7 @@ using System.Text;
 internal class TextField : Widget
 {
     private StringBuilder content = new StringBuilder();
-    private string characterSet = StringTable.GetString(20673);
+    private string characterSet = StringTable.Get(20673);
     private uint maxLength = 10U;
 
     public TextField(float x, float y, float width, float height) : base(x, y, width, height)

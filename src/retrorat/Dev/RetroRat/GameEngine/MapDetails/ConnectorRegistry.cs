@@ -17,7 +17,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         {
             if ((existing.start == wire.start && existing.end == wire.end) || (existing.end == wire.start && existing.start == wire.end))
             {
-                throw new InvalidEntityException(StringTable.Lookup(18915));
+                throw new InvalidEntityException(StringTable.Get(18915));
             }
         }
         OnItemAdded(wire);

@@ -8,7 +8,7 @@ internal class HudTheme : ControlData
 	private const float NormalBaseHeight = 140.0f;
 
 	private static HudTheme instance = null;
-	private static SpriteBatch spriteBatch = new SpriteBatch(StringTable.fdf(0x51A6), 9, true);
+	private static SpriteBatch spriteBatch = new SpriteBatch(StringTable.Get(0x51A6), 9, true);
 
 	private ControlData.ButtonStyle largeFrame;
 	private ControlData.ButtonStyle smallFrame;

@@ -10,7 +10,7 @@ internal class LoadSlotPanel : SlotNamePanel
 	public override void OnInitialize()
 	{
 		base.OnInitialize();
-		Caption = StringTable.fdf(0x5186);
+		Caption = StringTable.Get(0x5186);
 		overwriteDialog = new ModalDialog(HudTheme.Instance);
 	}
 

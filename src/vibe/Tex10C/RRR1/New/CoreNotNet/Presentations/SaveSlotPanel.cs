@@ -8,7 +8,7 @@ internal class SaveSlotPanel : SlotNamePanel
 	public override void OnInitialize()
 	{
 		base.OnInitialize();
-		Caption = StringTable.fdf(0x519C);
+		Caption = StringTable.Get(0x519C);
 	}
 
 	protected override void OnConfirm()

@@ -164,7 +164,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		{
 			StringBuilder text = new StringBuilder();
 			text.Append(SessionRunner.Instance.Registry.GetText(code));
-			text.Append(StringTable.fdf(0x5192));
+			text.Append(StringTable.Get(0x5192));
 			text.Append(message);
 
 			messageDialog.ShowNoticeText(this, text, 0);

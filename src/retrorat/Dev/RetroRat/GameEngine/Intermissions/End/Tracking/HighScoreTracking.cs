@@ -37,7 +37,7 @@ internal class ResultsMedalOverlay : ScreenElement
         if (targetMedal == Medal.None)
         {
             appendBreak(84);
-            descriptionStringBuilder.AppendFormat(StringTable.Lookup(20034), laterScores.BronzeThreshold);
+            descriptionStringBuilder.AppendFormat(StringTable.Get(20034), laterScores.BronzeThreshold);
             appendBreak(85);
             medalTrackingColor = new RgbaColor(1f, 0f, 0.05f, 1f);
         }
@@ -47,14 +47,14 @@ internal class ResultsMedalOverlay : ScreenElement
             if (earlierMedal == Medal.Bronze)
             {
                 appendBreak(86);
-                descriptionStringBuilder.AppendFormat(StringTable.Lookup(20149), laterScores.SilverThreshold);
+                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.SilverThreshold);
                 medalTrackingColor = new RgbaColor(0.75f, 0.50f, 0.15f, 1f);
             }
             // Silver medal
             else if (earlierMedal == Medal.Silver)
             {
                 appendBreak(87);
-                descriptionStringBuilder.AppendFormat(StringTable.Lookup(20149), laterScores.GoldThreshold);
+                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.GoldThreshold);
                 medalTrackingColor = new RgbaColor(0.85f, 0.85f, 1f, 1f);
             }
             // Gold medal
@@ -83,13 +83,13 @@ internal class ResultsMedalOverlay : ScreenElement
             else if (targetMedal == Medal.Silver)
             {
                 appendBreak(91);
-                descriptionStringBuilder.AppendFormat(StringTable.Lookup(20149), laterScores.GoldThreshold);
+                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.GoldThreshold);
             }
             // Bronze medal
             else if (targetMedal == Medal.Bronze)
             {
                 appendBreak(92);
-                descriptionStringBuilder.AppendFormat(StringTable.Lookup(20149), laterScores.SilverThreshold);
+                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.SilverThreshold);
             }
         }
 
@@ -199,13 +199,13 @@ internal class ResultsMedalOverlay : ScreenElement
 
     public override ScreenElement OffsetBy(Vec2 offset)
     {
-        throw new EngineException(StringTable.Lookup(19258));
+        throw new EngineException(StringTable.Get(19258));
     }
 
     public override string Label
     {
         get {
-            throw new EngineException(StringTable.Lookup(19258));
+            throw new EngineException(StringTable.Get(19258));
         }
     }
 

@@ -73,7 +73,7 @@ internal class ColorTintZone : Wire
     {
         if (fillInterior <= 0)
         {
-            throw new InvalidEntityException(StringTable.Lookup(19041));
+            throw new InvalidEntityException(StringTable.Get(19041));
         }
     }
 
@@ -84,7 +84,7 @@ internal class ColorTintZone : Wire
 
     public override string Label
     {
-        get { return StringTable.Lookup(20152); }
+        get { return StringTable.Get(20152); }
     }
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
