@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 
-class PspThumbnailReader
+class TgaImageReader
 {
     private Stream stream;
 
     private bool DebugOutput => false;
 
-    public PspThumbnailReader(Stream input)
+    public TgaImageReader(Stream input)
     {
         stream = input;
     }
@@ -17,7 +17,7 @@ class PspThumbnailReader
         BinaryReader reader = new BinaryReader(stream);
         ImageHeader header = ReadHeader(reader);
         PixelBuffer image = CreateImage(header);
-        SkipExtraData(reader, header);
+        SkipIdAndColorMap(reader, header);
         if (IsCompressed(header))
         {
             ReadRlePixels(reader, header, image);
@@ -28,7 +28,7 @@ class PspThumbnailReader
         }
 
         // descriptor bit 5: the rows are stored top row first
-        if ((header.Reserved3 & 0x20) == 0)
+        if ((header.Descriptor & 0x20) == 0)
         {
             image.FlipVertical();
         }
@@ -40,30 +40,30 @@ class PspThumbnailReader
         ReadHeader(BinaryReader reader)
     {
         ImageHeader header = new ImageHeader();
-        header.HeaderPadding = reader.ReadByte();
-        header.Reserved1 = reader.ReadByte();
-        header.Compression = reader.ReadByte();
-        header.Version = reader.ReadUInt16();
-        header.ExtraLength = reader.ReadUInt16();
-        header.Reserved2 = reader.ReadByte();
-        header.XResolution = reader.ReadUInt16();
-        header.YResolution = reader.ReadUInt16();
+        header.IdLength = reader.ReadByte();
+        header.ColorMapType = reader.ReadByte();
+        header.ImageType = reader.ReadByte();
+        header.ColorMapStart = reader.ReadUInt16();
+        header.ColorMapLength = reader.ReadUInt16();
+        header.ColorMapDepth = reader.ReadByte();
+        header.XOrigin = reader.ReadUInt16();
+        header.YOrigin = reader.ReadUInt16();
         header.Width = reader.ReadUInt16();
         header.Height = reader.ReadUInt16();
         header.BitsPerPixel = reader.ReadByte();
-        header.Reserved3 = reader.ReadByte();
+        header.Descriptor = reader.ReadByte();
         LogHeader(header);
         return header;
     }
 
     private PixelBuffer CreateImage(ImageHeader header)
     {
-        if (header.Compression != 2 && header.Compression != 10)
+        if (header.ImageType != 2 && header.ImageType != 10)
         {
             throw new EngineException(StringTable.Get(5309));
         }
 
-        if (header.Reserved1 != 0)
+        if (header.ColorMapType != 0)
         {
             throw new EngineException(StringTable.Get(5269));
         }
@@ -86,9 +86,9 @@ class PspThumbnailReader
         return new PixelBuffer(header.Width, header.Height, false);
     }
 
-    private void SkipExtraData(BinaryReader reader, ImageHeader header)
+    private void SkipIdAndColorMap(BinaryReader reader, ImageHeader header)
     {
-        int count = header.HeaderPadding + header.ExtraLength;
+        int count = header.IdLength + header.ColorMapLength;
         if (count == 0)
         {
             return;
@@ -103,12 +103,12 @@ class PspThumbnailReader
     private bool
         IsCompressed(ImageHeader header)
     {
-        if (header.Compression == 10)
+        if (header.ImageType == 10)
         {
             return true;
         }
 
-        if (header.Compression == 2)
+        if (header.ImageType == 2)
         {
             return false;
         }
@@ -244,21 +244,21 @@ class PspThumbnailReader
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[25];
         parts[0] = StringTable.Get(5428);
-        parts[1] = header.HeaderPadding;
+        parts[1] = header.IdLength;
         parts[2] = StringTable.Get(5401);
-        parts[3] = header.Reserved1;
+        parts[3] = header.ColorMapType;
         parts[4] = StringTable.Get(5502);
-        parts[5] = header.Compression;
+        parts[5] = header.ImageType;
         parts[6] = StringTable.Get(5459);
-        parts[7] = header.Version;
+        parts[7] = header.ColorMapStart;
         parts[8] = StringTable.Get(5543);
-        parts[9] = header.ExtraLength;
+        parts[9] = header.ColorMapLength;
         parts[10] = StringTable.Get(5508);
-        parts[11] = header.Reserved2;
+        parts[11] = header.ColorMapDepth;
         parts[12] = StringTable.Get(5625);
-        parts[13] = header.XResolution;
+        parts[13] = header.XOrigin;
         parts[14] = StringTable.Get(5581);
-        parts[15] = header.YResolution;
+        parts[15] = header.YOrigin;
         parts[16] = StringTable.Get(5666);
         parts[17] = header.Width;
         parts[18] = StringTable.Get(5639);
@@ -266,24 +266,24 @@ class PspThumbnailReader
         parts[20] = StringTable.Get(5732);
         parts[21] = header.BitsPerPixel;
         parts[22] = StringTable.Get(5721);
-        parts[23] = header.Reserved3;
+        parts[23] = header.Descriptor;
         parts[24] = StringTable.Get(28111);
         log.Write(String.Concat(parts));
     }
 
     private class ImageHeader
     {
-        public byte HeaderPadding;
-        public byte Reserved1;
-        public byte Compression;
-        public ushort Version;
-        public ushort ExtraLength;
-        public byte Reserved2;
-        public ushort XResolution;
-        public ushort YResolution;
+        public byte IdLength;
+        public byte ColorMapType;
+        public byte ImageType;
+        public ushort ColorMapStart;
+        public ushort ColorMapLength;
+        public byte ColorMapDepth;
+        public ushort XOrigin;
+        public ushort YOrigin;
         public ushort Width;
         public ushort Height;
         public byte BitsPerPixel;
-        public byte Reserved3;
+        public byte Descriptor;
     }
 }
