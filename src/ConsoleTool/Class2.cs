@@ -37,7 +37,7 @@ partial class FontConverter
         float baseline = (float)typeface.Baseline;
         List<KerningPair> kerning = LoadKerningPairs(file_name);
 
-        GlyphTable allo = new GlyphTable();
+        GlyphTable table = new GlyphTable();
 
         UInt32 length;
 
@@ -49,7 +49,7 @@ partial class FontConverter
             PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
 
             // Adds the width and height to the glyph table.
-            allo.fci(character.PaddedWidth, character.PaddedHeight);
+            table.AddGlyph(character.PaddedWidth, character.PaddedHeight);
 
             // Do a little error checking.
             if (mLengthMark.HasValue)
@@ -66,13 +66,13 @@ partial class FontConverter
         // Calculates new X and Y dimentions of a single tiled sprite sheet.
         UInt32 columns = 0;
         UInt32 rows = 0;
-        bool packed = allo.fcj(out columns, out rows);
+        bool packed = table.FindSheetSize(out columns, out rows);
         List<GlyphTable.GlyphEntry> entries = null;
         if (!packed)
         {
             throw new EngineException(StringTable.Get(7073));
         }
-        entries = allo.fck(columns, rows);
+        entries = table.PlaceGlyphs(columns, rows);
 
         using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, SpriteSheetReader.AssetPath))
         {
@@ -83,7 +83,7 @@ partial class FontConverter
                 LogWriter.Instance.Write(StringTable.Get(7157) + (int)c);
 
                 PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
-                writer.WriteFrameRuns(character, entries[index].fcn, entries[index].fco);
+                writer.WriteFrameRuns(character, entries[index].X, entries[index].Y);
                 index++;
             }
         }

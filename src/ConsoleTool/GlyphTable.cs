@@ -16,7 +16,7 @@ internal class GlyphTable
     /// <summary>
     /// Registers the size of the next glyph.
     /// </summary>
-    public void fci(uint width, uint height)
+    public void AddGlyph(uint width, uint height)
     {
         mWidths.Add(width);
         mHeights.Add(height);
@@ -25,7 +25,7 @@ internal class GlyphTable
     /// <summary>
     /// Finds the smallest power of two sheet that holds all the glyphs.
     /// </summary>
-    public bool fcj(out uint width, out uint height)
+    public bool FindSheetSize(out uint width, out uint height)
     {
         width = 1u;
         height = 1u;
@@ -51,7 +51,7 @@ internal class GlyphTable
     /// <summary>
     /// Places the glyphs on a sheet of the given size, in the order they were registered.
     /// </summary>
-    public List<GlyphEntry> fck(uint width, uint height)
+    public List<GlyphEntry> PlaceGlyphs(uint width, uint height)
     {
         List<GlyphEntry> entries = new List<GlyphEntry>();
         Place(width, height, entries);
@@ -95,13 +95,13 @@ internal class GlyphTable
     /// </summary>
     internal class GlyphEntry
     {
-        public uint fcn;
-        public uint fco;
+        public uint X;
+        public uint Y;
 
         public GlyphEntry(uint x, uint y)
         {
-            fcn = x;
-            fco = y;
+            X = x;
+            Y = y;
         }
     }
 }
