@@ -35,9 +35,9 @@ class CommandProcessor
                     string file_name = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.Get(6665), i + 1);
                     string output_file = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.Get(6781), i + 2);
 
-                    SpriteConverter fact = new SpriteConverter();
+                    SpriteConverter converter = new SpriteConverter();
 
-                    fact.fcp(file_name, output_file, args.OptionO);
+                    converter.Convert(file_name, output_file, args.OptionO);
 
                 }
 

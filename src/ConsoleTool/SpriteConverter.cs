@@ -10,7 +10,7 @@ internal class SpriteConverter
     /// Reads the image, crops it to its opaque part when asked, and writes it as a one frame sheet
     /// into the sprite asset folder.
     /// </summary>
-    public void fcp(string file_name, string output_file, bool crop)
+    public void Convert(string file_name, string output_file, bool crop)
     {
         PixelBuffer image;
         using (Stream stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
