@@ -10,7 +10,7 @@ public class SoundTests
     // the assets beside the program, and the settings store as the program has it after start (in a scratch folder)
     public SoundTests()
     {
-        AssetLocator.PathRegistry.dus(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
+        AssetLocator.Instance.SetRoot(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
         SetRunner("layout", new DefaultLayout());
         SetRunner("pipeline", new Pipeline(Application.FileSystem));

@@ -80,7 +80,7 @@ public class WindowTests
     private static void Run(Action script)
     {
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceWindowTests-" + Guid.NewGuid().ToString("N")));
-        AssetLocator.PathRegistry.dus(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assets"));
+        AssetLocator.Instance.SetRoot(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assets"));
         Probe probe = new Probe(script);
         SessionRunner.Instance.Launch(new string[0], probe, new DefaultLayout(), new ConverterRegistry());
         Assert.Null(probe.Failure);

@@ -16,7 +16,7 @@ public class WorldTests
     static WorldTests()
     {
         Application.TempFileSystem = new UserFolder(Path.Combine(Root, "documents"));
-        AssetLocator.PathRegistry.dus(Path.Combine(Root, "assets"));
+        AssetLocator.Instance.SetRoot(Path.Combine(Root, "assets"));
         SetRunner("voiceMixer", Application.CreateVoiceMixer(false));
         SetRunner("controller", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
         LoadProfile();

@@ -8,12 +8,12 @@ internal class AssetLocator
 
     private string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assets");
 
-    public static AssetLocator PathRegistry { get { if (instance == null) { instance = new AssetLocator(); } return instance; } }
+    public static AssetLocator Instance { get { if (instance == null) { instance = new AssetLocator(); } return instance; } }
 
     public string Root { get { return root; } }
 
     // sets the asset folder
-    public void dus(string path)
+    public void SetRoot(string path)
     {
         root = Path.GetFullPath(path);
     }

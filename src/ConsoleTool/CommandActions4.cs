@@ -101,7 +101,7 @@ class CommandProcessor
                 if (args.IsAssetPathArgument(i))
                 {
                     string path = args.GetRequiredArgument(ArgumentReader.AssetPathKey, StringTable.Get(6815), i + 1);
-                    AssetLocator.PathRegistry.dus(path);
+                    AssetLocator.Instance.SetRoot(path);
                 }
 
                 if (args.IsProfileClassArgument(i))

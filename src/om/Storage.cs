@@ -101,7 +101,7 @@ internal class AssetFolder : IHost
 {
     private const string MapFolder = "maps";
 
-    public string RootPath { get { return AssetLocator.PathRegistry.Root; } }
+    public string RootPath { get { return AssetLocator.Instance.Root; } }
 
     public bool IsReadOnly { get { return false; } }
 
