@@ -75,9 +75,9 @@ public class PlatformTests
     public void OptionsAreParsedAndAMissingValueIsReported()
     {
         ArgumentReader arguments = new ArgumentReader(new string[] { "/console", "-NOSOUND", "-ProfileClass", "LevelMap", "-profileblock", "Draw" });
-        Assert.True(arguments.OptionG);
-        Assert.True(arguments.OptionH);
-        Assert.False(arguments.OptionK);
+        Assert.True(arguments.ConsoleOption);
+        Assert.True(arguments.NoSoundOption);
+        Assert.False(arguments.ProfileOption);
         Assert.True(new CommandProcessor().ApplySettings(arguments));
         Assert.Equal("LevelMap", Profiler.Instance.ContextName);
         Assert.Equal("Draw", Profiler.Instance.ContextDetail);

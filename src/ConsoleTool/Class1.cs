@@ -29,23 +29,23 @@ class ArgumentReader
 
     public uint ArgumentCount { get { return (uint)mArgs.Length; } }
 
-    public bool OptionF { get { return IsName(StringTable.Get(17024)); } }
+    public bool HelpOption { get { return IsName(StringTable.Get(17024)); } }
 
-    public bool OptionG { get { return IsName(StringTable.Get(5822)); } }
+    public bool ConsoleOption { get { return IsName(StringTable.Get(5822)); } }
 
-    public bool OptionH { get { return IsName(StringTable.Get(5798)); } }
+    public bool NoSoundOption { get { return IsName(StringTable.Get(5798)); } }
 
-    public bool OptionI { get { return IsName(StringTable.Get(5806)); } }
+    public bool ToolOption { get { return IsName(StringTable.Get(5806)); } }
 
-    public bool OptionJ { get { return IsName(StringTable.Get(5782)); } }
+    public bool PauseOption { get { return IsName(StringTable.Get(5782)); } }
 
-    public bool OptionK { get { return IsName(StringTable.Get(5788)); } }
+    public bool ProfileOption { get { return IsName(StringTable.Get(5788)); } }
 
-    public bool OptionL { get { return IsName(StringTable.Get(5764)); } }
+    public bool FullscreenOption { get { return IsName(StringTable.Get(5764)); } }
 
-    public bool OptionM { get { return IsName(StringTable.Get(5763)); } }
+    public bool NoVSyncOption { get { return IsName(StringTable.Get(5763)); } }
 
-    public bool OptionN { get { return IsName(StringTable.Get(5775)); } }
+    public bool MarkersOption { get { return IsName(StringTable.Get(5775)); } }
 
     public bool IsAssetPathArgument(uint num) { return IsName(num, AssetPathKey); }
 
@@ -55,30 +55,30 @@ class ArgumentReader
 
     public bool IsSpriteConvertArgument(uint num) { return IsName(num, SpriteConvertKey); }
 
-    public bool OptionO { get { return IsName(StringTable.Get(5827)); } }
+    public bool CropOption { get { return IsName(StringTable.Get(5827)); } }
 
     public bool IsFontConvertArgument(uint num) { return IsName(num, FontConvertKey); }
 
     public bool IsWavConvertArgument(uint num) { return IsName(num, WavConvertKey); }
 
-    public string GetRequiredArgument(string name, string name2, uint num)
+    public string GetRequiredArgument(string option, string valueName, uint index)
     {
-        if (IsValid(num))
+        if (IsValid(index))
         {
-            return mArgs[num];
+            return mArgs[index];
         }
-        throw new System.ArgumentException(@"Failed to get value with following name: '" + name2
-            + @"' from " + name + @", because there is no such element.");
+        throw new System.ArgumentException(@"Failed to get value with following name: '" + valueName
+            + @"' from " + option + @", because there is no such element.");
     }
 
-    public uint GetRequiredUIntArgument(string name, string name2, uint num)
+    public uint GetRequiredUIntArgument(string option, string valueName, uint index)
     {
-        string str = GetRequiredArgument(name, name2, num);
+        string str = GetRequiredArgument(option, valueName, index);
         uint result;
         if (!UInt32.TryParse(str, out result))
         {
-            throw new System.ArgumentException(@"Failed to convert value with following name: '" + name2
-                + @"' from " + name + @", because the value"
+            throw new System.ArgumentException(@"Failed to convert value with following name: '" + valueName
+                + @"' from " + option + @", because the value"
                 + @" for this name is: '" + str + @"'.");
         }
         return result;
@@ -96,7 +96,7 @@ class ArgumentReader
 
     }
 
-    public void ReportErrorAndExit()
+    public void ReportInvalidArguments()
     {
         string msg = @"Invalid command line arguments:";
         LogWriter.Instance.WriteError(msg);

@@ -37,7 +37,7 @@ class CommandProcessor
 
                     SpriteConverter converter = new SpriteConverter();
 
-                    converter.Convert(file_name, output_file, args.OptionO);
+                    converter.Convert(file_name, output_file, args.CropOption);
 
                 }
 

@@ -63,13 +63,13 @@ internal class SessionRunner : RunnerBase
                 return;
             }
 
-            if (arguments.OptionI || arguments.OptionF)
+            if (arguments.ToolOption || arguments.HelpOption)
             {
                 ShowHelp(arguments, converters);
                 return;
             }
 
-            if (arguments.OptionG)
+            if (arguments.ConsoleOption)
             {
                 LogWriter.Instance.EnableConsoleEcho();
                 LogWriter.Instance.WriteError(StringTable.Get(7948));
@@ -77,18 +77,18 @@ internal class SessionRunner : RunnerBase
             }
 
             encoder = Application.CreateEncoder();
-            voiceMixer = Application.CreateVoiceMixer(!arguments.OptionH);
+            voiceMixer = Application.CreateVoiceMixer(!arguments.NoSoundOption);
             pipeline = new Pipeline(Application.FileSystem);
-            if (arguments.OptionK)
+            if (arguments.ProfileOption)
             {
                 Profiler.Instance.Start();
             }
 
             compositor.TransitionTo(initialActor, 0.0f, 0.0f, false);
             string title = CallingAssembly.GetName().Name + StringTable.Get(8069) + CallingAssembly.GetName().Version.ToString();
-            encoder.Configure(title, arguments.OptionL, arguments.OptionM, arguments.OptionN);
+            encoder.Configure(title, arguments.FullscreenOption, arguments.NoVSyncOption, arguments.MarkersOption);
             Shutdown2();
-            if (arguments.OptionG && arguments.OptionJ)
+            if (arguments.ConsoleOption && arguments.PauseOption)
             {
                 LogWriter.Instance.Release();
             }
@@ -106,9 +106,9 @@ internal class SessionRunner : RunnerBase
         LogWriter.Instance.EnableConsoleEcho();
         LogWriter.Instance.WriteError(StringTable.Get(8141));
         LogWriter.Instance.WriteError(StringTable.Get(39));
-        if (arguments.OptionF)
+        if (arguments.HelpOption)
         {
-            arguments.ReportErrorAndExit();
+            arguments.ReportInvalidArguments();
         }
 
         arguments.PrintArgumentList();
