@@ -3,22 +3,22 @@ using System.Diagnostics.CodeAnalysis;
 internal class GameServices
 {
 	private static GameServices instance;
-	EffectsManager mapCache = new EffectsManager();
-	SaveSlotsScreen rosterStore = new SaveSlotsScreen();
-	ConfirmSaveScreen audioPlayer = new ConfirmSaveScreen();
-	RenameSaveScreen inputState = new RenameSaveScreen();
-	ProfileNameScreen saveProfile = new ProfileNameScreen();
-	ResultsScreen settingsStore = new ResultsScreen();
-	AudioMenuScreen spriteAtlas = new AudioMenuScreen();
-	OptionsPanel cameraRig = new OptionsPanel();
-	VideoMenuScreen physicsWorld = new VideoMenuScreen();
-	ControlsMenuScreen scoreBoard = new ControlsMenuScreen();
-	SpeedMenuScreen timerService = new SpeedMenuScreen();
-	DocumentsScreen levelCatalog = new DocumentsScreen();
-	MainMenuScreen tutorialFlow = new MainMenuScreen();
-	SettingsMenuScreen medalRules = new SettingsMenuScreen();
-	ProgressScreen menuNavigator = new ProgressScreen();
-	GameMenuPanel progressTracker = new GameMenuPanel();
+	EffectsManager effectsManager = new EffectsManager();
+	SaveSlotsScreen saveSlotsScreen = new SaveSlotsScreen();
+	ConfirmSaveScreen confirmSaveScreen = new ConfirmSaveScreen();
+	RenameSaveScreen renameSaveScreen = new RenameSaveScreen();
+	ProfileNameScreen profileNameScreen = new ProfileNameScreen();
+	ResultsScreen resultsScreen = new ResultsScreen();
+	AudioMenuScreen audioMenuScreen = new AudioMenuScreen();
+	OptionsPanel optionsPanel = new OptionsPanel();
+	VideoMenuScreen videoMenuScreen = new VideoMenuScreen();
+	ControlsMenuScreen controlsMenuScreen = new ControlsMenuScreen();
+	SpeedMenuScreen speedMenuScreen = new SpeedMenuScreen();
+	DocumentsScreen documentsScreen = new DocumentsScreen();
+	MainMenuScreen mainMenuScreen = new MainMenuScreen();
+	SettingsMenuScreen settingsMenuScreen = new SettingsMenuScreen();
+	ProgressScreen progressScreen = new ProgressScreen();
+	GameMenuPanel gameMenuPanel = new GameMenuPanel();
 	MapEditorScreen assetMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.AssetStorage);
 	MapEditorScreen documentMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.DocumentStorage);
 	GameServices()
@@ -35,84 +35,84 @@ internal class GameServices
 		}
 	}
 
-	public EffectsManager MapCache
+	public EffectsManager EffectsManager
 	{
-		get { return mapCache; }
+		get { return effectsManager; }
 	}
 
-	public SaveSlotsScreen RosterStore
+	public SaveSlotsScreen SaveSlotsScreen
 	{
-		get { return rosterStore; }
+		get { return saveSlotsScreen; }
 	}
 
-	public ConfirmSaveScreen AudioPlayer
+	public ConfirmSaveScreen ConfirmSaveScreen
 	{
-		get { return audioPlayer; }
+		get { return confirmSaveScreen; }
 	}
 
-	public RenameSaveScreen InputState
+	public RenameSaveScreen RenameSaveScreen
 	{
-		get { return inputState; }
+		get { return renameSaveScreen; }
 	}
 
-	public ProfileNameScreen SaveProfile
+	public ProfileNameScreen ProfileNameScreen
 	{
-		get { return saveProfile; }
+		get { return profileNameScreen; }
 	}
 
-	public ResultsScreen SettingsStore
+	public ResultsScreen ResultsScreen
 	{
-		get { return settingsStore; }
+		get { return resultsScreen; }
 	}
 
-	public AudioMenuScreen SpriteAtlas
+	public AudioMenuScreen AudioMenuScreen
 	{
-		get { return spriteAtlas; }
+		get { return audioMenuScreen; }
 	}
 
-	public OptionsPanel CameraRig
+	public OptionsPanel OptionsPanel
 	{
-		get { return cameraRig; }
+		get { return optionsPanel; }
 	}
 
-	public VideoMenuScreen PhysicsWorld
+	public VideoMenuScreen VideoMenuScreen
 	{
-		get { return physicsWorld; }
+		get { return videoMenuScreen; }
 	}
 
-	public ControlsMenuScreen ScoreBoard
+	public ControlsMenuScreen ControlsMenuScreen
 	{
-		get { return scoreBoard; }
+		get { return controlsMenuScreen; }
 	}
 
-	public SpeedMenuScreen TimerService
+	public SpeedMenuScreen SpeedMenuScreen
 	{
-		get { return timerService; }
+		get { return speedMenuScreen; }
 	}
 
-	public DocumentsScreen LevelCatalog
+	public DocumentsScreen DocumentsScreen
 	{
-		get { return levelCatalog; }
+		get { return documentsScreen; }
 	}
 
-	public MainMenuScreen TutorialFlow
+	public MainMenuScreen MainMenuScreen
 	{
-		get { return tutorialFlow; }
+		get { return mainMenuScreen; }
 	}
 
-	public SettingsMenuScreen MedalRules
+	public SettingsMenuScreen SettingsMenuScreen
 	{
-		get { return medalRules; }
+		get { return settingsMenuScreen; }
 	}
 
-	public GameMenuPanel ProgressTracker
+	public GameMenuPanel GameMenuPanel
 	{
-		get { return progressTracker; }
+		get { return gameMenuPanel; }
 	}
 
-	public ProgressScreen MenuNavigator
+	public ProgressScreen ProgressScreen
 	{
-		get { return menuNavigator; }
+		get { return progressScreen; }
 	}
 
 	public MapEditorScreen AssetMapScreen

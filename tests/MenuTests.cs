@@ -81,9 +81,9 @@ public class MenuTests
         // the loading screen, as the program's first actor (nothing underneath), up to the first menu it leads to
         public Actor Load()
         {
-            SessionRunner.Instance.Compositor.TransitionTo(GameServices.Instance.MenuNavigator, 0f, 0f, false);
+            SessionRunner.Instance.Compositor.TransitionTo(GameServices.Instance.ProgressScreen, 0f, 0f, false);
             typeof(Compositor).GetField("previous", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SessionRunner.Instance.Compositor, null);
-            for (int frame = 0; frame < 2000 && Current == GameServices.Instance.MenuNavigator; frame++)
+            for (int frame = 0; frame < 2000 && Current == GameServices.Instance.ProgressScreen; frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
                 ((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
@@ -163,7 +163,7 @@ public class MenuTests
     {
         Run(driver =>
         {
-            Assert.Same(GameServices.Instance.SettingsStore, driver.Load());
+            Assert.Same(GameServices.Instance.ResultsScreen, driver.Load());
             ISettings settings = SessionRunner.Instance.Settings;
             Assert.False(settings.IsMuted());
             Assert.Equal(settings.ChannelCount, settings.MaxChannels);
@@ -178,16 +178,16 @@ public class MenuTests
         Run(driver =>
         {
             ISession session = SessionRunner.Instance.Session;
-            Assert.Same(GameServices.Instance.AudioPlayer, driver.Load());
-            driver.Type(driver.Reach(GameServices.Instance.AudioPlayer), "Ann");
-            driver.Reach(GameServices.Instance.SaveProfile);
+            Assert.Same(GameServices.Instance.ConfirmSaveScreen, driver.Load());
+            driver.Type(driver.Reach(GameServices.Instance.ConfirmSaveScreen), "Ann");
+            driver.Reach(GameServices.Instance.ProfileNameScreen);
             Assert.Equal(1u, session.SlotCount);
 
-            ResultsScreen hub = driver.Open(GameServices.Instance.SettingsStore);
+            ResultsScreen hub = driver.Open(GameServices.Instance.ResultsScreen);
             hub.OnItemActivated(Item<Button>(hub));
-            SaveSlotsScreen slots = driver.Reach(GameServices.Instance.RosterStore);
+            SaveSlotsScreen slots = driver.Reach(GameServices.Instance.SaveSlotsScreen);
             slots.OnItemActivated(Item<Button>(slots, 2));
-            RenameSaveScreen rename = driver.Reach(GameServices.Instance.InputState);
+            RenameSaveScreen rename = driver.Reach(GameServices.Instance.RenameSaveScreen);
             for (int i = 0; i < 3; i++)
             {
                 rename.OnControlPressed(FixedControl.Key_Backspace);
@@ -206,7 +206,7 @@ public class MenuTests
     [Fact]
     public void WithTwoSavesTheLoadingScreenOpensTheSaveList()
     {
-        Run(driver => Assert.Same(GameServices.Instance.RosterStore, driver.Load()), "Ann", "Bob");
+        Run(driver => Assert.Same(GameServices.Instance.SaveSlotsScreen, driver.Load()), "Ann", "Bob");
     }
 
     [Fact]
@@ -215,7 +215,7 @@ public class MenuTests
         Run(driver =>
         {
             driver.Load();
-            ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.AudioPlayer);
+            ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.ConfirmSaveScreen);
             driver.Type(newSave, "Ann");
             driver.Confirm();
             driver.Reach(newSave);
@@ -229,7 +229,7 @@ public class MenuTests
         string folder = Run(driver =>
         {
             driver.Load();
-            OptionsPanel audio = driver.Open(GameServices.Instance.CameraRig);
+            OptionsPanel audio = driver.Open(GameServices.Instance.OptionsPanel);
             Item<SliderControl>(audio).Percent = 35f;
             Assert.Equal(35f, SessionRunner.Instance.ImageOutput.MasterVolume);
         }, "Ann");
@@ -245,7 +245,7 @@ public class MenuTests
         Run(driver =>
         {
             driver.Load();
-            SettingsMenuScreen keyScreen = driver.Open(GameServices.Instance.MedalRules);
+            SettingsMenuScreen keyScreen = driver.Open(GameServices.Instance.SettingsMenuScreen);
             driver.Type(keyScreen, "0123-4567-89AB-CDEF-0123-4567");
             driver.Confirm();
             driver.Reach(keyScreen);

@@ -262,7 +262,7 @@ class ProgressScreen : Actor
                 ISession session = SessionRunner.Instance.Session;
                 if (session.SlotCount == 0U)
                 {
-                    this.TransitionTo(GameServices.Instance.AudioPlayer, false);
+                    this.TransitionTo(GameServices.Instance.ConfirmSaveScreen, false);
                 } else
                 {
                     if (session.SlotCount == 1U)
@@ -270,14 +270,14 @@ class ProgressScreen : Actor
                         try
                         {
                             session.SaveProfile(session.GetProfileName(0U));
-                            this.TransitionTo(GameServices.Instance.SettingsStore, false);
+                            this.TransitionTo(GameServices.Instance.ResultsScreen, false);
                             return;
                         }
                         catch (Exception)
                         {
                         }
                     }
-                    this.TransitionTo(GameServices.Instance.RosterStore, false);
+                    this.TransitionTo(GameServices.Instance.SaveSlotsScreen, false);
                 }
                 return;
             }

@@ -140,7 +140,7 @@ class GameSession
 
             if (badMap)
             {
-                GameServices.Instance.TutorialFlow.StartFadeIn();
+                GameServices.Instance.MainMenuScreen.StartFadeIn();
             }
         }
 

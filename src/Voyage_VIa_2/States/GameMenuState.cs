@@ -86,7 +86,7 @@ internal class ResultsScreen : BaseMenuScreen
     public override void OnStart()
     {
         ((Entity)resumeButton).IsEnabled = GameSession.Instance.IsActive;
-        GameServices.Instance.MapCache.ResetParticles(!(((Actor)this).RootActor is MenuScreen));
+        GameServices.Instance.EffectsManager.ResetParticles(!(((Actor)this).RootActor is MenuScreen));
         stats.Refresh();
         if (signInButton != null)
         {
@@ -195,13 +195,13 @@ internal class ResultsScreen : BaseMenuScreen
 
         if ((object)item == medalRulesButton)
         {
-            TransitionTo(GameServices.Instance.MedalRules, false);
+            TransitionTo(GameServices.Instance.SettingsMenuScreen, false);
         }
 
         if ((object)item == playButton)
         {
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840), "");
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameMenuPanel, ((Actor)this).DefaultSpeed / 2f, 100f, false);
         }
 
         if ((object)item == resumeButton)
@@ -211,7 +211,7 @@ internal class ResultsScreen : BaseMenuScreen
 
         if ((object)item == atlasButton)
         {
-            TransitionTo(GameServices.Instance.SpriteAtlas, false);
+            TransitionTo(GameServices.Instance.AudioMenuScreen, false);
         }
 
         if ((object)item == quitButton)
@@ -237,7 +237,7 @@ internal class ResultsScreen : BaseMenuScreen
     {
         if (GameSession.Instance.IsActive)
         {
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameMenuPanel, ((Actor)this).DefaultSpeed / 2f, 100f, false);
         }
     }
 
@@ -245,8 +245,8 @@ internal class ResultsScreen : BaseMenuScreen
     {
         ((Entity)resumeButton).IsEnabled = false;
         GameSession.Instance.Deactivate();
-        TransitionTo(GameServices.Instance.RosterStore, false);
-        GameServices.Instance.RosterStore.RefreshSlots(SessionRunner.Instance.Session.LastSavedName);
+        TransitionTo(GameServices.Instance.SaveSlotsScreen, false);
+        GameServices.Instance.SaveSlotsScreen.RefreshSlots(SessionRunner.Instance.Session.LastSavedName);
     }
 
     public void GoToLevelSelect()
@@ -345,7 +345,7 @@ internal class ResultsScreen : BaseMenuScreen
 
             if ((object)widget == profileIcon)
             {
-                TransitionTo(GameServices.Instance.SaveProfile, false);
+                TransitionTo(GameServices.Instance.ProfileNameScreen, false);
                 return;
             }
 

@@ -17,7 +17,7 @@ internal class ConfirmSaveScreen : ScreenWithTextInput
     {
         if (SessionRunner.Instance.Session.SlotCount != 0u)
         {
-            TransitionTo(GameServices.Instance.RosterStore, false);
+            TransitionTo(GameServices.Instance.SaveSlotsScreen, false);
         }
     }
 
@@ -30,7 +30,7 @@ internal class ConfirmSaveScreen : ScreenWithTextInput
         }
 
         SessionRunner.Instance.Session.SaveProfile(GetInputText());
-        TransitionTo(GameServices.Instance.SaveProfile, false);
+        TransitionTo(GameServices.Instance.ProfileNameScreen, false);
     }
 }
 
@@ -54,7 +54,7 @@ internal class RenameSaveScreen : ScreenWithTextInput
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.RosterStore, false);
+        TransitionTo(GameServices.Instance.SaveSlotsScreen, false);
     }
 
     protected override void OnConfirm()
@@ -65,7 +65,7 @@ internal class RenameSaveScreen : ScreenWithTextInput
             return;
         }
 
-        TransitionTo(GameServices.Instance.RosterStore, false);
-        GameServices.Instance.RosterStore.RefreshSlots(GetInputText());
+        TransitionTo(GameServices.Instance.SaveSlotsScreen, false);
+        GameServices.Instance.SaveSlotsScreen.RefreshSlots(GetInputText());
     }
 }

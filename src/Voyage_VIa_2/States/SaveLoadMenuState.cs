@@ -112,8 +112,8 @@ internal class SaveSlotsScreen : BaseMenuScreen
                 noticeDialog.ShowNotice(this, 16u, 0u);
                 return;
             }
-            TransitionTo(GameServices.Instance.AudioPlayer, false);
-            GameServices.Instance.AudioPlayer.SetText("");
+            TransitionTo(GameServices.Instance.ConfirmSaveScreen, false);
+            GameServices.Instance.ConfirmSaveScreen.SetText("");
             return;
         }
 
@@ -124,8 +124,8 @@ internal class SaveSlotsScreen : BaseMenuScreen
                 noticeDialog.ShowNotice(this, 10u, 0u);
                 return;
             }
-            TransitionTo(GameServices.Instance.InputState, false);
-            GameServices.Instance.InputState.SetText(GetSelectedName());
+            TransitionTo(GameServices.Instance.RenameSaveScreen, false);
+            GameServices.Instance.RenameSaveScreen.SetText(GetSelectedName());
             return;
         }
 
@@ -203,6 +203,6 @@ internal class SaveSlotsScreen : BaseMenuScreen
             noticeDialog.ShowNotice(this, 19u, 0u);
             return;
         }
-        TransitionTo(GameServices.Instance.SettingsStore, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 }

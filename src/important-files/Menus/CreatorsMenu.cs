@@ -19,11 +19,11 @@ abstract class BaseMenuScreen : MenuScreen
 
     public override void OnPostUpdate()
     {
-        GameServices.Instance.MapCache.ReleaseParticles();
+        GameServices.Instance.EffectsManager.ReleaseParticles();
 
         HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)
-            GameServices.Instance.MapCache.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
+            GameServices.Instance.EffectsManager.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
     }
 
     public override void DrawBackground(Renderer2 renderer)
@@ -74,9 +74,9 @@ abstract class BaseMenuScreen : MenuScreen
         renderer.DrawGradientQuad(bounds.X, bounds.Z, bounds.Rotation, lidHeight, TextStyle.Additive, lidDark, lidLight, edgeInner, edgeOuter);
 
         if (withSparks)
-            GameServices.Instance.MapCache.DrawSparks(renderer, percent / 100f);
+            GameServices.Instance.EffectsManager.DrawSparks(renderer, percent / 100f);
 
-        GameServices.Instance.MapCache.DrawSmoke(renderer, percent / 100f);
+        GameServices.Instance.EffectsManager.DrawSmoke(renderer, percent / 100f);
 
         float fade = percent * 0.01f;
         float scaleX = 1f + 0.004f * pulse.EasedPhase * fade;

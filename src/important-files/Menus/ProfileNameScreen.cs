@@ -59,7 +59,7 @@ class ProfileNameScreen : BaseMenuScreen
                 return;
             }
 
-            TransitionTo(GameServices.Instance.SettingsStore, false);
+            TransitionTo(GameServices.Instance.ResultsScreen, false);
             return;
         }
 
@@ -71,6 +71,6 @@ class ProfileNameScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.SettingsStore, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 }

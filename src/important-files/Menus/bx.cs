@@ -55,7 +55,7 @@ class MainMenuScreen : BaseMenuScreen
 
         if (item == nextButton)
         {
-            TransitionTo(GameServices.Instance.MedalRules, false);
+            TransitionTo(GameServices.Instance.SettingsMenuScreen, false);
         }
 
         if (item == backButton)
@@ -66,6 +66,6 @@ class MainMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.SettingsStore, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 }

@@ -21,6 +21,6 @@ class HelpMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.LevelCatalog, false);
+        TransitionTo(GameServices.Instance.DocumentsScreen, false);
     }
 }

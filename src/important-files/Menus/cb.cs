@@ -95,13 +95,13 @@ class SettingsMenuScreen : BaseMenuScreen
     {
         if (dialog == successDialog)
         {
-            TransitionTo(GameServices.Instance.SettingsStore, false);
+            TransitionTo(GameServices.Instance.ResultsScreen, false);
         }
     }
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.SettingsStore, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 
     void PasteFromClipboard()

@@ -44,22 +44,22 @@ class AudioMenuScreen : BaseMenuScreen
     {
         if (item == cameraRigButton)
         {
-            TransitionTo(GameServices.Instance.CameraRig, false);
+            TransitionTo(GameServices.Instance.OptionsPanel, false);
         }
 
         if (item == physicsButton)
         {
-            TransitionTo(GameServices.Instance.PhysicsWorld, false);
+            TransitionTo(GameServices.Instance.VideoMenuScreen, false);
         }
 
         if (item == scoreBoardButton)
         {
-            TransitionTo(GameServices.Instance.ScoreBoard, false);
+            TransitionTo(GameServices.Instance.ControlsMenuScreen, false);
         }
 
         if (item == timerButton)
         {
-            TransitionTo(GameServices.Instance.TimerService, false);
+            TransitionTo(GameServices.Instance.SpeedMenuScreen, false);
         }
 
         if (item == backButton)
@@ -70,6 +70,6 @@ class AudioMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.SettingsStore, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 }

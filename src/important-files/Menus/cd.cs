@@ -56,6 +56,6 @@ class ControlsMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.SpriteAtlas, false);
+        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
     }
 }

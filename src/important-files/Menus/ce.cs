@@ -41,6 +41,6 @@ class SpeedMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.SpriteAtlas, false);
+        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
     }
 }

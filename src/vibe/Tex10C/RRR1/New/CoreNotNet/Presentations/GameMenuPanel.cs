@@ -45,7 +45,7 @@ internal class GameMenuPanel : Dialog
 
 	public override void Deactivate()
 	{
-		TransitionTo(GameServices.Instance.SettingsStore, false);
+		TransitionTo(GameServices.Instance.ResultsScreen, false);
 	}
 
 	public override void OnDraw(Renderer2 renderer)
@@ -91,7 +91,7 @@ internal class GameMenuPanel : Dialog
 	private void Resume()
 	{
 		StartTransitionWith(
-			GameServices.Instance.SettingsStore,
+			GameServices.Instance.ResultsScreen,
 			DefaultSpeed,
 			100.0f,
 			false

@@ -212,12 +212,12 @@ internal class HudTheme : ControlData
 
 	public static void OpenPanel()
 	{
-		GameServices.Instance.MapCache.ResetParticles(true);
+		GameServices.Instance.EffectsManager.ResetParticles(true);
 	}
 
 	public static void ClosePanel()
 	{
-		GameServices.Instance.MapCache.ReleaseParticles();
+		GameServices.Instance.EffectsManager.ReleaseParticles();
 	}
 
 	public static void DrawPanelFrame(Renderer2 renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
@@ -245,7 +245,7 @@ internal class HudTheme : ControlData
 			alpha = 100.0f;
 		}
 
-		GameServices.Instance.MapCache.DrawSparks(renderer, alpha / 100.0f);
+		GameServices.Instance.EffectsManager.DrawSparks(renderer, alpha / 100.0f);
 	}
 
 	public static void DrawGlow(Renderer2 renderer, float x, float y, float alpha, Entity item)
@@ -437,6 +437,6 @@ internal class HudTheme : ControlData
 			width = item.SizeX;
 		}
 
-		GameServices.Instance.MapCache.EmitSparks(x, y, width, item.SizeY, strength);
+		GameServices.Instance.EffectsManager.EmitSparks(x, y, width, item.SizeY, strength);
 	}
 }

@@ -86,6 +86,6 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void Close()
 	{
-		TransitionTo(GameServices.Instance.SpriteAtlas, false);
+		TransitionTo(GameServices.Instance.AudioMenuScreen, false);
 	}
 }

@@ -71,12 +71,12 @@ internal abstract class SlotNamePanel : MenuScreen
 	{
 		nameInput.SetText("");
 		pageNavigator.SetLabels(LevelMap.ListMapNames(Slot.StorageLocation));
-		GameServices.Instance.MapCache.ResetParticles(true);
+		GameServices.Instance.EffectsManager.ResetParticles(true);
 	}
 
 	public override void OnPostUpdate()
 	{
-		GameServices.Instance.MapCache.ReleaseParticles();
+		GameServices.Instance.EffectsManager.ReleaseParticles();
 	}
 
 	public override void DrawBackground(Renderer2 renderer)
@@ -90,7 +90,7 @@ internal abstract class SlotNamePanel : MenuScreen
 			renderer.SetTint(new RgbColor(0, 0, 0));
 		}
 
-		GameServices.Instance.MapCache.DrawSparks(renderer, Progress / 100.0f);
+		GameServices.Instance.EffectsManager.DrawSparks(renderer, Progress / 100.0f);
 	}
 
 	public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
