@@ -396,7 +396,7 @@ class Scene
 	{
 		if (_index >= myVertices.Count)
 			return (null);
-		return (myBoundingVertices[(int)_index]);
+		return (myTransformedVertices[(int)_index]);
 	}
 	/// <summary>
 	/// Returns the number of links that are currently stored
@@ -416,8 +416,8 @@ class Scene
 			return;
 		}
 		Link result = myLines[(int)_index];
-		_p1 = new Vec2(myBoundingVertices[(int)result.StartIndex].X, myBoundingVertices[(int)result.StartIndex].Y);
-		_p2 = new Vec2(myBoundingVertices[(int)result.EndIndex].X, myBoundingVertices[(int)result.EndIndex].Y);
+		_p1 = new Vec2(myTransformedVertices[(int)result.StartIndex].X, myTransformedVertices[(int)result.StartIndex].Y);
+		_p2 = new Vec2(myTransformedVertices[(int)result.EndIndex].X, myTransformedVertices[(int)result.EndIndex].Y);
 	}
 	/// <summary>
 	/// Puts a node into the storage and returns its index
@@ -426,7 +426,7 @@ class Scene
 	{
 		uint result = (uint)myVertices.Count;
 		myVertices.Add(_vertex);
-		myBoundingVertices.Add(new Point3(_vertex.X, _vertex.Y, _vertex.Z));
+		myTransformedVertices.Add(new Point3(_vertex.X, _vertex.Y, _vertex.Z));
 		return (result);
 	}
 	/// <summary>
@@ -446,7 +446,7 @@ class Scene
 	{
 		set
 		{
-			myService = value;
+			myTransform = value;
 		}
 	}
 	/// <summary>
@@ -455,7 +455,7 @@ class Scene
 	public void ApplyTransform()
 	{
 		for (int index = 0; index < myVertices.Count; index++)
-			myBoundingVertices[index] = myService.TransformPoint(myVertices[index]);
+			myTransformedVertices[index] = myTransform.TransformPoint(myVertices[index]);
 	}
 	/// <summary>
 	/// Transforms all nodes and applies perspective for the given depth
@@ -469,14 +469,14 @@ class Scene
 		if (_translate)
 		{
 			translation.MakeTranslation(0.0f, 0.0f, _depth);
-			AffineMatrix.Multiply(myService, translation, out combined);
+			AffineMatrix.Multiply(myTransform, translation, out combined);
 		}
 		else
-			combined.CopyFrom(myService);
+			combined.CopyFrom(myTransform);
 		for (int index = 0; index < myVertices.Count; index++)
 		{
-			myBoundingVertices[index] = combined.TransformPoint(myVertices[index]);
-			myBoundingVertices[index].ApplyPerspective(_depth);
+			myTransformedVertices[index] = combined.TransformPoint(myVertices[index]);
+			myTransformedVertices[index].ApplyPerspective(_depth);
 		}
 	}
 	/// <summary>
@@ -490,22 +490,22 @@ class Scene
 		for (int index = 0; index < myLines.Count; index++)
 		{
 			Link line = myLines[index];
-			Point3 v1 = myBoundingVertices[(int)line.StartIndex];
-			Point3 v2 = myBoundingVertices[(int)line.EndIndex];
+			Point3 v1 = myTransformedVertices[(int)line.StartIndex];
+			Point3 v2 = myTransformedVertices[(int)line.EndIndex];
 			line.DrawLink(_target, v1.X, v1.Y, v2.X, v2.Y, _alpha);
 		}
 		for (int index = 0; index < myVertices.Count; index++)
-			myVertices[index].DrawNode(_target, myBoundingVertices[index].X, myBoundingVertices[index].Y, _alpha);
+			myVertices[index].DrawNode(_target, myTransformedVertices[index].X, myTransformedVertices[index].Y, _alpha);
 	}
 
 	// the transformed nodes
-	System.Collections.Generic.List<Point3> myBoundingVertices = new System.Collections.Generic.List<Point3>();
+	System.Collections.Generic.List<Point3> myTransformedVertices = new System.Collections.Generic.List<Point3>();
 	// the collection filled with nodes
 	System.Collections.Generic.List<Point3> myVertices = new System.Collections.Generic.List<Point3>();
 	// the collection filled with links
 	System.Collections.Generic.List<Link> myLines = new System.Collections.Generic.List<Link>();
 	// the transformation applied to the nodes
-	AffineMatrix myService = default(AffineMatrix);
+	AffineMatrix myTransform = default(AffineMatrix);
 };
 struct AffineMatrix
 {
@@ -892,19 +892,19 @@ class ColoredCircleNode : CircleNode
 
 class SoundBuffer
 {
-	SoundDataFormat rw;
+	SoundDataFormat format;
 	// samples per second
-	int sw;
-	byte[] tw; 
+	int sampleRate;
+	byte[] data; 
 
 	/// <summary>
 	/// Allocate a new sound buffer with enough memory for _dataSize sound bytes.
 	/// </summary>
 	public SoundBuffer(SoundDataFormat _format, int _samplesPerSecond, int _dataSize)
 	{
-		sw = _samplesPerSecond;
-		rw = _format;
-		tw = new byte[_dataSize];
+		sampleRate = _samplesPerSecond;
+		format = _format;
+		data = new byte[_dataSize];
 	}
 
 	/// <summary>
@@ -912,15 +912,15 @@ class SoundBuffer
 	/// </summary>
 	internal SoundBuffer(SoundDataFormat _format, int _samplesPerSecond, byte[] _data)
 	{
-		sw = _samplesPerSecond;
-		rw = _format;
-		tw = _data;
+		sampleRate = _samplesPerSecond;
+		format = _format;
+		data = _data;
 	}
 
 	/// <summary>
 	/// Retrieve the data format of the sound.
 	/// </summary>
-	public SoundDataFormat Format { get { return (rw);  } }
+	public SoundDataFormat Format { get { return (format);  } }
 	/// <summary>
 	/// Retrieve the number of bits (bps) each sample takes.
 	/// </summary>
@@ -954,16 +954,16 @@ class SoundBuffer
 	/// <summary>
 	/// Retrieve the sample rate in hz.
 	/// </summary>
-	public int SampleRate { get { return (sw);  } }
+	public int SampleRate { get { return (sampleRate);  } }
 
 	/// <summary>
 	/// Access the underlying data.
 	/// </summary>
-	public byte[] Data { get { return (tw);  } }
+	public byte[] Data { get { return (data);  } }
 	/// <summary>
 	/// Retrieve the size of the data in bytes.
 	/// </summary>
-	public int Length { get { return (tw.Length);  } }
+	public int Length { get { return (data.Length);  } }
 	/// <summary>
 	/// XOR-Decrypt the whole sound data.
 	/// </summary>
@@ -973,8 +973,8 @@ class SoundBuffer
 			(byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00
 		};
 		// just run through it
-		for (uint _index = 0; _index < tw.Length; _index++)
-			tw[_index] = (byte)(tw[_index] ^ key[_index % key.Length]);
+		for (uint _index = 0; _index < data.Length; _index++)
+			data[_index] = (byte)(data[_index] ^ key[_index % key.Length]);
 	}
 	
 	/// <summary>
@@ -983,7 +983,7 @@ class SoundBuffer
 	public void FillRandom()
 	{
 		Random rnd = new Random();
-		rnd.NextBytes(tw);
+		rnd.NextBytes(data);
 	}
 
 	/// <summary>
@@ -1123,54 +1123,54 @@ class SpriteBatch : IRenderTarget
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin
 	/// </summary>
-	public void DrawPointColored(uint _image, float _x, float _y, RgbaColor _border)
+	public void DrawPointColored(uint _image, float _x, float _y, RgbaColor _color)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
-		float myTileOffsetx = 5.0f;
-		float myTileOffsety = 5.0f;
+		float originX = 5.0f;
+		float originY = 5.0f;
 		if ((sheet != null) && (_image < sheet.Count))
 		{
 			tileWidth = sheet[_image].Width;
 			tileHeight = sheet[_image].Height;
-			myTileOffsetx = sheet[_image].OriginX;
-			myTileOffsety = sheet[_image].OriginY;
+			originX = sheet[_image].OriginX;
+			originY = sheet[_image].OriginY;
 		}
-		AddRect(_image, _x - myTileOffsetx, _y - myTileOffsety, tileWidth, tileHeight, _border);
+		AddRect(_image, _x - originX, _y - originY, tileWidth, tileHeight, _color);
 	} 
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin and scaled by _scale
 	/// </summary>
-	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _scale, RgbaColor _border)
+	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _scale, RgbaColor _color)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
-		float myTileOffsetx = 5.0f;
-		float myTileOffsety = 5.0f;
+		float originX = 5.0f;
+		float originY = 5.0f;
 		if ((sheet != null) && (_image < sheet.Count))
 		{
 			tileWidth = sheet[_image].Width * _scale;
 			tileHeight = sheet[_image].Height * _scale;
-			myTileOffsetx = sheet[_image].OriginX * _scale;
-			myTileOffsety = sheet[_image].OriginY * _scale;
+			originX = sheet[_image].OriginX * _scale;
+			originY = sheet[_image].OriginY * _scale;
 		}
-		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, myTileOffsetx, myTileOffsety, _border);
+		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, originX, originY, _color);
 	}
 
-	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _border)
+	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _color)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
-		float myTileOffsetx = 5.0f;
-		float myTileOffsety = 5.0f;
+		float originX = 5.0f;
+		float originY = 5.0f;
 		if ((sheet != null) && (_image < sheet.Count))
 		{
 			tileWidth = sheet[_image].Width * _xs;
 			tileHeight = sheet[_image].Height * _ys;
-			myTileOffsetx = sheet[_image].OriginX * _xs;
-			myTileOffsety = sheet[_image].OriginY * _ys;
+			originX = sheet[_image].OriginX * _xs;
+			originY = sheet[_image].OriginY * _ys;
 		}
-		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, myTileOffsetx, myTileOffsety, _border);
+		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, originX, originY, _color);
 	}
 	public void DrawRectColored(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color)
 	{
@@ -1199,12 +1199,12 @@ class SpriteBatch : IRenderTarget
 		AddQuad(_image, _x, _y, _x + _xsize, _y, _x, _y + _ysize, _x + _xsize, _y + _ysize, _color, _color2, _color3, _color4);
 	}
 
-	private void AddRotated(uint _image, float _x, float _y, float _angle, float _width, float _height, float _originX, float _originY, RgbaColor _border)
+	private void AddRotated(uint _image, float _x, float _y, float _angle, float _width, float _height, float _originX, float _originY, RgbaColor _color)
 	{
-		AddRotated(_image, _x, _y, _angle, _width, _height, _originX, _originY, _border, _border, _border, _border);
+		AddRotated(_image, _x, _y, _angle, _width, _height, _originX, _originY, _color, _color, _color, _color);
 	}
 
-	private void AddRotated(uint _image, float _x, float _y, float _angle, float _width, float _height, float _originX, float _originY, RgbaColor _border, RgbaColor _border2, RgbaColor _border3, RgbaColor _border4)
+	private void AddRotated(uint _image, float _x, float _y, float _angle, float _width, float _height, float _originX, float _originY, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
 	{
 		double radians = MathUtil.ToRadians(_angle);
 		float cos = (float)System.Math.Cos(radians);
@@ -1223,18 +1223,18 @@ class SpriteBatch : IRenderTarget
 			_x + x2 * cos - y2 * sin, _y + x2 * sin + y2 * cos,
 			_x + x3 * cos - y3 * sin, _y + x3 * sin + y3 * cos,
 			_x + x4 * cos - y4 * sin, _y + x4 * sin + y4 * cos,
-			_border, _border2, _border3, _border4);
+			_color, _color2, _color3, _color4);
 	}
 	// adds a quad with the given corners to the buffers
 	private void AddQuad(uint _image, float _x, float _y, float _x2, float _y2, float _x3, float _y3, float _x4, float _y4, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
 	{
 		// texture coordinates of the image in the sheet
-		float scaleX = 0.0f;
-		float scaleY = 0.0f;
-		float depthX = 1.0f;
-		float depthY = 1.0f;
+		float u0 = 0.0f;
+		float v0 = 0.0f;
+		float u1 = 1.0f;
+		float v1 = 1.0f;
 		if (sheet != null)
-			sheet.GetTexCoords(_image, out scaleX, out scaleY, out depthX, out depthY);
+			sheet.GetTexCoords(_image, out u0, out v0, out u1, out v1);
 		// optinally resize the quad buffers for our quads (- each quad has 4 vertices!)
 		if (quadCount == capacity)
 		{
@@ -1262,14 +1262,14 @@ class SpriteBatch : IRenderTarget
 		positions[firstIntOfQuad + 6] = _x4;
 		positions[firstIntOfQuad + 7] = _y4;
 		// texture coordinates needed to match up this 'quad' image with 2 triangles
-		texCoords[firstIntOfQuad] = scaleX;
-		texCoords[firstIntOfQuad + 1] = scaleY;
-		texCoords[firstIntOfQuad + 2] = depthX;
-		texCoords[firstIntOfQuad + 3] = scaleY;
-		texCoords[firstIntOfQuad + 4] = scaleX;
-		texCoords[firstIntOfQuad + 5] = depthY;
-		texCoords[firstIntOfQuad + 6] = depthX;
-		texCoords[firstIntOfQuad + 7] = depthY;
+		texCoords[firstIntOfQuad] = u0;
+		texCoords[firstIntOfQuad + 1] = v0;
+		texCoords[firstIntOfQuad + 2] = u1;
+		texCoords[firstIntOfQuad + 3] = v0;
+		texCoords[firstIntOfQuad + 4] = u0;
+		texCoords[firstIntOfQuad + 5] = v1;
+		texCoords[firstIntOfQuad + 6] = u1;
+		texCoords[firstIntOfQuad + 7] = v1;
 		// per-vertex colors are only stored when the batch is not tinted
 		if (!IsTinted)
 		{
