@@ -1247,11 +1247,11 @@ class SpriteBatch : IRenderTarget
 		// first vertice of our quad
 		ushort quadFirst = (ushort)(quadCount * 4);
 		// quad index
-		uint firstIntOfQuad = quadCount * (8);
+		uint firstIntOfQuad = quadCount * FloatsPerQuad;
 		// index of first rgba integer of image
-		uint firstColorOfQuad = quadCount * (16);
+		uint firstColorOfQuad = quadCount * ColorBytesPerQuad;
 		// vertice indices of our quad
-		uint firstVertex = quadCount * (6);
+		uint firstVertex = quadCount * IndicesPerQuad;
 		// add vertex coordinates to our array
 		positions[firstIntOfQuad] = _x;
 		positions[firstIntOfQuad + 1] = _y;
@@ -1301,23 +1301,23 @@ class SpriteBatch : IRenderTarget
 		using (new TraceScope("Graphical Resources Adjustment", "Size allocated", ""))
 		{
 			if (positions == null)
-				positions = new float[_s * 8];
+				positions = new float[_s * FloatsPerQuad];
 			else
-				System.Array.Resize<float>(ref positions, (int)_s * 8);
+				System.Array.Resize<float>(ref positions, (int)_s * FloatsPerQuad);
 			if (texCoords == null)
-				texCoords = new float[_s * 8];
+				texCoords = new float[_s * FloatsPerQuad];
 			else
-				System.Array.Resize<float>(ref texCoords, (int)_s * 8);
+				System.Array.Resize<float>(ref texCoords, (int)_s * FloatsPerQuad);
 
 			if (indices == null)
-				indices = new ushort[_s * 6];
+				indices = new ushort[_s * IndicesPerQuad];
 			else
-				System.Array.Resize<ushort>(ref indices, (int)_s * 6);
+				System.Array.Resize<ushort>(ref indices, (int)_s * IndicesPerQuad);
 
 			if (colors == null)
-				colors = new byte[_s * 16];
+				colors = new byte[_s * ColorBytesPerQuad];
 			else
-				System.Array.Resize<byte>(ref colors, (int)_s * 16);
+				System.Array.Resize<byte>(ref colors, (int)_s * ColorBytesPerQuad);
 
 			capacity = _s;
 		}
