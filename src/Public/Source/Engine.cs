@@ -748,10 +748,10 @@ class Point3
 		Z = _z;
 	}
 
-	public Point3(float _x, float _y)
+	public Point3(float _angle, float _length)
 	{
-		X = MathUtil.SinOffset(_x, _y);
-		Y = MathUtil.CosOffset(_x, _y);
+		X = MathUtil.SinOffset(_angle, _length);
+		Y = MathUtil.CosOffset(_angle, _length);
 		Z = 0.0f;
 	}
 
@@ -762,22 +762,22 @@ class Point3
 		Z = _z;
 	}
 
-	public void SetPolar(float _x, float _y)
+	public void SetPolar(float _angle, float _length)
 	{
-		X = MathUtil.SinOffset(_x, _y);
-		Y = MathUtil.CosOffset(_x, _y); 
+		X = MathUtil.SinOffset(_angle, _length);
+		Y = MathUtil.CosOffset(_angle, _length); 
 		Z = 0.0f;
 	}
 
 	/// <summary>
 	/// Applies the perspective for the given depth to the current coordinates
 	/// </summary>
-	public void ApplyPerspective(float _z)
+	public void ApplyPerspective(float _depth)
 	{
 		if (Z == 0.0f)
 			Z = 0.000001f;
-		X = _z * X / Z;
-		Y = _z * Y / Z;
+		X = _depth * X / Z;
+		Y = _depth * Y / Z;
 	}
 
 	public Vec2 ToVector2()
@@ -802,10 +802,10 @@ class Link
 	uint startIndex;
 	uint endIndex;
 
-	public Link(uint _line1, uint _line2)
+	public Link(uint _startIndex, uint _endIndex)
 	{
-		startIndex = _line1;
-		endIndex = _line2;
+		startIndex = _startIndex;
+		endIndex = _endIndex;
 	}
 
 	public uint StartIndex { get { return (startIndex);  } }
@@ -820,32 +820,32 @@ class Link
 };
 class ArcLink : Link
 {
-	public uint Style;
+	public uint Image;
 	public float Width;
 
-	public ArcLink(uint _l1, uint _l2, uint _c, float _th) : base(_l1, _l2)
+	public ArcLink(uint _startIndex, uint _endIndex, uint _image, float _width) : base(_startIndex, _endIndex)
 	{
-		Style = _c;
-		Width = _th;
+		Image = _image;
+		Width = _width;
 	}
 
 	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
 	{
-		_target.DrawShape(Style, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
+		_target.DrawShape(Image, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
 	}
 };
 class ColoredArcLink : ArcLink
 {
 	public RgbaColor Tint;
 
-	public ColoredArcLink(uint _l1, uint _l2, uint _c, float _th, RgbaColor _c1) : base(_l1, _l2, _c, _th)
+	public ColoredArcLink(uint _startIndex, uint _endIndex, uint _image, float _width, RgbaColor _tint) : base(_startIndex, _endIndex, _image, _width)
 	{
-		Tint = _c1;
+		Tint = _tint;
 	}
 
 	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
 	{
-		_target.DrawShape(Style, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
+		_target.DrawShape(Image, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
 	}
 };
 class CircleNode : Point3
@@ -853,16 +853,16 @@ class CircleNode : Point3
 	public uint Image;
 	public float Size;
 
-	public CircleNode(float _x, float _y, float _z, uint _i, float _t) : base(_x, _y, _z)
+	public CircleNode(float _x, float _y, float _z, uint _image, float _size) : base(_x, _y, _z)
 	{
-		Image = _i;
-		Size = _t;
+		Image = _image;
+		Size = _size;
 	}
 
-	public CircleNode(float _x, float _y, uint _i, float _t) : base(_x, _y)
+	public CircleNode(float _angle, float _length, uint _image, float _size) : base(_angle, _length)
 	{
-		Image = _i;
-		Size = _t;
+		Image = _image;
+		Size = _size;
 	}
 
 	public override void DrawNode(IRenderTarget _target, float _x, float _y, float _alpha)
@@ -874,14 +874,14 @@ class ColoredCircleNode : CircleNode
 {
 	public RgbaColor Tint;
 
-	public ColoredCircleNode(float _x, float _y, float _z, uint _i, float _t, RgbaColor _c) : base(_x, _y, _z, _i, _t)
+	public ColoredCircleNode(float _x, float _y, float _z, uint _image, float _size, RgbaColor _tint) : base(_x, _y, _z, _image, _size)
 	{
-		Tint = _c;
+		Tint = _tint;
 	}
 
-	public ColoredCircleNode(float _x, float _y, uint _i, float _t, RgbaColor _c) : base(_x, _y, _i, _t)
+	public ColoredCircleNode(float _angle, float _length, uint _image, float _size, RgbaColor _tint) : base(_angle, _length, _image, _size)
 	{
-		Tint = _c;
+		Tint = _tint;
 	}
 
 	public override void DrawNode(IRenderTarget _target, float _x, float _y, float _alpha)
@@ -1017,7 +1017,7 @@ class SpriteBatch : IRenderTarget
 	const int ColorBytesPerQuad = 16;
 	string fileName;
 	uint sheetId;
-	TextStyle texture;
+	TextStyle style;
 	bool tinted;
 	// maximum of quads the buffers currently hold space for (4 vertices per quad)
 	uint capacity = 0;
@@ -1030,34 +1030,34 @@ class SpriteBatch : IRenderTarget
 	uint quadCount;
 	RgbaColor tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 
-	public SpriteBatch(string _file, uint _slot, bool _allocat = true)
+	public SpriteBatch(string _file, uint _capacity, bool _allocate = true)
 	{
 		fileName = _file;
-		Allocate(_slot);
+		Allocate(_capacity);
 	}
 	// starts a new batch for the given sheet
-	public void Begin(uint _image, TextStyle _sizes)
+	public void Begin(uint _sheetId, TextStyle _style)
 	{
-		sheetId = _image;
-		texture = _sizes;
+		sheetId = _sheetId;
+		style = _style;
 		tinted = false;
 		tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 		quadCount = 0;
-		sheet = SessionRunner.Instance.ActiveEncoder.GetLayout(_image);
+		sheet = SessionRunner.Instance.ActiveEncoder.GetLayout(_sheetId);
 	}
 	// starts a new tinted batch for the given sheet
-	public void BeginTinted(uint _image, TextStyle _sizes, RgbaColor _tint)
+	public void BeginTinted(uint _sheetId, TextStyle _style, RgbaColor _tint)
 	{
-		sheetId = _image;
-		texture = _sizes;
+		sheetId = _sheetId;
+		style = _style;
 		tinted = true;
 		tint = _tint;
 		quadCount = 0;
-		sheet = SessionRunner.Instance.ActiveEncoder.GetLayout(_image);
+		sheet = SessionRunner.Instance.ActiveEncoder.GetLayout(_sheetId);
 	}
 
 	public uint SheetId { get { return (sheetId);  } }
-	public TextStyle Texture { get { return (texture);  } }
+	public TextStyle Style { get { return (style);  } }
 	public bool IsTinted { get { return (tinted);  } }
 	public RgbaColor Tint { get { return (tint);  } }
 	internal float[] Positions { get { return (positions);  } }

@@ -534,7 +534,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	public void DrawText(SpriteBatch sprites)
 	{
-		ApplyStyle(sprites.Texture);
+		ApplyStyle(sprites.Style);
 		layouts.DrawText(sprites);
 	}
 
