@@ -18,19 +18,19 @@ class PspImageReader
         ImageInfo info = ReadHeader(reader);
         ValidateImageInfo(info);
 
-        bool opaque = true;
-        if ((info.Flags & 268435456u) != 0u)
+        bool hasMask = true;
+        if ((info.Contents & 268435456u) != 0u)
         {
-            opaque = false;
+            hasMask = false;
         }
 
         PixelBuffer image = new PixelBuffer((uint)info.Width, (uint)info.Height, false);
-        if (!opaque)
+        if (!hasMask)
         {
             image.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
         }
 
-        ReadBlocks(reader, info, image, opaque);
+        ReadBlocks(reader, info, image, hasMask);
         return image;
     }
 
@@ -65,11 +65,11 @@ class PspImageReader
         info.BitsPerPixel = reader.ReadUInt16();
         info.Planes = reader.ReadUInt16();
         info.MaxColors = reader.ReadUInt32();
-        info.Reserved2 = reader.ReadByte();
-        info.ExtraDataLength = reader.ReadUInt32();
-        info.ExtraDataOffset = reader.ReadInt32();
-        info.Version = reader.ReadUInt16();
-        info.Flags = reader.ReadUInt32();
+        info.Greyscale = reader.ReadByte();
+        info.TotalSize = reader.ReadUInt32();
+        info.ActiveLayer = reader.ReadInt32();
+        info.LayerCount = reader.ReadUInt16();
+        info.Contents = reader.ReadUInt32();
         if (info.DataLength != block.BlockLength)
         {
             throw new EngineException(StringTable.Get(26058));
@@ -144,22 +144,22 @@ class PspImageReader
             throw new EngineException(StringTable.Get(26485));
         }
 
-        if (info.Reserved2 != 0)
+        if (info.Greyscale != 0)
         {
             throw new EngineException(StringTable.Get(26476));
         }
 
-        if (info.Version != 1)
+        if (info.LayerCount != 1)
         {
             throw new EngineException(StringTable.Get(26437));
         }
 
-        if ((info.Flags & 1u) == 0u)
+        if ((info.Contents & 1u) == 0u)
         {
             throw new EngineException(StringTable.Get(26547));
         }
 
-        if ((info.Flags & 2147483648u) == 2147483648u)
+        if ((info.Contents & 2147483648u) == 2147483648u)
         {
             throw new EngineException(StringTable.Get(26499));
         }
@@ -174,12 +174,12 @@ class PspImageReader
             throw new EngineException(StringTable.Get(26584));
         }
 
-        if (layer.Bounds.Left < 0 || layer.Bounds.Top < 0 || layer.Bounds.Right > info.Width || layer.Bounds.Bottom > info.Height)
+        if (layer.ImageRect.Left < 0 || layer.ImageRect.Top < 0 || layer.ImageRect.Right > info.Width || layer.ImageRect.Bottom > info.Height)
         {
             throw new EngineException(StringTable.Get(26680));
         }
 
-        if (layer.ChannelBounds.Left < 0 || layer.ChannelBounds.Top < 0 || layer.ChannelBounds.Right > info.Width || layer.ChannelBounds.Bottom > info.Height)
+        if (layer.SavedImageRect.Left < 0 || layer.SavedImageRect.Top < 0 || layer.SavedImageRect.Right > info.Width || layer.SavedImageRect.Bottom > info.Height)
         {
             throw new EngineException(StringTable.Get(26633));
         }
@@ -194,7 +194,7 @@ class PspImageReader
             throw new EngineException(StringTable.Get(26788));
         }
 
-        if (layer.Reserved5 != 0)
+        if (layer.BlendRangeCount != 0)
         {
             throw new EngineException(StringTable.Get(26766));
         }
@@ -202,11 +202,11 @@ class PspImageReader
         LogLayer(layer);
     }
 
-    private void ValidateLayerHeader(BinaryReader reader, LayerHeader header, bool opaque)
+    private void ValidateLayerBitmapInfo(BinaryReader reader, LayerBitmapInfo header, bool hasMask)
     {
-        if (opaque)
+        if (hasMask)
         {
-            if (header.Type != 2)
+            if (header.BitmapCount != 2)
             {
                 throw new EngineException(StringTable.Get(26862));
             }
@@ -218,7 +218,7 @@ class PspImageReader
         }
         else
         {
-            if (header.Type != 1)
+            if (header.BitmapCount != 1)
             {
                 throw new EngineException(StringTable.Get(26953));
             }
@@ -229,17 +229,17 @@ class PspImageReader
             }
         }
 
-        LogLayerHeader(header);
+        LogLayerBitmapInfo(header);
     }
 
     private void ValidateChannel(ChannelHeader channel)
     {
-        if (channel.Compression != 0 && channel.Compression != 1)
+        if (channel.BitmapType != 0 && channel.BitmapType != 1)
         {
             throw new EngineException(StringTable.Get(27172));
         }
 
-        if (channel.Compression == 0)
+        if (channel.BitmapType == 0)
         {
             if (channel.ChannelType != 1 && channel.ChannelType != 2 && channel.ChannelType != 3)
             {
@@ -255,7 +255,7 @@ class PspImageReader
     }
 
     private void ReadBlocks(System.IO.BinaryReader reader, ImageInfo info, PixelBuffer image,
-        bool opaque)
+        bool hasMask)
     {
         while (HasMoreData(reader))
         {
@@ -274,7 +274,7 @@ class PspImageReader
 
             if (block.BlockId == 3)
             {
-                ReadLayerStart(reader, info, image, opaque);
+                ReadLayerStart(reader, info, image, hasMask);
                 return;
             }
 
@@ -282,7 +282,7 @@ class PspImageReader
         }
     }
 
-    private void ReadLayerStart(BinaryReader reader, ImageInfo info, PixelBuffer image, bool opaque)
+    private void ReadLayerStart(BinaryReader reader, ImageInfo info, PixelBuffer image, bool hasMask)
     {
         BlockHeader block = ReadBlockHeader(reader);
         if (block.BlockId != 4)
@@ -298,19 +298,19 @@ class PspImageReader
         nameLength = reader.ReadUInt16();
         Skip(reader, nameLength);
         layer.Type = reader.ReadByte();
-        layer.Bounds = ReadRect(reader);
-        layer.ChannelBounds = ReadRect(reader);
+        layer.ImageRect = ReadRect(reader);
+        layer.SavedImageRect = ReadRect(reader);
         layer.Opacity = reader.ReadByte();
-        layer.Blend = reader.ReadByte();
+        layer.BlendMode = reader.ReadByte();
         layer.Visible = reader.ReadByte();
-        layer.Reserved1 = reader.ReadByte();
-        layer.Reserved2 = reader.ReadByte();
-        layer.MaskBounds = ReadRect(reader);
-        layer.ClipBounds = ReadRect(reader);
-        layer.Group = reader.ReadByte();
-        layer.Reserved3 = reader.ReadByte();
-        layer.Reserved4 = reader.ReadByte();
-        layer.Reserved5 = reader.ReadUInt16();
+        layer.TransparencyProtected = reader.ReadByte();
+        layer.LinkGroup = reader.ReadByte();
+        layer.MaskRect = ReadRect(reader);
+        layer.SavedMaskRect = ReadRect(reader);
+        layer.MaskLinked = reader.ReadByte();
+        layer.MaskDisabled = reader.ReadByte();
+        layer.InvertMask = reader.ReadByte();
+        layer.BlendRangeCount = reader.ReadUInt16();
         layer.Extra1 = reader.ReadBytes(4);
         layer.Extra2 = reader.ReadBytes(4);
         layer.Extra3 = reader.ReadBytes(4);
@@ -323,18 +323,18 @@ class PspImageReader
         layer.Extra10 = reader.ReadBytes(4);
         SkipToEnd(reader, layerStart, layer.Length);
         ValidateLayer(reader, layer, info);
-        LayerHeader layerHeader = ReadLayerHeader(reader);
-        ValidateLayerHeader(reader, layerHeader, (info.Flags & 268435456u) == 0u);
-        ReadChannels(reader, layer.ChannelBounds, (CompressionMode)info.Compression, layerHeader.ChannelCount, image);
+        LayerBitmapInfo bitmapInfo = ReadLayerBitmapInfo(reader);
+        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & 268435456u) == 0u);
+        ReadChannels(reader, layer.SavedImageRect, (CompressionMode)info.Compression, bitmapInfo.ChannelCount, image);
         SkipToEnd(reader, blockStart, block.BlockLength);
     }
 
-    private LayerHeader ReadLayerHeader(BinaryReader reader)
+    private LayerBitmapInfo ReadLayerBitmapInfo(BinaryReader reader)
     {
-        LayerHeader header = new LayerHeader();
+        LayerBitmapInfo header = new LayerBitmapInfo();
         long start = reader.BaseStream.Position;
         header.Length = reader.ReadUInt32();
-        header.Type = reader.ReadUInt16();
+        header.BitmapCount = reader.ReadUInt16();
         header.ChannelCount = reader.ReadUInt16();
         SkipToEnd(reader, start, header.Length);
         return header;
@@ -376,9 +376,9 @@ class PspImageReader
         ChannelHeader channel = new ChannelHeader();
         long start = reader.BaseStream.Position;
         channel.Length = reader.ReadUInt32();
-        channel.PixelCount = reader.ReadUInt32();
-        channel.Offset = reader.ReadUInt32();
-        channel.Compression = reader.ReadUInt16();
+        channel.CompressedSize = reader.ReadUInt32();
+        channel.UncompressedSize = reader.ReadUInt32();
+        channel.BitmapType = reader.ReadUInt16();
         channel.ChannelType = reader.ReadUInt16();
         SkipToEnd(reader, start, channel.Length);
         ValidateChannel(channel);
@@ -403,13 +403,13 @@ class PspImageReader
 
         if (compression == CompressionMode.Raw)
         {
-            ReadRawChannel(reader, bounds, channel.PixelCount, channelOffset, image);
+            ReadRawChannel(reader, bounds, channel.CompressedSize, channelOffset, image);
             return;
         }
 
         if (compression == CompressionMode.Rle)
         {
-            ReadRleChannel(reader, bounds, channel.PixelCount, channelOffset, image);
+            ReadRleChannel(reader, bounds, channel.CompressedSize, channelOffset, image);
             return;
         }
 
@@ -598,18 +598,18 @@ class PspImageReader
         parts[12] = StringTable.Get(28339);
         parts[13] = info.MaxColors;
         parts[14] = StringTable.Get(28330);
-        parts[15] = info.Reserved2;
+        parts[15] = info.Greyscale;
         parts[16] = StringTable.Get(28289);
-        parts[17] = info.ExtraDataLength;
+        parts[17] = info.TotalSize;
         parts[18] = StringTable.Get(28408);
-        parts[19] = info.ExtraDataOffset;
+        parts[19] = info.ActiveLayer;
         parts[20] = StringTable.Get(28375);
-        parts[21] = info.Version;
+        parts[21] = info.LayerCount;
         parts[22] = StringTable.Get(28366);
-        parts[23] = info.Flags;
+        parts[23] = info.Contents;
         parts[24] = StringTable.Get(20882);
         log.Write(String.Concat(parts));
-        LogFlags(info.Flags);
+        LogContents(info.Contents);
         LogWriter.Instance.NewLine();
     }
 
@@ -621,39 +621,39 @@ class PspImageReader
         }
 
         LogWriter.Instance.Write(String.Concat(StringTable.Get(28453), layer.Type, StringTable.Get(20882)));
-        LogRect(StringTable.Get(28528), layer.Bounds);
-        LogRect(StringTable.Get(28502), layer.ChannelBounds);
+        LogRect(StringTable.Get(28528), layer.ImageRect);
+        LogRect(StringTable.Get(28502), layer.SavedImageRect);
         LogWriter log = LogWriter.Instance;
         object[] parts = new object[11];
         parts[0] = StringTable.Get(28596);
         parts[1] = layer.Opacity;
         parts[2] = StringTable.Get(28586);
-        parts[3] = layer.Blend;
+        parts[3] = layer.BlendMode;
         parts[4] = StringTable.Get(28553);
         parts[5] = layer.Visible;
         parts[6] = StringTable.Get(28648);
-        parts[7] = layer.Reserved1;
+        parts[7] = layer.TransparencyProtected;
         parts[8] = StringTable.Get(28623);
-        parts[9] = layer.Reserved2;
+        parts[9] = layer.LinkGroup;
         parts[10] = StringTable.Get(20882);
         log.Write(String.Concat(parts));
-        LogRect(StringTable.Get(4142), layer.MaskBounds);
-        LogRect(StringTable.Get(4108), layer.ClipBounds);
+        LogRect(StringTable.Get(4142), layer.MaskRect);
+        LogRect(StringTable.Get(4108), layer.SavedMaskRect);
         LogWriter groupLog = LogWriter.Instance;
         object[] groupParts = new object[9];
         groupParts[0] = StringTable.Get(4194);
-        groupParts[1] = layer.Group;
+        groupParts[1] = layer.MaskLinked;
         groupParts[2] = StringTable.Get(4160);
-        groupParts[3] = layer.Reserved3;
+        groupParts[3] = layer.MaskDisabled;
         groupParts[4] = StringTable.Get(4263);
-        groupParts[5] = layer.Reserved4;
+        groupParts[5] = layer.InvertMask;
         groupParts[6] = StringTable.Get(4230);
-        groupParts[7] = layer.Reserved5;
+        groupParts[7] = layer.BlendRangeCount;
         groupParts[8] = StringTable.Get(20882);
         groupLog.Write(String.Concat(groupParts));
     }
 
-    private void LogLayerHeader(LayerHeader header)
+    private void LogLayerBitmapInfo(LayerBitmapInfo header)
     {
         if (!DebugOutput)
         {
@@ -665,7 +665,7 @@ class PspImageReader
         parts[0] = StringTable.Get(4325);
         parts[1] = header.Length;
         parts[2] = StringTable.Get(4409);
-        parts[3] = header.Type;
+        parts[3] = header.BitmapCount;
         parts[4] = StringTable.Get(4358);
         parts[5] = header.ChannelCount;
         parts[6] = StringTable.Get(20882);
@@ -684,11 +684,11 @@ class PspImageReader
         parts[0] = StringTable.Get(4451);
         parts[1] = channel.Length;
         parts[2] = StringTable.Get(4512);
-        parts[3] = channel.PixelCount;
+        parts[3] = channel.CompressedSize;
         parts[4] = StringTable.Get(4493);
-        parts[5] = channel.Offset;
+        parts[5] = channel.UncompressedSize;
         parts[6] = StringTable.Get(4586);
-        parts[7] = channel.Compression;
+        parts[7] = channel.BitmapType;
         parts[8] = StringTable.Get(4663);
         parts[9] = channel.ChannelType;
         parts[10] = StringTable.Get(20882);
@@ -762,64 +762,64 @@ class PspImageReader
         }
     }
 
-    private void LogFlags(uint flags)
+    private void LogContents(uint contents)
     {
         if (!DebugOutput)
         {
             return;
         }
 
-        if ((flags & 1u) != 0u)
+        if ((contents & 1u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4784));
         }
 
-        if ((flags & 2u) != 0u)
+        if ((contents & 2u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4743));
         }
 
-        if ((flags & 4u) != 0u)
+        if ((contents & 4u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4822));
         }
 
-        if ((flags & 16777216u) != 0u)
+        if ((contents & 16777216u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4901));
         }
 
-        if ((flags & 33554432u) != 0u)
+        if ((contents & 33554432u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4980));
         }
 
-        if ((flags & 67108864u) != 0u)
+        if ((contents & 67108864u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4955));
         }
 
-        if ((flags & 134217728u) != 0u)
+        if ((contents & 134217728u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5034));
         }
 
-        if ((flags & 268435456u) != 0u)
+        if ((contents & 268435456u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5113));
         }
 
-        if ((flags & 536870912u) != 0u)
+        if ((contents & 536870912u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5064));
         }
 
-        if ((flags & 1073741824u) != 0u)
+        if ((contents & 1073741824u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5151));
         }
 
-        if ((flags & 2147483648u) != 0u)
+        if ((contents & 2147483648u) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5230));
         }
@@ -858,30 +858,30 @@ class PspImageReader
         public ushort BitsPerPixel;
         public ushort Planes;
         public uint MaxColors;
-        public byte Reserved2;
-        public uint ExtraDataLength;
-        public int ExtraDataOffset;
-        public ushort Version;
-        public uint Flags;
+        public byte Greyscale;
+        public uint TotalSize;
+        public int ActiveLayer;
+        public ushort LayerCount;
+        public uint Contents;
     }
 
     private class LayerBlock
     {
         public uint Length;
         public byte Type;
-        public Rect2 Bounds;
-        public Rect2 ChannelBounds;
+        public Rect2 ImageRect;
+        public Rect2 SavedImageRect;
         public byte Opacity;
-        public byte Blend;
+        public byte BlendMode;
         public byte Visible;
-        public byte Reserved1;
-        public byte Reserved2;
-        public Rect2 MaskBounds;
-        public Rect2 ClipBounds;
-        public byte Group;
-        public byte Reserved3;
-        public byte Reserved4;
-        public ushort Reserved5;
+        public byte TransparencyProtected;
+        public byte LinkGroup;
+        public Rect2 MaskRect;
+        public Rect2 SavedMaskRect;
+        public byte MaskLinked;
+        public byte MaskDisabled;
+        public byte InvertMask;
+        public ushort BlendRangeCount;
         public byte[] Extra1 = new byte[4];
         public byte[] Extra2 = new byte[4];
         public byte[] Extra3 = new byte[4];
@@ -894,19 +894,19 @@ class PspImageReader
         public byte[] Extra10 = new byte[4];
     }
 
-    private class LayerHeader
+    private class LayerBitmapInfo
     {
         public uint Length;
-        public ushort Type;
+        public ushort BitmapCount;
         public ushort ChannelCount;
     }
 
     private class ChannelHeader
     {
         public uint Length;
-        public uint PixelCount;
-        public uint Offset;
-        public ushort Compression;
+        public uint CompressedSize;
+        public uint UncompressedSize;
+        public ushort BitmapType;
         public ushort ChannelType;
     }
 
@@ -946,19 +946,19 @@ class PspImageReader
         Reserved3
     }
 
-    private enum ImageFlags : uint
+    private enum GraphicContents : uint
     {
-        Bit0 = 1u,
-        Bit1 = 2u,
-        Bit2 = 4u,
-        Bit24 = 16777216u,
-        Bit25 = 33554432u,
-        Bit26 = 67108864u,
-        Bit27 = 134217728u,
-        Bit28 = 268435456u,
-        Bit29 = 536870912u,
-        Bit30 = 1073741824u,
-        Bit31 = 2147483648u
+        RasterLayers = 1u,
+        VectorLayers = 2u,
+        AdjustmentLayers = 4u,
+        Thumbnail = 16777216u,
+        ThumbnailTransparency = 33554432u,
+        Composite = 67108864u,
+        CompositeTransparency = 134217728u,
+        FlatImage = 268435456u,
+        Selection = 536870912u,
+        FloatingSelectionLayer = 1073741824u,
+        AlphaChannels = 2147483648u
     }
 
     private enum SampleKind : byte
