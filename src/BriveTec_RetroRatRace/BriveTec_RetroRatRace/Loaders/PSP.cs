@@ -19,7 +19,7 @@ class PspImageReader
         ValidateImageInfo(info);
 
         bool hasMask = true;
-        if ((info.Contents & 268435456u) != 0u)
+        if ((info.Contents & (uint)GraphicContents.FlatImage) != 0u)
         {
             hasMask = false;
         }
@@ -49,7 +49,7 @@ class PspImageReader
 
         LogFileHeader(header);
         BlockHeader block = ReadBlockHeader(reader);
-        if (block.BlockId != 0)
+        if (block.BlockId != (ushort)PSPBlockID.PSP_IMAGE_BLOCK)
         {
             throw new EngineException(StringTable.Get(26031));
         }
@@ -154,12 +154,12 @@ class PspImageReader
             throw new EngineException(StringTable.Get(26437));
         }
 
-        if ((info.Contents & 1u) == 0u)
+        if ((info.Contents & (uint)GraphicContents.RasterLayers) == 0u)
         {
             throw new EngineException(StringTable.Get(26547));
         }
 
-        if ((info.Contents & 2147483648u) == 2147483648u)
+        if ((info.Contents & (uint)GraphicContents.AlphaChannels) == (uint)GraphicContents.AlphaChannels)
         {
             throw new EngineException(StringTable.Get(26499));
         }
@@ -272,7 +272,7 @@ class PspImageReader
                 log.Write(String.Concat(parts));
             }
 
-            if (block.BlockId == 3)
+            if (block.BlockId == (ushort)PSPBlockID.PSP_LAYER_START_BLOCK)
             {
                 ReadLayerStart(reader, info, image, hasMask);
                 return;
@@ -285,7 +285,7 @@ class PspImageReader
     private void ReadLayerStart(BinaryReader reader, ImageInfo info, PixelBuffer image, bool hasMask)
     {
         BlockHeader block = ReadBlockHeader(reader);
-        if (block.BlockId != 4)
+        if (block.BlockId != (ushort)PSPBlockID.PSP_LAYER_BLOCK)
         {
             throw new EngineException(StringTable.Get(27363));
         }
@@ -324,7 +324,7 @@ class PspImageReader
         SkipToEnd(reader, layerStart, layer.Length);
         ValidateLayer(reader, layer, info);
         LayerBitmapInfo bitmapInfo = ReadLayerBitmapInfo(reader);
-        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & 268435456u) == 0u);
+        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & (uint)GraphicContents.FlatImage) == 0u);
         ReadChannels(reader, layer.SavedImageRect, (CompressionMode)info.Compression, bitmapInfo.ChannelCount, image);
         SkipToEnd(reader, blockStart, block.BlockLength);
     }
@@ -359,7 +359,7 @@ class PspImageReader
             }
 
             ushort blockId = block.BlockId;
-            if (blockId == 5)
+            if (blockId == (ushort)PSPBlockID.PSP_CHANNEL_BLOCK)
             {
                 ReadChannel(reader, bounds, compression, image);
             }
@@ -769,57 +769,57 @@ class PspImageReader
             return;
         }
 
-        if ((contents & 1u) != 0u)
+        if ((contents & (uint)GraphicContents.RasterLayers) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4784));
         }
 
-        if ((contents & 2u) != 0u)
+        if ((contents & (uint)GraphicContents.VectorLayers) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4743));
         }
 
-        if ((contents & 4u) != 0u)
+        if ((contents & (uint)GraphicContents.AdjustmentLayers) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4822));
         }
 
-        if ((contents & 16777216u) != 0u)
+        if ((contents & (uint)GraphicContents.Thumbnail) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4901));
         }
 
-        if ((contents & 33554432u) != 0u)
+        if ((contents & (uint)GraphicContents.ThumbnailTransparency) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4980));
         }
 
-        if ((contents & 67108864u) != 0u)
+        if ((contents & (uint)GraphicContents.Composite) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4955));
         }
 
-        if ((contents & 134217728u) != 0u)
+        if ((contents & (uint)GraphicContents.CompositeTransparency) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5034));
         }
 
-        if ((contents & 268435456u) != 0u)
+        if ((contents & (uint)GraphicContents.FlatImage) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5113));
         }
 
-        if ((contents & 536870912u) != 0u)
+        if ((contents & (uint)GraphicContents.Selection) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5064));
         }
 
-        if ((contents & 1073741824u) != 0u)
+        if ((contents & (uint)GraphicContents.FloatingSelectionLayer) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5151));
         }
 
-        if ((contents & 2147483648u) != 0u)
+        if ((contents & (uint)GraphicContents.AlphaChannels) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5230));
         }
