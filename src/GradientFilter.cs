@@ -8,7 +8,7 @@ class GradientFilter
     {
         if (stops.Count == 0)
             return source;
-        if ((double)scale <= 0.0)
+        if (scale <= 0.0f)
             throw new EngineException(StringTable.Get(31159));
         PixelBuffer result = new PixelBuffer(source);
         for (uint row = 0U; row < result.Height; ++row)
@@ -28,10 +28,10 @@ class GradientFilter
     private static RgbaColor Sample(SortedDictionary<float, RgbaColor> stops, float position)
     {
         float previousKey = float.MinValue;
-        RgbaColor previous = stops.First<KeyValuePair<float, RgbaColor>>().Value;
+        RgbaColor previous = stops.First().Value;
         foreach (KeyValuePair<float, RgbaColor> keyValuePair in stops)
         {
-            if ((double)position >= (double)previousKey && (double)position < (double)keyValuePair.Key)
+            if (position >= previousKey && position < keyValuePair.Key)
             {
                 float fraction = (position - previousKey) / (keyValuePair.Key - previousKey);
                 return previous.LerpPercent(keyValuePair.Value, fraction * 100f);

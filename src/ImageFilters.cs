@@ -4,10 +4,10 @@ class ImageFilters
 {
     public static PixelBuffer ApplyKernel(PixelBuffer source, ImageFilters.KernelEntry[] kernel, ImageFilters.FilterMode mode, uint border, float divisor = 1f)
     {
-        PixelBuffer result = new PixelBuffer(source.PaddedWidth + border * 2U, source.PaddedHeight + border * 2U, source.OriginX + (float)border, source.OriginY + (float)border, false);
-        for (int row = 0; (long)row < (long)result.PaddedHeight; ++row)
+        PixelBuffer result = new PixelBuffer(source.PaddedWidth + border * 2U, source.PaddedHeight + border * 2U, source.OriginX + border, source.OriginY + border, false);
+        for (int row = 0; row < result.PaddedHeight; ++row)
         {
-            for (int column = 0; (long)column < (long)result.PaddedWidth; ++column)
+            for (int column = 0; column < result.PaddedWidth; ++column)
             {
                 int sourceX = column - (int)border;
                 int sourceY = row - (int)border;
@@ -20,17 +20,17 @@ class ImageFilters
                     sum += source.GetPixel((uint)(sourceX + entry.OffsetX), (uint)(sourceY + entry.OffsetY)).AlphaF * entry.Weight;
                     totalWeight += entry.Weight;
                 }
-                if ((double)totalWeight == 0.0)
+                if (totalWeight == 0.0f)
                     throw new EngineException(StringTable.Get(31146));
-                if ((double)divisor == 0.0)
+                if (divisor == 0.0f)
                     divisor = 1f;
                 float level = sum / (totalWeight * divisor);
                 if (mode == ImageFilters.FilterMode.Dilate)
                 {
-                    if ((double)level < (double)original)
+                    if (level < original)
                         level = original;
                 }
-                else if (mode == ImageFilters.FilterMode.Erode && (double)level > (double)original)
+                else if (mode == ImageFilters.FilterMode.Erode && level > original)
                     level = original;
                 result.SetPixel((uint)column, (uint)row, new RgbaColor(255f, 255f, 255f, level));
             }
@@ -81,7 +81,7 @@ class ImageFilters
         kernel[7].Set(0, 1, 0.5f);
         kernel[8].Set(1, 1, 0.35f);
         float divisor = 1f - amount;
-        if ((double)divisor <= 0.0)
+        if (divisor <= 0.0f)
             divisor = 0.001f;
         return ImageFilters.ApplyKernel(source, kernel, ImageFilters.FilterMode.Dilate, 1U, divisor);
     }
@@ -104,9 +104,9 @@ class ImageFilters
     public static PixelBuffer Add(PixelBuffer first, PixelBuffer second, int offsetX = 0, int offsetY = 0)
     {
         PixelBuffer result = new PixelBuffer(first.PaddedWidth, first.PaddedHeight, first.OriginX, first.OriginY, false);
-        for (int row = 0; (long)row < (long)first.PaddedHeight; ++row)
+        for (int row = 0; row < first.PaddedHeight; ++row)
         {
-            for (int column = 0; (long)column < (long)first.PaddedWidth; ++column)
+            for (int column = 0; column < first.PaddedWidth; ++column)
             {
                 float firstAlpha = first.GetPixel((uint)column, (uint)row).AlphaF;
                 float secondAlpha = second.GetPixel((uint)(column - offsetX), (uint)(row - offsetY)).AlphaF;
@@ -119,9 +119,9 @@ class ImageFilters
     public static PixelBuffer Subtract(PixelBuffer first, PixelBuffer second, int offsetX = 0, int offsetY = 0)
     {
         PixelBuffer result = new PixelBuffer(first.PaddedWidth, first.PaddedHeight, first.OriginX, first.OriginY, false);
-        for (int row = 0; (long)row < (long)first.PaddedHeight; ++row)
+        for (int row = 0; row < first.PaddedHeight; ++row)
         {
-            for (int column = 0; (long)column < (long)first.PaddedWidth; ++column)
+            for (int column = 0; column < first.PaddedWidth; ++column)
             {
                 float firstAlpha = first.GetPixel((uint)column, (uint)row).AlphaF;
                 float secondAlpha = second.GetPixel((uint)(column - offsetX), (uint)(row - offsetY)).AlphaF;
