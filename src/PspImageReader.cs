@@ -358,8 +358,7 @@ class PspImageReader
                 log.Write(String.Concat(parts));
             }
 
-            ushort blockId = block.BlockId;
-            if (blockId == (ushort)PSPBlockID.PSP_CHANNEL_BLOCK)
+            if (block.BlockId == (ushort)PSPBlockID.PSP_CHANNEL_BLOCK)
             {
                 ReadChannel(reader, bounds, compression, image);
             }
@@ -470,8 +469,7 @@ class PspImageReader
         {
             byte value = reader.ReadByte();
             byte repeat;
-            RleState current = state;
-            switch (current)
+            switch (state)
             {
                 case RleState.Start:
                     if (value > 128)
