@@ -14,9 +14,9 @@ partial class FontConverter
     /// <summary>
     /// Gets all kerning pairs of a font, the amounts in 1/1000 em (the font is selected 1000 pixels high).
     /// </summary>
-    private static List<GlyphRange> ReadKerningRanges(Font font)
+    private static List<GdiKerningPair> ReadGdiKerningPairs(Font font)
     {
-        List<GlyphRange> ranges = new List<GlyphRange>();
+        List<GdiKerningPair> font_pairs = new List<GdiKerningPair>();
         using (Font em_font = new Font(font.FontFamily, 1000f, font.Style, GraphicsUnit.Pixel))
         using (Bitmap bitmap = new Bitmap(1, 1))
         using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -25,18 +25,18 @@ partial class FontConverter
             IntPtr hfont = em_font.ToHfont();
             IntPtr old_font = SelectObject(hdc, hfont);
             uint count = GetKerningPairsW(hdc, 0u, IntPtr.Zero);
-            int size = Marshal.SizeOf(typeof(GlyphRange));
+            int size = Marshal.SizeOf(typeof(GdiKerningPair));
             IntPtr pairs = Marshal.AllocHGlobal(size * (int)Math.Max(count, 1u));
             count = GetKerningPairsW(hdc, count, pairs);
             for (int index = 0; index < count; index++)
             {
-                ranges.Add((GlyphRange)Marshal.PtrToStructure(new IntPtr(pairs.ToInt64() + index * size), typeof(GlyphRange)));
+                font_pairs.Add((GdiKerningPair)Marshal.PtrToStructure(new IntPtr(pairs.ToInt64() + index * size), typeof(GdiKerningPair)));
             }
             Marshal.FreeHGlobal(pairs);
             SelectObject(hdc, old_font);
             DeleteObject(hfont);
             graphics.ReleaseHdc(hdc);
         }
-        return ranges;
+        return font_pairs;
     }
 }

@@ -183,13 +183,13 @@ partial class FontConverter
             System.Drawing.FontFamily family = collection.Families[0];
             using (System.Drawing.Font font = new System.Drawing.Font(family, 1000f))
             {
-                List<GlyphRange> ranges = ReadKerningRanges(font);
+                List<GdiKerningPair> font_pairs = ReadGdiKerningPairs(font);
                 List<KerningPair> pairs = new List<KerningPair>();
-                foreach (GlyphRange range in ranges)
+                foreach (GdiKerningPair font_pair in font_pairs)
                 {
-                    if (range.FirstCode >= 0 && range.FirstCode <= 255 && range.LastCode >= 0 && range.LastCode <= 255)
+                    if (font_pair.First >= 0 && font_pair.First <= 255 && font_pair.Second >= 0 && font_pair.Second <= 255)
                     {
-                        pairs.Add(new KerningPair((char)range.FirstCode, (char)range.LastCode, range.Width / 1000f));
+                        pairs.Add(new KerningPair((char)font_pair.First, (char)font_pair.Second, font_pair.Amount / 1000f));
                     }
                 }
                 return pairs;
@@ -200,10 +200,10 @@ partial class FontConverter
     // Dynamic length of the last conversion.
     private Nullable<uint> mLengthMark = null;
 
-    private struct GlyphRange
+    private struct GdiKerningPair
     {
-        public ushort FirstCode;
-        public ushort LastCode;
-        public int Width;
+        public ushort First;
+        public ushort Second;
+        public int Amount;
     }
 }
