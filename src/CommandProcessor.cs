@@ -60,18 +60,18 @@ class CommandProcessor
                     string file_name = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.Get(6665), i + 1);
                     string output_file = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.Get(6781), i + 2);
 
-                    SoundBuffer editor;
+                    SoundBuffer sound;
 
                     using (Stream stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
                     {
-                        editor = WavReader.LoadWav(stream);
+                        sound = WavReader.LoadWav(stream);
                     }
 
-                    editor.ApplyXorMask();
+                    sound.ApplyXorMask();
 
                     using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, StringTable.Get(6766)))
                     {
-                        WavWriter.WriteClip(output_stream, editor);
+                        WavWriter.WriteClip(output_stream, sound);
                     }
                 }
             }
