@@ -112,7 +112,7 @@ class Geometry2
         return true;
     }
 
-    public static Vec2 NormalizeOffset(Vec2 aPoint, Vec2 aOrigin, Vec2 aVector, out Vec2 aNormal)
+    public static Vec2 ReflectOffPoint(Vec2 aPoint, Vec2 aOrigin, Vec2 aVector, out Vec2 aNormal)
     {
         Vec2 vNormal = new Vec2(aPoint);
         vNormal.Subtract(aOrigin);
