@@ -10,14 +10,14 @@ internal class SpriteConverter
     /// Reads the image, crops it to its opaque part when asked, and writes it as a one frame sheet
     /// into the sprite asset folder.
     /// </summary>
-    public void fcp(string file_name, string output_file, bool crop)
+    public void Convert(string file_name, string output_file, bool crop)
     {
         PixelBuffer image;
         using (Stream stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
         {
             if (string.Equals(Path.GetExtension(file_name), ".tga", StringComparison.OrdinalIgnoreCase))
             {
-                image = new PspThumbnailReader(stream).ReadImage();
+                image = new TgaImageReader(stream).ReadImage();
             }
             else
             {

@@ -35,9 +35,9 @@ class CommandProcessor
                     string file_name = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.Get(6665), i + 1);
                     string output_file = args.GetRequiredArgument(ArgumentReader.SpriteConvertKey, StringTable.Get(6781), i + 2);
 
-                    SpriteConverter fact = new SpriteConverter();
+                    SpriteConverter converter = new SpriteConverter();
 
-                    fact.fcp(file_name, output_file, args.OptionO);
+                    converter.Convert(file_name, output_file, args.CropOption);
 
                 }
 
@@ -60,18 +60,18 @@ class CommandProcessor
                     string file_name = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.Get(6665), i + 1);
                     string output_file = args.GetRequiredArgument(ArgumentReader.WavConvertKey, StringTable.Get(6781), i + 2);
 
-                    SoundBuffer editor;
+                    SoundBuffer sound;
 
                     using (Stream stream = new FileStream(file_name, FileMode.Open, FileAccess.Read))
                     {
-                        editor = WavReader.LoadWav(stream);
+                        sound = WavReader.LoadWav(stream);
                     }
 
-                    editor.ApplyXorMask();
+                    sound.ApplyXorMask();
 
                     using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, StringTable.Get(6766)))
                     {
-                        WavWriter.WriteClip(output_stream, editor);
+                        WavWriter.WriteClip(output_stream, sound);
                     }
                 }
             }
@@ -101,7 +101,7 @@ class CommandProcessor
                 if (args.IsAssetPathArgument(i))
                 {
                     string path = args.GetRequiredArgument(ArgumentReader.AssetPathKey, StringTable.Get(6815), i + 1);
-                    AssetLocator.PathRegistry.dus(path);
+                    AssetLocator.Instance.SetRoot(path);
                 }
 
                 if (args.IsProfileClassArgument(i))
