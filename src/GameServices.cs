@@ -5,20 +5,20 @@ internal class GameServices
 	private static GameServices instance;
 	EffectsManager effectsManager = new EffectsManager();
 	SaveSlotsScreen saveSlotsScreen = new SaveSlotsScreen();
-	ConfirmSaveScreen confirmSaveScreen = new ConfirmSaveScreen();
+	NewSaveScreen newSaveScreen = new NewSaveScreen();
 	RenameSaveScreen renameSaveScreen = new RenameSaveScreen();
-	ProfileNameScreen profileNameScreen = new ProfileNameScreen();
-	ResultsScreen resultsScreen = new ResultsScreen();
+	NewsSignupScreen newsSignupScreen = new NewsSignupScreen();
+	HubMenuScreen hubMenuScreen = new HubMenuScreen();
+	OptionsMenuScreen optionsMenuScreen = new OptionsMenuScreen();
 	AudioMenuScreen audioMenuScreen = new AudioMenuScreen();
-	OptionsPanel optionsPanel = new OptionsPanel();
 	VideoMenuScreen videoMenuScreen = new VideoMenuScreen();
 	ControlsMenuScreen controlsMenuScreen = new ControlsMenuScreen();
-	SpeedMenuScreen speedMenuScreen = new SpeedMenuScreen();
+	AboutMenuScreen aboutMenuScreen = new AboutMenuScreen();
 	DocumentsScreen documentsScreen = new DocumentsScreen();
 	MainMenuScreen mainMenuScreen = new MainMenuScreen();
 	SettingsMenuScreen settingsMenuScreen = new SettingsMenuScreen();
 	ProgressScreen progressScreen = new ProgressScreen();
-	GameMenuPanel gameMenuPanel = new GameMenuPanel();
+	GameplayScreen gameplayScreen = new GameplayScreen();
 	MapEditorScreen assetMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.AssetStorage);
 	MapEditorScreen documentMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.DocumentStorage);
 	GameServices()
@@ -45,9 +45,9 @@ internal class GameServices
 		get { return saveSlotsScreen; }
 	}
 
-	public ConfirmSaveScreen ConfirmSaveScreen
+	public NewSaveScreen NewSaveScreen
 	{
-		get { return confirmSaveScreen; }
+		get { return newSaveScreen; }
 	}
 
 	public RenameSaveScreen RenameSaveScreen
@@ -55,24 +55,24 @@ internal class GameServices
 		get { return renameSaveScreen; }
 	}
 
-	public ProfileNameScreen ProfileNameScreen
+	public NewsSignupScreen NewsSignupScreen
 	{
-		get { return profileNameScreen; }
+		get { return newsSignupScreen; }
 	}
 
-	public ResultsScreen ResultsScreen
+	public HubMenuScreen HubMenuScreen
 	{
-		get { return resultsScreen; }
+		get { return hubMenuScreen; }
+	}
+
+	public OptionsMenuScreen OptionsMenuScreen
+	{
+		get { return optionsMenuScreen; }
 	}
 
 	public AudioMenuScreen AudioMenuScreen
 	{
 		get { return audioMenuScreen; }
-	}
-
-	public OptionsPanel OptionsPanel
-	{
-		get { return optionsPanel; }
 	}
 
 	public VideoMenuScreen VideoMenuScreen
@@ -85,9 +85,9 @@ internal class GameServices
 		get { return controlsMenuScreen; }
 	}
 
-	public SpeedMenuScreen SpeedMenuScreen
+	public AboutMenuScreen AboutMenuScreen
 	{
-		get { return speedMenuScreen; }
+		get { return aboutMenuScreen; }
 	}
 
 	public DocumentsScreen DocumentsScreen
@@ -105,9 +105,9 @@ internal class GameServices
 		get { return settingsMenuScreen; }
 	}
 
-	public GameMenuPanel GameMenuPanel
+	public GameplayScreen GameplayScreen
 	{
-		get { return gameMenuPanel; }
+		get { return gameplayScreen; }
 	}
 
 	public ProgressScreen ProgressScreen

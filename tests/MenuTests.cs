@@ -163,7 +163,7 @@ public class MenuTests
     {
         Run(driver =>
         {
-            Assert.Same(GameServices.Instance.ResultsScreen, driver.Load());
+            Assert.Same(GameServices.Instance.HubMenuScreen, driver.Load());
             ISettings settings = SessionRunner.Instance.Settings;
             Assert.False(settings.IsMuted());
             Assert.Equal(settings.ChannelCount, settings.MaxChannels);
@@ -178,12 +178,12 @@ public class MenuTests
         Run(driver =>
         {
             ISession session = SessionRunner.Instance.Session;
-            Assert.Same(GameServices.Instance.ConfirmSaveScreen, driver.Load());
-            driver.Type(driver.Reach(GameServices.Instance.ConfirmSaveScreen), "Ann");
-            driver.Reach(GameServices.Instance.ProfileNameScreen);
+            Assert.Same(GameServices.Instance.NewSaveScreen, driver.Load());
+            driver.Type(driver.Reach(GameServices.Instance.NewSaveScreen), "Ann");
+            driver.Reach(GameServices.Instance.NewsSignupScreen);
             Assert.Equal(1u, session.SlotCount);
 
-            ResultsScreen hub = driver.Open(GameServices.Instance.ResultsScreen);
+            HubMenuScreen hub = driver.Open(GameServices.Instance.HubMenuScreen);
             hub.OnItemActivated(Item<Button>(hub));
             SaveSlotsScreen slots = driver.Reach(GameServices.Instance.SaveSlotsScreen);
             slots.OnItemActivated(Item<Button>(slots, 2));
@@ -215,7 +215,7 @@ public class MenuTests
         Run(driver =>
         {
             driver.Load();
-            ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.ConfirmSaveScreen);
+            NewSaveScreen newSave = driver.Open(GameServices.Instance.NewSaveScreen);
             driver.Type(newSave, "Ann");
             driver.Confirm();
             driver.Reach(newSave);
@@ -229,7 +229,7 @@ public class MenuTests
         string folder = Run(driver =>
         {
             driver.Load();
-            OptionsPanel audio = driver.Open(GameServices.Instance.OptionsPanel);
+            AudioMenuScreen audio = driver.Open(GameServices.Instance.AudioMenuScreen);
             Item<SliderControl>(audio).Percent = 35f;
             Assert.Equal(35f, SessionRunner.Instance.ImageOutput.MasterVolume);
         }, "Ann");

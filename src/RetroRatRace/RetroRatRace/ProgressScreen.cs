@@ -262,7 +262,7 @@ class ProgressScreen : Actor
                 ISession session = SessionRunner.Instance.Session;
                 if (session.SlotCount == 0U)
                 {
-                    this.TransitionTo(GameServices.Instance.ConfirmSaveScreen, false);
+                    this.TransitionTo(GameServices.Instance.NewSaveScreen, false);
                 } else
                 {
                     if (session.SlotCount == 1U)
@@ -270,7 +270,7 @@ class ProgressScreen : Actor
                         try
                         {
                             session.SaveProfile(session.GetProfileName(0U));
-                            this.TransitionTo(GameServices.Instance.ResultsScreen, false);
+                            this.TransitionTo(GameServices.Instance.HubMenuScreen, false);
                             return;
                         }
                         catch (Exception)

@@ -15,12 +15,12 @@ internal class Program
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29615) },
             StringTable.Get(29584),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.ResultsScreen.GoToLevelSelect)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.HubMenuScreen.GoToLevelSelect)),
             false));
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29693) },
             StringTable.Get(29670),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.ResultsScreen.GoToMainMenu)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.HubMenuScreen.GoToMainMenu)),
             false));
 
         SessionRunner.Instance.Launch(args, GameServices.Instance.ProgressScreen, layout, converters);

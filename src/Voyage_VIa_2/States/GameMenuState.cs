@@ -6,7 +6,7 @@ using RetroRatRace.GameWorld.Entities;
 /// <summary>
 /// Shows the completion statistics and medals, and links to the other menus.
 /// </summary>
-internal class ResultsScreen : BaseMenuScreen
+internal class HubMenuScreen : BaseMenuScreen
 {
     private const float MedalSize = 16f;
     private const float RowSpacing = 20f;
@@ -201,7 +201,7 @@ internal class ResultsScreen : BaseMenuScreen
         if ((object)item == playButton)
         {
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840), "");
-            StartTransitionWith(GameServices.Instance.GameMenuPanel, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameplayScreen, ((Actor)this).DefaultSpeed / 2f, 100f, false);
         }
 
         if ((object)item == resumeButton)
@@ -211,7 +211,7 @@ internal class ResultsScreen : BaseMenuScreen
 
         if ((object)item == atlasButton)
         {
-            TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+            TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
         }
 
         if ((object)item == quitButton)
@@ -237,7 +237,7 @@ internal class ResultsScreen : BaseMenuScreen
     {
         if (GameSession.Instance.IsActive)
         {
-            StartTransitionWith(GameServices.Instance.GameMenuPanel, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameplayScreen, ((Actor)this).DefaultSpeed / 2f, 100f, false);
         }
     }
 
@@ -345,7 +345,7 @@ internal class ResultsScreen : BaseMenuScreen
 
             if ((object)widget == profileIcon)
             {
-                TransitionTo(GameServices.Instance.ProfileNameScreen, false);
+                TransitionTo(GameServices.Instance.NewsSignupScreen, false);
                 return;
             }
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Asks for the name of a new save.
 /// </summary>
-internal class ConfirmSaveScreen : ScreenWithTextInput
+internal class NewSaveScreen : ScreenWithTextInput
 {
     protected override uint GetTitleId()
     {
@@ -30,7 +30,7 @@ internal class ConfirmSaveScreen : ScreenWithTextInput
         }
 
         SessionRunner.Instance.Session.SaveProfile(GetInputText());
-        TransitionTo(GameServices.Instance.ProfileNameScreen, false);
+        TransitionTo(GameServices.Instance.NewsSignupScreen, false);
     }
 }
 

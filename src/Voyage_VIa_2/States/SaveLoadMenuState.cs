@@ -112,8 +112,8 @@ internal class SaveSlotsScreen : BaseMenuScreen
                 noticeDialog.ShowNotice(this, 16u, 0u);
                 return;
             }
-            TransitionTo(GameServices.Instance.ConfirmSaveScreen, false);
-            GameServices.Instance.ConfirmSaveScreen.SetText("");
+            TransitionTo(GameServices.Instance.NewSaveScreen, false);
+            GameServices.Instance.NewSaveScreen.SetText("");
             return;
         }
 
@@ -203,6 +203,6 @@ internal class SaveSlotsScreen : BaseMenuScreen
             noticeDialog.ShowNotice(this, 19u, 0u);
             return;
         }
-        TransitionTo(GameServices.Instance.ResultsScreen, false);
+        TransitionTo(GameServices.Instance.HubMenuScreen, false);
     }
 }

@@ -51,7 +51,7 @@ internal class DocumentsScreen : BaseMenuScreen
                 return;
             }
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.DocumentStorage, selected.TextBuilder.ToString(), "");
-            StartTransitionWith(GameServices.Instance.GameMenuPanel, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameplayScreen, ((Actor)this).DefaultSpeed / 2f, 100f, false);
         }
 
         if ((object)item == backButton)
@@ -62,7 +62,7 @@ internal class DocumentsScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.ResultsScreen, false);
+        TransitionTo(GameServices.Instance.HubMenuScreen, false);
     }
 
     private RadioButton[] mapButtons = new RadioButton[PageSize];

@@ -1,4 +1,4 @@
-class ProfileNameScreen : BaseMenuScreen
+class NewsSignupScreen : BaseMenuScreen
 {
     CachedTextDrawable titleText;
     CachedTextDrawable promptText;
@@ -59,7 +59,7 @@ class ProfileNameScreen : BaseMenuScreen
                 return;
             }
 
-            TransitionTo(GameServices.Instance.ResultsScreen, false);
+            TransitionTo(GameServices.Instance.HubMenuScreen, false);
             return;
         }
 
@@ -71,6 +71,6 @@ class ProfileNameScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.ResultsScreen, false);
+        TransitionTo(GameServices.Instance.HubMenuScreen, false);
     }
 }

@@ -66,6 +66,6 @@ class MainMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.ResultsScreen, false);
+        TransitionTo(GameServices.Instance.HubMenuScreen, false);
     }
 }

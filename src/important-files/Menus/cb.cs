@@ -95,13 +95,13 @@ class SettingsMenuScreen : BaseMenuScreen
     {
         if (dialog == successDialog)
         {
-            TransitionTo(GameServices.Instance.ResultsScreen, false);
+            TransitionTo(GameServices.Instance.HubMenuScreen, false);
         }
     }
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.ResultsScreen, false);
+        TransitionTo(GameServices.Instance.HubMenuScreen, false);
     }
 
     void PasteFromClipboard()

@@ -1,4 +1,4 @@
-class AudioMenuScreen : BaseMenuScreen
+class OptionsMenuScreen : BaseMenuScreen
 {
     CachedTextDrawable titleText;
     Button cameraRigButton;
@@ -44,7 +44,7 @@ class AudioMenuScreen : BaseMenuScreen
     {
         if (item == cameraRigButton)
         {
-            TransitionTo(GameServices.Instance.OptionsPanel, false);
+            TransitionTo(GameServices.Instance.AudioMenuScreen, false);
         }
 
         if (item == physicsButton)
@@ -59,7 +59,7 @@ class AudioMenuScreen : BaseMenuScreen
 
         if (item == timerButton)
         {
-            TransitionTo(GameServices.Instance.SpeedMenuScreen, false);
+            TransitionTo(GameServices.Instance.AboutMenuScreen, false);
         }
 
         if (item == backButton)
@@ -70,6 +70,6 @@ class AudioMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.ResultsScreen, false);
+        TransitionTo(GameServices.Instance.HubMenuScreen, false);
     }
 }

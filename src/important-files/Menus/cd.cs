@@ -56,6 +56,6 @@ class ControlsMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
     }
 }

@@ -1,4 +1,4 @@
-class SpeedMenuScreen : BaseMenuScreen
+class AboutMenuScreen : BaseMenuScreen
 {
     CachedTextDrawable titleText;
     AnimatedCachedText infoText;
@@ -41,6 +41,6 @@ class SpeedMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
     }
 }

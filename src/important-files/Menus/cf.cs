@@ -137,11 +137,11 @@ class VideoMenuScreen : BaseMenuScreen
             RadioButton selected = resolutionButtons[0].SelectedButton;
             if (selected == null)
             {
-                TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+                TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
             }
             else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString())
             {
-                TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+                TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
             }
             else
             {
@@ -161,7 +161,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         SessionRunner.Instance.Output.Index = originalScale;
         SessionRunner.Instance.Output.Layers.VerticalSync = originalVerticalSync;
-        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
     }
 
     public override void OnItemFocused(Entity item)
@@ -186,7 +186,7 @@ class VideoMenuScreen : BaseMenuScreen
         {
             SessionRunner.Instance.Output.Layers.ShowAll();
 
-            TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+            TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
         }
     }
 

@@ -470,7 +470,7 @@ internal class MapEditorScreen : Dialog
 	}
 
 	void Exit()
-	{ StartTransitionWith(GameServices.Instance.ResultsScreen, DefaultSpeed, 100, false); }
+	{ StartTransitionWith(GameServices.Instance.HubMenuScreen, DefaultSpeed, 100, false); }
 
 	void PreviewTool(Renderer2 renderer, BoundingBox box)
 	{
@@ -583,7 +583,7 @@ internal class MapEditorScreen : Dialog
 		}
 		GameSession.Instance.StartSession(true, storageLocation, mapName.ToString(), "");
 
-		StartTransitionWith(GameServices.Instance.GameMenuPanel, 0.5f, 100, false);
+		StartTransitionWith(GameServices.Instance.GameplayScreen, 0.5f, 100, false);
 	}
 
 	public void LoadMap(string name)

@@ -1,7 +1,7 @@
 using System;
 using SimpleEngineDotNet;
 
-internal class GameMenuPanel : Dialog
+internal class GameplayScreen : Dialog
 {
 	private IconControl restartButton;
 	private RectItem resumeIcon;
@@ -45,7 +45,7 @@ internal class GameMenuPanel : Dialog
 
 	public override void Deactivate()
 	{
-		TransitionTo(GameServices.Instance.ResultsScreen, false);
+		TransitionTo(GameServices.Instance.HubMenuScreen, false);
 	}
 
 	public override void OnDraw(Renderer2 renderer)
@@ -91,7 +91,7 @@ internal class GameMenuPanel : Dialog
 	private void Resume()
 	{
 		StartTransitionWith(
-			GameServices.Instance.ResultsScreen,
+			GameServices.Instance.HubMenuScreen,
 			DefaultSpeed,
 			100.0f,
 			false

@@ -1,6 +1,6 @@
 using SimpleEngineDotNet;
 
-internal class OptionsPanel : BaseMenuScreen
+internal class AudioMenuScreen : BaseMenuScreen
 {
 	private CachedTextDrawable titleLabel;
 	private CachedTextDrawable firstLabel;
@@ -86,6 +86,6 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void Close()
 	{
-		TransitionTo(GameServices.Instance.AudioMenuScreen, false);
+		TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
 	}
 }
