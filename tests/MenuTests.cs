@@ -183,7 +183,7 @@ public class MenuTests
             driver.Reach(GameServices.Instance.SaveProfile);
             Assert.Equal(1u, session.SlotCount);
 
-            ResultsScreen hub = driver.Open(GameServices.Instance.SettingsStore);
+            HubMenuScreen hub = driver.Open(GameServices.Instance.SettingsStore);
             hub.OnItemActivated(Item<Button>(hub));
             SaveSlotsScreen slots = driver.Reach(GameServices.Instance.RosterStore);
             slots.OnItemActivated(Item<Button>(slots, 2));

@@ -8,7 +8,7 @@ internal class GameServices
 	ConfirmSaveScreen audioPlayer = new ConfirmSaveScreen();
 	RenameSaveScreen inputState = new RenameSaveScreen();
 	ProfileNameScreen saveProfile = new ProfileNameScreen();
-	ResultsScreen settingsStore = new ResultsScreen();
+	HubMenuScreen settingsStore = new HubMenuScreen();
 	AudioMenuScreen spriteAtlas = new AudioMenuScreen();
 	OptionsPanel cameraRig = new OptionsPanel();
 	VideoMenuScreen physicsWorld = new VideoMenuScreen();
@@ -60,7 +60,7 @@ internal class GameServices
 		get { return saveProfile; }
 	}
 
-	public ResultsScreen SettingsStore
+	public HubMenuScreen SettingsStore
 	{
 		get { return settingsStore; }
 	}

@@ -15,12 +15,12 @@ internal class Program
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29615) },
             StringTable.Get(29584),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.GoToLevelSelect)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.OpenAssetMapEditor)),
             false));
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29693) },
             StringTable.Get(29670),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.GoToMainMenu)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.SettingsStore.OpenDocumentMapEditor)),
             false));
 
         SessionRunner.Instance.Launch(args, GameServices.Instance.MenuNavigator, layout, converters);

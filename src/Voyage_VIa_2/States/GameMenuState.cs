@@ -6,19 +6,19 @@ using RetroRatRace.GameWorld.Entities;
 /// <summary>
 /// Shows the completion statistics and medals, and links to the other menus.
 /// </summary>
-internal class ResultsScreen : BaseMenuScreen
+internal class HubMenuScreen : BaseMenuScreen
 {
     private const float MedalSize = 16f;
     private const float RowSpacing = 20f;
 
-    private ResultsPanel resultsPanel;
+    private ToolbarLayer toolbarLayer;
     private CachedTextDrawable titleLabel;
     private Button savesButton;
     private Button signInButton;
     private Button medalRulesButton;
     private Button playButton;
     private Button resumeButton;
-    private Button atlasButton;
+    private Button optionsButton;
     private Button quitButton;
     private ModalDialog quitConfirmDialog;
     private ModalDialog leaveSessionDialog;
@@ -30,8 +30,8 @@ internal class ResultsScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        resultsPanel = new ResultsPanel(this);
-        SetChildLayer(resultsPanel);
+        toolbarLayer = new ToolbarLayer(this);
+        SetChildLayer(toolbarLayer);
 
         titleLabel = new CachedTextDrawable((ControlData)HudTheme.Instance);
         AddItem(titleLabel, true);
@@ -47,9 +47,9 @@ internal class ResultsScreen : BaseMenuScreen
         AddItem(resumeButton, true);
 
         AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
-        atlasButton = new Button((ControlData)HudTheme.Instance);
-        atlasButton.SetId(35u);
-        AddItem(atlasButton, true);
+        optionsButton = new Button((ControlData)HudTheme.Instance);
+        optionsButton.SetId(35u);
+        AddItem(optionsButton, true);
 
         if (SessionRunner.Instance.ActiveConsole.SupportsQuit)
         {
@@ -209,7 +209,7 @@ internal class ResultsScreen : BaseMenuScreen
             Close();
         }
 
-        if ((object)item == atlasButton)
+        if ((object)item == optionsButton)
         {
             TransitionTo(GameServices.Instance.SpriteAtlas, false);
         }
@@ -249,30 +249,30 @@ internal class ResultsScreen : BaseMenuScreen
         GameServices.Instance.RosterStore.RefreshSlots(SessionRunner.Instance.Session.LastSavedName);
     }
 
-    public void GoToLevelSelect()
+    public void OpenAssetMapEditor()
     {
-        if (IsNavigationAllowed())
+        if (CanOpenMapEditor())
         {
             StartTransitionWith(GameServices.Instance.AssetMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
         }
     }
 
-    public void GoToMainMenu()
+    public void OpenDocumentMapEditor()
     {
-        if (IsNavigationAllowed())
+        if (CanOpenMapEditor())
         {
             StartTransitionWith(GameServices.Instance.DocumentMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
         }
     }
 
-    private bool IsNavigationAllowed()
+    private bool CanOpenMapEditor()
     {
         SessionRunner.Instance.Log.WriteError("");
         SessionRunner.Instance.Log.WriteError(StringTable.Get(20820));
         return false;
     }
 
-    private class ResultsPanel : MenuLayer
+    private class ToolbarLayer : MenuLayer
     {
         private LayoutConstants.SpacerControl leftGroup;
         private RectItem scaleUpIcon;
@@ -282,7 +282,7 @@ internal class ResultsScreen : BaseMenuScreen
         private RectItem fullscreenIcon;
         private ColorBar footerBar;
 
-        public ResultsPanel(MenuScreen owner) : base(owner)
+        public ToolbarLayer(MenuScreen owner) : base(owner)
         {
         }
 
