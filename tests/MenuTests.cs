@@ -229,7 +229,7 @@ public class MenuTests
         string folder = Run(driver =>
         {
             driver.Load();
-            OptionsPanel audio = driver.Open(GameServices.Instance.CameraRig);
+            AudioMenuScreen audio = driver.Open(GameServices.Instance.CameraRig);
             Item<SliderControl>(audio).Percent = 35f;
             Assert.Equal(35f, SessionRunner.Instance.ImageOutput.MasterVolume);
         }, "Ann");

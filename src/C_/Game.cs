@@ -9,11 +9,11 @@ internal class GameServices
 	RenameSaveScreen inputState = new RenameSaveScreen();
 	ProfileNameScreen saveProfile = new ProfileNameScreen();
 	HubMenuScreen settingsStore = new HubMenuScreen();
-	AudioMenuScreen spriteAtlas = new AudioMenuScreen();
-	OptionsPanel cameraRig = new OptionsPanel();
+	OptionsMenuScreen spriteAtlas = new OptionsMenuScreen();
+	AudioMenuScreen cameraRig = new AudioMenuScreen();
 	VideoMenuScreen physicsWorld = new VideoMenuScreen();
 	ControlsMenuScreen scoreBoard = new ControlsMenuScreen();
-	SpeedMenuScreen timerService = new SpeedMenuScreen();
+	AboutMenuScreen timerService = new AboutMenuScreen();
 	DocumentsScreen levelCatalog = new DocumentsScreen();
 	MainMenuScreen tutorialFlow = new MainMenuScreen();
 	SettingsMenuScreen medalRules = new SettingsMenuScreen();
@@ -65,12 +65,12 @@ internal class GameServices
 		get { return settingsStore; }
 	}
 
-	public AudioMenuScreen SpriteAtlas
+	public OptionsMenuScreen SpriteAtlas
 	{
 		get { return spriteAtlas; }
 	}
 
-	public OptionsPanel CameraRig
+	public AudioMenuScreen CameraRig
 	{
 		get { return cameraRig; }
 	}
@@ -85,7 +85,7 @@ internal class GameServices
 		get { return scoreBoard; }
 	}
 
-	public SpeedMenuScreen TimerService
+	public AboutMenuScreen TimerService
 	{
 		get { return timerService; }
 	}

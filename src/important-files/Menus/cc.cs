@@ -1,10 +1,10 @@
-class AudioMenuScreen : BaseMenuScreen
+class OptionsMenuScreen : BaseMenuScreen
 {
     CachedTextDrawable titleText;
-    Button cameraRigButton;
-    Button physicsButton;
-    Button scoreBoardButton;
-    Button timerButton;
+    Button audioButton;
+    Button videoButton;
+    Button controlsButton;
+    Button aboutButton;
     Button backButton;
 
     public override void OnInitialize()
@@ -15,25 +15,25 @@ class AudioMenuScreen : BaseMenuScreen
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        cameraRigButton = new Button(HudTheme.Instance, 48u);
-        AddItem(cameraRigButton, true);
+        audioButton = new Button(HudTheme.Instance, 48u);
+        AddItem(audioButton, true);
 
         if (SessionRunner.Instance.ActiveConsole.IsSmallScreen)
         {
             AddItem(new Spacer2(HudTheme.Instance, 0.25f), true);
 
-            physicsButton = new Button(HudTheme.Instance, 49u);
-            AddItem(physicsButton, true);
+            videoButton = new Button(HudTheme.Instance, 49u);
+            AddItem(videoButton, true);
 
             AddItem(new Spacer2(HudTheme.Instance, 0.25f), true);
 
-            scoreBoardButton = new Button(HudTheme.Instance, 50u);
-            AddItem(scoreBoardButton, true);
+            controlsButton = new Button(HudTheme.Instance, 50u);
+            AddItem(controlsButton, true);
         }
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        timerButton = new Button(HudTheme.Instance.HeaderBar, 51u);
-        AddItem(timerButton, true);
+        aboutButton = new Button(HudTheme.Instance.HeaderBar, 51u);
+        AddItem(aboutButton, true);
         AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
         backButton = new Button(HudTheme.Instance.HeaderBar, 4u);
@@ -42,22 +42,22 @@ class AudioMenuScreen : BaseMenuScreen
 
     public override void OnItemActivated(Entity item)
     {
-        if (item == cameraRigButton)
+        if (item == audioButton)
         {
             TransitionTo(GameServices.Instance.CameraRig, false);
         }
 
-        if (item == physicsButton)
+        if (item == videoButton)
         {
             TransitionTo(GameServices.Instance.PhysicsWorld, false);
         }
 
-        if (item == scoreBoardButton)
+        if (item == controlsButton)
         {
             TransitionTo(GameServices.Instance.ScoreBoard, false);
         }
 
-        if (item == timerButton)
+        if (item == aboutButton)
         {
             TransitionTo(GameServices.Instance.TimerService, false);
         }

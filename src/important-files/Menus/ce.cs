@@ -1,4 +1,4 @@
-class SpeedMenuScreen : BaseMenuScreen
+class AboutMenuScreen : BaseMenuScreen
 {
     CachedTextDrawable titleText;
     AnimatedCachedText infoText;

@@ -1,12 +1,12 @@
 using SimpleEngineDotNet;
 
-internal class OptionsPanel : BaseMenuScreen
+internal class AudioMenuScreen : BaseMenuScreen
 {
 	private CachedTextDrawable titleLabel;
-	private CachedTextDrawable firstLabel;
-	private SliderControl firstSlider;
-	private CachedTextDrawable secondLabel;
-	private SliderControl secondSlider;
+	private CachedTextDrawable volumeLabel;
+	private SliderControl volumeSlider;
+	private CachedTextDrawable musicLabel;
+	private SliderControl musicSlider;
 	private Button resetButton;
 	private Button backButton;
 
@@ -17,19 +17,19 @@ internal class OptionsPanel : BaseMenuScreen
 		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 52);
 		AddItem(titleLabel, true);
 		AddItem(new Spacer2(HudTheme.Instance, 2), true);
-		firstLabel = new CachedTextDrawable(HudTheme.Instance, 53);
-		AddItem(firstLabel, true);
+		volumeLabel = new CachedTextDrawable(HudTheme.Instance, 53);
+		AddItem(volumeLabel, true);
 
-		// First slider
-		firstSlider = new SliderControl(HudTheme.Instance);
-		AddItem(firstSlider, true);
+		// Volume slider
+		volumeSlider = new SliderControl(HudTheme.Instance);
+		AddItem(volumeSlider, true);
 		AddItem(new Spacer2(HudTheme.Instance), true);
-		secondLabel = new CachedTextDrawable(HudTheme.Instance, 54);
-		AddItem(secondLabel, true);
+		musicLabel = new CachedTextDrawable(HudTheme.Instance, 54);
+		AddItem(musicLabel, true);
 
-		// Second slider
-		secondSlider = new SliderControl(HudTheme.Instance);
-		AddItem(secondSlider, true);
+		// Music slider
+		musicSlider = new SliderControl(HudTheme.Instance);
+		AddItem(musicSlider, true);
 		AddItem(new Spacer2(HudTheme.Instance, 2), true);
 
 		resetButton = new Button(HudTheme.Instance.HeaderBar, 55);
@@ -41,13 +41,13 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void OnStart()
 	{
-		firstSlider.Percent = SessionRunner.Instance.ImageOutput.MasterVolume;
-		secondSlider.Percent = SessionRunner.Instance.ImageOutput.MusicVolume;
+		volumeSlider.Percent = SessionRunner.Instance.ImageOutput.MasterVolume;
+		musicSlider.Percent = SessionRunner.Instance.ImageOutput.MusicVolume;
 	}
 
 	public override void TickCountdown()
 	{
-		if (firstSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
+		if (volumeSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
 		{
 			SessionRunner.Instance.ImageOutput.PlayTone(
 				1,
@@ -60,13 +60,13 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void OnItemFocused(Entity item)
 	{
-		if (ReferenceEquals(item, firstSlider))
+		if (ReferenceEquals(item, volumeSlider))
 		{
-			SessionRunner.Instance.ImageOutput.MasterVolume = firstSlider.Percent;
+			SessionRunner.Instance.ImageOutput.MasterVolume = volumeSlider.Percent;
 		}
-		else if (ReferenceEquals(item, secondSlider))
+		else if (ReferenceEquals(item, musicSlider))
 		{
-			SessionRunner.Instance.ImageOutput.MusicVolume = secondSlider.Percent;
+			SessionRunner.Instance.ImageOutput.MusicVolume = musicSlider.Percent;
 		}
 	}
 
@@ -74,8 +74,8 @@ internal class OptionsPanel : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, resetButton))
 		{
-			firstSlider.Percent = SessionRunner.Instance.ImageOutput.GetMasterVolume();
-			secondSlider.Percent = SessionRunner.Instance.ImageOutput.GetMusicVolume();
+			volumeSlider.Percent = SessionRunner.Instance.ImageOutput.GetMasterVolume();
+			musicSlider.Percent = SessionRunner.Instance.ImageOutput.GetMusicVolume();
 		}
 
 		if (ReferenceEquals(item, backButton))
