@@ -40,8 +40,8 @@ internal class MapEditorScreen : Dialog
 	RectItem mirroredShoeButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
 	StatusGauge statusGauge;
-	SaveSlotPanel mapSelector;
-	LoadSlotPanel mapExporter;
+	LoadMapScreen mapSelector;
+	SaveMapScreen mapExporter;
 
 	System.Text.StringBuilder mapName = new System.Text.StringBuilder("");
 	Scene bodyScene = ShotController.BuildBodyMesh();
@@ -205,10 +205,10 @@ internal class MapEditorScreen : Dialog
 		statusGauge = new StatusGauge(); AddListener(statusGauge);
 
 		//Map selection
-		mapSelector = new SaveSlotPanel(this);
+		mapSelector = new LoadMapScreen(this);
 
 		//Map Exporter
-		mapExporter = new LoadSlotPanel(this);
+		mapExporter = new SaveMapScreen(this);
 	}
 
 	uint GetTimerCount() { return map.TimerCount; }

@@ -1,11 +1,11 @@
 using System;
 using SimpleEngineDotNet;
 
-internal class LoadSlotPanel : SlotNamePanel
+internal class SaveMapScreen : MapNameScreen
 {
 	private ModalDialog overwriteDialog;
 
-	public LoadSlotPanel(MapEditorScreen editor) : base(editor) {}
+	public SaveMapScreen(MapEditorScreen editor) : base(editor) {}
 
 	public override void OnInitialize()
 	{
@@ -18,13 +18,13 @@ internal class LoadSlotPanel : SlotNamePanel
 	{
 		try
 		{
-			if (LevelMap.MapExists(Slot.StorageLocation, EnteredName))
+			if (LevelMap.MapExists(Editor.StorageLocation, EnteredName))
 			{
 				overwriteDialog.ShowChoice(this, 103, 0, 1);
 				return;
 			}
 
-			StoreEnteredName();
+			SaveEnteredMap();
 		}
 		catch (Exception ex)
 		{
@@ -39,7 +39,7 @@ internal class LoadSlotPanel : SlotNamePanel
 		{
 			try
 			{
-				StoreEnteredName();
+				SaveEnteredMap();
 			}
 			catch (Exception ex)
 			{
@@ -48,12 +48,12 @@ internal class LoadSlotPanel : SlotNamePanel
 		}
 	}
 
-	private void StoreEnteredName()
+	private void SaveEnteredMap()
 	{
-		Slot.SaveMapAs(EnteredName);
+		Editor.SaveMapAs(EnteredName);
 		StartTransitionWith(
-			Slot,
-			Slot.HalfDefaultSpeed,
+			Editor,
+			Editor.HalfDefaultSpeed,
 			100.0f,
 			true
 		);

@@ -1,9 +1,9 @@
 using System;
 using SimpleEngineDotNet;
 
-internal class SaveSlotPanel : SlotNamePanel
+internal class LoadMapScreen : MapNameScreen
 {
-	public SaveSlotPanel(MapEditorScreen editor) : base(editor) {}
+	public LoadMapScreen(MapEditorScreen editor) : base(editor) {}
 
 	public override void OnInitialize()
 	{
@@ -15,16 +15,16 @@ internal class SaveSlotPanel : SlotNamePanel
 	{
 		try
 		{
-			if (!LevelMap.MapExists(Slot.StorageLocation, EnteredName))
+			if (!LevelMap.MapExists(Editor.StorageLocation, EnteredName))
 			{
 				ShowError(102);
 				return;
 			}
 
-			Slot.LoadMap(EnteredName);
+			Editor.LoadMap(EnteredName);
 			StartTransitionWith(
-				Slot,
-				Slot.HalfDefaultSpeed,
+				Editor,
+				Editor.HalfDefaultSpeed,
 				100.0f,
 				true
 			);

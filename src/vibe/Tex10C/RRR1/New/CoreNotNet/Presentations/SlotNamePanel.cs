@@ -3,13 +3,13 @@ using System.Linq;
 using System.Text;
 using SimpleEngineDotNet;
 
-internal abstract class SlotNamePanel : MenuScreen
+internal abstract class MapNameScreen : MenuScreen
 {
-	private const int SlotCount = 6;
+	private const int PageSize = 6;
 	private MapEditorScreen editor;
 	private CachedTextDrawable captionLabel;
 	private TextInput nameInput;
-	private RadioButton[] slotButtons = new RadioButton[SlotCount];
+	private RadioButton[] mapButtons = new RadioButton[PageSize];
 	private PageNavigator pageNavigator;
 	private StaticLabel previousLabel;
 	private StaticLabel nextLabel;
@@ -17,7 +17,7 @@ internal abstract class SlotNamePanel : MenuScreen
 	private Button backButton;
 	private ModalDialog messageDialog;
 
-	public SlotNamePanel(MapEditorScreen editor) : base(HudTheme.Instance)
+	public MapNameScreen(MapEditorScreen editor) : base(HudTheme.Instance)
 	{
 		this.editor = editor;
 	}
@@ -32,10 +32,10 @@ internal abstract class SlotNamePanel : MenuScreen
 		nameInput = new TextInput(HudTheme.Instance);
 		AddItem(nameInput, true);
 
-		for (int index = 0; index < SlotCount; index++)
+		for (int index = 0; index < PageSize; index++)
 		{
-			slotButtons[index] = new RadioButton(HudTheme.Instance);
-			AddItem(slotButtons[index], true);
+			mapButtons[index] = new RadioButton(HudTheme.Instance);
+			AddItem(mapButtons[index], true);
 		}
 
 		previousLabel = new StaticLabel(HudTheme.Instance, 82);
@@ -44,7 +44,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		nextLabel = new StaticLabel(HudTheme.Instance, 83);
 		AddItem(nextLabel, false);
 
-		pageNavigator = new PageNavigator(previousLabel, nextLabel, slotButtons);
+		pageNavigator = new PageNavigator(previousLabel, nextLabel, mapButtons);
 
 		okButton = new Button(HudTheme.Instance);
 		okButton.SetId(0);
@@ -57,7 +57,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		messageDialog = new ModalDialog(HudTheme.Instance);
 	}
 
-	protected MapEditorScreen Slot
+	protected MapEditorScreen Editor
 	{
 		get { return editor; }
 	}
@@ -70,7 +70,7 @@ internal abstract class SlotNamePanel : MenuScreen
 	public override void OnStart()
 	{
 		nameInput.SetText("");
-		pageNavigator.SetLabels(LevelMap.ListMapNames(Slot.StorageLocation));
+		pageNavigator.SetLabels(LevelMap.ListMapNames(Editor.StorageLocation));
 		GameServices.Instance.MapCache.ResetParticles(true);
 	}
 
@@ -83,7 +83,7 @@ internal abstract class SlotNamePanel : MenuScreen
 	{
 		if (IsVisible)
 		{
-			Slot.Render(renderer);
+			Editor.Render(renderer);
 		}
 		else
 		{
@@ -100,7 +100,7 @@ internal abstract class SlotNamePanel : MenuScreen
 
 	public override void OnItemFocused(Entity item)
 	{
-		foreach (RadioButton button in slotButtons)
+		foreach (RadioButton button in mapButtons)
 		{
 			if (ReferenceEquals(item, button) && button.IsSelected)
 			{
@@ -113,7 +113,7 @@ internal abstract class SlotNamePanel : MenuScreen
 	{
 		if (ReferenceEquals(item, nameInput))
 		{
-			slotButtons[0].ClearGroupSelection();
+			mapButtons[0].ClearGroupSelection();
 		}
 	}
 
@@ -144,7 +144,7 @@ internal abstract class SlotNamePanel : MenuScreen
 
 	public override void Close()
 	{
-		StartTransitionWith(Slot, Slot.HalfDefaultSpeed, 100.0f, true);
+		StartTransitionWith(Editor, Editor.HalfDefaultSpeed, 100.0f, true);
 	}
 
 	protected abstract void OnConfirm();
