@@ -7,7 +7,7 @@ internal class GameServices
 	SaveSlotsScreen rosterStore = new SaveSlotsScreen();
 	ConfirmSaveScreen audioPlayer = new ConfirmSaveScreen();
 	RenameSaveScreen inputState = new RenameSaveScreen();
-	ProfileNameScreen saveProfile = new ProfileNameScreen();
+	NewsSignupScreen saveProfile = new NewsSignupScreen();
 	HubMenuScreen settingsStore = new HubMenuScreen();
 	OptionsMenuScreen spriteAtlas = new OptionsMenuScreen();
 	AudioMenuScreen cameraRig = new AudioMenuScreen();
@@ -18,7 +18,7 @@ internal class GameServices
 	MainMenuScreen tutorialFlow = new MainMenuScreen();
 	SettingsMenuScreen medalRules = new SettingsMenuScreen();
 	ProgressScreen menuNavigator = new ProgressScreen();
-	GameMenuPanel progressTracker = new GameMenuPanel();
+	GameplayScreen progressTracker = new GameplayScreen();
 	MapEditorScreen assetMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.AssetStorage);
 	MapEditorScreen documentMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.DocumentStorage);
 	GameServices()
@@ -55,7 +55,7 @@ internal class GameServices
 		get { return inputState; }
 	}
 
-	public ProfileNameScreen SaveProfile
+	public NewsSignupScreen SaveProfile
 	{
 		get { return saveProfile; }
 	}
@@ -105,7 +105,7 @@ internal class GameServices
 		get { return medalRules; }
 	}
 
-	public GameMenuPanel ProgressTracker
+	public GameplayScreen ProgressTracker
 	{
 		get { return progressTracker; }
 	}

@@ -277,7 +277,7 @@ internal class HubMenuScreen : BaseMenuScreen
         private LayoutConstants.SpacerControl leftGroup;
         private RectItem scaleUpIcon;
         private RectItem scaleDownIcon;
-        private RectItem profileIcon;
+        private RectItem signupIcon;
         private LayoutConstants.SpacerControl rightGroup;
         private RectItem fullscreenIcon;
         private ColorBar footerBar;
@@ -302,9 +302,9 @@ internal class HubMenuScreen : BaseMenuScreen
             scaleDownIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 44u, 0u);
             leftGroup.AddChild(scaleDownIcon);
             leftX += IconSpacing;
-            profileIcon = new IconPainter.ChargeIcon(leftX, LayoutConstants.HeaderInset, 45u);
-            leftGroup.AddChild(profileIcon);
-            leftX += profileIcon.Width + LayoutConstants.HeaderInset * 2f;
+            signupIcon = new IconPainter.ChargeIcon(leftX, LayoutConstants.HeaderInset, 45u);
+            leftGroup.AddChild(signupIcon);
+            leftX += signupIcon.Width + LayoutConstants.HeaderInset * 2f;
             leftGroup.Width = leftX;
 
             footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
@@ -343,7 +343,7 @@ internal class HubMenuScreen : BaseMenuScreen
                 return;
             }
 
-            if ((object)widget == profileIcon)
+            if ((object)widget == signupIcon)
             {
                 TransitionTo(GameServices.Instance.SaveProfile, false);
                 return;

@@ -1,8 +1,8 @@
-class ProfileNameScreen : BaseMenuScreen
+class NewsSignupScreen : BaseMenuScreen
 {
     CachedTextDrawable titleText;
     CachedTextDrawable promptText;
-    LatinTextInput nameInput;
+    LatinTextInput emailInput;
     CachedTextDrawable hintText1;
     CachedTextDrawable hintText2;
     Button confirmButton;
@@ -19,8 +19,8 @@ class ProfileNameScreen : BaseMenuScreen
 
         promptText = new CachedTextDrawable(HudTheme.Instance, 21u);
         AddItem(promptText, true);
-        nameInput = new LatinTextInput(HudTheme.Instance);
-        AddItem(nameInput, true);
+        emailInput = new LatinTextInput(HudTheme.Instance);
+        AddItem(emailInput, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         hintText1 = new CachedTextDrawable(HudTheme.Instance, 22u);
@@ -40,20 +40,20 @@ class ProfileNameScreen : BaseMenuScreen
 
     public override void OnLayout()
     {
-        nameInput.SetText("");
+        emailInput.SetText("");
     }
 
     public override void OnItemActivated(Entity item)
     {
-        if (item == confirmButton || item == nameInput)
+        if (item == confirmButton || item == emailInput)
         {
-            if (nameInput.Text.Length == 0)
+            if (emailInput.Text.Length == 0)
             {
                 errorDialog.ShowNotice(this, 26u, 0u);
                 return;
             }
 
-            if (!SessionRunner.Instance.Renderer.TryCreateProfile(nameInput.Text))
+            if (!SessionRunner.Instance.Renderer.TryCreateProfile(emailInput.Text))
             {
                 errorDialog.ShowNotice(this, 27u, 0u);
                 return;

@@ -1,11 +1,11 @@
 using System;
 using SimpleEngineDotNet;
 
-internal class GameMenuPanel : Dialog
+internal class GameplayScreen : Dialog
 {
 	private IconControl restartButton;
-	private RectItem resumeIcon;
-	private IconControl resumeButton;
+	private RectItem menuIcon;
+	private IconControl menuButton;
 	private RectItem restartIcon;
 
 	public override void OnStart()
@@ -16,11 +16,11 @@ internal class GameMenuPanel : Dialog
 		restartIcon = new IconPainter.LeftArrowIcon(0.0f);
 		restartButton.AddChild(restartIcon);
 
-		resumeButton = new LayoutConstants.IconButton(IconControl.IconStyle.Secondary);
-		AddListener(resumeButton);
+		menuButton = new LayoutConstants.IconButton(IconControl.IconStyle.Secondary);
+		AddListener(menuButton);
 
-		resumeIcon = new IconPainter.RightArrowIcon(0.0f);
-		resumeButton.AddChild(resumeIcon);
+		menuIcon = new IconPainter.RightArrowIcon(0.0f);
+		menuButton.AddChild(menuIcon);
 	}
 
 	public override uint DefaultId
@@ -72,15 +72,15 @@ internal class GameMenuPanel : Dialog
 	{
 		if ((control == FixedControl.Reserved_Escape) || (control == FixedControl.Reserved_Joystick1_Back))
 		{
-			Resume();
+			OpenMenu();
 		}
 	}
 
 	public override void OnCommit(Widget widget)
 	{
-		if (ReferenceEquals(widget, resumeIcon))
+		if (ReferenceEquals(widget, menuIcon))
 		{
-			Resume();
+			OpenMenu();
 		}
 		else if (ReferenceEquals(widget, restartIcon))
 		{
@@ -88,7 +88,7 @@ internal class GameMenuPanel : Dialog
 		}
 	}
 
-	private void Resume()
+	private void OpenMenu()
 	{
 		StartTransitionWith(
 			GameServices.Instance.SettingsStore,
