@@ -152,7 +152,7 @@ public class EditorTests
     {
         EditableLevelMap map = MapWithWires(0f);
         map.ApplyLabel();
-        StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
+        ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
         editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
         editor.SetContent("20");
         Assert.True(editor.IsHittable());
@@ -173,7 +173,7 @@ public class EditorTests
         {
             EditableLevelMap map = MapWithWires(0f);
             map.ApplyLabel();
-            StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
+            ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
             editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
             editor.SetContent("2.5");
             Assert.True(editor.IsHittable());

@@ -1,7 +1,7 @@
 using SimpleEngineDotNet;
 using System;
 
-class StatusGauge : PropertyPanel
+class ElementPropertyPanel : PropertyPanel
 {
     private const float GaugeWidth = 65f;
     private const float RowGap = 2f;
@@ -14,7 +14,7 @@ class StatusGauge : PropertyPanel
     private const float TextScale = 6f;
     private static float PanelX { get { return SessionRunner.Instance.Output.Camera.X + 48f; } }
 
-    public StatusGauge() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
+    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
 
     public override void Prepare()
     {
@@ -26,58 +26,58 @@ class StatusGauge : PropertyPanel
         GameSession.Instance.Hud.DrawSolidBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.8f);
     }
 
-    protected override ColoredLabel CreateLabel(float x, float y, float width)
+    protected override TextIdLabel CreateLabel(float x, float y, float width)
     {
-        return new LargeDot(x, y, width, LabelSize);
+        return new CaptionLabel(x, y, width, LabelSize);
     }
 
-    protected override ColoredLabel CreateValueLabel(float x, float y, float width)
+    protected override TextIdLabel CreateValueLabel(float x, float y, float width)
     {
-        return new SmallDot(x, y, width, ValueLabelSize);
+        return new ValueLabel(x, y, width, ValueLabelSize);
     }
 
-    protected override BarBase CreateEditor(float x, float y, float width)
+    protected override ValueEditor CreateEditor(float x, float y, float width)
     {
-        return new LevelBar(x, y, width, EditorSize);
+        return new ValueField(x, y, width, EditorSize);
     }
 
     protected override EnumEditor CreateEnumEditor(float x, float y, float width)
     {
-        return new PlainBar(x, y, width, EditorSize);
+        return new EnumField(x, y, width, EditorSize);
     }
 
-    public class LargeDot : ColoredLabel
+    public class CaptionLabel : TextIdLabel
     {
 
-        public LargeDot(float x, float y, float width, float height) : base(x, y, width, height) { }
+        public CaptionLabel(float x, float y, float width, float height) : base(x, y, width, height) { }
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
         public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
         {
             RgbaColor color = new RgbaColor(byte.MaxValue, byte.MaxValue, byte.MaxValue, 192);
-            renderer.DrawTextAligned(2u, TextScale, x, y, Width, Height, ColorKey, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
+            renderer.DrawTextAligned(2u, TextScale, x, y, Width, Height, TextId, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
         }
     }
 
-    public class SmallDot : ColoredLabel
+    public class ValueLabel : TextIdLabel
     {
 
-        public SmallDot(float x, float y, float width, float height) : base(x, y, width, height) { }
+        public ValueLabel(float x, float y, float width, float height) : base(x, y, width, height) { }
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
         public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
         {
             RgbaColor color = new RgbaColor(byte.MaxValue, byte.MaxValue, byte.MaxValue, 128);
-            renderer.DrawTextAligned(2u, SmallTextScale, x, y, Width, Height, ColorKey, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
+            renderer.DrawTextAligned(2u, SmallTextScale, x, y, Width, Height, TextId, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
         }
     }
 
-    public class LevelBar : BarBase
+    public class ValueField : ValueEditor
     {
 
-        public LevelBar(float x, float y, float width, float height) : base(x, y, width, height) { }
+        public ValueField(float x, float y, float width, float height) : base(x, y, width, height) { }
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
@@ -103,9 +103,9 @@ class StatusGauge : PropertyPanel
         }
     }
 
-    public class PlainBar : EnumEditor
+    public class EnumField : EnumEditor
     {
-        public PlainBar(float x, float y, float width, float height) : base(x, y, width, height) { }
+        public EnumField(float x, float y, float width, float height) : base(x, y, width, height) { }
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 

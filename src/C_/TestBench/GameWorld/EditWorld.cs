@@ -39,7 +39,7 @@ internal class MapEditorScreen : Dialog
 	RectItem shoeButton;
 	RectItem mirroredShoeButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
-	StatusGauge statusGauge;
+	ElementPropertyPanel statusGauge;
 	LoadMapScreen mapSelector;
 	SaveMapScreen mapExporter;
 
@@ -202,7 +202,7 @@ internal class MapEditorScreen : Dialog
 		newMapConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
 		openConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
 
-		statusGauge = new StatusGauge(); AddListener(statusGauge);
+		statusGauge = new ElementPropertyPanel(); AddListener(statusGauge);
 
 		//Map selection
 		mapSelector = new LoadMapScreen(this);

@@ -1,17 +1,17 @@
 /// <summary>
 /// A widget showing the text of one text id.
 /// </summary>
-internal abstract class ColoredLabel : Widget
+internal abstract class TextIdLabel : Widget
 {
-    private uint colorKey = StringRegistry.DefaultKey;
+    private uint textId = StringRegistry.DefaultKey;
 
-    public ColoredLabel(float x, float y, float width, float height) : base(x, y, width, height)
+    public TextIdLabel(float x, float y, float width, float height) : base(x, y, width, height)
     {
     }
 
-    public uint ColorKey
+    public uint TextId
     {
-        get { return colorKey; }
-        set { colorKey = value; }
+        get { return textId; }
+        set { textId = value; }
     }
 }

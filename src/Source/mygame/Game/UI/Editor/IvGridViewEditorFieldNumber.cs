@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Reflection;
 using Ul = RetroRatRace.Utility.StringUtility;
 
-internal class BarBase : TextField, IBinding
+internal class ValueEditor : TextField, IBinding
 {
     #region Fields
 
@@ -15,7 +15,7 @@ internal class BarBase : TextField, IBinding
 
     #region Constructors
 
-    public BarBase
+    public ValueEditor
         (float x, float y, float width, float height) : base(x, y, width, height)
     {
     }
@@ -96,7 +96,7 @@ internal class BarBase : TextField, IBinding
         SetBoundObjectValue();
         if (!IsValid)
         {
-            ((PropertyPanel)(object)Parent).BuildBinder();
+            ((PropertyPanel)(object)Parent).ReloadValues();
         }
         return IsValid;
     }

@@ -46,11 +46,11 @@ internal abstract class PropertyPanel : Panel
         this.y = y;
     }
 
-    protected abstract ColoredLabel CreateLabel(float x, float y, float width);
+    protected abstract TextIdLabel CreateLabel(float x, float y, float width);
 
-    protected abstract ColoredLabel CreateValueLabel(float x, float y, float width);
+    protected abstract TextIdLabel CreateValueLabel(float x, float y, float width);
 
-    protected abstract BarBase CreateEditor(float x, float y, float width);
+    protected abstract ValueEditor CreateEditor(float x, float y, float width);
 
     protected abstract EnumEditor CreateEnumEditor(float x, float y, float width);
 
@@ -76,8 +76,8 @@ internal abstract class PropertyPanel : Panel
             .OrderBy(p => p.Attribute.Order);
         foreach (var property in properties)
         {
-            ColoredLabel label = CreateLabel(0f, top, labelWidth);
-            label.ColorKey = property.Attribute.Order;
+            TextIdLabel label = CreateLabel(0f, top, labelWidth);
+            label.TextId = property.Attribute.Order;
             AddChild(label);
             Widget editor;
             if (property.Info.PropertyType.IsEnum)
@@ -88,9 +88,9 @@ internal abstract class PropertyPanel : Panel
             }
             else
             {
-                BarBase barEditor = CreateEditor(labelWidth + colGap, top, width - labelWidth - colGap);
-                barEditor.BindProperty(target, property.Info);
-                editor = barEditor;
+                ValueEditor valueEditor = CreateEditor(labelWidth + colGap, top, width - labelWidth - colGap);
+                valueEditor.BindProperty(target, property.Info);
+                editor = valueEditor;
             }
 
             AddChild(editor);
@@ -103,7 +103,7 @@ internal abstract class PropertyPanel : Panel
     /// <summary>
     /// Reads every editor's value back from its bound property.
     /// </summary>
-    public void BuildBinder()
+    public void ReloadValues()
     {
         for (uint index = 0; index < ChildCount; index++)
         {
@@ -132,9 +132,9 @@ internal abstract class PropertyPanel : Panel
         }
     }
 
-    private float AddLabel(ColoredLabel label, uint key)
+    private float AddLabel(TextIdLabel label, uint key)
     {
-        label.ColorKey = key;
+        label.TextId = key;
         AddChild(label);
         return label.OffsetY + label.Height + rowGap;
     }
