@@ -215,7 +215,7 @@ public class MenuTests
         Run(driver =>
         {
             driver.Load();
-            ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.AudioPlayer);
+            NewSaveScreen newSave = driver.Open(GameServices.Instance.AudioPlayer);
             driver.Type(newSave, "Ann");
             driver.Confirm();
             driver.Reach(newSave);

@@ -5,7 +5,7 @@ internal class GameServices
 	private static GameServices instance;
 	EffectsManager mapCache = new EffectsManager();
 	SaveSlotsScreen rosterStore = new SaveSlotsScreen();
-	ConfirmSaveScreen audioPlayer = new ConfirmSaveScreen();
+	NewSaveScreen audioPlayer = new NewSaveScreen();
 	RenameSaveScreen inputState = new RenameSaveScreen();
 	NewsSignupScreen saveProfile = new NewsSignupScreen();
 	HubMenuScreen settingsStore = new HubMenuScreen();
@@ -45,7 +45,7 @@ internal class GameServices
 		get { return rosterStore; }
 	}
 
-	public ConfirmSaveScreen AudioPlayer
+	public NewSaveScreen AudioPlayer
 	{
 		get { return audioPlayer; }
 	}

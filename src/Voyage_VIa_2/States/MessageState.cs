@@ -1,7 +1,7 @@
 /// <summary>
 /// Asks for the name of a new save.
 /// </summary>
-internal class ConfirmSaveScreen : ScreenWithTextInput
+internal class NewSaveScreen : ScreenWithTextInput
 {
     protected override uint GetTitleId()
     {
