@@ -274,11 +274,11 @@ internal class HubMenuScreen : BaseMenuScreen
 
     private class ToolbarLayer : MenuLayer
     {
-        private LayoutConstants.SpacerControl leftGroup;
+        private LayoutConstants.HeaderGroup leftGroup;
         private RectItem scaleUpIcon;
         private RectItem scaleDownIcon;
         private RectItem signupIcon;
-        private LayoutConstants.SpacerControl rightGroup;
+        private LayoutConstants.HeaderGroup rightGroup;
         private RectItem fullscreenIcon;
         private ColorBar footerBar;
 
@@ -293,7 +293,7 @@ internal class HubMenuScreen : BaseMenuScreen
 
         public override void OnStart()
         {
-            leftGroup = new LayoutConstants.SpacerControl(AnchoredPanel.HorizontalAlign2.Left);
+            leftGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Left);
             AddListener(leftGroup);
             float leftX = LayoutConstants.HeaderInset;
             scaleUpIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 43u, 1u);
@@ -310,7 +310,7 @@ internal class HubMenuScreen : BaseMenuScreen
             footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
             AddListener(footerBar);
 
-            rightGroup = new LayoutConstants.SpacerControl(AnchoredPanel.HorizontalAlign2.Right);
+            rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Right);
             AddListener(rightGroup);
             float rightX = LayoutConstants.HeaderInset;
             fullscreenIcon = new IconPainter.ChargeIcon(rightX, LayoutConstants.HeaderInset, 46u);

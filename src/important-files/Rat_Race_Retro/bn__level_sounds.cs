@@ -1,8 +1,8 @@
 partial class LayoutConstants
 {
-    public class ToggleIconButton : IconControl
+    public class ToolbarPanel : IconControl
    {
-       public ToggleIconButton(IconControl.IconStyle style, float size) : base(style, size) { }
+       public ToolbarPanel(IconControl.IconStyle style, float size) : base(style, size) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
            if (Mode == 0)
@@ -24,9 +24,9 @@ partial class LayoutConstants
        }
    }
 
-    public class SpacerControl : AnchoredPanel
+    public class HeaderGroup : AnchoredPanel
    {
-       public SpacerControl(AnchoredPanel.HorizontalAlign2 align) : base(AnchoredPanel.VerticalAlign2.Top, -1000000, LayoutConstants.HeaderHeight, align) { }
+       public HeaderGroup(AnchoredPanel.HorizontalAlign2 align) : base(AnchoredPanel.VerticalAlign2.Top, -1000000, LayoutConstants.HeaderHeight, align) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
        }
