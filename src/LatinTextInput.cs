@@ -3,11 +3,11 @@ using System.Text;
 class LatinTextInput : TextInput
 {
     public LatinTextInput(ControlData data)
-        : this(data.Slider)
+        : this(data.TextInput)
     {
     }
 
-    public LatinTextInput(ControlData.SliderStyle style)
+    public LatinTextInput(ControlData.TextInputStyle style)
         : base(style)
     {
         this.MaxLength = 256U;

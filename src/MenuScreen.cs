@@ -86,13 +86,13 @@ internal abstract class MenuScreen : Page
         this.editItem = null;
         this.lastActivatedItem = null;
         this.initialized = false;
-        this.width = style.Left;
-        this.height = style.Top;
-        this.left = style.Width;
-        this.top = style.Height;
-        this.right = style.Padding;
-        this.bottom = style.Spacing;
-        this.anchor = style.BorderStyle;
+        this.width = style.Width;
+        this.height = style.Height;
+        this.left = style.Left;
+        this.top = style.Top;
+        this.right = style.Right;
+        this.bottom = style.Bottom;
+        this.anchor = style.Anchor;
         this.upRepeat = 0;
         this.downRepeat = 0;
     }

@@ -26,9 +26,9 @@ internal class ModalDialog : MenuScreen
     }
     public ModalDialog(ControlData data, ControlData.BaseStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
     {
-        this.acceptHandler = style.Header;
-        this.cancelHandler = style.Footer;
-        this.drawHandler = style.Font;
+        this.acceptHandler = style.AcceptHandler;
+        this.cancelHandler = style.CancelHandler;
+        this.drawHandler = style.DrawHandler;
         this.caller = null;
         this.host = null;
         this.timeoutFrames = 0f;

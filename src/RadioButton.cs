@@ -21,7 +21,7 @@ class RadioButton : Button
     {
         this.selected = false;
         this.groupIndex = 0;
-        this.selectedColor = style.Shade;
+        this.selectedColor = style.SelectedColor;
     }
 
     public RgbaColor SelectedColor

@@ -740,9 +740,9 @@ abstract class Entity {
     public Entity(ControlData.ElementStyle style) {
         OwnerScreen = null;
         X = style.X;
-        Y = style.Tall;
-        W = style.Y;
-        H = style.Wide;
+        Y = style.Y;
+        W = style.Width;
+        H = style.Height;
         Visible = true;
         Enabled = true;
         ChargeValue = 0;

@@ -5,20 +5,20 @@ using SimpleEngineDotNet;
 class SliderControl : Entity
 {
     public SliderControl(ControlData data)
-      : this(data.Toggle)
+      : this(data.Slider)
     {
     }
-    public SliderControl(ControlData.ToggleStyle style)
+    public SliderControl(ControlData.SliderStyle style)
       : base(style)
     {
-        this.drawCallback = style.Mode;
-        this.icon = style.Font;
-        this.trackColor = style.Color;
-        this.fillColor = style.Fill;
-        this.borderWidth = style.Thickness;
-        this.innerSpacing = style.Scale;
-        this.stepSize = style.Opacity;
-        this.speed = style.Spacing;
+        this.drawCallback = style.DrawCallback;
+        this.icon = style.Style;
+        this.trackColor = style.TrackColor;
+        this.fillColor = style.FillColor;
+        this.borderWidth = style.BorderWidth;
+        this.innerSpacing = style.InnerSpacing;
+        this.stepSize = style.StepSize;
+        this.speed = style.Speed;
         this.percent = 0.0f;
         this.leftRepeat = 0.0f;
         this.rightRepeat = 0.0f;

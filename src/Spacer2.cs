@@ -14,7 +14,7 @@ internal class Spacer2 : Entity
     }
     public Spacer2(ControlData.LabelStyle style, float lines) : base(style)
     {
-        this.SizeY = style.Wide * lines;
+        this.SizeY = style.Height * lines;
     }
     public override void Apply(MenuScreen screen, float x, float y, bool focused)
     {

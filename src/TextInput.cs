@@ -7,23 +7,23 @@ using SimpleEngineDotNet;
 class TextInput : Entity
 {
     public TextInput(ControlData data)
-      : this(data.Slider)
+      : this(data.TextInput)
     {
     }
-    public TextInput(ControlData.SliderStyle style)
+    public TextInput(ControlData.TextInputStyle style)
       : base(style)
     {
-        this.fontId = style.Corner;
-        this.fontSize = style.Margin;
-        this.expansionFactor = style.Stretch;
-        this.letterSpacing = style.Gap;
+        this.fontId = style.FontId;
+        this.fontSize = style.FontSize;
+        this.expansionFactor = style.ExpansionFactor;
+        this.letterSpacing = style.LetterSpacing;
         this.alignment = style.Alignment;
         this.text = new StringBuilder();
         this.maxLength = 10U;
         this.allowedChars = StringTable.Get(20673);
-        this.background = style.Font;
+        this.background = style.Style;
         this.activeColor = style.Color;
-        this.focusColor = style.Fill;
+        this.focusColor = style.FocusColor;
         this.sendOnBlur = false;
     }
 

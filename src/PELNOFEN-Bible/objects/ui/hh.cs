@@ -31,16 +31,16 @@ class CachedTextDrawable : Entity
     public CachedTextDrawable(ControlData.ButtonStyle toolComponents, uint stringId)
         : base(toolComponents)
     {
-        m_stringRendererId = toolComponents.Corner;
-        m_stringStipRecipe = toolComponents.Margin;
-        m_textScale = toolComponents.Gap;
+        m_stringRendererId = toolComponents.FontId;
+        m_stringStipRecipe = toolComponents.FontSize;
+        m_textScale = toolComponents.LetterSpacing;
         m_textDraw = toolComponents.Alignment;
 
         m_stringIdForRender = StringRegistry.DefaultKey; // At first, never succeed in comparison.
         m_texttoRender = new StringBuilder();
         SetId(stringId); // This sets both the string id and the display text.
 
-        m_colorNaming = toolComponents.Font;
+        m_colorNaming = toolComponents.Style;
         m_color = toolComponents.Color;
     }
 

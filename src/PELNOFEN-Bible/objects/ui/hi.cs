@@ -33,7 +33,7 @@ class AnimatedCachedText : CachedTextDrawable
     public AnimatedCachedText(ControlData.ButtonHoverStyle toolComponents, float __lineScale)
         : base(toolComponents)
     {
-        SizeY = toolComponents.Wide * __lineScale;
+        SizeY = toolComponents.Height * __lineScale;
     }
 
     public AnimatedCachedText(ControlData toolComponents, float __lineScale)

@@ -25,8 +25,8 @@ internal class Button : CachedTextDrawable
 
     public Button(ControlData.HighlightStyle style, uint glyphId) : base(style, glyphId)
     {
-        tint2 = style.Fill;
-        scale = style.Zoom;
+        tint2 = style.HoverColor;
+        scale = style.HoverScale;
     }
 
     #endregion

@@ -11,8 +11,8 @@ internal class ControlData
     private HighlightStyle dropdown;
     private PressedStyle pressed;
     private ScrollbarStyle scrollbar;
+    private TextInputStyle textInput;
     private SliderStyle slider;
-    private ToggleStyle toggle;
 
     #endregion
 
@@ -36,8 +36,8 @@ internal class ControlData
         dropdown = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         pressed = new PressedStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
         scrollbar = new ScrollbarStyle(largeRowHeight * 2f, largeRowHeight);
+        textInput = new TextInputStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         slider = new SliderStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        toggle = new ToggleStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
     }
 
     #endregion
@@ -98,16 +98,16 @@ internal class ControlData
         set { scrollbar = value; }
     }
 
+    public TextInputStyle TextInput
+    {
+        get { return textInput; }
+        set { textInput = value; }
+    }
+
     public SliderStyle Slider
     {
         get { return slider; }
         set { slider = value; }
-    }
-
-    public ToggleStyle Toggle
-    {
-        get { return toggle; }
-        set { toggle = value; }
     }
 
     #endregion
@@ -129,36 +129,36 @@ internal class ControlData
 
     public class FrameStyle
     {
-        public float Left;
-        public float Top;
         public float Width;
         public float Height;
-        public float Padding;
-        public float Spacing;
-        public MenuScreen.Alignment BorderStyle = MenuScreen.Alignment.Center;
+        public float Left;
+        public float Top;
+        public float Right;
+        public float Bottom;
+        public MenuScreen.Alignment Anchor = MenuScreen.Alignment.Center;
 
-        public FrameStyle(float left, float top)
+        public FrameStyle(float width, float height)
         {
-            Left = left;
-            Top = top;
+            Width = width;
+            Height = height;
         }
     }
 
     public class ElementStyle
     {
         public float X;
+        public float Width;
+        public float Height;
         public float Y;
-        public float Wide;
-        public float Tall;
         public Entity.MovedHandler Background;
         public Entity.ActionHandler Foreground;
 
-        public ElementStyle(float x, float y, float wide, float tall)
+        public ElementStyle(float x, float width, float height, float y)
         {
             X = x;
+            Width = width;
+            Height = height;
             Y = y;
-            Wide = wide;
-            Tall = tall;
             Background = null;
             Foreground = null;
         }
@@ -166,103 +166,103 @@ internal class ControlData
 
     public class BaseStyle
     {
-        public ModalDialog.AcceptHandler Header;
-        public ModalDialog.CancelHandler Footer;
-        public ModalDialog.DrawHandler Font;
+        public ModalDialog.AcceptHandler AcceptHandler;
+        public ModalDialog.CancelHandler CancelHandler;
+        public ModalDialog.DrawHandler DrawHandler;
 
         public BaseStyle()
         {
-            Footer = null;
-            Font = new ModalDialog.DrawHandler(ModalDialog.DrawDialogFrame);
+            CancelHandler = null;
+            DrawHandler = new ModalDialog.DrawHandler(ModalDialog.DrawDialogFrame);
         }
     }
 
     public class ButtonStyle : ElementStyle
     {
-        public uint Corner;
-        public float Margin;
-        public float Gap;
-        public TextStyle Font;
+        public uint FontId;
+        public float FontSize;
+        public float LetterSpacing;
+        public TextStyle Style;
         public TextAlign Alignment = TextAlign.Center;
         public RgbaColor Color = viewFieldGenericBackGroundColor;
 
-        public ButtonStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
+        public ButtonStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
-            Margin = wide;
+            FontSize = height;
         }
     }
 
     public class ButtonHoverStyle : ButtonStyle
     {
-        public ButtonHoverStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
+        public ButtonHoverStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
     public class LabelStyle : ElementStyle
     {
-        public LabelStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
+        public LabelStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
     public class HighlightStyle : ButtonStyle
     {
-        public RgbaColor Fill = viewFieldMouseOverColor;
-        public float Zoom = 1.1f;
+        public RgbaColor HoverColor = viewFieldMouseOverColor;
+        public float HoverScale = 1.1f;
 
-        public HighlightStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
+        public HighlightStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
-            Margin = wide;
+            FontSize = height;
         }
     }
 
     public class PressedStyle : HighlightStyle
     {
-        public RgbaColor Shade = viewFieldDragColor;
+        public RgbaColor SelectedColor = viewFieldDragColor;
 
-        public PressedStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
+        public PressedStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
     public class ScrollbarStyle : HighlightStyle
     {
-        public ScrollbarStyle(float y, float wide) : base(0f, y, wide, 0f)
+        public ScrollbarStyle(float width, float height) : base(0f, width, height, 0f)
         {
-            Margin = wide;
+            FontSize = height;
+        }
+    }
+
+    public class TextInputStyle : ElementStyle
+    {
+        public uint FontId;
+        public float FontSize;
+        public float LetterSpacing;
+        public TextStyle Style;
+        public float ExpansionFactor = 1.05f;
+        public TextAlign Alignment = TextAlign.Center;
+        public RgbaColor Color = viewFieldGenericBackGroundColor;
+        public RgbaColor FocusColor = viewFieldMouseOverColor;
+
+        public TextInputStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+            FontSize = height;
         }
     }
 
     public class SliderStyle : ElementStyle
     {
-        public uint Corner;
-        public float Margin;
-        public float Gap;
-        public TextStyle Font;
-        public float Stretch = 1.05f;
-        public TextAlign Alignment = TextAlign.Center;
-        public RgbaColor Color = viewFieldGenericBackGroundColor;
-        public RgbaColor Fill = viewFieldMouseOverColor;
+        public SliderControl.DrawCallback DrawCallback;
+        public TextStyle Style;
+        public RgbaColor TrackColor = viewFieldGenericBackGroundColor;
+        public RgbaColor FillColor = viewFieldMouseOverColor;
+        public float BorderWidth = 1f;
+        public float InnerSpacing = 2f;
+        public float StepSize = 1f;
+        public float Speed = 2f;
 
-        public SliderStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
-        {
-            Margin = wide;
-        }
-    }
-
-    public class ToggleStyle : ElementStyle
-    {
-        public SliderControl.DrawCallback Mode;
-        public TextStyle Font;
-        public RgbaColor Color = viewFieldGenericBackGroundColor;
-        public RgbaColor Fill = viewFieldMouseOverColor;
-        public float Thickness = 1f;
-        public float Scale = 2f;
-        public float Opacity = 1f;
-        public float Spacing = 2f;
-
-        public ToggleStyle(float x, float y, float wide, float tall) : base(x, y, wide, tall)
+        public SliderStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }

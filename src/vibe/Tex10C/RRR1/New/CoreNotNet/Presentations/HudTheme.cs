@@ -84,92 +84,92 @@ internal class HudTheme : ControlData
 
 	private HudTheme() : base(BaseWidth, BaseHeight)
 	{
-		largeFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Y, Highlight.Wide * 1.25f, Highlight.Tall * 1.25f);
-		smallFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Y, Highlight.Wide * 0.75f, Highlight.Tall * 0.75f);
-		tinyFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Y, Highlight.Wide * 0.65f, Highlight.Tall * 0.65f);
-		headerBar = new ControlData.HighlightStyle(Button.X, Button.Y, Button.Wide, Button.Tall);
-		accentBar = new ControlData.HighlightStyle(Highlight.X, Highlight.Y, Highlight.Wide * 1.1f, Highlight.Tall * 1.25f);
+		largeFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.25f, Highlight.Y * 1.25f);
+		smallFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 0.75f, Highlight.Y * 0.75f);
+		tinyFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 0.65f, Highlight.Y * 0.65f);
+		headerBar = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
+		accentBar = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
-		Base.Header = new ModalDialog.AcceptHandler(OpenPanel);
-		Base.Footer = new ModalDialog.CancelHandler(ClosePanel);
-		Base.Font = new ModalDialog.DrawHandler(DrawPanelFrame);
+		Base.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
+		Base.CancelHandler = new ModalDialog.CancelHandler(ClosePanel);
+		Base.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
 
-		Button.Corner = 2;
+		Button.FontId = 2;
 		Button.Color = SelectedTint;
-		ButtonHover.Corner = 2;
+		ButtonHover.FontId = 2;
 		ButtonHover.Color = SelectedTint;
-		ButtonHover.Margin *= 0.6f;
+		ButtonHover.FontSize *= 0.6f;
 
-		Slider.Corner = 2;
-		Slider.Color = PressedColor;
-		Slider.Fill = PressedFillColor;
-		Slider.Foreground = DrawShadow;
-		Slider.Background = DrawHalf;
+		TextInput.FontId = 2;
+		TextInput.Color = PressedColor;
+		TextInput.FocusColor = PressedFillColor;
+		TextInput.Foreground = DrawShadow;
+		TextInput.Background = DrawHalf;
 
-		Highlight.Corner = 3;
-		Highlight.Gap = 2;
+		Highlight.FontId = 3;
+		Highlight.LetterSpacing = 2;
 		Highlight.Color = HighlightColor;
-		Highlight.Fill = HighlightFillColor;
+		Highlight.HoverColor = HighlightFillColor;
 		Highlight.Foreground = DrawGlow;
 		Highlight.Background = DrawPlain;
 
-		Dropdown.Corner = 3;
+		Dropdown.FontId = 3;
 		Dropdown.Color = DropdownColor;
-		Dropdown.Fill = DropdownFillColor;
+		Dropdown.HoverColor = DropdownFillColor;
 		Dropdown.Foreground = DrawGlow;
 		Dropdown.Background = DrawPlain;
 
-		Pressed.Corner = 2;
+		Pressed.FontId = 2;
 		Pressed.Color = PressedColor;
-		Pressed.Fill = PressedFillColor;
-		Pressed.Shade = PressedActiveColor;
+		Pressed.HoverColor = PressedFillColor;
+		Pressed.SelectedColor = PressedActiveColor;
 		Pressed.Foreground = DrawFrameBack;
 		Pressed.Background = DrawHalf;
 
-		Scrollbar.Corner = 3;
-		Scrollbar.Gap = 2;
+		Scrollbar.FontId = 3;
+		Scrollbar.LetterSpacing = 2;
 		Scrollbar.Color = HighlightColor;
-		Scrollbar.Fill = HighlightFillColor;
+		Scrollbar.HoverColor = HighlightFillColor;
 		Scrollbar.Foreground = DrawShadow;
 		Scrollbar.Background = DrawHalf;
 
-		largeFrame.Corner = 3;
-		largeFrame.Gap = 1;
-		largeFrame.Margin = Highlight.Margin * 1.15f;
+		largeFrame.FontId = 3;
+		largeFrame.LetterSpacing = 1;
+		largeFrame.FontSize = Highlight.FontSize * 1.15f;
 		largeFrame.Color = FrameColor;
 
-		smallFrame.Corner = 3;
-		smallFrame.Gap = 2;
+		smallFrame.FontId = 3;
+		smallFrame.LetterSpacing = 2;
 		smallFrame.Color = FrameColor;
 
-		tinyFrame.Corner = 3;
-		tinyFrame.Gap = 2;
+		tinyFrame.FontId = 3;
+		tinyFrame.LetterSpacing = 2;
 		tinyFrame.Color = TinyFrameColor;
 
-		headerBar.Corner = 3;
-		headerBar.Gap = 2;
+		headerBar.FontId = 3;
+		headerBar.LetterSpacing = 2;
 		headerBar.Color = DropdownColor;
-		headerBar.Fill = DropdownFillColor;
+		headerBar.HoverColor = DropdownFillColor;
 		headerBar.Foreground = DrawGlow;
 		headerBar.Background = DrawPlain;
 
-		accentBar.Corner = 3;
-		accentBar.Gap = 2;
+		accentBar.FontId = 3;
+		accentBar.LetterSpacing = 2;
 		accentBar.Color = AccentColor;
-		accentBar.Fill = AccentFillColor;
+		accentBar.HoverColor = AccentFillColor;
 		accentBar.Foreground = DrawGlow;
 		accentBar.Background = DrawPlain;
 
-		Toggle.Mode = DrawBorderedBox;
-		Toggle.Thickness = 1;
-		Toggle.Scale = 1;
-		Toggle.Color = ToggleTrackColor;
-		Toggle.Fill = ToggleFillColor;
-		Toggle.Foreground = DrawShadow;
-		Toggle.Background = DrawHalf;
+		Slider.DrawCallback = DrawBorderedBox;
+		Slider.BorderWidth = 1;
+		Slider.InnerSpacing = 1;
+		Slider.TrackColor = ToggleTrackColor;
+		Slider.FillColor = ToggleFillColor;
+		Slider.Foreground = DrawShadow;
+		Slider.Background = DrawHalf;
 
-		Button.Margin *= 0.9f;
-		Pressed.Margin = Button.Margin;
+		Button.FontSize *= 0.9f;
+		Pressed.FontSize = Button.FontSize;
 	}
 
 	public static HudTheme Instance
