@@ -131,7 +131,7 @@ class RadioButton : Button
         {
             color = this.Tint;
             if ((double)highlight > 0.0)
-                color = color.LerpPercent(this.Tint2, highlight);
+                color = color.LerpPercent(this.HoverColor, highlight);
         }
         if (!this.IsEnabled)
             color = this.Fade(color);

@@ -12,7 +12,7 @@ class SliderControl : Entity
       : base(style)
     {
         this.drawCallback = style.DrawCallback;
-        this.icon = style.Style;
+        this.style = style.Style;
         this.trackColor = style.TrackColor;
         this.fillColor = style.FillColor;
         this.borderWidth = style.BorderWidth;
@@ -24,15 +24,15 @@ class SliderControl : Entity
         this.rightRepeat = 0.0f;
     }
 
-    public TextStyle Icon
+    public TextStyle Style
     {
         get
         {
-            return this.icon;
+            return this.style;
         }
         set
         {
-            this.icon = value;
+            this.style = value;
         }
     }
 
@@ -198,12 +198,12 @@ class SliderControl : Entity
             color = color.LerpPercent(slider.FillColor, highlight);
         if (!slider.IsEnabled)
             color = slider.Fade(color);
-        renderer.DrawQuad(x, y, slider.SizeX, slider.BorderWidth, slider.Icon, color.ScaleAlphaPercent(alpha));
-        renderer.DrawQuad(x, y, slider.BorderWidth, slider.SizeY, slider.Icon, color.ScaleAlphaPercent(alpha));
-        renderer.DrawQuad(x + slider.SizeX - slider.BorderWidth, y, slider.BorderWidth, slider.SizeY, slider.Icon, color.ScaleAlphaPercent(alpha));
-        renderer.DrawQuad(x, y + slider.SizeY - slider.BorderWidth, slider.SizeX, slider.BorderWidth, slider.Icon, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x, y, slider.SizeX, slider.BorderWidth, slider.Style, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x, y, slider.BorderWidth, slider.SizeY, slider.Style, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x + slider.SizeX - slider.BorderWidth, y, slider.BorderWidth, slider.SizeY, slider.Style, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x, y + slider.SizeY - slider.BorderWidth, slider.SizeX, slider.BorderWidth, slider.Style, color.ScaleAlphaPercent(alpha));
         float inset = slider.BorderWidth + slider.InnerSpacing;
-        renderer.DrawQuad(x + inset, y + inset, (slider.SizeX - inset * 2f) * slider.Percent / 100f, slider.SizeY - inset * 2f, slider.Icon, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x + inset, y + inset, (slider.SizeX - inset * 2f) * slider.Percent / 100f, slider.SizeY - inset * 2f, slider.Style, color.ScaleAlphaPercent(alpha));
     }
 
     public override bool IsBlocking { get { return true; } }
@@ -259,7 +259,7 @@ class SliderControl : Entity
     }
 
     private SliderControl.DrawCallback drawCallback;
-    private TextStyle icon;
+    private TextStyle style;
     private RgbaColor trackColor;
     private RgbaColor fillColor;
     private float borderWidth;

@@ -21,7 +21,7 @@ class TextInput : Entity
         this.text = new StringBuilder();
         this.maxLength = 10U;
         this.allowedChars = StringTable.Get(20673);
-        this.background = style.Style;
+        this.style = style.Style;
         this.activeColor = style.Color;
         this.focusColor = style.FocusColor;
         this.sendOnBlur = false;
@@ -145,15 +145,15 @@ class TextInput : Entity
         }
     }
 
-    public TextStyle Background
+    public TextStyle Style
     {
         get
         {
-            return this.background;
+            return this.style;
         }
         set
         {
-            this.background = value;
+            this.style = value;
         }
     }
 
@@ -232,7 +232,7 @@ class TextInput : Entity
         if (!this.IsEnabled)
             color = this.Fade(color);
         bool showCursor = this.IsActive && this.CursorVisible && (double)screen.Progress == 100.0;
-        renderer.DrawTextLayout(this.FontId, this.GetScaledSize(highlight), x, y, this.SizeX, this.SizeY, this.text, this.Alignment, this.Background, color.ScaleAlphaPercent(screen.Progress), showCursor, new float?(this.LetterSpacing));
+        renderer.DrawTextLayout(this.FontId, this.GetScaledSize(highlight), x, y, this.SizeX, this.SizeY, this.text, this.Alignment, this.Style, color.ScaleAlphaPercent(screen.Progress), showCursor, new float?(this.LetterSpacing));
     }
 
     public float MeasuredWidth
@@ -299,7 +299,7 @@ class TextInput : Entity
     private StringBuilder text;
     private uint maxLength;
     private string allowedChars;
-    private TextStyle background;
+    private TextStyle style;
     private RgbaColor activeColor;
     private RgbaColor focusColor;
     private bool sendOnBlur;

@@ -4,8 +4,8 @@ internal class Button : CachedTextDrawable
 {
     #region Fields
 
-    private RgbaColor tint2;
-    private float scale;
+    private RgbaColor hoverColor;
+    private float hoverScale;
 
     #endregion
 
@@ -25,24 +25,24 @@ internal class Button : CachedTextDrawable
 
     public Button(ControlData.HighlightStyle style, uint glyphId) : base(style, glyphId)
     {
-        tint2 = style.HoverColor;
-        scale = style.HoverScale;
+        hoverColor = style.HoverColor;
+        hoverScale = style.HoverScale;
     }
 
     #endregion
 
     #region Properties
 
-    public RgbaColor Tint2
+    public RgbaColor HoverColor
     {
-        get { return tint2; }
-        set { tint2 = value; }
+        get { return hoverColor; }
+        set { hoverColor = value; }
     }
 
-    public float Scale
+    public float HoverScale
     {
-        get { return scale; }
-        set { scale = value; }
+        get { return hoverScale; }
+        set { hoverScale = value; }
     }
 
     public override bool IsBlocking
@@ -56,7 +56,7 @@ internal class Button : CachedTextDrawable
 
     public float ScaleFor(float percent)
     {
-        return LineSpacing + LineSpacing * (Scale - 1f) * (percent / 100f);
+        return LineSpacing + LineSpacing * (HoverScale - 1f) * (percent / 100f);
     }
 
     public override void Apply(MenuScreen screen, float x, float y, bool pressed)
@@ -68,7 +68,7 @@ internal class Button : CachedTextDrawable
         RgbaColor color = Tint;
         if (highlight > 0f)
         {
-            color = color.LerpPercent(tint2, highlight);
+            color = color.LerpPercent(hoverColor, highlight);
         }
         if (!IsEnabled)
         {

@@ -59,7 +59,7 @@ internal class ChoicePicker : Button
         RgbaColor color = Tint;
         if (highlight > 0f)
         {
-            color = color.LerpPercent(Tint2, highlight);
+            color = color.LerpPercent(HoverColor, highlight);
         }
         if (!IsEnabled)
         {
