@@ -3,15 +3,15 @@ using System;
 class CommandMatcher
 {
     private string[] command_words;
-    private string default_handle;
+    private string help_text;
     private CommandHandler _action;
     private bool suppress_output;
-    private char[] routing_break_chars = new char[] { ' ' };
+    private char[] separator_chars = new char[] { ' ' };
 
-    public CommandMatcher(string[] words, string default_handle, CommandHandler action, bool suppress_output = false)
+    public CommandMatcher(string[] words, string help_text, CommandHandler action, bool suppress_output = false)
     {
         command_words = words;
-        this.default_handle = default_handle;
+        this.help_text = help_text;
         this._action = action;
         this.suppress_output = suppress_output;
     }
@@ -23,13 +23,13 @@ class CommandMatcher
 
     internal string HelpText
     {
-        get { return default_handle; }
+        get { return help_text; }
     }
 
 
     public bool TryExecute(string command)
     {
-        string[] separated_words = command.Split(routing_break_chars, StringSplitOptions.RemoveEmptyEntries);
+        string[] separated_words = command.Split(separator_chars, StringSplitOptions.RemoveEmptyEntries);
 
         if (separated_words.Length < command_words.Length)
         {
@@ -38,7 +38,7 @@ class CommandMatcher
 
         for (int ind = 0; ind < command_words.Length; ind++)
         {
-            if (!HandleCommandString(separated_words[ind].ToUpper(), command_words[ind].ToUpper()))
+            if (!WordMatches(separated_words[ind].ToUpper(), command_words[ind].ToUpper()))
             {
                 return false;
             }
@@ -58,7 +58,7 @@ class CommandMatcher
         return true;
     }
 
-    private bool HandleCommandString(string separated_word, string command_word)
+    private bool WordMatches(string separated_word, string command_word)
     {
         int index = command_word.IndexOf('[');
         //Without a [ character the whole word has to match

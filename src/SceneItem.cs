@@ -266,8 +266,8 @@ abstract class Panel {
     }
     
     protected virtual void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float w, float h) {
-        RgbaColor oc = new RgbaColor(255, 255, 255, 32);
-        batch.DrawRectColored(0, x, y, w, h, oc.ScaleAlphaPercent(dialog.Progress));
+        RgbaColor color = new RgbaColor(255, 255, 255, 32);
+        batch.DrawRectColored(0, x, y, w, h, color.ScaleAlphaPercent(dialog.Progress));
     }
     
     public virtual void Prepare() {
@@ -696,8 +696,8 @@ class RectItem : Widget {
         if (!IsEnabled) {
             shade = 0.5f;
         }
-        RgbaColor oc = new RgbaColor(shade, shade, shade, 0.25f + 0.25f * charge / 100.0f);
-        batch.DrawRectColored(0, x, y, Width, Height, oc.ScaleAlphaPercent(dialog.Progress));
+        RgbaColor color = new RgbaColor(shade, shade, shade, 0.25f + 0.25f * charge / 100.0f);
+        batch.DrawRectColored(0, x, y, Width, Height, color.ScaleAlphaPercent(dialog.Progress));
     }
 
     public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge) {

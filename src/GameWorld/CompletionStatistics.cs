@@ -17,7 +17,7 @@ namespace RetroRatRace.GameWorld
 
 		public void Refresh()
 		{
-			int onePass = 0, twoPass = 0, threePass = 0;
+			int bronzeCount = 0, silverCount = 0, goldCount = 0;
 			if (levelNames == null)
 			{
 				levelNames = GetLevelList();
@@ -27,35 +27,35 @@ namespace RetroRatRace.GameWorld
 				switch (GetBestMedal(i))
 				{
 					case ResultsIntermission.Medal.Bronze:
-						++onePass;
+						++bronzeCount;
 						break;
 					case ResultsIntermission.Medal.Silver:
-						++onePass;
-						++twoPass;
+						++bronzeCount;
+						++silverCount;
 						break;
 					case ResultsIntermission.Medal.Gold:
-						++onePass;
-						++twoPass;
-						++threePass;
+						++bronzeCount;
+						++silverCount;
+						++goldCount;
 						break;
 				}
 			}
-			float mt = this.levelNames.Length * 3;
-			float mts = onePass + twoPass + threePass;
-			if (mt == 0)
+			float maxMedalCount = this.levelNames.Length * 3;
+			float medalCount = bronzeCount + silverCount + goldCount;
+			if (maxMedalCount == 0)
 			{
 				this.percentComplete = 0;
 			}
 			else
 			{
-				this.percentComplete = mts / mt;
+				this.percentComplete = medalCount / maxMedalCount;
 			}
 			this.percentText.Length = 0;
 			this.percentText.Append(((int)(this.percentComplete * 100)).ToString());
 			this.percentText.Append("%");
-			this.setText(this.bronzeText, onePass, this.levelNames.Length);
-			this.setText(this.silverText, twoPass, this.levelNames.Length);
-			this.setText(this.goldText, threePass, this.levelNames.Length);
+			this.SetCountText(this.bronzeText, bronzeCount, this.levelNames.Length);
+			this.SetCountText(this.silverText, silverCount, this.levelNames.Length);
+			this.SetCountText(this.goldText, goldCount, this.levelNames.Length);
 		}
 
 		public System.Text.StringBuilder PercentageCompleteText { get { return this.percentText; } }
@@ -88,7 +88,7 @@ namespace RetroRatRace.GameWorld
 			return LevelProgress.Instance.GetMedal(LevelMap.MapStorageLocations.AssetStorage, levelName);
 		}
 
-		private void setText(System.Text.StringBuilder target, int count, int total)
+		private void SetCountText(System.Text.StringBuilder target, int count, int total)
 		{
 			target.Length = 0;
 			target.Append(count.ToString()); target.Append("/"); target.Append(total.ToString());
