@@ -92,7 +92,7 @@ class SliderControl : Entity
         }
         set
         {
-            if ((double)value <= 0.0)
+            if (value <= 0.0)
                 return;
             this.stepSize = value;
         }
@@ -119,13 +119,13 @@ class SliderControl : Entity
         set
         {
             float previous = this.percent;
-            value = (float)Math.Floor((double)((value + this.StepSize * 0.5f) / this.StepSize)) * this.StepSize;
-            if ((double)value < 0.0)
+            value = (float)Math.Floor((value + this.StepSize * 0.5f) / this.StepSize) * this.StepSize;
+            if (value < 0.0)
                 value = 0.0f;
-            if ((double)value > 100.0)
+            if (value > 100.0)
                 value = 100.0f;
             this.percent = value;
-            if ((double)value == (double)previous || this.Owner == null)
+            if (value == previous || this.Owner == null)
                 return;
             this.Owner.OnItemFocused(this);
         }
@@ -134,7 +134,7 @@ class SliderControl : Entity
     public void SetPercentFromRange(float value, float min, float max)
     {
         float range = max - min;
-        if ((double)range == 0.0)
+        if (range == 0.0)
         {
             this.Percent = 0.0f;
         }
@@ -153,15 +153,15 @@ class SliderControl : Entity
     {
         if (!focused)
             return;
-        if (this.Owner == null || (double)this.SizeX == 0.0)
+        if (this.Owner == null || this.SizeX == 0.0)
             return;
         if (focused)
             this.UpdateFromPointer(screen, x, y);
-        InputState mqInput = SessionRunner.Instance.Source;
-        if (mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Left) || mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Left) || mqInput.IsControlDown(FixedControl.Joystick1_DPad_Left))
+        InputState input = SessionRunner.Instance.Source;
+        if (input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Left) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Left) || input.IsControlDown(FixedControl.Joystick1_DPad_Left))
         {
             ++this.leftRepeat;
-            if ((double)this.leftRepeat >= (double)this.GetRepeatDelay())
+            if (this.leftRepeat >= this.GetRepeatDelay())
             {
                 this.Percent -= this.StepSize;
                 this.leftRepeat -= this.GetRepeatDelay();
@@ -169,10 +169,10 @@ class SliderControl : Entity
         }
         else
             this.leftRepeat = 0.0f;
-        if (mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Right) || mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Right) || mqInput.IsControlDown(FixedControl.Joystick1_DPad_Right))
+        if (input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Right) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Right) || input.IsControlDown(FixedControl.Joystick1_DPad_Right))
         {
             ++this.rightRepeat;
-            if ((double)this.rightRepeat < (double)this.GetRepeatDelay())
+            if (this.rightRepeat < this.GetRepeatDelay())
                 return;
             this.Percent += this.StepSize;
             this.rightRepeat -= this.GetRepeatDelay();
@@ -194,7 +194,7 @@ class SliderControl : Entity
     public static void DrawSlider(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
     {
         RgbaColor color = slider.TrackColor;
-        if ((double)highlight > 0.0)
+        if (highlight > 0.0)
             color = color.LerpPercent(slider.FillColor, highlight);
         if (!slider.IsEnabled)
             color = slider.Fade(color);
@@ -212,11 +212,11 @@ class SliderControl : Entity
     {
         if (!this.IsEnabled)
             return false;
-        if ((double)pointX < (double)left)
+        if (pointX < left)
             return false;
         if ((double)pointX > (double)left + (double)this.SizeX)
             return false;
-        if ((double)pointY < (double)top)
+        if (pointY < top)
             return false;
         if ((double)pointY <= (double)top + (double)this.SizeY)
             return true;
@@ -238,21 +238,21 @@ class SliderControl : Entity
 
     private void UpdateFromPointer(MenuScreen screen, float x, float y)
     {
-        InputState mqInput = SessionRunner.Instance.Source;
-        if (!mqInput.IsKeyDown(0U) && !mqInput.IsControlDown(FixedControl.MouseButton1))
+        InputState input = SessionRunner.Instance.Source;
+        if (!input.IsKeyDown(0U) && !input.IsControlDown(FixedControl.MouseButton1))
             return;
         float pointerX;
-        if (mqInput.IsKeyDown(0U))
-            pointerX = mqInput.GetKeyValue(0U);
+        if (input.IsKeyDown(0U))
+            pointerX = input.GetKeyValue(0U);
         else
-            pointerX = mqInput.LeftStickX;
+            pointerX = input.LeftStickX;
         float offset = pointerX - x - this.BorderWidth - this.InnerSpacing;
         this.Percent = offset / (this.SizeX - this.BorderWidth * 2f - this.InnerSpacing * 2f) * 100f;
     }
 
     private float GetRepeatDelay()
     {
-        if ((double)this.stepSize == 0.0)
+        if (this.stepSize == 0.0)
             return 1f;
         else
             return this.speed * 60f / (100f / this.stepSize);

@@ -88,7 +88,7 @@ class TextInput : Entity
         this.text.Length = 0;
         foreach (char c in value)
         {
-            if (this.allowedChars.Contains<char>(c) && (long)this.text.Length < (long)this.MaxLength)
+            if (this.allowedChars.Contains<char>(c) && this.text.Length < this.MaxLength)
                 this.text.Append(c);
         }
         this.Owner.OnItemFocused(this);
@@ -100,7 +100,7 @@ class TextInput : Entity
         for (int index = 0; index < value.Length; ++index)
         {
             char ch = value[index];
-            if (this.allowedChars.Contains<char>(ch) && (long)this.text.Length < (long)this.MaxLength)
+            if (this.allowedChars.Contains<char>(ch) && this.text.Length < this.MaxLength)
                 this.text.Append(ch);
         }
         this.Owner.OnItemFocused(this);
@@ -127,7 +127,7 @@ class TextInput : Entity
         set
         {
             this.maxLength = value;
-            if ((long)this.text.Length <= (long)this.maxLength)
+            if (this.text.Length <= this.maxLength)
                 return;
             this.text.Length = (int)this.maxLength;
         }
@@ -227,19 +227,19 @@ class TextInput : Entity
         RgbaColor color = this.ActiveColor;
         if (this.IsActive)
             color = this.focusColor;
-        else if ((double)highlight > 0.0)
+        else if (highlight > 0.0)
             color = color.LerpPercent(this.focusColor, highlight);
         if (!this.IsEnabled)
             color = this.Fade(color);
-        bool showCursor = this.IsActive && this.CursorVisible && (double)screen.Progress == 100.0;
-        renderer.DrawTextLayout(this.FontId, this.GetScaledSize(highlight), x, y, this.SizeX, this.SizeY, this.text, this.Alignment, this.Style, color.ScaleAlphaPercent(screen.Progress), showCursor, new float?(this.LetterSpacing));
+        bool showCursor = this.IsActive && this.CursorVisible && screen.Progress == 100.0;
+        renderer.DrawTextLayout(this.FontId, this.GetScaledSize(highlight), x, y, this.SizeX, this.SizeY, this.text, this.Alignment, this.Style, color.ScaleAlphaPercent(screen.Progress), showCursor, this.LetterSpacing);
     }
 
     public float MeasuredWidth
     {
         get
         {
-            return SessionRunner.Instance.Frames.MeasureBuilder(this.fontId, this.fontSize, this.text, new float?(this.LetterSpacing));
+            return SessionRunner.Instance.Frames.MeasureBuilder(this.fontId, this.fontSize, this.text, this.LetterSpacing);
         }
     }
 
@@ -251,11 +251,11 @@ class TextInput : Entity
     {
         if (!this.IsEnabled)
             return false;
-        if ((double)pointX < (double)left)
+        if (pointX < left)
             return false;
         if ((double)pointX > (double)left + (double)this.SizeX)
             return false;
-        if ((double)pointY < (double)top)
+        if (pointY < top)
             return false;
         if ((double)pointY <= (double)top + (double)this.SizeY)
             return true;
@@ -271,7 +271,7 @@ class TextInput : Entity
 
     internal override void OnKeyPress(char c)
     {
-        if ((long)this.text.Length >= (long)this.maxLength)
+        if (this.text.Length >= this.maxLength)
             return;
         if (!this.allowedChars.Contains<char>(c))
             return;
