@@ -17,21 +17,21 @@ internal class DocumentsScreen : BaseMenuScreen
 
         for (int i = 0; i < PageSize; i++)
         {
-            mapButtons[i] = new RadioButton((ControlData)HudTheme.Instance);
+            mapButtons[i] = new RadioButton(HudTheme.Instance);
             mapButtons[i].SetText(StringTable.Get(20737) + i);
             AddItem(mapButtons[i], true);
         }
 
-        previousLabel = new StaticLabel((ControlData)HudTheme.Instance, 82u);
+        previousLabel = new StaticLabel(HudTheme.Instance, 82u);
         AddItem(previousLabel, false);
-        nextLabel = new StaticLabel((ControlData)HudTheme.Instance, 83u);
+        nextLabel = new StaticLabel(HudTheme.Instance, 83u);
         AddItem(nextLabel, false);
         navigator = new PageNavigator(previousLabel, nextLabel, mapButtons);
 
-        playButton = new Button((ControlData)HudTheme.Instance);
+        playButton = new Button(HudTheme.Instance);
         playButton.SetId(33u);
         AddItem(playButton, true);
-        backButton = new Button((ControlData)HudTheme.Instance);
+        backButton = new Button(HudTheme.Instance);
         backButton.SetId(4u);
         AddItem(backButton, true);
     }
@@ -43,7 +43,7 @@ internal class DocumentsScreen : BaseMenuScreen
 
     public override void OnItemActivated(Entity item)
     {
-        if ((object)item == playButton)
+        if (item == playButton)
         {
             RadioButton selected = mapButtons[0].SelectedButton;
             if (selected == null)
@@ -51,10 +51,10 @@ internal class DocumentsScreen : BaseMenuScreen
                 return;
             }
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.DocumentStorage, selected.TextBuilder.ToString(), "");
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.ProgressTracker, DefaultSpeed / 2f, 100f, false);
         }
 
-        if ((object)item == backButton)
+        if (item == backButton)
         {
             Close();
         }

@@ -33,27 +33,27 @@ internal class HubMenuScreen : BaseMenuScreen
         toolbarLayer = new ToolbarLayer(this);
         SetChildLayer(toolbarLayer);
 
-        titleLabel = new CachedTextDrawable((ControlData)HudTheme.Instance);
+        titleLabel = new CachedTextDrawable(HudTheme.Instance);
         AddItem(titleLabel, true);
         savesButton = new Button(HudTheme.Instance.HeaderBar);
         AddItem(savesButton, true);
 
-        AddItem(new Spacer2((ControlData)HudTheme.Instance, 3f), true);
-        playButton = new Button((ControlData)HudTheme.Instance);
+        AddItem(new Spacer2(HudTheme.Instance, 3f), true);
+        playButton = new Button(HudTheme.Instance);
         playButton.SetId(33u);
         AddItem(playButton, true);
-        resumeButton = new Button((ControlData)HudTheme.Instance);
+        resumeButton = new Button(HudTheme.Instance);
         resumeButton.SetId(34u);
         AddItem(resumeButton, true);
 
-        AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
-        optionsButton = new Button((ControlData)HudTheme.Instance);
+        AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
+        optionsButton = new Button(HudTheme.Instance);
         optionsButton.SetId(35u);
         AddItem(optionsButton, true);
 
         if (SessionRunner.Instance.ActiveConsole.SupportsQuit)
         {
-            AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
+            AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
             quitButton = new Button(HudTheme.Instance.HeaderBar);
             quitButton.SetId(36u);
             AddItem(quitButton, true);
@@ -61,18 +61,18 @@ internal class HubMenuScreen : BaseMenuScreen
 
         if (SessionRunner.Instance.ActiveConsole.SupportsSignIn)
         {
-            AddItem(new Spacer2((ControlData)HudTheme.Instance, 1.5f), true);
+            AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
             signInButton = new Button(HudTheme.Instance.AccentBar);
             signInButton.SetId(31u);
             AddItem(signInButton, true);
-            AddItem(new Spacer2((ControlData)HudTheme.Instance, 0.5f), true);
+            AddItem(new Spacer2(HudTheme.Instance, 0.5f), true);
             medalRulesButton = new Button(HudTheme.Instance.HeaderBar);
             medalRulesButton.SetId(32u);
             AddItem(medalRulesButton, true);
         }
 
-        quitConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
-        leaveSessionDialog = new ModalDialog((ControlData)HudTheme.Instance);
+        quitConfirmDialog = new ModalDialog(HudTheme.Instance);
+        leaveSessionDialog = new ModalDialog(HudTheme.Instance);
 
         if (completionColors.Count == 0)
         {
@@ -85,16 +85,16 @@ internal class HubMenuScreen : BaseMenuScreen
 
     public override void OnStart()
     {
-        ((Entity)resumeButton).IsEnabled = GameSession.Instance.IsActive;
-        GameServices.Instance.MapCache.ResetParticles(!(((Actor)this).RootActor is MenuScreen));
+        resumeButton.IsEnabled = GameSession.Instance.IsActive;
+        GameServices.Instance.MapCache.ResetParticles(!(RootActor is MenuScreen));
         stats.Refresh();
         if (signInButton != null)
         {
-            ((Entity)signInButton).IsVisible = !SessionRunner.Instance.InputState.IsLoaded;
+            signInButton.IsVisible = !SessionRunner.Instance.InputState.IsLoaded;
         }
         if (medalRulesButton != null)
         {
-            ((Entity)medalRulesButton).IsVisible = ((Entity)signInButton).IsVisible;
+            medalRulesButton.IsVisible = signInButton.IsVisible;
         }
     }
 
@@ -104,7 +104,7 @@ internal class HubMenuScreen : BaseMenuScreen
         titleLabel.SetId(28u);
         titleLabel.AppendText(SessionRunner.Instance.Session.LastSavedName);
         savesButton.SetId(29u);
-        if (((Entity)resumeButton).IsEnabled)
+        if (resumeButton.IsEnabled)
         {
             SetFocus(resumeButton, false);
             return;
@@ -115,7 +115,7 @@ internal class HubMenuScreen : BaseMenuScreen
     public override void DrawOverlay(Renderer2 renderer, float left, float top, float width, float height)
     {
         HitTestTarget bounds = renderer.Bounds;
-        float progress = ((Actor)this).ProgressFraction;
+        float progress = ProgressFraction;
 
         RgbaColor percentColor = FloatColor.Sample(completionColors, stats.PercentageCompleteDecimal).ScaleAlpha(progress * 0.9f);
         RgbaColor captionColor = percentColor;
@@ -153,7 +153,7 @@ internal class HubMenuScreen : BaseMenuScreen
 
     private float ContentTop
     {
-        get { return ScreenY + ((Entity)titleLabel).PosY + ((Entity)titleLabel).SizeY * 1.5f; }
+        get { return ScreenY + titleLabel.PosY + titleLabel.SizeY * 1.5f; }
     }
 
     private float ColumnWidth
@@ -178,7 +178,7 @@ internal class HubMenuScreen : BaseMenuScreen
 
     public override void OnItemActivated(Entity item)
     {
-        if ((object)item == savesButton)
+        if (item == savesButton)
         {
             if (GameSession.Instance.IsActive)
             {
@@ -188,33 +188,33 @@ internal class HubMenuScreen : BaseMenuScreen
             EndSessionAndShowSaves();
         }
 
-        if ((object)item == signInButton)
+        if (item == signInButton)
         {
             SessionRunner.Instance.InputState.Save();
         }
 
-        if ((object)item == medalRulesButton)
+        if (item == medalRulesButton)
         {
             TransitionTo(GameServices.Instance.MedalRules, false);
         }
 
-        if ((object)item == playButton)
+        if (item == playButton)
         {
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840), "");
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.ProgressTracker, DefaultSpeed / 2f, 100f, false);
         }
 
-        if ((object)item == resumeButton)
+        if (item == resumeButton)
         {
             Close();
         }
 
-        if ((object)item == optionsButton)
+        if (item == optionsButton)
         {
             TransitionTo(GameServices.Instance.SpriteAtlas, false);
         }
 
-        if ((object)item == quitButton)
+        if (item == quitButton)
         {
             quitConfirmDialog.ShowChoice(this, 39u, 2u, 3u);
         }
@@ -237,13 +237,13 @@ internal class HubMenuScreen : BaseMenuScreen
     {
         if (GameSession.Instance.IsActive)
         {
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.ProgressTracker, DefaultSpeed / 2f, 100f, false);
         }
     }
 
     private void EndSessionAndShowSaves()
     {
-        ((Entity)resumeButton).IsEnabled = false;
+        resumeButton.IsEnabled = false;
         GameSession.Instance.Deactivate();
         TransitionTo(GameServices.Instance.RosterStore, false);
         GameServices.Instance.RosterStore.RefreshSlots(SessionRunner.Instance.Session.LastSavedName);
@@ -253,7 +253,7 @@ internal class HubMenuScreen : BaseMenuScreen
     {
         if (CanOpenMapEditor())
         {
-            StartTransitionWith(GameServices.Instance.AssetMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
+            StartTransitionWith(GameServices.Instance.AssetMapScreen, DefaultSpeed, 0f, false);
         }
     }
 
@@ -261,7 +261,7 @@ internal class HubMenuScreen : BaseMenuScreen
     {
         if (CanOpenMapEditor())
         {
-            StartTransitionWith(GameServices.Instance.DocumentMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
+            StartTransitionWith(GameServices.Instance.DocumentMapScreen, DefaultSpeed, 0f, false);
         }
     }
 
@@ -326,30 +326,30 @@ internal class HubMenuScreen : BaseMenuScreen
 
         public override void OnCommit(Widget widget)
         {
-            if ((object)widget == footerBar.Bar)
+            if (widget == footerBar.Bar)
             {
                 SessionRunner.Instance.Start();
             }
 
-            if ((object)widget == scaleUpIcon)
+            if (widget == scaleUpIcon)
             {
                 SessionRunner.Instance.Renderer.IncreaseScale();
                 return;
             }
 
-            if ((object)widget == scaleDownIcon)
+            if (widget == scaleDownIcon)
             {
                 SessionRunner.Instance.Renderer.DecreaseScale();
                 return;
             }
 
-            if ((object)widget == signupIcon)
+            if (widget == signupIcon)
             {
                 TransitionTo(GameServices.Instance.SaveProfile, false);
                 return;
             }
 
-            if ((object)widget == fullscreenIcon)
+            if (widget == fullscreenIcon)
             {
                 SessionRunner.Instance.Renderer.ToggleFullscreen();
             }

@@ -10,7 +10,7 @@ internal class NewSaveScreen : ScreenWithTextInput
 
     public override void OnLayout()
     {
-        ((Entity)backButton).IsVisible = SessionRunner.Instance.Session.SlotCount != 0u;
+        backButton.IsVisible = SessionRunner.Instance.Session.SlotCount != 0u;
     }
 
     public override void Close()

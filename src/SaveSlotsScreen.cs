@@ -22,18 +22,18 @@ internal class SaveSlotsScreen : BaseMenuScreen
     {
         headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallFrame, 5u);
         AddItem(headerLabel, true);
-        AddItem(new Spacer2((ControlData)HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         slotButtons = new RadioButton[MaxSlots];
         for (uint i = 0u; i < MaxSlots; i++)
         {
-            slotButtons[i] = new RadioButton((ControlData)HudTheme.Instance);
+            slotButtons[i] = new RadioButton(HudTheme.Instance);
             AddItem(slotButtons[i], true);
         }
 
-        AddItem(new Spacer2((ControlData)HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
-        loadButton = new Button((ControlData)HudTheme.Instance, 0u);
+        loadButton = new Button(HudTheme.Instance, 0u);
         AddItem(loadButton, true);
         newButton = new Button(HudTheme.Instance.HeaderBar, 7u);
         AddItem(newButton, true);
@@ -44,13 +44,13 @@ internal class SaveSlotsScreen : BaseMenuScreen
 
         if (SessionRunner.Instance.ActiveConsole.SupportsQuit)
         {
-            quitButton = new Button((ControlData)HudTheme.Instance, 36u);
+            quitButton = new Button(HudTheme.Instance, 36u);
             AddItem(quitButton, true);
         }
 
-        deleteConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
-        noticeDialog = new ModalDialog((ControlData)HudTheme.Instance);
-        quitConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
+        deleteConfirmDialog = new ModalDialog(HudTheme.Instance);
+        noticeDialog = new ModalDialog(HudTheme.Instance);
+        quitConfirmDialog = new ModalDialog(HudTheme.Instance);
 
         RefreshSlots("");
     }
@@ -75,7 +75,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             if (i < session.SlotCount)
             {
                 slotButtons[i].SetText(session.GetProfileName(i));
-                ((Entity)slotButtons[i]).IsEnabled = true;
+                slotButtons[i].IsEnabled = true;
                 if (slotButtons[i].TextBuilder.ToString() == selectedName)
                 {
                     slotButtons[i].Select();
@@ -83,7 +83,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             }
             else
             {
-                ((Entity)slotButtons[i]).IsEnabled = false;
+                slotButtons[i].IsEnabled = false;
             }
         }
     }
@@ -94,7 +94,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
 
     public override void OnItemActivated(Entity item)
     {
-        if ((object)item == loadButton)
+        if (item == loadButton)
         {
             if (GetSelectedName() == "")
             {
@@ -105,7 +105,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             return;
         }
 
-        if ((object)item == newButton)
+        if (item == newButton)
         {
             if (SessionRunner.Instance.Session.SlotCount >= MaxSlots)
             {
@@ -117,7 +117,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             return;
         }
 
-        if ((object)item == renameButton)
+        if (item == renameButton)
         {
             if (GetSelectedName() == "")
             {
@@ -129,7 +129,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             return;
         }
 
-        if ((object)item == deleteButton)
+        if (item == deleteButton)
         {
             if (GetSelectedName() == "")
             {
@@ -140,7 +140,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             return;
         }
 
-        if ((object)item == quitButton)
+        if (item == quitButton)
         {
             quitConfirmDialog.ShowChoice(this, 39u, 2u, 3u);
         }
@@ -150,7 +150,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
     {
         for (uint i = 0u; i < MaxSlots; i++)
         {
-            if ((object)item == slotButtons[i])
+            if (item == slotButtons[i])
             {
                 LoadSlot(slotButtons[i].TextBuilder.ToString());
                 return;

@@ -22,29 +22,29 @@ internal abstract class ScreenWithTextInput : BaseMenuScreen
     {
         base.OnInitialize();
 
-        AddItem(new Spacer2((ControlData)HudTheme.Instance, 4f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 4f), true);
 
         headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallFrame, GetTitleId());
         AddItem(headerLabel, true);
 
-        AddItem(new Spacer2((ControlData)HudTheme.Instance), true);
-        textInput = new TextInput((ControlData)HudTheme.Instance);
+        AddItem(new Spacer2(HudTheme.Instance), true);
+        textInput = new TextInput(HudTheme.Instance);
         textInput.AllowedChars = StringTable.Get(20673);
         textInput.MaxLength = 20u;
         AddItem(textInput, true);
-        AddItem(new Spacer2((ControlData)HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
-        okButton = new Button((ControlData)HudTheme.Instance, 0u);
+        okButton = new Button(HudTheme.Instance, 0u);
         AddItem(okButton, true);
-        backButton = new Button((ControlData)HudTheme.Instance, 1u);
+        backButton = new Button(HudTheme.Instance, 1u);
         AddItem(backButton, true);
 
-        messageBox = new ModalDialog((ControlData)HudTheme.Instance);
+        messageBox = new ModalDialog(HudTheme.Instance);
     }
 
     public override void OnItemActivated(Entity item)
     {
-        if ((object)item == okButton || (object)item == textInput)
+        if (item == okButton || item == textInput)
         {
             if (textInput.Text == "")
             {
@@ -55,7 +55,7 @@ internal abstract class ScreenWithTextInput : BaseMenuScreen
             return;
         }
 
-        if ((object)item == backButton)
+        if (item == backButton)
         {
             Close();
         }

@@ -12,7 +12,7 @@ internal class StaticLabel : Button
     public StaticLabel(ControlData.ScrollbarStyle style) : this(style, StringRegistry.DefaultKey)
     {
     }
-    public StaticLabel(ControlData.ScrollbarStyle style, uint textId) : base((ControlData.HighlightStyle)style, textId)
+    public StaticLabel(ControlData.ScrollbarStyle style, uint textId) : base(style, textId)
     {
     }
     public override bool IsBlocking

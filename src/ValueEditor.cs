@@ -96,7 +96,7 @@ internal class ValueEditor : TextField, IBinding
         SetBoundObjectValue();
         if (!IsValid)
         {
-            ((PropertyPanel)(object)Parent).ReloadValues();
+            ((PropertyPanel)Parent).ReloadValues();
         }
         return IsValid;
     }
