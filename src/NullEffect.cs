@@ -3,7 +3,7 @@
 /// </summary>
 class NullEffect : AnchoredPanel
 {
-    public NullEffect() : base(AnchoredPanel.VerticalAlign2.Top, -1e+06f, 0f, AnchoredPanel.HorizontalAlign2.Left)
+    public NullEffect() : base(AnchoredPanel.VerticalAlign2.Top, UnsetValue, 0f, AnchoredPanel.HorizontalAlign2.Left)
     {
     }
 

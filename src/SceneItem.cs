@@ -383,7 +383,7 @@ class AnchoredPanel : Panel {
     float PanelWidth;
     float PanelHeight;
     
-    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, -1000000, h, HorizontalAlign2.Left) {
+    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, UnsetValue, h, HorizontalAlign2.Left) {
     }
     
     public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float w, float h, AnchoredPanel.HorizontalAlign2 al) {
