@@ -8,7 +8,7 @@ class AboutMenuScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 66u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 66u);
         AddItem(titleText, true);
 
         infoText = new AnimatedCachedText(HudTheme.Instance, 10f);
@@ -19,7 +19,7 @@ class AboutMenuScreen : BaseMenuScreen
         AddItem(infoText, true);
 
         AddItem(new Spacer2(HudTheme.Instance), true);
-        backButton = new Button(HudTheme.Instance.HeaderBar, 4u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);
     }
 

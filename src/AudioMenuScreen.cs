@@ -14,7 +14,7 @@ internal class AudioMenuScreen : BaseMenuScreen
 	{
 		base.OnInitialize();
 
-		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 52);
+		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 52);
 		AddItem(titleLabel, true);
 		AddItem(new Spacer2(HudTheme.Instance, 2), true);
 		volumeLabel = new CachedTextDrawable(HudTheme.Instance, 53);
@@ -32,9 +32,9 @@ internal class AudioMenuScreen : BaseMenuScreen
 		AddItem(musicSlider, true);
 		AddItem(new Spacer2(HudTheme.Instance, 2), true);
 
-		resetButton = new Button(HudTheme.Instance.HeaderBar, 55);
+		resetButton = new Button(HudTheme.Instance.SecondaryButton, 55);
 		AddItem(resetButton, true);
-		backButton = new Button(HudTheme.Instance.HeaderBar, 4);
+		backButton = new Button(HudTheme.Instance.SecondaryButton, 4);
 		AddItem(backButton, true);
 		backButton.PosY = Height - backButton.SizeY;
 	}

@@ -10,7 +10,7 @@ class ControlsMenuScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 56u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 56u);
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
@@ -20,9 +20,9 @@ class ControlsMenuScreen : BaseMenuScreen
         AddItem(sensitivitySlider, true);
         AddItem(new Spacer2(HudTheme.Instance), true);
 
-        defaultButton = new Button(HudTheme.Instance.HeaderBar, 55u);
+        defaultButton = new Button(HudTheme.Instance.SecondaryButton, 55u);
         AddItem(defaultButton, true);
-        backButton = new Button(HudTheme.Instance.HeaderBar, 4u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);
         backButton.PosY = Height - backButton.SizeY;
     }

@@ -35,7 +35,7 @@ internal class HubMenuScreen : BaseMenuScreen
 
         titleLabel = new CachedTextDrawable(HudTheme.Instance);
         AddItem(titleLabel, true);
-        savesButton = new Button(HudTheme.Instance.HeaderBar);
+        savesButton = new Button(HudTheme.Instance.SecondaryButton);
         AddItem(savesButton, true);
 
         AddItem(new Spacer2(HudTheme.Instance, 3f), true);
@@ -54,7 +54,7 @@ internal class HubMenuScreen : BaseMenuScreen
         if (SessionRunner.Instance.ActiveConsole.SupportsQuit)
         {
             AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
-            quitButton = new Button(HudTheme.Instance.HeaderBar);
+            quitButton = new Button(HudTheme.Instance.SecondaryButton);
             quitButton.SetId(36u);
             AddItem(quitButton, true);
         }
@@ -62,11 +62,11 @@ internal class HubMenuScreen : BaseMenuScreen
         if (SessionRunner.Instance.ActiveConsole.SupportsSignIn)
         {
             AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
-            signInButton = new Button(HudTheme.Instance.AccentBar);
+            signInButton = new Button(HudTheme.Instance.AccentButton);
             signInButton.SetId(31u);
             AddItem(signInButton, true);
             AddItem(new Spacer2(HudTheme.Instance, 0.5f), true);
-            medalRulesButton = new Button(HudTheme.Instance.HeaderBar);
+            medalRulesButton = new Button(HudTheme.Instance.SecondaryButton);
             medalRulesButton.SetId(32u);
             AddItem(medalRulesButton, true);
         }

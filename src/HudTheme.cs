@@ -10,11 +10,11 @@ internal class HudTheme : ControlData
 	private static HudTheme instance = null;
 	private static SpriteBatch spriteBatch = new SpriteBatch(StringTable.Get(0x51A6), 9, true);
 
-	private ControlData.ButtonStyle largeFrame;
-	private ControlData.ButtonStyle smallFrame;
-	private ControlData.ButtonStyle tinyFrame;
-	private ControlData.HighlightStyle headerBar;
-	private ControlData.HighlightStyle accentBar;
+	private ControlData.ButtonStyle largeTextStyle;
+	private ControlData.ButtonStyle smallTextStyle;
+	private ControlData.ButtonStyle tinyTextStyle;
+	private ControlData.HighlightStyle secondaryButton;
+	private ControlData.HighlightStyle accentButton;
 
 	private static float BaseWidth {
 		get { return (SessionRunner.Instance.ActiveConsole.gdx ? WideBaseWidth : NormalBaseWidth); }
@@ -66,29 +66,29 @@ internal class HudTheme : ControlData
 		get { return new RgbaColor(192, 255, 255, 144); }
 	}
 
-	private static RgbaColor FrameColor {
+	private static RgbaColor TextColor {
 		get { return new RgbaColor(192, 255, 255, 144); }
 	}
 
-	private static RgbaColor ToggleTrackColor {
+	private static RgbaColor SliderTrackColor {
 		get { return new RgbaColor(160, 160, 160, 224); }
 	}
 
-	private static RgbaColor ToggleFillColor {
+	private static RgbaColor SliderFillColor {
 		get { return new RgbaColor(255, 255, 255, 224); }
 	}
 
-	private static RgbaColor TinyFrameColor {
+	private static RgbaColor TinyTextColor {
 		get { return new RgbaColor(255, 255, 160, 224); }
 	}
 
 	private HudTheme() : base(BaseWidth, BaseHeight)
 	{
-		largeFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.25f, Highlight.Y * 1.25f);
-		smallFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 0.75f, Highlight.Y * 0.75f);
-		tinyFrame = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 0.65f, Highlight.Y * 0.65f);
-		headerBar = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
-		accentBar = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
+		largeTextStyle = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.25f, Highlight.Y * 1.25f);
+		smallTextStyle = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 0.75f, Highlight.Y * 0.75f);
+		tinyTextStyle = new ControlData.ButtonStyle(Highlight.X, Highlight.Width, Highlight.Height * 0.65f, Highlight.Y * 0.65f);
+		secondaryButton = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
+		accentButton = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
 		Base.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
 		Base.CancelHandler = new ModalDialog.CancelHandler(ClosePanel);
@@ -133,38 +133,38 @@ internal class HudTheme : ControlData
 		Scrollbar.Foreground = DrawShadow;
 		Scrollbar.Background = DrawHalf;
 
-		largeFrame.FontId = 3;
-		largeFrame.LetterSpacing = 1;
-		largeFrame.FontSize = Highlight.FontSize * 1.15f;
-		largeFrame.Color = FrameColor;
+		largeTextStyle.FontId = 3;
+		largeTextStyle.LetterSpacing = 1;
+		largeTextStyle.FontSize = Highlight.FontSize * 1.15f;
+		largeTextStyle.Color = TextColor;
 
-		smallFrame.FontId = 3;
-		smallFrame.LetterSpacing = 2;
-		smallFrame.Color = FrameColor;
+		smallTextStyle.FontId = 3;
+		smallTextStyle.LetterSpacing = 2;
+		smallTextStyle.Color = TextColor;
 
-		tinyFrame.FontId = 3;
-		tinyFrame.LetterSpacing = 2;
-		tinyFrame.Color = TinyFrameColor;
+		tinyTextStyle.FontId = 3;
+		tinyTextStyle.LetterSpacing = 2;
+		tinyTextStyle.Color = TinyTextColor;
 
-		headerBar.FontId = 3;
-		headerBar.LetterSpacing = 2;
-		headerBar.Color = DropdownColor;
-		headerBar.HoverColor = DropdownFillColor;
-		headerBar.Foreground = DrawGlow;
-		headerBar.Background = DrawPlain;
+		secondaryButton.FontId = 3;
+		secondaryButton.LetterSpacing = 2;
+		secondaryButton.Color = DropdownColor;
+		secondaryButton.HoverColor = DropdownFillColor;
+		secondaryButton.Foreground = DrawGlow;
+		secondaryButton.Background = DrawPlain;
 
-		accentBar.FontId = 3;
-		accentBar.LetterSpacing = 2;
-		accentBar.Color = AccentColor;
-		accentBar.HoverColor = AccentFillColor;
-		accentBar.Foreground = DrawGlow;
-		accentBar.Background = DrawPlain;
+		accentButton.FontId = 3;
+		accentButton.LetterSpacing = 2;
+		accentButton.Color = AccentColor;
+		accentButton.HoverColor = AccentFillColor;
+		accentButton.Foreground = DrawGlow;
+		accentButton.Background = DrawPlain;
 
 		Slider.DrawCallback = DrawBorderedBox;
 		Slider.BorderWidth = 1;
 		Slider.InnerSpacing = 1;
-		Slider.TrackColor = ToggleTrackColor;
-		Slider.FillColor = ToggleFillColor;
+		Slider.TrackColor = SliderTrackColor;
+		Slider.FillColor = SliderFillColor;
 		Slider.Foreground = DrawShadow;
 		Slider.Background = DrawHalf;
 
@@ -185,29 +185,29 @@ internal class HudTheme : ControlData
 		}
 	}
 
-	public ControlData.ButtonStyle SmallFrame
+	public ControlData.ButtonStyle SmallTextStyle
 	{
-		get { return smallFrame; }
+		get { return smallTextStyle; }
 	}
 
-	public ControlData.ButtonStyle TinyFrame
+	public ControlData.ButtonStyle TinyTextStyle
 	{
-		get { return tinyFrame; }
+		get { return tinyTextStyle; }
 	}
 
-	public ControlData.ButtonStyle LargeFrame
+	public ControlData.ButtonStyle LargeTextStyle
 	{
-		get { return largeFrame; }
+		get { return largeTextStyle; }
 	}
 
-	public ControlData.HighlightStyle HeaderBar
+	public ControlData.HighlightStyle SecondaryButton
 	{
-		get { return headerBar; }
+		get { return secondaryButton; }
 	}
 
-	public ControlData.HighlightStyle AccentBar
+	public ControlData.HighlightStyle AccentButton
 	{
-		get { return accentBar; }
+		get { return accentButton; }
 	}
 
 	public static void OpenPanel()

@@ -13,31 +13,31 @@ class MainMenuScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 74u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 74u);
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        subtitleText = new CachedTextDrawable(HudTheme.Instance.SmallFrame, 75u);
+        subtitleText = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 75u);
         AddItem(subtitleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        creditText1 = new CachedTextDrawable(HudTheme.Instance.TinyFrame, 76u);
+        creditText1 = new CachedTextDrawable(HudTheme.Instance.TinyTextStyle, 76u);
         AddItem(creditText1, true);
-        creditText2 = new CachedTextDrawable(HudTheme.Instance.TinyFrame, 77u);
+        creditText2 = new CachedTextDrawable(HudTheme.Instance.TinyTextStyle, 77u);
         AddItem(creditText2, true);
-        creditText3 = new CachedTextDrawable(HudTheme.Instance.TinyFrame, 78u);
+        creditText3 = new CachedTextDrawable(HudTheme.Instance.TinyTextStyle, 78u);
         AddItem(creditText3, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        supportButton = new Button(HudTheme.Instance.AccentBar, 79u);
+        supportButton = new Button(HudTheme.Instance.AccentButton, 79u);
         AddItem(supportButton, true);
         AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
-        nextButton = new Button(HudTheme.Instance.HeaderBar, 81u);
+        nextButton = new Button(HudTheme.Instance.SecondaryButton, 81u);
         AddItem(nextButton, true);
         AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
-        backButton = new Button(HudTheme.Instance.HeaderBar, 80u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 80u);
         AddItem(backButton, true);
     }
 

@@ -13,7 +13,7 @@ class NewsSignupScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.SmallFrame, 20u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 20u);
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
@@ -32,7 +32,7 @@ class NewsSignupScreen : BaseMenuScreen
         confirmButton = new Button(HudTheme.Instance, 24u);
         AddItem(confirmButton, true);
         AddItem(new Spacer2(HudTheme.Instance), true);
-        backButton = new Button(HudTheme.Instance.HeaderBar, 25u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 25u);
         AddItem(backButton, true);
 
         errorDialog = new ModalDialog(HudTheme.Instance);

@@ -11,7 +11,7 @@ class OptionsMenuScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 47u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 47u);
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
@@ -32,11 +32,11 @@ class OptionsMenuScreen : BaseMenuScreen
         }
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        aboutButton = new Button(HudTheme.Instance.HeaderBar, 51u);
+        aboutButton = new Button(HudTheme.Instance.SecondaryButton, 51u);
         AddItem(aboutButton, true);
         AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
-        backButton = new Button(HudTheme.Instance.HeaderBar, 4u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);
     }
 

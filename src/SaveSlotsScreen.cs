@@ -20,7 +20,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
 
     public override void OnInitialize()
     {
-        headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallFrame, 5u);
+        headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 5u);
         AddItem(headerLabel, true);
         AddItem(new Spacer2(HudTheme.Instance), true);
 
@@ -35,11 +35,11 @@ internal class SaveSlotsScreen : BaseMenuScreen
 
         loadButton = new Button(HudTheme.Instance, 0u);
         AddItem(loadButton, true);
-        newButton = new Button(HudTheme.Instance.HeaderBar, 7u);
+        newButton = new Button(HudTheme.Instance.SecondaryButton, 7u);
         AddItem(newButton, true);
-        renameButton = new Button(HudTheme.Instance.HeaderBar, 8u);
+        renameButton = new Button(HudTheme.Instance.SecondaryButton, 8u);
         AddItem(renameButton, true);
-        deleteButton = new Button(HudTheme.Instance.HeaderBar, 9u);
+        deleteButton = new Button(HudTheme.Instance.SecondaryButton, 9u);
         AddItem(deleteButton, true);
 
         if (SessionRunner.Instance.ActiveConsole.SupportsQuit)

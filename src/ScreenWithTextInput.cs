@@ -24,7 +24,7 @@ internal abstract class ScreenWithTextInput : BaseMenuScreen
 
         AddItem(new Spacer2(HudTheme.Instance, 4f), true);
 
-        headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallFrame, GetTitleId());
+        headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, GetTitleId());
         AddItem(headerLabel, true);
 
         AddItem(new Spacer2(HudTheme.Instance), true);

@@ -15,7 +15,7 @@ class SettingsMenuScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 69u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 69u);
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
@@ -26,9 +26,9 @@ class SettingsMenuScreen : BaseMenuScreen
         AddItem(nameInput, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        editorButton = new Button(HudTheme.Instance.HeaderBar, 70u);
+        editorButton = new Button(HudTheme.Instance.SecondaryButton, 70u);
         AddItem(editorButton, true);
-        pasteButton = new Button(HudTheme.Instance.HeaderBar, 71u);
+        pasteButton = new Button(HudTheme.Instance.SecondaryButton, 71u);
         AddItem(pasteButton, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
@@ -36,7 +36,7 @@ class SettingsMenuScreen : BaseMenuScreen
         confirmButton = new Button(HudTheme.Instance, 0u);
         AddItem(confirmButton, true);
         AddItem(new Spacer2(HudTheme.Instance, 1f), true);
-        backButton = new Button(HudTheme.Instance.HeaderBar, 4u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);
 
         //Boxes

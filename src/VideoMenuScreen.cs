@@ -26,7 +26,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         base.OnInitialize();
 
-        titleText = new CachedTextDrawable(HudTheme.Instance.LargeFrame, 59u);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 59u);
         AddItem(titleText, true);
         AddItem(new Spacer2(HudTheme.Instance), true);
 
@@ -40,7 +40,7 @@ class VideoMenuScreen : BaseMenuScreen
         AddItem(scaleSlider, true);
 
         //Fullscreen
-        fullscreenButton = new Button(HudTheme.Instance.HeaderBar, 61u);
+        fullscreenButton = new Button(HudTheme.Instance.SecondaryButton, 61u);
         fullscreenButton.SizeY *= 0.65f;
         fullscreenButton.LineSpacing *= 0.65f;
         AddItem(fullscreenButton, true);
@@ -81,10 +81,10 @@ class VideoMenuScreen : BaseMenuScreen
         AddItem(vsyncPicker, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-        applyButton = new Button(HudTheme.Instance.HeaderBar, 65u);
+        applyButton = new Button(HudTheme.Instance.SecondaryButton, 65u);
         AddItem(applyButton, true);
 
-        backButton = new Button(HudTheme.Instance.HeaderBar, 1u);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 1u);
         AddItem(backButton, true);
 
         confirmDialog = new ModalDialog(HudTheme.Instance);
