@@ -104,34 +104,34 @@ internal class HudTheme : ControlData
 		TextInput.Color = PressedColor;
 		TextInput.FocusColor = PressedFillColor;
 		TextInput.Foreground = DrawShadow;
-		TextInput.Background = DrawHalf;
+		TextInput.Background = EmitHalfSparks;
 
 		Highlight.FontId = 3;
 		Highlight.LetterSpacing = 2;
 		Highlight.Color = HighlightColor;
 		Highlight.HoverColor = HighlightFillColor;
 		Highlight.Foreground = DrawGlow;
-		Highlight.Background = DrawPlain;
+		Highlight.Background = EmitFullSparks;
 
 		Dropdown.FontId = 3;
 		Dropdown.Color = DropdownColor;
 		Dropdown.HoverColor = DropdownFillColor;
 		Dropdown.Foreground = DrawGlow;
-		Dropdown.Background = DrawPlain;
+		Dropdown.Background = EmitFullSparks;
 
 		Pressed.FontId = 2;
 		Pressed.Color = PressedColor;
 		Pressed.HoverColor = PressedFillColor;
 		Pressed.SelectedColor = PressedActiveColor;
 		Pressed.Foreground = DrawFrameBack;
-		Pressed.Background = DrawHalf;
+		Pressed.Background = EmitHalfSparks;
 
 		Scrollbar.FontId = 3;
 		Scrollbar.LetterSpacing = 2;
 		Scrollbar.Color = HighlightColor;
 		Scrollbar.HoverColor = HighlightFillColor;
 		Scrollbar.Foreground = DrawShadow;
-		Scrollbar.Background = DrawHalf;
+		Scrollbar.Background = EmitHalfSparks;
 
 		largeTextStyle.FontId = 3;
 		largeTextStyle.LetterSpacing = 1;
@@ -151,14 +151,14 @@ internal class HudTheme : ControlData
 		secondaryButton.Color = DropdownColor;
 		secondaryButton.HoverColor = DropdownFillColor;
 		secondaryButton.Foreground = DrawGlow;
-		secondaryButton.Background = DrawPlain;
+		secondaryButton.Background = EmitFullSparks;
 
 		accentButton.FontId = 3;
 		accentButton.LetterSpacing = 2;
 		accentButton.Color = AccentColor;
 		accentButton.HoverColor = AccentFillColor;
 		accentButton.Foreground = DrawGlow;
-		accentButton.Background = DrawPlain;
+		accentButton.Background = EmitFullSparks;
 
 		Slider.DrawCallback = DrawBorderedBox;
 		Slider.BorderWidth = 1;
@@ -166,7 +166,7 @@ internal class HudTheme : ControlData
 		Slider.TrackColor = SliderTrackColor;
 		Slider.FillColor = SliderFillColor;
 		Slider.Foreground = DrawShadow;
-		Slider.Background = DrawHalf;
+		Slider.Background = EmitHalfSparks;
 
 		Button.FontSize *= 0.9f;
 		Pressed.FontSize = Button.FontSize;
@@ -403,17 +403,17 @@ internal class HudTheme : ControlData
 		spriteBatch.Accept(renderer);
 	}
 
-	public static void DrawPlain(float x, float y, float alpha, Entity item)
+	public static void EmitFullSparks(float x, float y, float alpha, Entity item)
 	{
-		DrawItem(x, y, alpha, item, 1.0f);
+		EmitItemSparks(x, y, alpha, item, 1.0f);
 	}
 
-	public static void DrawHalf(float x, float y, float alpha, Entity item)
+	public static void EmitHalfSparks(float x, float y, float alpha, Entity item)
 	{
-		DrawItem(x, y, alpha, item, 1.0f / 2.0f);
+		EmitItemSparks(x, y, alpha, item, 1.0f / 2.0f);
 	}
 
-	public static void DrawItem(float x, float y, float alpha, Entity item, float strength)
+	public static void EmitItemSparks(float x, float y, float alpha, Entity item, float strength)
 	{
 		if (alpha <= 0)
 		{
