@@ -465,7 +465,7 @@ internal abstract class MenuScreen : Page
             {
                 if (this.focusedItem != null)
                 {
-                    this.focusedItem.OnDeactivated();
+                    this.focusedItem.OnLeftPressed();
                 }
                 return;
             }
@@ -479,7 +479,7 @@ internal abstract class MenuScreen : Page
             {
                 if (this.focusedItem != null)
                 {
-                    this.focusedItem.OnFinished();
+                    this.focusedItem.OnRightPressed();
                 }
                 return;
             }
@@ -522,7 +522,7 @@ internal abstract class MenuScreen : Page
         }
         if (this.editItem != null && control == SimpleEngineDotNet.FixedControl.Key_Backspace)
         {
-            this.editItem.OnFocus();
+            this.editItem.OnBackspace();
             this.SetFocus(this.editItem, true);
         }
     }

@@ -12,8 +12,8 @@ class PageNavigator
         foreach (RadioButton tile in tiles)
         {
             this.buttons.Add(tile);
-            tile.Deactivated += new Entity.EntityHandler(this.OnPrevious);
-            tile.Finished += new Entity.EntityHandler(this.OnNext);
+            tile.LeftPressed += new Entity.EntityHandler(this.OnPrevious);
+            tile.RightPressed += new Entity.EntityHandler(this.OnNext);
         }
         {
             float height = tiles[tiles.Length - 1].PosY + tiles[tiles.Length - 1].SizeY - tiles[0].PosY;

@@ -675,7 +675,7 @@ abstract class Widget {
     }
     internal virtual void OnKeyPress(char c) {
     }
-    internal virtual void OnFocus() {
+    internal virtual void OnBackspace() {
     }
     internal virtual void OnBlur() {
     }
@@ -901,28 +901,28 @@ abstract class Entity {
         }
     }
 
-    internal virtual void OnDeactivated() {
-        if (Deactivated != null) {
-            Deactivated(this);
+    internal virtual void OnLeftPressed() {
+        if (LeftPressed != null) {
+            LeftPressed(this);
         }
     }
 
-    internal virtual void OnFinished() {
-        if (Finished != null) {
-            Finished(this);
+    internal virtual void OnRightPressed() {
+        if (RightPressed != null) {
+            RightPressed(this);
         }
     }
     
     internal event Entity.EntityHandler Activated;
     
-    internal event Entity.EntityHandler Deactivated;
+    internal event Entity.EntityHandler LeftPressed;
     
-    internal event Entity.EntityHandler Finished;
+    internal event Entity.EntityHandler RightPressed;
     
     internal virtual void OnKeyPress(char c) {
     }
     
-    internal virtual void OnFocus() {
+    internal virtual void OnBackspace() {
     }
     
     internal virtual void OnBlur() {

@@ -224,15 +224,15 @@ class SliderControl : Entity
             return false;
     }
 
-    internal override void OnDeactivated()
+    internal override void OnLeftPressed()
     {
-        base.OnDeactivated();
+        base.OnLeftPressed();
         this.Percent -= this.StepSize;
     }
 
-    internal override void OnFinished()
+    internal override void OnRightPressed()
     {
-        base.OnFinished();
+        base.OnRightPressed();
         this.Percent += this.StepSize;
     }
 

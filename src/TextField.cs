@@ -69,7 +69,7 @@ internal class TextField : Widget
         }
     }
 
-    internal override void OnFocus()
+    internal override void OnBackspace()
     {
         if (content.Length > 0)
         {

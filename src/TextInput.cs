@@ -280,7 +280,7 @@ class TextInput : Entity
         this.Owner.OnCharacterInput(this);
     }
 
-    internal override void OnFocus()
+    internal override void OnBackspace()
     {
         if (this.text.Length <= 0)
             return;

@@ -32,7 +32,7 @@ abstract class Dialog : Page
 		if(m_focusedWidget != null)
 		{
 			if(__key == FixedControl.Key_Backspace)
-				m_focusedWidget.OnFocus();
+				m_focusedWidget.OnBackspace();
 
 			if(__key == FixedControl.Key_Return)
 				if(m_focusedWidget.IsHittable())
