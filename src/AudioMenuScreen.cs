@@ -47,7 +47,7 @@ internal class AudioMenuScreen : BaseMenuScreen
 
 	public override void TickCountdown()
 	{
-		if (volumeSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
+		if (volumeSlider.IsFocused && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
 		{
 			SessionRunner.Instance.ImageOutput.PlayTone(
 				1,

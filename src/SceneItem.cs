@@ -641,11 +641,11 @@ abstract class Widget {
     public virtual void Deactivate() {
     }
 
-    public virtual bool IsHittable() {
+    public virtual bool TryCommit() {
         return true;
     }
     
-    public virtual bool IsHovered {
+    public virtual bool TakesFocus {
         get {
             return false;
         }
@@ -841,7 +841,7 @@ abstract class Entity {
         }
     }
     
-    public bool IsInside {
+    public bool IsFocused {
         get {
             if (OwnerScreen == null) {
                 return false;

@@ -50,7 +50,7 @@ internal class TextField : Widget
         get { return IsTopmost && SessionRunner.Instance.ElapsedMilliseconds % 1000L < 500L; }
     }
 
-    public override bool IsHovered
+    public override bool TakesFocus
     {
         get { return true; }
     }

@@ -91,7 +91,7 @@ internal class ValueEditor : TextField, IBinding
         BindProperty(attachObject, attachProperty);
     }
 
-    public override bool IsHittable()
+    public override bool TryCommit()
     {
         SetBoundObjectValue();
         if (!IsValid)

@@ -155,7 +155,7 @@ public class EditorTests
         ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
         editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
         editor.SetContent("20");
-        Assert.True(editor.IsHittable());
+        Assert.True(editor.TryCommit());
         Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
 
         map.ApplyShoe();
@@ -176,7 +176,7 @@ public class EditorTests
             ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
             editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
             editor.SetContent("2.5");
-            Assert.True(editor.IsHittable());
+            Assert.True(editor.TryCommit());
             Assert.Equal(2.5f, ((Wire)map.StatusValue).OffsetX);
             editor.Deactivate();
             Assert.Equal("2.5", editor.Content);

@@ -35,7 +35,7 @@ abstract class Dialog : Page
 				m_focusedWidget.OnBackspace();
 
 			if(__key == FixedControl.Key_Return)
-				if(m_focusedWidget.IsHittable())
+				if(m_focusedWidget.TryCommit())
 				{
 					OnCommit(m_focusedWidget);
 					CloseField();
@@ -178,9 +178,9 @@ abstract class Dialog : Page
 			{
 				if(m_hoverWidget != m_focusedWidget)
 				{
-					if(m_focusedWidget.IsHittable())
+					if(m_focusedWidget.TryCommit())
 					{
-						if(m_hoverWidget.IsHovered)
+						if(m_hoverWidget.TakesFocus)
 						{
 							m_focusedWidget.Deactivate();
 							m_focusedWidget = m_hoverWidget;
@@ -198,7 +198,7 @@ abstract class Dialog : Page
 					SessionRunner.Instance.Output.SetFocusLocked(false);
 				}
 			}
-			else if(m_hoverWidget.IsHovered)
+			else if(m_hoverWidget.TakesFocus)
 			{
 				m_focusedWidget = m_hoverWidget;
 				SessionRunner.Instance.Output.SetFocusLocked(false);
@@ -209,9 +209,9 @@ abstract class Dialog : Page
 			return true;
 		}
 
-		if(m_focusedWidget != null && m_focusedWidget.IsHovered)
+		if(m_focusedWidget != null && m_focusedWidget.TakesFocus)
 		{
-			if(m_focusedWidget.IsHittable())
+			if(m_focusedWidget.TryCommit())
 				CloseField();
 			else
 				return true;
@@ -284,7 +284,7 @@ abstract class Dialog : Page
 		UpdateListeners();
 	
 		if(m_focusedWidget != null)
-			if(!m_focusedWidget.IsHovered)
+			if(!m_focusedWidget.TakesFocus)
 				m_focusedWidget = null;
 
 		if(Progress == 100.0f)	UpdateHover();
