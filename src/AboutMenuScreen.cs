@@ -18,7 +18,7 @@ class AboutMenuScreen : BaseMenuScreen
         infoText.TransitionTime = 8f;
         AddItem(infoText, true);
 
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
         backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);
     }

@@ -16,21 +16,21 @@ internal class AudioMenuScreen : BaseMenuScreen
 
 		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 52);
 		AddItem(titleLabel, true);
-		AddItem(new Spacer2(HudTheme.Instance, 2), true);
+		AddItem(new MenuSpacer(HudTheme.Instance, 2), true);
 		volumeLabel = new CachedTextDrawable(HudTheme.Instance, 53);
 		AddItem(volumeLabel, true);
 
 		// Volume slider
 		volumeSlider = new SliderControl(HudTheme.Instance);
 		AddItem(volumeSlider, true);
-		AddItem(new Spacer2(HudTheme.Instance), true);
+		AddItem(new MenuSpacer(HudTheme.Instance), true);
 		musicLabel = new CachedTextDrawable(HudTheme.Instance, 54);
 		AddItem(musicLabel, true);
 
 		// Music slider
 		musicSlider = new SliderControl(HudTheme.Instance);
 		AddItem(musicSlider, true);
-		AddItem(new Spacer2(HudTheme.Instance, 2), true);
+		AddItem(new MenuSpacer(HudTheme.Instance, 2), true);
 
 		resetButton = new Button(HudTheme.Instance.SecondaryButton, 55);
 		AddItem(resetButton, true);

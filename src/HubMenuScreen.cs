@@ -38,7 +38,7 @@ internal class HubMenuScreen : BaseMenuScreen
         savesButton = new Button(HudTheme.Instance.SecondaryButton);
         AddItem(savesButton, true);
 
-        AddItem(new Spacer2(HudTheme.Instance, 3f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 3f), true);
         playButton = new Button(HudTheme.Instance);
         playButton.SetId(33u);
         AddItem(playButton, true);
@@ -46,14 +46,14 @@ internal class HubMenuScreen : BaseMenuScreen
         resumeButton.SetId(34u);
         AddItem(resumeButton, true);
 
-        AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 1.5f), true);
         optionsButton = new Button(HudTheme.Instance);
         optionsButton.SetId(35u);
         AddItem(optionsButton, true);
 
         if (SessionRunner.Instance.ActiveConsole.SupportsQuit)
         {
-            AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
+            AddItem(new MenuSpacer(HudTheme.Instance, 1.5f), true);
             quitButton = new Button(HudTheme.Instance.SecondaryButton);
             quitButton.SetId(36u);
             AddItem(quitButton, true);
@@ -61,11 +61,11 @@ internal class HubMenuScreen : BaseMenuScreen
 
         if (SessionRunner.Instance.ActiveConsole.SupportsSignIn)
         {
-            AddItem(new Spacer2(HudTheme.Instance, 1.5f), true);
+            AddItem(new MenuSpacer(HudTheme.Instance, 1.5f), true);
             signInButton = new Button(HudTheme.Instance.AccentButton);
             signInButton.SetId(31u);
             AddItem(signInButton, true);
-            AddItem(new Spacer2(HudTheme.Instance, 0.5f), true);
+            AddItem(new MenuSpacer(HudTheme.Instance, 0.5f), true);
             medalRulesButton = new Button(HudTheme.Instance.SecondaryButton);
             medalRulesButton.SetId(32u);
             AddItem(medalRulesButton, true);

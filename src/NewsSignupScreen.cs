@@ -15,23 +15,23 @@ class NewsSignupScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 20u);
         AddItem(titleText, true);
-        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
 
         promptText = new CachedTextDrawable(HudTheme.Instance, 21u);
         AddItem(promptText, true);
         emailInput = new LatinTextInput(HudTheme.Instance);
         AddItem(emailInput, true);
-        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
 
         hintText1 = new CachedTextDrawable(HudTheme.Instance, 22u);
         AddItem(hintText1, true);
         hintText2 = new CachedTextDrawable(HudTheme.Instance, 23u);
         AddItem(hintText2, true);
-        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
 
         confirmButton = new Button(HudTheme.Instance, 24u);
         AddItem(confirmButton, true);
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
         backButton = new Button(HudTheme.Instance.SecondaryButton, 25u);
         AddItem(backButton, true);
 

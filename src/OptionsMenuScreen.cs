@@ -13,28 +13,28 @@ class OptionsMenuScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 47u);
         AddItem(titleText, true);
-        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
 
         audioButton = new Button(HudTheme.Instance, 48u);
         AddItem(audioButton, true);
 
         if (SessionRunner.Instance.ActiveConsole.IsSmallScreen)
         {
-            AddItem(new Spacer2(HudTheme.Instance, 0.25f), true);
+            AddItem(new MenuSpacer(HudTheme.Instance, 0.25f), true);
 
             videoButton = new Button(HudTheme.Instance, 49u);
             AddItem(videoButton, true);
 
-            AddItem(new Spacer2(HudTheme.Instance, 0.25f), true);
+            AddItem(new MenuSpacer(HudTheme.Instance, 0.25f), true);
 
             controlsButton = new Button(HudTheme.Instance, 50u);
             AddItem(controlsButton, true);
         }
-        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
 
         aboutButton = new Button(HudTheme.Instance.SecondaryButton, 51u);
         AddItem(aboutButton, true);
-        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 1f), true);
 
         backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);

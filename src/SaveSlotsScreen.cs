@@ -22,7 +22,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
     {
         headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 5u);
         AddItem(headerLabel, true);
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
 
         slotButtons = new RadioButton[MaxSlots];
         for (uint i = 0u; i < MaxSlots; i++)
@@ -31,7 +31,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             AddItem(slotButtons[i], true);
         }
 
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
 
         loadButton = new Button(HudTheme.Instance, 0u);
         AddItem(loadButton, true);

@@ -28,7 +28,7 @@ class VideoMenuScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 59u);
         AddItem(titleText, true);
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
 
         //Resolution
         resolutionLabel = new CachedTextDrawable(HudTheme.Instance, 60u);
@@ -44,7 +44,7 @@ class VideoMenuScreen : BaseMenuScreen
         fullscreenButton.SizeY *= 0.65f;
         fullscreenButton.LineSpacing *= 0.65f;
         AddItem(fullscreenButton, true);
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
@@ -65,7 +65,7 @@ class VideoMenuScreen : BaseMenuScreen
             resolutionButtons[index].LineSpacing *= 0.65f;
             AddItem(resolutionButtons[index], true);
         }
-        AddItem(new Spacer2(HudTheme.Instance), true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
 
         previousLabel = new StaticLabel(HudTheme.Instance, 82u);
         AddItem(previousLabel, true);
@@ -79,7 +79,7 @@ class VideoMenuScreen : BaseMenuScreen
         vsyncPicker.SizeY *= 0.65f;
         vsyncPicker.LineSpacing *= 0.65f;
         AddItem(vsyncPicker, true);
-        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
 
         applyButton = new Button(HudTheme.Instance.SecondaryButton, 65u);
         AddItem(applyButton, true);

@@ -1,18 +1,18 @@
 using System.Xml.Serialization;
 using SimpleEngineDotNet;
 
-internal class Spacer2 : Entity
+internal class MenuSpacer : Entity
 {
-    public Spacer2(ControlData data) : this(data.Label)
+    public MenuSpacer(ControlData data) : this(data.Label)
     {
     }
-    public Spacer2(ControlData.LabelStyle style) : base(style)
+    public MenuSpacer(ControlData.LabelStyle style) : base(style)
     {
     }
-    public Spacer2(ControlData data, float lines) : this(data.Label, lines)
+    public MenuSpacer(ControlData data, float lines) : this(data.Label, lines)
     {
     }
-    public Spacer2(ControlData.LabelStyle style, float lines) : base(style)
+    public MenuSpacer(ControlData.LabelStyle style, float lines) : base(style)
     {
         this.SizeY = style.Height * lines;
     }
