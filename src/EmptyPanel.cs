@@ -1,9 +1,9 @@
 /// <summary>
 /// A panel that draws nothing
 /// </summary>
-class NullEffect : AnchoredPanel
+class EmptyPanel : AnchoredPanel
 {
-    public NullEffect() : base(AnchoredPanel.VerticalAlign2.Top, UnsetValue, 0f, AnchoredPanel.HorizontalAlign2.Left)
+    public EmptyPanel() : base(AnchoredPanel.VerticalAlign2.Top, UnsetValue, 0f, AnchoredPanel.HorizontalAlign2.Left)
     {
     }
 

@@ -3,7 +3,7 @@ using System.Text;
 /// <summary>
 /// A colored box with centered text
 /// </summary>
-class TextLabel2 : RectItem
+class ColoredTextBox : RectItem
 {
     private const float BORDER_SCALE = 0.1f;
     private const float TEXT_SCALE = 0.6f;
@@ -12,7 +12,7 @@ class TextLabel2 : RectItem
     private StringBuilder privText;
     private RgbColor privColor;
 
-    public TextLabel2(uint font_id, string text, RgbColor color) : base(0f, 0f, 0f, 0f)
+    public ColoredTextBox(uint font_id, string text, RgbColor color) : base(0f, 0f, 0f, 0f)
     {
         privFontId = font_id;
         privText = new StringBuilder(text);

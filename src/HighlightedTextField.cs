@@ -1,14 +1,14 @@
 /// <summary>
 /// A highlighted input field with a caret
 /// </summary>
-class SelectionHighlight : TextField
+class HighlightedTextField : TextField
 {
     private const float BORDER_SCALE = 0.1f;
     private const float TEXT_SCALE = 0.6f;
 
     private uint privFontId;
 
-    public SelectionHighlight(uint font_id) : base(0f, 0f, 0f, 0f)
+    public HighlightedTextField(uint font_id) : base(0f, 0f, 0f, 0f)
     {
         privFontId = font_id;
     }
