@@ -15,7 +15,7 @@ internal class Button : CachedTextDrawable
     {
     }
 
-    public Button(ControlData data, uint glyphId) : this(data.Highlight, glyphId)
+    public Button(ControlData data, uint textId) : this(data.Highlight, textId)
     {
     }
 
@@ -23,7 +23,7 @@ internal class Button : CachedTextDrawable
     {
     }
 
-    public Button(ControlData.HighlightStyle style, uint glyphId) : base(style, glyphId)
+    public Button(ControlData.HighlightStyle style, uint textId) : base(style, textId)
     {
         hoverColor = style.HoverColor;
         hoverScale = style.HoverScale;

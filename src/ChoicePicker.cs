@@ -16,7 +16,7 @@ internal class ChoicePicker : Button
     {
     }
 
-    public ChoicePicker(ControlData data, uint glyphId) : this(data.Dropdown, glyphId)
+    public ChoicePicker(ControlData data, uint textId) : this(data.Dropdown, textId)
     {
     }
 
@@ -24,7 +24,7 @@ internal class ChoicePicker : Button
     {
     }
 
-    public ChoicePicker(ControlData.HighlightStyle style, uint glyphId) : base(style, glyphId)
+    public ChoicePicker(ControlData.HighlightStyle style, uint textId) : base(style, textId)
     {
     }
 
