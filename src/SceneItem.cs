@@ -218,15 +218,15 @@ class ObjectPool<T> where T : SceneItem, new() {
         return created;
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style) {
-        batch.Begin(i, style);
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style) {
+        batch.Begin(textureId, style);
         DrawItems(batch, x, y);
         batch.Accept(renderer);
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style, float z) {
-        batch.Begin(i, style);
-        DrawItems(batch, x, y, z);
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style, float alpha) {
+        batch.Begin(textureId, style);
+        DrawItems(batch, x, y, alpha);
         batch.Accept(renderer);
     }
 
@@ -472,8 +472,8 @@ class AnchoredPanel : Panel {
 class ColorBar : AnchoredPanel {
     ColorBar.ColorBarItem BarItem;
     
-    public ColorBar(float s, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, s) {
-        BarItem = new ColorBar.ColorBarItem(s, color, texture);
+    public ColorBar(float size, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, size) {
+        BarItem = new ColorBar.ColorBarItem(size, color, texture);
         AddChild(BarItem);
     }
     
