@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using Ul = RetroRatRace.Utility.StringUtility;
+using StringUtility = RetroRatRace.Utility.StringUtility;
 
 internal class EnumEditor : EnumSelector, IBinding
 {
@@ -32,7 +32,7 @@ internal class EnumEditor : EnumSelector, IBinding
         object value = getter.Invoke(target, null);
         if (!(value is Enum))
         {
-            throw new EngineException(Ul.Translate("[05048]"));
+            throw new EngineException(StringUtility.Translate("[05048]"));
         }
         Value = (Enum)value;
     }
@@ -57,7 +57,7 @@ internal class EnumEditor : EnumSelector, IBinding
         }
         else
         {
-            throw new EngineException(Ul.Translate("[05079]"));
+            throw new EngineException(StringUtility.Translate("[05079]"));
         }
     }
 

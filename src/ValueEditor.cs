@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Reflection;
-using Ul = RetroRatRace.Utility.StringUtility;
+using StringUtility = RetroRatRace.Utility.StringUtility;
 
 internal class ValueEditor : TextField, IBinding
 {
@@ -48,11 +48,11 @@ internal class ValueEditor : TextField, IBinding
             MaxLength = 1;
             if ((bool)value)
             {
-                value = Ul.Translate("[05035]");
+                value = StringUtility.Translate("[05035]");
             }
             else
             {
-                value = Ul.Translate("[05012]");
+                value = StringUtility.Translate("[05012]");
             }
         }
         else if (getter.ReturnType == typeof(string))
@@ -61,7 +61,7 @@ internal class ValueEditor : TextField, IBinding
         }
         else
         {
-            throw new EngineException(Ul.Translate("[05048]"));
+            throw new EngineException(StringUtility.Translate("[05048]"));
         }
 
         SetContent(Convert.ToString(value, CultureInfo.InvariantCulture));
@@ -170,7 +170,7 @@ internal class ValueEditor : TextField, IBinding
         }
         else
         {
-            throw new EngineException(Ul.Translate("[05079]"));
+            throw new EngineException(StringUtility.Translate("[05079]"));
         }
     }
 
