@@ -3,7 +3,7 @@ using System;
 
 class ElementPropertyPanel : PropertyPanel
 {
-    private const float GaugeWidth = 65f;
+    private const float PanelWidth = 65f;
     private const float RowGap = 2f;
     private const float ColumnGap = 3f;
     private const float LabelSize = 8f;
@@ -14,7 +14,7 @@ class ElementPropertyPanel : PropertyPanel
     private const float TextScale = 6f;
     private static float PanelX { get { return SessionRunner.Instance.Output.Camera.X + 48f; } }
 
-    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
+    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, PanelWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
 
     public override void Prepare()
     {
