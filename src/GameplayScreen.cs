@@ -3,20 +3,20 @@ using SimpleEngineDotNet;
 
 internal class GameplayScreen : Dialog
 {
-	private IconControl restartButton;
+	private SidePanel restartButton;
 	private RectItem menuIcon;
-	private IconControl menuButton;
+	private SidePanel menuButton;
 	private RectItem restartIcon;
 
 	public override void OnStart()
 	{
-		restartButton = new LayoutConstants.IconButton(IconControl.IconStyle.Primary);
+		restartButton = new LayoutConstants.IconButton(SidePanel.DockSide.Primary);
 		AddListener(restartButton);
 
 		restartIcon = new IconPainter.LeftArrowIcon(0.0f);
 		restartButton.AddChild(restartIcon);
 
-		menuButton = new LayoutConstants.IconButton(IconControl.IconStyle.Secondary);
+		menuButton = new LayoutConstants.IconButton(SidePanel.DockSide.Secondary);
 		AddListener(menuButton);
 
 		menuIcon = new IconPainter.RightArrowIcon(0.0f);

@@ -1,23 +1,23 @@
 partial class LayoutConstants
 {
-    public class ToolbarPanel : IconControl
+    public class ToolbarPanel : SidePanel
    {
-       public ToolbarPanel(IconControl.IconStyle style, float size) : base(style, size) { }
+       public ToolbarPanel(SidePanel.DockSide style, float size) : base(style, size) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
-           if (Mode == 0)
+           if (Side == SidePanel.DockSide.Absolute)
                GameSession.Instance.Hud.DrawFlatBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.95f);
            else
                GameSession.Instance.Hud.DrawSideBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.95f);
        }
    }
 
-    public class IconButton : IconControl
+    public class IconButton : SidePanel
    {
-       public IconButton(IconControl.IconStyle style) : base(style, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, IconControl.IconAlign.Center) { }
+       public IconButton(SidePanel.DockSide style) : base(style, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, SidePanel.DockAlign.Center) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
-           if (Mode == 0)
+           if (Side == SidePanel.DockSide.Absolute)
                GameSession.Instance.Hud.DrawCheckerBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.5f);
            else
                GameSession.Instance.Hud.DrawAltCheckerBevel(batch, x, y, width, height, dialog.ProgressFraction * 0.5f);

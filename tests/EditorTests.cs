@@ -76,7 +76,7 @@ public class EditorTests
     [Fact]
     public void TheToolInUseIsTheSelectedItemOfTheSelectedGroup()
     {
-        IconControl toolbar = new IconControl(IconControl.IconStyle.Top, 48f);
+        SidePanel toolbar = new SidePanel(SidePanel.DockSide.Top, 48f);
         IconPainter.ForwardingIcon selectGroup = new IconPainter.ForwardingIcon(0f);
         IconPainter.ForwardingIcon editGroup = new IconPainter.ForwardingIcon(24f);
         toolbar.AddChild(selectGroup);

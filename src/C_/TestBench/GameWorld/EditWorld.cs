@@ -10,7 +10,7 @@ internal class MapEditorScreen : Dialog
 	System.Text.StringBuilder storageRootText;
 	EditableLevelMap map;
 	HudOverlayRenderer view;
-	IconControl mainToolbar;
+	SidePanel mainToolbar;
 	IconPainter.ForwardingIcon toolGroup;
 	IconPainter.IconBase cellTool, playerStartTool, redSwitchTool, blueSwitchTool;
 	RectItem labelButton;
@@ -29,7 +29,7 @@ internal class MapEditorScreen : Dialog
 	IconPainter.IconBase toggleBarIcon;
 	RectItem timerButton, helpButton;
 	bool showHelp;
-	IconControl sideToolbar;
+	SidePanel sideToolbar;
 	RectItem exitButton;
 	RectItem newButton;
 	RectItem openButton;
@@ -64,7 +64,7 @@ internal class MapEditorScreen : Dialog
 		//Setup UI's
 		storageRootText = new StringBuilder(LevelMap.GetStorageRoot(storageLocation));
 		float y = 0;
-		mainToolbar = new LayoutConstants.ToolbarPanel(IconControl.IconStyle.Top, 48);
+		mainToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Top, 48);
 		AddListener(mainToolbar);
 		toolGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(toolGroup);
@@ -176,7 +176,7 @@ internal class MapEditorScreen : Dialog
 		lockIcon.Select();
 		//Advanced Menu
 		float sideY = 0;
-		sideToolbar = new LayoutConstants.ToolbarPanel(IconControl.IconStyle.Left, 24);
+		sideToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Left, 24);
 		AddListener(sideToolbar);
 		exitButton = new IconPainter.CornerIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(exitButton);

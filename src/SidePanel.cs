@@ -1,9 +1,9 @@
-internal class IconControl : Panel
+internal class SidePanel : Panel
 {
     #region Constant and Readonly Data
 
     public const float NoValue = -1000000.0f;
-    public enum IconStyle
+    public enum DockSide
     {
         Absolute = 0,
         Relative = 1,
@@ -13,7 +13,7 @@ internal class IconControl : Panel
         Secondary = Relative,
     }
 
-    public enum IconAlign
+    public enum DockAlign
     {
         Start = 0,
         Center = 1,
@@ -23,8 +23,8 @@ internal class IconControl : Panel
 
     #region Fields
 
-    private IconStyle mode;
-    private IconAlign align;
+    private DockSide side;
+    private DockAlign align;
     private float width;
     private float height;
 
@@ -32,14 +32,14 @@ internal class IconControl : Panel
 
     #region Constructors
 
-    public IconControl(IconStyle mode, float width) :
-        this(mode, width, NoValue, IconAlign.Start)
+    public SidePanel(DockSide side, float width) :
+        this(side, width, NoValue, DockAlign.Start)
     {
     }
-    public IconControl(IconStyle mode,
-        float width, float height, IconAlign align)
+    public SidePanel(DockSide side,
+        float width, float height, DockAlign align)
     {
-        this.mode = mode;
+        this.side = side;
         this.align = align;
         this.width = width;
         this.height = height;
@@ -53,7 +53,7 @@ internal class IconControl : Panel
     {
         get
         {
-            if (mode == IconStyle.Absolute)
+            if (side == DockSide.Absolute)
             {
                 return SessionRunner.Instance.Output.Camera.X;
             }
@@ -70,11 +70,11 @@ internal class IconControl : Panel
             {
                 return viewport.Z;
             }
-            if (align == IconAlign.Start)
+            if (align == DockAlign.Start)
             {
                 return viewport.Z;
             }
-            else if (align == IconAlign.Center)
+            else if (align == DockAlign.Center)
             {
                 return viewport.Z + (viewport.Depth - height) / 2f;
             }
@@ -101,12 +101,12 @@ internal class IconControl : Panel
         set { height = value; }
     }
 
-    public IconStyle Mode
+    public DockSide Side
     {
-        get { return mode; }
+        get { return side; }
     }
 
-    public IconAlign Align
+    public DockAlign Align
     {
         get { return align; }
     }
