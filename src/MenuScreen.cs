@@ -86,13 +86,13 @@ internal abstract class MenuScreen : Page
         this.editItem = null;
         this.lastActivatedItem = null;
         this.initialized = false;
-        this.width = style.Left;
-        this.height = style.Top;
-        this.left = style.Width;
-        this.top = style.Height;
-        this.right = style.Padding;
-        this.bottom = style.Spacing;
-        this.anchor = style.BorderStyle;
+        this.width = style.Width;
+        this.height = style.Height;
+        this.left = style.Left;
+        this.top = style.Top;
+        this.right = style.Right;
+        this.bottom = style.Bottom;
+        this.anchor = style.Anchor;
         this.upRepeat = 0;
         this.downRepeat = 0;
     }
@@ -465,7 +465,7 @@ internal abstract class MenuScreen : Page
             {
                 if (this.focusedItem != null)
                 {
-                    this.focusedItem.OnDeactivated();
+                    this.focusedItem.OnLeftPressed();
                 }
                 return;
             }
@@ -479,7 +479,7 @@ internal abstract class MenuScreen : Page
             {
                 if (this.focusedItem != null)
                 {
-                    this.focusedItem.OnFinished();
+                    this.focusedItem.OnRightPressed();
                 }
                 return;
             }
@@ -522,7 +522,7 @@ internal abstract class MenuScreen : Page
         }
         if (this.editItem != null && control == SimpleEngineDotNet.FixedControl.Key_Backspace)
         {
-            this.editItem.OnFocus();
+            this.editItem.OnBackspace();
             this.SetFocus(this.editItem, true);
         }
     }

@@ -21,7 +21,7 @@ class RadioButton : Button
     {
         this.selected = false;
         this.groupIndex = 0;
-        this.selectedColor = style.Shade;
+        this.selectedColor = style.SelectedColor;
     }
 
     public RgbaColor SelectedColor
@@ -131,7 +131,7 @@ class RadioButton : Button
         {
             color = this.Tint;
             if ((double)highlight > 0.0)
-                color = color.LerpPercent(this.Tint2, highlight);
+                color = color.LerpPercent(this.HoverColor, highlight);
         }
         if (!this.IsEnabled)
             color = this.Fade(color);

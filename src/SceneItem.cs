@@ -218,15 +218,15 @@ class ObjectPool<T> where T : SceneItem, new() {
         return created;
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style) {
-        batch.Begin(i, style);
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style) {
+        batch.Begin(textureId, style);
         DrawItems(batch, x, y);
         batch.Accept(renderer);
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style, float z) {
-        batch.Begin(i, style);
-        DrawItems(batch, x, y, z);
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style, float alpha) {
+        batch.Begin(textureId, style);
+        DrawItems(batch, x, y, alpha);
         batch.Accept(renderer);
     }
 
@@ -266,8 +266,8 @@ abstract class Panel {
     }
     
     protected virtual void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float w, float h) {
-        RgbaColor oc = new RgbaColor(255, 255, 255, 32);
-        batch.DrawRectColored(0, x, y, w, h, oc.ScaleAlphaPercent(dialog.Progress));
+        RgbaColor color = new RgbaColor(255, 255, 255, 32);
+        batch.DrawRectColored(0, x, y, w, h, color.ScaleAlphaPercent(dialog.Progress));
     }
     
     public virtual void Prepare() {
@@ -383,7 +383,7 @@ class AnchoredPanel : Panel {
     float PanelWidth;
     float PanelHeight;
     
-    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, -1000000, h, HorizontalAlign2.Left) {
+    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, UnsetValue, h, HorizontalAlign2.Left) {
     }
     
     public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float w, float h, AnchoredPanel.HorizontalAlign2 al) {
@@ -472,8 +472,8 @@ class AnchoredPanel : Panel {
 class ColorBar : AnchoredPanel {
     ColorBar.ColorBarItem BarItem;
     
-    public ColorBar(float s, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, s) {
-        BarItem = new ColorBar.ColorBarItem(s, color, texture);
+    public ColorBar(float size, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, size) {
+        BarItem = new ColorBar.ColorBarItem(size, color, texture);
         AddChild(BarItem);
     }
     
@@ -641,11 +641,11 @@ abstract class Widget {
     public virtual void Deactivate() {
     }
 
-    public virtual bool IsHittable() {
+    public virtual bool TryCommit() {
         return true;
     }
     
-    public virtual bool IsHovered {
+    public virtual bool TakesFocus {
         get {
             return false;
         }
@@ -675,7 +675,7 @@ abstract class Widget {
     }
     internal virtual void OnKeyPress(char c) {
     }
-    internal virtual void OnFocus() {
+    internal virtual void OnBackspace() {
     }
     internal virtual void OnBlur() {
     }
@@ -696,8 +696,8 @@ class RectItem : Widget {
         if (!IsEnabled) {
             shade = 0.5f;
         }
-        RgbaColor oc = new RgbaColor(shade, shade, shade, 0.25f + 0.25f * charge / 100.0f);
-        batch.DrawRectColored(0, x, y, Width, Height, oc.ScaleAlphaPercent(dialog.Progress));
+        RgbaColor color = new RgbaColor(shade, shade, shade, 0.25f + 0.25f * charge / 100.0f);
+        batch.DrawRectColored(0, x, y, Width, Height, color.ScaleAlphaPercent(dialog.Progress));
     }
 
     public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge) {
@@ -740,9 +740,9 @@ abstract class Entity {
     public Entity(ControlData.ElementStyle style) {
         OwnerScreen = null;
         X = style.X;
-        Y = style.Tall;
-        W = style.Y;
-        H = style.Wide;
+        Y = style.Y;
+        W = style.Width;
+        H = style.Height;
         Visible = true;
         Enabled = true;
         ChargeValue = 0;
@@ -841,7 +841,7 @@ abstract class Entity {
         }
     }
     
-    public bool IsInside {
+    public bool IsFocused {
         get {
             if (OwnerScreen == null) {
                 return false;
@@ -901,28 +901,28 @@ abstract class Entity {
         }
     }
 
-    internal virtual void OnDeactivated() {
-        if (Deactivated != null) {
-            Deactivated(this);
+    internal virtual void OnLeftPressed() {
+        if (LeftPressed != null) {
+            LeftPressed(this);
         }
     }
 
-    internal virtual void OnFinished() {
-        if (Finished != null) {
-            Finished(this);
+    internal virtual void OnRightPressed() {
+        if (RightPressed != null) {
+            RightPressed(this);
         }
     }
     
     internal event Entity.EntityHandler Activated;
     
-    internal event Entity.EntityHandler Deactivated;
+    internal event Entity.EntityHandler LeftPressed;
     
-    internal event Entity.EntityHandler Finished;
+    internal event Entity.EntityHandler RightPressed;
     
     internal virtual void OnKeyPress(char c) {
     }
     
-    internal virtual void OnFocus() {
+    internal virtual void OnBackspace() {
     }
     
     internal virtual void OnBlur() {

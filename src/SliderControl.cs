@@ -5,34 +5,34 @@ using SimpleEngineDotNet;
 class SliderControl : Entity
 {
     public SliderControl(ControlData data)
-      : this(data.Toggle)
+      : this(data.Slider)
     {
     }
-    public SliderControl(ControlData.ToggleStyle style)
+    public SliderControl(ControlData.SliderStyle style)
       : base(style)
     {
-        this.drawCallback = style.Mode;
-        this.icon = style.Font;
-        this.trackColor = style.Color;
-        this.fillColor = style.Fill;
-        this.borderWidth = style.Thickness;
-        this.innerSpacing = style.Scale;
-        this.stepSize = style.Opacity;
-        this.speed = style.Spacing;
+        this.drawCallback = style.DrawCallback;
+        this.style = style.Style;
+        this.trackColor = style.TrackColor;
+        this.fillColor = style.FillColor;
+        this.borderWidth = style.BorderWidth;
+        this.innerSpacing = style.InnerSpacing;
+        this.stepSize = style.StepSize;
+        this.speed = style.Speed;
         this.percent = 0.0f;
         this.leftRepeat = 0.0f;
         this.rightRepeat = 0.0f;
     }
 
-    public TextStyle Icon
+    public TextStyle Style
     {
         get
         {
-            return this.icon;
+            return this.style;
         }
         set
         {
-            this.icon = value;
+            this.style = value;
         }
     }
 
@@ -92,7 +92,7 @@ class SliderControl : Entity
         }
         set
         {
-            if ((double)value <= 0.0)
+            if (value <= 0.0)
                 return;
             this.stepSize = value;
         }
@@ -119,13 +119,13 @@ class SliderControl : Entity
         set
         {
             float previous = this.percent;
-            value = (float)Math.Floor((double)((value + this.StepSize * 0.5f) / this.StepSize)) * this.StepSize;
-            if ((double)value < 0.0)
+            value = (float)Math.Floor((value + this.StepSize * 0.5f) / this.StepSize) * this.StepSize;
+            if (value < 0.0)
                 value = 0.0f;
-            if ((double)value > 100.0)
+            if (value > 100.0)
                 value = 100.0f;
             this.percent = value;
-            if ((double)value == (double)previous || this.Owner == null)
+            if (value == previous || this.Owner == null)
                 return;
             this.Owner.OnItemFocused(this);
         }
@@ -134,7 +134,7 @@ class SliderControl : Entity
     public void SetPercentFromRange(float value, float min, float max)
     {
         float range = max - min;
-        if ((double)range == 0.0)
+        if (range == 0.0)
         {
             this.Percent = 0.0f;
         }
@@ -153,15 +153,15 @@ class SliderControl : Entity
     {
         if (!focused)
             return;
-        if (this.Owner == null || (double)this.SizeX == 0.0)
+        if (this.Owner == null || this.SizeX == 0.0)
             return;
         if (focused)
             this.UpdateFromPointer(screen, x, y);
-        InputState mqInput = SessionRunner.Instance.Source;
-        if (mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Left) || mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Left) || mqInput.IsControlDown(FixedControl.Joystick1_DPad_Left))
+        InputState input = SessionRunner.Instance.Source;
+        if (input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Left) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Left) || input.IsControlDown(FixedControl.Joystick1_DPad_Left))
         {
             ++this.leftRepeat;
-            if ((double)this.leftRepeat >= (double)this.GetRepeatDelay())
+            if (this.leftRepeat >= this.GetRepeatDelay())
             {
                 this.Percent -= this.StepSize;
                 this.leftRepeat -= this.GetRepeatDelay();
@@ -169,10 +169,10 @@ class SliderControl : Entity
         }
         else
             this.leftRepeat = 0.0f;
-        if (mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Right) || mqInput.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Right) || mqInput.IsControlDown(FixedControl.Joystick1_DPad_Right))
+        if (input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftX_Right) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightX_Right) || input.IsControlDown(FixedControl.Joystick1_DPad_Right))
         {
             ++this.rightRepeat;
-            if ((double)this.rightRepeat < (double)this.GetRepeatDelay())
+            if (this.rightRepeat < this.GetRepeatDelay())
                 return;
             this.Percent += this.StepSize;
             this.rightRepeat -= this.GetRepeatDelay();
@@ -194,16 +194,16 @@ class SliderControl : Entity
     public static void DrawSlider(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
     {
         RgbaColor color = slider.TrackColor;
-        if ((double)highlight > 0.0)
+        if (highlight > 0.0)
             color = color.LerpPercent(slider.FillColor, highlight);
         if (!slider.IsEnabled)
             color = slider.Fade(color);
-        renderer.DrawQuad(x, y, slider.SizeX, slider.BorderWidth, slider.Icon, color.ScaleAlphaPercent(alpha));
-        renderer.DrawQuad(x, y, slider.BorderWidth, slider.SizeY, slider.Icon, color.ScaleAlphaPercent(alpha));
-        renderer.DrawQuad(x + slider.SizeX - slider.BorderWidth, y, slider.BorderWidth, slider.SizeY, slider.Icon, color.ScaleAlphaPercent(alpha));
-        renderer.DrawQuad(x, y + slider.SizeY - slider.BorderWidth, slider.SizeX, slider.BorderWidth, slider.Icon, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x, y, slider.SizeX, slider.BorderWidth, slider.Style, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x, y, slider.BorderWidth, slider.SizeY, slider.Style, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x + slider.SizeX - slider.BorderWidth, y, slider.BorderWidth, slider.SizeY, slider.Style, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x, y + slider.SizeY - slider.BorderWidth, slider.SizeX, slider.BorderWidth, slider.Style, color.ScaleAlphaPercent(alpha));
         float inset = slider.BorderWidth + slider.InnerSpacing;
-        renderer.DrawQuad(x + inset, y + inset, (slider.SizeX - inset * 2f) * slider.Percent / 100f, slider.SizeY - inset * 2f, slider.Icon, color.ScaleAlphaPercent(alpha));
+        renderer.DrawQuad(x + inset, y + inset, (slider.SizeX - inset * 2f) * slider.Percent / 100f, slider.SizeY - inset * 2f, slider.Style, color.ScaleAlphaPercent(alpha));
     }
 
     public override bool IsBlocking { get { return true; } }
@@ -212,11 +212,11 @@ class SliderControl : Entity
     {
         if (!this.IsEnabled)
             return false;
-        if ((double)pointX < (double)left)
+        if (pointX < left)
             return false;
         if ((double)pointX > (double)left + (double)this.SizeX)
             return false;
-        if ((double)pointY < (double)top)
+        if (pointY < top)
             return false;
         if ((double)pointY <= (double)top + (double)this.SizeY)
             return true;
@@ -224,42 +224,42 @@ class SliderControl : Entity
             return false;
     }
 
-    internal override void OnDeactivated()
+    internal override void OnLeftPressed()
     {
-        base.OnDeactivated();
+        base.OnLeftPressed();
         this.Percent -= this.StepSize;
     }
 
-    internal override void OnFinished()
+    internal override void OnRightPressed()
     {
-        base.OnFinished();
+        base.OnRightPressed();
         this.Percent += this.StepSize;
     }
 
     private void UpdateFromPointer(MenuScreen screen, float x, float y)
     {
-        InputState mqInput = SessionRunner.Instance.Source;
-        if (!mqInput.IsKeyDown(0U) && !mqInput.IsControlDown(FixedControl.MouseButton1))
+        InputState input = SessionRunner.Instance.Source;
+        if (!input.IsKeyDown(0U) && !input.IsControlDown(FixedControl.MouseButton1))
             return;
         float pointerX;
-        if (mqInput.IsKeyDown(0U))
-            pointerX = mqInput.GetKeyValue(0U);
+        if (input.IsKeyDown(0U))
+            pointerX = input.GetKeyValue(0U);
         else
-            pointerX = mqInput.LeftStickX;
+            pointerX = input.LeftStickX;
         float offset = pointerX - x - this.BorderWidth - this.InnerSpacing;
         this.Percent = offset / (this.SizeX - this.BorderWidth * 2f - this.InnerSpacing * 2f) * 100f;
     }
 
     private float GetRepeatDelay()
     {
-        if ((double)this.stepSize == 0.0)
+        if (this.stepSize == 0.0)
             return 1f;
         else
             return this.speed * 60f / (100f / this.stepSize);
     }
 
     private SliderControl.DrawCallback drawCallback;
-    private TextStyle icon;
+    private TextStyle style;
     private RgbaColor trackColor;
     private RgbaColor fillColor;
     private float borderWidth;

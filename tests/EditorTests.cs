@@ -76,7 +76,7 @@ public class EditorTests
     [Fact]
     public void TheToolInUseIsTheSelectedItemOfTheSelectedGroup()
     {
-        IconControl toolbar = new IconControl(IconControl.IconStyle.Top, 48f);
+        SidePanel toolbar = new SidePanel(SidePanel.DockSide.Top, 48f);
         IconPainter.ForwardingIcon selectGroup = new IconPainter.ForwardingIcon(0f);
         IconPainter.ForwardingIcon editGroup = new IconPainter.ForwardingIcon(24f);
         toolbar.AddChild(selectGroup);
@@ -152,10 +152,10 @@ public class EditorTests
     {
         EditableLevelMap map = MapWithWires(0f);
         map.ApplyLabel();
-        StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
+        ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
         editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
         editor.SetContent("20");
-        Assert.True(editor.IsHittable());
+        Assert.True(editor.TryCommit());
         Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
 
         map.ApplyShoe();
@@ -173,10 +173,10 @@ public class EditorTests
         {
             EditableLevelMap map = MapWithWires(0f);
             map.ApplyLabel();
-            StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
+            ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
             editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
             editor.SetContent("2.5");
-            Assert.True(editor.IsHittable());
+            Assert.True(editor.TryCommit());
             Assert.Equal(2.5f, ((Wire)map.StatusValue).OffsetX);
             editor.Deactivate();
             Assert.Equal("2.5", editor.Content);

@@ -10,7 +10,7 @@ internal class MapEditorScreen : Dialog
 	System.Text.StringBuilder storageRootText;
 	EditableLevelMap map;
 	HudOverlayRenderer view;
-	IconControl mainToolbar;
+	SidePanel mainToolbar;
 	IconPainter.ForwardingIcon toolGroup;
 	IconPainter.IconBase cellTool, playerStartTool, redSwitchTool, blueSwitchTool;
 	RectItem labelButton;
@@ -29,7 +29,7 @@ internal class MapEditorScreen : Dialog
 	IconPainter.IconBase toggleBarIcon;
 	RectItem timerButton, helpButton;
 	bool showHelp;
-	IconControl sideToolbar;
+	SidePanel sideToolbar;
 	RectItem exitButton;
 	RectItem newButton;
 	RectItem openButton;
@@ -39,9 +39,9 @@ internal class MapEditorScreen : Dialog
 	RectItem shoeButton;
 	RectItem mirroredShoeButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
-	StatusGauge statusGauge;
-	SaveSlotPanel mapSelector;
-	LoadSlotPanel mapExporter;
+	ElementPropertyPanel statusGauge;
+	LoadMapScreen mapSelector;
+	SaveMapScreen mapExporter;
 
 	System.Text.StringBuilder mapName = new System.Text.StringBuilder("");
 	Scene bodyScene = ShotController.BuildBodyMesh();
@@ -64,7 +64,7 @@ internal class MapEditorScreen : Dialog
 		//Setup UI's
 		storageRootText = new StringBuilder(LevelMap.GetStorageRoot(storageLocation));
 		float y = 0;
-		mainToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Top, 48);
+		mainToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Top, 48);
 		AddListener(mainToolbar);
 		toolGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(toolGroup);
@@ -176,7 +176,7 @@ internal class MapEditorScreen : Dialog
 		lockIcon.Select();
 		//Advanced Menu
 		float sideY = 0;
-		sideToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Left, 24);
+		sideToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Left, 24);
 		AddListener(sideToolbar);
 		exitButton = new IconPainter.CornerIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(exitButton);
@@ -202,13 +202,13 @@ internal class MapEditorScreen : Dialog
 		newMapConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
 		openConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
 
-		statusGauge = new StatusGauge(); AddListener(statusGauge);
+		statusGauge = new ElementPropertyPanel(); AddListener(statusGauge);
 
 		//Map selection
-		mapSelector = new SaveSlotPanel(this);
+		mapSelector = new LoadMapScreen(this);
 
 		//Map Exporter
-		mapExporter = new LoadSlotPanel(this);
+		mapExporter = new SaveMapScreen(this);
 	}
 
 	uint GetTimerCount() { return map.TimerCount; }

@@ -1,0 +1,46 @@
+class AboutMenuScreen : BaseMenuScreen
+{
+    CachedTextDrawable titleText;
+    AnimatedCachedText infoText;
+    Button backButton;
+
+    public override void OnInitialize()
+    {
+        base.OnInitialize();
+
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 66u);
+        AddItem(titleText, true);
+
+        infoText = new AnimatedCachedText(HudTheme.Instance, 10f);
+        infoText.AddFrameId(67u);
+        infoText.AddFrameId(68u);
+        infoText.SetFrames(SessionRunner.Instance.ActiveConsole.GetStrings(100u, 75u));
+        infoText.TransitionTime = 8f;
+        AddItem(infoText, true);
+
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
+        AddItem(backButton, true);
+    }
+
+    public override void OnLayout()
+        //Reset menu
+    {
+        base.OnLayout();
+
+        infoText.ResetAnimation();
+    }
+
+    public override void OnItemActivated(Entity item)
+    {
+        if (item == backButton)
+        {
+            Close();
+        }
+    }
+
+    public override void Close()
+    {
+        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+    }
+}

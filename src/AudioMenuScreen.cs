@@ -1,0 +1,91 @@
+using SimpleEngineDotNet;
+
+internal class AudioMenuScreen : BaseMenuScreen
+{
+	private CachedTextDrawable titleLabel;
+	private CachedTextDrawable volumeLabel;
+	private SliderControl volumeSlider;
+	private CachedTextDrawable musicLabel;
+	private SliderControl musicSlider;
+	private Button resetButton;
+	private Button backButton;
+
+	public override void OnInitialize()
+	{
+		base.OnInitialize();
+
+		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 52);
+		AddItem(titleLabel, true);
+		AddItem(new MenuSpacer(HudTheme.Instance, 2), true);
+		volumeLabel = new CachedTextDrawable(HudTheme.Instance, 53);
+		AddItem(volumeLabel, true);
+
+		// Volume slider
+		volumeSlider = new SliderControl(HudTheme.Instance);
+		AddItem(volumeSlider, true);
+		AddItem(new MenuSpacer(HudTheme.Instance), true);
+		musicLabel = new CachedTextDrawable(HudTheme.Instance, 54);
+		AddItem(musicLabel, true);
+
+		// Music slider
+		musicSlider = new SliderControl(HudTheme.Instance);
+		AddItem(musicSlider, true);
+		AddItem(new MenuSpacer(HudTheme.Instance, 2), true);
+
+		resetButton = new Button(HudTheme.Instance.SecondaryButton, 55);
+		AddItem(resetButton, true);
+		backButton = new Button(HudTheme.Instance.SecondaryButton, 4);
+		AddItem(backButton, true);
+		backButton.PosY = Height - backButton.SizeY;
+	}
+
+	public override void OnStart()
+	{
+		volumeSlider.Percent = SessionRunner.Instance.ImageOutput.MasterVolume;
+		musicSlider.Percent = SessionRunner.Instance.ImageOutput.MusicVolume;
+	}
+
+	public override void TickCountdown()
+	{
+		if (volumeSlider.IsFocused && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
+		{
+			SessionRunner.Instance.ImageOutput.PlayTone(
+				1,
+				4,
+				35.0f,
+				1
+			);
+		}
+	}
+
+	public override void OnItemFocused(Entity item)
+	{
+		if (ReferenceEquals(item, volumeSlider))
+		{
+			SessionRunner.Instance.ImageOutput.MasterVolume = volumeSlider.Percent;
+		}
+		else if (ReferenceEquals(item, musicSlider))
+		{
+			SessionRunner.Instance.ImageOutput.MusicVolume = musicSlider.Percent;
+		}
+	}
+
+	public override void OnItemActivated(Entity item)
+	{
+		if (ReferenceEquals(item, resetButton))
+		{
+			volumeSlider.Percent = SessionRunner.Instance.ImageOutput.GetMasterVolume();
+			musicSlider.Percent = SessionRunner.Instance.ImageOutput.GetMusicVolume();
+		}
+
+		if (ReferenceEquals(item, backButton))
+		{
+			Close();
+		}
+	}
+
+	public override void Close()
+	{
+		TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+	}
+}

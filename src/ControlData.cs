@@ -1,0 +1,271 @@
+internal class ControlData
+{
+    #region Fields
+
+    private BaseStyle baseStyle;
+    private FrameStyle frame;
+    private ButtonStyle button;
+    private ButtonHoverStyle buttonHover;
+    private LabelStyle label;
+    private HighlightStyle highlight;
+    private HighlightStyle dropdown;
+    private PressedStyle pressed;
+    private ScrollbarStyle scrollbar;
+    private TextInputStyle textInput;
+    private SliderStyle slider;
+
+    #endregion
+
+    #region Constructors
+
+    public ControlData(float width, float height)
+    {
+        float margin = width * 0.05f;
+        float innerWidth = width - margin * 2f;
+        float rowHeight = height / 12f;
+        float largeRowHeight = height / 8f;
+        float padRatio = 0.25f;
+        float shadeRatio = 0.125f;
+        float labelHeight = height / 32f;
+        baseStyle = new BaseStyle();
+        frame = new FrameStyle(width, height);
+        button = new ButtonStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        buttonHover = new ButtonHoverStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        label = new LabelStyle(margin, innerWidth, labelHeight, 0f);
+        highlight = new HighlightStyle(margin, innerWidth, largeRowHeight, largeRowHeight * padRatio);
+        dropdown = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        pressed = new PressedStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
+        scrollbar = new ScrollbarStyle(largeRowHeight * 2f, largeRowHeight);
+        textInput = new TextInputStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        slider = new SliderStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+    }
+
+    #endregion
+
+    #region Properties
+
+    public BaseStyle Base
+    {
+        get { return baseStyle; }
+        set { baseStyle = value; }
+    }
+
+    public FrameStyle Frame
+    {
+        get { return frame; }
+        set { frame = value; }
+    }
+
+    public ButtonStyle Button
+    {
+        get { return button; }
+        set { button = value; }
+    }
+
+    public ButtonHoverStyle ButtonHover
+    {
+        get { return buttonHover; }
+        set { buttonHover = value; }
+    }
+
+    public LabelStyle Label
+    {
+        get { return label; }
+        set { label = value; }
+    }
+
+    public HighlightStyle Highlight
+    {
+        get { return highlight; }
+        set { highlight = value; }
+    }
+
+    public HighlightStyle Dropdown
+    {
+        get { return dropdown; }
+        set { dropdown = value; }
+    }
+
+    public PressedStyle Pressed
+    {
+        get { return pressed; }
+        set { pressed = value; }
+    }
+
+    public ScrollbarStyle Scrollbar
+    {
+        get { return scrollbar; }
+        set { scrollbar = value; }
+    }
+
+    public TextInputStyle TextInput
+    {
+        get { return textInput; }
+        set { textInput = value; }
+    }
+
+    public SliderStyle Slider
+    {
+        get { return slider; }
+        set { slider = value; }
+    }
+
+    #endregion
+
+    #region Static precalculated readonly colors
+
+    private static readonly RgbaColor viewFieldGenericBackGroundColor =
+        new RgbaColor((byte)128, (byte)128, (byte)128, (byte)255);
+
+    private static readonly RgbaColor viewFieldMouseOverColor =
+        new RgbaColor((byte)192, (byte)192, (byte)192, (byte)255);
+
+    private static readonly RgbaColor viewFieldDragColor =
+        new RgbaColor((byte)224, (byte)224, (byte)224, (byte)255);
+
+    #endregion
+
+    #region Nested styles
+
+    public class FrameStyle
+    {
+        public float Width;
+        public float Height;
+        public float Left;
+        public float Top;
+        public float Right;
+        public float Bottom;
+        public MenuScreen.Alignment Anchor = MenuScreen.Alignment.Center;
+
+        public FrameStyle(float width, float height)
+        {
+            Width = width;
+            Height = height;
+        }
+    }
+
+    public class ElementStyle
+    {
+        public float X;
+        public float Width;
+        public float Height;
+        public float Y;
+        public Entity.MovedHandler Background;
+        public Entity.ActionHandler Foreground;
+
+        public ElementStyle(float x, float width, float height, float y)
+        {
+            X = x;
+            Width = width;
+            Height = height;
+            Y = y;
+            Background = null;
+            Foreground = null;
+        }
+    }
+
+    public class BaseStyle
+    {
+        public ModalDialog.AcceptHandler AcceptHandler;
+        public ModalDialog.CancelHandler CancelHandler;
+        public ModalDialog.DrawHandler DrawHandler;
+
+        public BaseStyle()
+        {
+            CancelHandler = null;
+            DrawHandler = new ModalDialog.DrawHandler(ModalDialog.DrawDialogFrame);
+        }
+    }
+
+    public class ButtonStyle : ElementStyle
+    {
+        public uint FontId;
+        public float FontSize;
+        public float LetterSpacing;
+        public TextStyle Style;
+        public TextAlign Alignment = TextAlign.Center;
+        public RgbaColor Color = viewFieldGenericBackGroundColor;
+
+        public ButtonStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+            FontSize = height;
+        }
+    }
+
+    public class ButtonHoverStyle : ButtonStyle
+    {
+        public ButtonHoverStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+        }
+    }
+
+    public class LabelStyle : ElementStyle
+    {
+        public LabelStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+        }
+    }
+
+    public class HighlightStyle : ButtonStyle
+    {
+        public RgbaColor HoverColor = viewFieldMouseOverColor;
+        public float HoverScale = 1.1f;
+
+        public HighlightStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+            FontSize = height;
+        }
+    }
+
+    public class PressedStyle : HighlightStyle
+    {
+        public RgbaColor SelectedColor = viewFieldDragColor;
+
+        public PressedStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+        }
+    }
+
+    public class ScrollbarStyle : HighlightStyle
+    {
+        public ScrollbarStyle(float width, float height) : base(0f, width, height, 0f)
+        {
+            FontSize = height;
+        }
+    }
+
+    public class TextInputStyle : ElementStyle
+    {
+        public uint FontId;
+        public float FontSize;
+        public float LetterSpacing;
+        public TextStyle Style;
+        public float ExpansionFactor = 1.05f;
+        public TextAlign Alignment = TextAlign.Center;
+        public RgbaColor Color = viewFieldGenericBackGroundColor;
+        public RgbaColor FocusColor = viewFieldMouseOverColor;
+
+        public TextInputStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+            FontSize = height;
+        }
+    }
+
+    public class SliderStyle : ElementStyle
+    {
+        public SliderControl.DrawCallback DrawCallback;
+        public TextStyle Style;
+        public RgbaColor TrackColor = viewFieldGenericBackGroundColor;
+        public RgbaColor FillColor = viewFieldMouseOverColor;
+        public float BorderWidth = 1f;
+        public float InnerSpacing = 2f;
+        public float StepSize = 1f;
+        public float Speed = 2f;
+
+        public SliderStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        {
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,61 @@
+class ControlsMenuScreen : BaseMenuScreen
+{
+    CachedTextDrawable titleText;
+    CachedTextDrawable sensitivityLabel;
+    SliderControl sensitivitySlider;
+    Button defaultButton;
+    Button backButton;
+
+    public override void OnInitialize()
+    {
+        base.OnInitialize();
+
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 56u);
+        AddItem(titleText, true);
+        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+
+        sensitivityLabel = new CachedTextDrawable(HudTheme.Instance, 57u);
+        AddItem(sensitivityLabel, true);
+        sensitivitySlider = new SliderControl(HudTheme.Instance);
+        AddItem(sensitivitySlider, true);
+        AddItem(new MenuSpacer(HudTheme.Instance), true);
+
+        defaultButton = new Button(HudTheme.Instance.SecondaryButton, 55u);
+        AddItem(defaultButton, true);
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
+        AddItem(backButton, true);
+        backButton.PosY = Height - backButton.SizeY;
+    }
+
+    public override void OnStart()
+    {
+        //Value
+        sensitivitySlider.Percent = SessionRunner.Instance.Source.Sensitivity;
+    }
+
+    public override void OnItemFocused(Entity item)
+    {
+        if (item == sensitivitySlider)
+        {
+            SessionRunner.Instance.Source.Sensitivity = sensitivitySlider.Percent;
+        }
+    }
+
+    public override void OnItemActivated(Entity item)
+    {
+        if (item == defaultButton)
+        {
+            sensitivitySlider.Percent = SessionRunner.Instance.Source.GetWheelDelta();
+        }
+
+        if (item == backButton)
+        {
+            Close();
+        }
+    }
+
+    public override void Close()
+    {
+        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+    }
+}

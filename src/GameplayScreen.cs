@@ -1,0 +1,114 @@
+using System;
+using SimpleEngineDotNet;
+
+internal class GameplayScreen : Dialog
+{
+	private SidePanel restartButton;
+	private RectItem menuIcon;
+	private SidePanel menuButton;
+	private RectItem restartIcon;
+
+	public override void OnStart()
+	{
+		restartButton = new LayoutConstants.IconButton(SidePanel.DockSide.Primary);
+		AddListener(restartButton);
+
+		restartIcon = new IconPainter.LeftArrowIcon(0.0f);
+		restartButton.AddChild(restartIcon);
+
+		menuButton = new LayoutConstants.IconButton(SidePanel.DockSide.Secondary);
+		AddListener(menuButton);
+
+		menuIcon = new IconPainter.RightArrowIcon(0.0f);
+		menuButton.AddChild(menuIcon);
+	}
+
+	public override uint DefaultId
+	{
+		get { return 7; }
+	}
+
+	public override TextStyle DefaultStyle
+	{
+		get { return TextStyle.Additive; }
+	}
+
+	public override void OnUpdate()
+	{
+		GameSession.Instance.UpdateCamera();
+	}
+
+	public override void OnPreUpdate(bool paused)
+	{
+		GameSession.Instance.Step(!paused);
+	}
+
+	public override void Deactivate()
+	{
+		TransitionTo(GameServices.Instance.HubMenuScreen, false);
+	}
+
+	public override void OnDraw(Renderer2 renderer)
+	{
+		if ((NextActor != null) && (Progress != 100.0f))
+		{
+			NextActor.Render(renderer);
+		}
+		else
+		{
+			GameSession.Instance.Draw(renderer, !HasHover);
+		}
+	}
+
+	public override void OnKeyDown(FixedControl control)
+	{
+		if ((control == FixedControl.Key_R) || (control == FixedControl.Joystick1_Start))
+		{
+			Restart();
+		}
+	}
+
+	public override void OnKeyUp(FixedControl control)
+	{
+		if ((control == FixedControl.Reserved_Escape) || (control == FixedControl.Reserved_Joystick1_Back))
+		{
+			OpenMenu();
+		}
+	}
+
+	public override void OnCommit(Widget widget)
+	{
+		if (ReferenceEquals(widget, menuIcon))
+		{
+			OpenMenu();
+		}
+		else if (ReferenceEquals(widget, restartIcon))
+		{
+			Restart();
+		}
+	}
+
+	private void OpenMenu()
+	{
+		StartTransitionWith(
+			GameServices.Instance.HubMenuScreen,
+			DefaultSpeed,
+			100.0f,
+			false
+		);
+	}
+
+	private void Restart()
+	{
+		if (GameSession.Instance.Player.IsTerminal)
+		{
+			LevelProgress.Instance.IsBonusUnlocked = true;
+
+			GameSession.Instance.Player.EnterSwing(
+				SessionRunner.Instance.ImageOutput
+			);
+
+			GameSession.Instance.RecordAttempt();
+		}
+	}
+}
