@@ -1,15 +1,15 @@
-class TimedSwitch : Wire
+class SignalLink : Wire
 {
     protected const string AlphaPercentageKey = "alphapercentage";
 
     private SwitchStates switchState;
     private float signalPhaseLength = 40f;
 
-    public TimedSwitch(LevelMap gameWorld, float x, float y, float hx, float hy) : base(gameWorld, x, y, hx, hy)
+    public SignalLink(LevelMap gameWorld, float x, float y, float hx, float hy) : base(gameWorld, x, y, hx, hy)
     {
     }
 
-    public TimedSwitch(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    public SignalLink(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
     {
     }
 
@@ -20,7 +20,7 @@ class TimedSwitch : Wire
 
     public override ScreenElement OffsetBy(Vec2 shift)
     {
-        return new TimedSwitch(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y);
+        return new SignalLink(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y);
     }
 
     public override string Label

@@ -1,6 +1,6 @@
 using System;
 
-class Switch2 : Wire
+class Bumper : Wire
 {
     protected const string VelocityLossKey = "velocitylossdecimal";
     protected const string SwitchStateKey = "switchstate";
@@ -12,14 +12,14 @@ class Switch2 : Wire
     private PhaseCycle animator = new PhaseCycle();
     private float activeScaler;
 
-    public Switch2(LevelMap gameWorld, float x, float y, float hx, float hy, float velocityLossDecimal, SwitchStates switchState, SwitchStates switchStateToSend) : base(gameWorld, x, y, hx, hy)
+    public Bumper(LevelMap gameWorld, float x, float y, float hx, float hy, float velocityLossDecimal, SwitchStates switchState, SwitchStates switchStateToSend) : base(gameWorld, x, y, hx, hy)
     {
         this.velocityLossDecimal = velocityLossDecimal;
         this.switchState = switchState;
         this.switchStateToSend = switchStateToSend;
     }
 
-    public Switch2(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    public Bumper(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
     {
         velocityLossDecimal = reader.GetFloat(VelocityLossKey, 0f);
         switchState = (SwitchStates)Enum.Parse(typeof(SwitchStates), reader.GetString(SwitchStateKey, StringTable.Get(18386)));
@@ -49,7 +49,7 @@ class Switch2 : Wire
                 {
                     throw new InvalidEntityException(StringTable.Get(19399));
                 }
-                Switch2 previousState = (Switch2)Origin();
+                Bumper previousState = (Bumper)Origin();
                 velocityLossDecimal = value;
                 Owner.OnEntityModified(this, previousState);
             }
@@ -67,7 +67,7 @@ class Switch2 : Wire
         {
             if (switchState != value)
             {
-                Switch2 previousState = (Switch2)Origin();
+                Bumper previousState = (Bumper)Origin();
                 switchState = value;
                 Owner.OnEntityModified(this, previousState);
             }
@@ -85,7 +85,7 @@ class Switch2 : Wire
         {
             if (switchStateToSend != value)
             {
-                Switch2 previousState = (Switch2)Origin();
+                Bumper previousState = (Bumper)Origin();
                 switchStateToSend = value;
                 Owner.OnEntityModified(this, previousState);
             }
@@ -94,7 +94,7 @@ class Switch2 : Wire
 
     public override ScreenElement OffsetBy(Vec2 shift)
     {
-        return new Switch2(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y, velocityLossDecimal, switchState, switchStateToSend);
+        return new Bumper(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y, velocityLossDecimal, switchState, switchStateToSend);
     }
 
     public override string Label

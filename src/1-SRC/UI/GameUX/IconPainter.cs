@@ -659,7 +659,7 @@ internal class IconPainter
                 () =>
                 {
                     host.ClearSelection();
-                    Switch part = new Switch(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, ScreenElement.SwitchStates.On);
+                    Barrier part = new Barrier(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, ScreenElement.SwitchStates.On);
                     part.Selected = true;
                     host.AddConnector(commandKey, part);
                 },
@@ -691,7 +691,7 @@ internal class IconPainter
                 () =>
                 {
                     host.ClearSelection();
-                    Switch2 part = new Switch2(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off);
+                    Bumper part = new Bumper(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off);
                     part.Selected = true;
                     host.AddConnector(commandKey, part);
                 },
@@ -996,7 +996,7 @@ internal class IconPainter
                 () =>
                 {
                     host.ClearSelection();
-                    TimedSwitch part = new TimedSwitch(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1);
+                    SignalLink part = new SignalLink(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1);
                     part.Selected = true;
                     host.AddLink(commandKey, part);
                 },

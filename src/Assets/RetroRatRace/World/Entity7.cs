@@ -2,19 +2,19 @@ using System;
 using OpenTK.Graphics.OpenGL;
 using SimpleEngineDotNet;
 
-internal class Switch : Wire
+internal class Barrier : Wire
 {
     protected const string SwitchStateKey = "switchstate";
     float brightness;
     ScreenElement.SwitchStates state = ScreenElement.SwitchStates.On;
     PhaseCycle cycle = new PhaseCycle();
 
-    public Switch(LevelMap map, float x1, float y1, float x2, float y2, ScreenElement.SwitchStates s) : base(map, x1, y1, x2, y2)
+    public Barrier(LevelMap map, float x1, float y1, float x2, float y2, ScreenElement.SwitchStates s) : base(map, x1, y1, x2, y2)
     {
         this.state = s;
     }
 
-    public Switch(LevelMap map, ElementReader reader) : base(map, reader)
+    public Barrier(LevelMap map, ElementReader reader) : base(map, reader)
     {
         this.state = (ScreenElement.SwitchStates)Enum.Parse(typeof(ScreenElement.SwitchStates), reader.GetString(StringTable.Get(19165), StringTable.Get(18386)));
     }
@@ -27,7 +27,7 @@ internal class Switch : Wire
 
     public override ScreenElement OffsetBy(Vec2 offset)
     {
-        return new Switch(base.Owner, this.start.X + offset.X, this.start.Y + offset.Y, this.end.X + offset.X, this.end.Y + offset.Y, this.State);
+        return new Barrier(base.Owner, this.start.X + offset.X, this.start.Y + offset.Y, this.end.X + offset.X, this.end.Y + offset.Y, this.State);
     }
 
     public override string Label
@@ -65,7 +65,7 @@ internal class Switch : Wire
         {
             if (this.state != value)
             {
-                Switch previous = (Switch)base.Origin();
+                Barrier previous = (Barrier)base.Origin();
                 this.state = value;
                 base.Owner.OnEntityModified(this, previous);
             }

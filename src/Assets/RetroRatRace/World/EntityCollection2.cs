@@ -67,7 +67,7 @@ internal class WireRegistry : ElementRegistry<Wire>, IMapComponent
                 {
                     wire.AddChild(other);
                 }
-                else if (!(wire is TimedSwitch) && Wire.AreNear(other.start, wire.start, 0.5f))
+                else if (!(wire is SignalLink) && Wire.AreNear(other.start, wire.start, 0.5f))
                 {
                     wire.AddChild(other);
                 }

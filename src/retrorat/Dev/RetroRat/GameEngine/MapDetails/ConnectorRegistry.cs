@@ -112,7 +112,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
             if (other.IsFocusable && !ReferenceEquals(other, wire))
             {
                 if (Wire.AreNear(other.start, wire.end, 0.5f) || Wire.AreNear(other.end, wire.end, 0.5f)
-                    || (!(wire is TimedSwitch) && (Wire.AreNear(other.start, wire.start, 0.5f) || Wire.AreNear(other.end, wire.start, 0.5f))))
+                    || (!(wire is SignalLink) && (Wire.AreNear(other.start, wire.start, 0.5f) || Wire.AreNear(other.end, wire.start, 0.5f))))
                 {
                     wire.AddChild(other);
                 }
