@@ -31,7 +31,7 @@ class SignalLink : Wire
         }
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get
         {
@@ -47,7 +47,7 @@ class SignalLink : Wire
         NotifyChildren(newState, signalPhaseLength, sourceId);
     }
 
-    public override bool IsModal
+    public override bool SendsSignals
     {
         get
         {
@@ -92,7 +92,7 @@ class SignalLink : Wire
         }
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {

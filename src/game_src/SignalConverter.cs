@@ -94,7 +94,7 @@ class SignalConverter : StatefulElement
         NotifyChildren(switchState, Duration, sourceId);
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get
         {
@@ -102,7 +102,7 @@ class SignalConverter : StatefulElement
         }
     }
 
-    public override bool IsModal
+    public override bool SendsSignals
     {
         get
         {

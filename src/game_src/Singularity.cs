@@ -156,7 +156,7 @@ class Hovercraft : ScreenElement
             }
         }
     }
-    public override bool TryHit(HitTestTarget target, float x, float y)
+    public override bool IsInView(HitTestTarget target, float x, float y)
     {
         return true;
     }
@@ -170,21 +170,21 @@ class Hovercraft : ScreenElement
 
         particles.DrawAll(target, 0f, 0f);
     }
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
             return false;
         }
     }
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get
         {
             return false;
         }
     }
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Collide(ShotController shot, ClickInfo click)
     {
     }
     private bool IsNearFloor

@@ -112,7 +112,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get
         {
@@ -120,7 +120,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override bool IsModal
+    public override bool SendsSignals
     {
         get
         {
@@ -146,7 +146,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 overlay, bool debug)
+    public override void DrawText(Renderer renderer, Renderer2 overlay, bool debug)
     {
         if (debug)
         {

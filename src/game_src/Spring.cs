@@ -152,7 +152,7 @@ class Bumper : Wire
         }
     }
 
-    public override bool IsModal
+    public override bool SendsSignals
     {
         get
         {
@@ -160,7 +160,7 @@ class Bumper : Wire
         }
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get
         {
@@ -203,7 +203,7 @@ class Bumper : Wire
         }
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
@@ -211,7 +211,7 @@ class Bumper : Wire
         }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get
         {
@@ -219,7 +219,7 @@ class Bumper : Wire
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Collide(ShotController shot, ClickInfo click)
     {
         Vec2 reflectionVectorAtGrapplePoint = new Vec2(shot.Position);
         if (TryHitPoint(shot.Position, ShotController.ArmLength, out reflectionVectorAtGrapplePoint))

@@ -47,11 +47,11 @@ class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
         }
     }
 
-    public void DeactivateAll()
+    public void NotifyMapStarted()
     {
         foreach (ScreenElement item in Items.Values)
         {
-            item.Deactivate();
+            item.OnMapStarted();
         }
     }
 
@@ -65,7 +65,7 @@ class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
         foreach (ScreenElement mapItem in Items.Values)
         {
             sizedElement = mapItem as SizedElement;
-            if (sizedElement != null && mapItem.IsFocusable && mapItem != item && sizedElement.ContainsPointWithMargin(item.end, 0.5f))
+            if (sizedElement != null && mapItem.ReceivesSignals && mapItem != item && sizedElement.ContainsPointWithMargin(item.end, 0.5f))
             {
                 item.AddChild(mapItem);
             }

@@ -20,14 +20,14 @@ internal abstract class ScreenElement
 
 	public abstract void Tick(float elapsed);
 
-	public abstract bool TryHit(HitTestTarget target, float x, float y);
+	public abstract bool IsInView(HitTestTarget target, float x, float y);
 
 	public abstract void Draw(Renderer renderer, IRenderTarget target, bool highlighted);
 
-	public abstract bool IsVisible { get; }
-	public abstract bool IsEnabled { get; }
+	public abstract bool Collides { get; }
+	public abstract bool DeflectsDust { get; }
 
-	public abstract void Layout(ShotController controller, ClickInfo click);
+	public abstract void Collide(ShotController controller, ClickInfo click);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 
@@ -52,9 +52,9 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual bool IsFocusable { get { return false; } }
+	public virtual bool ReceivesSignals { get { return false; } }
 
-	public virtual bool IsModal { get { return false; } }
+	public virtual bool SendsSignals { get { return false; } }
 
 	List<ScreenElement> children = new List<ScreenElement>();
 	public void AddChild(ScreenElement child)
@@ -75,11 +75,11 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual void Deactivate()
+	public virtual void OnMapStarted()
 	{
 	}
 
-	public virtual void OnInput(Renderer renderer, Renderer2 overlay, bool highlighted)
+	public virtual void DrawText(Renderer renderer, Renderer2 overlay, bool highlighted)
 	{ }
 
 	public void Deselect()

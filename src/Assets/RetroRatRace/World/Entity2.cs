@@ -44,7 +44,7 @@ internal abstract class StatefulElement : SizedElement
         this.ApplyState(state, tag);
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
@@ -52,7 +52,7 @@ internal abstract class StatefulElement : SizedElement
         }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get
         {
@@ -60,7 +60,7 @@ internal abstract class StatefulElement : SizedElement
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Collide(ShotController shot, ClickInfo click)
     {
     }
 

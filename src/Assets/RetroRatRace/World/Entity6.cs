@@ -133,7 +133,7 @@ internal class Wire : ScreenElement
         this.glow.Amount -= 0.025f;
     }
 
-    public override bool TryHit(HitTestTarget target, float offsetX, float offsetY)
+    public override bool IsInView(HitTestTarget target, float offsetX, float offsetY)
     {
         return target.IntersectsBox(this.start.X - offsetX, this.start.Y - offsetY, this.end.X - offsetX, this.end.Y - offsetY, UiMetrics.ButtonHeight);
     }
@@ -150,7 +150,7 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
@@ -158,7 +158,7 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get
         {
@@ -182,7 +182,7 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Collide(ShotController shot, ClickInfo click)
     {
         Vec2 hit = new Vec2(shot.Position);
         if (this.TryHitPoint(shot.Position, ShotController.ArmLength, out hit))

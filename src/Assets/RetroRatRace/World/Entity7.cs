@@ -113,7 +113,7 @@ internal class Barrier : Wire
         }
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get
         {
@@ -143,7 +143,7 @@ internal class Barrier : Wire
         renderer.DrawText(target, 3u, this.start.X, this.start.Y, this.end.X, this.end.Y, width, new RgbaColor(this.brightness));
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
@@ -151,7 +151,7 @@ internal class Barrier : Wire
         }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get
         {
@@ -159,7 +159,7 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Collide(ShotController shot, ClickInfo click)
     {
         Vec2 hit = new Vec2(shot.Position);
         if (this.TryHitPoint(shot.Position, ShotController.LimbWidth, out hit) && shot.IsTerminal)

@@ -228,7 +228,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         foreach (T item in this.items.Values)
         {
             ScreenElement element = (ScreenElement)item;
-            if (renderer.HasRotation || element.TryHit(camera, renderer.OffsetX, renderer.OffsetY))
+            if (renderer.HasRotation || element.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
             {
                 element.Draw(renderer, target, editing);
             }
@@ -240,7 +240,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         foreach (T item in this.items.Values)
         {
             ScreenElement element = (ScreenElement)item;
-            element.OnInput(renderer, target, editing);
+            element.DrawText(renderer, target, editing);
         }
     }
 
@@ -267,9 +267,9 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         foreach (T item in this.items.Values)
         {
             ScreenElement element = (ScreenElement)item;
-            if (element.IsVisible)
+            if (element.Collides)
             {
-                element.Layout(shot, click);
+                element.Collide(shot, click);
             }
         }
     }

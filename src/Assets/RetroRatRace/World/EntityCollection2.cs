@@ -35,7 +35,7 @@ internal class WireRegistry : ElementRegistry<Wire>, IMapComponent
     {
         foreach (Wire wire in this.Items.Values)
         {
-            if (wire.IsModal)
+            if (wire.SendsSignals)
             {
                 component.Attach(wire);
             }
@@ -49,7 +49,7 @@ internal class WireRegistry : ElementRegistry<Wire>, IMapComponent
         {
             foreach (Wire wire in this.Items.Values)
             {
-                if (wire.IsFocusable && wire != element && sized.ContainsPointWithMargin(wire.start, 0.5f))
+                if (wire.ReceivesSignals && wire != element && sized.ContainsPointWithMargin(wire.start, 0.5f))
                 {
                     element.AddChild(wire);
                 }
@@ -61,7 +61,7 @@ internal class WireRegistry : ElementRegistry<Wire>, IMapComponent
     {
         foreach (Wire other in this.Items.Values)
         {
-            if (other.IsFocusable && other != wire)
+            if (other.ReceivesSignals && other != wire)
             {
                 if (Wire.AreNear(other.start, wire.end, 0.5f))
                 {

@@ -172,17 +172,17 @@ class ColorBand : SizedElement
         renderer.DrawDepthBox(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, bandBottomZ, bandHeightZ, new RgbaColor(bandColor, alphaBottom / 100), new RgbaColor(bandColor, alphaTop / 100));
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get { return false; }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get { return false; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Collide(ShotController player, ClickInfo layer)
     {
     }
 }

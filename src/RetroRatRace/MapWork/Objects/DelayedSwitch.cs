@@ -155,12 +155,12 @@ class DelayedSwitch : StatefulElement
             running = ScreenElement.YesNo.No;
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get { return true; }
     }
 
-    public override bool IsModal
+    public override bool SendsSignals
     {
         get { return true; }
     }
@@ -192,7 +192,7 @@ class DelayedSwitch : StatefulElement
         }
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void DrawText(Renderer renderer, Renderer2 font, bool showLabel)
     {
         if (showLabel)
         {

@@ -151,7 +151,7 @@ class MedalEffect : ScreenElement
         }
     }
 
-    public override bool TryHit(HitTestTarget start, float winLeft, float winTop)
+    public override bool IsInView(HitTestTarget start, float winLeft, float winTop)
     {
         return true;
     }
@@ -161,17 +161,17 @@ class MedalEffect : ScreenElement
         scene.Draw(layer, GameSession.Instance.Hud.Scale(0.8f));
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get { return false; }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get { return false; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Collide(ShotController player, ClickInfo layer)
     {
     }
 }

@@ -123,12 +123,12 @@ class ResetDelaySwitch : StatefulElement
         }
     }
 
-    public override bool IsFocusable
+    public override bool ReceivesSignals
     {
         get { return true; }
     }
 
-    public override bool IsModal
+    public override bool SendsSignals
     {
         get { return true; }
     }
@@ -192,7 +192,7 @@ class ResetDelaySwitch : StatefulElement
         }
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void DrawText(Renderer renderer, Renderer2 font, bool showLabel)
     {
         if (showLabel)
         {
@@ -204,12 +204,12 @@ class ResetDelaySwitch : StatefulElement
         }
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get { return true; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Collide(ShotController player, ClickInfo layer)
     {
         if (resetFade.Amount < 1 && this.ContainsPoint(player.Position, ShotController.ArmLength))
         {

@@ -88,7 +88,7 @@ abstract class WaveSpawner : ScreenElement
             GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
-    public override bool TryHit(HitTestTarget ss, float winLeft, float winTop)
+    public override bool IsInView(HitTestTarget ss, float winLeft, float winTop)
     {
         return true;
     }
@@ -97,24 +97,24 @@ abstract class WaveSpawner : ScreenElement
     {
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void DrawText(Renderer renderer, Renderer2 font, bool showLabel)
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
         font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.X + 10, font.Bounds.Z + 25 - fade.EasedAmount * 5, font.Bounds.Rotation - 20, 60, SpriteIndex, TextAlign.Centre, TextStyle.Proportional, colour, 2);
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get { return false; }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get { return false; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Collide(ShotController player, ClickInfo layer)
     {
     }
 }

@@ -69,7 +69,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     {
         foreach (Wire wire in Items.Values)
         {
-            if (wire.IsEnabled)
+            if (wire.DeflectsDust)
             {
                 layer.AddLink(wire.start, wire.end, wire, click);
             }
@@ -80,7 +80,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     {
         foreach (Wire wire in Items.Values)
         {
-            if (wire.IsModal)
+            if (wire.SendsSignals)
             {
                 component.Attach(wire);
             }
@@ -94,7 +94,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         {
             foreach (Wire wire in Items.Values)
             {
-                if (wire.IsFocusable && !ReferenceEquals(wire, element))
+                if (wire.ReceivesSignals && !ReferenceEquals(wire, element))
                 {
                     if (sized.ContainsPointWithMargin(wire.start, 0.5f) || sized.ContainsPointWithMargin(wire.end, 0.5f))
                     {
@@ -109,7 +109,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     {
         foreach (Wire other in Items.Values)
         {
-            if (other.IsFocusable && !ReferenceEquals(other, wire))
+            if (other.ReceivesSignals && !ReferenceEquals(other, wire))
             {
                 if (Wire.AreNear(other.start, wire.end, 0.5f) || Wire.AreNear(other.end, wire.end, 0.5f)
                     || (!(wire is SignalLink) && (Wire.AreNear(other.start, wire.start, 0.5f) || Wire.AreNear(other.end, wire.start, 0.5f))))

@@ -150,7 +150,7 @@ internal class ResultsMedalOverlay : ScreenElement
         return false;
     }
 
-    public override bool TryHit(HitTestTarget target, float dx, float dy)
+    public override bool IsInView(HitTestTarget target, float dx, float dy)
     {
         return true;
     }
@@ -163,7 +163,7 @@ internal class ResultsMedalOverlay : ScreenElement
     {
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 viewport, bool selected)
+    public override void DrawText(Renderer renderer, Renderer2 viewport, bool selected)
     {
         RgbaColor color = new RgbaColor(medalTrackingColor.RedF, medalTrackingColor.GreenF, medalTrackingColor.BlueF,
             GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
@@ -217,7 +217,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
@@ -225,7 +225,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override bool IsEnabled
+    public override bool DeflectsDust
     {
         get
         {
@@ -233,7 +233,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Collide(ShotController shot, ClickInfo click)
     {
     }
 }

@@ -92,7 +92,7 @@ internal class ColorTintZone : Wire
         renderer.DrawText(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(styleInterior, fillInterior / 100f));
     }
 
-    public override bool IsVisible
+    public override bool Collides
     {
         get
         {
