@@ -47,8 +47,8 @@ public class WorldTests
         {
             craft.SteerToward(1f);
             craft.ApplyPhysics(100f);
-            map.UpdateTimers(100f);
-            map.RenderVisible(craft, SessionRunner.Instance.ImageOutput);
+            map.Update(100f);
+            map.Collide(craft, SessionRunner.Instance.ImageOutput);
         }
     }
 
@@ -158,7 +158,7 @@ public class WorldTests
         map.AddObjectEntity("timer", timer);
         Barrier barrier = new Barrier(map, 100f, 0f, 100f, -10f, ScreenElement.SwitchStates.On);
         map.AddConnector("barrier", barrier);
-        map.ConnectRegistries();
+        map.ConnectSignals();
         ShotController craft = GameSession.Instance.Player;
         craft.Reset(180f);
 
@@ -179,7 +179,7 @@ public class WorldTests
 
         for (int i = 0; i < 40; i++)
         {
-            map.UpdateTimers(100f);
+            map.Update(100f);
         }
 
         Assert.Equal(ScreenElement.SwitchStates.Off, barrier.State);
@@ -195,7 +195,7 @@ public class WorldTests
         Barrier atEnd = new Barrier(map, 10f, 20f, 30f, 20f, ScreenElement.SwitchStates.On);
         map.AddConnector("start", atStart);
         map.AddConnector("end", atEnd);
-        map.ConnectRegistries();
+        map.ConnectSignals();
         ShotController craft = new ShotController();
         craft.Reset(180f);
 

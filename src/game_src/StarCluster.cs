@@ -22,7 +22,7 @@ class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
         }
     }
 
-    public void RenameEntity(string fromMapName, string toMapName, string toArrival)
+    public void RetargetPortals(string fromMapName, string toMapName, string unlockedByMapName)
     {
         MapWarpPortal t;
         foreach (ScreenElement renderingObject in Items.Values)
@@ -33,13 +33,13 @@ class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
                 if (t.DestinationMapName.ToUpper() == fromMapName)
                 {
                     t.DestinationMapName = toMapName;
-                    t.UnlockedByMapName = toArrival;
+                    t.UnlockedByMapName = unlockedByMapName;
                 }
             }
         }
     }
 
-    public void VisitAll(IMapComponent intoThis)
+    public void AttachAllTo(IMapComponent intoThis)
     {
         foreach (ScreenElement item in Items.Values)
         {

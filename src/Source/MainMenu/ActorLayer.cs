@@ -69,7 +69,7 @@ internal class ActorLayer
     /// <summary>
     /// A live wire this frame: dust crossing it bounces off and makes it glow.
     /// </summary>
-    public void AddLink(Vec2 start, Vec2 end, Wire wire, ClickInfo click)
+    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ClickInfo click)
     {
         for (int i = 0; i < dust.Count; i++)
         {

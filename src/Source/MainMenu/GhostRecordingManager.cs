@@ -87,9 +87,9 @@ class GameSession
             map = new LevelMap(levelStorage, replayPath, false);
             ResultsMedalOverlay overlay = new ResultsMedalOverlay(map, previousMap);
             map.AddObjectEntity(Guid.NewGuid().ToString(), overlay);
-            map.AddObject(StringTable.Get(20244), levelId, "");
-            map.AddObject(StringTable.Get(20229), recordingId, "");
-            map.AddObject(StringTable.Get(20252), levelName, recordingId);
+            map.RetargetPortals(StringTable.Get(20244), levelId, "");
+            map.RetargetPortals(StringTable.Get(20229), recordingId, "");
+            map.RetargetPortals(StringTable.Get(20252), levelName, recordingId);
 
             map.Name = previousMap.Name;
             map.Order = previousMap.Order;
@@ -119,7 +119,7 @@ class GameSession
                 badMap = true;
             }
 
-            map.AddObject(StringTable.Get(20268), LevelMap.IncrementName(levelName), "");
+            map.RetargetPortals(StringTable.Get(20268), LevelMap.IncrementName(levelName), "");
             recordingDisabled = (map.GoldThreshold == 0f && map.SilverThreshold == 0f && map.BronzeThreshold == 0f);
             isReplay = false;
 
@@ -147,7 +147,7 @@ class GameSession
         level_storage = levelStorage;
         recordingId = levelName;
         batchPool.Reset();
-        map.ConnectRegistries();
+        map.ConnectSignals();
         details = new StringBuilder(map.Name);
         titleFade.Amount = 0f;
         hudFlags = HudOverlayRenderer.RenderFlags.None;
@@ -261,7 +261,7 @@ class GameSession
 
     public void FinishSave()
     {
-        map.ProcessObjects();
+        map.NotifyMapStarted();
     }
 
     public bool IsBatchFull
@@ -276,10 +276,10 @@ class GameSession
     {
         stick.Set(SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
         player.Tick(hud.ReferenceSize, allowInput);
-        map.UpdateTimers(hud.ReferenceSize);
+        map.Update(hud.ReferenceSize);
         layers.Update();
-        map.RenderVisible(player, SessionRunner.Instance.ImageOutput);
-        map.RenderLinkLabels(layers, SessionRunner.Instance.ImageOutput);
+        map.Collide(player, SessionRunner.Instance.ImageOutput);
+        map.DeflectDust(layers, SessionRunner.Instance.ImageOutput);
         layers.TrackPlayer(player, SessionRunner.Instance.ImageOutput);
 
         if (!Player.HasMotion && Player.IsTerminal)
@@ -394,7 +394,7 @@ class GameSession
             IRenderTarget backTarget = batchPool.BeginLongPass(record);
             using (TraceScope scope = new TraceScope(StringTable.Get(20340), StringTable.Get(20263), ""))
             {
-                map.ProcessFrame(hud, backTarget, renderer, false);
+                map.Draw(hud, backTarget, renderer, false);
             }
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29819), StringTable.Get(29780), ""))

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleEngineDotNet;
 
-internal class WireRegistry : ElementRegistry<Wire>, IMapComponent
+internal class LinkRegistry : ElementRegistry<Wire>, IMapComponent
 {
-    public WireRegistry(LevelMap map) : base(map)
+    public LinkRegistry(LevelMap map) : base(map)
     {
     }
 
@@ -31,7 +31,7 @@ internal class WireRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    public void ConnectWiresTo(IMapComponent component)
+    public void AttachSendersTo(IMapComponent component)
     {
         foreach (Wire wire in this.Items.Values)
         {

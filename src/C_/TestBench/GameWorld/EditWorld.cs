@@ -292,7 +292,7 @@ internal class MapEditorScreen : Dialog
 		bodyScene.Draw(spriteBatch, 1);
 		spriteBatch.Accept(renderer);
 		spriteBatch.Begin(6, TextStyle.Blended);
-		map.ProcessFrame(view, spriteBatch, renderer, true);
+		map.Draw(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 
 		HitTestTarget bounds = renderer.Bounds;

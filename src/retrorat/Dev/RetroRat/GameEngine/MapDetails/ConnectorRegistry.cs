@@ -65,18 +65,18 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    public void ApplyLinkLabels(ActorLayer layer, ClickInfo click)
+    public void DeflectDust(ActorLayer layer, ClickInfo click)
     {
         foreach (Wire wire in Items.Values)
         {
             if (wire.DeflectsDust)
             {
-                layer.AddLink(wire.start, wire.end, wire, click);
+                layer.DeflectDust(wire.start, wire.end, wire, click);
             }
         }
     }
 
-    public void AddVisibleLinks(IMapComponent component)
+    public void AttachSendersTo(IMapComponent component)
     {
         foreach (Wire wire in Items.Values)
         {
