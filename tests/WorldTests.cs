@@ -41,7 +41,7 @@ public class WorldTests
     }
 
     // steers the craft ahead for the given frames as the steering state does, colliding with the map
-    private static void Fly(ShotController craft, LevelMap map, int frames, Func<bool> until)
+    private static void Fly(PlayerCraft craft, LevelMap map, int frames, Func<bool> until)
     {
         for (int i = 0; i < frames && !until(); i++)
         {
@@ -93,13 +93,13 @@ public class WorldTests
     {
         LevelMap map = new LevelMap();
         map.AddConnector("wall", new Wire(map, 30f, -20f, 30f, 20f));
-        ShotController craft = new ShotController();
+        PlayerCraft craft = new PlayerCraft();
         craft.Reset(90f);
 
         Fly(craft, map, 300, () => craft.Velocity.X < 0f);
 
         Assert.True(craft.Velocity.X < 0f);
-        Assert.True(craft.Position.X < 30f - ShotController.ArmLength);
+        Assert.True(craft.Position.X < 30f - PlayerCraft.Radius);
         Assert.Same(SteerState.Instance, craft.State);
     }
 
@@ -108,13 +108,13 @@ public class WorldTests
     {
         LevelMap map = new LevelMap();
         map.AddConnector("barrier", new Barrier(map, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.On));
-        ShotController craft = new ShotController();
+        PlayerCraft craft = new PlayerCraft();
         craft.Reset(90f);
 
-        Fly(craft, map, 300, () => !craft.IsTerminal);
+        Fly(craft, map, 300, () => !craft.IsInPlay);
 
-        Assert.Same(SwingState.Instance, craft.State);
-        Assert.True(craft.ShouldReset);
+        Assert.Same(CrashedState.Instance, craft.State);
+        Assert.True(craft.ShowsReplay);
         Assert.Equal(0f, craft.Velocity.Length);
 
         LevelMap open = new LevelMap();
@@ -122,7 +122,7 @@ public class WorldTests
         craft.Reset(90f);
         Fly(craft, open, 300, () => craft.Position.X > 40f);
         Assert.True(craft.Position.X > 40f);
-        Assert.True(craft.IsTerminal);
+        Assert.True(craft.IsInPlay);
     }
 
     [Fact]
@@ -135,7 +135,7 @@ public class WorldTests
         Save(new LevelMap(), "testnext");
         LevelMap level = new LevelMap();
         level.AddObjectEntity("exit", new MapWarpPortal(level, 30f, -10f, 10f, 20f, Documents, "testnext", "testresults", ""));
-        ShotController craft = GameSession.Instance.Player;
+        PlayerCraft craft = GameSession.Instance.Player;
         craft.Reset(90f);
 
         Fly(craft, level, 300, () => craft.State == ReturnToStartState.Instance);
@@ -159,7 +159,7 @@ public class WorldTests
         Barrier barrier = new Barrier(map, 100f, 0f, 100f, -10f, ScreenElement.SwitchStates.On);
         map.AddConnector("barrier", barrier);
         map.ConnectSignals();
-        ShotController craft = GameSession.Instance.Player;
+        PlayerCraft craft = GameSession.Instance.Player;
         craft.Reset(180f);
 
         int bounces = 0;
@@ -196,7 +196,7 @@ public class WorldTests
         map.AddConnector("start", atStart);
         map.AddConnector("end", atEnd);
         map.ConnectSignals();
-        ShotController craft = new ShotController();
+        PlayerCraft craft = new PlayerCraft();
         craft.Reset(180f);
 
         Fly(craft, map, 300, () => craft.Velocity.Y < 0f);

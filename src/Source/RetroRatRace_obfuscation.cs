@@ -68,7 +68,7 @@ interface IMapComponent {
     void DrawLabels(Renderer renderer, Renderer2 target, bool selected);
     void DrawOutlines(Renderer renderer, Renderer2 target);
     void Update(float elapsed);
-    void ClickAll(ShotController controller, ClickInfo info);
+    void ClickAll(PlayerCraft controller, ClickInfo info);
     void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
     void Attach(ScreenElement element);
     void Attach(Wire wire);

@@ -184,7 +184,7 @@ class Hovercraft : ScreenElement
             return false;
         }
     }
-    public override void Collide(ShotController shot, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
     }
     private bool IsNearFloor

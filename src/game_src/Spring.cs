@@ -219,14 +219,14 @@ class Bumper : Wire
         }
     }
 
-    public override void Collide(ShotController shot, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
-        Vec2 reflectionVectorAtGrapplePoint = new Vec2(shot.Position);
-        if (TryHitPoint(shot.Position, ShotController.ArmLength, out reflectionVectorAtGrapplePoint))
+        Vec2 reflectionVectorAtGrapplePoint = new Vec2(craft.Position);
+        if (TryHitPoint(craft.Position, PlayerCraft.Radius, out reflectionVectorAtGrapplePoint))
         {
             glow.Amount = 1f;
             animator.Phase = 0.5f;
-            shot.Bounce(reflectionVectorAtGrapplePoint, click, true, velocityLossDecimal);
+            craft.Bounce(reflectionVectorAtGrapplePoint, click, true, velocityLossDecimal);
             NotifyChildren(switchStateToSend, 32f, 0u);
         }
     }

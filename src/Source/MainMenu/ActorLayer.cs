@@ -44,14 +44,14 @@ internal class ActorLayer
     /// <summary>
     /// Follows the craft and blows exhaust behind it while it thrusts.
     /// </summary>
-    public void TrackPlayer(ShotController player, ClickInfo click)
+    public void TrackPlayer(PlayerCraft player, ClickInfo click)
     {
         center = player.Position;
-        if (player.IsTerminal && player.Thrust > 0f)
+        if (player.IsInPlay && player.Thrust > 0f)
         {
             Trail puff = exhaust.Acquire();
             float angle = player.Heading + 180f + (float)random.NextDouble() * 30f - 15f;
-            puff.InitializeWithTarget(center.X, center.Y, angle, ShotController.ArmLength, player.Thrust * MotionTuning.RunTuning.MidRatio, MotionTuning.LandingTuning.MainRatio, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
+            puff.InitializeWithTarget(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.MidRatio, MotionTuning.LandingTuning.MainRatio, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
             puff.MoveHead(player.Velocity.X, player.Velocity.Y);
             click.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.HalfBand, 1f);
         }

@@ -1,8 +1,8 @@
 /// <summary>
-/// A state that lets the shot move on its own without steering and without
+/// A state that lets the craft move on its own without steering and without
 /// showing anything extra on the screen.
 /// </summary>
-class IdleState : ShotState
+class IdleState : CraftState
 {
 	private static IdleState instance = null;
 	public static IdleState Instance
@@ -18,38 +18,38 @@ class IdleState : ShotState
 		}
 	}
 
-	public override void Update(ShotController mainGame, float weight, bool resultsPopup)
+	public override void Update(PlayerCraft craft, float weight, bool allowInput)
 	{
-		mainGame.SteerToward(0);
-		mainGame.ApplyPhysics(weight);
+		craft.SteerToward(0);
+		craft.ApplyPhysics(weight);
 	}
 
-	public override void Draw(ShotController mainGame, Renderer renderer, IRenderTarget bmpPopup)
+	public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
 	{
-		mainGame.DrawBody(bmpPopup);
+		craft.DrawBody(target);
 	}
 
-	public override bool IsNearlyStopped(ShotController mainGame)
+	public override bool CollidesWithMap(PlayerCraft craft)
 	{
 		return false;
 	}
 
-	public override bool IsTerminal
+	public override bool IsInPlay
 	{
 		get { return false; }
 	}
 
-	public override bool CanAdvanceStage(ShotController mainGame)
+	public override bool RecordsReplay(PlayerCraft craft)
 	{
 		return false;
 	}
 
-	public override bool ShouldReset(ShotController mainGame)
+	public override bool ShowsReplay(PlayerCraft craft)
 	{
 		return false;
 	}
 
-	public override int GetSubState(ShotController mainGame)
+	public override int GetFramesPerReplayStep(PlayerCraft craft)
 	{
 		return 0;
 	}

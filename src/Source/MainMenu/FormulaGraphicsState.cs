@@ -3,7 +3,7 @@ using SimpleEngineDotNet;
 /// <summary>
 /// A state that waits for the jump button before returning to the start.
 /// </summary>
-class JumpButtonState : ShotState
+class JumpButtonState : CraftState
 {
     private static JumpButtonState instance = null;
     public static JumpButtonState Instance
@@ -34,39 +34,39 @@ class JumpButtonState : ShotState
         }
     }
 
-    public override void Update(ShotController mainGame, float weight, bool resultsPopup)
+    public override void Update(PlayerCraft craft, float weight, bool allowInput)
     {
         if(IsJumpPressed)
         {
-            SwitchTo(mainGame, ReturnToStartState.Instance);
+            SwitchTo(craft, ReturnToStartState.Instance);
         }
     }
 
-    public override void Draw(ShotController mainGame, Renderer renderer, IRenderTarget bmpPopup)
+    public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
     {
     }
 
-    public override bool IsNearlyStopped(ShotController mainGame)
+    public override bool CollidesWithMap(PlayerCraft craft)
     {
         return false;
     }
 
-    public override bool IsTerminal
+    public override bool IsInPlay
     {
         get { return false; }
     }
 
-    public override bool CanAdvanceStage(ShotController mainGame)
+    public override bool RecordsReplay(PlayerCraft craft)
     {
         return false;
     }
 
-    public override bool ShouldReset(ShotController mainGame)
+    public override bool ShowsReplay(PlayerCraft craft)
     {
         return true;
     }
 
-    public override int GetSubState(ShotController mainGame)
+    public override int GetFramesPerReplayStep(PlayerCraft craft)
     {
         return 2;
     }

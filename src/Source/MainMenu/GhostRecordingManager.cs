@@ -29,7 +29,7 @@ class GameSession
     private string recordingId = "";
 
     private LevelMap map = new LevelMap();
-    private ShotController player = new ShotController();
+    private PlayerCraft player = new PlayerCraft();
 
     private StringBuilder history = new StringBuilder(10);
     private Vec2 stick = default(Vec2);
@@ -259,7 +259,7 @@ class GameSession
         batchPool.Reset();
     }
 
-    public void FinishSave()
+    public void NotifyMapStarted()
     {
         map.NotifyMapStarted();
     }
@@ -282,7 +282,7 @@ class GameSession
         map.DeflectDust(layers, SessionRunner.Instance.ImageOutput);
         layers.TrackPlayer(player, SessionRunner.Instance.ImageOutput);
 
-        if (!Player.HasMotion && Player.IsTerminal)
+        if (!Player.HasMotion && Player.IsInPlay)
         {
             titleFade.Amount += 0.03f;
         }
@@ -291,9 +291,9 @@ class GameSession
             titleFade.Amount -= 0.03f;
         }
 
-        if (player.ShouldReset)
+        if (player.ShowsReplay)
         {
-            batchPool.Tick(player.SubState);
+            batchPool.Tick(player.FramesPerReplayStep);
         }
     }
 
@@ -376,8 +376,8 @@ class GameSession
         hud.SetOffset(player.Position.X, player.Position.Y);
         renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
 
-        bool record = player.CanAdvanceStage;
-        if (player.ShouldReset)
+        bool record = player.RecordsReplay;
+        if (player.ShowsReplay)
         {
             batchPool.DrawBatches(renderer);
             uint depth = 201;
@@ -439,7 +439,7 @@ class GameSession
 
             hud.DrawTextBlock(renderer, details, titleFade.EasedAmount);
         }
-        else if (player.ShouldReset)
+        else if (player.ShowsReplay)
         {
             hud.DrawTextBlock(renderer, details, 1f);
         }
@@ -448,7 +448,7 @@ class GameSession
         {
             overlayBatch.Begin(7, TextStyle.Counted);
             hud.DrawFrame(renderer, overlayBatch);
-            if (player.ShouldReset)
+            if (player.ShowsReplay)
             {
                 float x = renderer.Bounds.X + (renderer.Bounds.Rotation * 0.25f);
                 float y = renderer.Bounds.Z + (renderer.Bounds.Depth * 0.25f);
@@ -463,7 +463,7 @@ class GameSession
 
             if (display)
             {
-                hud.DrawIcon(overlayBatch, stick.X, stick.Y, titleFade.EasedAmount, hudFlags, player.IsTerminal);
+                hud.DrawIcon(overlayBatch, stick.X, stick.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
             }
 
             overlayBatch.Accept(renderer);
@@ -477,7 +477,7 @@ class GameSession
         return hud.GetProgress(_segment);
     }
 
-    public ShotController Player
+    public PlayerCraft Player
     {
         get
         {

@@ -6,12 +6,12 @@ using RetroRatRace.GameWorld.Entities.PreResultsReward;
 /// The player's craft: steered by stick, keys or pointer, it bounces off wires and bumpers,
 /// crashes into live barriers and leaves the map through a portal.
 /// </summary>
-internal class ShotController
+internal class PlayerCraft
 {
-    public const float ArmLength = 6f;
-    public const float LimbWidth = 4f;
+    public const float Radius = 6f;
+    public const float CrashRadius = 4f;
 
-    private ShotState state;
+    private CraftState state;
     private Vec2 position;
     private Vec2 velocity;
     private Angle heading;
@@ -19,7 +19,7 @@ internal class ShotController
     private float throttle;
     private float thrust;
     private bool hasMotion;
-    private bool progressApplied;
+    private bool mapStarted;
     private Tween stage = new Tween(0f);
     private Scene body = BuildBodyMesh();
     private PreResultsEffects pendingEffects;
@@ -27,7 +27,7 @@ internal class ShotController
     private string warpDestination;
     private string warpResults;
 
-    public ShotController()
+    public PlayerCraft()
     {
         Reset(0f);
     }
@@ -35,10 +35,10 @@ internal class ShotController
     public static Scene BuildBodyMesh()
     {
         Scene mesh = new Scene();
-        mesh.AddNode(new CircleNode(0f, -ArmLength, 0f, 0u, 4f));
-        mesh.AddNode(new CircleNode(-ArmLength * 0.75f, ArmLength * 0.75f, 0f, 0u, 3f));
-        mesh.AddNode(new CircleNode(0f, ArmLength * 0.25f, 0f, 0u, 3f));
-        mesh.AddNode(new CircleNode(ArmLength * 0.75f, ArmLength * 0.75f, 0f, 0u, 3f));
+        mesh.AddNode(new CircleNode(0f, -Radius, 0f, 0u, 4f));
+        mesh.AddNode(new CircleNode(-Radius * 0.75f, Radius * 0.75f, 0f, 0u, 3f));
+        mesh.AddNode(new CircleNode(0f, Radius * 0.25f, 0f, 0u, 3f));
+        mesh.AddNode(new CircleNode(Radius * 0.75f, Radius * 0.75f, 0f, 0u, 3f));
         for (uint i = 0; i < 4; i++)
         {
             mesh.AddLink(new ArcLink(i, (i + 1) % 4, 1u, 2f));
@@ -71,7 +71,7 @@ internal class ShotController
         get { return stage; }
     }
 
-    public ShotState State
+    public CraftState State
     {
         get { return state; }
     }
@@ -86,32 +86,32 @@ internal class ShotController
         get { return hasMotion; }
     }
 
-    public bool IsTerminal
+    public bool IsInPlay
     {
-        get { return state.IsTerminal; }
+        get { return state.IsInPlay; }
     }
 
-    public bool IsNearlyStopped
+    public bool CollidesWithMap
     {
-        get { return state.IsNearlyStopped(this); }
+        get { return state.CollidesWithMap(this); }
     }
 
-    public bool CanAdvanceStage
+    public bool RecordsReplay
     {
-        get { return state.CanAdvanceStage(this); }
+        get { return state.RecordsReplay(this); }
     }
 
-    public bool ShouldReset
+    public bool ShowsReplay
     {
-        get { return state.ShouldReset(this); }
+        get { return state.ShowsReplay(this); }
     }
 
-    public int SubState
+    public int FramesPerReplayStep
     {
-        get { return state.GetSubState(this); }
+        get { return state.GetFramesPerReplayStep(this); }
     }
 
-    public void SetState(ShotState newState)
+    public void SetState(CraftState newState)
     {
         state = newState;
     }
@@ -128,7 +128,7 @@ internal class ShotController
         throttle = 0f;
         thrust = 0f;
         hasMotion = false;
-        progressApplied = false;
+        mapStarted = false;
         stage.Amount = 0f;
         pendingEffects = PreResultsEffects.None;
         state = SteerState.Instance;
@@ -138,10 +138,10 @@ internal class ShotController
     {
         stage.Amount += MotionTuning.JumpTuning.FrictionSmall;
         GameSession.Instance.Hud.Rotation = HudOverlayRenderer.NegativeFadeAngle * (1f - stage.EasedAmount);
-        if (!progressApplied)
+        if (!mapStarted)
         {
-            progressApplied = true;
-            GameSession.Instance.FinishSave();
+            mapStarted = true;
+            GameSession.Instance.NotifyMapStarted();
         }
         ReadSteering();
         state.Update(this, refSize, allowInput);
@@ -208,7 +208,7 @@ internal class ShotController
     {
         Vec2 normal = hit.VectorTo(position);
         normal.Normalize();
-        position = Vec2.Sum(hit, Vec2.Scaled(normal, ArmLength + MotionTuning.JumpTuning.TinyStep));
+        position = Vec2.Sum(hit, Vec2.Scaled(normal, Radius + MotionTuning.JumpTuning.TinyStep));
         if (velocity.Dot(normal) >= 0f)
         {
             return;
@@ -222,18 +222,18 @@ internal class ShotController
     /// <summary>
     /// Crash into a live barrier: the craft stops and the instant replay starts.
     /// </summary>
-    public void EnterSwing(ClickInfo click)
+    public void Crash(ClickInfo click)
     {
         click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullBand, MotionTuning.JumpTuning.UnitScale);
         velocity.Set(0f, 0f);
         thrust = 0f;
-        SetState(SwingState.Instance);
+        SetState(CrashedState.Instance);
     }
 
     /// <summary>
     /// The craft has reached a portal: leave for the destination (through the results room, if any).
     /// </summary>
-    public void BeginResults(MapWarpPortal portal, LevelMap.MapStorageLocations location, string destination, string results, PreResultsEffects effects)
+    public void EnterPortal(MapWarpPortal portal, LevelMap.MapStorageLocations location, string destination, string results, PreResultsEffects effects)
     {
         pendingEffects = effects;
         warpLocation = location;

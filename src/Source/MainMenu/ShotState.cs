@@ -1,37 +1,37 @@
 /// <summary>
 /// One state of the player's craft (steering, coasting, crashed, waiting, leaving).
 /// </summary>
-abstract class ShotState
+abstract class CraftState
 {
-    public abstract void Update(ShotController mainGame, float weight, bool resultsPopup);
+    public abstract void Update(PlayerCraft craft, float weight, bool allowInput);
 
-    public abstract void Draw(ShotController mainGame, Renderer renderer, IRenderTarget bmpPopup);
+    public abstract void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target);
 
     /// <summary>Whether the craft collides with the walls and barriers.</summary>
-    public abstract bool IsNearlyStopped(ShotController mainGame);
+    public abstract bool CollidesWithMap(PlayerCraft craft);
 
     /// <summary>Whether the craft is in play (barriers kill, pads and portals react).</summary>
-    public abstract bool IsTerminal { get; }
+    public abstract bool IsInPlay { get; }
 
     /// <summary>Whether the frames drawn are kept for the instant replay.</summary>
-    public abstract bool CanAdvanceStage(ShotController mainGame);
+    public abstract bool RecordsReplay(PlayerCraft craft);
 
     /// <summary>Whether the instant replay is shown instead of the live view.</summary>
-    public abstract bool ShouldReset(ShotController mainGame);
+    public abstract bool ShowsReplay(PlayerCraft craft);
 
     /// <summary>Frames per replay step.</summary>
-    public abstract int GetSubState(ShotController mainGame);
+    public abstract int GetFramesPerReplayStep(PlayerCraft craft);
 
-    protected void SwitchTo(ShotController mainGame, ShotState next)
+    protected void SwitchTo(PlayerCraft craft, CraftState next)
     {
-        mainGame.SetState(next);
+        craft.SetState(next);
     }
 }
 
 /// <summary>
 /// The craft in play: steered by the player, timed while it moves.
 /// </summary>
-class SteerState : ShotState
+class SteerState : CraftState
 {
     private static SteerState instance = null;
     public static SteerState Instance
@@ -47,42 +47,42 @@ class SteerState : ShotState
         }
     }
 
-    public override void Update(ShotController mainGame, float weight, bool resultsPopup)
+    public override void Update(PlayerCraft craft, float weight, bool allowInput)
     {
-        mainGame.SteerToward(resultsPopup ? mainGame.Throttle : 0f);
-        mainGame.ApplyPhysics(weight);
-        if (mainGame.HasMotion)
+        craft.SteerToward(allowInput ? craft.Throttle : 0f);
+        craft.ApplyPhysics(weight);
+        if (craft.HasMotion)
         {
             GameSession.Instance.CountFrame();
         }
     }
 
-    public override void Draw(ShotController mainGame, Renderer renderer, IRenderTarget bmpPopup)
+    public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
     {
-        mainGame.DrawBody(bmpPopup);
+        craft.DrawBody(target);
     }
 
-    public override bool IsNearlyStopped(ShotController mainGame)
+    public override bool CollidesWithMap(PlayerCraft craft)
     {
         return true;
     }
 
-    public override bool IsTerminal
+    public override bool IsInPlay
     {
         get { return true; }
     }
 
-    public override bool CanAdvanceStage(ShotController mainGame)
+    public override bool RecordsReplay(PlayerCraft craft)
     {
         return true;
     }
 
-    public override bool ShouldReset(ShotController mainGame)
+    public override bool ShowsReplay(PlayerCraft craft)
     {
         return false;
     }
 
-    public override int GetSubState(ShotController mainGame)
+    public override int GetFramesPerReplayStep(PlayerCraft craft)
     {
         return 0;
     }
@@ -91,55 +91,55 @@ class SteerState : ShotState
 /// <summary>
 /// After a crash: the last frames play back once, then the replay waits for the jump button.
 /// </summary>
-class SwingState : ShotState
+class CrashedState : CraftState
 {
-    private static SwingState instance = null;
-    public static SwingState Instance
+    private static CrashedState instance = null;
+    public static CrashedState Instance
     {
         get
         {
             if (instance == null)
             {
-                instance = new SwingState();
+                instance = new CrashedState();
             }
 
             return instance;
         }
     }
 
-    public override void Update(ShotController mainGame, float weight, bool resultsPopup)
+    public override void Update(PlayerCraft craft, float weight, bool allowInput)
     {
         if (GameSession.Instance.IsBatchFull)
         {
-            SwitchTo(mainGame, JumpButtonState.Instance);
+            SwitchTo(craft, JumpButtonState.Instance);
         }
     }
 
-    public override void Draw(ShotController mainGame, Renderer renderer, IRenderTarget bmpPopup)
+    public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
     {
     }
 
-    public override bool IsNearlyStopped(ShotController mainGame)
+    public override bool CollidesWithMap(PlayerCraft craft)
     {
         return false;
     }
 
-    public override bool IsTerminal
+    public override bool IsInPlay
     {
         get { return false; }
     }
 
-    public override bool CanAdvanceStage(ShotController mainGame)
+    public override bool RecordsReplay(PlayerCraft craft)
     {
         return false;
     }
 
-    public override bool ShouldReset(ShotController mainGame)
+    public override bool ShowsReplay(PlayerCraft craft)
     {
         return true;
     }
 
-    public override int GetSubState(ShotController mainGame)
+    public override int GetFramesPerReplayStep(PlayerCraft craft)
     {
         return 1;
     }
@@ -149,7 +149,7 @@ class SwingState : ShotState
 /// Leaves the current run: through the portal reached, or back to the start of the map
 /// (after the jump button, or when the results fireworks are over).
 /// </summary>
-class ReturnToStartState : ShotState
+class ReturnToStartState : CraftState
 {
     private static ReturnToStartState instance = null;
     public static ReturnToStartState Instance
@@ -165,36 +165,36 @@ class ReturnToStartState : ShotState
         }
     }
 
-    public override void Update(ShotController mainGame, float weight, bool resultsPopup)
+    public override void Update(PlayerCraft craft, float weight, bool allowInput)
     {
-        mainGame.ReturnToStart();
+        craft.ReturnToStart();
     }
 
-    public override void Draw(ShotController mainGame, Renderer renderer, IRenderTarget bmpPopup)
+    public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
     {
     }
 
-    public override bool IsNearlyStopped(ShotController mainGame)
+    public override bool CollidesWithMap(PlayerCraft craft)
     {
         return false;
     }
 
-    public override bool IsTerminal
+    public override bool IsInPlay
     {
         get { return false; }
     }
 
-    public override bool CanAdvanceStage(ShotController mainGame)
+    public override bool RecordsReplay(PlayerCraft craft)
     {
         return false;
     }
 
-    public override bool ShouldReset(ShotController mainGame)
+    public override bool ShowsReplay(PlayerCraft craft)
     {
         return false;
     }
 
-    public override int GetSubState(ShotController mainGame)
+    public override int GetFramesPerReplayStep(PlayerCraft craft)
     {
         return 0;
     }

@@ -27,7 +27,7 @@ internal abstract class ScreenElement
 	public abstract bool Collides { get; }
 	public abstract bool DeflectsDust { get; }
 
-	public abstract void Collide(ShotController controller, ClickInfo click);
+	public abstract void Collide(PlayerCraft controller, ClickInfo click);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 

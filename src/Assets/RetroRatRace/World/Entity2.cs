@@ -60,7 +60,7 @@ internal abstract class StatefulElement : SizedElement
         }
     }
 
-    public override void Collide(ShotController shot, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
     }
 

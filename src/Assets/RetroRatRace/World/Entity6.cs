@@ -182,13 +182,13 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Collide(ShotController shot, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
-        Vec2 hit = new Vec2(shot.Position);
-        if (this.TryHitPoint(shot.Position, ShotController.ArmLength, out hit))
+        Vec2 hit = new Vec2(craft.Position);
+        if (this.TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
         {
             this.glow.Amount = 1f;
-            shot.Bounce(hit, click, false, 0.65f);
+            craft.Bounce(hit, click, false, 0.65f);
         }
     }
 

@@ -159,13 +159,13 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Collide(ShotController shot, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
-        Vec2 hit = new Vec2(shot.Position);
-        if (this.TryHitPoint(shot.Position, ShotController.LimbWidth, out hit) && shot.IsTerminal)
+        Vec2 hit = new Vec2(craft.Position);
+        if (this.TryHitPoint(craft.Position, PlayerCraft.CrashRadius, out hit) && craft.IsInPlay)
         {
             this.glow.Amount = 1f;
-            shot.EnterSwing(click);
+            craft.Crash(click);
             GameSession.Instance.RecordRetry();
         }
     }

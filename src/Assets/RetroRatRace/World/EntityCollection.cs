@@ -262,14 +262,14 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void ClickAll(ShotController shot, ClickInfo click)
+    public void ClickAll(PlayerCraft craft, ClickInfo click)
     {
         foreach (T item in this.items.Values)
         {
             ScreenElement element = (ScreenElement)item;
             if (element.Collides)
             {
-                element.Collide(shot, click);
+                element.Collide(craft, click);
             }
         }
     }

@@ -44,7 +44,7 @@ internal class MapEditorScreen : Dialog
 	LoadSlotPanel mapExporter;
 
 	System.Text.StringBuilder mapName = new System.Text.StringBuilder("");
-	Scene bodyScene = ShotController.BuildBodyMesh();
+	Scene bodyScene = PlayerCraft.BuildBodyMesh();
 	SpriteBatch spriteBatch = new SpriteBatch("EditWorld.DrawWorld", 1500, false);
 
 	Vec2? panStart = null;

@@ -182,7 +182,7 @@ class ColorBand : SizedElement
         get { return false; }
     }
 
-    public override void Collide(ShotController player, ClickInfo layer)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
     }
 }

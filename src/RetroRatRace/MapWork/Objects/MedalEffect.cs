@@ -171,7 +171,7 @@ class MedalEffect : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(ShotController player, ClickInfo layer)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
     }
 }

@@ -111,7 +111,7 @@ class ResetDelaySwitch : StatefulElement
     {
         base.Tick(gameSecondsDelta);
 
-        if (!this.ContainsPoint(GameSession.Instance.Player.Position, ShotController.ArmLength))
+        if (!this.ContainsPoint(GameSession.Instance.Player.Position, PlayerCraft.Radius))
         {
             if (IsRepeatable == ScreenElement.YesNo.Yes || resetFade.Amount < 1)
             {
@@ -209,11 +209,11 @@ class ResetDelaySwitch : StatefulElement
         get { return true; }
     }
 
-    public override void Collide(ShotController player, ClickInfo layer)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
-        if (resetFade.Amount < 1 && this.ContainsPoint(player.Position, ShotController.ArmLength))
+        if (resetFade.Amount < 1 && this.ContainsPoint(craft.Position, PlayerCraft.Radius))
         {
-            layer.PlayTone(1, 4, 35, 100 / 100.0f);
+            click.PlayTone(1, 4, 35, 100 / 100.0f);
             this.NotifyChildren(switchState, 32, 0);
 
             this.Highlight.Amount = 1;

@@ -114,7 +114,7 @@ abstract class WaveSpawner : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(ShotController player, ClickInfo layer)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
     }
 }

@@ -100,11 +100,11 @@ internal class GameMenuPanel : Dialog
 
 	private void Restart()
 	{
-		if (GameSession.Instance.Player.IsTerminal)
+		if (GameSession.Instance.Player.IsInPlay)
 		{
 			LevelProgress.Instance.IsBonusUnlocked = true;
 
-			GameSession.Instance.Player.EnterSwing(
+			GameSession.Instance.Player.Crash(
 				SessionRunner.Instance.ImageOutput
 			);
 

@@ -233,7 +233,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override void Collide(ShotController shot, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ClickInfo click)
     {
     }
 }
