@@ -142,7 +142,7 @@ public class WorldTests
         Assert.Same(ReturnToStartState.Instance, craft.State);
         craft.State.Update(craft, 100f, true);
 
-        Assert.Equal(33f, GameSession.Instance.CurrentDistance);
+        Assert.Equal(33f, GameSession.Instance.StartAngle);
         Assert.Same(SteerState.Instance, craft.State);
         Assert.Equal(0f, craft.Position.Length);
     }
@@ -213,9 +213,9 @@ public class WorldTests
         // nothing recorded: playback stays on the head until the third tick steps it off
         replay.Tick(3);
         replay.Tick(3);
-        Assert.True(replay.IsRingFull);
+        Assert.True(replay.IsPlaybackAtEnd);
         replay.Tick(3);
-        Assert.False(replay.IsRingFull);
+        Assert.False(replay.IsPlaybackAtEnd);
     }
 
     [Fact]
@@ -246,6 +246,6 @@ public class WorldTests
         Exception menu = Record.Exception(() => GameSession.Instance.StartSession(true, Documents, "custom"));
 
         Assert.True(menu == null || menu.StackTrace.Contains("MainMenuScreen.StartFadeIn"));
-        Assert.Equal(90f, GameSession.Instance.CurrentDistance);
+        Assert.Equal(90f, GameSession.Instance.StartAngle);
     }
 }

@@ -610,7 +610,7 @@ class HudOverlayRenderer : Renderer {
 
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             Vec2 position = new Vec2();
-            position.SetPolar(GameSession.Instance.CurrentDistance - 180f, 45f);
+            position.SetPolar(GameSession.Instance.StartAngle - 180f, 45f);
             position.Y = position.Y * 0.75f;
             uint text = distanceText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
@@ -622,7 +622,7 @@ class HudOverlayRenderer : Renderer {
         }
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             Vec2 position = new Vec2();
-            position.SetPolar(GameSession.Instance.CurrentDistance, 75f);
+            position.SetPolar(GameSession.Instance.StartAngle, 75f);
             position.Y = position.Y * 0.75f;
             uint text = speedText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);

@@ -129,7 +129,7 @@ internal class RingBatchPool
         }
     }
 
-    public bool IsRingFull
+    public bool IsPlaybackAtEnd
     {
         get
         {

@@ -4,7 +4,7 @@ using System;
 /// The in-game particle layer: drifting dust that bounces off the live wires (lighting them up),
 /// the craft's exhaust, and sparks (beams) such as the medal sparks of the results room.
 /// </summary>
-internal class ActorLayer
+internal class ParticleLayer
 {
     private const float DustRange = 150f;
 

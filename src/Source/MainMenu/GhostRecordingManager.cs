@@ -12,31 +12,31 @@ class GameSession
     public const string RetryMarker = "<<RETRY>>";
     public const string NextMarker = "<<NEXT>>";
 
-    private bool enabled = false;
+    private bool active = false;
 
-    private LevelMap.MapStorageLocations level_storage;
-    private bool recordingDisabled;
+    private LevelMap.MapStorageLocations currentStorage;
+    private bool isUnscored;
     private bool isReplay;
     private float bestTime;
     private uint frameCount;
     private HudOverlayRenderer.RenderFlags hudFlags;
 
     private HudOverlayRenderer hud = new HudOverlayRenderer(true);
-    private RingBatchPool batchPool = new RingBatchPool();
+    private RingBatchPool replay = new RingBatchPool();
     private SpriteBatch overlayBatch = new SpriteBatch(StringTable.Get(29644), 16u, true);
 
-    private string levelId = StringTable.Get(20840);
-    private string recordingId = "";
+    private string hubMapName = StringTable.Get(20840);
+    private string currentMapName = "";
 
     private LevelMap map = new LevelMap();
     private PlayerCraft player = new PlayerCraft();
 
-    private StringBuilder history = new StringBuilder(10);
+    private StringBuilder timeText = new StringBuilder(10);
     private Vec2 stick = default(Vec2);
-    private ActorLayer layers = new ActorLayer();
+    private ParticleLayer particles = new ParticleLayer();
     private Tween titleFade = new Tween(0f);
 
-    private StringBuilder details = new StringBuilder();
+    private StringBuilder mapTitle = new StringBuilder();
 
     private static Dictionary<string, uint> levels = new Dictionary<string, uint>();
 
@@ -62,7 +62,7 @@ class GameSession
     {
         get
         {
-            return enabled;
+            return active;
         }
     }
 
@@ -73,28 +73,28 @@ class GameSession
 
     public void Deactivate()
     {
-        enabled = false;
+        active = false;
     }
 
     public void StartSession(bool fromMenu, LevelMap.MapStorageLocations levelStorage, string levelName, string replayPath = "")
     {
         bool badMap = false;
 
-        layers.Clear();
+        particles.Clear();
         if (replayPath != "")
         {
             LevelMap previousMap = map;
             map = new LevelMap(levelStorage, replayPath, false);
             ResultsMedalOverlay overlay = new ResultsMedalOverlay(map, previousMap);
             map.AddObjectEntity(Guid.NewGuid().ToString(), overlay);
-            map.RetargetPortals(StringTable.Get(20244), levelId, "");
-            map.RetargetPortals(StringTable.Get(20229), recordingId, "");
-            map.RetargetPortals(StringTable.Get(20252), levelName, recordingId);
+            map.RetargetPortals(StringTable.Get(20244), hubMapName, "");
+            map.RetargetPortals(StringTable.Get(20229), currentMapName, "");
+            map.RetargetPortals(StringTable.Get(20252), levelName, currentMapName);
 
             map.Name = previousMap.Name;
             map.Order = previousMap.Order;
 
-            recordingDisabled = true;
+            isUnscored = true;
             isReplay = true;
 
             if (player.PendingEffects != PreResultsEffects.None && overlay.CurrentMedal != Medal.None)
@@ -120,22 +120,22 @@ class GameSession
             }
 
             map.RetargetPortals(StringTable.Get(20268), LevelMap.IncrementName(levelName), "");
-            recordingDisabled = (map.GoldThreshold == 0f && map.SilverThreshold == 0f && map.BronzeThreshold == 0f);
+            isUnscored = (map.GoldThreshold == 0f && map.SilverThreshold == 0f && map.BronzeThreshold == 0f);
             isReplay = false;
 
-            if (!recordingDisabled)
+            if (!isUnscored)
             {
                 bestTime = LevelProgress.Instance.GetBestTime(levelStorage, levelName);
-                LevelProgress.Instance.IncrementGoldCount(levelStorage, levelName);
+                LevelProgress.Instance.IncrementPlayCount(levelStorage, levelName);
             }
             else
             {
-                levelId = levelName;
+                hubMapName = levelName;
                 bestTime = 0f;
             }
 
             ResetFrames();
-            UpdateCamera();
+            PlayMapMusic();
             player.Reset(map.Time);
 
             if (badMap)
@@ -144,22 +144,22 @@ class GameSession
             }
         }
 
-        level_storage = levelStorage;
-        recordingId = levelName;
-        batchPool.Reset();
+        currentStorage = levelStorage;
+        currentMapName = levelName;
+        replay.Reset();
         map.ConnectSignals();
-        details = new StringBuilder(map.Name);
+        mapTitle = new StringBuilder(map.Name);
         titleFade.Amount = 0f;
         hudFlags = HudOverlayRenderer.RenderFlags.None;
-        if (LevelProgress.Instance.HasUnlockFlag)
+        if (LevelProgress.Instance.HasFinishedMap)
         {
             hudFlags |= HudOverlayRenderer.RenderFlags.Unlocked;
         }
-        if (LevelProgress.Instance.IsBonusUnlocked)
+        if (LevelProgress.Instance.HasRestarted)
         {
             hudFlags |= HudOverlayRenderer.RenderFlags.Bonus;
         }
-        enabled = true;
+        active = true;
     }
 
     private static bool ValidMap(string levelName, uint revision)
@@ -202,26 +202,26 @@ class GameSession
 
     public void StartDefaultSession()
     {
-        layers.Clear();
+        particles.Clear();
         map = new LevelMap();
         for (int i = 0; i < 1000; i++)
         {
-            layers.Simulate();
+            particles.Simulate();
         }
 
-        recordingDisabled = true;
+        isUnscored = true;
         isReplay = false;
         bestTime = 0f;
         ResetFrames();
 
-        level_storage = LevelMap.MapStorageLocations.AssetStorage;
-        recordingId = StringTable.Get(29822);
+        currentStorage = LevelMap.MapStorageLocations.AssetStorage;
+        currentMapName = StringTable.Get(29822);
         player.Reset(0f);
-        batchPool.Reset();
-        enabled = true;
+        replay.Reset();
+        active = true;
     }
 
-    public void UpdateCamera()
+    public void PlayMapMusic()
     {
         SessionRunner.Instance.ImageOutput.PlaySound(Instance.MapOrder, 100f, 2f, false);
     }
@@ -238,7 +238,7 @@ class GameSession
         }
     }
 
-    public float CurrentDistance
+    public float StartAngle
     {
         get
         {
@@ -254,9 +254,9 @@ class GameSession
         }
         else
         {
-            StartSession(false, level_storage, recordingId, "");
+            StartSession(false, currentStorage, currentMapName, "");
         }
-        batchPool.Reset();
+        replay.Reset();
     }
 
     public void NotifyMapStarted()
@@ -264,11 +264,11 @@ class GameSession
         map.NotifyMapStarted();
     }
 
-    public bool IsBatchFull
+    public bool IsReplayAtEnd
     {
         get
         {
-            return batchPool.IsRingFull;
+            return replay.IsPlaybackAtEnd;
         }
     }
 
@@ -277,10 +277,10 @@ class GameSession
         stick.Set(SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
         player.Tick(hud.ReferenceSize, allowInput);
         map.Update(hud.ReferenceSize);
-        layers.Update();
+        particles.Update();
         map.Collide(player, SessionRunner.Instance.ImageOutput);
-        map.DeflectDust(layers, SessionRunner.Instance.ImageOutput);
-        layers.TrackPlayer(player, SessionRunner.Instance.ImageOutput);
+        map.DeflectDust(particles, SessionRunner.Instance.ImageOutput);
+        particles.TrackPlayer(player, SessionRunner.Instance.ImageOutput);
 
         if (!Player.HasMotion && Player.IsInPlay)
         {
@@ -293,13 +293,13 @@ class GameSession
 
         if (player.ShowsReplay)
         {
-            batchPool.Tick(player.FramesPerReplayStep);
+            replay.Tick(player.FramesPerReplayStep);
         }
     }
 
     public void CountFrame()
     {
-        if (!recordingDisabled)
+        if (!isUnscored)
         {
             frameCount++;
         }
@@ -318,9 +318,9 @@ class GameSession
         }
         set
         {
-            LevelProgress.Instance.RecordFirstTime(level_storage, recordingId, ElapsedSeconds);
+            LevelProgress.Instance.RecordFirstTime(currentStorage, currentMapName, ElapsedSeconds);
             bestTime = ElapsedSeconds;
-            LevelProgress.Instance.SetBestTime(level_storage, recordingId, bestTime);
+            LevelProgress.Instance.SetBestTime(currentStorage, currentMapName, bestTime);
         }
     }
 
@@ -328,46 +328,46 @@ class GameSession
     {
         set
         {
-            LevelProgress.Instance.SetMedal(level_storage, recordingId, value);
+            LevelProgress.Instance.SetMedal(currentStorage, currentMapName, value);
         }
     }
 
-    public void RecordAttempt()
+    public void RecordRestart()
     {
-        if (!recordingDisabled)
+        if (!isUnscored)
         {
-            LevelProgress.Instance.IncrementSilverCount(level_storage, recordingId);
+            LevelProgress.Instance.IncrementRestartCount(currentStorage, currentMapName);
         }
     }
 
-    public void RecordRetry()
+    public void RecordCrash()
     {
-        if (!recordingDisabled)
+        if (!isUnscored)
         {
-            LevelProgress.Instance.IncrementBronzeCount(level_storage, recordingId);
+            LevelProgress.Instance.IncrementCrashCount(currentStorage, currentMapName);
         }
     }
 
-    public void SaveMedal(Medal medal)
+    public void CountMedal(Medal medal)
     {
         if (medal == Medal.Gold)
         {
-            LevelProgress.Instance.IncrementPerfectCount(level_storage, recordingId);
+            LevelProgress.Instance.IncrementGoldCount(currentStorage, currentMapName);
             return;
         }
         if (medal == Medal.Silver)
         {
-            LevelProgress.Instance.IncrementSecretCount(level_storage, recordingId);
+            LevelProgress.Instance.IncrementSilverCount(currentStorage, currentMapName);
             return;
         }
         if (medal == Medal.Bronze)
         {
-            LevelProgress.Instance.IncrementSkipCount(level_storage, recordingId);
+            LevelProgress.Instance.IncrementBronzeCount(currentStorage, currentMapName);
             return;
         }
         if (medal == Medal.None)
         {
-            LevelProgress.Instance.IncrementRetryCount(level_storage, recordingId);
+            LevelProgress.Instance.IncrementNoMedalCount(currentStorage, currentMapName);
         }
     }
 
@@ -379,7 +379,7 @@ class GameSession
         bool record = player.RecordsReplay;
         if (player.ShowsReplay)
         {
-            batchPool.DrawBatches(renderer);
+            replay.DrawBatches(renderer);
             uint depth = 201;
             if (SessionRunner.Instance.ActiveConsole.IsVisible)
             {
@@ -391,7 +391,7 @@ class GameSession
         }
         else
         {
-            IRenderTarget backTarget = batchPool.BeginLongPass(record);
+            IRenderTarget backTarget = replay.BeginLongPass(record);
             using (TraceScope scope = new TraceScope(StringTable.Get(20340), StringTable.Get(20263), ""))
             {
                 map.Draw(hud, backTarget, renderer, false);
@@ -399,11 +399,11 @@ class GameSession
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29819), StringTable.Get(29780), ""))
             {
-                layers.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+                particles.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
             }
-            batchPool.EndLongPass(renderer);
+            replay.EndLongPass(renderer);
 
-            IRenderTarget frontTarget = batchPool.BeginShortPass(record);
+            IRenderTarget frontTarget = replay.BeginShortPass(record);
             using (TraceScope scope = new TraceScope(StringTable.Get(29769), StringTable.Get(20263), ""))
             {
                 player.Draw(hud, renderer, frontTarget);
@@ -411,24 +411,24 @@ class GameSession
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29872), StringTable.Get(29857), ""))
             {
-                layers.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+                particles.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
             }
-            batchPool.EndShortPass(renderer);
+            replay.EndShortPass(renderer);
         }
 
         // Text Strings
         float marginSpacing = 25;
         if (frameCount > 0)
         {
-            history.Length = 0;
-            history.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, history, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            timeText.Length = 0;
+            timeText.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (bestTime > 0.0f)
         {
-            history.Length = 0;
-            history.AppendFormat(StringTable.Get(29853), bestTime);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, history, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            timeText.Length = 0;
+            timeText.AppendFormat(StringTable.Get(29853), bestTime);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (titleFade.EasedAmount > 0.0f)
         {
@@ -437,11 +437,11 @@ class GameSession
                 hud.DrawIconImage(renderer, titleFade.EasedAmount, hudFlags);
             }
 
-            hud.DrawTextBlock(renderer, details, titleFade.EasedAmount);
+            hud.DrawTextBlock(renderer, mapTitle, titleFade.EasedAmount);
         }
         else if (player.ShowsReplay)
         {
-            hud.DrawTextBlock(renderer, details, 1f);
+            hud.DrawTextBlock(renderer, mapTitle, 1f);
         }
 
         using (TraceScope scope = new TraceScope(StringTable.Get(29830), StringTable.Get(20263), ""))
@@ -485,11 +485,11 @@ class GameSession
         }
     }
 
-    public ActorLayer Layers
+    public ParticleLayer Layers
     {
         get
         {
-            return layers;
+            return particles;
         }
     }
 

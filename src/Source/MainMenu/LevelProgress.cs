@@ -87,56 +87,56 @@ internal class LevelProgress
         Store.SetValue("unlock", 1, true);
     }
 
-    public void IncrementGoldCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementPlayCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "plays");
     }
 
-    public void IncrementSilverCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementRestartCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "restarts");
     }
 
-    public void IncrementBronzeCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementCrashCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "crashes");
     }
 
-    public void IncrementPerfectCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementGoldCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "gold");
     }
 
-    public void IncrementSecretCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementSilverCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "silver");
     }
 
-    public void IncrementSkipCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementBronzeCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "bronze");
     }
 
-    public void IncrementRetryCount(LevelMap.MapStorageLocations location, string mapName)
+    public void IncrementNoMedalCount(LevelMap.MapStorageLocations location, string mapName)
     {
         Increment(location, mapName, "nomedal");
     }
 
     /// <summary>The player has finished a map: the start hints are no longer shown.</summary>
-    public bool HasUnlockFlag
+    public bool HasFinishedMap
     {
         get { return Store.GetInt("unlock", 0) != 0; }
     }
 
     /// <summary>The player has restarted from the in-game menu: the restart hint is no longer shown.</summary>
-    public bool IsBonusUnlocked
+    public bool HasRestarted
     {
         get { return Store.GetInt("bonus", 0) != 0; }
         set { Store.SetValue("bonus", value ? 1 : 0, true); }
     }
 
     /// <summary>Set at random by the results fireworks: the next ones have a wandering rocket.</summary>
-    public bool IsExtraUnlocked
+    public bool NextFlyoverWanders
     {
         get { return Store.GetInt("extra", 0) != 0; }
         set { Store.SetValue("extra", value ? 1 : 0, true); }

@@ -109,7 +109,7 @@ class CrashedState : CraftState
 
     public override void Update(PlayerCraft craft, float weight, bool allowInput)
     {
-        if (GameSession.Instance.IsBatchFull)
+        if (GameSession.Instance.IsReplayAtEnd)
         {
             SwitchTo(craft, JumpButtonState.Instance);
         }

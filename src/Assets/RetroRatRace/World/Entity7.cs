@@ -166,7 +166,7 @@ internal class Barrier : Wire
         {
             this.glow.Amount = 1f;
             craft.Crash(click);
-            GameSession.Instance.RecordRetry();
+            GameSession.Instance.RecordCrash();
         }
     }
 

@@ -18,7 +18,7 @@ abstract class WaveSpawner : ScreenElement
         BuildFormation(level);
 
         System.Random rand = new System.Random();
-        if (LevelProgress.Instance.IsExtraUnlocked)
+        if (LevelProgress.Instance.NextFlyoverWanders)
         {
             int idx = rand.Next(hovercrafts.Count);
             if (idx < hovercrafts.Count && idx >= 0)
@@ -26,9 +26,9 @@ abstract class WaveSpawner : ScreenElement
         }
 
         if (rand.Next(3) == 0)
-            LevelProgress.Instance.IsExtraUnlocked = true;
+            LevelProgress.Instance.NextFlyoverWanders = true;
         else
-            LevelProgress.Instance.IsExtraUnlocked = false;
+            LevelProgress.Instance.NextFlyoverWanders = false;
     }
     protected void AddEntity(LevelMap level, Hovercraft hovercraft)
     {

@@ -65,7 +65,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    public void DeflectDust(ActorLayer layer, ClickInfo click)
+    public void DeflectDust(ParticleLayer layer, ClickInfo click)
     {
         foreach (Wire wire in Items.Values)
         {

@@ -35,7 +35,7 @@ internal class GameMenuPanel : Dialog
 
 	public override void OnUpdate()
 	{
-		GameSession.Instance.UpdateCamera();
+		GameSession.Instance.PlayMapMusic();
 	}
 
 	public override void OnPreUpdate(bool paused)
@@ -102,13 +102,13 @@ internal class GameMenuPanel : Dialog
 	{
 		if (GameSession.Instance.Player.IsInPlay)
 		{
-			LevelProgress.Instance.IsBonusUnlocked = true;
+			LevelProgress.Instance.HasRestarted = true;
 
 			GameSession.Instance.Player.Crash(
 				SessionRunner.Instance.ImageOutput
 			);
 
-			GameSession.Instance.RecordAttempt();
+			GameSession.Instance.RecordRestart();
 		}
 	}
 }

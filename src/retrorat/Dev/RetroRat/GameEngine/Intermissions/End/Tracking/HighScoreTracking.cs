@@ -29,7 +29,7 @@ internal class ResultsMedalOverlay : ScreenElement
             newTargetTimeGet = true;
         }
         Medal earlierMedal = entityScore(laterScores, GameSession.Instance.ElapsedSeconds);
-        GameSession.Instance.SaveMedal(earlierMedal);
+        GameSession.Instance.CountMedal(earlierMedal);
         Medal targetMedal = entityScore(laterScores, GameSession.Instance.BestTime);
         GameSession.Instance.EarnedMedal = targetMedal;
 
