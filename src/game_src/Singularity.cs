@@ -260,7 +260,7 @@ class Hovercraft : ScreenElement
             float speedRatioSpawnToTarget = 0.05f + 0.45f * (float)random.NextDouble();
             float alpha = 0.75f;
             p.InitializeWithTarget(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
-            p.MoveHead(shipX * speedRatioSpawnToTarget, shipY * speedRatioSpawnToTarget);
+            p.AddVelocity(shipX * speedRatioSpawnToTarget, shipY * speedRatioSpawnToTarget);
         }
     }
 }

@@ -4,8 +4,8 @@ class Beam : Particle
 {
     private Vec2 m_Tail;
     private Vec2 m_Head;
-    private Vec2 m_TailTarget;
-    private Vec2 m_HeadTarget;
+    private Vec2 m_TailVelocity;
+    private Vec2 m_HeadVelocity;
     private float m_Life;
     private float m_Decay;
     private float m_Width;
@@ -26,14 +26,14 @@ class Beam : Particle
         get { return m_Head; }
     }
 
-    public Vec2 TailTarget
+    public Vec2 TailVelocity
     {
-        get { return m_TailTarget; }
+        get { return m_TailVelocity; }
     }
 
-    public Vec2 HeadTarget
+    public Vec2 HeadVelocity
     {
-        get { return m_HeadTarget; }
+        get { return m_HeadVelocity; }
     }
 
     public float Life
@@ -48,16 +48,16 @@ class Beam : Particle
         set { m_Width = value; }
     }
 
-    public void Initialize(Vec2 aTail, Vec2 aHead, Vec2 aTailTarget, Vec2 aHeadTarget, float aLife, float aDecay, float aWidth, float aWidthScale, UInt32 aStyle)
+    public void Initialize(Vec2 aTail, Vec2 aHead, Vec2 aTailVelocity, Vec2 aHeadVelocity, float aLife, float aDecay, float aWidth, float aWidthScale, UInt32 aStyle)
     {
         m_Tail = aTail;
         m_Head = aHead;
-        m_TailTarget = aTailTarget;
-        m_HeadTarget = aHeadTarget;
+        m_TailVelocity = aTailVelocity;
+        m_HeadVelocity = aHeadVelocity;
         Start(aLife, aDecay, aWidth, aWidthScale, aStyle);
     }
 
-    public override void Update(float aOffsetX, float aOffsetY)
+    public override void Shift(float aOffsetX, float aOffsetY)
     {
         m_Tail.AddXY(aOffsetX, aOffsetY);
         m_Head.AddXY(aOffsetX, aOffsetY);
@@ -65,8 +65,8 @@ class Beam : Particle
 
     public override void Advance()
     {
-        m_Tail.Add(m_TailTarget);
-        m_Head.Add(m_HeadTarget);
+        m_Tail.Add(m_TailVelocity);
+        m_Head.Add(m_HeadVelocity);
         m_Life -= m_Decay;
         if (m_Life <= 0.0f)
         {
@@ -91,10 +91,10 @@ class Beam : Particle
         if (Geometry2.SegmentsIntersect(aStart, aEnd, m_Tail, m_Head))
             return true;
 
-        if (Geometry2.SegmentsIntersect(aStart, aEnd, Vec2.Difference(m_Tail, m_TailTarget), m_Tail))
+        if (Geometry2.SegmentsIntersect(aStart, aEnd, Vec2.Difference(m_Tail, m_TailVelocity), m_Tail))
             return true;
 
-        if (Geometry2.SegmentsIntersect(aStart, aEnd, Vec2.Difference(m_Head, m_HeadTarget), m_Head))
+        if (Geometry2.SegmentsIntersect(aStart, aEnd, Vec2.Difference(m_Head, m_HeadVelocity), m_Head))
             return true;
 
         return false;

@@ -2,7 +2,7 @@ abstract class Particle
 {
     private bool m_IsActive;
 
-    public abstract void Update(float aOffsetX, float aOffsetY);
+    public abstract void Shift(float aOffsetX, float aOffsetY);
 
     public abstract void Advance();
 

@@ -25,12 +25,12 @@ class ParticlePool<T> where T : Particle, new()
             vParticle.IsActive = false;
     }
 
-    public void UpdateAll(float aOffsetX, float aOffsetY)
+    public void ShiftAll(float aOffsetX, float aOffsetY)
     {
         foreach (T vParticle in m_Particles)
         {
             if (vParticle.IsActive)
-                vParticle.Update(aOffsetX, aOffsetY);
+                vParticle.Shift(aOffsetX, aOffsetY);
         }
     }
 

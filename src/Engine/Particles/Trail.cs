@@ -14,7 +14,7 @@ class Trail : Particle
     {
     }
 
-    public void SetHead(Vec2 aVelocity)
+    public void SetVelocity(Vec2 aVelocity)
     {
         m_Velocity = aVelocity;
     }
@@ -52,7 +52,7 @@ class Trail : Particle
         Start(aLife, aDecay, aWidth, aWidthScale, aStyle);
     }
 
-    public override void Update(float aOffsetX, float aOffsetY)
+    public override void Shift(float aOffsetX, float aOffsetY)
     {
         m_Position.AddXY(aOffsetX, aOffsetY);
     }
@@ -79,7 +79,7 @@ class Trail : Particle
         aTarget.DrawQuad(m_Style, m_Position.X - aScrollX, m_Position.Y - aScrollY, m_Width, new RgbaColor(m_Life * aAlpha));
     }
 
-    public void MoveHead(float aX, float aY)
+    public void AddVelocity(float aX, float aY)
     {
         m_Velocity.AddXY(aX, aY);
     }
@@ -97,7 +97,7 @@ class Trail : Particle
     /// <summary>
     /// Steps back and reflects the velocity off the line; returns the reversed, normalized incoming direction.
     /// </summary>
-    public Vec2 ComputeSlide(Vec2 aLineStart, Vec2 aLineEnd, float aDamping, float aMaxSpeed)
+    public Vec2 BounceOff(Vec2 aLineStart, Vec2 aLineEnd, float aDamping, float aMaxSpeed)
     {
         m_Position.Subtract(m_Velocity);
         Vec2 vNormal = Vec2.FacingNormal(aLineStart, aLineEnd, m_Position);
@@ -120,7 +120,7 @@ class Trail : Particle
     /// <summary>
     /// Steps back and sends the trail off along the line's normal with a random spread; returns the reversed, normalized incoming direction.
     /// </summary>
-    public Vec2 ComputeWobble(Vec2 aLineStart, Vec2 aLineEnd, float aDamping, float aMaxSpeed, Random aRandom, float aSpread)
+    public Vec2 ScatterOff(Vec2 aLineStart, Vec2 aLineEnd, float aDamping, float aMaxSpeed, Random aRandom, float aSpread)
     {
         m_Position.Subtract(m_Velocity);
         Vec2 vNormal = Vec2.FacingNormal(aLineStart, aLineEnd, m_Position);

@@ -52,7 +52,7 @@ internal class ParticleLayer
             Trail puff = exhaust.Acquire();
             float angle = player.Heading + 180f + (float)random.NextDouble() * 30f - 15f;
             puff.InitializeWithTarget(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.MidRatio, MotionTuning.LandingTuning.MainRatio, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
-            puff.MoveHead(player.Velocity.X, player.Velocity.Y);
+            puff.AddVelocity(player.Velocity.X, player.Velocity.Y);
             click.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.HalfBand, 1f);
         }
     }
@@ -76,7 +76,7 @@ internal class ParticleLayer
             Trail grain = dust[i];
             if (grain.IsActive && grain.CollidesWithSegment(start, end))
             {
-                grain.ComputeSlide(start, end, MotionTuning.JumpTuning.FrictionHeavy, MotionTuning.JumpTuning.SmallStep);
+                grain.BounceOff(start, end, MotionTuning.JumpTuning.FrictionHeavy, MotionTuning.JumpTuning.SmallStep);
                 wire.Pulse(true);
             }
         }
