@@ -69,11 +69,11 @@ class SignalLink : Wire
         {
             if (switchState == SwitchStates.On)
             {
-                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.ErrorColor, alpha), glow.Amount * 100f);
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.OnColor, alpha), glow.Amount * 100f);
             }
             else
             {
-                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.IdleColor, alpha), glow.Amount * 100f);
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.OffColor, alpha), glow.Amount * 100f);
             }
         }
 
@@ -81,10 +81,10 @@ class SignalLink : Wire
 
         if (glow.Amount != 0f)
         {
-            RgbColor pulseColour = StatefulElement.IdleColor;
+            RgbColor pulseColour = StatefulElement.OffColor;
             if (switchState == SwitchStates.On)
             {
-                pulseColour = StatefulElement.ErrorColor;
+                pulseColour = StatefulElement.OnColor;
             }
             RgbaColor flashColour = new RgbaColor(pulseColour, glow.Amount * 0.4f);
             renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);

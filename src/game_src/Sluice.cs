@@ -130,10 +130,10 @@ class SignalCounter : StatefulElement
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
     {
-        RgbColor arrowColour = IdleColor;
+        RgbColor arrowColour = OffColor;
         if (switchStateToSend == SwitchStates.On)
         {
-            arrowColour = ErrorColor;
+            arrowColour = OnColor;
         }
 
         renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Lerp(0.5f, 1f), HighlightColor, arrowColour, signalsRequired, numSignalsReceived, true, true);

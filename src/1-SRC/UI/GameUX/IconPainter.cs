@@ -1024,7 +1024,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
             this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.2f, iconColor, StatefulElement.HighlightColor);
-            this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.29000002f, iconColor, StatefulElement.IdleColor);
+            this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.29000002f, iconColor, StatefulElement.OffColor);
         }
 
         private void PaintPanel(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr, RgbColor color)
@@ -1049,7 +1049,7 @@ internal class IconPainter
             float innerY2 = bounds.Y2 + borderY;
             float innerX1 = bounds.X1 - borderX;
             float innerY1 = bounds.Y1 - borderY;
-            renderer.DrawPanel(overlayBatch, innerX2, innerY2, innerX1, innerY1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.IdleColor, true);
+            renderer.DrawPanel(overlayBatch, innerX2, innerY2, innerX1, innerY1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.OffColor, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -1148,7 +1148,7 @@ internal class IconPainter
             float x2 = x + 0.8f * offsetX;
             float y2 = y + 0.8f * offsetY;
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawGauge(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.IdleColor, 0f, false);
+            hud.DrawGauge(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1156,7 +1156,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawGauge(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.IdleColor, 0f, true);
+            renderer.DrawGauge(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -1201,7 +1201,7 @@ internal class IconPainter
             float x2 = x + 0.8f * offsetX;
             float y2 = y + 0.8f * offsetY;
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawGrid(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.IdleColor, 5, 2, true, false);
+            hud.DrawGrid(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 5, 2, true, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1209,7 +1209,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawGrid(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.IdleColor, 3, 0, true, true);
+            renderer.DrawGrid(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 3, 0, true, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }

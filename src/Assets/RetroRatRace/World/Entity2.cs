@@ -66,7 +66,7 @@ internal abstract class StatefulElement : SizedElement
 
     public static readonly RgbColor HighlightColor = new RgbColor(1f, 0.75f, 1f);
 
-    public static readonly RgbColor IdleColor = new RgbColor(0.5f, 0.5f, 1f);
+    public static readonly RgbColor OffColor = new RgbColor(0.5f, 0.5f, 1f);
 
-    public static readonly RgbColor ErrorColor = new RgbColor(1f, 0.25f, 0.5f);
+    public static readonly RgbColor OnColor = new RgbColor(1f, 0.25f, 0.5f);
 }

@@ -173,9 +173,9 @@ class DelayedSwitch : StatefulElement
         else
             switchAlpha = this.Highlight.InterpolateEased(0.50f, 1);
 
-        RgbColor switchColor = StatefulElement.IdleColor;
+        RgbColor switchColor = StatefulElement.OffColor;
         if (signalSwitch == ScreenElement.SwitchStates.On)
-            switchColor = StatefulElement.ErrorColor;
+            switchColor = StatefulElement.OnColor;
 
         float pct = 0.0f;
         if (delay != 0.0f)

@@ -176,9 +176,9 @@ class ResetDelaySwitch : StatefulElement
         float bounceOffsetX = resetFade.InterpolateEased(switchOffsetX, switchOffsetX * 1.66f);
         renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, StatefulElement.HighlightColor, true);
 
-        RgbColor switchColor = StatefulElement.IdleColor;
+        RgbColor switchColor = StatefulElement.OffColor;
         if (switchState == ScreenElement.SwitchStates.On)
-            switchColor = StatefulElement.ErrorColor;
+            switchColor = StatefulElement.OnColor;
 
         switchAlpha *= resetFade.InterpolateEased(1.50f, 0.25f);
         renderer.DrawPanel(layer, this.X + bounceOffsetX, this.Y + bounceOffsetY, this.X + this.Width - bounceOffsetX, this.Y + this.Height - bounceOffsetY, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, switchColor, true);
