@@ -142,15 +142,15 @@ class SignalConverter : StatefulElement
 
         if (Highlight.Amount != 0f)
         {
-            float newPatternInclination = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float newPatternCyclePerSecond = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
+            float thickness = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float cornerSize = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
 
-            RgbColor drawAround = OffColor;
+            RgbColor stateColour = OffColor;
             if (switchState == SwitchStates.On)
             {
-                drawAround = OnColor;
+                stateColour = OnColor;
             }
-            renderer.DrawButton(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Amount * 0.65f, drawAround, signalConverterType == SignalConverterType.NotGate, true);
+            renderer.DrawButton(target, X, Y, X + Width, Y + Height, thickness, cornerSize, Highlight.Amount * 0.65f, stateColour, signalConverterType == SignalConverterType.NotGate, true);
         }
     }
 

@@ -130,19 +130,19 @@ class SignalCounter : StatefulElement
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
     {
-        RgbColor arrowColour = OffColor;
+        RgbColor barColour = OffColor;
         if (switchStateToSend == SwitchStates.On)
         {
-            arrowColour = OnColor;
+            barColour = OnColor;
         }
 
-        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Lerp(0.5f, 1f), HighlightColor, arrowColour, signalsRequired, numSignalsReceived, true, true);
+        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Lerp(0.5f, 1f), HighlightColor, barColour, signalsRequired, numSignalsReceived, true, true);
 
         if (Highlight.Amount > 0f)
         {
-            float newPatternInclination = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float newPatternCyclePerSecond = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
-            renderer.DrawGrid(target, X, Y, X + Width, Y + Height, newPatternInclination, newPatternCyclePerSecond, Highlight.Amount * 0.65f, arrowColour, arrowColour, signalsRequired, numSignalsReceived, false, true);
+            float thickness = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float cornerSize = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
+            renderer.DrawGrid(target, X, Y, X + Width, Y + Height, thickness, cornerSize, Highlight.Amount * 0.65f, barColour, barColour, signalsRequired, numSignalsReceived, false, true);
         }
     }
 
