@@ -115,14 +115,14 @@ internal abstract class PositionedElement : ScreenElement
 
 	public PositionedElement(LevelMap owner, ElementReader reader) : base(owner)
 	{
-		x = reader.GetFloat("x", 0);
-		y = reader.GetFloat("y", 0);
+		x = reader.GetFloat(XKey, 0);
+		y = reader.GetFloat(YKey, 0);
 	}
 
 	public override void Write(ElementWriter writer)
 	{
-		writer.SetValue("x", x);
-		writer.SetValue("y", y);
+		writer.SetValue(XKey, x);
+		writer.SetValue(YKey, y);
 	}
 
 	public float X

@@ -32,11 +32,11 @@ class ColorBand : SizedElement
     public ColorBand(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        bandBottomZ = entry.GetFloat("bottomZ", 0);
-        bandHeightZ = entry.GetFloat("heightZ", 10);
-        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), entry.GetString("color", "Red")));
-        alphaBottom = entry.GetFloat("alphapercentagetop", 15);
-        alphaTop = entry.GetFloat("alphapercentagebottom", 50);
+        bandBottomZ = entry.GetFloat(BottomZKey, 0);
+        bandHeightZ = entry.GetFloat(HeightZKey, 10);
+        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), entry.GetString(ColorKey, "Red")));
+        alphaBottom = entry.GetFloat(AlphaTopKey, 15);
+        alphaTop = entry.GetFloat(AlphaBottomKey, 50);
 
         Validate();
     }
@@ -48,9 +48,9 @@ class ColorBand : SizedElement
 
         saveFile.SetValue(BottomZKey, bandBottomZ);
         saveFile.SetValue(HeightZKey, bandHeightZ);
-        saveFile.SetValue("color", this.Color.ToString());
-        saveFile.SetValue("alphapercentagetop", alphaBottom);
-        saveFile.SetValue("alphapercentagebottom", alphaTop);
+        saveFile.SetValue(ColorKey, this.Color.ToString());
+        saveFile.SetValue(AlphaTopKey, alphaBottom);
+        saveFile.SetValue(AlphaBottomKey, alphaTop);
     }
 
 

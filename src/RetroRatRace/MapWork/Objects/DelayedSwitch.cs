@@ -32,10 +32,10 @@ class DelayedSwitch : StatefulElement
     public DelayedSwitch(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrunning", "No")));
-        delay = entry.GetFloat("delayseconds", 0);
-        elapsed = entry.GetFloat("startingdelayseconds", 0);
-        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("signalswitchsent", "Off")));
+        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString(IsRunningKey, "No")));
+        delay = entry.GetFloat(DelaySecondsKey, 0);
+        elapsed = entry.GetFloat(StartingDelaySecondsKey, 0);
+        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString(SignalSwitchSentKey, "Off")));
 
         Validate();
     }
@@ -49,10 +49,10 @@ class DelayedSwitch : StatefulElement
     {
         base.Write(saveFile);
 
-        saveFile.SetValue("isrunning", this.IsRunning.ToString());
-        saveFile.SetValue("delayseconds", this.DelaySeconds);
-        saveFile.SetValue("startingdelayseconds", this.ElapsedSeconds);
-        saveFile.SetValue("signalswitchsent", this.SwitchState.ToString());
+        saveFile.SetValue(IsRunningKey, this.IsRunning.ToString());
+        saveFile.SetValue(DelaySecondsKey, this.DelaySeconds);
+        saveFile.SetValue(StartingDelaySecondsKey, this.ElapsedSeconds);
+        saveFile.SetValue(SignalSwitchSentKey, this.SwitchState.ToString());
     }
 
 

@@ -29,9 +29,9 @@ class ResetDelaySwitch : StatefulElement
     public ResetDelaySwitch(LevelMap level, ElementReader entry)
         : base(level, entry)
     {
-        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString("switchstatesent", "Off")));
-        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString("isrepeatable", "Yes")));
-        resetDelay = entry.GetFloat("resetdelayseconds", 0);
+        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString(SwitchStateSentKey, "Off")));
+        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString(IsRepeatableKey, "Yes")));
+        resetDelay = entry.GetFloat(ResetDelaySecondsKey, 0);
 
         Validate();
     }
@@ -46,9 +46,9 @@ class ResetDelaySwitch : StatefulElement
     {
         base.Write(saveFile);
 
-        saveFile.SetValue("switchstatesent", this.SwitchState.ToString());
-        saveFile.SetValue("isrepeatable", this.IsRepeatable.ToString());
-        saveFile.SetValue("resetdelayseconds", this.ResetDelaySeconds);
+        saveFile.SetValue(SwitchStateSentKey, this.SwitchState.ToString());
+        saveFile.SetValue(IsRepeatableKey, this.IsRepeatable.ToString());
+        saveFile.SetValue(ResetDelaySecondsKey, this.ResetDelaySeconds);
     }
 
 
