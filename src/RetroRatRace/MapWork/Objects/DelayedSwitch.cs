@@ -185,10 +185,10 @@ class DelayedSwitch : StatefulElement
 
         if (this.Highlight.Amount > 0)
         {
-            float tx1 = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float tx2 = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.TabHeight);
+            float thickness = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.TabWidth);
+            float cornerSize = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.TabHeight);
 
-            renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, tx1, tx2, this.Highlight.Amount * 0.65f, switchColor, switchColor, pct, true);
+            renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount * 0.65f, switchColor, switchColor, pct, true);
         }
     }
 

@@ -185,10 +185,10 @@ class ResetDelaySwitch : StatefulElement
 
         if (resetFade.Amount != 0)
         {
-            float tx1 = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton);
-            float tx2 = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton);
+            float thickness = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton);
+            float cornerSize = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton);
 
-            renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, tx1, tx2, this.Highlight.Amount, switchColor, true);
+            renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount, switchColor, true);
         }
     }
 
