@@ -64,7 +64,7 @@ public class WorldTests
         map.AddConnector("b", new Barrier(map, 10f, 0f, 10f, 10f, ScreenElement.SwitchStates.Off));
         map.AddConnector("c", new Bumper(map, 0f, 10f, 10f, 10.5f, 0.25f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
         map.AddLink("d", new SignalLink(map, 1f, 1f, 5f, 5f));
-        map.AddLink("e", new ColorTintZone(map, 2f, 2f, 8f, 8f, Colors.Red, 40f));
+        map.AddLink("e", new ColorLine(map, 2f, 2f, 8f, 8f, Colors.Red, 40f));
         map.AddObjectEntity("f", new TextLabel(map, 1f, 2f, 30f, 8f, "Hello", Colors.Yellow, 75f));
         map.AddObjectEntity("g", new SignalCounter(map, 20f, 20f, 4f, 4f, 3, ScreenElement.SwitchStates.Off));
         map.AddObjectEntity("h", new SignalConverter(map, 30f, 20f, 4f, 4f, SignalConverter.SignalConverterType.NotGate));

@@ -723,7 +723,7 @@ internal class IconPainter
                 () =>
                 {
                     host.ClearSelection();
-                    ColorTintZone zone = new ColorTintZone(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, SimpleEngineDotNet.Colors.Cyan, 30f);
+                    ColorLine zone = new ColorLine(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, SimpleEngineDotNet.Colors.Cyan, 30f);
                     zone.Selected = true;
                     host.AddLink(commandKey, zone);
                 },

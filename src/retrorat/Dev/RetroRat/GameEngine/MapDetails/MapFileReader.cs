@@ -50,7 +50,7 @@ internal class MapFileReader : ElementReader
         else if (label == StringTable.Get(19689))
             map.AddLink(key, new SignalLink(map, this));
         else if (label == StringTable.Get(20152))
-            map.AddLink(key, new ColorTintZone(map, this));
+            map.AddLink(key, new ColorLine(map, this));
         else if (label == StringTable.Get(19017))
             map.AddObjectEntity(key, new TextLabel(map, this));
         else if (label == StringTable.Get(19338))

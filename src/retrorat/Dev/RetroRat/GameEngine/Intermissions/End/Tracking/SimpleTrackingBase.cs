@@ -2,30 +2,30 @@ using System;
 using System.Linq;
 using SimpleEngineDotNet;
 
-internal class ColorTintZone : Wire
+internal class ColorLine : Wire
 {
     protected const string ColorKey = "color";
     protected const string AlphaPercentageKey = "alphapercentage";
 
-    private Colors styleInterior;
-    private float fillInterior;
+    private Colors tint;
+    private float alphaPercentage;
 
 
-    public ColorTintZone(LevelMap world, float destLLX, float destLLY, float destURX, float destURY, Colors selectTargetBorderedInterior, float selectTargetBorderedInterior2)
-        : base(world, destLLX, destLLY, destURX, destURY)
+    public ColorLine(LevelMap world, float x1, float y1, float x2, float y2, Colors tint, float alphaPercentage)
+        : base(world, x1, y1, x2, y2)
     {
-        this.styleInterior = selectTargetBorderedInterior;
-        this.fillInterior = selectTargetBorderedInterior2;
+        this.tint = tint;
+        this.alphaPercentage = alphaPercentage;
 
         checkFill();
     }
 
 
-    public ColorTintZone(LevelMap world, ElementReader reader)
+    public ColorLine(LevelMap world, ElementReader reader)
         : base(world, reader)
     {
-        styleInterior = (Colors) Enum.Parse(typeof(Colors), reader.GetString(ColorKey, "Black"));
-        fillInterior= reader.GetFloat(AlphaPercentageKey, 50.0f);
+        tint = (Colors) Enum.Parse(typeof(Colors), reader.GetString(ColorKey, "Black"));
+        alphaPercentage= reader.GetFloat(AlphaPercentageKey, 50.0f);
 
         checkFill();
     }
@@ -34,19 +34,19 @@ internal class ColorTintZone : Wire
     {
         base.Write(writer);
         writer.SetValue(ColorKey, this.Tint.ToString());
-        writer.SetValue(AlphaPercentageKey, fillInterior);
+        writer.SetValue(AlphaPercentageKey, alphaPercentage);
     }
 
     [PropertyAttribute(165)]
     public Colors Tint
     {
-        get { return styleInterior; }
+        get { return tint; }
         set
         {
-            if (styleInterior != value)
+            if (tint != value)
             {
-                ColorTintZone oldCopy = (ColorTintZone) Origin();
-                styleInterior = value;
+                ColorLine oldCopy = (ColorLine) Origin();
+                tint = value;
                 checkFill();
                 this.Owner.OnEntityModified(this, oldCopy);
             }
@@ -56,13 +56,13 @@ internal class ColorTintZone : Wire
     [PropertyAttribute(166)]
     public float AlphaPercentage
     {
-        get { return fillInterior; }
+        get { return alphaPercentage; }
         set
         {
-            if (fillInterior != value)
+            if (alphaPercentage != value)
             {
-                ColorTintZone oldCopy = (ColorTintZone) Origin();
-                fillInterior = value;
+                ColorLine oldCopy = (ColorLine) Origin();
+                alphaPercentage = value;
                 checkFill();
                 this.Owner.OnEntityModified(this, oldCopy);
             }
@@ -71,7 +71,7 @@ internal class ColorTintZone : Wire
 
     private void checkFill()
     {
-        if (fillInterior <= 0)
+        if (alphaPercentage <= 0)
         {
             throw new InvalidEntityException(StringTable.Get(19041));
         }
@@ -79,7 +79,7 @@ internal class ColorTintZone : Wire
 
     public override ScreenElement OffsetBy(Vec2 offset)
     {
-        return new ColorTintZone(this.Owner, start.X + offset.X, start.Y + offset.Y, end.X + offset.X, end.Y + offset.Y, styleInterior, fillInterior);
+        return new ColorLine(this.Owner, start.X + offset.X, start.Y + offset.Y, end.X + offset.X, end.Y + offset.Y, tint, alphaPercentage);
     }
 
     public override string Label
@@ -89,7 +89,7 @@ internal class ColorTintZone : Wire
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
     {
-        renderer.DrawText(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(styleInterior, fillInterior / 100f));
+        renderer.DrawText(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(tint, alphaPercentage / 100f));
     }
 
     public override bool Collides
