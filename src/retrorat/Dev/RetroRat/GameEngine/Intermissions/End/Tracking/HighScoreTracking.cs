@@ -7,102 +7,102 @@ using RetroRatRace.GameWorld.Entities.ResultsIntermission;
 internal class ResultsMedalOverlay : ScreenElement
 {
     private Medal medal;
-    private StringBuilder descriptionStringBuilder = new StringBuilder();
-    private RgbaColor medalTrackingColor = new RgbaColor(0.5f, 1f, 1f, 1f);
+    private StringBuilder description = new StringBuilder();
+    private RgbaColor textColor = new RgbaColor(0.5f, 1f, 1f, 1f);
     private PhaseCycle fader = new PhaseCycle();
 
-    public ResultsMedalOverlay(LevelMap world, LevelMap laterScores)
+    public ResultsMedalOverlay(LevelMap world, LevelMap playedMap)
         : base(world)
     {
-        init(laterScores);
+        init(playedMap);
     }
 
-    private void init(LevelMap laterScores)
+    private void init(LevelMap playedMap)
     {
-        Medal laterMedal = entityScore(laterScores, GameSession.Instance.BestTime);
+        Medal previousMedal = medalFor(playedMap, GameSession.Instance.BestTime);
 
         // Record a new best time if this run was faster.
-        bool newTargetTimeGet = false;
+        bool isNewBestTime = false;
         if (GameSession.Instance.ElapsedSeconds < GameSession.Instance.BestTime || GameSession.Instance.BestTime == 0.0f)
         {
             GameSession.Instance.BestTime = GameSession.Instance.ElapsedSeconds;
-            newTargetTimeGet = true;
+            isNewBestTime = true;
         }
-        Medal earlierMedal = entityScore(laterScores, GameSession.Instance.ElapsedSeconds);
-        GameSession.Instance.CountMedal(earlierMedal);
-        Medal targetMedal = entityScore(laterScores, GameSession.Instance.BestTime);
-        GameSession.Instance.EarnedMedal = targetMedal;
+        Medal runMedal = medalFor(playedMap, GameSession.Instance.ElapsedSeconds);
+        GameSession.Instance.CountMedal(runMedal);
+        Medal bestMedal = medalFor(playedMap, GameSession.Instance.BestTime);
+        GameSession.Instance.EarnedMedal = bestMedal;
 
         // Case where you didn't beat the target time.
-        if (targetMedal == Medal.None)
+        if (bestMedal == Medal.None)
         {
-            appendBreak(84);
-            descriptionStringBuilder.AppendFormat(StringTable.Get(20034), laterScores.BronzeThreshold);
-            appendBreak(85);
-            medalTrackingColor = new RgbaColor(1f, 0f, 0.05f, 1f);
+            appendText(84);
+            description.AppendFormat(StringTable.Get(20034), playedMap.BronzeThreshold);
+            appendText(85);
+            textColor = new RgbaColor(1f, 0f, 0.05f, 1f);
         }
         // Improved medal
-        else if (earlierMedal > laterMedal)
+        else if (runMedal > previousMedal)
         {
-            if (earlierMedal == Medal.Bronze)
+            if (runMedal == Medal.Bronze)
             {
-                appendBreak(86);
-                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.SilverThreshold);
-                medalTrackingColor = new RgbaColor(0.75f, 0.50f, 0.15f, 1f);
+                appendText(86);
+                description.AppendFormat(StringTable.Get(20149), playedMap.SilverThreshold);
+                textColor = new RgbaColor(0.75f, 0.50f, 0.15f, 1f);
             }
             // Silver medal
-            else if (earlierMedal == Medal.Silver)
+            else if (runMedal == Medal.Silver)
             {
-                appendBreak(87);
-                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.GoldThreshold);
-                medalTrackingColor = new RgbaColor(0.85f, 0.85f, 1f, 1f);
+                appendText(87);
+                description.AppendFormat(StringTable.Get(20149), playedMap.GoldThreshold);
+                textColor = new RgbaColor(0.85f, 0.85f, 1f, 1f);
             }
             // Gold medal
             else
             {
-                appendBreak(88);
-                medalTrackingColor = new RgbaColor(1f, 1f, 0.25f, 1f);
+                appendText(88);
+                textColor = new RgbaColor(1f, 1f, 0.25f, 1f);
             }
         }
         else // No improvement.
         {
             // Gold medal, possibly with a new best time.
-            if (targetMedal == Medal.Gold)
+            if (bestMedal == Medal.Gold)
             {
-                if (newTargetTimeGet)
+                if (isNewBestTime)
                 {
-                    appendBreak(89);
-                    medalTrackingColor = new RgbaColor(1f, 1f, .5f, 1f);
+                    appendText(89);
+                    textColor = new RgbaColor(1f, 1f, .5f, 1f);
                 }
                 else
                 {
-                    appendBreak(90);
+                    appendText(90);
                 }
             }
             // Silver medal
-            else if (targetMedal == Medal.Silver)
+            else if (bestMedal == Medal.Silver)
             {
-                appendBreak(91);
-                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.GoldThreshold);
+                appendText(91);
+                description.AppendFormat(StringTable.Get(20149), playedMap.GoldThreshold);
             }
             // Bronze medal
-            else if (targetMedal == Medal.Bronze)
+            else if (bestMedal == Medal.Bronze)
             {
-                appendBreak(92);
-                descriptionStringBuilder.AppendFormat(StringTable.Get(20149), laterScores.SilverThreshold);
+                appendText(92);
+                description.AppendFormat(StringTable.Get(20149), playedMap.SilverThreshold);
             }
         }
 
-        if (earlierMedal != Medal.None)
+        if (runMedal != Medal.None)
         {
-            this.Owner.AddObjectEntity(Guid.NewGuid().ToString(), new MedalEffect(this.Owner, earlierMedal, false));
+            this.Owner.AddObjectEntity(Guid.NewGuid().ToString(), new MedalEffect(this.Owner, runMedal, false));
         }
-        if (targetMedal != Medal.None)
+        if (bestMedal != Medal.None)
         {
-            this.Owner.AddObjectEntity(Guid.NewGuid().ToString(), new MedalEffect(this.Owner, targetMedal, true));
+            this.Owner.AddObjectEntity(Guid.NewGuid().ToString(), new MedalEffect(this.Owner, bestMedal, true));
         }
 
-        medal = earlierMedal;
+        medal = runMedal;
     }
 
     public Medal CurrentMedal
@@ -113,26 +113,26 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    private void appendBreak(uint descriptionIndex)
+    private void appendText(uint textId)
     {
-        descriptionStringBuilder.Append(SessionRunner.Instance.Registry.GetText(descriptionIndex));
+        description.Append(SessionRunner.Instance.Registry.GetText(textId));
     }
 
-    private Medal entityScore(LevelMap highScores, float timeSeconds)
+    private Medal medalFor(LevelMap map, float timeSeconds)
     {
         if (timeSeconds == 0.0f)
         {
             return Medal.None;
         }
-        else if (timeSeconds <= highScores.GoldThreshold)
+        else if (timeSeconds <= map.GoldThreshold)
         {
             return Medal.Gold;
         }
-        else if (timeSeconds <= highScores.SilverThreshold)
+        else if (timeSeconds <= map.SilverThreshold)
         {
             return Medal.Silver;
         }
-        else if (timeSeconds <= highScores.BronzeThreshold)
+        else if (timeSeconds <= map.BronzeThreshold)
         {
             return Medal.Bronze;
         }
@@ -165,7 +165,7 @@ internal class ResultsMedalOverlay : ScreenElement
 
     public override void DrawText(Renderer renderer, Renderer2 viewport, bool selected)
     {
-        RgbaColor color = new RgbaColor(medalTrackingColor.RedF, medalTrackingColor.GreenF, medalTrackingColor.BlueF,
+        RgbaColor color = new RgbaColor(textColor.RedF, textColor.GreenF, textColor.BlueF,
             GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
         );
 
@@ -176,7 +176,7 @@ internal class ResultsMedalOverlay : ScreenElement
             viewport.Bounds.Z + 20f + GameSession.Instance.Hud.Rotation * 0.25f,
             viewport.Bounds.Rotation - 20f,
             60.0f,
-            descriptionStringBuilder,
+            description,
             TextAlign.Left,
             TextStyle.Outlined,
             color,
@@ -209,7 +209,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override void Tick(float TimeElapsed)
+    public override void Tick(float elapsed)
     {
         if (GameSession.Instance.Hud.Rotation == 0f)
         {
