@@ -17,28 +17,28 @@ class ArchWave : WaveSpawner
         HitTestTarget cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.ScaleX + 60;
-        float endx = cam.Z + cam.Depth * 0.8f;
+        float floorY = cam.Z + cam.Depth * 0.8f;
         float posY2 = cam.ScaleX + 50;
-        float endx2 = cam.Z + cam.Depth * 0.55f;
-        float posZ3 = cam.ScaleX + 40;
-        float endx3 = cam.Z + cam.Depth * 0.3f;
+        float floorY2 = cam.Z + cam.Depth * 0.55f;
+        float posY3 = cam.ScaleX + 40;
+        float floorY3 = cam.Z + cam.Depth * 0.3f;
 
-        uint vas = 14;
-        uint hor = 15;
-        float horx1 = UiMetrics.Instance.LineHeightB;
-        float horx2 = UiMetrics.Instance.LineHeightF;
+        uint nodeColour = 14;
+        uint linkColour = 15;
+        float nodeSize = UiMetrics.Instance.LineHeightB;
+        float linkSize = UiMetrics.Instance.LineHeightF;
 
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.125f, posY), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.005f), endx, 90, vas, hor, horx1, horx2));
+            new Vec2(0, -0.005f), floorY, 90, nodeColour, linkColour, nodeSize, linkSize));
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.25f, posY2), new Vec2(0.125f, -0.55f),
-            new Vec2(0, -0.0075f), endx2, 90, vas, hor, horx1, horx2));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.375f, posZ3), new Vec2(0.1f, -0.60f),
-            new Vec2(0, -0.01f), endx3, 90, vas, hor, horx1, horx2));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.625f, posZ3), new Vec2(-0.1f, -0.60f),
-            new Vec2(0, -0.01f), endx3, 90, vas, hor, horx1, horx2));
+            new Vec2(0, -0.0075f), floorY2, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.375f, posY3), new Vec2(0.1f, -0.60f),
+            new Vec2(0, -0.01f), floorY3, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.625f, posY3), new Vec2(-0.1f, -0.60f),
+            new Vec2(0, -0.01f), floorY3, 90, nodeColour, linkColour, nodeSize, linkSize));
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.75f, posY2), new Vec2(-0.125f, -0.55f),
-            new Vec2(0, -0.0075f), endx2, 90, vas, hor, horx1, horx2));
+            new Vec2(0, -0.0075f), floorY2, 90, nodeColour, linkColour, nodeSize, linkSize));
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.875f, posY), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.005f), endx, 90, vas, hor, horx1, horx2));
+            new Vec2(0, -0.005f), floorY, 90, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

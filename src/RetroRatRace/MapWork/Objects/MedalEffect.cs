@@ -17,13 +17,13 @@ class MedalEffect : ScreenElement
     {
         isLeftSide = doingLeftPart;
 
-        uint vas;
-        uint hor;
-        float horx1;
-        float horx2;
+        uint nodeColour;
+        uint linkColour;
+        float nodeSize;
+        float linkSize;
 
-        float vasWidth = 20;
-        float horHeight = 10;
+        float outerRadius = 20;
+        float innerRadius = 10;
 
         switch (medal)
         {
@@ -31,53 +31,53 @@ class MedalEffect : ScreenElement
                 {
                     sparkScale = 0.55f;
                     sparkLength = 125;
-                    vas = 12;
-                    hor = 13;
-                    horx1 = UiMetrics.Instance.LineHeightA;
-                    horx2 = UiMetrics.Instance.LineHeightE;
-                    vasWidth = 12;
-                    horHeight = 6;
+                    nodeColour = 12;
+                    linkColour = 13;
+                    nodeSize = UiMetrics.Instance.LineHeightA;
+                    linkSize = UiMetrics.Instance.LineHeightE;
+                    outerRadius = 12;
+                    innerRadius = 6;
                     break;
                 }
             case RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver:
                 {
                     sparkScale = 0.45f;
                     sparkLength = 100;
-                    vas = 14;
-                    hor = 15;
-                    horx1 = UiMetrics.Instance.LineHeightB;
-                    horx2 = UiMetrics.Instance.LineHeightF;
-                    vasWidth = 11;
-                    horHeight = 5.5f;
+                    nodeColour = 14;
+                    linkColour = 15;
+                    nodeSize = UiMetrics.Instance.LineHeightB;
+                    linkSize = UiMetrics.Instance.LineHeightF;
+                    outerRadius = 11;
+                    innerRadius = 5.5f;
                     break;
                 }
             default:
                 {
                     sparkScale = 0.65f;
                     sparkLength = 75;
-                    vas = 16;
-                    hor = 17;
-                    horx1 = UiMetrics.Instance.LineHeightC;
-                    horx2 = UiMetrics.Instance.LineHeightG;
-                    vasWidth = 10;
-                    horHeight = 5;
+                    nodeColour = 16;
+                    linkColour = 17;
+                    nodeSize = UiMetrics.Instance.LineHeightC;
+                    linkSize = UiMetrics.Instance.LineHeightG;
+                    outerRadius = 10;
+                    innerRadius = 5;
                     break;
                 }
         }
 
         scene = new Scene();
-        BuildPentagon(scene, vasWidth, horHeight, vas, horx1, hor, horx2);
+        BuildPentagon(scene, outerRadius, innerRadius, nodeColour, nodeSize, linkColour, linkSize);
     }
 
-    public static void BuildPentagon(Scene polygon, float vasWidth, float horHeight, uint vas, float vasx, uint hor, float horx)
+    public static void BuildPentagon(Scene polygon, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
     {
         float gap = 360.0f / 5.0f;
 
         for (uint i = 0; i < 5; i++)
-            polygon.AddNode(new CircleNode(i * gap, vasWidth, vas, vasx));
+            polygon.AddNode(new CircleNode(i * gap, outerRadius, nodeColour, nodeSize));
 
         for (uint i = 0; i < 5; i++)
-            polygon.AddNode(new CircleNode((i + 0.5f) * gap, horHeight, vas, vasx));
+            polygon.AddNode(new CircleNode((i + 0.5f) * gap, innerRadius, nodeColour, nodeSize));
 
         for (uint i = 0; i < 5; i++)
         {
@@ -85,8 +85,8 @@ class MedalEffect : ScreenElement
             if (idx2 >= 5)
                 idx2 = 0;
 
-            polygon.AddLink(new ArcLink(i, i + 5, hor, horx));
-            polygon.AddLink(new ArcLink(idx2, i + 5, hor, horx));
+            polygon.AddLink(new ArcLink(i, i + 5, linkColour, linkSize));
+            polygon.AddLink(new ArcLink(idx2, i + 5, linkColour, linkSize));
         }
     }
 

@@ -18,27 +18,27 @@ class PairWave : WaveSpawner
         AddFormationRow(level, 0.1f, 80, 60);
     }
 
-    private void AddFormationRow(LevelMap level, float addX, float addZ, float addEndX)
+    private void AddFormationRow(LevelMap level, float addX, float addY, float addFloorY)
     {
         HitTestTarget cam = SessionRunner.Instance.Output.Camera;
 
-        float posY = cam.ScaleX + 80 + addZ;
-        float endx = cam.Z + cam.Depth * 0.65f + addEndX;
-        float posY2 = cam.ScaleX + 40 + addZ;
-        float endx2 = cam.Z + cam.Depth * 0.33f + addEndX;
+        float posY = cam.ScaleX + 80 + addY;
+        float floorY = cam.Z + cam.Depth * 0.65f + addFloorY;
+        float posY2 = cam.ScaleX + 40 + addY;
+        float floorY2 = cam.Z + cam.Depth * 0.33f + addFloorY;
 
-        uint vas = 12;
-        uint hor = 13;
-        float horx1 = UiMetrics.Instance.LineHeightA;
-        float horx2 = UiMetrics.Instance.LineHeightE;
+        uint nodeColour = 12;
+        uint linkColour = 13;
+        float nodeSize = UiMetrics.Instance.LineHeightA;
+        float linkSize = UiMetrics.Instance.LineHeightE;
 
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.01f), endx, 80, vas, hor, horx1, horx2));
+            new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.01f), endx2, 80, vas, hor, horx1, horx2));
+            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.01f), endx2, 80, vas, hor, horx1, horx2));
+            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
         AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.01f), endx, 80, vas, hor, horx1, horx2));
+            new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

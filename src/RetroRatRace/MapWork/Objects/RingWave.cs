@@ -14,10 +14,10 @@ class RingWave : WaveSpawner
 
     protected override void BuildFormation(LevelMap level)
     {
-        uint vas = 20;
-        uint hor = 19;
-        float horx1 = UiMetrics.Instance.LineHeightD;
-        float horx2 = UiMetrics.Instance.LineHeightH;
+        uint nodeColour = 20;
+        uint linkColour = 19;
+        float nodeSize = UiMetrics.Instance.LineHeightD;
+        float linkSize = UiMetrics.Instance.LineHeightH;
 
         float startX = 0;
         float endx = 170;
@@ -28,7 +28,7 @@ class RingWave : WaveSpawner
             Vec2 start = point;
             start.Y = start.Y + endx;
             AddEntity(level, new Hovercraft(level, start, new Vec2(0, -1),
-                new Vec2(0, -0.005f), point.Y, 100, vas, hor, horx1, horx2));
+                new Vec2(0, -0.005f), point.Y, 100, nodeColour, linkColour, nodeSize, linkSize));
 
             startX += 36;
             endx += 20;
