@@ -25,7 +25,7 @@ internal class MapFileWriter : ElementWriter
         xml = XmlWriter.Create(writer, settings);
     }
 
-    public void WriteMap(LevelMap map, IMapComponent connectors, IMapComponent wires, IMapComponent entities)
+    public void WriteMap(LevelMap map, IMapComponent connectors, IMapComponent links, IMapComponent entities)
     {
         xml.WriteStartDocument();
         xml.WriteStartElement(RootName);
@@ -36,7 +36,7 @@ internal class MapFileWriter : ElementWriter
         SetValue(SilverKey, map.SilverThreshold);
         SetValue(BronzeKey, map.BronzeThreshold);
         connectors.SaveItems(this, xml);
-        wires.SaveItems(this, xml);
+        links.SaveItems(this, xml);
         entities.SaveItems(this, xml);
         xml.WriteEndElement();
         xml.WriteEndDocument();
