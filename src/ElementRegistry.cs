@@ -174,7 +174,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
                 change.cell = cell;
                 change.owner = this;
                 change.key = key;
-                change.element = (T)((object)cell.Item.OffsetBy(offset));
+                change.element = (T)cell.Item.OffsetBy(offset);
                 change.element.Selected = true;
                 actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Undo), new LevelMap.MapActionDelegate(change.Redo)));
                 restoreActions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Restore), new LevelMap.MapActionDelegate(change.RestoreCell)));
@@ -227,10 +227,9 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         HitTestTarget camera = SessionRunner.Instance.Output.Camera;
         foreach (T item in this.items.Values)
         {
-            ScreenElement element = (ScreenElement)item;
-            if (renderer.HasRotation || element.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
+            if (renderer.HasRotation || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
             {
-                element.Draw(renderer, target, editing);
+                item.Draw(renderer, target, editing);
             }
         }
     }
@@ -239,8 +238,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
     {
         foreach (T item in this.items.Values)
         {
-            ScreenElement element = (ScreenElement)item;
-            element.DrawText(renderer, target, editing);
+            item.DrawText(renderer, target, editing);
         }
     }
 
@@ -248,8 +246,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
     {
         foreach (T item in this.items.Values)
         {
-            ScreenElement element = (ScreenElement)item;
-            element.DrawOverlay(renderer, target);
+            item.DrawOverlay(renderer, target);
         }
     }
 
@@ -257,8 +254,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
     {
         foreach (T item in this.items.Values)
         {
-            ScreenElement element = (ScreenElement)item;
-            element.Tick(delta);
+            item.Tick(delta);
         }
     }
 
@@ -266,10 +262,9 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
     {
         foreach (T item in this.items.Values)
         {
-            ScreenElement element = (ScreenElement)item;
-            if (element.Collides)
+            if (item.Collides)
             {
-                element.Collide(craft, click);
+                item.Collide(craft, click);
             }
         }
     }
@@ -279,9 +274,8 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         foreach (string key in this.items.Keys)
         {
             T item = this.items[key];
-            ScreenElement element = (ScreenElement)item;
-            xml.WriteStartElement(element.Label);
-            element.Write(writer);
+            xml.WriteStartElement(item.Label);
+            item.Write(writer);
             xml.WriteString(key);
             xml.WriteEndElement();
         }
@@ -379,13 +373,13 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
 
         public void SelectFirst()
         {
-            this.context.owner.AddItem(this.key, (T)((object)this.context.first));
+            this.context.owner.AddItem(this.key, (T)this.context.first);
             this.context.first.Selected = true;
         }
 
         public void SelectSecond()
         {
-            this.context.owner.AddItem(this.key, (T)((object)this.context.second));
+            this.context.owner.AddItem(this.key, (T)this.context.second);
             this.context.second.Selected = true;
         }
     }

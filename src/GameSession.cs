@@ -472,9 +472,7 @@ class GameSession
 
     public float ConvertRatio(float x, float y)
     {
-        Vec2 _point = new Vec2(x, y);
-        float _segment = _point.Length;
-        return hud.GetProgress(_segment);
+        return hud.GetProgress(new Vec2(x, y).Length);
     }
 
     public PlayerCraft Player
