@@ -9,8 +9,8 @@ class Bumper : Wire
     private float velocityLossDecimal;
     private SwitchStates switchState = SwitchStates.On;
     private SwitchStates switchStateToSend;
-    private PhaseCycle animator = new PhaseCycle();
-    private float activeScaler;
+    private PhaseCycle cycle = new PhaseCycle();
+    private float activeBrightness;
 
     public Bumper(LevelMap gameWorld, float x, float y, float hx, float hy, float velocityLossDecimal, SwitchStates switchState, SwitchStates switchStateToSend) : base(gameWorld, x, y, hx, hy)
     {
@@ -49,9 +49,9 @@ class Bumper : Wire
                 {
                     throw new InvalidEntityException(StringTable.Get(19399));
                 }
-                Bumper previousState = (Bumper)Origin();
+                Bumper previous = (Bumper)Origin();
                 velocityLossDecimal = value;
-                Owner.OnEntityModified(this, previousState);
+                Owner.OnEntityModified(this, previous);
             }
         }
     }
@@ -67,9 +67,9 @@ class Bumper : Wire
         {
             if (switchState != value)
             {
-                Bumper previousState = (Bumper)Origin();
+                Bumper previous = (Bumper)Origin();
                 switchState = value;
-                Owner.OnEntityModified(this, previousState);
+                Owner.OnEntityModified(this, previous);
             }
         }
     }
@@ -85,9 +85,9 @@ class Bumper : Wire
         {
             if (switchStateToSend != value)
             {
-                Bumper previousState = (Bumper)Origin();
+                Bumper previous = (Bumper)Origin();
                 switchStateToSend = value;
-                Owner.OnEntityModified(this, previousState);
+                Owner.OnEntityModified(this, previous);
             }
         }
     }
@@ -125,29 +125,29 @@ class Bumper : Wire
     {
         glow.Amount -= 0.03f;
 
-        animator.Phase += 0.015f;
+        cycle.Phase += 0.015f;
 
-        // Active scaler adjustment.
+        // Active brightness adjustment.
         if (switchState == SwitchStates.On)
         {
-            if (activeScaler < 1f)
+            if (activeBrightness < 1f)
             {
-                activeScaler += 0.1f;
+                activeBrightness += 0.1f;
             }
-            if (activeScaler > 1f)
+            if (activeBrightness > 1f)
             {
-                activeScaler = 1f;
+                activeBrightness = 1f;
             }
         }
         else
         {
-            if (activeScaler > 0f)
+            if (activeBrightness > 0f)
             {
-                activeScaler -= 0.1f;
+                activeBrightness -= 0.1f;
             }
-            if (activeScaler < 0f)
+            if (activeBrightness < 0f)
             {
-                activeScaler = 0f;
+                activeBrightness = 0f;
             }
         }
     }
@@ -175,31 +175,31 @@ class Bumper : Wire
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
     {
-        float tempActiveScaler = activeScaler;
+        float brightness = activeBrightness;
         if (debug)
         {
             if (switchState == SwitchStates.On)
             {
-                tempActiveScaler = 1f;
+                brightness = 1f;
             }
             else
             {
-                tempActiveScaler = 0.35f;
+                brightness = 0.35f;
             }
         }
 
-        float lineWidth = glow.Lerp(animator.InterpolateEased(UiMetrics.RowHeight, UiMetrics.FooterHeight), animator.InterpolateEased(UiMetrics.CellHeight, UiMetrics.CellWidth));
+        float lineWidth = glow.Lerp(cycle.InterpolateEased(UiMetrics.RowHeight, UiMetrics.FooterHeight), cycle.InterpolateEased(UiMetrics.CellHeight, UiMetrics.CellWidth));
         lineWidth *= 1.0f - velocityLossDecimal * 0.75f;
         float alphaMultiplier = 1f - velocityLossDecimal * 0.5f;
 
-        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * tempActiveScaler, 1f * tempActiveScaler)));
+        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * brightness, 1f * brightness)));
 
         if (glow.Amount != 0f)
         {
-            RgbaColor flyLineColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
-            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), flyLineColour);
-            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
-            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
+            RgbaColor glowColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
+            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), glowColour);
+            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
+            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
         }
     }
 
@@ -221,12 +221,12 @@ class Bumper : Wire
 
     public override void Collide(PlayerCraft craft, ClickInfo click)
     {
-        Vec2 reflectionVectorAtGrapplePoint = new Vec2(craft.Position);
-        if (TryHitPoint(craft.Position, PlayerCraft.Radius, out reflectionVectorAtGrapplePoint))
+        Vec2 hit = new Vec2(craft.Position);
+        if (TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
         {
             glow.Amount = 1f;
-            animator.Phase = 0.5f;
-            craft.Bounce(reflectionVectorAtGrapplePoint, click, true, velocityLossDecimal);
+            cycle.Phase = 0.5f;
+            craft.Bounce(hit, click, true, velocityLossDecimal);
             NotifyChildren(switchStateToSend, 32f, 0u);
         }
     }

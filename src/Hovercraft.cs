@@ -93,10 +93,10 @@ class Hovercraft : ScreenElement
         {
             updateInvertStates();
             HitTestTarget view = SessionRunner.Instance.Output.Camera;
-            float prox = (1f - (position.Y - view.ScaleZ) / (view.ScaleX - view.ScaleZ)) * 70f;
-            if (prox > 70f)
+            float volume = (1f - (position.Y - view.ScaleZ) / (view.ScaleX - view.ScaleZ)) * 70f;
+            if (volume > 70f)
             {
-                prox = 70f;
+                volume = 70f;
             }
 
             position.Add(velocity);
@@ -104,16 +104,16 @@ class Hovercraft : ScreenElement
 
             if (inverted)
             {
-                SessionRunner.Instance.ImageOutput.PlayVoice(3u, 1u, prox, 1f);
+                SessionRunner.Instance.ImageOutput.PlayVoice(3u, 1u, volume, 1f);
                 velocity.Add(acceleration);
             }
 
             // Update mesh rotation and position.
-            AffineMatrix tempOri = default(AffineMatrix);
-            tempOri.SetIdentity();
-            tempOri.RotateY(spin.Degrees);
-            tempOri.Translate(position.X, position.Y, 0f);
-            outline.Transform = tempOri;
+            AffineMatrix transform = default(AffineMatrix);
+            transform.SetIdentity();
+            transform.RotateY(spin.Degrees);
+            transform.Translate(position.X, position.Y, 0f);
+            outline.Transform = transform;
             outline.ApplyTransform();
 
             // Create colour change particles.
