@@ -2,14 +2,14 @@ using System.Linq;
 
 class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
 {
-    public EntityCollection(LevelMap gameWorld) : base(gameWorld)
+    public EntityCollection(LevelMap map) : base(map)
     {
     }
 
-    public override void AddItem(string key, ScreenElement renderingObject)
+    public override void AddItem(string key, ScreenElement element)
     {
-        ValidateNewItem(renderingObject);
-        Items.Add(key, renderingObject);
+        ValidateNewItem(element);
+        Items.Add(key, element);
         Owner.IsDirty = true;
     }
 
@@ -24,26 +24,26 @@ class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
 
     public void RetargetPortals(string fromMapName, string toMapName, string unlockedByMapName)
     {
-        MapWarpPortal t;
-        foreach (ScreenElement renderingObject in Items.Values)
+        MapWarpPortal portal;
+        foreach (ScreenElement element in Items.Values)
         {
-            if (renderingObject is MapWarpPortal)
+            if (element is MapWarpPortal)
             {
-                t = (MapWarpPortal)renderingObject;
-                if (t.DestinationMapName.ToUpper() == fromMapName)
+                portal = (MapWarpPortal)element;
+                if (portal.DestinationMapName.ToUpper() == fromMapName)
                 {
-                    t.DestinationMapName = toMapName;
-                    t.UnlockedByMapName = unlockedByMapName;
+                    portal.DestinationMapName = toMapName;
+                    portal.UnlockedByMapName = unlockedByMapName;
                 }
             }
         }
     }
 
-    public void AttachAllTo(IMapComponent intoThis)
+    public void AttachAllTo(IMapComponent component)
     {
         foreach (ScreenElement item in Items.Values)
         {
-            intoThis.Attach(item);
+            component.Attach(item);
         }
     }
 
@@ -104,14 +104,14 @@ class EntityCollection : ElementRegistry<ScreenElement>, IMapComponent
         }
     }
 
-    private void CheckPositionDuplicate(PositionedElement pmiToBeAdded)
+    private void CheckPositionDuplicate(PositionedElement positionedToBeAdded)
     {
-        PositionedElement pmiPositioned;
+        PositionedElement positioned;
 
         foreach (ScreenElement mapItem in Items.Values)
         {
-            pmiPositioned = mapItem as PositionedElement;
-            if (pmiPositioned != null && pmiToBeAdded.X == pmiPositioned.X && pmiToBeAdded.Y == pmiPositioned.Y)
+            positioned = mapItem as PositionedElement;
+            if (positioned != null && positionedToBeAdded.X == positioned.X && positionedToBeAdded.Y == positioned.Y)
             {
                 throw new InvalidEntityException(StringTable.Get(19303));
             }
