@@ -60,7 +60,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         {
             if (renderer.HasRotation || camera.Contains(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
             {
-                renderer.DrawLabel(target, point.OwnerId, point.Position.X, point.Position.Y, point.Radius);
+                renderer.DrawLabel(target, point.Kind, point.Position.X, point.Position.Y, point.Radius);
             }
         }
     }
@@ -120,25 +120,25 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    private void AddConnectionPoint(Vec2 position, uint ownerId, float radius)
+    private void AddConnectionPoint(Vec2 position, uint kind, float radius)
     {
         foreach (ConnectionPoint point in connectionPoints)
         {
-            if (point.Position == position && point.OwnerId == ownerId)
+            if (point.Position == position && point.Kind == kind)
             {
                 return;
             }
         }
-        connectionPoints.Add(new ConnectionPoint(position, ownerId, radius));
+        connectionPoints.Add(new ConnectionPoint(position, kind, radius));
     }
 
-    private void RemoveConnectionPoint(Vec2 position, uint ownerId)
+    private void RemoveConnectionPoint(Vec2 position, uint kind)
     {
         foreach (Wire wire in Items.Values)
         {
             if (wire.start == position || wire.end == position)
             {
-                if (wire.Kind == ownerId)
+                if (wire.Kind == kind)
                 {
                     return;
                 }
@@ -146,7 +146,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
         foreach (ConnectionPoint point in connectionPoints)
         {
-            if (point.Position == position && point.OwnerId == ownerId)
+            if (point.Position == position && point.Kind == kind)
             {
                 connectionPoints.Remove(point);
                 return;
@@ -157,13 +157,13 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     private class ConnectionPoint
     {
         public Vec2 Position;
-        public uint OwnerId;
+        public uint Kind;
         public float Radius;
 
-        public ConnectionPoint(Vec2 position, uint ownerId, float radius)
+        public ConnectionPoint(Vec2 position, uint kind, float radius)
         {
             Position = position;
-            OwnerId = ownerId;
+            Kind = kind;
             Radius = radius;
         }
     }
