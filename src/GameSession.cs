@@ -100,12 +100,12 @@ class GameSession
             if (player.PendingEffects != PreResultsEffects.None && overlay.CurrentMedal != Medal.None)
             {
                 AddRewardEffect(player.PendingEffects);
-                player.Reset(map.Time);
+                player.Reset(map.StartAngle);
                 player.SetState(IdleState.Instance);
             }
             else
             {
-                player.Reset(map.Time);
+                player.Reset(map.StartAngle);
             }
         }
         else
@@ -136,7 +136,7 @@ class GameSession
 
             ResetFrames();
             PlayMapMusic();
-            player.Reset(map.Time);
+            player.Reset(map.StartAngle);
 
             if (badMap)
             {
@@ -242,7 +242,7 @@ class GameSession
     {
         get
         {
-            return map.Time;
+            return map.StartAngle;
         }
     }
 
@@ -250,7 +250,7 @@ class GameSession
     {
         if (isReplay)
         {
-            player.Reset(map.Time);
+            player.Reset(map.StartAngle);
         }
         else
         {

@@ -23,7 +23,7 @@ internal class MapFileReader : ElementReader
         current = document.DocumentElement;
         map.Name = GetString(MapFileWriter.NameKey);
         map.Order = GetInt(MapFileWriter.OrderKey);
-        map.Time = GetFloat(MapFileWriter.TimeKey);
+        map.StartAngle = GetFloat(MapFileWriter.StartAngleKey);
         map.GoldThreshold = GetFloat(MapFileWriter.GoldKey);
         map.SilverThreshold = GetFloat(MapFileWriter.SilverKey);
         map.BronzeThreshold = GetFloat(MapFileWriter.BronzeKey);

@@ -11,7 +11,7 @@ internal class MapFileWriter : ElementWriter
     internal const string RootName = "map";
     internal const string NameKey = "name";
     internal const string OrderKey = "order";
-    internal const string TimeKey = "time";
+    internal const string StartAngleKey = "time";
     internal const string GoldKey = "goldthreshold";
     internal const string SilverKey = "silverthreshold";
     internal const string BronzeKey = "bronzethreshold";
@@ -31,7 +31,7 @@ internal class MapFileWriter : ElementWriter
         xml.WriteStartElement(RootName);
         SetValue(NameKey, map.Name);
         xml.WriteAttributeString(OrderKey, map.Order.ToString(CultureInfo.InvariantCulture));
-        SetValue(TimeKey, map.Time);
+        SetValue(StartAngleKey, map.StartAngle);
         SetValue(GoldKey, map.GoldThreshold);
         SetValue(SilverKey, map.SilverThreshold);
         SetValue(BronzeKey, map.BronzeThreshold);

@@ -58,7 +58,7 @@ public class WorldTests
         LevelMap map = new LevelMap();
         map.Name = "Round trip";
         map.Order = 2;
-        map.Time = 90f;
+        map.StartAngle = 90f;
         map.GoldThreshold = 5.5f;
         map.AddConnector("a", new Wire(map, 0f, 0f, 10f, 0f));
         map.AddConnector("b", new Barrier(map, 10f, 0f, 10f, 10f, ScreenElement.SwitchStates.Off));
@@ -82,7 +82,7 @@ public class WorldTests
 
         Assert.Equal(written, Save(read, "roundtrip"));
         Assert.Equal("Round trip", read.Name);
-        Assert.Equal(90f, read.Time);
+        Assert.Equal(90f, read.StartAngle);
         Assert.Equal(5.5f, read.GoldThreshold);
         Assert.Equal(map.SumRevisions(), read.Revision);
         Assert.False(read.IsDirty);
@@ -129,7 +129,7 @@ public class WorldTests
     public void CraftThroughAPortalReachesTheResultsRoom()
     {
         LevelMap results = new LevelMap();
-        results.Time = 33f;
+        results.StartAngle = 33f;
         results.AddObjectEntity("retry", new MapWarpPortal(results, -60f, -60f, 10f, 10f, Documents, GameSession.RetryMarker, "", ""));
         Save(results, "testresults");
         Save(new LevelMap(), "testnext");
@@ -236,10 +236,10 @@ public class WorldTests
     public void UnlicensedPlayReplacesANonOfficialMapWithTheDefaultMap()
     {
         LevelMap fallback = new LevelMap();
-        fallback.Time = 90f;
+        fallback.StartAngle = 90f;
         fallback.SaveMap(LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840));
         LevelMap custom = new LevelMap();
-        custom.Time = 45f;
+        custom.StartAngle = 45f;
         Save(custom, "custom");
 
         // the "full version" screen opened next needs the loaded program: the map is replaced before it opens

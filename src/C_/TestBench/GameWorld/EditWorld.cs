@@ -284,7 +284,7 @@ internal class MapEditorScreen : Dialog
 		AffineMatrix matrix;
 		matrix = new AffineMatrix();
 		matrix.SetIdentity();
-		matrix.RotateZ(map.Time);
+		matrix.RotateZ(map.StartAngle);
 		matrix.Translate(-view.OffsetX, -view.OffsetY, 0);
 		bodyScene.Transform = matrix;
 		bodyScene.ApplyTransform();
