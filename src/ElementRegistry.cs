@@ -162,7 +162,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         return false;
     }
 
-    public void CloneSelected(Vec2 offset, CompositeHandler actions, CompositeHandler restoreActions)
+    public void CloneSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -174,10 +174,10 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
                 change.cell = cell;
                 change.owner = this;
                 change.key = key;
-                change.element = (T)cell.Item.OffsetBy(offset);
-                change.element.Selected = true;
-                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Undo), new LevelMap.MapActionDelegate(change.Redo)));
-                restoreActions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Restore), new LevelMap.MapActionDelegate(change.RestoreCell)));
+                change.moved = (T)cell.Item.OffsetBy(offset);
+                change.moved.Selected = true;
+                removals.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.RemoveOriginal), new LevelMap.MapActionDelegate(change.RemoveMoved)));
+                additions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.AddMoved), new LevelMap.MapActionDelegate(change.AddOriginal)));
             }
         }
     }
@@ -303,25 +303,25 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
     {
         public ItemCell cell;
         public string key;
-        public T element;
+        public T moved;
         public ElementRegistry<T> owner;
 
-        public void Undo()
+        public void RemoveOriginal()
         {
             this.owner.RemoveItem(this.key);
         }
 
-        public void Redo()
+        public void RemoveMoved()
         {
             this.owner.RemoveItem(this.key);
         }
 
-        public void Restore()
+        public void AddMoved()
         {
-            this.owner.AddItem(this.key, this.element);
+            this.owner.AddItem(this.key, this.moved);
         }
 
-        public void RestoreCell()
+        public void AddOriginal()
         {
             this.owner.AddItem(this.key, this.cell.Item);
         }
