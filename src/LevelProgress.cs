@@ -28,29 +28,29 @@ internal class LevelProgress
         get { return SessionRunner.Instance.PrimaryFrame; }
     }
 
-    private static string Key(LevelMap.MapStorageLocations location, string mapName, string value)
+    private static string Key(LevelMap.MapStorageLocations location, string mapName, string name)
     {
-        return ((int)location).ToString() + "/" + mapName.ToUpperInvariant() + "/" + value;
+        return ((int)location).ToString() + "/" + mapName.ToUpperInvariant() + "/" + name;
     }
 
-    private int Get(LevelMap.MapStorageLocations location, string mapName, string value)
+    private int Get(LevelMap.MapStorageLocations location, string mapName, string name)
     {
-        return Store.GetInt(Key(location, mapName, value), 0);
+        return Store.GetInt(Key(location, mapName, name), 0);
     }
 
-    private void Increment(LevelMap.MapStorageLocations location, string mapName, string value)
+    private void Increment(LevelMap.MapStorageLocations location, string mapName, string name)
     {
-        Store.SetValue(Key(location, mapName, value), Get(location, mapName, value) + 1, true);
+        Store.SetValue(Key(location, mapName, name), Get(location, mapName, name) + 1, true);
     }
 
-    private float GetTime(LevelMap.MapStorageLocations location, string mapName, string value)
+    private float GetTime(LevelMap.MapStorageLocations location, string mapName, string name)
     {
-        return float.Parse(Store.GetString(Key(location, mapName, value), "0"), CultureInfo.InvariantCulture);
+        return float.Parse(Store.GetString(Key(location, mapName, name), "0"), CultureInfo.InvariantCulture);
     }
 
-    private void SetTime(LevelMap.MapStorageLocations location, string mapName, string value, float time)
+    private void SetTime(LevelMap.MapStorageLocations location, string mapName, string name, float time)
     {
-        Store.SetValue(Key(location, mapName, value), time.ToString("R", CultureInfo.InvariantCulture), true);
+        Store.SetValue(Key(location, mapName, name), time.ToString("R", CultureInfo.InvariantCulture), true);
     }
 
     public Medal GetMedal(LevelMap.MapStorageLocations location, string mapName)
