@@ -35,7 +35,7 @@ internal class GameplayScreen : Dialog
 
 	public override void OnUpdate()
 	{
-		GameSession.Instance.UpdateCamera();
+		GameSession.Instance.PlayMapMusic();
 	}
 
 	public override void OnPreUpdate(bool paused)
@@ -100,15 +100,15 @@ internal class GameplayScreen : Dialog
 
 	private void Restart()
 	{
-		if (GameSession.Instance.Player.IsTerminal)
+		if (GameSession.Instance.Player.IsInPlay)
 		{
-			LevelProgress.Instance.IsBonusUnlocked = true;
+			LevelProgress.Instance.HasRestarted = true;
 
-			GameSession.Instance.Player.EnterSwing(
+			GameSession.Instance.Player.Crash(
 				SessionRunner.Instance.ImageOutput
 			);
 
-			GameSession.Instance.RecordAttempt();
+			GameSession.Instance.RecordRestart();
 		}
 	}
 }

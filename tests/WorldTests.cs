@@ -41,14 +41,14 @@ public class WorldTests
     }
 
     // steers the craft ahead for the given frames as the steering state does, colliding with the map
-    private static void Fly(ShotController craft, LevelMap map, int frames, Func<bool> until)
+    private static void Fly(PlayerCraft craft, LevelMap map, int frames, Func<bool> until)
     {
         for (int i = 0; i < frames && !until(); i++)
         {
             craft.SteerToward(1f);
             craft.ApplyPhysics(100f);
-            map.UpdateTimers(100f);
-            map.RenderVisible(craft, SessionRunner.Instance.ImageOutput);
+            map.Update(100f);
+            map.Collide(craft, SessionRunner.Instance.ImageOutput);
         }
     }
 
@@ -58,13 +58,13 @@ public class WorldTests
         LevelMap map = new LevelMap();
         map.Name = "Round trip";
         map.Order = 2;
-        map.Time = 90f;
+        map.StartAngle = 90f;
         map.GoldThreshold = 5.5f;
         map.AddConnector("a", new Wire(map, 0f, 0f, 10f, 0f));
-        map.AddConnector("b", new Switch(map, 10f, 0f, 10f, 10f, ScreenElement.SwitchStates.Off));
-        map.AddConnector("c", new Switch2(map, 0f, 10f, 10f, 10.5f, 0.25f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
-        map.AddLink("d", new TimedSwitch(map, 1f, 1f, 5f, 5f));
-        map.AddLink("e", new ColorTintZone(map, 2f, 2f, 8f, 8f, Colors.Red, 40f));
+        map.AddConnector("b", new Barrier(map, 10f, 0f, 10f, 10f, ScreenElement.SwitchStates.Off));
+        map.AddConnector("c", new Bumper(map, 0f, 10f, 10f, 10.5f, 0.25f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
+        map.AddLink("d", new SignalLink(map, 1f, 1f, 5f, 5f));
+        map.AddLink("e", new ColorLine(map, 2f, 2f, 8f, 8f, Colors.Red, 40f));
         map.AddObjectEntity("f", new TextLabel(map, 1f, 2f, 30f, 8f, "Hello", Colors.Yellow, 75f));
         map.AddObjectEntity("g", new SignalCounter(map, 20f, 20f, 4f, 4f, 3, ScreenElement.SwitchStates.Off));
         map.AddObjectEntity("h", new SignalConverter(map, 30f, 20f, 4f, 4f, SignalConverter.SignalConverterType.NotGate));
@@ -82,7 +82,7 @@ public class WorldTests
 
         Assert.Equal(written, Save(read, "roundtrip"));
         Assert.Equal("Round trip", read.Name);
-        Assert.Equal(90f, read.Time);
+        Assert.Equal(90f, read.StartAngle);
         Assert.Equal(5.5f, read.GoldThreshold);
         Assert.Equal(map.SumRevisions(), read.Revision);
         Assert.False(read.IsDirty);
@@ -93,13 +93,13 @@ public class WorldTests
     {
         LevelMap map = new LevelMap();
         map.AddConnector("wall", new Wire(map, 30f, -20f, 30f, 20f));
-        ShotController craft = new ShotController();
+        PlayerCraft craft = new PlayerCraft();
         craft.Reset(90f);
 
         Fly(craft, map, 300, () => craft.Velocity.X < 0f);
 
         Assert.True(craft.Velocity.X < 0f);
-        Assert.True(craft.Position.X < 30f - ShotController.ArmLength);
+        Assert.True(craft.Position.X < 30f - PlayerCraft.Radius);
         Assert.Same(SteerState.Instance, craft.State);
     }
 
@@ -107,42 +107,42 @@ public class WorldTests
     public void CraftSteeredIntoALiveBarrierCrashesAndAnOffOneLetsItThrough()
     {
         LevelMap map = new LevelMap();
-        map.AddConnector("barrier", new Switch(map, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.On));
-        ShotController craft = new ShotController();
+        map.AddConnector("barrier", new Barrier(map, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.On));
+        PlayerCraft craft = new PlayerCraft();
         craft.Reset(90f);
 
-        Fly(craft, map, 300, () => !craft.IsTerminal);
+        Fly(craft, map, 300, () => !craft.IsInPlay);
 
-        Assert.Same(SwingState.Instance, craft.State);
-        Assert.True(craft.ShouldReset);
+        Assert.Same(CrashedState.Instance, craft.State);
+        Assert.True(craft.ShowsReplay);
         Assert.Equal(0f, craft.Velocity.Length);
 
         LevelMap open = new LevelMap();
-        open.AddConnector("barrier", new Switch(open, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.Off));
+        open.AddConnector("barrier", new Barrier(open, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.Off));
         craft.Reset(90f);
         Fly(craft, open, 300, () => craft.Position.X > 40f);
         Assert.True(craft.Position.X > 40f);
-        Assert.True(craft.IsTerminal);
+        Assert.True(craft.IsInPlay);
     }
 
     [Fact]
     public void CraftThroughAPortalReachesTheResultsRoom()
     {
         LevelMap results = new LevelMap();
-        results.Time = 33f;
+        results.StartAngle = 33f;
         results.AddObjectEntity("retry", new MapWarpPortal(results, -60f, -60f, 10f, 10f, Documents, GameSession.RetryMarker, "", ""));
         Save(results, "testresults");
         Save(new LevelMap(), "testnext");
         LevelMap level = new LevelMap();
         level.AddObjectEntity("exit", new MapWarpPortal(level, 30f, -10f, 10f, 20f, Documents, "testnext", "testresults", ""));
-        ShotController craft = GameSession.Instance.Player;
+        PlayerCraft craft = GameSession.Instance.Player;
         craft.Reset(90f);
 
         Fly(craft, level, 300, () => craft.State == ReturnToStartState.Instance);
         Assert.Same(ReturnToStartState.Instance, craft.State);
         craft.State.Update(craft, 100f, true);
 
-        Assert.Equal(33f, GameSession.Instance.CurrentDistance);
+        Assert.Equal(33f, GameSession.Instance.StartAngle);
         Assert.Same(SteerState.Instance, craft.State);
         Assert.Equal(0f, craft.Position.Length);
     }
@@ -151,15 +151,15 @@ public class WorldTests
     public void BumperSignalPassesThroughACounterAndATimerToOpenABarrier()
     {
         LevelMap map = new LevelMap();
-        map.AddConnector("bumper", new Switch2(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.On));
+        map.AddConnector("bumper", new Bumper(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.On));
         map.AddObjectEntity("counter", new SignalCounter(map, 8f, 18f, 4f, 4f, 2, ScreenElement.SwitchStates.On));
-        map.AddLink("link", new TimedSwitch(map, 11f, 21f, 100f, 1f));
+        map.AddLink("link", new SignalLink(map, 11f, 21f, 100f, 1f));
         DelayedSwitch timer = new DelayedSwitch(map, 98f, -2f, 4f, 4f, ScreenElement.YesNo.No, 0.5f, 0f, ScreenElement.SwitchStates.Off);
         map.AddObjectEntity("timer", timer);
-        Switch barrier = new Switch(map, 100f, 0f, 100f, -10f, ScreenElement.SwitchStates.On);
+        Barrier barrier = new Barrier(map, 100f, 0f, 100f, -10f, ScreenElement.SwitchStates.On);
         map.AddConnector("barrier", barrier);
-        map.ConnectRegistries();
-        ShotController craft = GameSession.Instance.Player;
+        map.ConnectSignals();
+        PlayerCraft craft = GameSession.Instance.Player;
         craft.Reset(180f);
 
         int bounces = 0;
@@ -179,7 +179,7 @@ public class WorldTests
 
         for (int i = 0; i < 40; i++)
         {
-            map.UpdateTimers(100f);
+            map.Update(100f);
         }
 
         Assert.Equal(ScreenElement.SwitchStates.Off, barrier.State);
@@ -190,13 +190,13 @@ public class WorldTests
     public void BumperSignalsTheBarriersAtBothItsEnds()
     {
         LevelMap map = new LevelMap();
-        map.AddConnector("bumper", new Switch2(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
-        Switch atStart = new Switch(map, -30f, 20f, -10f, 20f, ScreenElement.SwitchStates.On);
-        Switch atEnd = new Switch(map, 10f, 20f, 30f, 20f, ScreenElement.SwitchStates.On);
+        map.AddConnector("bumper", new Bumper(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
+        Barrier atStart = new Barrier(map, -30f, 20f, -10f, 20f, ScreenElement.SwitchStates.On);
+        Barrier atEnd = new Barrier(map, 10f, 20f, 30f, 20f, ScreenElement.SwitchStates.On);
         map.AddConnector("start", atStart);
         map.AddConnector("end", atEnd);
-        map.ConnectRegistries();
-        ShotController craft = new ShotController();
+        map.ConnectSignals();
+        PlayerCraft craft = new PlayerCraft();
         craft.Reset(180f);
 
         Fly(craft, map, 300, () => craft.Velocity.Y < 0f);
@@ -213,9 +213,9 @@ public class WorldTests
         // nothing recorded: playback stays on the head until the third tick steps it off
         replay.Tick(3);
         replay.Tick(3);
-        Assert.True(replay.IsRingFull);
+        Assert.True(replay.IsPlaybackAtEnd);
         replay.Tick(3);
-        Assert.False(replay.IsRingFull);
+        Assert.False(replay.IsPlaybackAtEnd);
     }
 
     [Fact]
@@ -236,16 +236,16 @@ public class WorldTests
     public void UnlicensedPlayReplacesANonOfficialMapWithTheDefaultMap()
     {
         LevelMap fallback = new LevelMap();
-        fallback.Time = 90f;
+        fallback.StartAngle = 90f;
         fallback.SaveMap(LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840));
         LevelMap custom = new LevelMap();
-        custom.Time = 45f;
+        custom.StartAngle = 45f;
         Save(custom, "custom");
 
         // the "full version" screen opened next needs the loaded program: the map is replaced before it opens
         Exception menu = Record.Exception(() => GameSession.Instance.StartSession(true, Documents, "custom"));
 
         Assert.True(menu == null || menu.StackTrace.Contains("MainMenuScreen.StartFadeIn"));
-        Assert.Equal(90f, GameSession.Instance.CurrentDistance);
+        Assert.Equal(90f, GameSession.Instance.StartAngle);
     }
 }

@@ -44,7 +44,7 @@ internal class MapEditorScreen : Dialog
 	SaveMapScreen mapExporter;
 
 	System.Text.StringBuilder mapName = new System.Text.StringBuilder("");
-	Scene bodyScene = ShotController.BuildBodyMesh();
+	Scene bodyScene = PlayerCraft.BuildBodyMesh();
 	SpriteBatch spriteBatch = new SpriteBatch("EditWorld.DrawWorld", 1500, false);
 
 	Vec2? panStart = null;
@@ -284,7 +284,7 @@ internal class MapEditorScreen : Dialog
 		AffineMatrix matrix;
 		matrix = new AffineMatrix();
 		matrix.SetIdentity();
-		matrix.RotateZ(map.Time);
+		matrix.RotateZ(map.StartAngle);
 		matrix.Translate(-view.OffsetX, -view.OffsetY, 0);
 		bodyScene.Transform = matrix;
 		bodyScene.ApplyTransform();
@@ -292,7 +292,7 @@ internal class MapEditorScreen : Dialog
 		bodyScene.Draw(spriteBatch, 1);
 		spriteBatch.Accept(renderer);
 		spriteBatch.Begin(6, TextStyle.Blended);
-		map.ProcessFrame(view, spriteBatch, renderer, true);
+		map.Draw(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 
 		HitTestTarget bounds = renderer.Bounds;

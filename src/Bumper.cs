@@ -1,0 +1,257 @@
+using System;
+
+class Bumper : Wire
+{
+    protected const string VelocityLossKey = "velocitylossdecimal";
+    protected const string SwitchStateKey = "switchstate";
+    protected const string SwitchStateSentKey = "switchstatesent";
+
+    private float velocityLossDecimal;
+    private SwitchStates switchState = SwitchStates.On;
+    private SwitchStates switchStateToSend;
+    private PhaseCycle cycle = new PhaseCycle();
+    private float activeBrightness;
+
+    public Bumper(LevelMap gameWorld, float x, float y, float hx, float hy, float velocityLossDecimal, SwitchStates switchState, SwitchStates switchStateToSend) : base(gameWorld, x, y, hx, hy)
+    {
+        this.velocityLossDecimal = velocityLossDecimal;
+        this.switchState = switchState;
+        this.switchStateToSend = switchStateToSend;
+    }
+
+    public Bumper(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    {
+        velocityLossDecimal = reader.GetFloat(VelocityLossKey, 0f);
+        switchState = (SwitchStates)Enum.Parse(typeof(SwitchStates), reader.GetString(SwitchStateKey, StringTable.Get(18386)));
+        switchStateToSend = (SwitchStates)Enum.Parse(typeof(SwitchStates), reader.GetString(SwitchStateSentKey, StringTable.Get(18390)));
+    }
+
+    public override void Write(ElementWriter writer)
+    {
+        base.Write(writer);
+        writer.SetValue(VelocityLossKey, velocityLossDecimal);
+        writer.SetValue(SwitchStateKey, SwitchState.ToString());
+        writer.SetValue(SwitchStateSentKey, SentSwitchState.ToString());
+    }
+
+    [Property(145u)]
+    public float VelocityLoss
+    {
+        get
+        {
+            return velocityLossDecimal;
+        }
+        set
+        {
+            if (velocityLossDecimal != value)
+            {
+                if (value < 0f || value > 0.9f)
+                {
+                    throw new InvalidEntityException(StringTable.Get(19399));
+                }
+                Bumper previous = (Bumper)Origin();
+                velocityLossDecimal = value;
+                Owner.OnEntityModified(this, previous);
+            }
+        }
+    }
+
+    [Property(171u)]
+    public SwitchStates SwitchState
+    {
+        get
+        {
+            return switchState;
+        }
+        set
+        {
+            if (switchState != value)
+            {
+                Bumper previous = (Bumper)Origin();
+                switchState = value;
+                Owner.OnEntityModified(this, previous);
+            }
+        }
+    }
+
+    [Property(172u)]
+    public SwitchStates SentSwitchState
+    {
+        get
+        {
+            return switchStateToSend;
+        }
+        set
+        {
+            if (switchStateToSend != value)
+            {
+                Bumper previous = (Bumper)Origin();
+                switchStateToSend = value;
+                Owner.OnEntityModified(this, previous);
+            }
+        }
+    }
+
+    public override ScreenElement OffsetBy(Vec2 shift)
+    {
+        return new Bumper(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y, velocityLossDecimal, switchState, switchStateToSend);
+    }
+
+    public override string Label
+    {
+        get
+        {
+            return StringTable.Get(19479);
+        }
+    }
+
+    public override uint Kind
+    {
+        get
+        {
+            return 4u;
+        }
+    }
+
+    public override float HitRadius
+    {
+        get
+        {
+            return UiMetrics.ScrollSpeed;
+        }
+    }
+
+    public override void Tick(float numTicks)
+    {
+        glow.Amount -= 0.03f;
+
+        cycle.Phase += 0.015f;
+
+        // Active brightness adjustment.
+        if (switchState == SwitchStates.On)
+        {
+            if (activeBrightness < 1f)
+            {
+                activeBrightness += 0.1f;
+            }
+            if (activeBrightness > 1f)
+            {
+                activeBrightness = 1f;
+            }
+        }
+        else
+        {
+            if (activeBrightness > 0f)
+            {
+                activeBrightness -= 0.1f;
+            }
+            if (activeBrightness < 0f)
+            {
+                activeBrightness = 0f;
+            }
+        }
+    }
+
+    public override bool SendsSignals
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override bool ReceivesSignals
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Notify(SwitchStates newState, float parameterData, uint sourceId)
+    {
+        switchState = newState;
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    {
+        float brightness = activeBrightness;
+        if (debug)
+        {
+            if (switchState == SwitchStates.On)
+            {
+                brightness = 1f;
+            }
+            else
+            {
+                brightness = 0.35f;
+            }
+        }
+
+        float lineWidth = glow.Lerp(cycle.InterpolateEased(UiMetrics.RowHeight, UiMetrics.FooterHeight), cycle.InterpolateEased(UiMetrics.CellHeight, UiMetrics.CellWidth));
+        lineWidth *= 1.0f - velocityLossDecimal * 0.75f;
+        float alphaMultiplier = 1f - velocityLossDecimal * 0.5f;
+
+        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * brightness, 1f * brightness)));
+
+        if (glow.Amount != 0f)
+        {
+            RgbaColor glowColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
+            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), glowColour);
+            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
+            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
+        }
+    }
+
+    public override bool Collides
+    {
+        get
+        {
+            return switchState == SwitchStates.On;
+        }
+    }
+
+    public override bool DeflectsDust
+    {
+        get
+        {
+            return switchState == SwitchStates.On;
+        }
+    }
+
+    public override void Collide(PlayerCraft craft, ClickInfo click)
+    {
+        Vec2 hit = new Vec2(craft.Position);
+        if (TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
+        {
+            glow.Amount = 1f;
+            cycle.Phase = 0.5f;
+            craft.Bounce(hit, click, true, velocityLossDecimal);
+            NotifyChildren(switchStateToSend, 32f, 0u);
+        }
+    }
+
+    public override bool AllowsEditing
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override bool IsHidden
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Pulse(bool physicsResponseExecuted)
+    {
+        if (physicsResponseExecuted)
+        {
+            glow.Amount += 0.03f;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using SimpleEngineDotNet;
+
+/// <summary>
+/// A state that waits for the jump button before returning to the start.
+/// </summary>
+class JumpButtonState : CraftState
+{
+    private static JumpButtonState instance = null;
+    public static JumpButtonState Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new JumpButtonState();
+            }
+
+            return instance;
+        }
+    }
+
+    public static bool IsJumpPressed
+    {
+        get
+        {
+            InputState input = SessionRunner.Instance.Source;
+            return (input.IsKeyDown(0u) ||
+                    input.IsButtonDown(0u) ||
+                    input.IsControlDown(FixedControl.Key_Space) ||
+                    input.IsControlDown(FixedControl.Joystick1_A) ||
+                    input.IsControlDown(FixedControl.Joystick1_B) ||
+                    input.IsControlDown(FixedControl.Joystick1_X) ||
+                    input.IsControlDown(FixedControl.Joystick1_Y));
+        }
+    }
+
+    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    {
+        if(IsJumpPressed)
+        {
+            SwitchTo(craft, ReturnToStartState.Instance);
+        }
+    }
+
+    public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
+    {
+    }
+
+    public override bool CollidesWithMap(PlayerCraft craft)
+    {
+        return false;
+    }
+
+    public override bool IsInPlay
+    {
+        get { return false; }
+    }
+
+    public override bool RecordsReplay(PlayerCraft craft)
+    {
+        return false;
+    }
+
+    public override bool ShowsReplay(PlayerCraft craft)
+    {
+        return true;
+    }
+
+    public override int GetFramesPerReplayStep(PlayerCraft craft)
+    {
+        return 2;
+    }
+}

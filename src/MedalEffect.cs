@@ -1,0 +1,177 @@
+using System;
+
+using SimpleEngineDotNet;
+
+class MedalEffect : ScreenElement
+{
+    private Scene scene;
+    private float sparkScale;
+    private float sparkLength;
+    private bool isLeftSide;
+    private Random random = new Random();
+    private Angle spin = new Angle(0);
+
+
+    public MedalEffect(LevelMap level, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool doingLeftPart)
+        : base(level)
+    {
+        isLeftSide = doingLeftPart;
+
+        uint nodeColour;
+        uint linkColour;
+        float nodeSize;
+        float linkSize;
+
+        float outerRadius = 20;
+        float innerRadius = 10;
+
+        switch (medal)
+        {
+            case RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Gold:
+                {
+                    sparkScale = 0.55f;
+                    sparkLength = 125;
+                    nodeColour = 12;
+                    linkColour = 13;
+                    nodeSize = UiMetrics.Instance.LineHeightA;
+                    linkSize = UiMetrics.Instance.LineHeightE;
+                    outerRadius = 12;
+                    innerRadius = 6;
+                    break;
+                }
+            case RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver:
+                {
+                    sparkScale = 0.45f;
+                    sparkLength = 100;
+                    nodeColour = 14;
+                    linkColour = 15;
+                    nodeSize = UiMetrics.Instance.LineHeightB;
+                    linkSize = UiMetrics.Instance.LineHeightF;
+                    outerRadius = 11;
+                    innerRadius = 5.5f;
+                    break;
+                }
+            default:
+                {
+                    sparkScale = 0.65f;
+                    sparkLength = 75;
+                    nodeColour = 16;
+                    linkColour = 17;
+                    nodeSize = UiMetrics.Instance.LineHeightC;
+                    linkSize = UiMetrics.Instance.LineHeightG;
+                    outerRadius = 10;
+                    innerRadius = 5;
+                    break;
+                }
+        }
+
+        scene = new Scene();
+        BuildPentagon(scene, outerRadius, innerRadius, nodeColour, nodeSize, linkColour, linkSize);
+    }
+
+    public static void BuildPentagon(Scene polygon, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
+    {
+        float gap = 360.0f / 5.0f;
+
+        for (uint i = 0; i < 5; i++)
+            polygon.AddNode(new CircleNode(i * gap, outerRadius, nodeColour, nodeSize));
+
+        for (uint i = 0; i < 5; i++)
+            polygon.AddNode(new CircleNode((i + 0.5f) * gap, innerRadius, nodeColour, nodeSize));
+
+        for (uint i = 0; i < 5; i++)
+        {
+            uint idx2 = i + 1;
+            if (idx2 >= 5)
+                idx2 = 0;
+
+            polygon.AddLink(new ArcLink(i, i + 5, linkColour, linkSize));
+            polygon.AddLink(new ArcLink(idx2, i + 5, linkColour, linkSize));
+        }
+    }
+
+    public override bool ContainsPoint(Vec2 position, float rad)
+    {
+        return false;
+    }
+
+    public override bool Overlaps(Vec2 point1, Vec2 point2)
+    {
+        return false;
+    }
+
+    public override void DrawOverlay(Renderer renderer, Renderer2 camera)
+    {
+    }
+
+    public override ScreenElement OffsetBy(Vec2 setPoint)
+    {
+        throw new EngineException("Prototype used in game");
+    }
+
+    public override string Label
+    {
+        get { throw new EngineException("Prototype used in game"); }
+    }
+
+    public override void Tick(float gameSecondsDelta)
+    {
+        if (GameSession.Instance.Player.Stage.Amount == 0)
+            return;
+
+        AffineMatrix rx = new AffineMatrix();
+        rx.SetIdentity();
+        rx.RotateY(spin.Degrees);
+        spin.Degrees += 4;
+
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
+        float y = cam.Z + 65 - GameSession.Instance.Hud.Rotation * 1.75f;
+        float x;
+        if (isLeftSide)
+            x = cam.Y - 40 + GameSession.Instance.Hud.Rotation;
+        else
+            x = cam.X + 40 - GameSession.Instance.Hud.Rotation;
+
+        rx.Translate(x, y, -GameSession.Instance.Hud.Rotation * 10);
+        scene.Transform = rx;
+        scene.ApplyCamera(800f, true);
+
+        if (GameSession.Instance.Hud.Rotation <= 0)
+        {
+            for (uint i = 0; i < 2; i++)
+            {
+                uint randomIdx = (uint)random.Next((int)scene.NodeCount);
+                Point3 nodePoint = scene.GetTransformedNode(randomIdx);
+
+                CircleNode firstNode = (CircleNode)(scene.GetNode(0));
+                GameSession.Instance.Layers.AddSpark(GameSession.Instance.Hud.OffsetX + x, GameSession.Instance.Hud.OffsetY + y,
+                    GameSession.Instance.Hud.OffsetX + nodePoint.X, GameSession.Instance.Hud.OffsetY + nodePoint.Y, // end x, end y
+                    firstNode.Image, GameSession.Instance.Hud.Scale(sparkScale), sparkLength);
+            }
+        }
+    }
+
+    public override bool IsInView(HitTestTarget start, float winLeft, float winTop)
+    {
+        return true;
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    {
+        scene.Draw(layer, GameSession.Instance.Hud.Scale(0.8f));
+    }
+
+    public override bool Collides
+    {
+        get { return false; }
+    }
+
+    public override bool DeflectsDust
+    {
+        get { return false; }
+    }
+
+    public override void Collide(PlayerCraft craft, ClickInfo click)
+    {
+    }
+}

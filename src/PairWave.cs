@@ -1,0 +1,44 @@
+using SimpleEngineDotNet;
+
+class PairWave : WaveSpawner
+{
+    public PairWave(LevelMap level)
+        : base(level)
+    {
+    }
+
+    override protected uint SpriteIndex
+    {
+        get { return 95; }
+    }
+
+    protected override void BuildFormation(LevelMap level)
+    {
+        AddFormationRow(level, 0, 00, 00);
+        AddFormationRow(level, 0.1f, 80, 60);
+    }
+
+    private void AddFormationRow(LevelMap level, float addX, float addY, float addFloorY)
+    {
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
+
+        float posY = cam.ScaleX + 80 + addY;
+        float floorY = cam.Z + cam.Depth * 0.65f + addFloorY;
+        float posY2 = cam.ScaleX + 40 + addY;
+        float floorY2 = cam.Z + cam.Depth * 0.33f + addFloorY;
+
+        uint nodeColour = 12;
+        uint linkColour = 13;
+        float nodeSize = UiMetrics.Instance.LineHeightA;
+        float linkSize = UiMetrics.Instance.LineHeightE;
+
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
+            new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
+            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
+            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
+            new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
+    }
+}

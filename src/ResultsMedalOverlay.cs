@@ -1,0 +1,239 @@
+using System;
+using System.Linq;
+using System.Text;
+using SimpleEngineDotNet;
+using RetroRatRace.GameWorld.Entities.ResultsIntermission;
+
+internal class ResultsMedalOverlay : ScreenElement
+{
+    private Medal medal;
+    private StringBuilder description = new StringBuilder();
+    private RgbaColor textColor = new RgbaColor(0.5f, 1f, 1f, 1f);
+    private PhaseCycle fader = new PhaseCycle();
+
+    public ResultsMedalOverlay(LevelMap world, LevelMap playedMap)
+        : base(world)
+    {
+        init(playedMap);
+    }
+
+    private void init(LevelMap playedMap)
+    {
+        Medal previousMedal = medalFor(playedMap, GameSession.Instance.BestTime);
+
+        // Record a new best time if this run was faster.
+        bool isNewBestTime = false;
+        if (GameSession.Instance.ElapsedSeconds < GameSession.Instance.BestTime || GameSession.Instance.BestTime == 0.0f)
+        {
+            GameSession.Instance.BestTime = GameSession.Instance.ElapsedSeconds;
+            isNewBestTime = true;
+        }
+        Medal runMedal = medalFor(playedMap, GameSession.Instance.ElapsedSeconds);
+        GameSession.Instance.CountMedal(runMedal);
+        Medal bestMedal = medalFor(playedMap, GameSession.Instance.BestTime);
+        GameSession.Instance.EarnedMedal = bestMedal;
+
+        // Case where you didn't beat the target time.
+        if (bestMedal == Medal.None)
+        {
+            appendText(84);
+            description.AppendFormat(StringTable.Get(20034), playedMap.BronzeThreshold);
+            appendText(85);
+            textColor = new RgbaColor(1f, 0f, 0.05f, 1f);
+        }
+        // Improved medal
+        else if (runMedal > previousMedal)
+        {
+            if (runMedal == Medal.Bronze)
+            {
+                appendText(86);
+                description.AppendFormat(StringTable.Get(20149), playedMap.SilverThreshold);
+                textColor = new RgbaColor(0.75f, 0.50f, 0.15f, 1f);
+            }
+            // Silver medal
+            else if (runMedal == Medal.Silver)
+            {
+                appendText(87);
+                description.AppendFormat(StringTable.Get(20149), playedMap.GoldThreshold);
+                textColor = new RgbaColor(0.85f, 0.85f, 1f, 1f);
+            }
+            // Gold medal
+            else
+            {
+                appendText(88);
+                textColor = new RgbaColor(1f, 1f, 0.25f, 1f);
+            }
+        }
+        else // No improvement.
+        {
+            // Gold medal, possibly with a new best time.
+            if (bestMedal == Medal.Gold)
+            {
+                if (isNewBestTime)
+                {
+                    appendText(89);
+                    textColor = new RgbaColor(1f, 1f, .5f, 1f);
+                }
+                else
+                {
+                    appendText(90);
+                }
+            }
+            // Silver medal
+            else if (bestMedal == Medal.Silver)
+            {
+                appendText(91);
+                description.AppendFormat(StringTable.Get(20149), playedMap.GoldThreshold);
+            }
+            // Bronze medal
+            else if (bestMedal == Medal.Bronze)
+            {
+                appendText(92);
+                description.AppendFormat(StringTable.Get(20149), playedMap.SilverThreshold);
+            }
+        }
+
+        if (runMedal != Medal.None)
+        {
+            this.Owner.AddObjectEntity(Guid.NewGuid().ToString(), new MedalEffect(this.Owner, runMedal, false));
+        }
+        if (bestMedal != Medal.None)
+        {
+            this.Owner.AddObjectEntity(Guid.NewGuid().ToString(), new MedalEffect(this.Owner, bestMedal, true));
+        }
+
+        medal = runMedal;
+    }
+
+    public Medal CurrentMedal
+    {
+        get
+        {
+            return medal;
+        }
+    }
+
+    private void appendText(uint textId)
+    {
+        description.Append(SessionRunner.Instance.Registry.GetText(textId));
+    }
+
+    private Medal medalFor(LevelMap map, float timeSeconds)
+    {
+        if (timeSeconds == 0.0f)
+        {
+            return Medal.None;
+        }
+        else if (timeSeconds <= map.GoldThreshold)
+        {
+            return Medal.Gold;
+        }
+        else if (timeSeconds <= map.SilverThreshold)
+        {
+            return Medal.Silver;
+        }
+        else if (timeSeconds <= map.BronzeThreshold)
+        {
+            return Medal.Bronze;
+        }
+
+        return Medal.None;
+    }
+
+    public override bool ContainsPoint(Vec2 a, float dst)
+    {
+        return false;
+    }
+
+    public override bool Overlaps(Vec2 a, Vec2 b)
+    {
+        return false;
+    }
+
+    public override bool IsInView(HitTestTarget target, float dx, float dy)
+    {
+        return true;
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
+    {
+    }
+
+    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
+    {
+    }
+
+    public override void DrawText(Renderer renderer, Renderer2 viewport, bool selected)
+    {
+        RgbaColor color = new RgbaColor(textColor.RedF, textColor.GreenF, textColor.BlueF,
+            GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
+        );
+
+        viewport.DrawTextLayout(
+            3,
+            GameSession.Instance.Hud.Scale(12.0f) * fader.InterpolateEased(0.99f, 1f),
+            viewport.Bounds.X + 10f,
+            viewport.Bounds.Z + 20f + GameSession.Instance.Hud.Rotation * 0.25f,
+            viewport.Bounds.Rotation - 20f,
+            60.0f,
+            description,
+            TextAlign.Left,
+            TextStyle.Outlined,
+            color,
+            false,
+            2f
+        );
+
+        viewport.DrawCellStyled(
+            7,
+            6,
+            viewport.Bounds.X,
+            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
+            viewport.Bounds.Y,
+            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
+            GameSession.Instance.Hud.Scale(30.0f) * fader.InterpolateEased(0.8f, 1f),
+            TextStyle.Outlined,
+            new RgbaColor(GameSession.Instance.Hud.Scale(0.4f) * fader.InterpolateEased(0.8f, 1f))
+        );
+    }
+
+    public override ScreenElement OffsetBy(Vec2 offset)
+    {
+        throw new EngineException(StringTable.Get(19258));
+    }
+
+    public override string Label
+    {
+        get {
+            throw new EngineException(StringTable.Get(19258));
+        }
+    }
+
+    public override void Tick(float elapsed)
+    {
+        if (GameSession.Instance.Hud.Rotation == 0f)
+        {
+            fader.Phase += 0.01f;
+        }
+    }
+
+    public override bool Collides
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool DeflectsDust
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override void Collide(PlayerCraft craft, ClickInfo click)
+    {
+    }
+}

@@ -1,0 +1,110 @@
+class SignalLink : Wire
+{
+    protected const string AlphaPercentageKey = "alphapercentage";
+
+    private SwitchStates switchState;
+    private float signalPhaseLength = 40f;
+
+    public SignalLink(LevelMap gameWorld, float x, float y, float hx, float hy) : base(gameWorld, x, y, hx, hy)
+    {
+    }
+
+    public SignalLink(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    {
+    }
+
+    public override void Write(ElementWriter writer)
+    {
+        base.Write(writer);
+    }
+
+    public override ScreenElement OffsetBy(Vec2 shift)
+    {
+        return new SignalLink(Owner, start.X + shift.X, start.Y + shift.Y, end.X + shift.X, end.Y + shift.Y);
+    }
+
+    public override string Label
+    {
+        get
+        {
+            return StringTable.Get(19689);
+        }
+    }
+
+    public override bool ReceivesSignals
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Notify(SwitchStates newState, float signalPhaseLength, uint sourceId)
+    {
+        switchState = newState;
+        this.signalPhaseLength = signalPhaseLength;
+        glow.Amount = 1f;
+        NotifyChildren(newState, signalPhaseLength, sourceId);
+    }
+
+    public override bool SendsSignals
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public override void Tick(float numTicks)
+    {
+        glow.Amount -= 1f / signalPhaseLength;
+    }
+
+    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    {
+        float alpha = glow.Lerp(0.5f, 0.85f);
+        RgbaColor colourUsed = new RgbaColor(StatefulElement.HighlightColor, alpha);
+
+        if (glow.Amount != 0f)
+        {
+            if (switchState == SwitchStates.On)
+            {
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.OnColor, alpha), glow.Amount * 100f);
+            }
+            else
+            {
+                colourUsed = colourUsed.LerpPercent(new RgbaColor(StatefulElement.OffColor, alpha), glow.Amount * 100f);
+            }
+        }
+
+        renderer.DrawText(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.CaptionSize, colourUsed);
+
+        if (glow.Amount != 0f)
+        {
+            RgbColor pulseColour = StatefulElement.OffColor;
+            if (switchState == SwitchStates.On)
+            {
+                pulseColour = StatefulElement.OnColor;
+            }
+            RgbaColor flashColour = new RgbaColor(pulseColour, glow.Amount * 0.4f);
+            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
+            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
+        }
+    }
+
+    public override bool Collides
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public override bool AllowsEditing
+    {
+        get
+        {
+            return false;
+        }
+    }
+}
