@@ -199,11 +199,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LeftArrowIcon
+    /// Class RestartIcon
     /// </summary>
-    public class LeftArrowIcon : RectItem
+    public class RestartIcon : RectItem
     {
-        public LeftArrowIcon(float y)
+        public RestartIcon(float y)
             : base(0f, y, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, 191u)
         {
         }
@@ -228,11 +228,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class RightArrowIcon
+    /// Class PauseIcon
     /// </summary>
-    public class RightArrowIcon : RectItem
+    public class PauseIcon : RectItem
     {
-        public RightArrowIcon(float y)
+        public PauseIcon(float y)
             : base(0f, y, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, 192u)
         {
         }
@@ -299,9 +299,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ModifierIcon
+    /// Class SelectIcon
     /// </summary>
-    public class ModifierIcon : IconBase
+    public class SelectIcon : IconBase
     {
         private SelectMode mode;
 
@@ -311,9 +311,9 @@ internal class IconPainter
         private StringBuilder textBuffer = new StringBuilder(3);
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ModifierIcon" /> class.
+        /// Initializes a new instance of the <see cref="SelectIcon" /> class.
         /// </summary>
-        public ModifierIcon(float x, float y, SelectMode mode)
+        public SelectIcon(float x, float y, SelectMode mode)
             : base(x, y, GetShape(mode))
         {
             this.mode = mode;
@@ -432,16 +432,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LabelIcon
+    /// Class SelectAllIcon
     /// </summary>
-    public class LabelIcon : RectItem
+    public class SelectAllIcon : RectItem
     {
         private StringBuilder textBuffer = new StringBuilder(3);
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="LabelIcon" /> class.
+        /// Initializes a new instance of the <see cref="SelectAllIcon" /> class.
         /// </summary>
-        public LabelIcon(float x, float y)
+        public SelectAllIcon(float x, float y)
             : base(x, y, 24f, 24f, 113u)
         {
             this.textBuffer.Append(SessionRunner.Instance.Registry.GetText(108u));
@@ -604,11 +604,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SaveIcon
+    /// Class WireIcon
     /// </summary>
-    public class SaveIcon : ToggleIconBase
+    public class WireIcon : ToggleIconBase
     {
-        public SaveIcon(float x, float y)
+        public WireIcon(float x, float y)
             : base(x, y, 114u)
         {
         }
@@ -636,11 +636,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class DeleteIcon
+    /// Class BarrierIcon
     /// </summary>
-    public class DeleteIcon : ToggleIconBase
+    public class BarrierIcon : ToggleIconBase
     {
-        public DeleteIcon(float x, float y)
+        public BarrierIcon(float x, float y)
             : base(x, y, 116u)
         {
         }
@@ -668,11 +668,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class CopyIcon
+    /// Class BumperIcon
     /// </summary>
-    public class CopyIcon : ToggleIconBase
+    public class BumperIcon : ToggleIconBase
     {
-        public CopyIcon(float x, float y)
+        public BumperIcon(float x, float y)
             : base(x, y, 115u)
         {
         }
@@ -700,11 +700,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class HighlightIcon
+    /// Class TintZoneIcon
     /// </summary>
-    public class HighlightIcon : ToggleIconBase
+    public class TintZoneIcon : ToggleIconBase
     {
-        public HighlightIcon(float x, float y)
+        public TintZoneIcon(float x, float y)
             : base(x, y, 117u)
         {
         }
@@ -732,16 +732,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class StorageIcon
+    /// Class ExitPortalIcon
     /// </summary>
-    public class StorageIcon : IconBase
+    public class ExitPortalIcon : IconBase
     {
         private LevelMap.MapStorageLocations mapStorage;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="StorageIcon" /> class.
+        /// Initializes a new instance of the <see cref="ExitPortalIcon" /> class.
         /// </summary>
-        public StorageIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
+        public ExitPortalIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
             : base(x, y, 118u)
         {
             this.mapStorage = mapStorage;
@@ -805,13 +805,13 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class StorageMedalIcon
+    /// Class MedalMarkerIcon
     /// </summary>
-    public class StorageMedalIcon : IconBase
+    public class MedalMarkerIcon : IconBase
     {
         private LevelMap.MapStorageLocations mapStorage;
 
-        public StorageMedalIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
+        public MedalMarkerIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
             : base(x, y, 119u)
         {
             this.mapStorage = mapStorage;
@@ -859,13 +859,13 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LogIcon
+    /// Class TextLabelIcon
     /// </summary>
-    public class LogIcon : IconBase
+    public class TextLabelIcon : IconBase
     {
         private StringBuilder labelText;
 
-        public LogIcon(float x, float y)
+        public TextLabelIcon(float x, float y)
             : base(x, y, 120u)
         {
             this.labelText = new StringBuilder(StringTable.Get(20725));
@@ -912,11 +912,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class CrossIcon
+    /// Class ColorBandIcon
     /// </summary>
-    public class CrossIcon : IconBase
+    public class ColorBandIcon : IconBase
     {
-        public CrossIcon(float x, float y)
+        public ColorBandIcon(float x, float y)
             : base(x, y, 121u)
         {
         }
@@ -973,11 +973,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LockIcon
+    /// Class TimedSwitchIcon
     /// </summary>
-    public class LockIcon : ToggleIconBase
+    public class TimedSwitchIcon : ToggleIconBase
     {
-        public LockIcon(float x, float y)
+        public TimedSwitchIcon(float x, float y)
             : base(x, y, 122u)
         {
         }
@@ -1005,11 +1005,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SignalIcon
+    /// Class PressurePadIcon
     /// </summary>
-    public class SignalIcon : IconBase
+    public class PressurePadIcon : IconBase
     {
-        public SignalIcon(float x, float y)
+        public PressurePadIcon(float x, float y)
             : base(x, y, 123u)
         {
         }
@@ -1071,11 +1071,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SwitchIcon
+    /// Class SignalConverterIcon
     /// </summary>
-    public class SwitchIcon : IconBase
+    public class SignalConverterIcon : IconBase
     {
-        public SwitchIcon(float x, float y)
+        public SignalConverterIcon(float x, float y)
             : base(x, y, 124u)
         {
         }
@@ -1125,11 +1125,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class GateIcon
+    /// Class DelaySwitchIcon
     /// </summary>
-    public class GateIcon : IconBase
+    public class DelaySwitchIcon : IconBase
     {
-        public GateIcon(float x, float y)
+        public DelaySwitchIcon(float x, float y)
             : base(x, y, 125u)
         {
         }
@@ -1178,11 +1178,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ToggleBarIcon
+    /// Class CounterIcon
     /// </summary>
-    public class ToggleBarIcon : IconBase
+    public class CounterIcon : IconBase
     {
-        public ToggleBarIcon(float x, float y)
+        public CounterIcon(float x, float y)
             : base(x, y, 126u)
         {
         }
@@ -1231,9 +1231,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TimerIcon
+    /// Class DeleteIcon
     /// </summary>
-    public class TimerIcon : RectItem
+    public class DeleteIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.3f, -0.3f, 0.3f, 0.3f, -0.3f, 0.3f, -0.1f, -0.1f, 0.1f, 0.1f, -0.15f, -0.15f, 0f, 0f, 0.15f, 0.15f };
         private static readonly float[] OutlineY = { -0.4f, 0.5f, 0.5f, -0.4f, -0.3f, -0.3f, -0.4f, -0.5f, -0.5f, -0.4f, -0.2f, 0.4f, -0.2f, 0.4f, -0.2f, 0.4f };
@@ -1243,7 +1243,7 @@ internal class IconPainter
         private CountProvider counter;
         private StringBuilder countText = new StringBuilder(3);
 
-        public TimerIcon(float y, CountProvider counter)
+        public DeleteIcon(float y, CountProvider counter)
             : base(0f, y, 24f, 24f, 127u)
         {
             this.counter = counter;
@@ -1271,16 +1271,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class GearIcon
+    /// Class HelpIcon
     /// </summary>
-    public class GearIcon : RectItem
+    public class HelpIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, -0.2f, 0.2f, 0.5f, 0.5f, 0.2f, -0.2f, -0.5f, -0.075f, 0.075f, 0.075f, -0.075f, -0.075f, 0.075f, 0.075f, -0.075f };
         private static readonly float[] OutlineY = { -0.2f, -0.5f, -0.5f, -0.2f, 0.2f, 0.5f, 0.5f, 0.2f, -0.35f, -0.35f, -0.2f, -0.2f, -0.1f, -0.1f, 0.35f, 0.35f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 0, 8, 9, 9, 10, 10, 11, 11, 8, 12, 13, 13, 14, 14, 15, 15, 12 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public GearIcon(float y)
+        public HelpIcon(float y)
             : base(0f, y, 24f, 24f, 128u)
         {
         }
@@ -1294,11 +1294,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class CornerIcon
+    /// Class ExitIcon
     /// </summary>
-    public class CornerIcon : RectItem
+    public class ExitIcon : RectItem
     {
-        public CornerIcon(float y)
+        public ExitIcon(float y)
             : base(0f, y, 24f, 24f, 129u)
         {
         }
@@ -1322,11 +1322,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class FlagIcon
+    /// Class NewMapIcon
     /// </summary>
-    public class FlagIcon : RectItem
+    public class NewMapIcon : RectItem
     {
-        public FlagIcon(float y)
+        public NewMapIcon(float y)
             : base(0f, y, 24f, 24f, 130u)
         {
         }
@@ -1359,16 +1359,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ArrowIcon
+    /// Class OpenMapIcon
     /// </summary>
-    public class ArrowIcon : RectItem
+    public class OpenMapIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, -0.5f, -0.25f, -0.15f, 0.3f, 0.3f, -0.3f, 0.5f, 0.3f };
         private static readonly float[] OutlineY = { 0.4f, -0.4f, -0.4f, -0.25f, -0.25f, -0.1f, -0.1f, -0.1f, 0.4f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 6, 7, 7, 8, 8, 0 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 
-        public ArrowIcon(float y)
+        public OpenMapIcon(float y)
             : base(0f, y, 24f, 24f, 131u)
         {
         }
@@ -1382,16 +1382,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ShieldIcon
+    /// Class SaveMapIcon
     /// </summary>
-    public class ShieldIcon : RectItem
+    public class SaveMapIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.5f, 0.5f, -0.334f, -0.5f, -0.33f, -0.33f, 0.33f, 0.33f, -0.25f, -0.25f, 0.25f, 0.25f };
         private static readonly float[] OutlineY = { -0.5f, -0.5f, 0.5f, 0.5f, 0.334f, -0.5f, 0f, 0f, -0.5f, 0.5f, 0.166f, 0.166f, 0.5f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 0, 5, 6, 6, 7, 7, 8, 9, 10, 10, 11, 11, 12 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
 
-        public ShieldIcon(float y)
+        public SaveMapIcon(float y)
             : base(0f, y, 24f, 24f, 132u)
         {
         }
@@ -1405,16 +1405,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class DoorIcon
+    /// Class SaveMapAsIcon
     /// </summary>
-    public class DoorIcon : RectItem
+    public class SaveMapAsIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.5f, 0.5f, 0.5f, 0.5f, -0.334f, -0.5f, -0.33f, -0.33f, 0.33f, 0.33f, 0.33f, 0.33f, -0.25f, -0.25f, 0.25f, 0.25f, 0f, 0.666f, 0.666f, 0f, -0.25f };
         private static readonly float[] OutlineY = { -0.5f, -0.5f, -0.334f, -0.166f, 0.5f, 0.5f, 0.334f, -0.5f, 0f, 0f, -0.166f, -0.334f, -0.5f, 0.5f, 0.166f, 0.166f, 0.5f, -0.33f, -0.33f, -0.166f, -0.166f, -0.25f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 3, 4, 4, 5, 5, 6, 6, 0, 7, 8, 8, 9, 9, 10, 11, 12, 13, 14, 14, 15, 15, 16, 17, 18, 18, 19, 19, 20, 20, 17, 17, 21, 21, 20 };
         private static readonly int[] Dots = { 0, 1, 4, 5, 6, 7, 8, 9, 12, 13, 14, 15, 16, 21 };
 
-        public DoorIcon(float y)
+        public SaveMapAsIcon(float y)
             : base(0f, y, 24f, 24f, 133u)
         {
         }
@@ -1428,16 +1428,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TriangleIcon
+    /// Class PlayTestIcon
     /// </summary>
-    public class TriangleIcon : RectItem
+    public class PlayTestIcon : RectItem
     {
         private static readonly float[] OutlineX = { 0.5f, -0.5f, -0.5f };
         private static readonly float[] OutlineY = { 0f, -0.5f, 0.5f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 0 };
         private static readonly int[] Dots = { 0, 1, 2 };
 
-        public TriangleIcon(float y)
+        public PlayTestIcon(float y)
             : base(0f, y, 24f, 24f, 134u)
         {
         }
@@ -1451,16 +1451,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ShoeIcon
+    /// Class UndoIcon
     /// </summary>
-    public class ShoeIcon : RectItem
+    public class UndoIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.3f, 0.5f, 0.5f, 0.3f, -0.1f, -0.3f, -0.3f };
         private static readonly float[] OutlineY = { -0.3f, -0.3f, -0.1f, 0.2f, 0.4f, 0.4f, -0.5f, -0.1f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 0, 7 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public ShoeIcon(float y)
+        public UndoIcon(float y)
             : base(0f, y, 24f, 24f, 135u)
         {
         }
@@ -1474,16 +1474,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class MirroredShoeIcon
+    /// Class RedoIcon
     /// </summary>
-    public class MirroredShoeIcon : RectItem
+    public class RedoIcon : RectItem
     {
         private static readonly float[] OutlineX = { 0.5f, -0.3f, -0.5f, -0.5f, -0.3f, 0.1f, 0.3f, 0.3f };
         private static readonly float[] OutlineY = { -0.3f, -0.3f, -0.1f, 0.2f, 0.4f, 0.4f, -0.5f, -0.1f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 0, 7 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public MirroredShoeIcon(float y)
+        public RedoIcon(float y)
             : base(0f, y, 24f, 24f, 136u)
         {
         }

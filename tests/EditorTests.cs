@@ -25,7 +25,7 @@ public class EditorTests
         EditableLevelMap map = new EditableLevelMap();
         foreach (float y in heights)
         {
-            new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, y, 50f, y));
+            new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, y, 50f, y));
         }
         map.ClearSelection();
         return map;
@@ -35,7 +35,7 @@ public class EditorTests
     public void PlacedWireIsUndoneAndRedone()
     {
         EditableLevelMap map = new EditableLevelMap();
-        new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
+        new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
         Wire wire = (Wire)map.StatusValue;
         Assert.Equal(50f, wire.start.X);
         Assert.Equal(0f, wire.end.X);
@@ -53,11 +53,11 @@ public class EditorTests
     {
         IconPainter.IconBase[] tools =
         {
-            new IconPainter.SaveIcon(24f, 0f), new IconPainter.DeleteIcon(24f, 0f), new IconPainter.CopyIcon(24f, 0f),
-            new IconPainter.HighlightIcon(24f, 0f), new IconPainter.StorageIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
-            new IconPainter.LogIcon(24f, 0f),
-            new IconPainter.CrossIcon(24f, 0f), new IconPainter.LockIcon(24f, 0f), new IconPainter.SignalIcon(24f, 0f),
-            new IconPainter.SwitchIcon(24f, 0f), new IconPainter.GateIcon(24f, 0f), new IconPainter.ToggleBarIcon(24f, 0f),
+            new IconPainter.WireIcon(24f, 0f), new IconPainter.BarrierIcon(24f, 0f), new IconPainter.BumperIcon(24f, 0f),
+            new IconPainter.TintZoneIcon(24f, 0f), new IconPainter.ExitPortalIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
+            new IconPainter.TextLabelIcon(24f, 0f),
+            new IconPainter.ColorBandIcon(24f, 0f), new IconPainter.TimedSwitchIcon(24f, 0f), new IconPainter.PressurePadIcon(24f, 0f),
+            new IconPainter.SignalConverterIcon(24f, 0f), new IconPainter.DelaySwitchIcon(24f, 0f), new IconPainter.CounterIcon(24f, 0f),
         };
         EditableLevelMap map = new EditableLevelMap();
         for (int index = 0; index < tools.Length; index++)
@@ -81,8 +81,8 @@ public class EditorTests
         IconPainter.ForwardingIcon editGroup = new IconPainter.ForwardingIcon(24f);
         toolbar.AddChild(selectGroup);
         toolbar.AddChild(editGroup);
-        IconPainter.IconBase selectTool = new IconPainter.ModifierIcon(24f, 0f, SelectMode.Cell);
-        IconPainter.IconBase wireTool = new IconPainter.SaveIcon(24f, 24f);
+        IconPainter.IconBase selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Cell);
+        IconPainter.IconBase wireTool = new IconPainter.WireIcon(24f, 24f);
         selectGroup.AddChild(selectTool);
         editGroup.AddChild(wireTool);
         editGroup.Select();
@@ -103,7 +103,7 @@ public class EditorTests
         EditableLevelMap map = MapWithWires(0f);
         map.ApplyShoe();
         map.ApplyShoe();
-        new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
+        new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
         map.ApplyMirroredShoe();
         Assert.Equal(1u, CountAll(map));
     }

@@ -13,13 +13,13 @@ internal class GameMenuPanel : Dialog
 		restartButton = new LayoutConstants.IconButton(IconControl.IconStyle.Primary);
 		AddListener(restartButton);
 
-		restartIcon = new IconPainter.LeftArrowIcon(0.0f);
+		restartIcon = new IconPainter.RestartIcon(0.0f);
 		restartButton.AddChild(restartIcon);
 
 		resumeButton = new LayoutConstants.IconButton(IconControl.IconStyle.Secondary);
 		AddListener(resumeButton);
 
-		resumeIcon = new IconPainter.RightArrowIcon(0.0f);
+		resumeIcon = new IconPainter.PauseIcon(0.0f);
 		resumeButton.AddChild(resumeIcon);
 	}
 
