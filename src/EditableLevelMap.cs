@@ -41,7 +41,7 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// Undo.
     /// </summary>
-    public void ApplyShoe()
+    public void Undo()
     {
         if (undoActions.Count > 0)
         {
@@ -55,7 +55,7 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// Redo.
     /// </summary>
-    public void ApplyMirroredShoe()
+    public void Redo()
     {
         if (redoActions.Count > 0)
         {
@@ -69,23 +69,23 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// Selects everything.
     /// </summary>
-    public void ApplyLabel()
+    public void SelectAll()
     {
-        foreach (IMapComponent formatter in Handlers)
+        foreach (IMapComponent component in Handlers)
         {
-            formatter.SelectAll();
+            component.SelectAll();
         }
     }
 
     /// <summary>
     /// Deletes the selected elements.
     /// </summary>
-    public void CycleTimer()
+    public void DeleteSelected()
     {
         CompositeHandler handler = new CompositeHandler();
-        foreach (IMapComponent formatter in Handlers)
+        foreach (IMapComponent component in Handlers)
         {
-            formatter.DeleteSelected(handler);
+            component.DeleteSelected(handler);
         }
         if (handler.HandlerCount > 0)
         {
@@ -96,14 +96,14 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// The number of selected elements.
     /// </summary>
-    public uint TimerCount
+    public uint SelectedCount
     {
         get
         {
             uint count = 0;
-            foreach (IMapComponent formatter in Handlers)
+            foreach (IMapComponent component in Handlers)
             {
-                count += formatter.CommandCount;
+                count += component.CommandCount;
             }
             return count;
         }
@@ -112,16 +112,16 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// What the property grid shows: the one selected element, else the map.
     /// </summary>
-    public object StatusValue
+    public object PropertyTarget
     {
         get
         {
             object selection = this;
-            if (TimerCount == 1)
+            if (SelectedCount == 1)
             {
-                foreach (IMapComponent formatter in Handlers)
+                foreach (IMapComponent component in Handlers)
                 {
-                    if (formatter.TryGetSelection(ref selection))
+                    if (component.TryGetSelection(ref selection))
                     {
                         break;
                     }
@@ -133,9 +133,9 @@ internal class EditableLevelMap : LevelMap
 
     public void ClearSelection()
     {
-        foreach (IMapComponent formatter in Handlers)
+        foreach (IMapComponent component in Handlers)
         {
-            formatter.ClearSelection();
+            component.ClearSelection();
         }
     }
 
@@ -145,9 +145,9 @@ internal class EditableLevelMap : LevelMap
     public override void OnEntityModified(ScreenElement member, ScreenElement orig)
     {
         CompositeHandler handler = new CompositeHandler();
-        foreach (IMapComponent formatter in Handlers)
+        foreach (IMapComponent component in Handlers)
         {
-            if (formatter.ReplaceElement(member, orig, handler))
+            if (component.ReplaceElement(member, orig, handler))
             {
                 break;
             }
@@ -165,9 +165,9 @@ internal class EditableLevelMap : LevelMap
             return false;
         }
         BoundingBox bounds = renderer.Transform(area, false);
-        foreach (IMapComponent formatter in Handlers)
+        foreach (IMapComponent component in Handlers)
         {
-            if (formatter.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))
+            if (component.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))
             {
                 return true;
             }
@@ -206,9 +206,9 @@ internal class EditableLevelMap : LevelMap
             Vec2 offset = new Vec2(snapped.X2 - snapped.X1, snapped.Y2 - snapped.Y1);
             CompositeHandler removals = new CompositeHandler();
             CompositeHandler additions = new CompositeHandler();
-            foreach (IMapComponent formatter in Handlers)
+            foreach (IMapComponent component in Handlers)
             {
-                formatter.CloneSelected(offset, removals, additions);
+                component.CloneSelected(offset, removals, additions);
             }
             CompositeHandler move = new CompositeHandler();
             move.AddHandler(removals);
@@ -217,15 +217,15 @@ internal class EditableLevelMap : LevelMap
             return;
         }
         BoundingBox bounds = renderer.Transform(area, false);
-        foreach (IMapComponent formatter in Handlers)
+        foreach (IMapComponent component in Handlers)
         {
             if (IsClick(area))
             {
-                formatter.SelectAtPoint(new Vec2(bounds.X2, bounds.Y2), PickRadius, mode);
+                component.SelectAtPoint(new Vec2(bounds.X2, bounds.Y2), PickRadius, mode);
             }
             else
             {
-                formatter.UpdateSelectionInRect(new Vec2(bounds.MinX, bounds.MinY), new Vec2(bounds.Width, bounds.Height), mode);
+                component.UpdateSelectionInRect(new Vec2(bounds.MinX, bounds.MinY), new Vec2(bounds.Width, bounds.Height), mode);
             }
         }
     }

@@ -11,23 +11,23 @@ internal class MapEditorScreen : Dialog
 	EditableLevelMap map;
 	HudOverlayRenderer view;
 	IconControl mainToolbar;
-	IconPainter.ForwardingIcon toolGroup;
-	IconPainter.IconBase cellTool, playerStartTool, redSwitchTool, blueSwitchTool;
-	RectItem labelButton;
-	IconPainter.ForwardingIcon editGroup;
-	IconPainter.IconBase saveIcon, copyIcon, deleteIcon, highlightIcon;
-	IconPainter.ForwardingIcon storageGroup;
-	IconPainter.IconBase storageIcon;
-	IconPainter.IconBase storageMedalIcon;
-	IconPainter.IconBase logIcon;
-	IconPainter.IconBase crossIcon;
+	IconPainter.ForwardingIcon selectGroup;
+	IconPainter.IconBase selectTool, addSelectTool, toggleSelectTool, removeSelectTool;
+	RectItem selectAllButton;
+	IconPainter.ForwardingIcon lineGroup;
+	IconPainter.IconBase wireTool, bumperTool, barrierTool, tintZoneTool;
+	IconPainter.ForwardingIcon objectGroup;
+	IconPainter.IconBase exitPortalTool;
+	IconPainter.IconBase medalMarkerTool;
+	IconPainter.IconBase textLabelTool;
+	IconPainter.IconBase colorBandTool;
 	IconPainter.ForwardingIcon logicGroup;
-	IconPainter.IconBase lockIcon;
-	IconPainter.IconBase signalIcon;
-	IconPainter.IconBase switchIcon;
-	IconPainter.IconBase gateIcon;
-	IconPainter.IconBase toggleBarIcon;
-	RectItem timerButton, helpButton;
+	IconPainter.IconBase timedSwitchTool;
+	IconPainter.IconBase pressurePadTool;
+	IconPainter.IconBase signalConverterTool;
+	IconPainter.IconBase delaySwitchTool;
+	IconPainter.IconBase counterTool;
+	RectItem deleteButton, helpButton;
 	bool showHelp;
 	IconControl sideToolbar;
 	RectItem exitButton;
@@ -36,8 +36,8 @@ internal class MapEditorScreen : Dialog
 	RectItem saveButton;
 	RectItem saveAsButton;
 	RectItem playButton;
-	RectItem shoeButton;
-	RectItem mirroredShoeButton;
+	RectItem undoButton;
+	RectItem redoButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
 	StatusGauge statusGauge;
 	SaveSlotPanel mapSelector;
@@ -66,114 +66,114 @@ internal class MapEditorScreen : Dialog
 		float y = 0;
 		mainToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Top, 48);
 		AddListener(mainToolbar);
-		toolGroup = new IconPainter.ForwardingIcon(y); y += 24;
-		mainToolbar.AddChild(toolGroup);
-		editGroup = new IconPainter.ForwardingIcon(y); y += 24;
-		mainToolbar.AddChild(editGroup);
-		storageGroup = new IconPainter.ForwardingIcon(y); y += 24;
-		mainToolbar.AddChild(storageGroup);
+		selectGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		mainToolbar.AddChild(selectGroup);
+		lineGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		mainToolbar.AddChild(lineGroup);
+		objectGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		mainToolbar.AddChild(objectGroup);
 		logicGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(logicGroup);
 		y += 2.5f;
-		timerButton = new IconPainter.DeleteIcon(y, new IconPainter.DeleteIcon.CountProvider(GetTimerCount));
+		deleteButton = new IconPainter.DeleteIcon(y, new IconPainter.DeleteIcon.CountProvider(GetSelectedCount));
 		y += 24;
-		mainToolbar.AddChild(timerButton);
+		mainToolbar.AddChild(deleteButton);
 		y += 2.5f;
 		helpButton = new IconPainter.HelpIcon(y);
 		y += 24;
 		mainToolbar.AddChild(helpButton);
-		float modeY = toolGroup.OffsetY;
+		float selectY = selectGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		cellTool = new IconPainter.SelectIcon(24, modeY, SelectMode.Cell);
-		modeY += 24;
-		mainToolbar.AddChild(cellTool);
-		toolGroup.AddChild(cellTool);
-		playerStartTool = new IconPainter.SelectIcon(24, modeY, SelectMode.PlayerStart);
-		modeY += 24;
-		mainToolbar.AddChild(playerStartTool);
-		toolGroup.AddChild(playerStartTool);
-		redSwitchTool = new IconPainter.SelectIcon(24, modeY, SelectMode.RedSwitch);
-		modeY += 24;
-		mainToolbar.AddChild(redSwitchTool);
-		toolGroup.AddChild(redSwitchTool);
-		blueSwitchTool = new IconPainter.SelectIcon(24, modeY, SelectMode.BlueSwitch);
-		modeY += 24;
-		mainToolbar.AddChild(blueSwitchTool);
-		toolGroup.AddChild(blueSwitchTool);
-		labelButton = new IconPainter.SelectAllIcon(24, modeY);
-		modeY += 24;
-		mainToolbar.AddChild(labelButton);
-		toolGroup.AddChild(labelButton);
-		float editY = editGroup.OffsetY;
+		selectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Replace);
+		selectY += 24;
+		mainToolbar.AddChild(selectTool);
+		selectGroup.AddChild(selectTool);
+		addSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Add);
+		selectY += 24;
+		mainToolbar.AddChild(addSelectTool);
+		selectGroup.AddChild(addSelectTool);
+		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Subtract);
+		selectY += 24;
+		mainToolbar.AddChild(toggleSelectTool);
+		selectGroup.AddChild(toggleSelectTool);
+		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Intersect);
+		selectY += 24;
+		mainToolbar.AddChild(removeSelectTool);
+		selectGroup.AddChild(removeSelectTool);
+		selectAllButton = new IconPainter.SelectAllIcon(24, selectY);
+		selectY += 24;
+		mainToolbar.AddChild(selectAllButton);
+		selectGroup.AddChild(selectAllButton);
+		float lineY = lineGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		saveIcon = new IconPainter.WireIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(saveIcon);
-		editGroup.AddChild(saveIcon);
-		copyIcon = new IconPainter.BumperIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(copyIcon);
-		editGroup.AddChild(copyIcon);
-		deleteIcon = new IconPainter.BarrierIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(deleteIcon);
-		editGroup.AddChild(deleteIcon);
-		highlightIcon = new IconPainter.TintZoneIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(highlightIcon);
-		editGroup.AddChild(highlightIcon);
-		float storageY = storageGroup.OffsetY;
+		wireTool = new IconPainter.WireIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(wireTool);
+		lineGroup.AddChild(wireTool);
+		bumperTool = new IconPainter.BumperIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(bumperTool);
+		lineGroup.AddChild(bumperTool);
+		barrierTool = new IconPainter.BarrierIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(barrierTool);
+		lineGroup.AddChild(barrierTool);
+		tintZoneTool = new IconPainter.TintZoneIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(tintZoneTool);
+		lineGroup.AddChild(tintZoneTool);
+		float objectY = objectGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		storageIcon = new IconPainter.ExitPortalIcon(24, storageY, storageLocation);
-		storageY += 24;
-		mainToolbar.AddChild(storageIcon);
-		storageGroup.AddChild(storageIcon);
-		storageMedalIcon = new IconPainter.MedalMarkerIcon(24, storageY, storageLocation);
-		storageY += 24;
-		mainToolbar.AddChild(storageMedalIcon);
-		storageGroup.AddChild(storageMedalIcon);
-		logIcon = new IconPainter.TextLabelIcon(24, storageY);
-		storageY += 24;
-		mainToolbar.AddChild(logIcon);
-		storageGroup.AddChild(logIcon);
-		crossIcon = new IconPainter.ColorBandIcon(24, storageY);
-		storageY += 24;
-		mainToolbar.AddChild(crossIcon);
-		storageGroup.AddChild(crossIcon);
+		exitPortalTool = new IconPainter.ExitPortalIcon(24, objectY, storageLocation);
+		objectY += 24;
+		mainToolbar.AddChild(exitPortalTool);
+		objectGroup.AddChild(exitPortalTool);
+		medalMarkerTool = new IconPainter.MedalMarkerIcon(24, objectY, storageLocation);
+		objectY += 24;
+		mainToolbar.AddChild(medalMarkerTool);
+		objectGroup.AddChild(medalMarkerTool);
+		textLabelTool = new IconPainter.TextLabelIcon(24, objectY);
+		objectY += 24;
+		mainToolbar.AddChild(textLabelTool);
+		objectGroup.AddChild(textLabelTool);
+		colorBandTool = new IconPainter.ColorBandIcon(24, objectY);
+		objectY += 24;
+		mainToolbar.AddChild(colorBandTool);
+		objectGroup.AddChild(colorBandTool);
 		float logicY = logicGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		lockIcon = new IconPainter.TimedSwitchIcon(24, logicY);
+		timedSwitchTool = new IconPainter.TimedSwitchIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(lockIcon);
-		logicGroup.AddChild(lockIcon);
-		signalIcon = new IconPainter.PressurePadIcon(24, logicY);
+		mainToolbar.AddChild(timedSwitchTool);
+		logicGroup.AddChild(timedSwitchTool);
+		pressurePadTool = new IconPainter.PressurePadIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(signalIcon);
-		logicGroup.AddChild(signalIcon);
-		switchIcon = new IconPainter.SignalConverterIcon(24, logicY);
+		mainToolbar.AddChild(pressurePadTool);
+		logicGroup.AddChild(pressurePadTool);
+		signalConverterTool = new IconPainter.SignalConverterIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(switchIcon);
-		logicGroup.AddChild(switchIcon);
-		gateIcon = new IconPainter.DelaySwitchIcon(24, logicY);
+		mainToolbar.AddChild(signalConverterTool);
+		logicGroup.AddChild(signalConverterTool);
+		delaySwitchTool = new IconPainter.DelaySwitchIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(gateIcon);
-		logicGroup.AddChild(gateIcon);
-		toggleBarIcon = new IconPainter.CounterIcon(24, logicY);
+		mainToolbar.AddChild(delaySwitchTool);
+		logicGroup.AddChild(delaySwitchTool);
+		counterTool = new IconPainter.CounterIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(toggleBarIcon);
-		logicGroup.AddChild(toggleBarIcon);
-		editGroup.Select();
+		mainToolbar.AddChild(counterTool);
+		logicGroup.AddChild(counterTool);
+		lineGroup.Select();
 		if (SessionRunner.Instance.ActiveConsole.IsTouchEnabled)
 		{
-			cellTool.Select();
+			selectTool.Select();
 		}
 		else
 		{
-			playerStartTool.Select();
+			addSelectTool.Select();
 		}
-		saveIcon.Select();
-		storageIcon.Select();
-		lockIcon.Select();
+		wireTool.Select();
+		exitPortalTool.Select();
+		timedSwitchTool.Select();
 		//Advanced Menu
 		float sideY = 0;
 		sideToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Left, 24);
@@ -193,14 +193,14 @@ internal class MapEditorScreen : Dialog
 		playButton = new IconPainter.PlayTestIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(playButton);
 		sideY += 2.5f;
-		shoeButton = new IconPainter.UndoIcon(sideY); sideY += 24;
-		sideToolbar.AddChild(shoeButton);
-		mirroredShoeButton = new IconPainter.RedoIcon(sideY); sideY += 24;
-		sideToolbar.AddChild(mirroredShoeButton);
-		noticeDialog = new ModalDialog((ControlData)HudTheme.Instance);
-		exitConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
-		newMapConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
-		openConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
+		undoButton = new IconPainter.UndoIcon(sideY); sideY += 24;
+		sideToolbar.AddChild(undoButton);
+		redoButton = new IconPainter.RedoIcon(sideY); sideY += 24;
+		sideToolbar.AddChild(redoButton);
+		noticeDialog = new ModalDialog(HudTheme.Instance);
+		exitConfirmDialog = new ModalDialog(HudTheme.Instance);
+		newMapConfirmDialog = new ModalDialog(HudTheme.Instance);
+		openConfirmDialog = new ModalDialog(HudTheme.Instance);
 
 		statusGauge = new StatusGauge(); AddListener(statusGauge);
 
@@ -211,7 +211,7 @@ internal class MapEditorScreen : Dialog
 		mapExporter = new LoadSlotPanel(this);
 	}
 
-	uint GetTimerCount() { return map.TimerCount; }
+	uint GetSelectedCount() { return map.SelectedCount; }
 
 	public override void OnUpdate()
 	{
@@ -252,7 +252,7 @@ internal class MapEditorScreen : Dialog
 		{ view.Translate(0, -5); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_DownArrow))
 		{ view.Translate(0, 5); }
-		statusGauge.Bind(138, map.StatusValue);
+		statusGauge.Bind(138, map.PropertyTarget);
 	}
 
 	Vec2 Midpoint(Vec2 start, Vec2 end)
@@ -320,7 +320,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
 			{ renderer.Flush(); }
-			IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
+			IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
 
 			if (tool != null)
 			{
@@ -382,14 +382,14 @@ internal class MapEditorScreen : Dialog
 		{ ShowSaveAs(); }
 		if (widget == playButton)
 		{ PlayTest(); }
-		if (widget == shoeButton)
-		{ map.ApplyShoe(); }
-		if (widget == mirroredShoeButton)
-		{ map.ApplyMirroredShoe(); }
-		if (widget == labelButton)
-		{ map.ApplyLabel(); }
-		if (widget == timerButton)
-		{ map.CycleTimer(); }
+		if (widget == undoButton)
+		{ map.Undo(); }
+		if (widget == redoButton)
+		{ map.Redo(); }
+		if (widget == selectAllButton)
+		{ map.SelectAll(); }
+		if (widget == deleteButton)
+		{ map.DeleteSelected(); }
 		if (widget == helpButton)
 		{ showHelp = (showHelp == false); }
 	}
@@ -476,7 +476,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsOverToolbar(box))
 			return;
-		IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
+		IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
 			tool.DrawPreview(view, renderer, map, box);
@@ -492,7 +492,7 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
 		}
-		IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
+		IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
 			tool.Place(view, map, box);

@@ -14,8 +14,8 @@ public class EditorTests
 
     private static uint CountAll(EditableLevelMap map)
     {
-        map.ApplyLabel();
-        uint count = map.TimerCount;
+        map.SelectAll();
+        uint count = map.SelectedCount;
         map.ClearSelection();
         return count;
     }
@@ -36,14 +36,14 @@ public class EditorTests
     {
         EditableLevelMap map = new EditableLevelMap();
         new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
-        Wire wire = (Wire)map.StatusValue;
+        Wire wire = (Wire)map.PropertyTarget;
         Assert.Equal(50f, wire.start.X);
         Assert.Equal(0f, wire.end.X);
 
-        map.ApplyShoe();
+        map.Undo();
         Assert.Equal(0u, CountAll(map));
-        Assert.Same(map, map.StatusValue);
-        map.ApplyMirroredShoe();
+        Assert.Same(map, map.PropertyTarget);
+        map.Redo();
         Assert.Equal(1u, CountAll(map));
         Assert.True(map.IsDirty);
     }
@@ -63,12 +63,12 @@ public class EditorTests
         for (int index = 0; index < tools.Length; index++)
         {
             tools[index].Place(view, map, Drag(0f, index * 100f, 50f, index * 100f + 40f));
-            Assert.Equal(1u, map.TimerCount);
+            Assert.Equal(1u, map.SelectedCount);
         }
         Assert.Equal((uint)tools.Length, CountAll(map));
         foreach (IconPainter.IconBase tool in tools)
         {
-            map.ApplyShoe();
+            map.Undo();
         }
         Assert.Equal(0u, CountAll(map));
     }
@@ -101,10 +101,10 @@ public class EditorTests
     public void ANewChangeDropsTheRedoAndAnEmptyUndoDoesNothing()
     {
         EditableLevelMap map = MapWithWires(0f);
-        map.ApplyShoe();
-        map.ApplyShoe();
+        map.Undo();
+        map.Undo();
         new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
-        map.ApplyMirroredShoe();
+        map.Redo();
         Assert.Equal(1u, CountAll(map));
     }
 
@@ -113,20 +113,20 @@ public class EditorTests
     {
         EditableLevelMap map = MapWithWires(0f, 100f);
         map.ApplySelection(view, Drag(-10f, -10f, 60f, 10f), SelectMode.Replace);
-        Assert.Equal(1u, map.TimerCount);
-        Assert.Equal(0f, ((Wire)map.StatusValue).start.Y);
+        Assert.Equal(1u, map.SelectedCount);
+        Assert.Equal(0f, ((Wire)map.PropertyTarget).start.Y);
 
         map.ApplySelection(view, Drag(25f, 0f, 25f, 30f), SelectMode.Replace);
-        Wire moved = (Wire)map.StatusValue;
+        Wire moved = (Wire)map.PropertyTarget;
         Assert.Equal(30f, moved.start.Y);
         Assert.Equal(30f, moved.end.Y);
 
-        map.CycleTimer();
-        Assert.Equal(0u, map.TimerCount);
+        map.DeleteSelected();
+        Assert.Equal(0u, map.SelectedCount);
         Assert.Equal(1u, CountAll(map));
-        map.ApplyShoe();
-        map.ApplyShoe();
-        Assert.Equal(0f, ((Wire)map.StatusValue).start.Y);
+        map.Undo();
+        map.Undo();
+        Assert.Equal(0f, ((Wire)map.PropertyTarget).start.Y);
         Assert.Equal(2u, CountAll(map));
     }
 
@@ -136,32 +136,32 @@ public class EditorTests
         EditableLevelMap map = MapWithWires(0f, 100f);
         map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Replace);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Add);
-        Assert.Equal(2u, map.TimerCount);
+        Assert.Equal(2u, map.SelectedCount);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Subtract);
-        Assert.Equal(1u, map.TimerCount);
+        Assert.Equal(1u, map.SelectedCount);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Subtract);
-        Assert.Equal(2u, map.TimerCount);
+        Assert.Equal(2u, map.SelectedCount);
         map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Intersect);
-        Assert.Equal(100f, ((Wire)map.StatusValue).start.Y);
+        Assert.Equal(100f, ((Wire)map.PropertyTarget).start.Y);
         map.ApplySelection(view, Drag(25f, 50f, 25f, 50f), SelectMode.Replace);
-        Assert.Equal(0u, map.TimerCount);
+        Assert.Equal(0u, map.SelectedCount);
     }
 
     [Fact]
     public void PropertyChangedInTheGridIsRecordedAndUndone()
     {
         EditableLevelMap map = MapWithWires(0f);
-        map.ApplyLabel();
+        map.SelectAll();
         StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
-        editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
+        editor.BindProperty(map.PropertyTarget, typeof(Wire).GetProperty("OffsetX"));
         editor.SetContent("20");
         Assert.True(editor.IsHittable());
-        Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
+        Assert.Equal(20f, ((Wire)map.PropertyTarget).OffsetX);
 
-        map.ApplyShoe();
-        Assert.Equal(-50f, ((Wire)map.StatusValue).OffsetX);
-        map.ApplyMirroredShoe();
-        Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
+        map.Undo();
+        Assert.Equal(-50f, ((Wire)map.PropertyTarget).OffsetX);
+        map.Redo();
+        Assert.Equal(20f, ((Wire)map.PropertyTarget).OffsetX);
     }
 
     [Fact]
@@ -172,12 +172,12 @@ public class EditorTests
         try
         {
             EditableLevelMap map = MapWithWires(0f);
-            map.ApplyLabel();
+            map.SelectAll();
             StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
-            editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
+            editor.BindProperty(map.PropertyTarget, typeof(Wire).GetProperty("OffsetX"));
             editor.SetContent("2.5");
             Assert.True(editor.IsHittable());
-            Assert.Equal(2.5f, ((Wire)map.StatusValue).OffsetX);
+            Assert.Equal(2.5f, ((Wire)map.PropertyTarget).OffsetX);
             editor.Deactivate();
             Assert.Equal("2.5", editor.Content);
         }
