@@ -320,7 +320,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
 			{ renderer.Flush(); }
-			IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
+			IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
 
 			if (tool != null)
 			{
@@ -476,7 +476,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsOverToolbar(box))
 			return;
-		IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
+		IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
 			tool.DrawPreview(view, renderer, map, box);
@@ -492,7 +492,7 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
 		}
-		IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
+		IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
 			tool.Place(view, map, box);

@@ -76,7 +76,7 @@ internal class ToggleGroup : RectItem
     /// <summary>
     /// The group of this panel selected last: the one whose selected item is the tool in use.
     /// </summary>
-    public ToggleGroup SelectedItem
+    public ToggleGroup ActiveGroup
     {
         get
         {

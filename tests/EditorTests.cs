@@ -90,11 +90,11 @@ public class EditorTests
         wireTool.Select();
 
         EditableLevelMap map = new EditableLevelMap();
-        IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
+        IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
         tool.Place(view, map, Drag(0f, 0f, 50f, 0f));
         Assert.Equal(1u, CountAll(map));
         selectGroup.Select();
-        Assert.Same(selectGroup, editGroup.SelectedItem);
+        Assert.Same(selectGroup, editGroup.ActiveGroup);
     }
 
     [Fact]
