@@ -20,24 +20,24 @@ class AnimatedCachedText : CachedTextDrawable
         get { return m_scrollInTime + m_scrollWaitTime + m_scrollInTime; }
     }
 
-    public AnimatedCachedText(ControlData toolComponents)
-        : this(toolComponents.ButtonHover)
+    public AnimatedCachedText(ControlData data)
+        : this(data.ButtonHover)
     {
     }
 
-    public AnimatedCachedText(ControlData.ButtonHoverStyle toolComponents)
-        : base(toolComponents)
+    public AnimatedCachedText(ControlData.ButtonHoverStyle style)
+        : base(style)
     {
     }
 
-    public AnimatedCachedText(ControlData.ButtonHoverStyle toolComponents, float __lineScale)
-        : base(toolComponents)
+    public AnimatedCachedText(ControlData.ButtonHoverStyle style, float lineScale)
+        : base(style)
     {
-        SizeY = toolComponents.Wide * __lineScale;
+        SizeY = style.Wide * lineScale;
     }
 
-    public AnimatedCachedText(ControlData toolComponents, float __lineScale)
-        : this(toolComponents.ButtonHover, __lineScale)
+    public AnimatedCachedText(ControlData data, float lineScale)
+        : this(data.ButtonHover, lineScale)
     {
     }
 
@@ -84,20 +84,20 @@ class AnimatedCachedText : CachedTextDrawable
 
     #region Scroll Control UI.
 
-    public override bool Intersects(MenuScreen in__scene, float in__x,
-        float in__y, float in__pointX, float in__pointY)
+    public override bool Intersects(MenuScreen screen, float x,
+        float y, float pointX, float pointY)
     {
         // Test visiblity.
         if(!IsEnabled)
             return false;
 
-        if(in__pointX < in__x)
+        if(pointX < x)
             return false;
-        if(in__pointX > (in__x + SizeX))
+        if(pointX > (x + SizeX))
             return false;
-        if(in__pointY < in__y)
+        if(pointY < y)
             return false;
-        if(in__pointY > (in__y + SizeY))
+        if(pointY > (y + SizeY))
             return false;
 
         return true;
@@ -149,15 +149,15 @@ class AnimatedCachedText : CachedTextDrawable
         AddFrame(new StringBuilder(line));
     }
 
-    public void AddFrameId(uint string_id)
+    public void AddFrameId(uint stringId)
     {
-        AddFrame(SessionRunner.Instance.Registry.GetText(string_id));
+        AddFrame(SessionRunner.Instance.Registry.GetText(stringId));
     }
 
     /// <summary>
     /// Timer and control for reading the lines of text.
     /// </summary>
-    public override void Apply(MenuScreen in__scene, float in__x, float in__y, bool in__pressed)
+    public override void Apply(MenuScreen screen, float x, float y, bool pressed)
     {
         // Ignore mouse inputs during the fade in time.
 
@@ -165,14 +165,14 @@ class AnimatedCachedText : CachedTextDrawable
         {
             // If mouse over element, jump to after fade.
             if(SessionRunner.Instance.Source.IsButtonDown(0))
-                if (Intersects(in__scene, in__x, in__y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
+                if (Intersects(screen, x, y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
                     return; // Do not increment the timer.
                 }
 
             if(SessionRunner.Instance.Source.IsKeyDown(0))
-                if(Intersects(in__scene, in__x, in__y,
+                if(Intersects(screen, x, y,
                     SessionRunner.Instance.Source.GetKeyValue(0), SessionRunner.Instance.Source.GetAxisValue(0)))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
@@ -216,7 +216,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// <summary>
     /// Renders the string in the buffer with calculated scroll color/alpha.
     /// </summary>
-    public override void DrawEntity(MenuScreen in__scene, Renderer2 in__renderer, float in__x, float in__y, float in__layer)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         float timeRatio;
 
@@ -243,7 +243,7 @@ class AnimatedCachedText : CachedTextDrawable
             fadeColors = this.Fade(scrollColors).ScaleAlpha(timeRatio);
         }
 
-        in__renderer.DrawTextLayout(GlyphId, LineSpacing, in__x, in__y,
-            SizeX, SizeY, TextBuilder, Alignment, Font, fadeColors.ScaleAlphaPercent(in__scene.Progress), false, WrapWidth);
+        renderer.DrawTextLayout(FontId, TextScale, x, y,
+            SizeX, SizeY, TextBuilder, Alignment, Font, fadeColors.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 }

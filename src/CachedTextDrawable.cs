@@ -7,121 +7,121 @@ using System.Text;
 /// </summary>
 class CachedTextDrawable : Entity
 {
-    private uint m_stringRendererId;
-    private float m_stringStipRecipe;
+    private uint m_fontId;
     private float m_textScale;
-    private TextAlign m_textDraw;
-    private uint m_stringIdForRender;
-    private StringBuilder m_texttoRender;
-    private TextStyle m_colorNaming;
+    private float m_textSpacing;
+    private TextAlign m_alignment;
+    private uint m_cachedId;
+    private StringBuilder m_text;
+    private TextStyle m_font;
     private RgbaColor m_color;
 
-    public CachedTextDrawable(ControlData toolComponents)
-        : this(toolComponents.Button, StringRegistry.DefaultKey)
+    public CachedTextDrawable(ControlData data)
+        : this(data.Button, StringRegistry.DefaultKey)
     {}
 
-    public CachedTextDrawable(ControlData toolComponents, uint stringId)
-        : this(toolComponents.Button, stringId)
+    public CachedTextDrawable(ControlData data, uint stringId)
+        : this(data.Button, stringId)
     {}
 
-    public CachedTextDrawable(ControlData.ButtonStyle toolComponents)
-        : this(toolComponents, StringRegistry.DefaultKey)
+    public CachedTextDrawable(ControlData.ButtonStyle style)
+        : this(style, StringRegistry.DefaultKey)
     { }
 
-    public CachedTextDrawable(ControlData.ButtonStyle toolComponents, uint stringId)
-        : base(toolComponents)
+    public CachedTextDrawable(ControlData.ButtonStyle style, uint stringId)
+        : base(style)
     {
-        m_stringRendererId = toolComponents.Corner;
-        m_stringStipRecipe = toolComponents.Margin;
-        m_textScale = toolComponents.Gap;
-        m_textDraw = toolComponents.Alignment;
+        m_fontId = style.Corner;
+        m_textScale = style.Margin;
+        m_textSpacing = style.Gap;
+        m_alignment = style.Alignment;
 
-        m_stringIdForRender = StringRegistry.DefaultKey; // At first, never succeed in comparison.
-        m_texttoRender = new StringBuilder();
+        m_cachedId = StringRegistry.DefaultKey; // At first, never succeed in comparison.
+        m_text = new StringBuilder();
         SetId(stringId); // This sets both the string id and the display text.
 
-        m_colorNaming = toolComponents.Font;
-        m_color = toolComponents.Color;
+        m_font = style.Font;
+        m_color = style.Color;
     }
 
-    public void Configure(uint in__renderer, float in__textScale, TextAlign in__textDraw = TextAlign.paInCenter, float in__textPadding = 0.0f)
+    public void Configure(uint fontId, float textScale, TextAlign alignment = TextAlign.paInCenter, float textSpacing = 0.0f)
     {
-        m_stringRendererId = in__renderer;
-        m_stringStipRecipe = in__textScale;
-        m_textDraw = in__textDraw;
-        m_textScale = in__textPadding;
+        m_fontId = fontId;
+        m_textScale = textScale;
+        m_alignment = alignment;
+        m_textSpacing = textSpacing;
     }
 
     #region Properties
 
     // Text renderer ID.
 
-    public uint GlyphId
+    public uint FontId
     {
-        get { return m_stringRendererId; }
-        set { m_stringRendererId = value; }
+        get { return m_fontId; }
+        set { m_fontId = value; }
     }
 
-    public float LineSpacing
-    {
-        get { return m_stringStipRecipe; }
-        set { m_stringStipRecipe = value; }
-    }
-
-    public float WrapWidth
+    public float TextScale
     {
         get { return m_textScale; }
         set { m_textScale = value; }
+    }
+
+    public float TextSpacing
+    {
+        get { return m_textSpacing; }
+        set { m_textSpacing = value; }
     }
 
     // Text justification/draw mode.
 
     public TextAlign Alignment
     {
-        get { return m_textDraw; }
-        set { m_textDraw = value; }
+        get { return m_alignment; }
+        set { m_alignment = value; }
     }
 
     // Text string/label.
 
     public void Reset()
     {
-        m_stringIdForRender = StringRegistry.DefaultKey; // Force new update.
+        m_cachedId = StringRegistry.DefaultKey; // Force new update.
 
-        m_texttoRender.Length = 0;    // Clear().
+        m_text.Length = 0;    // Clear().
     }
 
-    public void SetId(uint in__stringId)
+    public void SetId(uint stringId)
     {
-        m_stringIdForRender = in__stringId;
+        m_cachedId = stringId;
 
-        m_texttoRender.Length = 0;     // Clear().
-        m_texttoRender.Append(SessionRunner.Instance.Registry.GetText(in__stringId));
+        m_text.Length = 0;     // Clear().
+        m_text.Append(SessionRunner.Instance.Registry.GetText(stringId));
     }
 
-    public void SetText(string in__string)
+    public void SetText(string text)
     {
-        m_stringIdForRender = StringRegistry.DefaultKey;  // Force new text update.
+        m_cachedId = StringRegistry.DefaultKey;  // Force new text update.
 
-        m_texttoRender.Length = 0;     // Clear().
-        m_texttoRender.Append(in__string);
+        m_text.Length = 0;     // Clear().
+        m_text.Append(text);
     }
 
-    public void SetBuilder(StringBuilder in__stringBuilder)
+    public void SetBuilder(StringBuilder builder)
     {
-        m_stringIdForRender = StringRegistry.DefaultKey;  // Force new text update.
+        m_cachedId = StringRegistry.DefaultKey;  // Force new text update.
 
         // Clear and copy.
-        m_texttoRender.Length = 0;
-        m_texttoRender.Append(in__stringBuilder);
+        m_text.Length = 0;
+        m_text.Append(builder);
     }
 
     // Color data interface.
 
     public TextStyle Font
     {
-        get { return m_colorNaming; }
-        set { m_colorNaming = value; }
+        get { return m_font; }
+        set { m_font = value; }
     }
 
     public RgbaColor Tint
@@ -132,70 +132,70 @@ class CachedTextDrawable : Entity
 
     // Text string.
 
-    public void AppendId(uint string_id)
+    public void AppendId(uint stringId)
     {
         // Here we could just new up a new stringbuilder everytime -
         // but that's not what we're wanting to do here.
         // This function will only get display strings once
         // and then reuse them every frame.
 
-        if (m_texttoRender.Length == 0)
-            m_stringIdForRender = string_id;
+        if (m_text.Length == 0)
+            m_cachedId = stringId;
 
-        m_texttoRender.Append(SessionRunner.Instance.Registry.GetText(string_id));
+        m_text.Append(SessionRunner.Instance.Registry.GetText(stringId));
     }
 
-    public void AppendText(string string_id)
+    public void AppendText(string text)
     {
-        m_texttoRender.Append(string_id);
+        m_text.Append(text);
     }
 
-    public void AppendInt(int uint_id)
+    public void AppendInt(int value)
     {
-        m_texttoRender.Append(uint_id);
+        m_text.Append(value);
     }
 
-    public void AppendUInt(uint uint_id)
+    public void AppendUInt(uint value)
     {
-        m_texttoRender.Append(uint_id);
+        m_text.Append(value);
     }
 
-    public void AppendFloat(float float_id)
+    public void AppendFloat(float value)
     {
-        m_texttoRender.Append(float_id);
+        m_text.Append(value);
     }
 
     public StringBuilder TextBuilder
     {
-        get { return m_texttoRender; }
+        get { return m_text; }
     }
 
     public uint CachedId
     {
-        get { return m_stringIdForRender; }
+        get { return m_cachedId; }
     }
 
     #endregion
 
-    public override void Apply(MenuScreen in__scene, float in__x, float in__y, bool in__pressed)
+    public override void Apply(MenuScreen screen, float x, float y, bool pressed)
     {
         // Do nothing.
     }
 
-    public override void DrawEntity(MenuScreen in__scene, Renderer2 in__renderer, float in__x, float in__y, float in__layer)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
-        RgbaColor colors_used = Tint;
+        RgbaColor color = Tint;
 
         if (!IsEnabled)
-            colors_used = this.Fade(colors_used);
+            color = this.Fade(color);
 
-        in__renderer.DrawTextLayout(m_stringRendererId, m_stringStipRecipe, in__x, in__y,
-            SizeX, SizeY, TextBuilder, m_textDraw, Font, colors_used.ScaleAlphaPercent(in__scene.Progress), false, WrapWidth);
+        renderer.DrawTextLayout(m_fontId, m_textScale, x, y,
+            SizeX, SizeY, TextBuilder, m_alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 
     public float MeasuredSize
     {
-        get { return SessionRunner.Instance.Frames.MeasureBuilder(m_stringRendererId, m_stringStipRecipe, TextBuilder, WrapWidth); }
+        get { return SessionRunner.Instance.Frames.MeasureBuilder(m_fontId, m_textScale, TextBuilder, TextSpacing); }
     }
 
     // HUD does not care about interactive areas.
@@ -205,8 +205,8 @@ class CachedTextDrawable : Entity
         get { return false; }
     }
 
-    public override bool Intersects(MenuScreen in__scene, float in__x,
-        float in__y, float in__pointX, float in__pointY)
+    public override bool Intersects(MenuScreen screen, float x,
+        float y, float pointX, float pointY)
     {
         return false;
     }

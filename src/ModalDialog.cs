@@ -163,13 +163,13 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder, default(System.Nullable<float>));
-        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder);
-        float spacing = this.titleItem.LineSpacing;
+        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder, default(System.Nullable<float>));
+        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder);
+        float spacing = this.titleItem.TextScale;
         this.titleItem.SetSize(width, height);
         if (this.confirmItem.SizeY == 0f)
         {
-            this.confirmItem.SetSize(width, this.confirmItem.LineSpacing * 1.5f);
+            this.confirmItem.SetSize(width, this.confirmItem.TextScale * 1.5f);
         }
         else
         {
@@ -177,7 +177,7 @@ internal class ModalDialog : MenuScreen
         }
         if (this.cancelItem.SizeY == 0f)
         {
-            this.cancelItem.SetSize(width, this.cancelItem.LineSpacing * 1.5f);
+            this.cancelItem.SetSize(width, this.cancelItem.TextScale * 1.5f);
         }
         else
         {

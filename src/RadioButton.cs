@@ -135,7 +135,7 @@ class RadioButton : Button
         }
         if (!this.IsEnabled)
             color = this.Fade(color);
-        renderer.DrawTextLayout(this.GlyphId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Font, color.ScaleAlphaPercent(screen.Progress), false, new float?(this.WrapWidth));
+        renderer.DrawTextLayout(this.FontId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Font, color.ScaleAlphaPercent(screen.Progress), false, new float?(this.TextSpacing));
     }
 
     internal override void OnActivated()

@@ -56,7 +56,7 @@ internal class Button : CachedTextDrawable
 
     public float ScaleFor(float percent)
     {
-        return LineSpacing + LineSpacing * (Scale - 1f) * (percent / 100f);
+        return TextScale + TextScale * (Scale - 1f) * (percent / 100f);
     }
 
     public override void Apply(MenuScreen screen, float x, float y, bool pressed)
@@ -74,8 +74,8 @@ internal class Button : CachedTextDrawable
         {
             color = Fade(color);
         }
-        renderer.DrawTextLayout(GlyphId, ScaleFor(highlight), x, y, SizeX, SizeY, TextBuilder,
-            Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, WrapWidth);
+        renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, TextBuilder,
+            Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 
     public override bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY)

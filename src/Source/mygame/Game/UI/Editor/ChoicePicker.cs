@@ -76,8 +76,8 @@ internal class ChoicePicker : Button
         {
             displayBuilder.Append((object)DisplayText);
         }
-        renderer.DrawTextLayout(GlyphId, ScaleFor(highlight), x, y, SizeX, SizeY, displayBuilder,
-            Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, WrapWidth);
+        renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, displayBuilder,
+            Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 
     #endregion
