@@ -43,7 +43,7 @@ class AnimatedCachedText : CachedTextDrawable
 
     #region Public Interface
 
-    public float HoldTime
+    public float FadeTime
     {
         get { return m_scrollInTime; }
         set
@@ -57,7 +57,7 @@ class AnimatedCachedText : CachedTextDrawable
         }
     }
 
-    public float TransitionTime
+    public float WaitTime
     {
         get { return m_scrollWaitTime; }
         set
@@ -110,7 +110,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// <summary>
     /// Clears all currently held strings.
     /// </summary>
-    public void ClearFrames()
+    public void ClearLines()
     {
         m_textBuffer = new List<StringBuilder>();
         m_textScrollIndex = 0;
@@ -122,11 +122,11 @@ class AnimatedCachedText : CachedTextDrawable
     /// internal buffer.</para>
     /// </summary>
     /// <param name="lines"></param>
-    public void SetFrames(string[] lines)
+    public void AddLines(string[] lines)
     {
         foreach(string line in lines)
         {
-            AddFrameText(line);
+            AddLineText(line);
         }
     }
 
@@ -136,7 +136,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// begins the line drawing process.</para>
     /// </summary>
     /// <param name="line"></param>
-    public void AddFrame(StringBuilder line)
+    public void AddLine(StringBuilder line)
     {
         m_textBuffer.Add(line);
 
@@ -144,14 +144,14 @@ class AnimatedCachedText : CachedTextDrawable
             SetBuilder(line);
     }
 
-    public void AddFrameText(string line)
+    public void AddLineText(string line)
     {
-        AddFrame(new StringBuilder(line));
+        AddLine(new StringBuilder(line));
     }
 
-    public void AddFrameId(uint stringId)
+    public void AddLineId(uint stringId)
     {
-        AddFrame(SessionRunner.Instance.Registry.GetText(stringId));
+        AddLine(SessionRunner.Instance.Registry.GetText(stringId));
     }
 
     /// <summary>

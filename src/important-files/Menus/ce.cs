@@ -12,10 +12,10 @@ class SpeedMenuScreen : BaseMenuScreen
         AddItem(titleText, true);
 
         infoText = new AnimatedCachedText(HudTheme.Instance, 10f);
-        infoText.AddFrameId(67u);
-        infoText.AddFrameId(68u);
-        infoText.SetFrames(SessionRunner.Instance.ActiveConsole.GetStrings(100u, 75u));
-        infoText.TransitionTime = 8f;
+        infoText.AddLineId(67u);
+        infoText.AddLineId(68u);
+        infoText.AddLines(SessionRunner.Instance.ActiveConsole.GetStrings(100u, 75u));
+        infoText.WaitTime = 8f;
         AddItem(infoText, true);
 
         AddItem(new Spacer2(HudTheme.Instance), true);
