@@ -16,7 +16,7 @@ abstract class Actor : IInputSink
 
     public abstract void Deactivate();
 
-    public abstract void Render(Renderer2 in__renderer);
+    public abstract void Render(Renderer2 renderer);
 
     public abstract bool IsActive
     { get; }
@@ -82,43 +82,43 @@ abstract class Actor : IInputSink
 
     // Input virtuals.
 
-    public virtual void OnControlPressed(FixedControl in_code)
+    public virtual void OnControlPressed(FixedControl control)
     {
     }
 
-    public virtual void OnControlReleased(FixedControl in_code)
+    public virtual void OnControlReleased(FixedControl control)
     {
     }
 
-    public virtual void OnCharTyped(char in_char)
+    public virtual void OnCharTyped(char character)
     {
     }
 
-    public virtual void OnPointerDown(uint in__mouseButton, BoundingBox in__mousetap)
+    public virtual void OnPointerDown(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnPointerUp(uint in__mouseButton, BoundingBox in__mousetap)
+    public virtual void OnPointerUp(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnPointerMove(uint in__mouseButton, BoundingBox in__mousetap)
+    public virtual void OnPointerMove(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnPointerCancel(uint in__mouseButton, BoundingBox in__mousetap)
+    public virtual void OnPointerCancel(uint button, BoundingBox area)
     {
     }
 
     // Hard coded actions; hijacks internal menu navigation abilities.
 
-    protected void TransitionTo(Actor __nextActor, bool in__addOverhead = false)
+    protected void TransitionTo(Actor next, bool addOverhead = false)
     {
-        StartTransitionWith(__nextActor, DefaultSpeed, DefaultDistance, in__addOverhead);
+        StartTransitionWith(next, DefaultSpeed, DefaultDistance, addOverhead);
     }
 
-    protected void StartTransitionWith(Actor __nextActor, float __switchTimeAdvance, float __switchOverheadTime, bool in__addOverhead = false)
+    protected void StartTransitionWith(Actor next, float time, float distance, bool addOverhead = false)
     {
-        SessionRunner.Instance.Compositor.TransitionTo(__nextActor, __switchTimeAdvance, __switchOverheadTime, in__addOverhead);
+        SessionRunner.Instance.Compositor.TransitionTo(next, time, distance, addOverhead);
     }
 }

@@ -13,28 +13,28 @@ abstract class Dialog : Page
 
 	// Input virtuals; called from either the active actor list or level script.
 
-	public virtual void OnCommit(Widget __entryUsed)
+	public virtual void OnCommit(Widget widget)
 	{ }
 
-	public virtual void OnFieldClosed(Widget __entryUsed)
+	public virtual void OnFieldClosed(Widget widget)
 	{ }
 
-	public virtual void OnFieldChanged(Widget __entryUsed)
+	public virtual void OnFieldChanged(Widget widget)
 	{ }
 
 	private Widget m_hoverWidget, m_focusedWidget;
 
-	public sealed override void OnControlPressed(FixedControl __key)
+	public sealed override void OnControlPressed(FixedControl control)
 	{
 		if (Progress < 100f)	// Event still fading in.
 			return;
 
 		if(m_focusedWidget != null)
 		{
-			if(__key == FixedControl.Key_Backspace)
+			if(control == FixedControl.Key_Backspace)
 				m_focusedWidget.OnFocus();
 
-			if(__key == FixedControl.Key_Return)
+			if(control == FixedControl.Key_Return)
 				if(m_focusedWidget.IsHittable())
 				{
 					OnCommit(m_focusedWidget);
@@ -42,48 +42,48 @@ abstract class Dialog : Page
 				}
 		}
 
-		OnKeyDown(__key);
+		OnKeyDown(control);
 	}
 
-	public virtual void OnKeyDown(FixedControl __key)
+	public virtual void OnKeyDown(FixedControl control)
 	{ }
 
-	public sealed override void OnControlReleased(FixedControl __key)
+	public sealed override void OnControlReleased(FixedControl control)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
 
-		if(__key == FixedControl.Reserved_Escape && m_focusedWidget != null)
+		if(control == FixedControl.Reserved_Escape && m_focusedWidget != null)
 		{
 			DismissField();
 			return;
 		}
 
-		OnKeyUp(__key);
+		OnKeyUp(control);
 	}
 
-	public virtual void OnKeyUp(FixedControl __key)
+	public virtual void OnKeyUp(FixedControl control)
 	{ }
 
-	public sealed override void OnCharTyped(char __character)
+	public sealed override void OnCharTyped(char character)
 	{
 		if(Progress < 100f)	// Event still fading in.
 			return;
 
-		if(__character == 127)		// Backspace character
+		if(character == 127)		// Backspace character
 			return;
 
 		if(m_focusedWidget != null)
-			m_focusedWidget.OnKeyPress(__character);
+			m_focusedWidget.OnKeyPress(character);
 	}
 
 	/// <summary>
 	/// Enusre only the active clipboard is active.
 	/// </summary>
-	/// <param name="__interactiveClipboard"></param>
-	public void SetFocusedField(TextField __interactiveClipboard)
+	/// <param name="field"></param>
+	public void SetFocusedField(TextField field)
 	{
-		if(m_focusedWidget != __interactiveClipboard)
+		if(m_focusedWidget != field)
 		{
 			if(m_focusedWidget != null)
 			{
@@ -91,7 +91,7 @@ abstract class Dialog : Page
 				m_focusedWidget = null;
 			}
 
-			m_focusedWidget = __interactiveClipboard;
+			m_focusedWidget = field;
 		}
 	}
 
@@ -108,10 +108,10 @@ abstract class Dialog : Page
 	}
 
 	#region INTERACTIVE LIST
-	public void AddListener(Panel __interactiveEntry)	// Optionally public.
+	public void AddListener(Panel panel)	// Optionally public.
 	{
-		m_listeners.Add(__interactiveEntry);
-		__interactiveEntry.SetOwner(this);
+		m_listeners.Add(panel);
+		panel.SetOwner(this);
 	}
 
     private List<Panel> m_listeners = new List<Panel>();
@@ -133,36 +133,36 @@ abstract class Dialog : Page
 
 	public override bool IsOverlay { get { return false; } }
 
-	public sealed override void OnPointerUp(uint in__mouseButton, BoundingBox in__mousetap)
+	public sealed override void OnPointerUp(uint button, BoundingBox area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
 
-		if(in__mouseButton == 0)
-			if(HandlePointerFocus(in__mousetap.X1, in__mousetap.Y1))
+		if(button == 0)
+			if(HandlePointerFocus(area.X1, area.Y1))
 				return;
 
-		OnPointerPressed(in__mouseButton, in__mousetap);
+		OnPointerPressed(button, area);
 	}
 
-	public sealed override void OnPointerCancel(uint in__mouseButton, BoundingBox in__mousetap)
+	public sealed override void OnPointerCancel(uint button, BoundingBox area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
 
 		// See comment in above test.
-		if(in__mouseButton == 0)
-			if(HandlePointerFocus(in__mousetap.X1, in__mousetap.Y1))
+		if(button == 0)
+			if(HandlePointerFocus(area.X1, area.Y1))
 				return;
 
-		OnPointerReleased(in__mouseButton, in__mousetap);
+		OnPointerReleased(button, area);
 	}
 
-	public virtual void OnPointerPressed(uint in__mouseButton, BoundingBox in__mousetap)
+	public virtual void OnPointerPressed(uint button, BoundingBox area)
 	{
 	}
 
-	public virtual void OnPointerReleased(uint in__mouseButton, BoundingBox in__mousetap)
+	public virtual void OnPointerReleased(uint button, BoundingBox area)
 	{
 	}
 
@@ -170,9 +170,9 @@ abstract class Dialog : Page
 	/// Moves the focus to the hovered entry when it is hit;
 	/// returns true when the pointer input was consumed.
 	/// </summary>
-	private bool HandlePointerFocus(float stX, float stY)
+	private bool HandlePointerFocus(float x, float y)
 	{
-		if(m_hoverWidget != null && m_hoverWidget.HitTest(stX, stY))
+		if(m_hoverWidget != null && m_hoverWidget.HitTest(x, y))
 		{
 			if(m_focusedWidget != null)
 			{
@@ -224,11 +224,11 @@ abstract class Dialog : Page
 
 	// UI component members.
 
-	public bool HitAnyListener(float stX, float stY)
+	public bool HitAnyListener(float x, float y)
 	{
-		foreach (Panel interactive in m_listeners)
+		foreach (Panel panel in m_listeners)
 		{
-			if (interactive.Contains(stX, stY))
+			if (panel.Contains(x, y))
 			{
 				return true;
 			}
@@ -239,11 +239,11 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Tests whether the given entry holds the focus.
 	/// </summary>
-	/// <param name="in_instance"></param>
+	/// <param name="widget"></param>
 	/// <returns></returns>
-	public bool IsFocused(Widget in_instance)
+	public bool IsFocused(Widget widget)
 	{
-		return in_instance == m_focusedWidget;
+		return widget == m_focusedWidget;
 	}
 
 	/// <summary>
@@ -289,8 +289,8 @@ abstract class Dialog : Page
 
 		if(Progress == 100.0f)	UpdateHover();
 
-		foreach(Panel haze in m_listeners)
-			haze.UpdateAll();
+		foreach(Panel panel in m_listeners)
+			panel.UpdateAll();
 
 		// Allow children to have pre-interactive logic.
 
@@ -306,16 +306,16 @@ abstract class Dialog : Page
 	// The basic component list update.
 	private void UpdateListeners()
 	{
-		float timedif;
+		float step;
 
-		timedif = 100.0f / HoldDuration / 60f;       // 60 fps for 0.25 seconds.
+		step = 100.0f / HoldDuration / 60f;       // 60 fps for 0.25 seconds.
 
-		foreach(Panel haze in m_listeners)
+		foreach(Panel panel in m_listeners)
 		{		
 			if(IsVisible)
-				haze.FocusChild(m_hoverWidget, timedif);
+				panel.FocusChild(m_hoverWidget, step);
 			else
-				haze.FocusChild(null, timedif);
+				panel.FocusChild(null, step);
 		}
 	}
 
@@ -328,8 +328,8 @@ abstract class Dialog : Page
 		m_hasHover = false;
 		m_hoverWidget = null;
 
-		foreach(Panel haze in m_listeners)
-			if(haze.TryHitTest(out m_hoverWidget))
+		foreach(Panel panel in m_listeners)
+			if(panel.TryHitTest(out m_hoverWidget))
 			{ 
 				m_hasHover = true;
 				break;
@@ -339,7 +339,7 @@ abstract class Dialog : Page
 	/*
 	 * Adds pre-interactive update for every frame in real time
 	 */
-	public abstract void OnPreUpdate(bool __actorRegistered);
+	public abstract void OnPreUpdate(bool hasHover);
 
 
 	private bool m_hasHover;		// a interactive was found.
@@ -348,38 +348,38 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Draws the actor, its list entries and a following overlay actor.
 	/// </summary>
-	public sealed override void Render(Renderer2 __graphicsController)
+	public sealed override void Render(Renderer2 renderer)
 	{
-		OnDraw(__graphicsController);			// Get numerical control override first - virtual.
+		OnDraw(renderer);			// Get numerical control override first - virtual.
 
 		s_spriteBatch.Begin(DefaultId, DefaultStyle);
 
-		foreach(Panel interactive in m_listeners)
-			interactive.DrawAll(this, s_spriteBatch);
+		foreach(Panel panel in m_listeners)
+			panel.DrawAll(this, s_spriteBatch);
 
-		s_spriteBatch.Accept(__graphicsController);
+		s_spriteBatch.Accept(renderer);
 
 		// Let children draw before list entries; small edge over mouse.
-		foreach(Panel interactive in m_listeners)
-			interactive.DrawAllWith(this, __graphicsController);
+		foreach(Panel panel in m_listeners)
+			panel.DrawAllWith(this, renderer);
 
-		OnAfterDraw(__graphicsController, m_hasHover);
+		OnAfterDraw(renderer, m_hasHover);
 
 		if(NextActor != null)
 			if(NextActor.IsOverlay)
-				NextActor.Render(__graphicsController);
+				NextActor.Render(renderer);
 	}
 
 
 	/// <summary>
 	/// Supplies an override on a per-class basis for number key table usage.
 	/// </summary>
-	public abstract void OnDraw(Renderer2 __graphicsController);
+	public abstract void OnDraw(Renderer2 renderer);
 
 	/// <summary>
 	/// Supplies the as-of-call-time updated textbase availability.
 	/// </summary>
-	public virtual void OnAfterDraw(Renderer2 __graphicsController, bool __actorRegistered)
+	public virtual void OnAfterDraw(Renderer2 renderer, bool hasHover)
 	{
 	}
 

@@ -11,15 +11,15 @@ abstract class Page : Actor, IBindingHost
     public virtual float HalfDefaultSpeed
     { get { return DefaultSpeed / 2.0f; } }
 
-    public virtual void AddItem(ModalDialog __oobVolumeComponent)
+    public virtual void AddItem(ModalDialog dialog)
     { }
 
     /// <summary>
     /// Supplies any back modification needed in regards to
     /// an oob volume.
     /// </summary>
-    /// <param name="__oobVolumeComponent"></param>
-    public virtual void RemoveItem(ModalDialog __oobVolumeComponent)
+    /// <param name="dialog"></param>
+    public virtual void RemoveItem(ModalDialog dialog)
     { }
 
     protected Page()
