@@ -43,14 +43,14 @@ class ButtonPoller
         // To be used when the window regains focus for
         // joystick buttons.
 
-        foreach (FixedControl in_code in m_buttonStates.Keys)
+        foreach (FixedControl control in m_buttonStates.Keys)
 		{
-            m_buttonStates[in_code].Pressed = false;
+            m_buttonStates[control].Pressed = false;
 
         }
 	}
 
-	public void PollButtons(IInputSink __activeActorReceiver)
+	public void PollButtons(IInputSink receiver)
 	{
 		/*
 		 * Because this is made for the exact purpose of registering the
@@ -60,31 +60,31 @@ class ButtonPoller
 		 * It also provides the illusion of two axis per stick.
 		 */
 
-		InputState in__inputManager = SessionRunner.Instance.Source;
+		InputState input = SessionRunner.Instance.Source;
 
 		// Iterate thru each check button state.
 
-		foreach(FixedControl in_code in m_buttonStates.Keys)
+		foreach(FixedControl control in m_buttonStates.Keys)
 		{
-			if(!m_buttonStates[in_code].Pressed)
+			if(!m_buttonStates[control].Pressed)
 			{
-				if(in__inputManager.GetControlValue(in_code) > 0.33f)
+				if(input.GetControlValue(control) > 0.33f)
 				{
-                    if (in__inputManager.WasControlPressed(in_code))
-                        __activeActorReceiver.OnControlReleased(in_code);
+                    if (input.WasControlPressed(control))
+                        receiver.OnControlReleased(control);
                     else
-                        __activeActorReceiver.OnControlPressed(in_code);
+                        receiver.OnControlPressed(control);
 
-					m_buttonStates[in_code].Pressed = true;
+					m_buttonStates[control].Pressed = true;
 				}
 			}
 			else
 			{
-				if(in__inputManager.GetControlValue(in_code) <= 0.33f)
+				if(input.GetControlValue(control) <= 0.33f)
 				{
                     // We only test on the down condition; up is total release state.
 
-					m_buttonStates[in_code].Pressed = false;	// Release.
+					m_buttonStates[control].Pressed = false;	// Release.
 				}
 			}
 		}
@@ -94,9 +94,9 @@ class ButtonPoller
     {
         public bool Pressed;
 
-        public ButtonState(bool in__state)
+        public ButtonState(bool pressed)
         {
-            Pressed = in__state;
+            Pressed = pressed;
         }
     }
 

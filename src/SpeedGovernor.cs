@@ -12,10 +12,10 @@ class SpeedGovernor
 	 * As well as the actual input we're attempting to filter through.
 	 */
 
-	public SpeedGovernor(float __hardtriggerValue, bool __automaticTwotimespresstrigger)
+	public SpeedGovernor(float hardValue, bool autoDouble)
 	{
-		m_hardValue = __hardtriggerValue;
-		m_autoDouble = __automaticTwotimespresstrigger;
+		m_hardValue = hardValue;
+		m_autoDouble = autoDouble;
 		m_triggered = false;
 	}
 
@@ -24,9 +24,9 @@ class SpeedGovernor
 		return m_hardValue * 1.1f;
 	}
 
-	public void UpdateBoost(float __activeValue)
+	public void UpdateBoost(float value)
 	{
-		if(__activeValue > GetMaxSpeed())	// Normal lenient hardpoint.
+		if(value > GetMaxSpeed())	// Normal lenient hardpoint.
 		{
 			m_triggered = true;						// Add the notch.
 			return;
