@@ -8,7 +8,7 @@ using System.Reflection;
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
 class CodeAttribute : Attribute
 {
-    public CodeAttribute(uint __name) { stringID = __name;}
+    public CodeAttribute(uint stringId) { stringID = stringId;}
 
     /// <summary>
     /// Static retriever of the string ID attached to a value.
@@ -22,12 +22,12 @@ class CodeAttribute : Attribute
             MemberInfo[] memberInfo = value.GetType().GetMember(value.ToString());
             if (memberInfo != null && memberInfo.Length > 0)
             {
-                CodeAttribute _attribute = Attribute.GetCustomAttribute(memberInfo[0], typeof(CodeAttribute)) as CodeAttribute;
-                if (_attribute != null) { return _attribute.stringID; }
+                CodeAttribute attribute = Attribute.GetCustomAttribute(memberInfo[0], typeof(CodeAttribute)) as CodeAttribute;
+                if (attribute != null) { return attribute.stringID; }
             }
         }
 
-        return 2000000000u;
+        return StringRegistry.DefaultKey;
     }
 
     private uint stringID;
