@@ -286,7 +286,7 @@ internal abstract class MenuScreen : Page
     {
         return object.ReferenceEquals(item, this.focusedItem);
     }
-    public bool IsActive2(Entity item)
+    public bool IsEditItem(Entity item)
     {
         return object.ReferenceEquals(item, this.editItem);
     }

@@ -855,7 +855,7 @@ abstract class Entity {
             if (OwnerScreen == null) {
                 return false;
             }
-            return OwnerScreen.IsActive2(this);
+            return OwnerScreen.IsEditItem(this);
         }
     }
     
