@@ -20,10 +20,10 @@ internal abstract class MenuScreen : Page
     private float top;
     private float right;
     private float bottom;
-    private MenuScreen.Alignment anchor;
+    private Alignment anchor;
     private int upRepeat;
     private int downRepeat;
-    private List<Entity> items = new System.Collections.Generic.List<Entity>();
+    private List<Entity> items = new List<Entity>();
     public abstract void Close();
     public virtual void OnInitialize()
     {
@@ -57,11 +57,11 @@ internal abstract class MenuScreen : Page
     }
     public virtual void DrawBackground(Renderer2 renderer)
     {
-        renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+        renderer.SetTint(new RgbColor(0, 0, 0));
     }
     public virtual void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
     {
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)16).ScaleAlphaPercent(Progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
     }
     public virtual void DrawOverlay(Renderer2 renderer, float x, float y, float width, float height)
     {
@@ -104,7 +104,7 @@ internal abstract class MenuScreen : Page
         }
         if (stack)
         {
-            System.Nullable<float> offset = this.ContentBottom;
+            float? offset = this.ContentBottom;
             if (!offset.HasValue)
             {
                 item.PosY = 0f;
@@ -133,7 +133,7 @@ internal abstract class MenuScreen : Page
         this.right = right;
         this.bottom = bottom;
     }
-    public MenuScreen.Alignment Anchor
+    public Alignment Anchor
     {
         get
         {
@@ -219,11 +219,11 @@ internal abstract class MenuScreen : Page
                 return 0f;
             }
             ITimed output = SessionRunner.Instance.Output;
-            if ((this.anchor & MenuScreen.Alignment.CenterX) != MenuScreen.Alignment.None)
+            if ((this.anchor & Alignment.CenterX) != Alignment.None)
             {
                 return output.Camera.X + this.left + (output.Camera.Rotation - this.left - this.right - this.Width) / 2f;
             }
-            if ((this.anchor & MenuScreen.Alignment.Right) != MenuScreen.Alignment.None)
+            if ((this.anchor & Alignment.Right) != Alignment.None)
             {
                 return output.Camera.X + output.Camera.Rotation - this.right - this.Width;
             }
@@ -239,11 +239,11 @@ internal abstract class MenuScreen : Page
                 return 0f;
             }
             ITimed output = SessionRunner.Instance.Output;
-            if ((this.anchor & MenuScreen.Alignment.Up) != MenuScreen.Alignment.None)
+            if ((this.anchor & Alignment.Up) != Alignment.None)
             {
                 return output.Camera.Z + this.top + (output.Camera.Depth - this.top - this.bottom - this.Height) / 2f;
             }
-            if ((this.anchor & MenuScreen.Alignment.Bottom) != MenuScreen.Alignment.None)
+            if ((this.anchor & Alignment.Bottom) != Alignment.None)
             {
                 return output.Camera.Z + output.Camera.Depth - this.bottom - this.Height;
             }
@@ -307,7 +307,7 @@ internal abstract class MenuScreen : Page
     }
     private void UpdateCharges()
     {
-        float step = (100f / this.AnimationRate) / 60f;
+        float step = (100f / this.AnimationRate) / FramesPerSecond;
         bool highlighted;
         foreach (Entity item in this.items)
         {
@@ -355,8 +355,8 @@ internal abstract class MenuScreen : Page
                 this.hoveredItem = item;
             }
         }
-        this.upRepeat = -3;
-        this.downRepeat = -3;
+        this.upRepeat = RepeatReset;
+        this.downRepeat = RepeatReset;
         if (this.items.Count > 0)
         {
             this.focusedItem = this.items[0];
@@ -428,10 +428,10 @@ internal abstract class MenuScreen : Page
         }
         switch (control)
         {
-            case SimpleEngineDotNet.FixedControl.Key_UpArrow:
-            case SimpleEngineDotNet.FixedControl.Joystick1_DPad_Up:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickLeftY_Up:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickRightY_Up:
+            case FixedControl.Key_UpArrow:
+            case FixedControl.Joystick1_DPad_Up:
+            case FixedControl.Joystick1_ThumbStickLeftY_Up:
+            case FixedControl.Joystick1_ThumbStickRightY_Up:
             {
                 this.FocusPrevious();
                 if (this.focusedItem != null && this.focusedItem.IsStatic)
@@ -443,10 +443,10 @@ internal abstract class MenuScreen : Page
         }
         switch (control)
         {
-            case SimpleEngineDotNet.FixedControl.Key_DownArrow:
-            case SimpleEngineDotNet.FixedControl.Joystick1_DPad_Down:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickLeftY_Down:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickRightY_Down:
+            case FixedControl.Key_DownArrow:
+            case FixedControl.Joystick1_DPad_Down:
+            case FixedControl.Joystick1_ThumbStickLeftY_Down:
+            case FixedControl.Joystick1_ThumbStickRightY_Down:
             {
                 this.FocusNext();
                 if (this.focusedItem != null && this.focusedItem.IsStatic)
@@ -458,10 +458,10 @@ internal abstract class MenuScreen : Page
         }
         switch (control)
         {
-            case SimpleEngineDotNet.FixedControl.Key_LeftArrow:
-            case SimpleEngineDotNet.FixedControl.Joystick1_DPad_Left:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickLeftX_Left:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickRightX_Left:
+            case FixedControl.Key_LeftArrow:
+            case FixedControl.Joystick1_DPad_Left:
+            case FixedControl.Joystick1_ThumbStickLeftX_Left:
+            case FixedControl.Joystick1_ThumbStickRightX_Left:
             {
                 if (this.focusedItem != null)
                 {
@@ -472,10 +472,10 @@ internal abstract class MenuScreen : Page
         }
         switch (control)
         {
-            case SimpleEngineDotNet.FixedControl.Key_RightArrow:
-            case SimpleEngineDotNet.FixedControl.Joystick1_DPad_Right:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickLeftX_Right:
-            case SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickRightX_Right:
+            case FixedControl.Key_RightArrow:
+            case FixedControl.Joystick1_DPad_Right:
+            case FixedControl.Joystick1_ThumbStickLeftX_Right:
+            case FixedControl.Joystick1_ThumbStickRightX_Right:
             {
                 if (this.focusedItem != null)
                 {
@@ -486,14 +486,14 @@ internal abstract class MenuScreen : Page
         }
         switch (control)
         {
-            case SimpleEngineDotNet.FixedControl.Key_Return:
-            case SimpleEngineDotNet.FixedControl.Key_Space:
-            case SimpleEngineDotNet.FixedControl.Joystick1_A:
-            case SimpleEngineDotNet.FixedControl.Joystick1_B:
-            case SimpleEngineDotNet.FixedControl.Joystick1_X:
-            case SimpleEngineDotNet.FixedControl.Joystick1_Y:
+            case FixedControl.Key_Return:
+            case FixedControl.Key_Space:
+            case FixedControl.Joystick1_A:
+            case FixedControl.Joystick1_B:
+            case FixedControl.Joystick1_X:
+            case FixedControl.Joystick1_Y:
             {
-                if ((control == SimpleEngineDotNet.FixedControl.Key_Space) && this.editItem != null)
+                if ((control == FixedControl.Key_Space) && this.editItem != null)
                 {
                     return;
                 }
@@ -505,7 +505,7 @@ internal abstract class MenuScreen : Page
                 }
                 else
                 {
-                    if ((this.editItem != null) && (control == SimpleEngineDotNet.FixedControl.Key_Return))
+                    if ((this.editItem != null) && (control == FixedControl.Key_Return))
                     {
                         this.editItem.OnActivated();
                         this.OnItemActivated(this.editItem);
@@ -514,13 +514,13 @@ internal abstract class MenuScreen : Page
                 return;
             }
         }
-        if (control == SimpleEngineDotNet.FixedControl.MouseButton1)
+        if (control == FixedControl.MouseButton1)
         {
             InputState input = SessionRunner.Instance.Source;
             this.ClickAt(input.LeftStickX, input.LeftStickY);
             return;
         }
-        if (this.editItem != null && control == SimpleEngineDotNet.FixedControl.Key_Backspace)
+        if (this.editItem != null && control == FixedControl.Key_Backspace)
         {
             this.editItem.OnFocus();
             this.SetFocus(this.editItem, true);
@@ -532,7 +532,7 @@ internal abstract class MenuScreen : Page
         {
             return;
         }
-        if (control == SimpleEngineDotNet.FixedControl.Reserved_Escape || control == SimpleEngineDotNet.FixedControl.Reserved_Joystick1_Back)
+        if (control == FixedControl.Reserved_Escape || control == FixedControl.Reserved_Joystick1_Back)
         {
             this.Close();
         }
@@ -620,10 +620,10 @@ internal abstract class MenuScreen : Page
         {
             movedItem.RaiseMoved(this.GetItemX(movedItem), this.GetItemY(movedItem));
         }
-        if ((input.IsControlDown(SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickLeftY_Up) || input.IsControlDown(SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickRightY_Up)))
+        if ((input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftY_Up) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightY_Up)))
         {
             this.upRepeat++;
-            if (this.upRepeat >= 20)
+            if (this.upRepeat >= RepeatInterval)
             {
                 this.upRepeat = 0;
                 this.FocusPrevious();
@@ -631,12 +631,12 @@ internal abstract class MenuScreen : Page
         }
         else
         {
-            this.upRepeat = -3;
+            this.upRepeat = RepeatReset;
         }
-        if ((input.IsControlDown(SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickLeftY_Down) || input.IsControlDown(SimpleEngineDotNet.FixedControl.Joystick1_ThumbStickRightY_Down)))
+        if ((input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftY_Down) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightY_Down)))
         {
             this.downRepeat++;
-            if (this.downRepeat >= 20)
+            if (this.downRepeat >= RepeatInterval)
             {
                 this.downRepeat = 0;
                 this.FocusNext();
@@ -644,7 +644,7 @@ internal abstract class MenuScreen : Page
         }
         else
         {
-            this.downRepeat = -3;
+            this.downRepeat = RepeatReset;
         }
     }
     private void UpdateHover()
@@ -780,23 +780,20 @@ internal abstract class MenuScreen : Page
     {
         get
         {
-            System.Nullable<float> maxBottom;
-            maxBottom = default(System.Nullable<float>);
+            float? maxBottom = null;
             float itemBottom;
             foreach (Entity item in this.items)
             {
                 itemBottom = item.PosY + item.SizeY;
                 if (!maxBottom.HasValue)
                 {
-                    maxBottom = new System.Nullable<float>(itemBottom);
+                    maxBottom = itemBottom;
                 }
                 else
                 {
-                    float candidate = itemBottom;
-                    System.Nullable<float> current = maxBottom;
-                    if (candidate > current.GetValueOrDefault() && current.HasValue)
+                    if (itemBottom > maxBottom)
                     {
-                        maxBottom = new System.Nullable<float>(itemBottom);
+                        maxBottom = itemBottom;
                     }
                 }
             }
@@ -825,7 +822,7 @@ internal abstract class MenuScreen : Page
         }
         this.lastActivatedItem = item;
     }
-    [System.Flags]
+    [Flags]
     public enum Alignment
     {
         None = 0,
