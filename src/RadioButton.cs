@@ -17,7 +17,7 @@ class RadioButton : Button
     {
     }
     public RadioButton(ControlData.PressedStyle style, uint key)
-      : base((ControlData.HighlightStyle)style, key)
+      : base(style, key)
     {
         this.selected = false;
         this.groupIndex = 0;
@@ -55,7 +55,7 @@ class RadioButton : Button
         uint? start = this.FindGroupStart();
         if (!start.HasValue)
             return;
-        for (uint index = start.Value; (long)index < (long)this.Owner.ItemCount; ++index)
+        for (uint index = start.Value; index < this.Owner.ItemCount; ++index)
         {
             RadioButton button = this.Owner.GetItem(index) as RadioButton;
             if (button == null)
@@ -78,7 +78,7 @@ class RadioButton : Button
         uint? start = this.FindGroupStart();
         if (!start.HasValue)
             return;
-        for (uint index = start.Value; (long)index < (long)this.Owner.ItemCount; ++index)
+        for (uint index = start.Value; index < this.Owner.ItemCount; ++index)
         {
             RadioButton button = this.Owner.GetItem(index) as RadioButton;
             if (button == null)
@@ -104,19 +104,19 @@ class RadioButton : Button
         get
         {
             if (this.Owner == null)
-                return (RadioButton)null;
+                return null;
             uint? start = this.FindGroupStart();
             if (!start.HasValue)
-                return (RadioButton)null;
-            for (uint index = start.Value; (long)index < (long)this.Owner.ItemCount; ++index)
+                return null;
+            for (uint index = start.Value; index < this.Owner.ItemCount; ++index)
             {
                 RadioButton button = this.Owner.GetItem(index) as RadioButton;
                 if (button == null)
-                    return (RadioButton)null;
+                    return null;
                 if (button.selected)
                     return button;
             }
-            return (RadioButton)null;
+            return null;
         }
     }
 
@@ -130,12 +130,12 @@ class RadioButton : Button
         else
         {
             color = this.Tint;
-            if ((double)highlight > 0.0)
+            if (highlight > 0f)
                 color = color.LerpPercent(this.Tint2, highlight);
         }
         if (!this.IsEnabled)
             color = this.Fade(color);
-        renderer.DrawTextLayout(this.FontId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Font, color.ScaleAlphaPercent(screen.Progress), false, new float?(this.TextSpacing));
+        renderer.DrawTextLayout(this.FontId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Font, color.ScaleAlphaPercent(screen.Progress), false, this.TextSpacing);
     }
 
     internal override void OnActivated()
@@ -152,8 +152,8 @@ class RadioButton : Button
     private uint? FindGroupStart()
     {
         if (this.Owner == null)
-            return new uint?();
-        for (uint index = 0U; (long)index < (long)this.Owner.ItemCount; ++index)
+            return null;
+        for (uint index = 0U; index < this.Owner.ItemCount; ++index)
         {
             if (this.Owner.GetItem(index) == this)
             {
@@ -161,12 +161,12 @@ class RadioButton : Button
                 {
                     RadioButton button = this.Owner.GetItem(index - 1U) as RadioButton;
                     if (button == null)
-                        return new uint?(index);
+                        return index;
                 }
-                return new uint?(0U);
+                return 0U;
             }
         }
-        return new uint?();
+        return null;
     }
 
     private bool selected;
