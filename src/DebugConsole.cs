@@ -100,8 +100,8 @@ internal class DebugConsole : Actor
 
         HitTestTarget bounds = renderer.Bounds;
         float lineHeight = size + spacing;
-        renderer.DrawQuad(bounds.X, bounds.Z, bounds.Rotation, bounds.Depth, TextStyle.Normal, new RgbaColor((byte)0, (byte)0, (byte)0, (byte)224).ScaleAlphaPercent(Progress));
-        RgbaColor color = new RgbaColor((byte)160, (byte)255, (byte)255, (byte)255).ScaleAlphaPercent(Progress);
+        renderer.DrawQuad(bounds.X, bounds.Z, bounds.Rotation, bounds.Depth, TextStyle.Normal, new RgbaColor(0, 0, 0, 224).ScaleAlphaPercent(Progress));
+        RgbaColor color = new RgbaColor(160, 255, 255, 255).ScaleAlphaPercent(Progress);
         renderer.DrawTextLayout(fontId, size, bounds.X + spacing, bounds.Z, bounds.Rotation - spacing * 2f, bounds.Depth - lineHeight * 1.5f, LogWriter.Instance.Transcript, TextAlign.Bottom, TextStyle.Normal, color, false, null);
         renderer.DrawTextLayout(fontId, size, bounds.X + spacing, bounds.ScaleX - lineHeight * 1.5f, bounds.Rotation - spacing * 2f, lineHeight, line, TextAlign.VerticalCenter, TextStyle.Normal, color, true, null);
     }

@@ -163,7 +163,7 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder, default(System.Nullable<float>));
+        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder, null);
         float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder);
         float spacing = this.titleItem.TextScale;
         this.titleItem.SetSize(width, height);
@@ -245,8 +245,8 @@ internal class ModalDialog : MenuScreen
     }
     public static void DrawDialogFrame(Renderer2 renderer, float x, float y, float width, float height, float progress, bool visible)
     {
-        renderer.SetTint(new RgbaColor((byte)0, (byte)0, (byte)0, (byte)160).ScaleAlphaPercent(progress));
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor((byte)16, (byte)16, (byte)16, (byte)160).ScaleAlphaPercent(progress));
+        renderer.SetTint(new RgbaColor(0, 0, 0, 160).ScaleAlphaPercent(progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
     }
     public override void Close()
     {
