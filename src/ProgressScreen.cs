@@ -326,15 +326,15 @@ class ProgressScreen : Actor
         float barWidth = width - marginX * 2f;
         float barHeight = height * 0.035f;
         float inset = height * 0.0025f;
-        renderer.DrawGradientQuad(renderer.Bounds.X + marginX, renderer.Bounds.Z + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor((byte)0, (byte)16, (byte)16, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)12, (byte)12, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)32, (byte)64, (byte)64, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)24, (byte)48, (byte)48, (byte)255).ScaleAlpha(this.ProgressFraction));
+        renderer.DrawGradientQuad(renderer.Bounds.X + marginX, renderer.Bounds.Z + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor(0, 16, 16, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 12, 12, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(32, 64, 64, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(24, 48, 48, 255).ScaleAlpha(this.ProgressFraction));
         if (this.progress > 0f)
         {
             byte bright = (byte)(96 + (int)(96f * this.progress));
             byte dim = (byte)(64 + (int)(64f * this.progress));
             byte brightHalf = (byte)(bright / 2);
             byte dimHalf = (byte)(dim / 2);
-            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor((byte)0, (byte)64, (byte)64).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)48, (byte)48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
-            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)32, (byte)32).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)24, (byte)24).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor(0, 64, 64).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 48, 48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 32, 32).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 24, 24).ScaleAlpha(this.ProgressFraction));
         }
     }
 
@@ -349,27 +349,21 @@ class ProgressScreen : Actor
     private void RegisterTextureGenerators()
     {
         ISettings settings = SessionRunner.Instance.Settings;
-        ISettings primaryTarget = settings;
-        uint primarySlot = 0x00000005u;
-        if (ProgressScreen.primarySheetGenerator == null)
+        if (primarySheetGenerator == null)
         {
-            ProgressScreen.primarySheetGenerator = new PlaybackCallback(ProgressScreen.GeneratePrimarySheet);
+            primarySheetGenerator = new PlaybackCallback(GeneratePrimarySheet);
         }
-        primaryTarget.Play(primarySlot, ProgressScreen.primarySheetGenerator, false);
-        ISettings secondaryTarget = settings;
-        uint secondarySlot = 0x00000006u;
-        if (ProgressScreen.secondarySheetGenerator == null)
+        settings.Play(0x00000005u, primarySheetGenerator, false);
+        if (secondarySheetGenerator == null)
         {
-            ProgressScreen.secondarySheetGenerator = new PlaybackCallback(ProgressScreen.GenerateSecondarySheet);
+            secondarySheetGenerator = new PlaybackCallback(GenerateSecondarySheet);
         }
-        secondaryTarget.Play(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
-        ISettings accentTarget = settings;
-        uint accentSlot = 0x00000007u;
-        if (ProgressScreen.accentSheetGenerator == null)
+        settings.Play(0x00000006u, secondarySheetGenerator, false);
+        if (accentSheetGenerator == null)
         {
-            ProgressScreen.accentSheetGenerator = new PlaybackCallback(ProgressScreen.GenerateAccentSheet);
+            accentSheetGenerator = new PlaybackCallback(GenerateAccentSheet);
         }
-        accentTarget.Play(accentSlot, ProgressScreen.accentSheetGenerator, false);
+        settings.Play(0x00000007u, accentSheetGenerator, false);
     }
 
     private void BuildHolderScene()
@@ -395,8 +389,7 @@ class ProgressScreen : Actor
         {
             return;
         }
-        AffineMatrix transform;
-        transform = default(AffineMatrix);
+        AffineMatrix transform = default(AffineMatrix);
         transform.SetIdentity();
         transform.RotateZ(-15f);
         transform.Translate(x, y, 0f);
@@ -418,14 +411,14 @@ class ProgressScreen : Actor
         tile0.midStart = 1f;
         tile0.midTarget = 0.35f;
         tile0.midWeight = 0.065f;
-        tile0.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)192, (byte)192, (byte)192));
+        tile0.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(192, 192, 192));
         tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         column += 64U;
         ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile1.detailStart = 0.8f;
         tile1.detailTarget = 0.2f;
         tile1.detailWeight = 0.065f;
-        tile1.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)192, (byte)192, (byte)192));
+        tile1.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(192, 192, 192));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
@@ -474,7 +467,7 @@ class ProgressScreen : Actor
         tile7.detailStart = 0.8f;
         tile7.detailTarget = 0.1f;
         tile7.detailWeight = 0.35f;
-        tile7.ApplyHighlights(new RgbColor((byte)255, (byte)0, (byte)0), new RgbColor((byte)255, (byte)0, (byte)0));
+        tile7.ApplyHighlights(new RgbColor(255, 0, 0), new RgbColor(255, 0, 0));
         GradientPainter tile7Fade = new GradientPainter(tile7.Bitmap);
         tile7Fade.FadeTopRows(tile7Fade.Bitmap.PaddedHeight / 3U);
         tile7Fade.FadeBottomRows(tile7Fade.Bitmap.PaddedHeight / 3U);
@@ -505,13 +498,13 @@ class ProgressScreen : Actor
         column += 64U;
         ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile10.lowStart = 0.25f;
-        tile10.ApplyShadows(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)255, (byte)32, (byte)0));
+        tile10.ApplyShadows(new RgbColor(255, 64, 32), new RgbColor(255, 32, 0));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;
         ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile11.lowStart = 0.1f;
-        tile11.ApplyShadows(new RgbColor((byte)192, (byte)192, (byte)192), new RgbColor((byte)192, (byte)192, (byte)192));
+        tile11.ApplyShadows(new RgbColor(192, 192, 192), new RgbColor(192, 192, 192));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
         engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
@@ -525,11 +518,11 @@ class ProgressScreen : Actor
         uint column = 1U;
         uint row = 1U;
         ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile0.ApplyShadows(new RgbColor((byte)64, (byte)255, (byte)64), new RgbColor((byte)0, (byte)255, (byte)0));
+        tile0.ApplyShadows(new RgbColor(64, 255, 64), new RgbColor(0, 255, 0));
         tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         column += 64U;
         ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile1.ApplyHighlights(new RgbColor((byte)64, (byte)255, (byte)64), new RgbColor((byte)0, (byte)255, (byte)0));
+        tile1.ApplyHighlights(new RgbColor(64, 255, 64), new RgbColor(0, 255, 0));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
@@ -537,14 +530,14 @@ class ProgressScreen : Actor
         tile2.midWeight = 0.35f;
         tile2.midTarget = 0f;
         tile2.lowStart = 0.25f;
-        tile2.ApplyShadows(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)192, (byte)128, (byte)64));
+        tile2.ApplyShadows(new RgbColor(255, 64, 32), new RgbColor(192, 128, 64));
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
         ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile3.detailWeight = 0.025f;
         tile3.splitRatio = 0f;
-        tile3.ApplyHighlights(new RgbColor((byte)255, (byte)64, (byte)32), new RgbColor((byte)255, (byte)32, (byte)0));
+        tile3.ApplyHighlights(new RgbColor(255, 64, 32), new RgbColor(255, 32, 0));
         GradientPainter tile3Fade = new GradientPainter(tile3.Bitmap);
         tile3Fade.FadeTopRows(tile3Fade.Bitmap.PaddedHeight / 16U);
         tile3Fade.FadeBottomRows(tile3Fade.Bitmap.PaddedHeight / 16U);
@@ -555,14 +548,14 @@ class ProgressScreen : Actor
         tile4.midWeight = 0.35f;
         tile4.midTarget = 0f;
         tile4.lowStart = 0.25f;
-        tile4.ApplyShadows(new RgbColor((byte)224, (byte)255, (byte)255), new RgbColor((byte)128, (byte)192, (byte)128));
+        tile4.ApplyShadows(new RgbColor(224, 255, 255), new RgbColor(128, 192, 128));
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
         ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile5.detailWeight = 0.15f;
         tile5.splitRatio = 0f;
-        tile5.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)96, (byte)128, (byte)128));
+        tile5.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(96, 128, 128));
         GradientPainter tile5Fade = new GradientPainter(tile5.Bitmap);
         tile5Fade.FadeTopRows(tile5Fade.Bitmap.PaddedHeight / 16U);
         tile5Fade.FadeBottomRows(tile5Fade.Bitmap.PaddedHeight / 16U);
@@ -570,18 +563,18 @@ class ProgressScreen : Actor
         engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
         ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile6.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile6.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
         ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile7.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile7.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile7.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
         row += 64U;
         column = 1U;
         ToneMapper tile8 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile8.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile8.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         GradientPainter tile8Fade = new GradientPainter(tile8.Bitmap);
         tile8Fade.FadeTopRows(tile8Fade.Bitmap.PaddedHeight / 8U);
         tile8Fade.FadeBottomRows(tile8Fade.Bitmap.PaddedHeight / 8U);
@@ -590,66 +583,66 @@ class ProgressScreen : Actor
         column += 64U;
         ToneMapper tile9 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile9.detailWeight = 0.0625f;
-        tile9.ApplyBlended(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)224, (byte)224, (byte)224), new RgbColor((byte)192, (byte)192, (byte)192), new RgbColor((byte)192, (byte)192, (byte)192), 0.05f);
+        tile9.ApplyBlended(new RgbColor(255, 255, 255), new RgbColor(224, 224, 224), new RgbColor(192, 192, 192), new RgbColor(192, 192, 192), 0.05f);
         GradientPainter tile9Fade = new GradientPainter(tile9.Bitmap);
         tile9Fade.FadeBottomRows(tile9Fade.Bitmap.PaddedHeight / 16U);
         tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
         column += 64U;
         ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile10.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)0), new RgbColor((byte)255, (byte)255, (byte)64));
+        tile10.ApplyShadows(new RgbColor(255, 255, 0), new RgbColor(255, 255, 64));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;
         ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile11.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)64), new RgbColor((byte)255, (byte)255, (byte)128));
+        tile11.ApplyHighlights(new RgbColor(255, 255, 64), new RgbColor(255, 255, 128));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
         column += 64U;
         ToneMapper tile12 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile12.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)128), new RgbColor((byte)255, (byte)255, (byte)192));
+        tile12.ApplyShadows(new RgbColor(255, 255, 128), new RgbColor(255, 255, 192));
         tile12.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 12U, tile12.Bitmap, column, row);
         column += 64U;
         ToneMapper tile13 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile13.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)128), new RgbColor((byte)255, (byte)255, (byte)0));
+        tile13.ApplyHighlights(new RgbColor(255, 255, 128), new RgbColor(255, 255, 0));
         tile13.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 13U, tile13.Bitmap, column, row);
         column += 64U;
         ToneMapper tile14 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile14.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)224, (byte)224, (byte)255));
+        tile14.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(224, 224, 255));
         tile14.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 14U, tile14.Bitmap, column, row);
         column += 64U;
         ToneMapper tile15 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile15.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)192, (byte)192, (byte)255));
+        tile15.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(192, 192, 255));
         tile15.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 15U, tile15.Bitmap, column, row);
         row += 64U;
         column = 1U;
         ToneMapper tile16 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile16.ApplyShadows(new RgbColor((byte)192, (byte)128, (byte)96), new RgbColor((byte)192, (byte)128, (byte)64));
+        tile16.ApplyShadows(new RgbColor(192, 128, 96), new RgbColor(192, 128, 64));
         tile16.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 16U, tile16.Bitmap, column, row);
         column += 64U;
         ToneMapper tile17 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile17.ApplyHighlights(new RgbColor((byte)192, (byte)128, (byte)64), new RgbColor((byte)192, (byte)128, (byte)32));
+        tile17.ApplyHighlights(new RgbColor(192, 128, 64), new RgbColor(192, 128, 32));
         tile17.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 17U, tile17.Bitmap, column, row);
         column += 64U;
         ToneMapper tile20 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile20.ApplyShadows(new RgbColor((byte)255, (byte)0, (byte)0), new RgbColor((byte)224, (byte)0, (byte)0));
+        tile20.ApplyShadows(new RgbColor(255, 0, 0), new RgbColor(224, 0, 0));
         tile20.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 20U, tile20.Bitmap, column, row);
         column += 64U;
         ToneMapper tile19 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile19.ApplyHighlights(new RgbColor((byte)224, (byte)0, (byte)0), new RgbColor((byte)192, (byte)0, (byte)0));
+        tile19.ApplyHighlights(new RgbColor(224, 0, 0), new RgbColor(192, 0, 0));
         tile19.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 19U, tile19.Bitmap, column, row);
         column += 64U;
         ToneMapper tile18 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile18.lowStart = 0.1f;
-        tile18.ApplyShadows(new RgbColor((byte)96, (byte)96, (byte)96), new RgbColor((byte)128, (byte)128, (byte)128));
+        tile18.ApplyShadows(new RgbColor(96, 96, 96), new RgbColor(128, 128, 128));
         tile18.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 18U, tile18.Bitmap, column, row);
         engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
@@ -663,37 +656,37 @@ class ProgressScreen : Actor
         uint column = 1U;
         uint row = 1U;
         ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile0.ApplyShadows(new RgbColor((byte)128, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile0.ApplyShadows(new RgbColor(128, 255, 255), new RgbColor(0, 255, 255));
         tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         column += 64U;
         ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile1.ApplyHighlights(new RgbColor((byte)128, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile1.ApplyHighlights(new RgbColor(128, 255, 255), new RgbColor(0, 255, 255));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
         ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile2.ApplyShadows(new RgbColor((byte)0, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile2.ApplyShadows(new RgbColor(0, 255, 255), new RgbColor(0, 255, 255));
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
         ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile3.ApplyHighlights(new RgbColor((byte)0, (byte)255, (byte)255), new RgbColor((byte)0, (byte)255, (byte)255));
+        tile3.ApplyHighlights(new RgbColor(0, 255, 255), new RgbColor(0, 255, 255));
         tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
         column += 64U;
         ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile4.ApplyShadows(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile4.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
         ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
-        tile5.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)255, (byte)255, (byte)255));
+        tile5.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
         ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.detailWeight = 0.3125f;
-        tile6.ApplyHighlights(new RgbColor((byte)255, (byte)255, (byte)255), new RgbColor((byte)140, (byte)150, (byte)160));
+        tile6.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(140, 150, 160));
         GradientPainter tile6Fade = new GradientPainter(tile6.Bitmap);
         tile6Fade.FadeTopRows(tile6Fade.Bitmap.PaddedHeight / 4U);
         tile6Fade.FadeBottomRows(tile6Fade.Bitmap.PaddedHeight / 4U);
@@ -701,13 +694,13 @@ class ProgressScreen : Actor
         engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
         PixelBuffer tile7 = new PixelBuffer(62U, 62U, false);
-        tile7.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+        tile7.Fill(new RgbaColor(255, 255, 255, 255));
         tile7.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 7U, tile7, column, row);
         row += 64U;
         column = 1U;
         GradientPainter tile8 = new GradientPainter(new PixelBuffer(62U, 62U, false));
-        tile8.PaintHorizontalBlend(new FloatColor((byte)0, (byte)255, (byte)255, (byte)255), new FloatColor((byte)128, (byte)255, (byte)255, (byte)32), 1f, new FloatColor((byte)64, (byte)255, (byte)255, (byte)255), new FloatColor((byte)192, (byte)255, (byte)255, (byte)32), 1f);
+        tile8.PaintHorizontalBlend(new FloatColor(0, 255, 255, 255), new FloatColor(128, 255, 255, 32), 1f, new FloatColor(64, 255, 255, 255), new FloatColor(192, 255, 255, 32), 1f);
         tile8.FadeLeftColumns(46U);
         tile8.FadeRightColumns(1U);
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
