@@ -13,13 +13,13 @@ class HudOverlayRenderer : Renderer {
 
     public const float DefaultStep = 5f;
     public const float HalfScale = 0.5f;
-    public const float NegativeFadeAngle = -500f;
-    public const float PositiveFadeAngle = 90f;
+    public const float FarFadeDepth = -500f;
+    public const float NearFadeDepth = 90f;
 
     float offsetX; // X offset of camera
     float offsetY; // Y offset of camera
 
-    float rotation;
+    float cameraDepth;
 
     bool fadeWithDepth;
 
@@ -99,12 +99,12 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public float Rotation {
+    public float CameraDepth {
         get {
-            return rotation;
+            return cameraDepth;
         }
         set {
-            rotation = value;
+            cameraDepth = value;
         }
     }
 
@@ -144,8 +144,8 @@ class HudOverlayRenderer : Renderer {
     void ProjectPoint (float depth, ref float x, ref float y, ref float alpha) {
         x -= offsetX;
         y -= offsetY;
-        if (rotation != 0f || depth != 0f) {
-            depth += ReferenceSize - rotation;
+        if (cameraDepth != 0f || depth != 0f) {
+            depth += ReferenceSize - cameraDepth;
             x = ReferenceSize * x / depth;
             y = ReferenceSize * y / depth;
 
@@ -155,20 +155,20 @@ class HudOverlayRenderer : Renderer {
 
     public float Scale (float alpha) {
         if (fadeWithDepth) {
-            if (rotation < 0f) {
-                if (rotation <= NegativeFadeAngle) {
+            if (cameraDepth < 0f) {
+                if (cameraDepth <= FarFadeDepth) {
                     alpha = 0f;
                 }
                 else {
-                    alpha = alpha * (NegativeFadeAngle - rotation) / NegativeFadeAngle;
+                    alpha = alpha * (FarFadeDepth - cameraDepth) / FarFadeDepth;
                 }
             }
-            else if (rotation > 0f) {
-                if (rotation >= PositiveFadeAngle) {
+            else if (cameraDepth > 0f) {
+                if (cameraDepth >= NearFadeDepth) {
                     alpha = 0f;
                 }
                 else {
-                    alpha = alpha * (PositiveFadeAngle - rotation) / PositiveFadeAngle;
+                    alpha = alpha * (NearFadeDepth - cameraDepth) / NearFadeDepth;
                 }
             }
         }
@@ -183,8 +183,8 @@ class HudOverlayRenderer : Renderer {
     public void GetOffset (float depth, ref float x, ref float y) {
         x -= offsetX;
         y -= offsetY;
-        if (rotation != 0f || depth != 0f) {
-            depth += ReferenceSize - rotation;
+        if (cameraDepth != 0f || depth != 0f) {
+            depth += ReferenceSize - cameraDepth;
             x = ReferenceSize * x / depth;
             y = ReferenceSize * y / depth;
         }
@@ -192,7 +192,7 @@ class HudOverlayRenderer : Renderer {
 
     public bool HasRotation {
         get {
-            return rotation != 0f;
+            return cameraDepth != 0f;
         }
     }
 
@@ -339,7 +339,7 @@ class HudOverlayRenderer : Renderer {
         matrix.RotateY(angle);
         matrix.Scale(width, height, 1f);
         if (useCamera) {
-            matrix.Translate(x - this.OffsetX, y - this.OffsetY, depth + this.ReferenceSize - this.Rotation);
+            matrix.Translate(x - this.OffsetX, y - this.OffsetY, depth + this.ReferenceSize - this.CameraDepth);
         }
         else {
             matrix.Translate(x, y, 0);

@@ -137,7 +137,7 @@ internal class ShotController
     public void Tick(float refSize, bool allowInput)
     {
         stage.Amount += MotionTuning.JumpTuning.FrictionSmall;
-        GameSession.Instance.Hud.Rotation = HudOverlayRenderer.NegativeFadeAngle * (1f - stage.EasedAmount);
+        GameSession.Instance.Hud.CameraDepth = HudOverlayRenderer.FarFadeDepth * (1f - stage.EasedAmount);
         if (!progressApplied)
         {
             progressApplied = true;

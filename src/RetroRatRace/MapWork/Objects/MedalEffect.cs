@@ -125,18 +125,18 @@ class MedalEffect : ScreenElement
         spin.Degrees += 4;
 
         HitTestTarget cam = SessionRunner.Instance.Output.Camera;
-        float y = cam.Z + 65 - GameSession.Instance.Hud.Rotation * 1.75f;
+        float y = cam.Z + 65 - GameSession.Instance.Hud.CameraDepth * 1.75f;
         float x;
         if (isLeftSide)
-            x = cam.Y - 40 + GameSession.Instance.Hud.Rotation;
+            x = cam.Y - 40 + GameSession.Instance.Hud.CameraDepth;
         else
-            x = cam.X + 40 - GameSession.Instance.Hud.Rotation;
+            x = cam.X + 40 - GameSession.Instance.Hud.CameraDepth;
 
-        rx.Translate(x, y, -GameSession.Instance.Hud.Rotation * 10);
+        rx.Translate(x, y, -GameSession.Instance.Hud.CameraDepth * 10);
         scene.Transform = rx;
         scene.ApplyCamera(800f, true);
 
-        if (GameSession.Instance.Hud.Rotation <= 0)
+        if (GameSession.Instance.Hud.CameraDepth <= 0)
         {
             for (uint i = 0; i < 2; i++)
             {

@@ -173,7 +173,7 @@ internal class ResultsMedalOverlay : ScreenElement
             3,
             GameSession.Instance.Hud.Scale(12.0f) * fader.InterpolateEased(0.99f, 1f),
             viewport.Bounds.X + 10f,
-            viewport.Bounds.Z + 20f + GameSession.Instance.Hud.Rotation * 0.25f,
+            viewport.Bounds.Z + 20f + GameSession.Instance.Hud.CameraDepth * 0.25f,
             viewport.Bounds.Rotation - 20f,
             60.0f,
             descriptionStringBuilder,
@@ -188,9 +188,9 @@ internal class ResultsMedalOverlay : ScreenElement
             7,
             6,
             viewport.Bounds.X,
-            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
+            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
             viewport.Bounds.Y,
-            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
+            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
             GameSession.Instance.Hud.Scale(30.0f) * fader.InterpolateEased(0.8f, 1f),
             TextStyle.Outlined,
             new RgbaColor(GameSession.Instance.Hud.Scale(0.4f) * fader.InterpolateEased(0.8f, 1f))
@@ -211,7 +211,7 @@ internal class ResultsMedalOverlay : ScreenElement
 
     public override void Tick(float TimeElapsed)
     {
-        if (GameSession.Instance.Hud.Rotation == 0f)
+        if (GameSession.Instance.Hud.CameraDepth == 0f)
         {
             fader.Phase += 0.01f;
         }
