@@ -333,8 +333,7 @@ class HudOverlayRenderer : Renderer {
 
         // set up draw matrix 
 
-        AffineMatrix matrix;
-        matrix = new AffineMatrix();
+        AffineMatrix matrix = new AffineMatrix();
         matrix.SetIdentity();
         matrix.RotateY(angle);
         matrix.Scale(width, height, 1f);
@@ -499,8 +498,7 @@ class HudOverlayRenderer : Renderer {
 
         // spinner
 
-        Vec2 spinner;
-        spinner = new Vec2();
+        Vec2 spinner = new Vec2();
         spinner.SetPolar(-360f * progress, 1f);
         spinner.X = spinner.X * (halfWidth * 0.5f);
         spinner.Y = spinner.Y * (halfHeight * 0.5f);
@@ -809,7 +807,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     private float SnapToGrid (float value) {
-        return (float)Math.Round((double)(value / (100 * 0.05f))) * (100 * 0.05f);
+        return (float)Math.Round(value / (100 * 0.05f)) * (100 * 0.05f);
     }
 
     static RgbaColor BevelLight (float alpha) {
