@@ -7,11 +7,11 @@ abstract class ComponentBase
         this.Name = name;
         this.Caption = caption;
         this.Id = id;
-        this.Width = 100;
-        this.Height = 80;
+        this.SfxVolume = 100;
+        this.MusicVolume = 80;
         this.PaddingX = 50;
-        this.PaddingY = 20;
-        this.GroupId = id;
+        this.StickDeadZone = 20;
+        this.FontId = id;
         this.FontSize = 6.5f;
         this.LineSpacing = 2.5f;
     }
@@ -52,27 +52,27 @@ abstract class ComponentBase
         }
     }
 
-    public int Width
+    public int SfxVolume
     {
         get
         {
-            return this.width;
+            return this.sfxVolume;
         }
         set
         {
-            this.width = value;
+            this.sfxVolume = value;
         }
     }
 
-    public int Height
+    public int MusicVolume
     {
         get
         {
-            return this.height;
+            return this.musicVolume;
         }
         set
         {
-            this.height = value;
+            this.musicVolume = value;
         }
     }
 
@@ -88,27 +88,27 @@ abstract class ComponentBase
         }
     }
 
-    public int PaddingY
+    public int StickDeadZone
     {
         get
         {
-            return this.paddingY;
+            return this.stickDeadZone;
         }
         set
         {
-            this.paddingY = value;
+            this.stickDeadZone = value;
         }
     }
 
-    public uint GroupId
+    public uint FontId
     {
         get
         {
-            return this.groupId;
+            return this.fontId;
         }
         set
         {
-            this.groupId = value;
+            this.fontId = value;
         }
     }
 
@@ -136,28 +136,28 @@ abstract class ComponentBase
         }
     }
 
-    public void AddCommand(CommandMatcher child)
+    public void AddCommand(CommandMatcher command)
     {
-        this.children.Add(child);
+        this.commands.Add(command);
     }
 
-    internal List<CommandMatcher> Children
+    internal List<CommandMatcher> Commands
     {
         get
         {
-            return this.children;
+            return this.commands;
         }
     }
 
     private string name;
     private string caption;
     private uint id;
-    private int width;
-    private int height;
+    private int sfxVolume;
+    private int musicVolume;
     private int paddingX;
-    private int paddingY;
-    private uint groupId;
+    private int stickDeadZone;
+    private uint fontId;
     private float fontSize;
     private float lineSpacing;
-    private List<CommandMatcher> children = new List<CommandMatcher>();
+    private List<CommandMatcher> commands = new List<CommandMatcher>();
 }

@@ -229,7 +229,7 @@ public class UiTests
         DefaultLayout layout = new DefaultLayout();
         layout.AddCommand(new CommandMatcher(new string[] { "progress", "res[et]" }, "Reset progress",
             new CommandMatcher.NoArgHandler(() => resets++), true));
-        DebugConsole console = new DebugConsole(layout.GroupId, layout.FontSize, layout.LineSpacing, layout.Children);
+        DebugConsole console = new DebugConsole(layout.FontId, layout.FontSize, layout.LineSpacing, layout.Commands);
         Show(console);
         foreach (char c in "PROGRESS res")
         {

@@ -39,7 +39,7 @@ internal class SessionRunner : RunnerBase
         {
             callingAssembly = Assembly.GetCallingAssembly();
             this.layout = layout;
-            console = new DebugConsole(layout.GroupId, layout.FontSize, layout.LineSpacing, layout.Children);
+            console = new DebugConsole(layout.FontId, layout.FontSize, layout.LineSpacing, layout.Commands);
             controller = new LicenseFeature(layout.Name, layout.Caption);
             IRegistry texts = Instance.Registry;
             texts.SetText(2000000001U, StringTable.Get(7874));
@@ -136,11 +136,11 @@ internal class SessionRunner : RunnerBase
 
     internal uint FrameLimit { get { return layout.Id; } }
 
-    internal int PreviewWidth { get { return layout.Width; } }
+    internal int PreviewWidth { get { return layout.SfxVolume; } }
 
-    internal int PreviewHeight { get { return layout.Height; } }
+    internal int PreviewHeight { get { return layout.MusicVolume; } }
 
-    internal int BatchSize { get { return layout.PaddingY; } }
+    internal int BatchSize { get { return layout.StickDeadZone; } }
 
     // show the console's command list, or bring the console up
     public void ApplyView()

@@ -2,7 +2,7 @@ internal class DefaultLayout : ComponentBase
 {
     public DefaultLayout() : base(StringTable.Get(20602),StringTable.Get(20579), 2) 
     { 
-		PaddingY = 25; 
+		StickDeadZone = 25; 
 	}
 
 }
