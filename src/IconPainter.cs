@@ -29,17 +29,17 @@ internal class IconPainter
     /// <summary>
     /// Gets the icon color.
     /// </summary>
-    private static float GetIconColor(Dialog dialog, float common)
+    private static float GetIconColor(Dialog dialog, float charge)
     {
-        return GetIconColor(dialog, common, 0.65f, 0.35f);
+        return GetIconColor(dialog, charge, 0.65f, 0.35f);
     }
 
     /// <summary>
     /// Gets the icon color.
     /// </summary>
-    private static float GetIconColor(Dialog dialog, float common, float initial, float distance)
+    private static float GetIconColor(Dialog dialog, float charge, float initial, float distance)
     {
-        return (initial + common / 100f * distance) * dialog.ProgressFraction;
+        return (initial + charge / 100f * distance) * dialog.ProgressFraction;
     }
 
     /// <summary>
@@ -128,9 +128,9 @@ internal class IconPainter
         }
 
         /// <summary>
-        /// Draws the frame, growing it with the common value.
+        /// Draws the frame, growing it with the charge value.
         /// </summary>
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, this.frameIndex);
             if (ratio == 0f)
@@ -139,8 +139,8 @@ internal class IconPainter
             }
 
             float size = Height / ratio;
-            RgbaColor color = new RgbaColor(GetIconColor(dialog, common, 0.75f, 0.25f));
-            size *= 1f + common / 100f * 0.1f;
+            RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
+            size *= 1f + charge / 100f * 0.1f;
             sprites.DrawLineColored(this.frameIndex, x + Width / 2f, y + Height / 2f, 0f, size, color);
         }
     }
@@ -156,7 +156,7 @@ internal class IconPainter
         private const float fillShape = 0.65f;
 
         /// <summary>
-        /// The growth of the shape with the common value
+        /// The growth of the shape with the charge value
         /// </summary>
         private const float fillShapeCentered = 0.1f;
 
@@ -174,18 +174,18 @@ internal class IconPainter
             this.shape = shape;
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
         }
 
         /// <summary>
         /// Draws the shape as text.
         /// </summary>
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
-            RgbaColor color = new RgbaColor(GetIconColor(dialog, common, 0.75f, 0.25f));
+            RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
             float textSize = Height * fillShape;
-            textSize *= 1f + common / 100f * fillShapeCentered;
+            textSize *= 1f + charge / 100f * fillShapeCentered;
             overlay.DrawTextAligned(2u, textSize, x, y, Width, Height, this.shape, TextAlign.MiddleCenter, TextStyle.Normal, color, null);
         }
 
@@ -208,11 +208,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.65f, 0.35f);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -237,11 +237,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.65f, 0.35f);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -346,17 +346,17 @@ internal class IconPainter
             overlay.DrawTextLayout(2u, overlay.Bounds.Depth * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
 
-            float x2 = x + (offsetX * 0.33f);
-            float y2 = y + (offsetY * 0.25f);
-            float x3 = x + (offsetX * 0.33f);
-            float y3 = y + (offsetY * 0.75f);
-            float x4 = x + (offsetX * 0.66f);
-            float y4 = y + (offsetY * 0.6f);
+            float x2 = x + (width * 0.33f);
+            float y2 = y + (height * 0.25f);
+            float x3 = x + (width * 0.33f);
+            float y3 = y + (height * 0.75f);
+            float x4 = x + (width * 0.66f);
+            float y4 = y + (height * 0.6f);
             hud.DrawGridLine(sprites, x2, y2, x3, y3, iconColor);
             hud.DrawGridLine(sprites, x3, y3, x4, y4, iconColor);
             hud.DrawGridLine(sprites, x4, y4, x2, y2, iconColor);
@@ -364,13 +364,13 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y3, iconColor);
             hud.DrawDot(sprites, x4, y4, iconColor);
 
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             BuildString(this.mode);
-            overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
+            overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
         }
 
         /// <summary>
@@ -447,15 +447,15 @@ internal class IconPainter
             this.textBuffer.Append(SessionRunner.Instance.Registry.GetText(108u));
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            float iconColor = GetIconColor(dialog, charge);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
-            overlay.DrawTextLayout(2u, Height * 0.2f, x, y, Width, Height, this.textBuffer, TextAlign.MiddleCenter, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
+            overlay.DrawTextLayout(2u, Height * 0.2f, x, y, Width, Height, this.textBuffer, TextAlign.MiddleCenter, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
         }
     }
 
@@ -496,15 +496,15 @@ internal class IconPainter
             }
         }
 
-        public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed)
+        public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed)
         {
-            float iconColor = GetIconColor(dialog, common) * 0.35f;
+            float iconColor = GetIconColor(dialog, charge) * 0.35f;
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float step = offsetX * 0.1f;
-            float x1 = x + offsetX * 0.1f;
-            float x2 = x + offsetX * 0.9f;
-            float y1 = y + offsetY * 0.1f;
-            float y2 = y + offsetY * 0.9f;
+            float step = width * 0.1f;
+            float x1 = x + width * 0.1f;
+            float x2 = x + width * 0.9f;
+            float y1 = y + height * 0.1f;
+            float y2 = y + height * 0.9f;
             hud.DrawGridLine(sprites, x1, y1, x2, y1, iconColor);
             hud.DrawGridLine(sprites, x2, y2, x1, y2, iconColor);
             hud.DrawGridLine(sprites, x1, y1, x1, y2, iconColor);
@@ -520,7 +520,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x2 + step, y2 + step, iconColor);
         }
 
-        public override void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed)
+        public override void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed)
         {
         }
     }
@@ -568,20 +568,20 @@ internal class IconPainter
             }
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
 
-            float x3 = x + 0.32f * offsetX;
-            float y3 = y + 0.32f * offsetY;
-            float x4 = x + 0.68f * offsetX;
-            float y4 = y + 0.68f * offsetY;
+            float x3 = x + 0.32f * width;
+            float y3 = y + 0.32f * height;
+            float x4 = x + 0.68f * width;
+            float y4 = y + 0.68f * height;
 
             overlay.DrawCellStyled(6u, this.ItemId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
 
@@ -747,26 +747,26 @@ internal class IconPainter
             this.mapStorage = mapStorage;
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.2f, iconColor);
-            this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.3f, iconColor * 0.35f);
-            this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.38f, iconColor * 0.15f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            this.PaintArrows(overlay, x, y, width, height, 0.2f, iconColor);
+            this.PaintArrows(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
+            this.PaintArrows(overlay, x, y, width, height, 0.38f, iconColor * 0.15f);
         }
 
-        private void PaintArrows(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
+        private void PaintArrows(Renderer2 overlay, float x, float y, float width, float height, float offset, float clr)
         {
-            float x2 = x + offsetX * offset;
-            float y2 = y + offsetY * offset;
-            float x3 = x + offsetX * (1f - offset);
-            float y3 = y + offsetY * (1f - offset);
+            float x2 = x + width * offset;
+            float y2 = y + height * offset;
+            float x3 = x + width * (1f - offset);
+            float y3 = y + height * (1f - offset);
 
             overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(clr));
             overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
@@ -817,18 +817,18 @@ internal class IconPainter
             this.mapStorage = mapStorage;
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawMedal(overlayBatch, x + offsetX * 0.2f, y + offsetY * 0.2f, offsetX * 0.6f, offsetY * 0.6f, 0f, 0f, iconColor, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, false);
+            hud.DrawMedal(overlayBatch, x + width * 0.2f, y + height * 0.2f, width * 0.6f, height * 0.6f, 0f, 0f, iconColor, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -871,16 +871,16 @@ internal class IconPainter
             this.labelText = new StringBuilder(StringTable.Get(20725));
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            overlay.DrawTextLayout(3u, offsetY * 0.8f, x, y, offsetX, offsetY, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
         }
 
         public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
@@ -921,25 +921,25 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            this.PaintSquare(overlay, x, y, offsetX, offsetY, 0.2f, iconColor);
-            this.PaintSquare(overlay, x, y, offsetX, offsetY, 0.3f, iconColor * 0.35f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            this.PaintSquare(overlay, x, y, width, height, 0.2f, iconColor);
+            this.PaintSquare(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
         }
 
-        private void PaintSquare(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
+        private void PaintSquare(Renderer2 overlay, float x, float y, float width, float height, float offset, float clr)
         {
-            float x2 = x + offsetX * offset;
-            float y2 = y + offsetY * offset;
-            float x3 = x + offsetX * (1f - offset);
-            float y3 = y + offsetY * (1f - offset);
+            float x2 = x + width * offset;
+            float y2 = y + height * offset;
+            float x3 = x + width * (1f - offset);
+            float y3 = y + height * (1f - offset);
 
             overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
             overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
@@ -1014,25 +1014,25 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.2f, iconColor, StatefulElement.HighlightColor);
-            this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.29000002f, iconColor, StatefulElement.IdleColor);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            this.PaintPanel(overlay, x, y, width, height, 0.2f, iconColor, StatefulElement.HighlightColor);
+            this.PaintPanel(overlay, x, y, width, height, 0.29000002f, iconColor, StatefulElement.IdleColor);
         }
 
-        private void PaintPanel(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr, RgbColor color)
+        private void PaintPanel(Renderer2 overlay, float x, float y, float width, float height, float offset, float clr, RgbColor color)
         {
-            float x2 = x + offsetX * offset;
-            float y2 = y + offsetY * offset;
-            float x3 = x + offsetX * (1f - offset);
-            float y3 = y + offsetY * (1f - offset);
+            float x2 = x + width * offset;
+            float y2 = y + height * offset;
+            float x3 = x + width * (1f - offset);
+            float y3 = y + height * (1f - offset);
             overlayBatch.Begin(6u, TextStyle.Additive);
             GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.BorderSize, UiMetrics.FocusOffset, clr, color, false);
             overlayBatch.Accept(overlay);
@@ -1080,20 +1080,20 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            float x1 = x + 0.2f * offsetX;
-            float y1 = y + 0.2f * offsetY;
-            float x2 = x + 0.8f * offsetX;
-            float y2 = y + 0.8f * offsetY;
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            float x1 = x + 0.2f * width;
+            float y1 = y + 0.2f * height;
+            float x2 = x + 0.8f * width;
+            float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
             hud.DrawButton(overlayBatch, x1, y1, x2, y2, UiMetrics.BorderSize, UiMetrics.FocusOffset, iconColor, StatefulElement.HighlightColor, false, false);
             overlayBatch.Accept(overlay);
@@ -1134,19 +1134,19 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float x1 = x + 0.2f * offsetX;
-            float y1 = y + 0.2f * offsetY;
-            float x2 = x + 0.8f * offsetX;
-            float y2 = y + 0.8f * offsetY;
+            float x1 = x + 0.2f * width;
+            float y1 = y + 0.2f * height;
+            float x2 = x + 0.8f * width;
+            float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
             hud.DrawGauge(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.IdleColor, 0f, false);
             overlayBatch.Accept(overlay);
@@ -1187,19 +1187,19 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float x1 = x + 0.2f * offsetX;
-            float y1 = y + 0.2f * offsetY;
-            float x2 = x + 0.8f * offsetX;
-            float y2 = y + 0.8f * offsetY;
+            float x1 = x + 0.2f * width;
+            float y1 = y + 0.2f * height;
+            float x2 = x + 0.8f * width;
+            float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
             hud.DrawGrid(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.IdleColor, 5, 2, true, false);
             overlayBatch.Accept(overlay);
@@ -1249,21 +1249,21 @@ internal class IconPainter
             this.counter = counter;
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
             uint count = this.counter();
             this.countText.Length = 0;
             this.countText.Append(count);
             if (count > 0u)
             {
-                overlay.DrawTextLayout(2u, Height * 0.2f, x + Width * 0.15f, y + Height * 0.1f, Width * 0.7f, Height * 0.8f, this.countText, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(192, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
+                overlay.DrawTextLayout(2u, Height * 0.2f, x + Width * 0.15f, y + Height * 0.1f, Width * 0.7f, Height * 0.8f, this.countText, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(192, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
             }
         }
 
@@ -1285,11 +1285,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1303,10 +1303,10 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             float x1 = x + Width * 0.33f;
             float x2 = x + Width * 0.66f;
             float y1 = y + Height * 0.33f;
@@ -1317,7 +1317,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x2, y1, iconColor);
             hud.DrawDot(sprites, x1, y2, iconColor);
             hud.DrawDot(sprites, x2, y2, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1331,10 +1331,10 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             float x1 = x + Width * 0.3f;
             float x2 = x + Width * 0.54999995f;
             float x3 = x + Width * 0.7f;
@@ -1354,7 +1354,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y2, iconColor);
             hud.DrawDot(sprites, x1, y3, iconColor);
             hud.DrawDot(sprites, x3, y3, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1373,11 +1373,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1396,11 +1396,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1419,11 +1419,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1442,11 +1442,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1465,11 +1465,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1488,11 +1488,11 @@ internal class IconPainter
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 }

@@ -41,11 +41,11 @@ internal class ToggleItem : RectItem
         }
     }
 
-    public virtual void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+    public virtual void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
     {
     }
 
-    public virtual void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+    public virtual void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
     {
     }
 
