@@ -12,14 +12,14 @@ internal class IconPainter
     private const float lineWidth = 10f;
 
     /// <summary>
-    /// The active height
+    /// The dot size
     /// </summary>
-    private const float activeHeight = 12.5f;
+    private const float dotSize = 12.5f;
 
     /// <summary>
-    /// The shadow size
+    /// The frame inset
     /// </summary>
-    private const float shadowSize = 0.1f;
+    private const float frameInset = 0.1f;
 
     /// <summary>
     /// The sprite batch used for placement previews.
@@ -43,38 +43,38 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Paints the shadow.
+    /// Paints the frame.
     /// </summary>
-    private static void PaintShadow(SpriteBatch sprites, float x, float y, float w, float h, float clr, float active, bool hover = false)
+    private static void PaintFrame(SpriteBatch sprites, float x, float y, float w, float h, float alpha, float charge, bool hover = false)
     {
-        float highlight = clr * 0.2f;
+        float highlight = alpha * 0.2f;
 
         if (hover)
         {
-            clr *= 0.75f;
+            alpha *= 0.75f;
         }
         else
         {
-            clr *= 0.125f;
+            alpha *= 0.125f;
         }
 
         HudOverlayRenderer hud = GameSession.Instance.Hud;
-        float x1 = x + w * shadowSize;
-        float x2 = x + w * (1 - shadowSize);
-        float y1 = y + h * shadowSize;
-        float y2 = y + h * (1 - shadowSize);
-        hud.DrawGridLine(sprites, x1, y1, x2, y1, clr);
-        hud.DrawGridLine(sprites, x2, y1, x2, y2, clr);
-        hud.DrawGridLine(sprites, x2, y2, x1, y2, clr);
-        hud.DrawGridLine(sprites, x1, y2, x1, y1, clr);
-        hud.DrawDot(sprites, x1, y1, clr);
-        hud.DrawDot(sprites, x2, y1, clr);
-        hud.DrawDot(sprites, x1, y2, clr);
-        hud.DrawDot(sprites, x2, y2, clr);
+        float x1 = x + w * frameInset;
+        float x2 = x + w * (1 - frameInset);
+        float y1 = y + h * frameInset;
+        float y2 = y + h * (1 - frameInset);
+        hud.DrawGridLine(sprites, x1, y1, x2, y1, alpha);
+        hud.DrawGridLine(sprites, x2, y1, x2, y2, alpha);
+        hud.DrawGridLine(sprites, x2, y2, x1, y2, alpha);
+        hud.DrawGridLine(sprites, x1, y2, x1, y1, alpha);
+        hud.DrawDot(sprites, x1, y1, alpha);
+        hud.DrawDot(sprites, x2, y1, alpha);
+        hud.DrawDot(sprites, x1, y2, alpha);
+        hud.DrawDot(sprites, x2, y2, alpha);
 
-        if (active > 0f)
+        if (charge > 0f)
         {
-            sprites.DrawRectColored(7u, x1, y1, x2 - x1, y2 - y1, new RgbaColor(0.5f, 1f, 1f, active / 100f * 0.1f));
+            sprites.DrawRectColored(7u, x1, y1, x2 - x1, y2 - y1, new RgbaColor(0.5f, 1f, 1f, charge / 100f * 0.1f));
         }
 
         if (hover)
@@ -146,32 +146,32 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ChargeIcon
+    /// Class TextIcon
     /// </summary>
-    public class ChargeIcon : RectItem
+    public class TextIcon : RectItem
     {
         /// <summary>
-        /// The fill shape
+        /// The text share
         /// </summary>
-        private const float fillShape = 0.65f;
+        private const float textShare = 0.65f;
 
         /// <summary>
-        /// The growth of the shape with the charge value
+        /// The growth of the text with the charge value
         /// </summary>
-        private const float fillShapeCentered = 0.1f;
+        private const float textGrowth = 0.1f;
 
         /// <summary>
-        /// The shape
+        /// The text id
         /// </summary>
-        private uint shape;
+        private uint textId;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ChargeIcon" /> class.
+        /// Initializes a new instance of the <see cref="TextIcon" /> class.
         /// </summary>
-        public ChargeIcon(float x, float y, uint shape)
-            : base(x, y, GetShapeDimension(LayoutConstants.FooterHeight, shape), LayoutConstants.FooterHeight)
+        public TextIcon(float x, float y, uint textId)
+            : base(x, y, GetTextWidth(LayoutConstants.FooterHeight, textId), LayoutConstants.FooterHeight)
         {
-            this.shape = shape;
+            this.textId = textId;
         }
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
@@ -179,22 +179,22 @@ internal class IconPainter
         }
 
         /// <summary>
-        /// Draws the shape as text.
+        /// Draws the text.
         /// </summary>
         public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
             RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
-            float textSize = Height * fillShape;
-            textSize *= 1f + charge / 100f * fillShapeCentered;
-            overlay.DrawTextAligned(2u, textSize, x, y, Width, Height, this.shape, TextAlign.MiddleCenter, TextStyle.Normal, color, null);
+            float textSize = Height * textShare;
+            textSize *= 1f + charge / 100f * textGrowth;
+            overlay.DrawTextAligned(2u, textSize, x, y, Width, Height, this.textId, TextAlign.MiddleCenter, TextStyle.Normal, color, null);
         }
 
         /// <summary>
-        /// Gets the width of the shape.
+        /// Gets the width of the text.
         /// </summary>
-        private static float GetShapeDimension(float height, uint shape)
+        private static float GetTextWidth(float height, uint textId)
         {
-            return SessionRunner.Instance.Frames.MeasureWrapped(2u, height * fillShape * 1.1f, shape, null);
+            return SessionRunner.Instance.Frames.MeasureWrapped(2u, height * textShare * 1.1f, textId, null);
         }
     }
 
@@ -212,7 +212,7 @@ internal class IconPainter
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -241,7 +241,7 @@ internal class IconPainter
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -314,15 +314,15 @@ internal class IconPainter
         /// Initializes a new instance of the <see cref="SelectIcon" /> class.
         /// </summary>
         public SelectIcon(float x, float y, SelectMode mode)
-            : base(x, y, GetShape(mode))
+            : base(x, y, GetTextId(mode))
         {
             this.mode = mode;
         }
 
         /// <summary>
-        /// Gets the shape.
+        /// Gets the text id.
         /// </summary>
-        private static uint GetShape(SelectMode mode)
+        private static uint GetTextId(SelectMode mode)
         {
             switch (mode)
             {
@@ -364,7 +364,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y3, iconColor);
             hud.DrawDot(sprites, x4, y4, iconColor);
 
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -450,7 +450,7 @@ internal class IconPainter
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             float iconColor = GetIconColor(dialog, charge);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
 
         public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
@@ -554,8 +554,8 @@ internal class IconPainter
         /// <summary>
         /// Initializes a new instance of the <see cref="ToggleIconBase" /> class.
         /// </summary>
-        public ToggleIconBase(float x, float y, uint shape)
-            : base(x, y, shape)
+        public ToggleIconBase(float x, float y, uint textId)
+            : base(x, y, textId)
         {
 
         }
@@ -564,14 +564,14 @@ internal class IconPainter
         {
             if (this.OverlayId.HasValue)
             {
-                overlay.DrawCell(6u, this.OverlayId.Value, x, y, activeHeight, TextStyle.Additive, new RgbaColor(this.Tint, 192));
+                overlay.DrawCell(6u, this.OverlayId.Value, x, y, dotSize, TextStyle.Additive, new RgbaColor(this.Tint, 192));
             }
         }
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -587,8 +587,8 @@ internal class IconPainter
 
             if (this.OverlayId.HasValue)
             {
-                overlay.DrawCell(6u, this.OverlayId.Value, x3, y3, activeHeight, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
-                overlay.DrawCell(6u, this.OverlayId.Value, x4, y4, activeHeight, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.OverlayId.Value, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.OverlayId.Value, x4, y4, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
             }
         }
 
@@ -750,7 +750,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -761,22 +761,22 @@ internal class IconPainter
             this.PaintArrows(overlay, x, y, width, height, 0.38f, iconColor * 0.15f);
         }
 
-        private void PaintArrows(Renderer2 overlay, float x, float y, float width, float height, float offset, float clr)
+        private void PaintArrows(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha)
         {
             float x2 = x + width * offset;
             float y2 = y + height * offset;
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCellStyled(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
+            overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCellStyled(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCellStyled(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
 
-            overlay.DrawCell(6u, 10u, x2, y2, activeHeight, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCell(6u, 10u, x3, y2, activeHeight, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCell(6u, 10u, x2, y3, activeHeight, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCell(6u, 10u, x3, y3, activeHeight, TextStyle.Additive, new RgbaColor(clr));
+            overlay.DrawCell(6u, 10u, x2, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCell(6u, 10u, x3, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCell(6u, 10u, x2, y3, dotSize, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCell(6u, 10u, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(alpha));
         }
 
         public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
@@ -820,7 +820,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -874,7 +874,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -924,7 +924,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -934,17 +934,17 @@ internal class IconPainter
             this.PaintSquare(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
         }
 
-        private void PaintSquare(Renderer2 overlay, float x, float y, float width, float height, float offset, float clr)
+        private void PaintSquare(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha)
         {
             float x2 = x + width * offset;
             float y2 = y + height * offset;
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
-            overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
-            overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
+            overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawCellStyled(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
         }
 
         public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
@@ -1017,7 +1017,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -1027,14 +1027,14 @@ internal class IconPainter
             this.PaintPanel(overlay, x, y, width, height, 0.29000002f, iconColor, StatefulElement.IdleColor);
         }
 
-        private void PaintPanel(Renderer2 overlay, float x, float y, float width, float height, float offset, float clr, RgbColor color)
+        private void PaintPanel(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha, RgbColor color)
         {
             float x2 = x + width * offset;
             float y2 = y + height * offset;
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.BorderSize, UiMetrics.FocusOffset, clr, color, false);
+            GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.BorderSize, UiMetrics.FocusOffset, alpha, color, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1083,7 +1083,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -1137,7 +1137,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -1190,7 +1190,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
         public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
@@ -1253,7 +1253,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
 
         public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
@@ -1289,7 +1289,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1317,7 +1317,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x2, y1, iconColor);
             hud.DrawDot(sprites, x1, y2, iconColor);
             hud.DrawDot(sprites, x2, y2, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1354,7 +1354,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y2, iconColor);
             hud.DrawDot(sprites, x1, y3, iconColor);
             hud.DrawDot(sprites, x3, y3, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1377,7 +1377,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1400,7 +1400,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1423,7 +1423,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1446,7 +1446,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1469,7 +1469,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
@@ -1492,7 +1492,7 @@ internal class IconPainter
         {
             float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, charge, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 }

@@ -302,7 +302,7 @@ internal class ResultsScreen : BaseMenuScreen
             scaleDownIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 44u, 0u);
             leftGroup.AddChild(scaleDownIcon);
             leftX += IconSpacing;
-            profileIcon = new IconPainter.ChargeIcon(leftX, LayoutConstants.HeaderInset, 45u);
+            profileIcon = new IconPainter.TextIcon(leftX, LayoutConstants.HeaderInset, 45u);
             leftGroup.AddChild(profileIcon);
             leftX += profileIcon.Width + LayoutConstants.HeaderInset * 2f;
             leftGroup.Width = leftX;
@@ -313,7 +313,7 @@ internal class ResultsScreen : BaseMenuScreen
             rightGroup = new LayoutConstants.SpacerControl(AnchoredPanel.HorizontalAlign2.Right);
             AddListener(rightGroup);
             float rightX = LayoutConstants.HeaderInset;
-            fullscreenIcon = new IconPainter.ChargeIcon(rightX, LayoutConstants.HeaderInset, 46u);
+            fullscreenIcon = new IconPainter.TextIcon(rightX, LayoutConstants.HeaderInset, 46u);
             rightGroup.AddChild(fullscreenIcon);
             rightX += fullscreenIcon.Width + LayoutConstants.HeaderInset * 2f;
             rightGroup.Width = rightX - LayoutConstants.HeaderInset;
