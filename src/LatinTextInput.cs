@@ -12,7 +12,7 @@ class LatinTextInput : TextInput
     {
         this.MaxLength = 256U;
         StringBuilder stringBuilder = new StringBuilder(224);
-        for (char ch = ' '; (int)ch < 256; ++ch)
+        for (char ch = ' '; ch < 256; ++ch)
             stringBuilder.Append(ch);
         this.AllowedChars = stringBuilder.ToString();
         this.SendOnBlur = true;
