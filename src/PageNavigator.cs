@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 class PageNavigator
 {
-    public PageNavigator(StaticLabel up, StaticLabel ctl, RadioButton[] tiles)
+    public PageNavigator(StaticLabel previous, StaticLabel next, RadioButton[] tiles)
     {
-        this.previousButton = up;
-        this.nextButton = ctl;
+        this.previousButton = previous;
+        this.nextButton = next;
         this.previousButton.Activated += new Entity.EntityHandler(this.OnPrevious);
         this.nextButton.Activated += new Entity.EntityHandler(this.OnNext);
         foreach (RadioButton tile in tiles)
