@@ -669,20 +669,20 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
-    public void DrawFrame (Renderer2 renderer, IRenderTarget target) {
-        const float angle = 30f;
+    public void DrawCrosshair (Renderer2 renderer, IRenderTarget target) {
+        const float gap = 30f;
 
         // left horizontal
-        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - angle, 0f, 1f, 0.1f);
+        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - gap, 0f, 1f, 0.1f);
 
         // right horizontal
-        this.DrawDualLine(target, angle, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
+        this.DrawDualLine(target, gap, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
 
         // bottom vertical
-        this.DrawDualLine(target, 0f, -100f, 0f, 0f - angle, 1f, 0.1f);
+        this.DrawDualLine(target, 0f, -100f, 0f, 0f - gap, 1f, 0.1f);
 
         // top vertical
-        this.DrawDualLine(target, 0f, angle, 0f, 100f, 0.1f, 1f);
+        this.DrawDualLine(target, 0f, gap, 0f, 100f, 0.1f, 1f);
     }
 
     public void DrawGridLine (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha) {

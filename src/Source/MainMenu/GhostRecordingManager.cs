@@ -447,7 +447,7 @@ class GameSession
         using (TraceScope scope = new TraceScope(StringTable.Get(29830), StringTable.Get(20263), ""))
         {
             overlayBatch.Begin(7, TextStyle.Counted);
-            hud.DrawFrame(renderer, overlayBatch);
+            hud.DrawCrosshair(renderer, overlayBatch);
             if (player.ShouldReset)
             {
                 float x = renderer.Bounds.X + (renderer.Bounds.Rotation * 0.25f);
