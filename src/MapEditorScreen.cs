@@ -245,13 +245,13 @@ internal class MapEditorScreen : Dialog
 		}
 		//Keyboard
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftArrow))
-		{ view.Translate(-5, 0); }
+		{ view.Translate(-HudOverlayRenderer.DefaultStep, 0); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightArrow))
-		{ view.Translate(5, 0); }
+		{ view.Translate(HudOverlayRenderer.DefaultStep, 0); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_UpArrow))
-		{ view.Translate(0, -5); }
+		{ view.Translate(0, -HudOverlayRenderer.DefaultStep); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_DownArrow))
-		{ view.Translate(0, 5); }
+		{ view.Translate(0, HudOverlayRenderer.DefaultStep); }
 		statusGauge.Bind(138, map.PropertyTarget);
 	}
 
