@@ -40,7 +40,7 @@ abstract class Actor : IInputSink
     public virtual bool IsOverlay
     { get { return false; } }
 
-    public virtual float DefaultSpeed
+    public virtual float TransitionTime
     { get { return 0.75f; } }
 
     public virtual float DefaultDistance 
@@ -114,7 +114,7 @@ abstract class Actor : IInputSink
 
     protected void TransitionTo(Actor next, bool addOverhead = false)
     {
-        StartTransitionWith(next, DefaultSpeed, DefaultDistance, addOverhead);
+        StartTransitionWith(next, TransitionTime, DefaultDistance, addOverhead);
     }
 
     protected void StartTransitionWith(Actor next, float time, float distance, bool addOverhead = false)

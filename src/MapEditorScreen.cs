@@ -469,7 +469,7 @@ internal class MapEditorScreen : Dialog
 	}
 
 	void Exit()
-	{ StartTransitionWith(GameServices.Instance.SettingsStore, DefaultSpeed, 100, false); }
+	{ StartTransitionWith(GameServices.Instance.SettingsStore, TransitionTime, 100, false); }
 
 	void PreviewTool(Renderer2 renderer, BoundingBox box)
 	{
@@ -544,7 +544,7 @@ internal class MapEditorScreen : Dialog
 	}
 
 	void ShowMapSelector()
-	{ StartTransitionWith(mapSelector, HalfDefaultSpeed, 100, false); }
+	{ StartTransitionWith(mapSelector, HalfTransitionTime, 100, false); }
 
 	void SaveMap()
 	{
@@ -570,7 +570,7 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 105u, 0);
 			return;
 		}
-		StartTransitionWith(mapExporter, HalfDefaultSpeed, 100, false);
+		StartTransitionWith(mapExporter, HalfTransitionTime, 100, false);
 	}
 
 	void PlayTest()

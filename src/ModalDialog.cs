@@ -94,7 +94,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoice(Page caller, uint titleId, uint confirmId, uint cancelId)
     {
@@ -114,7 +114,7 @@ internal class ModalDialog : MenuScreen
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowNoticeText(Page caller, StringBuilder text, uint confirmId)
     {
@@ -133,7 +133,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoiceText(Page caller, StringBuilder text, uint confirmId, uint cancelId)
     {
@@ -153,7 +153,7 @@ internal class ModalDialog : MenuScreen
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public override void OnInitialize()
     {
@@ -250,21 +250,21 @@ internal class ModalDialog : MenuScreen
     }
     public override void Close()
     {
-        this.StartTransitionWith(this.caller, this.caller.HalfDefaultSpeed, 100f, true);
+        this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
         this.host.RemoveItem(this);
     }
     public override void OnItemActivated(Entity item)
     {
         if (object.ReferenceEquals(item, this.confirmItem))
         {
-            this.StartTransitionWith(this.caller, this.caller.HalfDefaultSpeed, 100f, true);
+            this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
             this.host.AddItem(this);
         }
         else
         {
             if (object.ReferenceEquals(item, this.cancelItem))
             {
-                this.StartTransitionWith(this.caller, this.caller.HalfDefaultSpeed, 100f, true);
+                this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
                 this.host.RemoveItem(this);
             }
         }

@@ -8,8 +8,8 @@ abstract class Page : Actor, IBindingHost
     /// </summary>
     public abstract void Initialize();
 
-    public virtual float HalfDefaultSpeed
-    { get { return DefaultSpeed / 2.0f; } }
+    public virtual float HalfTransitionTime
+    { get { return TransitionTime / 2.0f; } }
 
     public virtual void AddItem(ModalDialog dialog)
     { }

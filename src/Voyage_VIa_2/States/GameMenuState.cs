@@ -201,7 +201,7 @@ internal class ResultsScreen : BaseMenuScreen
         if ((object)item == playButton)
         {
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840), "");
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).TransitionTime / 2f, 100f, false);
         }
 
         if ((object)item == resumeButton)
@@ -237,7 +237,7 @@ internal class ResultsScreen : BaseMenuScreen
     {
         if (GameSession.Instance.IsActive)
         {
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).TransitionTime / 2f, 100f, false);
         }
     }
 
@@ -253,7 +253,7 @@ internal class ResultsScreen : BaseMenuScreen
     {
         if (IsNavigationAllowed())
         {
-            StartTransitionWith(GameServices.Instance.AssetMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
+            StartTransitionWith(GameServices.Instance.AssetMapScreen, ((Actor)this).TransitionTime, 0f, false);
         }
     }
 
@@ -261,7 +261,7 @@ internal class ResultsScreen : BaseMenuScreen
     {
         if (IsNavigationAllowed())
         {
-            StartTransitionWith(GameServices.Instance.DocumentMapScreen, ((Actor)this).DefaultSpeed, 0f, false);
+            StartTransitionWith(GameServices.Instance.DocumentMapScreen, ((Actor)this).TransitionTime, 0f, false);
         }
     }
 

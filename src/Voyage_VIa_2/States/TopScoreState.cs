@@ -51,7 +51,7 @@ internal class DocumentsScreen : BaseMenuScreen
                 return;
             }
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.DocumentStorage, selected.TextBuilder.ToString(), "");
-            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.ProgressTracker, ((Actor)this).TransitionTime / 2f, 100f, false);
         }
 
         if ((object)item == backButton)

@@ -8,9 +8,9 @@ abstract class BaseMenuScreen : MenuScreen
         Top = SessionRunner.Instance.ActiveConsole.IsSmallScreen ? 50f : 40f;
     }
 
-    public override float DefaultSpeed { get { return 0.75f; } }
+    public override float TransitionTime { get { return 0.75f; } }
 
-    public override float HalfDefaultSpeed { get { return 0.5f; } }
+    public override float HalfTransitionTime { get { return 0.5f; } }
 
     public override void OnUpdate()
     {

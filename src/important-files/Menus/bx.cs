@@ -43,7 +43,7 @@ class MainMenuScreen : BaseMenuScreen
 
     public void StartFadeIn()
     {
-        StartTransitionWith(this, DefaultSpeed, 100f, false);
+        StartTransitionWith(this, TransitionTime, 100f, false);
     }
 
     public override void OnItemActivated(Entity item)

@@ -92,7 +92,7 @@ internal class GameMenuPanel : Dialog
 	{
 		StartTransitionWith(
 			GameServices.Instance.SettingsStore,
-			DefaultSpeed,
+			TransitionTime,
 			100.0f,
 			false
 		);

@@ -53,7 +53,7 @@ internal class LoadSlotPanel : SlotNamePanel
 		Slot.SaveMapAs(EnteredName);
 		StartTransitionWith(
 			Slot,
-			Slot.HalfDefaultSpeed,
+			Slot.HalfTransitionTime,
 			100.0f,
 			true
 		);

@@ -24,7 +24,7 @@ internal class SaveSlotPanel : SlotNamePanel
 			Slot.LoadMap(EnteredName);
 			StartTransitionWith(
 				Slot,
-				Slot.HalfDefaultSpeed,
+				Slot.HalfTransitionTime,
 				100.0f,
 				true
 			);

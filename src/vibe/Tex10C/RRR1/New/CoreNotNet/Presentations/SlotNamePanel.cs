@@ -144,7 +144,7 @@ internal abstract class SlotNamePanel : MenuScreen
 
 	public override void Close()
 	{
-		StartTransitionWith(Slot, Slot.HalfDefaultSpeed, 100.0f, true);
+		StartTransitionWith(Slot, Slot.HalfTransitionTime, 100.0f, true);
 	}
 
 	protected abstract void OnConfirm();
