@@ -1,7 +1,7 @@
 /// <summary>
 /// Hardpoints.
 /// </summary>
-class SpeedGovernor
+class Hardpoint
 {
     /*
 	 * In order to only trigger the movement once per thumbstick
@@ -12,21 +12,21 @@ class SpeedGovernor
 	 * As well as the actual input we're attempting to filter through.
 	 */
 
-	public SpeedGovernor(float hardValue, bool autoDouble)
+	public Hardpoint(float hardValue, bool autoDouble)
 	{
 		m_hardValue = hardValue;
 		m_autoDouble = autoDouble;
 		m_triggered = false;
 	}
 
-	public float GetMaxSpeed()
+	public float GetThreshold()
 	{
 		return m_hardValue * 1.1f;
 	}
 
-	public void UpdateBoost(float value)
+	public void Update(float value)
 	{
-		if(value > GetMaxSpeed())	// Normal lenient hardpoint.
+		if(value > GetThreshold())	// Normal lenient hardpoint.
 		{
 			m_triggered = true;						// Add the notch.
 			return;
@@ -49,7 +49,7 @@ class SpeedGovernor
 		return 1;
 	}
 
-	public float GetEffectiveSpeed()
+	public float GetValue()
 	{
 		return m_hardValue * GetMultiplier();
 	}
