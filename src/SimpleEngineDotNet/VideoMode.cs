@@ -2,9 +2,9 @@ namespace SimpleEngineDotNet
 {
     enum VideoModeVerticalSync
     {
-        [Code(2000000011u)]
+        [TextId(2000000011u)]
         Off,
-        [Code(2000000012u)]
+        [TextId(2000000012u)]
         On
     }
 }

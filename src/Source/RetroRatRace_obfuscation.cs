@@ -28,15 +28,15 @@ Id200 = 200, Id201 = 201,
 
 namespace RetroRatRace.GameWorld.Entities.PreResultsReward {
     enum PreResultsEffects {
-        [CodeAttribute(186u)]
+        [TextIdAttribute(186u)]
         None,
-        [CodeAttribute(187u)]
+        [TextIdAttribute(187u)]
         BronzeFlyover,
-        [CodeAttribute(188u)]
+        [TextIdAttribute(188u)]
         SilverFlyover,
-        [CodeAttribute(189u)]
+        [TextIdAttribute(189u)]
         GoldFlyover,
-        [CodeAttribute(190u)]
+        [TextIdAttribute(190u)]
         RedFlyover
     }
 }
@@ -234,11 +234,11 @@ interface IRenderTarget {
 
 enum QualityLevel : int
 {
-    [CodeAttribute(2000000008u)]
+    [TextIdAttribute(2000000008u)]
     Red = 0,
-    [CodeAttribute(2000000009u)]
+    [TextIdAttribute(2000000009u)]
     Green,
-    [CodeAttribute(2000000010u)]
+    [TextIdAttribute(2000000010u)]
     Blue
 }
 
@@ -732,19 +732,19 @@ struct IntPoint {
 namespace SimpleEngineDotNet {
     internal enum Colors : int
     {
-        [CodeAttribute(2000000001u)]
+        [TextIdAttribute(2000000001u)]
         Red,
-        [CodeAttribute(2000000002u)]
+        [TextIdAttribute(2000000002u)]
         Green,
-        [CodeAttribute(2000000003u)]
+        [TextIdAttribute(2000000003u)]
         Blue,
-        [CodeAttribute(2000000004u)]
+        [TextIdAttribute(2000000004u)]
         Yellow,
-        [CodeAttribute(2000000005u)]
+        [TextIdAttribute(2000000005u)]
         Cyan,
-        [CodeAttribute(2000000006u)]
+        [TextIdAttribute(2000000006u)]
         Magenta,
-        [CodeAttribute(2000000007u)]
+        [TextIdAttribute(2000000007u)]
         White
     }
 }

@@ -161,17 +161,17 @@ class SignalConverter : StatefulElement
 
     public enum SignalConverterType
     {
-        [Code(180u)]
+        [TextId(180u)]
         NoChange = 0,
-        [Code(181u)]
+        [TextId(181u)]
         NotGate = 1,
-        [Code(182u)]
+        [TextId(182u)]
         OffSender = 2,
-        [Code(183u)]
+        [TextId(183u)]
         OnSender = 3,
-        [Code(184u)]
+        [TextId(184u)]
         OffOnSender = 4,
-        [Code(185u)]
+        [TextId(185u)]
         OnOffSender = 5,
     }
 }

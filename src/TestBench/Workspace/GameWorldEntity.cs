@@ -42,9 +42,9 @@ internal abstract class ScreenElement
 
 	public enum SwitchStates : int
 	{
-		[Code(178)]
+		[TextId(178)]
 		Off = 0,
-		[Code(179)]
+		[TextId(179)]
 		On = 1
 	}
 
@@ -94,9 +94,9 @@ internal abstract class ScreenElement
 
 	public enum YesNo
 	{
-		[Code(176)]
+		[TextId(176)]
 		No = 0,
-		[Code(177)]
+		[TextId(177)]
 		Yes = 1
 	}
 }

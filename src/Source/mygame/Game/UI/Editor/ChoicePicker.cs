@@ -86,7 +86,7 @@ internal class ChoicePicker : Button
 
     protected StringBuilder DisplayText
     {
-        get { return SessionRunner.Instance.Registry.GetText(CodeAttribute.GetCode(selectedValue)); }
+        get { return SessionRunner.Instance.Registry.GetText(TextIdAttribute.GetTextId(selectedValue)); }
     }
 
     public Enum SelectedValue

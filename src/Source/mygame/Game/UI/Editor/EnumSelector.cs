@@ -20,7 +20,7 @@ internal class EnumSelector : Widget
         {
             this.value = value;
             valueText.Length = 0;
-            valueText.Append(SessionRunner.Instance.Registry.GetText(CodeAttribute.GetCode(value)));
+            valueText.Append(SessionRunner.Instance.Registry.GetText(TextIdAttribute.GetTextId(value)));
         }
     }
 
