@@ -7,7 +7,7 @@ class ProgressScreen : Actor
 {
     private bool resourcesRegistered;
     private float progress;
-    private Scene holderScene;
+    private Scene cursorScene;
     private static PlaybackCallback primarySheetGenerator;
     private static PlaybackCallback secondarySheetGenerator;
     private static PlaybackCallback accentSheetGenerator;
@@ -252,8 +252,8 @@ class ProgressScreen : Actor
         }
         if (!settings.IsMuted())
         {
-            this.BuildHolderScene();
-            SessionRunner.Instance.Output.RegisterLayout(new DrawHandler(this.DrawHolder));
+            this.BuildCursorScene();
+            SessionRunner.Instance.Output.RegisterLayout(new DrawHandler(this.DrawCursor));
             if (this.NextActor != null)
             {
                 this.TransitionTo(this.NextActor, true);
@@ -366,26 +366,26 @@ class ProgressScreen : Actor
         settings.Play(0x00000007u, accentSheetGenerator, false);
     }
 
-    private void BuildHolderScene()
+    private void BuildCursorScene()
     {
-        if (this.holderScene != null)
+        if (this.cursorScene != null)
         {
             return;
         }
-        this.holderScene = new Scene();
-        this.holderScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.KnobSize));
-        this.holderScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
-        this.holderScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
-        this.holderScene.AddLink(new ArcLink(0U, 1U, 1U, UiMetrics.TickSize));
-        this.holderScene.AddLink(new ArcLink(0U, 2U, 1U, UiMetrics.TickSize));
-        this.holderScene.AddLink(new ArcLink(1U, 2U, 1U, UiMetrics.TickSize));
+        this.cursorScene = new Scene();
+        this.cursorScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.KnobSize));
+        this.cursorScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
+        this.cursorScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
+        this.cursorScene.AddLink(new ArcLink(0U, 1U, 1U, UiMetrics.TickSize));
+        this.cursorScene.AddLink(new ArcLink(0U, 2U, 1U, UiMetrics.TickSize));
+        this.cursorScene.AddLink(new ArcLink(1U, 2U, 1U, UiMetrics.TickSize));
     }
 
-    private SpriteBatch holderBatch = new SpriteBatch(StringTable.Get(18775), 0x00000006u, true);
+    private SpriteBatch cursorBatch = new SpriteBatch(StringTable.Get(18775), 0x00000006u, true);
 
-    private void DrawHolder(Renderer2 renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
+    private void DrawCursor(Renderer2 renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
     {
-        if (this.holderScene == null)
+        if (this.cursorScene == null)
         {
             return;
         }
@@ -393,11 +393,11 @@ class ProgressScreen : Actor
         transform.SetIdentity();
         transform.RotateZ(-15f);
         transform.Translate(x, y, 0f);
-        this.holderScene.Transform = transform;
-        this.holderScene.ApplyCamera(GameSession.Instance.Hud.ReferenceSize, true);
-        this.holderBatch.Begin(0x00000007u, TextStyle.giw);
-        this.holderScene.Draw(this.holderBatch, 0.85f);
-        this.holderBatch.Accept(renderer);
+        this.cursorScene.Transform = transform;
+        this.cursorScene.ApplyCamera(GameSession.Instance.Hud.ReferenceSize, true);
+        this.cursorBatch.Begin(0x00000007u, TextStyle.giw);
+        this.cursorScene.Draw(this.cursorBatch, 0.85f);
+        this.cursorBatch.Accept(renderer);
     }
 
     private static void GeneratePrimarySheet(uint sheetId, IEngineBase engine)
