@@ -255,9 +255,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Interface IIconRenderer
+    /// Interface IEditorTool
     /// </summary>
-    public interface IIconRenderer
+    public interface IEditorTool
     {
         void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y);
 
@@ -267,13 +267,13 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class IconBase
+    /// Class ToolIcon
     /// </summary>
-    public abstract class IconBase : ToggleItem, IIconRenderer
+    public abstract class ToolIcon : ToggleItem, IEditorTool
     {
         private StringBuilder valuesText = new StringBuilder(21);
 
-        public IconBase(float x, float y, uint itemId)
+        public ToolIcon(float x, float y, uint itemId)
             : base(x, y, 24f, 24f, itemId)
         {
         }
@@ -301,7 +301,7 @@ internal class IconPainter
     /// <summary>
     /// Class SelectIcon
     /// </summary>
-    public class SelectIcon : IconBase
+    public class SelectIcon : ToolIcon
     {
         private SelectMode mode;
 
@@ -460,18 +460,18 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ForwardingIcon
+    /// Class ToolGroupIcon
     /// </summary>
-    public class ForwardingIcon : ToggleGroup, IIconRenderer
+    public class ToolGroupIcon : ToggleGroup, IEditorTool
     {
-        public ForwardingIcon(float y)
+        public ToolGroupIcon(float y)
             : base(0f, y, 24f, 24f)
         {
         }
 
         public void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
-            IconBase selected = FindSelected() as IconBase;
+            ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
             {
                 selected.DrawCursor(renderer, overlay, x, y);
@@ -480,7 +480,7 @@ internal class IconPainter
 
         public void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            IconBase selected = FindSelected() as IconBase;
+            ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
             {
                 selected.DrawPreview(renderer, overlay, host, area);
@@ -489,7 +489,7 @@ internal class IconPainter
 
         public void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            IconBase selected = FindSelected() as IconBase;
+            ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
             {
                 selected.Place(renderer, host, area);
@@ -526,9 +526,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ToggleIconBase
+    /// Class LineToolIcon
     /// </summary>
-    public abstract class ToggleIconBase : IconBase
+    public abstract class LineToolIcon : ToolIcon
     {
         /// <summary>
         /// Gets the item identifier.
@@ -552,9 +552,9 @@ internal class IconPainter
         public abstract RgbColor Tint { get; }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ToggleIconBase" /> class.
+        /// Initializes a new instance of the <see cref="LineToolIcon" /> class.
         /// </summary>
-        public ToggleIconBase(float x, float y, uint textId)
+        public LineToolIcon(float x, float y, uint textId)
             : base(x, y, textId)
         {
 
@@ -606,7 +606,7 @@ internal class IconPainter
     /// <summary>
     /// Class WireIcon
     /// </summary>
-    public class WireIcon : ToggleIconBase
+    public class WireIcon : LineToolIcon
     {
         public WireIcon(float x, float y)
             : base(x, y, 114u)
@@ -638,7 +638,7 @@ internal class IconPainter
     /// <summary>
     /// Class BarrierIcon
     /// </summary>
-    public class BarrierIcon : ToggleIconBase
+    public class BarrierIcon : LineToolIcon
     {
         public BarrierIcon(float x, float y)
             : base(x, y, 116u)
@@ -670,7 +670,7 @@ internal class IconPainter
     /// <summary>
     /// Class BumperIcon
     /// </summary>
-    public class BumperIcon : ToggleIconBase
+    public class BumperIcon : LineToolIcon
     {
         public BumperIcon(float x, float y)
             : base(x, y, 115u)
@@ -702,7 +702,7 @@ internal class IconPainter
     /// <summary>
     /// Class TintZoneIcon
     /// </summary>
-    public class TintZoneIcon : ToggleIconBase
+    public class TintZoneIcon : LineToolIcon
     {
         public TintZoneIcon(float x, float y)
             : base(x, y, 117u)
@@ -734,7 +734,7 @@ internal class IconPainter
     /// <summary>
     /// Class ExitPortalIcon
     /// </summary>
-    public class ExitPortalIcon : IconBase
+    public class ExitPortalIcon : ToolIcon
     {
         private LevelMap.MapStorageLocations mapStorage;
 
@@ -807,7 +807,7 @@ internal class IconPainter
     /// <summary>
     /// Class MedalMarkerIcon
     /// </summary>
-    public class MedalMarkerIcon : IconBase
+    public class MedalMarkerIcon : ToolIcon
     {
         private LevelMap.MapStorageLocations mapStorage;
 
@@ -861,7 +861,7 @@ internal class IconPainter
     /// <summary>
     /// Class TextLabelIcon
     /// </summary>
-    public class TextLabelIcon : IconBase
+    public class TextLabelIcon : ToolIcon
     {
         private StringBuilder labelText;
 
@@ -914,7 +914,7 @@ internal class IconPainter
     /// <summary>
     /// Class ColorBandIcon
     /// </summary>
-    public class ColorBandIcon : IconBase
+    public class ColorBandIcon : ToolIcon
     {
         public ColorBandIcon(float x, float y)
             : base(x, y, 121u)
@@ -975,7 +975,7 @@ internal class IconPainter
     /// <summary>
     /// Class TimedSwitchIcon
     /// </summary>
-    public class TimedSwitchIcon : ToggleIconBase
+    public class TimedSwitchIcon : LineToolIcon
     {
         public TimedSwitchIcon(float x, float y)
             : base(x, y, 122u)
@@ -1007,7 +1007,7 @@ internal class IconPainter
     /// <summary>
     /// Class PressurePadIcon
     /// </summary>
-    public class PressurePadIcon : IconBase
+    public class PressurePadIcon : ToolIcon
     {
         public PressurePadIcon(float x, float y)
             : base(x, y, 123u)
@@ -1073,7 +1073,7 @@ internal class IconPainter
     /// <summary>
     /// Class SignalConverterIcon
     /// </summary>
-    public class SignalConverterIcon : IconBase
+    public class SignalConverterIcon : ToolIcon
     {
         public SignalConverterIcon(float x, float y)
             : base(x, y, 124u)
@@ -1127,7 +1127,7 @@ internal class IconPainter
     /// <summary>
     /// Class DelaySwitchIcon
     /// </summary>
-    public class DelaySwitchIcon : IconBase
+    public class DelaySwitchIcon : ToolIcon
     {
         public DelaySwitchIcon(float x, float y)
             : base(x, y, 125u)
@@ -1180,7 +1180,7 @@ internal class IconPainter
     /// <summary>
     /// Class CounterIcon
     /// </summary>
-    public class CounterIcon : IconBase
+    public class CounterIcon : ToolIcon
     {
         public CounterIcon(float x, float y)
             : base(x, y, 126u)

@@ -11,22 +11,22 @@ internal class MapEditorScreen : Dialog
 	EditableLevelMap map;
 	HudOverlayRenderer view;
 	IconControl mainToolbar;
-	IconPainter.ForwardingIcon selectGroup;
-	IconPainter.IconBase selectTool, addSelectTool, toggleSelectTool, removeSelectTool;
+	IconPainter.ToolGroupIcon selectGroup;
+	IconPainter.ToolIcon selectTool, addSelectTool, toggleSelectTool, removeSelectTool;
 	RectItem selectAllButton;
-	IconPainter.ForwardingIcon lineGroup;
-	IconPainter.IconBase wireTool, bumperTool, barrierTool, tintZoneTool;
-	IconPainter.ForwardingIcon objectGroup;
-	IconPainter.IconBase exitPortalTool;
-	IconPainter.IconBase medalMarkerTool;
-	IconPainter.IconBase textLabelTool;
-	IconPainter.IconBase colorBandTool;
-	IconPainter.ForwardingIcon logicGroup;
-	IconPainter.IconBase timedSwitchTool;
-	IconPainter.IconBase pressurePadTool;
-	IconPainter.IconBase signalConverterTool;
-	IconPainter.IconBase delaySwitchTool;
-	IconPainter.IconBase counterTool;
+	IconPainter.ToolGroupIcon lineGroup;
+	IconPainter.ToolIcon wireTool, bumperTool, barrierTool, tintZoneTool;
+	IconPainter.ToolGroupIcon objectGroup;
+	IconPainter.ToolIcon exitPortalTool;
+	IconPainter.ToolIcon medalMarkerTool;
+	IconPainter.ToolIcon textLabelTool;
+	IconPainter.ToolIcon colorBandTool;
+	IconPainter.ToolGroupIcon logicGroup;
+	IconPainter.ToolIcon timedSwitchTool;
+	IconPainter.ToolIcon pressurePadTool;
+	IconPainter.ToolIcon signalConverterTool;
+	IconPainter.ToolIcon delaySwitchTool;
+	IconPainter.ToolIcon counterTool;
 	RectItem deleteButton, helpButton;
 	bool showHelp;
 	IconControl sideToolbar;
@@ -66,13 +66,13 @@ internal class MapEditorScreen : Dialog
 		float y = 0;
 		mainToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Top, 48);
 		AddListener(mainToolbar);
-		selectGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		selectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(selectGroup);
-		lineGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		lineGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(lineGroup);
-		objectGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		objectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(objectGroup);
-		logicGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		logicGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(logicGroup);
 		y += 2.5f;
 		deleteButton = new IconPainter.DeleteIcon(y, new IconPainter.DeleteIcon.CountProvider(GetSelectedCount));
@@ -319,7 +319,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
 			{ renderer.Flush(); }
-			IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
+			IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 
 			if (tool != null)
 			{
@@ -475,7 +475,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsOverToolbar(box))
 			return;
-		IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
+		IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 		if (tool != null)
 		{
 			tool.DrawPreview(view, renderer, map, box);
@@ -491,7 +491,7 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
 		}
-		IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
+		IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 		if (tool != null)
 		{
 			tool.Place(view, map, box);

@@ -51,7 +51,7 @@ public class EditorTests
     [Fact]
     public void EveryPlacingToolPlacesUndoably()
     {
-        IconPainter.IconBase[] tools =
+        IconPainter.ToolIcon[] tools =
         {
             new IconPainter.WireIcon(24f, 0f), new IconPainter.BarrierIcon(24f, 0f), new IconPainter.BumperIcon(24f, 0f),
             new IconPainter.TintZoneIcon(24f, 0f), new IconPainter.ExitPortalIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
@@ -66,7 +66,7 @@ public class EditorTests
             Assert.Equal(1u, map.SelectedCount);
         }
         Assert.Equal((uint)tools.Length, CountAll(map));
-        foreach (IconPainter.IconBase tool in tools)
+        foreach (IconPainter.ToolIcon tool in tools)
         {
             map.Undo();
         }
@@ -77,12 +77,12 @@ public class EditorTests
     public void TheToolInUseIsTheSelectedItemOfTheSelectedGroup()
     {
         IconControl toolbar = new IconControl(IconControl.IconStyle.Top, 48f);
-        IconPainter.ForwardingIcon selectGroup = new IconPainter.ForwardingIcon(0f);
-        IconPainter.ForwardingIcon editGroup = new IconPainter.ForwardingIcon(24f);
+        IconPainter.ToolGroupIcon selectGroup = new IconPainter.ToolGroupIcon(0f);
+        IconPainter.ToolGroupIcon editGroup = new IconPainter.ToolGroupIcon(24f);
         toolbar.AddChild(selectGroup);
         toolbar.AddChild(editGroup);
-        IconPainter.IconBase selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Cell);
-        IconPainter.IconBase wireTool = new IconPainter.WireIcon(24f, 24f);
+        IconPainter.ToolIcon selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Cell);
+        IconPainter.ToolIcon wireTool = new IconPainter.WireIcon(24f, 24f);
         selectGroup.AddChild(selectTool);
         editGroup.AddChild(wireTool);
         editGroup.Select();
@@ -90,7 +90,7 @@ public class EditorTests
         wireTool.Select();
 
         EditableLevelMap map = new EditableLevelMap();
-        IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
+        IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
         tool.Place(view, map, Drag(0f, 0f, 50f, 0f));
         Assert.Equal(1u, CountAll(map));
         selectGroup.Select();
