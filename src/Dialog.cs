@@ -97,9 +97,9 @@ abstract class Dialog : Page
 
 	public virtual float HoldDuration { get { return 0.25f; } }
 
-    public virtual uint DefaultId { get { return uint.MaxValue; } }
+    public virtual uint SpriteSheetId { get { return uint.MaxValue; } }
 
-    public virtual TextStyle DefaultStyle { get { return default(TextStyle); } }
+    public virtual TextStyle SpriteStyle { get { return default(TextStyle); } }
 
 	protected virtual void CloseField()
 	{
@@ -352,7 +352,7 @@ abstract class Dialog : Page
 	{
 		OnDraw(renderer);			// Get numerical control override first - virtual.
 
-		s_spriteBatch.Begin(DefaultId, DefaultStyle);
+		s_spriteBatch.Begin(SpriteSheetId, SpriteStyle);
 
 		foreach(Panel panel in m_listeners)
 			panel.DrawAll(this, s_spriteBatch);

@@ -132,7 +132,7 @@ internal class IconPainter
         /// </summary>
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, this.frameIndex);
+            float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.SpriteSheetId, this.frameIndex);
             if (ratio == 0f)
             {
                 ratio = 1f;

@@ -57,7 +57,7 @@ internal class MapEditorScreen : Dialog
 
 	public LevelMap.MapStorageLocations StorageLocation { get { return storageLocation; } }
 
-	public override uint DefaultId { get { return 7; } }
+	public override uint SpriteSheetId { get { return 7; } }
 
 	public override void OnStart()
 	{

@@ -494,7 +494,7 @@ class ColorBar : AnchoredPanel {
         }
         
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
-            float size = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, BarTexture);
+            float size = SessionRunner.Instance.Frames.MeasureHeight(dialog.SpriteSheetId, BarTexture);
             if (size == 0) {
                 size = 1;
             }

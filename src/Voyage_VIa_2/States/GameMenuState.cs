@@ -286,7 +286,7 @@ internal class ResultsScreen : BaseMenuScreen
         {
         }
 
-        public override uint DefaultId
+        public override uint SpriteSheetId
         {
             get { return 4u; }
         }

@@ -23,12 +23,12 @@ internal class GameMenuPanel : Dialog
 		resumeButton.AddChild(resumeIcon);
 	}
 
-	public override uint DefaultId
+	public override uint SpriteSheetId
 	{
 		get { return 7; }
 	}
 
-	public override TextStyle DefaultStyle
+	public override TextStyle SpriteStyle
 	{
 		get { return TextStyle.Additive; }
 	}
