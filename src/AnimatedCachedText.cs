@@ -244,6 +244,6 @@ class AnimatedCachedText : CachedTextDrawable
         }
 
         renderer.DrawTextLayout(FontId, TextScale, x, y,
-            SizeX, SizeY, TextBuilder, Alignment, Font, fadeColors.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+            SizeX, SizeY, TextBuilder, Alignment, Style, fadeColors.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 }

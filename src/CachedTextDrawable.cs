@@ -13,7 +13,7 @@ class CachedTextDrawable : Entity
     private TextAlign m_alignment;
     private uint m_cachedId;
     private StringBuilder m_text;
-    private TextStyle m_font;
+    private TextStyle m_style;
     private RgbaColor m_color;
 
     public CachedTextDrawable(ControlData data)
@@ -40,7 +40,7 @@ class CachedTextDrawable : Entity
         m_text = new StringBuilder();
         SetId(stringId); // This sets both the string id and the display text.
 
-        m_font = style.Font;
+        m_style = style.Font;
         m_color = style.Color;
     }
 
@@ -118,10 +118,10 @@ class CachedTextDrawable : Entity
 
     // Color data interface.
 
-    public TextStyle Font
+    public TextStyle Style
     {
-        get { return m_font; }
-        set { m_font = value; }
+        get { return m_style; }
+        set { m_style = value; }
     }
 
     public RgbaColor Tint
@@ -190,7 +190,7 @@ class CachedTextDrawable : Entity
             color = this.Fade(color);
 
         renderer.DrawTextLayout(m_fontId, m_textScale, x, y,
-            SizeX, SizeY, TextBuilder, m_alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+            SizeX, SizeY, TextBuilder, m_alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 
     public float MeasuredSize

@@ -75,7 +75,7 @@ internal class Button : CachedTextDrawable
             color = Fade(color);
         }
         renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, TextBuilder,
-            Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+            Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
     }
 
     public override bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY)
