@@ -243,7 +243,7 @@ class AnimatedCachedText : CachedTextDrawable
             fadeColors = this.Fade(scrollColors).ScaleAlpha(timeRatio);
         }
 
-        renderer.DrawTextLayout(FontId, TextScale, x, y,
-            SizeX, SizeY, TextBuilder, Alignment, Style, fadeColors.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+        renderer.DrawTextLayout(FontId, FontSize, x, y,
+            SizeX, SizeY, TextBuilder, Alignment, Style, fadeColors.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
     }
 }

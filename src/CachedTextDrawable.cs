@@ -8,8 +8,8 @@ using System.Text;
 class CachedTextDrawable : Entity
 {
     private uint m_fontId;
-    private float m_textScale;
-    private float m_textSpacing;
+    private float m_fontSize;
+    private float m_letterSpacing;
     private TextAlign m_alignment;
     private uint m_cachedId;
     private StringBuilder m_text;
@@ -32,8 +32,8 @@ class CachedTextDrawable : Entity
         : base(style)
     {
         m_fontId = style.Corner;
-        m_textScale = style.Margin;
-        m_textSpacing = style.Gap;
+        m_fontSize = style.Margin;
+        m_letterSpacing = style.Gap;
         m_alignment = style.Alignment;
 
         m_cachedId = StringRegistry.DefaultKey; // At first, never succeed in comparison.
@@ -44,12 +44,12 @@ class CachedTextDrawable : Entity
         m_color = style.Color;
     }
 
-    public void Configure(uint fontId, float textScale, TextAlign alignment = TextAlign.paInCenter, float textSpacing = 0.0f)
+    public void Configure(uint fontId, float fontSize, TextAlign alignment = TextAlign.paInCenter, float letterSpacing = 0.0f)
     {
         m_fontId = fontId;
-        m_textScale = textScale;
+        m_fontSize = fontSize;
         m_alignment = alignment;
-        m_textSpacing = textSpacing;
+        m_letterSpacing = letterSpacing;
     }
 
     #region Properties
@@ -62,16 +62,16 @@ class CachedTextDrawable : Entity
         set { m_fontId = value; }
     }
 
-    public float TextScale
+    public float FontSize
     {
-        get { return m_textScale; }
-        set { m_textScale = value; }
+        get { return m_fontSize; }
+        set { m_fontSize = value; }
     }
 
-    public float TextSpacing
+    public float LetterSpacing
     {
-        get { return m_textSpacing; }
-        set { m_textSpacing = value; }
+        get { return m_letterSpacing; }
+        set { m_letterSpacing = value; }
     }
 
     // Text justification/draw mode.
@@ -189,13 +189,13 @@ class CachedTextDrawable : Entity
         if (!IsEnabled)
             color = this.Fade(color);
 
-        renderer.DrawTextLayout(m_fontId, m_textScale, x, y,
-            SizeX, SizeY, TextBuilder, m_alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+        renderer.DrawTextLayout(m_fontId, m_fontSize, x, y,
+            SizeX, SizeY, TextBuilder, m_alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
     }
 
     public float MeasuredSize
     {
-        get { return SessionRunner.Instance.Frames.MeasureBuilder(m_fontId, m_textScale, TextBuilder, TextSpacing); }
+        get { return SessionRunner.Instance.Frames.MeasureBuilder(m_fontId, m_fontSize, TextBuilder, LetterSpacing); }
     }
 
     // HUD does not care about interactive areas.

@@ -163,13 +163,13 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder, null);
-        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.TextScale, this.titleItem.TextBuilder);
-        float spacing = this.titleItem.TextScale;
+        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder, null);
+        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder);
+        float spacing = this.titleItem.FontSize;
         this.titleItem.SetSize(width, height);
         if (this.confirmItem.SizeY == 0f)
         {
-            this.confirmItem.SetSize(width, this.confirmItem.TextScale * 1.5f);
+            this.confirmItem.SetSize(width, this.confirmItem.FontSize * 1.5f);
         }
         else
         {
@@ -177,7 +177,7 @@ internal class ModalDialog : MenuScreen
         }
         if (this.cancelItem.SizeY == 0f)
         {
-            this.cancelItem.SetSize(width, this.cancelItem.TextScale * 1.5f);
+            this.cancelItem.SetSize(width, this.cancelItem.FontSize * 1.5f);
         }
         else
         {

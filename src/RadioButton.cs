@@ -135,7 +135,7 @@ class RadioButton : Button
         }
         if (!this.IsEnabled)
             color = this.Fade(color);
-        renderer.DrawTextLayout(this.FontId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Style, color.ScaleAlphaPercent(screen.Progress), false, this.TextSpacing);
+        renderer.DrawTextLayout(this.FontId, this.ScaleFor(highlight), x, y, this.SizeX, this.SizeY, this.TextBuilder, this.Alignment, this.Style, color.ScaleAlphaPercent(screen.Progress), false, this.LetterSpacing);
     }
 
     internal override void OnActivated()

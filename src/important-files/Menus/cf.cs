@@ -33,7 +33,7 @@ class VideoMenuScreen : BaseMenuScreen
         //Resolution
         resolutionLabel = new CachedTextDrawable(HudTheme.Instance, 60u);
         resolutionLabel.SizeY *= 0.65f;
-        resolutionLabel.TextScale *= 0.65f;
+        resolutionLabel.FontSize *= 0.65f;
         AddItem(resolutionLabel, true);
 
         scaleSlider = new SliderControl(HudTheme.Instance);
@@ -42,7 +42,7 @@ class VideoMenuScreen : BaseMenuScreen
         //Fullscreen
         fullscreenButton = new Button(HudTheme.Instance.HeaderBar, 61u);
         fullscreenButton.SizeY *= 0.65f;
-        fullscreenButton.TextScale *= 0.65f;
+        fullscreenButton.FontSize *= 0.65f;
         AddItem(fullscreenButton, true);
         AddItem(new Spacer2(HudTheme.Instance), true);
 
@@ -50,7 +50,7 @@ class VideoMenuScreen : BaseMenuScreen
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
         modePicker.SelectedValue = SessionRunner.Instance.Output.Layers.SupportsModes ? (System.Enum)QualityLevel.Blue : (System.Enum)QualityLevel.Red;
         modePicker.SizeY *= 0.65f;
-        modePicker.TextScale *= 0.65f;
+        modePicker.FontSize *= 0.65f;
 
         if (SessionRunner.Instance.Output.Layers.SupportsModes)
             AddItem(modePicker, true);
@@ -62,7 +62,7 @@ class VideoMenuScreen : BaseMenuScreen
             resolutionButtons[index].SizeX *= 0.65f;
             resolutionButtons[index].PosX = (Width - resolutionButtons[index].SizeX) / 2;
             resolutionButtons[index].SizeY *= 0.65f;
-            resolutionButtons[index].TextScale *= 0.65f;
+            resolutionButtons[index].FontSize *= 0.65f;
             AddItem(resolutionButtons[index], true);
         }
         AddItem(new Spacer2(HudTheme.Instance), true);
@@ -77,7 +77,7 @@ class VideoMenuScreen : BaseMenuScreen
         //Vsync
         vsyncPicker = new ChoicePicker(HudTheme.Instance, 64u);
         vsyncPicker.SizeY *= 0.65f;
-        vsyncPicker.TextScale *= 0.65f;
+        vsyncPicker.FontSize *= 0.65f;
         AddItem(vsyncPicker, true);
         AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 

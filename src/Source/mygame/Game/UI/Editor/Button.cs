@@ -56,7 +56,7 @@ internal class Button : CachedTextDrawable
 
     public float ScaleFor(float percent)
     {
-        return TextScale + TextScale * (Scale - 1f) * (percent / 100f);
+        return FontSize + FontSize * (Scale - 1f) * (percent / 100f);
     }
 
     public override void Apply(MenuScreen screen, float x, float y, bool pressed)
@@ -75,7 +75,7 @@ internal class Button : CachedTextDrawable
             color = Fade(color);
         }
         renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, TextBuilder,
-            Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+            Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
     }
 
     public override bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY)

@@ -77,7 +77,7 @@ internal class ChoicePicker : Button
             displayBuilder.Append((object)DisplayText);
         }
         renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, displayBuilder,
-            Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, TextSpacing);
+            Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
     }
 
     #endregion
