@@ -76,8 +76,8 @@ internal class ChoicePicker : Button
         {
             displayBuilder.Append((object)DisplayText);
         }
-        renderer.DrawTextLayout(GlyphId, ScaleFor(highlight), x, y, SizeX, SizeY, displayBuilder,
-            Alignment, Font, color.ScaleAlphaPercent(screen.Progress), false, WrapWidth);
+        renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, displayBuilder,
+            Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
     }
 
     #endregion
@@ -86,7 +86,7 @@ internal class ChoicePicker : Button
 
     protected StringBuilder DisplayText
     {
-        get { return SessionRunner.Instance.Registry.GetText(CodeAttribute.GetCode(selectedValue)); }
+        get { return SessionRunner.Instance.Registry.GetText(TextIdAttribute.GetTextId(selectedValue)); }
     }
 
     public Enum SelectedValue

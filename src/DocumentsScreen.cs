@@ -51,7 +51,7 @@ internal class DocumentsScreen : BaseMenuScreen
                 return;
             }
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.DocumentStorage, selected.TextBuilder.ToString(), "");
-            StartTransitionWith(GameServices.Instance.GameplayScreen, DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameplayScreen, TransitionTime / 2f, 100f, false);
         }
 
         if (item == backButton)

@@ -13,22 +13,22 @@ internal class GameplayScreen : Dialog
 		restartButton = new LayoutConstants.IconButton(SidePanel.DockSide.Primary);
 		AddListener(restartButton);
 
-		restartIcon = new IconPainter.LeftArrowIcon(0.0f);
+		restartIcon = new IconPainter.RestartIcon(0.0f);
 		restartButton.AddChild(restartIcon);
 
 		menuButton = new LayoutConstants.IconButton(SidePanel.DockSide.Secondary);
 		AddListener(menuButton);
 
-		menuIcon = new IconPainter.RightArrowIcon(0.0f);
+		menuIcon = new IconPainter.PauseIcon(0.0f);
 		menuButton.AddChild(menuIcon);
 	}
 
-	public override uint DefaultId
+	public override uint SpriteSheetId
 	{
 		get { return 7; }
 	}
 
-	public override TextStyle DefaultStyle
+	public override TextStyle SpriteStyle
 	{
 		get { return TextStyle.Additive; }
 	}
@@ -92,7 +92,7 @@ internal class GameplayScreen : Dialog
 	{
 		StartTransitionWith(
 			GameServices.Instance.HubMenuScreen,
-			DefaultSpeed,
+			TransitionTime,
 			100.0f,
 			false
 		);

@@ -201,7 +201,7 @@ internal class HubMenuScreen : BaseMenuScreen
         if (item == playButton)
         {
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.AssetStorage, StringTable.Get(20840), "");
-            StartTransitionWith(GameServices.Instance.GameplayScreen, DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameplayScreen, TransitionTime / 2f, 100f, false);
         }
 
         if (item == resumeButton)
@@ -237,7 +237,7 @@ internal class HubMenuScreen : BaseMenuScreen
     {
         if (GameSession.Instance.IsActive)
         {
-            StartTransitionWith(GameServices.Instance.GameplayScreen, DefaultSpeed / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameplayScreen, TransitionTime / 2f, 100f, false);
         }
     }
 
@@ -253,7 +253,7 @@ internal class HubMenuScreen : BaseMenuScreen
     {
         if (CanOpenMapEditor())
         {
-            StartTransitionWith(GameServices.Instance.AssetMapScreen, DefaultSpeed, 0f, false);
+            StartTransitionWith(GameServices.Instance.AssetMapScreen, TransitionTime, 0f, false);
         }
     }
 
@@ -261,7 +261,7 @@ internal class HubMenuScreen : BaseMenuScreen
     {
         if (CanOpenMapEditor())
         {
-            StartTransitionWith(GameServices.Instance.DocumentMapScreen, DefaultSpeed, 0f, false);
+            StartTransitionWith(GameServices.Instance.DocumentMapScreen, TransitionTime, 0f, false);
         }
     }
 
@@ -286,7 +286,7 @@ internal class HubMenuScreen : BaseMenuScreen
         {
         }
 
-        public override uint DefaultId
+        public override uint SpriteSheetId
         {
             get { return 4u; }
         }
@@ -302,7 +302,7 @@ internal class HubMenuScreen : BaseMenuScreen
             scaleDownIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 44u, 0u);
             leftGroup.AddChild(scaleDownIcon);
             leftX += IconSpacing;
-            signupIcon = new IconPainter.ChargeIcon(leftX, LayoutConstants.HeaderInset, 45u);
+            signupIcon = new IconPainter.TextIcon(leftX, LayoutConstants.HeaderInset, 45u);
             leftGroup.AddChild(signupIcon);
             leftX += signupIcon.Width + LayoutConstants.HeaderInset * 2f;
             leftGroup.Width = leftX;
@@ -313,7 +313,7 @@ internal class HubMenuScreen : BaseMenuScreen
             rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Right);
             AddListener(rightGroup);
             float rightX = LayoutConstants.HeaderInset;
-            fullscreenIcon = new IconPainter.ChargeIcon(rightX, LayoutConstants.HeaderInset, 46u);
+            fullscreenIcon = new IconPainter.TextIcon(rightX, LayoutConstants.HeaderInset, 46u);
             rightGroup.AddChild(fullscreenIcon);
             rightX += fullscreenIcon.Width + LayoutConstants.HeaderInset * 2f;
             rightGroup.Width = rightX - LayoutConstants.HeaderInset;

@@ -24,7 +24,7 @@ internal class LoadMapScreen : MapNameScreen
 			Editor.LoadMap(EnteredName);
 			StartTransitionWith(
 				Editor,
-				Editor.HalfDefaultSpeed,
+				Editor.HalfTransitionTime,
 				100.0f,
 				true
 			);

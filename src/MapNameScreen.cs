@@ -144,7 +144,7 @@ internal abstract class MapNameScreen : MenuScreen
 
 	public override void Close()
 	{
-		StartTransitionWith(Editor, Editor.HalfDefaultSpeed, 100.0f, true);
+		StartTransitionWith(Editor, Editor.HalfTransitionTime, 100.0f, true);
 	}
 
 	protected abstract void OnConfirm();

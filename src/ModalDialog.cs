@@ -94,7 +94,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoice(Page caller, uint titleId, uint confirmId, uint cancelId)
     {
@@ -114,7 +114,7 @@ internal class ModalDialog : MenuScreen
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowNoticeText(Page caller, StringBuilder text, uint confirmId)
     {
@@ -133,7 +133,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoiceText(Page caller, StringBuilder text, uint confirmId, uint cancelId)
     {
@@ -153,7 +153,7 @@ internal class ModalDialog : MenuScreen
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
         caller.Initialize();
-        this.StartTransitionWith(this, caller.HalfDefaultSpeed, 100f, false);
+        this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public override void OnInitialize()
     {
@@ -163,13 +163,13 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder, default(System.Nullable<float>));
-        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder);
-        float spacing = this.titleItem.LineSpacing;
+        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder, null);
+        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder);
+        float spacing = this.titleItem.FontSize;
         this.titleItem.SetSize(width, height);
         if (this.confirmItem.SizeY == 0f)
         {
-            this.confirmItem.SetSize(width, this.confirmItem.LineSpacing * 1.5f);
+            this.confirmItem.SetSize(width, this.confirmItem.FontSize * 1.5f);
         }
         else
         {
@@ -177,7 +177,7 @@ internal class ModalDialog : MenuScreen
         }
         if (this.cancelItem.SizeY == 0f)
         {
-            this.cancelItem.SetSize(width, this.cancelItem.LineSpacing * 1.5f);
+            this.cancelItem.SetSize(width, this.cancelItem.FontSize * 1.5f);
         }
         else
         {
@@ -245,26 +245,26 @@ internal class ModalDialog : MenuScreen
     }
     public static void DrawDialogFrame(Renderer2 renderer, float x, float y, float width, float height, float progress, bool visible)
     {
-        renderer.SetTint(new RgbaColor((byte)0, (byte)0, (byte)0, (byte)160).ScaleAlphaPercent(progress));
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor((byte)16, (byte)16, (byte)16, (byte)160).ScaleAlphaPercent(progress));
+        renderer.SetTint(new RgbaColor(0, 0, 0, 160).ScaleAlphaPercent(progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
     }
     public override void Close()
     {
-        this.StartTransitionWith(this.caller, this.caller.HalfDefaultSpeed, 100f, true);
+        this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
         this.host.RemoveItem(this);
     }
     public override void OnItemActivated(Entity item)
     {
         if (object.ReferenceEquals(item, this.confirmItem))
         {
-            this.StartTransitionWith(this.caller, this.caller.HalfDefaultSpeed, 100f, true);
+            this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
             this.host.AddItem(this);
         }
         else
         {
             if (object.ReferenceEquals(item, this.cancelItem))
             {
-                this.StartTransitionWith(this.caller, this.caller.HalfDefaultSpeed, 100f, true);
+                this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
                 this.host.RemoveItem(this);
             }
         }

@@ -53,7 +53,7 @@ internal class SaveMapScreen : MapNameScreen
 		Editor.SaveMapAs(EnteredName);
 		StartTransitionWith(
 			Editor,
-			Editor.HalfDefaultSpeed,
+			Editor.HalfTransitionTime,
 			100.0f,
 			true
 		);

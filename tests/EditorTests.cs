@@ -14,8 +14,8 @@ public class EditorTests
 
     private static uint CountAll(EditableLevelMap map)
     {
-        map.ApplyLabel();
-        uint count = map.TimerCount;
+        map.SelectAll();
+        uint count = map.SelectedCount;
         map.ClearSelection();
         return count;
     }
@@ -25,7 +25,7 @@ public class EditorTests
         EditableLevelMap map = new EditableLevelMap();
         foreach (float y in heights)
         {
-            new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, y, 50f, y));
+            new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, y, 50f, y));
         }
         map.ClearSelection();
         return map;
@@ -35,15 +35,15 @@ public class EditorTests
     public void PlacedWireIsUndoneAndRedone()
     {
         EditableLevelMap map = new EditableLevelMap();
-        new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
-        Wire wire = (Wire)map.StatusValue;
+        new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
+        Wire wire = (Wire)map.PropertyTarget;
         Assert.Equal(50f, wire.start.X);
         Assert.Equal(0f, wire.end.X);
 
-        map.ApplyShoe();
+        map.Undo();
         Assert.Equal(0u, CountAll(map));
-        Assert.Same(map, map.StatusValue);
-        map.ApplyMirroredShoe();
+        Assert.Same(map, map.PropertyTarget);
+        map.Redo();
         Assert.Equal(1u, CountAll(map));
         Assert.True(map.IsDirty);
     }
@@ -51,24 +51,24 @@ public class EditorTests
     [Fact]
     public void EveryPlacingToolPlacesUndoably()
     {
-        IconPainter.IconBase[] tools =
+        IconPainter.ToolIcon[] tools =
         {
-            new IconPainter.SaveIcon(24f, 0f), new IconPainter.DeleteIcon(24f, 0f), new IconPainter.CopyIcon(24f, 0f),
-            new IconPainter.HighlightIcon(24f, 0f), new IconPainter.StorageIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
-            new IconPainter.LogIcon(24f, 0f),
-            new IconPainter.CrossIcon(24f, 0f), new IconPainter.LockIcon(24f, 0f), new IconPainter.SignalIcon(24f, 0f),
-            new IconPainter.SwitchIcon(24f, 0f), new IconPainter.GateIcon(24f, 0f), new IconPainter.ToggleBarIcon(24f, 0f),
+            new IconPainter.WireIcon(24f, 0f), new IconPainter.BarrierIcon(24f, 0f), new IconPainter.BumperIcon(24f, 0f),
+            new IconPainter.TintZoneIcon(24f, 0f), new IconPainter.ExitPortalIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
+            new IconPainter.TextLabelIcon(24f, 0f),
+            new IconPainter.ColorBandIcon(24f, 0f), new IconPainter.TimedSwitchIcon(24f, 0f), new IconPainter.PressurePadIcon(24f, 0f),
+            new IconPainter.SignalConverterIcon(24f, 0f), new IconPainter.DelaySwitchIcon(24f, 0f), new IconPainter.CounterIcon(24f, 0f),
         };
         EditableLevelMap map = new EditableLevelMap();
         for (int index = 0; index < tools.Length; index++)
         {
             tools[index].Place(view, map, Drag(0f, index * 100f, 50f, index * 100f + 40f));
-            Assert.Equal(1u, map.TimerCount);
+            Assert.Equal(1u, map.SelectedCount);
         }
         Assert.Equal((uint)tools.Length, CountAll(map));
-        foreach (IconPainter.IconBase tool in tools)
+        foreach (IconPainter.ToolIcon tool in tools)
         {
-            map.ApplyShoe();
+            map.Undo();
         }
         Assert.Equal(0u, CountAll(map));
     }
@@ -77,12 +77,12 @@ public class EditorTests
     public void TheToolInUseIsTheSelectedItemOfTheSelectedGroup()
     {
         SidePanel toolbar = new SidePanel(SidePanel.DockSide.Top, 48f);
-        IconPainter.ForwardingIcon selectGroup = new IconPainter.ForwardingIcon(0f);
-        IconPainter.ForwardingIcon editGroup = new IconPainter.ForwardingIcon(24f);
+        IconPainter.ToolGroupIcon selectGroup = new IconPainter.ToolGroupIcon(0f);
+        IconPainter.ToolGroupIcon editGroup = new IconPainter.ToolGroupIcon(24f);
         toolbar.AddChild(selectGroup);
         toolbar.AddChild(editGroup);
-        IconPainter.IconBase selectTool = new IconPainter.ModifierIcon(24f, 0f, SelectMode.Cell);
-        IconPainter.IconBase wireTool = new IconPainter.SaveIcon(24f, 24f);
+        IconPainter.ToolIcon selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Cell);
+        IconPainter.ToolIcon wireTool = new IconPainter.WireIcon(24f, 24f);
         selectGroup.AddChild(selectTool);
         editGroup.AddChild(wireTool);
         editGroup.Select();
@@ -90,21 +90,21 @@ public class EditorTests
         wireTool.Select();
 
         EditableLevelMap map = new EditableLevelMap();
-        IconPainter.IIconRenderer tool = selectGroup.SelectedItem as IconPainter.IIconRenderer;
+        IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
         tool.Place(view, map, Drag(0f, 0f, 50f, 0f));
         Assert.Equal(1u, CountAll(map));
         selectGroup.Select();
-        Assert.Same(selectGroup, editGroup.SelectedItem);
+        Assert.Same(selectGroup, editGroup.ActiveGroup);
     }
 
     [Fact]
     public void ANewChangeDropsTheRedoAndAnEmptyUndoDoesNothing()
     {
         EditableLevelMap map = MapWithWires(0f);
-        map.ApplyShoe();
-        map.ApplyShoe();
-        new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
-        map.ApplyMirroredShoe();
+        map.Undo();
+        map.Undo();
+        new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
+        map.Redo();
         Assert.Equal(1u, CountAll(map));
     }
 
@@ -113,20 +113,20 @@ public class EditorTests
     {
         EditableLevelMap map = MapWithWires(0f, 100f);
         map.ApplySelection(view, Drag(-10f, -10f, 60f, 10f), SelectMode.Replace);
-        Assert.Equal(1u, map.TimerCount);
-        Assert.Equal(0f, ((Wire)map.StatusValue).start.Y);
+        Assert.Equal(1u, map.SelectedCount);
+        Assert.Equal(0f, ((Wire)map.PropertyTarget).start.Y);
 
         map.ApplySelection(view, Drag(25f, 0f, 25f, 30f), SelectMode.Replace);
-        Wire moved = (Wire)map.StatusValue;
+        Wire moved = (Wire)map.PropertyTarget;
         Assert.Equal(30f, moved.start.Y);
         Assert.Equal(30f, moved.end.Y);
 
-        map.CycleTimer();
-        Assert.Equal(0u, map.TimerCount);
+        map.DeleteSelected();
+        Assert.Equal(0u, map.SelectedCount);
         Assert.Equal(1u, CountAll(map));
-        map.ApplyShoe();
-        map.ApplyShoe();
-        Assert.Equal(0f, ((Wire)map.StatusValue).start.Y);
+        map.Undo();
+        map.Undo();
+        Assert.Equal(0f, ((Wire)map.PropertyTarget).start.Y);
         Assert.Equal(2u, CountAll(map));
     }
 
@@ -136,32 +136,32 @@ public class EditorTests
         EditableLevelMap map = MapWithWires(0f, 100f);
         map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Replace);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Add);
-        Assert.Equal(2u, map.TimerCount);
+        Assert.Equal(2u, map.SelectedCount);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Subtract);
-        Assert.Equal(1u, map.TimerCount);
+        Assert.Equal(1u, map.SelectedCount);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Subtract);
-        Assert.Equal(2u, map.TimerCount);
+        Assert.Equal(2u, map.SelectedCount);
         map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Intersect);
-        Assert.Equal(100f, ((Wire)map.StatusValue).start.Y);
+        Assert.Equal(100f, ((Wire)map.PropertyTarget).start.Y);
         map.ApplySelection(view, Drag(25f, 50f, 25f, 50f), SelectMode.Replace);
-        Assert.Equal(0u, map.TimerCount);
+        Assert.Equal(0u, map.SelectedCount);
     }
 
     [Fact]
     public void PropertyChangedInTheGridIsRecordedAndUndone()
     {
         EditableLevelMap map = MapWithWires(0f);
-        map.ApplyLabel();
+        map.SelectAll();
         ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
-        editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
+        editor.BindProperty(map.PropertyTarget, typeof(Wire).GetProperty("OffsetX"));
         editor.SetContent("20");
         Assert.True(editor.TryCommit());
-        Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
+        Assert.Equal(20f, ((Wire)map.PropertyTarget).OffsetX);
 
-        map.ApplyShoe();
-        Assert.Equal(-50f, ((Wire)map.StatusValue).OffsetX);
-        map.ApplyMirroredShoe();
-        Assert.Equal(20f, ((Wire)map.StatusValue).OffsetX);
+        map.Undo();
+        Assert.Equal(-50f, ((Wire)map.PropertyTarget).OffsetX);
+        map.Redo();
+        Assert.Equal(20f, ((Wire)map.PropertyTarget).OffsetX);
     }
 
     [Fact]
@@ -172,12 +172,12 @@ public class EditorTests
         try
         {
             EditableLevelMap map = MapWithWires(0f);
-            map.ApplyLabel();
+            map.SelectAll();
             ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
-            editor.BindProperty(map.StatusValue, typeof(Wire).GetProperty("OffsetX"));
+            editor.BindProperty(map.PropertyTarget, typeof(Wire).GetProperty("OffsetX"));
             editor.SetContent("2.5");
             Assert.True(editor.TryCommit());
-            Assert.Equal(2.5f, ((Wire)map.StatusValue).OffsetX);
+            Assert.Equal(2.5f, ((Wire)map.PropertyTarget).OffsetX);
             editor.Deactivate();
             Assert.Equal("2.5", editor.Content);
         }

@@ -12,14 +12,14 @@ internal class IconPainter
     private const float lineWidth = 10f;
 
     /// <summary>
-    /// The active height
+    /// The dot size
     /// </summary>
-    private const float activeHeight = 12.5f;
+    private const float dotSize = 12.5f;
 
     /// <summary>
-    /// The shadow size
+    /// The frame inset
     /// </summary>
-    private const float shadowSize = 0.1f;
+    private const float frameInset = 0.1f;
 
     /// <summary>
     /// The sprite batch used for placement previews.
@@ -29,52 +29,52 @@ internal class IconPainter
     /// <summary>
     /// Gets the icon color.
     /// </summary>
-    private static float GetIconColor(Dialog dialog, float common)
+    private static float GetIconColor(Dialog dialog, float charge)
     {
-        return GetIconColor(dialog, common, 0.65f, 0.35f);
+        return GetIconColor(dialog, charge, 0.65f, 0.35f);
     }
 
     /// <summary>
     /// Gets the icon color.
     /// </summary>
-    private static float GetIconColor(Dialog dialog, float common, float initial, float distance)
+    private static float GetIconColor(Dialog dialog, float charge, float initial, float distance)
     {
-        return (initial + common / 100f * distance) * dialog.ProgressFraction;
+        return (initial + charge / 100f * distance) * dialog.ProgressFraction;
     }
 
     /// <summary>
-    /// Paints the shadow.
+    /// Paints the frame.
     /// </summary>
-    private static void PaintShadow(SpriteBatch sprites, float x, float y, float w, float h, float clr, float active, bool hover = false)
+    private static void PaintFrame(SpriteBatch sprites, float x, float y, float w, float h, float alpha, float charge, bool hover = false)
     {
-        float highlight = clr * 0.2f;
+        float highlight = alpha * 0.2f;
 
         if (hover)
         {
-            clr *= 0.75f;
+            alpha *= 0.75f;
         }
         else
         {
-            clr *= 0.125f;
+            alpha *= 0.125f;
         }
 
         HudOverlayRenderer hud = GameSession.Instance.Hud;
-        float x1 = x + w * shadowSize;
-        float x2 = x + w * (1 - shadowSize);
-        float y1 = y + h * shadowSize;
-        float y2 = y + h * (1 - shadowSize);
-        hud.DrawGridLine(sprites, x1, y1, x2, y1, clr);
-        hud.DrawGridLine(sprites, x2, y1, x2, y2, clr);
-        hud.DrawGridLine(sprites, x2, y2, x1, y2, clr);
-        hud.DrawGridLine(sprites, x1, y2, x1, y1, clr);
-        hud.DrawDot(sprites, x1, y1, clr);
-        hud.DrawDot(sprites, x2, y1, clr);
-        hud.DrawDot(sprites, x1, y2, clr);
-        hud.DrawDot(sprites, x2, y2, clr);
+        float x1 = x + w * frameInset;
+        float x2 = x + w * (1 - frameInset);
+        float y1 = y + h * frameInset;
+        float y2 = y + h * (1 - frameInset);
+        hud.DrawGridLine(sprites, x1, y1, x2, y1, alpha);
+        hud.DrawGridLine(sprites, x2, y1, x2, y2, alpha);
+        hud.DrawGridLine(sprites, x2, y2, x1, y2, alpha);
+        hud.DrawGridLine(sprites, x1, y2, x1, y1, alpha);
+        hud.DrawDot(sprites, x1, y1, alpha);
+        hud.DrawDot(sprites, x2, y1, alpha);
+        hud.DrawDot(sprites, x1, y2, alpha);
+        hud.DrawDot(sprites, x2, y2, alpha);
 
-        if (active > 0f)
+        if (charge > 0f)
         {
-            sprites.DrawRectColored(7u, x1, y1, x2 - x1, y2 - y1, new RgbaColor(0.5f, 1f, 1f, active / 100f * 0.1f));
+            sprites.DrawRectColored(7u, x1, y1, x2 - x1, y2 - y1, new RgbaColor(0.5f, 1f, 1f, charge / 100f * 0.1f));
         }
 
         if (hover)
@@ -128,91 +128,91 @@ internal class IconPainter
         }
 
         /// <summary>
-        /// Draws the frame, growing it with the common value.
+        /// Draws the frame, growing it with the charge value.
         /// </summary>
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, this.frameIndex);
+            float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.SpriteSheetId, this.frameIndex);
             if (ratio == 0f)
             {
                 ratio = 1f;
             }
 
             float size = Height / ratio;
-            RgbaColor color = new RgbaColor(GetIconColor(dialog, common, 0.75f, 0.25f));
-            size *= 1f + common / 100f * 0.1f;
+            RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
+            size *= 1f + charge / 100f * 0.1f;
             sprites.DrawLineColored(this.frameIndex, x + Width / 2f, y + Height / 2f, 0f, size, color);
         }
     }
 
     /// <summary>
-    /// Class ChargeIcon
+    /// Class TextIcon
     /// </summary>
-    public class ChargeIcon : RectItem
+    public class TextIcon : RectItem
     {
         /// <summary>
-        /// The fill shape
+        /// The text share
         /// </summary>
-        private const float fillShape = 0.65f;
+        private const float textShare = 0.65f;
 
         /// <summary>
-        /// The growth of the shape with the common value
+        /// The growth of the text with the charge value
         /// </summary>
-        private const float fillShapeCentered = 0.1f;
+        private const float textGrowth = 0.1f;
 
         /// <summary>
-        /// The shape
+        /// The text id
         /// </summary>
-        private uint shape;
+        private uint textId;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ChargeIcon" /> class.
+        /// Initializes a new instance of the <see cref="TextIcon" /> class.
         /// </summary>
-        public ChargeIcon(float x, float y, uint shape)
-            : base(x, y, GetShapeDimension(LayoutConstants.FooterHeight, shape), LayoutConstants.FooterHeight)
+        public TextIcon(float x, float y, uint textId)
+            : base(x, y, GetTextWidth(LayoutConstants.FooterHeight, textId), LayoutConstants.FooterHeight)
         {
-            this.shape = shape;
+            this.textId = textId;
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-        }
-
-        /// <summary>
-        /// Draws the shape as text.
-        /// </summary>
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
-        {
-            RgbaColor color = new RgbaColor(GetIconColor(dialog, common, 0.75f, 0.25f));
-            float textSize = Height * fillShape;
-            textSize *= 1f + common / 100f * fillShapeCentered;
-            overlay.DrawTextAligned(2u, textSize, x, y, Width, Height, this.shape, TextAlign.MiddleCenter, TextStyle.Normal, color, null);
         }
 
         /// <summary>
-        /// Gets the width of the shape.
+        /// Draws the text.
         /// </summary>
-        private static float GetShapeDimension(float height, uint shape)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
-            return SessionRunner.Instance.Frames.MeasureWrapped(2u, height * fillShape * 1.1f, shape, null);
+            RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
+            float textSize = Height * textShare;
+            textSize *= 1f + charge / 100f * textGrowth;
+            overlay.DrawTextAligned(2u, textSize, x, y, Width, Height, this.textId, TextAlign.MiddleCenter, TextStyle.Normal, color, null);
+        }
+
+        /// <summary>
+        /// Gets the width of the text.
+        /// </summary>
+        private static float GetTextWidth(float height, uint textId)
+        {
+            return SessionRunner.Instance.Frames.MeasureWrapped(2u, height * textShare * 1.1f, textId, null);
         }
     }
 
     /// <summary>
-    /// Class LeftArrowIcon
+    /// Class RestartIcon
     /// </summary>
-    public class LeftArrowIcon : RectItem
+    public class RestartIcon : RectItem
     {
-        public LeftArrowIcon(float y)
+        public RestartIcon(float y)
             : base(0f, y, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, 191u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.65f, 0.35f);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -228,20 +228,20 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class RightArrowIcon
+    /// Class PauseIcon
     /// </summary>
-    public class RightArrowIcon : RectItem
+    public class PauseIcon : RectItem
     {
-        public RightArrowIcon(float y)
+        public PauseIcon(float y)
             : base(0f, y, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, 192u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.65f, 0.35f);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -255,9 +255,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Interface IIconRenderer
+    /// Interface IEditorTool
     /// </summary>
-    public interface IIconRenderer
+    public interface IEditorTool
     {
         void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y);
 
@@ -267,13 +267,13 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class IconBase
+    /// Class ToolIcon
     /// </summary>
-    public abstract class IconBase : ToggleItem, IIconRenderer
+    public abstract class ToolIcon : ToggleItem, IEditorTool
     {
         private StringBuilder valuesText = new StringBuilder(21);
 
-        public IconBase(float x, float y, uint itemId)
+        public ToolIcon(float x, float y, uint itemId)
             : base(x, y, 24f, 24f, itemId)
         {
         }
@@ -299,9 +299,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ModifierIcon
+    /// Class SelectIcon
     /// </summary>
-    public class ModifierIcon : IconBase
+    public class SelectIcon : ToolIcon
     {
         private SelectMode mode;
 
@@ -311,18 +311,18 @@ internal class IconPainter
         private StringBuilder textBuffer = new StringBuilder(3);
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ModifierIcon" /> class.
+        /// Initializes a new instance of the <see cref="SelectIcon" /> class.
         /// </summary>
-        public ModifierIcon(float x, float y, SelectMode mode)
-            : base(x, y, GetShape(mode))
+        public SelectIcon(float x, float y, SelectMode mode)
+            : base(x, y, GetTextId(mode))
         {
             this.mode = mode;
         }
 
         /// <summary>
-        /// Gets the shape.
+        /// Gets the text id.
         /// </summary>
-        private static uint GetShape(SelectMode mode)
+        private static uint GetTextId(SelectMode mode)
         {
             switch (mode)
             {
@@ -346,17 +346,17 @@ internal class IconPainter
             overlay.DrawTextLayout(2u, overlay.Bounds.Depth * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
 
-            float x2 = x + (offsetX * 0.33f);
-            float y2 = y + (offsetY * 0.25f);
-            float x3 = x + (offsetX * 0.33f);
-            float y3 = y + (offsetY * 0.75f);
-            float x4 = x + (offsetX * 0.66f);
-            float y4 = y + (offsetY * 0.6f);
+            float x2 = x + (width * 0.33f);
+            float y2 = y + (height * 0.25f);
+            float x3 = x + (width * 0.33f);
+            float y3 = y + (height * 0.75f);
+            float x4 = x + (width * 0.66f);
+            float y4 = y + (height * 0.6f);
             hud.DrawGridLine(sprites, x2, y2, x3, y3, iconColor);
             hud.DrawGridLine(sprites, x3, y3, x4, y4, iconColor);
             hud.DrawGridLine(sprites, x4, y4, x2, y2, iconColor);
@@ -364,13 +364,13 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y3, iconColor);
             hud.DrawDot(sprites, x4, y4, iconColor);
 
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             BuildString(this.mode);
-            overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
+            overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
         }
 
         /// <summary>
@@ -432,46 +432,46 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LabelIcon
+    /// Class SelectAllIcon
     /// </summary>
-    public class LabelIcon : RectItem
+    public class SelectAllIcon : RectItem
     {
         private StringBuilder textBuffer = new StringBuilder(3);
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="LabelIcon" /> class.
+        /// Initializes a new instance of the <see cref="SelectAllIcon" /> class.
         /// </summary>
-        public LabelIcon(float x, float y)
+        public SelectAllIcon(float x, float y)
             : base(x, y, 24f, 24f, 113u)
         {
             this.textBuffer.Append(SessionRunner.Instance.Registry.GetText(108u));
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            float iconColor = GetIconColor(dialog, charge);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
-            overlay.DrawTextLayout(2u, Height * 0.2f, x, y, Width, Height, this.textBuffer, TextAlign.MiddleCenter, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
+            overlay.DrawTextLayout(2u, Height * 0.2f, x, y, Width, Height, this.textBuffer, TextAlign.MiddleCenter, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
         }
     }
 
     /// <summary>
-    /// Class ForwardingIcon
+    /// Class ToolGroupIcon
     /// </summary>
-    public class ForwardingIcon : ToggleGroup, IIconRenderer
+    public class ToolGroupIcon : ToggleGroup, IEditorTool
     {
-        public ForwardingIcon(float y)
+        public ToolGroupIcon(float y)
             : base(0f, y, 24f, 24f)
         {
         }
 
         public void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
-            IconBase selected = FindSelected() as IconBase;
+            ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
             {
                 selected.DrawCursor(renderer, overlay, x, y);
@@ -480,7 +480,7 @@ internal class IconPainter
 
         public void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            IconBase selected = FindSelected() as IconBase;
+            ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
             {
                 selected.DrawPreview(renderer, overlay, host, area);
@@ -489,22 +489,22 @@ internal class IconPainter
 
         public void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            IconBase selected = FindSelected() as IconBase;
+            ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
             {
                 selected.Place(renderer, host, area);
             }
         }
 
-        public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed)
+        public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed)
         {
-            float iconColor = GetIconColor(dialog, common) * 0.35f;
+            float iconColor = GetIconColor(dialog, charge) * 0.35f;
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float step = offsetX * 0.1f;
-            float x1 = x + offsetX * 0.1f;
-            float x2 = x + offsetX * 0.9f;
-            float y1 = y + offsetY * 0.1f;
-            float y2 = y + offsetY * 0.9f;
+            float step = width * 0.1f;
+            float x1 = x + width * 0.1f;
+            float x2 = x + width * 0.9f;
+            float y1 = y + height * 0.1f;
+            float y2 = y + height * 0.9f;
             hud.DrawGridLine(sprites, x1, y1, x2, y1, iconColor);
             hud.DrawGridLine(sprites, x2, y2, x1, y2, iconColor);
             hud.DrawGridLine(sprites, x1, y1, x1, y2, iconColor);
@@ -520,15 +520,15 @@ internal class IconPainter
             hud.DrawDot(sprites, x2 + step, y2 + step, iconColor);
         }
 
-        public override void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed)
+        public override void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed)
         {
         }
     }
 
     /// <summary>
-    /// Class ToggleIconBase
+    /// Class LineToolIcon
     /// </summary>
-    public abstract class ToggleIconBase : IconBase
+    public abstract class LineToolIcon : ToolIcon
     {
         /// <summary>
         /// Gets the item identifier.
@@ -552,10 +552,10 @@ internal class IconPainter
         public abstract RgbColor Tint { get; }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ToggleIconBase" /> class.
+        /// Initializes a new instance of the <see cref="LineToolIcon" /> class.
         /// </summary>
-        public ToggleIconBase(float x, float y, uint shape)
-            : base(x, y, shape)
+        public LineToolIcon(float x, float y, uint textId)
+            : base(x, y, textId)
         {
 
         }
@@ -564,31 +564,31 @@ internal class IconPainter
         {
             if (this.OverlayId.HasValue)
             {
-                overlay.DrawCell(6u, this.OverlayId.Value, x, y, activeHeight, TextStyle.Additive, new RgbaColor(this.Tint, 192));
+                overlay.DrawCell(6u, this.OverlayId.Value, x, y, dotSize, TextStyle.Additive, new RgbaColor(this.Tint, 192));
             }
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
 
-            float x3 = x + 0.32f * offsetX;
-            float y3 = y + 0.32f * offsetY;
-            float x4 = x + 0.68f * offsetX;
-            float y4 = y + 0.68f * offsetY;
+            float x3 = x + 0.32f * width;
+            float y3 = y + 0.32f * height;
+            float x4 = x + 0.68f * width;
+            float y4 = y + 0.68f * height;
 
             overlay.DrawCellStyled(6u, this.ItemId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
 
             if (this.OverlayId.HasValue)
             {
-                overlay.DrawCell(6u, this.OverlayId.Value, x3, y3, activeHeight, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
-                overlay.DrawCell(6u, this.OverlayId.Value, x4, y4, activeHeight, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.OverlayId.Value, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.OverlayId.Value, x4, y4, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
             }
         }
 
@@ -604,11 +604,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SaveIcon
+    /// Class WireIcon
     /// </summary>
-    public class SaveIcon : ToggleIconBase
+    public class WireIcon : LineToolIcon
     {
-        public SaveIcon(float x, float y)
+        public WireIcon(float x, float y)
             : base(x, y, 114u)
         {
         }
@@ -636,11 +636,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class DeleteIcon
+    /// Class BarrierIcon
     /// </summary>
-    public class DeleteIcon : ToggleIconBase
+    public class BarrierIcon : LineToolIcon
     {
-        public DeleteIcon(float x, float y)
+        public BarrierIcon(float x, float y)
             : base(x, y, 116u)
         {
         }
@@ -668,11 +668,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class CopyIcon
+    /// Class BumperIcon
     /// </summary>
-    public class CopyIcon : ToggleIconBase
+    public class BumperIcon : LineToolIcon
     {
-        public CopyIcon(float x, float y)
+        public BumperIcon(float x, float y)
             : base(x, y, 115u)
         {
         }
@@ -700,11 +700,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class HighlightIcon
+    /// Class TintZoneIcon
     /// </summary>
-    public class HighlightIcon : ToggleIconBase
+    public class TintZoneIcon : LineToolIcon
     {
-        public HighlightIcon(float x, float y)
+        public TintZoneIcon(float x, float y)
             : base(x, y, 117u)
         {
         }
@@ -732,51 +732,51 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class StorageIcon
+    /// Class ExitPortalIcon
     /// </summary>
-    public class StorageIcon : IconBase
+    public class ExitPortalIcon : ToolIcon
     {
         private LevelMap.MapStorageLocations mapStorage;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="StorageIcon" /> class.
+        /// Initializes a new instance of the <see cref="ExitPortalIcon" /> class.
         /// </summary>
-        public StorageIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
+        public ExitPortalIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
             : base(x, y, 118u)
         {
             this.mapStorage = mapStorage;
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.2f, iconColor);
-            this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.3f, iconColor * 0.35f);
-            this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.38f, iconColor * 0.15f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            this.PaintArrows(overlay, x, y, width, height, 0.2f, iconColor);
+            this.PaintArrows(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
+            this.PaintArrows(overlay, x, y, width, height, 0.38f, iconColor * 0.15f);
         }
 
-        private void PaintArrows(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
+        private void PaintArrows(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha)
         {
-            float x2 = x + offsetX * offset;
-            float y2 = y + offsetY * offset;
-            float x3 = x + offsetX * (1f - offset);
-            float y3 = y + offsetY * (1f - offset);
+            float x2 = x + width * offset;
+            float y2 = y + height * offset;
+            float x3 = x + width * (1f - offset);
+            float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCellStyled(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(clr));
+            overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCellStyled(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCellStyled(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
 
-            overlay.DrawCell(6u, 10u, x2, y2, activeHeight, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCell(6u, 10u, x3, y2, activeHeight, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCell(6u, 10u, x2, y3, activeHeight, TextStyle.Additive, new RgbaColor(clr));
-            overlay.DrawCell(6u, 10u, x3, y3, activeHeight, TextStyle.Additive, new RgbaColor(clr));
+            overlay.DrawCell(6u, 10u, x2, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCell(6u, 10u, x3, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCell(6u, 10u, x2, y3, dotSize, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawCell(6u, 10u, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(alpha));
         }
 
         public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
@@ -805,30 +805,30 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class StorageMedalIcon
+    /// Class MedalMarkerIcon
     /// </summary>
-    public class StorageMedalIcon : IconBase
+    public class MedalMarkerIcon : ToolIcon
     {
         private LevelMap.MapStorageLocations mapStorage;
 
-        public StorageMedalIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
+        public MedalMarkerIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
             : base(x, y, 119u)
         {
             this.mapStorage = mapStorage;
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawMedal(overlayBatch, x + offsetX * 0.2f, y + offsetY * 0.2f, offsetX * 0.6f, offsetY * 0.6f, 0f, 0f, iconColor, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, false);
+            hud.DrawMedal(overlayBatch, x + width * 0.2f, y + height * 0.2f, width * 0.6f, height * 0.6f, 0f, 0f, iconColor, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -859,28 +859,28 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LogIcon
+    /// Class TextLabelIcon
     /// </summary>
-    public class LogIcon : IconBase
+    public class TextLabelIcon : ToolIcon
     {
         private StringBuilder labelText;
 
-        public LogIcon(float x, float y)
+        public TextLabelIcon(float x, float y)
             : base(x, y, 120u)
         {
             this.labelText = new StringBuilder(StringTable.Get(20725));
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            overlay.DrawTextLayout(3u, offsetY * 0.8f, x, y, offsetX, offsetY, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
         }
 
         public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
@@ -912,39 +912,39 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class CrossIcon
+    /// Class ColorBandIcon
     /// </summary>
-    public class CrossIcon : IconBase
+    public class ColorBandIcon : ToolIcon
     {
-        public CrossIcon(float x, float y)
+        public ColorBandIcon(float x, float y)
             : base(x, y, 121u)
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            this.PaintSquare(overlay, x, y, offsetX, offsetY, 0.2f, iconColor);
-            this.PaintSquare(overlay, x, y, offsetX, offsetY, 0.3f, iconColor * 0.35f);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            this.PaintSquare(overlay, x, y, width, height, 0.2f, iconColor);
+            this.PaintSquare(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
         }
 
-        private void PaintSquare(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
+        private void PaintSquare(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha)
         {
-            float x2 = x + offsetX * offset;
-            float y2 = y + offsetY * offset;
-            float x3 = x + offsetX * (1f - offset);
-            float y3 = y + offsetY * (1f - offset);
+            float x2 = x + width * offset;
+            float y2 = y + height * offset;
+            float x3 = x + width * (1f - offset);
+            float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
-            overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
-            overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
+            overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawCellStyled(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
         }
 
         public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
@@ -973,11 +973,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class LockIcon
+    /// Class TimedSwitchIcon
     /// </summary>
-    public class LockIcon : ToggleIconBase
+    public class TimedSwitchIcon : LineToolIcon
     {
-        public LockIcon(float x, float y)
+        public TimedSwitchIcon(float x, float y)
             : base(x, y, 122u)
         {
         }
@@ -1005,36 +1005,36 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SignalIcon
+    /// Class PressurePadIcon
     /// </summary>
-    public class SignalIcon : IconBase
+    public class PressurePadIcon : ToolIcon
     {
-        public SignalIcon(float x, float y)
+        public PressurePadIcon(float x, float y)
             : base(x, y, 123u)
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.2f, iconColor, StatefulElement.HighlightColor);
-            this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.29000002f, iconColor, StatefulElement.OffColor);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            this.PaintPanel(overlay, x, y, width, height, 0.2f, iconColor, StatefulElement.HighlightColor);
+            this.PaintPanel(overlay, x, y, width, height, 0.29000002f, iconColor, StatefulElement.OffColor);
         }
 
-        private void PaintPanel(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr, RgbColor color)
+        private void PaintPanel(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha, RgbColor color)
         {
-            float x2 = x + offsetX * offset;
-            float y2 = y + offsetY * offset;
-            float x3 = x + offsetX * (1f - offset);
-            float y3 = y + offsetY * (1f - offset);
+            float x2 = x + width * offset;
+            float y2 = y + height * offset;
+            float x3 = x + width * (1f - offset);
+            float y3 = y + height * (1f - offset);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.BorderSize, UiMetrics.FocusOffset, clr, color, false);
+            GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.BorderSize, UiMetrics.FocusOffset, alpha, color, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1071,29 +1071,29 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SwitchIcon
+    /// Class SignalConverterIcon
     /// </summary>
-    public class SwitchIcon : IconBase
+    public class SignalConverterIcon : ToolIcon
     {
-        public SwitchIcon(float x, float y)
+        public SignalConverterIcon(float x, float y)
             : base(x, y, 124u)
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            float x1 = x + 0.2f * offsetX;
-            float y1 = y + 0.2f * offsetY;
-            float x2 = x + 0.8f * offsetX;
-            float y2 = y + 0.8f * offsetY;
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            float x1 = x + 0.2f * width;
+            float y1 = y + 0.2f * height;
+            float x2 = x + 0.8f * width;
+            float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
             hud.DrawButton(overlayBatch, x1, y1, x2, y2, UiMetrics.BorderSize, UiMetrics.FocusOffset, iconColor, StatefulElement.HighlightColor, false, false);
             overlayBatch.Accept(overlay);
@@ -1125,28 +1125,28 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class GateIcon
+    /// Class DelaySwitchIcon
     /// </summary>
-    public class GateIcon : IconBase
+    public class DelaySwitchIcon : ToolIcon
     {
-        public GateIcon(float x, float y)
+        public DelaySwitchIcon(float x, float y)
             : base(x, y, 125u)
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float x1 = x + 0.2f * offsetX;
-            float y1 = y + 0.2f * offsetY;
-            float x2 = x + 0.8f * offsetX;
-            float y2 = y + 0.8f * offsetY;
+            float x1 = x + 0.2f * width;
+            float y1 = y + 0.2f * height;
+            float x2 = x + 0.8f * width;
+            float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
             hud.DrawGauge(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, false);
             overlayBatch.Accept(overlay);
@@ -1178,28 +1178,28 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ToggleBarIcon
+    /// Class CounterIcon
     /// </summary>
-    public class ToggleBarIcon : IconBase
+    public class CounterIcon : ToolIcon
     {
-        public ToggleBarIcon(float x, float y)
+        public CounterIcon(float x, float y)
             : base(x, y, 126u)
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
-            float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
-            PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
+            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float x1 = x + 0.2f * offsetX;
-            float y1 = y + 0.2f * offsetY;
-            float x2 = x + 0.8f * offsetX;
-            float y2 = y + 0.8f * offsetY;
+            float x1 = x + 0.2f * width;
+            float y1 = y + 0.2f * height;
+            float x2 = x + 0.8f * width;
+            float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
             hud.DrawGrid(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 5, 2, true, false);
             overlayBatch.Accept(overlay);
@@ -1231,9 +1231,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TimerIcon
+    /// Class DeleteIcon
     /// </summary>
-    public class TimerIcon : RectItem
+    public class DeleteIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.3f, -0.3f, 0.3f, 0.3f, -0.3f, 0.3f, -0.1f, -0.1f, 0.1f, 0.1f, -0.15f, -0.15f, 0f, 0f, 0.15f, 0.15f };
         private static readonly float[] OutlineY = { -0.4f, 0.5f, 0.5f, -0.4f, -0.3f, -0.3f, -0.4f, -0.5f, -0.5f, -0.4f, -0.2f, 0.4f, -0.2f, 0.4f, -0.2f, 0.4f };
@@ -1243,27 +1243,27 @@ internal class IconPainter
         private CountProvider counter;
         private StringBuilder countText = new StringBuilder(3);
 
-        public TimerIcon(float y, CountProvider counter)
+        public DeleteIcon(float y, CountProvider counter)
             : base(0f, y, 24f, 24f, 127u)
         {
             this.counter = counter;
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
             uint count = this.counter();
             this.countText.Length = 0;
             this.countText.Append(count);
             if (count > 0u)
             {
-                overlay.DrawTextLayout(2u, Height * 0.2f, x + Width * 0.15f, y + Height * 0.1f, Width * 0.7f, Height * 0.8f, this.countText, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(192, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
+                overlay.DrawTextLayout(2u, Height * 0.2f, x + Width * 0.15f, y + Height * 0.1f, Width * 0.7f, Height * 0.8f, this.countText, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(192, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
             }
         }
 
@@ -1271,42 +1271,42 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class GearIcon
+    /// Class HelpIcon
     /// </summary>
-    public class GearIcon : RectItem
+    public class HelpIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, -0.2f, 0.2f, 0.5f, 0.5f, 0.2f, -0.2f, -0.5f, -0.075f, 0.075f, 0.075f, -0.075f, -0.075f, 0.075f, 0.075f, -0.075f };
         private static readonly float[] OutlineY = { -0.2f, -0.5f, -0.5f, -0.2f, 0.2f, 0.5f, 0.5f, 0.2f, -0.35f, -0.35f, -0.2f, -0.2f, -0.1f, -0.1f, 0.35f, 0.35f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 0, 8, 9, 9, 10, 10, 11, 11, 8, 12, 13, 13, 14, 14, 15, 15, 12 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public GearIcon(float y)
+        public HelpIcon(float y)
             : base(0f, y, 24f, 24f, 128u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class CornerIcon
+    /// Class ExitIcon
     /// </summary>
-    public class CornerIcon : RectItem
+    public class ExitIcon : RectItem
     {
-        public CornerIcon(float y)
+        public ExitIcon(float y)
             : base(0f, y, 24f, 24f, 129u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             float x1 = x + Width * 0.33f;
             float x2 = x + Width * 0.66f;
             float y1 = y + Height * 0.33f;
@@ -1317,24 +1317,24 @@ internal class IconPainter
             hud.DrawDot(sprites, x2, y1, iconColor);
             hud.DrawDot(sprites, x1, y2, iconColor);
             hud.DrawDot(sprites, x2, y2, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class FlagIcon
+    /// Class NewMapIcon
     /// </summary>
-    public class FlagIcon : RectItem
+    public class NewMapIcon : RectItem
     {
-        public FlagIcon(float y)
+        public NewMapIcon(float y)
             : base(0f, y, 24f, 24f, 130u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             float x1 = x + Width * 0.3f;
             float x2 = x + Width * 0.54999995f;
             float x3 = x + Width * 0.7f;
@@ -1354,145 +1354,145 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y2, iconColor);
             hud.DrawDot(sprites, x1, y3, iconColor);
             hud.DrawDot(sprites, x3, y3, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class ArrowIcon
+    /// Class OpenMapIcon
     /// </summary>
-    public class ArrowIcon : RectItem
+    public class OpenMapIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, -0.5f, -0.25f, -0.15f, 0.3f, 0.3f, -0.3f, 0.5f, 0.3f };
         private static readonly float[] OutlineY = { 0.4f, -0.4f, -0.4f, -0.25f, -0.25f, -0.1f, -0.1f, -0.1f, 0.4f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 6, 7, 7, 8, 8, 0 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 
-        public ArrowIcon(float y)
+        public OpenMapIcon(float y)
             : base(0f, y, 24f, 24f, 131u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class ShieldIcon
+    /// Class SaveMapIcon
     /// </summary>
-    public class ShieldIcon : RectItem
+    public class SaveMapIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.5f, 0.5f, -0.334f, -0.5f, -0.33f, -0.33f, 0.33f, 0.33f, -0.25f, -0.25f, 0.25f, 0.25f };
         private static readonly float[] OutlineY = { -0.5f, -0.5f, 0.5f, 0.5f, 0.334f, -0.5f, 0f, 0f, -0.5f, 0.5f, 0.166f, 0.166f, 0.5f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 0, 5, 6, 6, 7, 7, 8, 9, 10, 10, 11, 11, 12 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
 
-        public ShieldIcon(float y)
+        public SaveMapIcon(float y)
             : base(0f, y, 24f, 24f, 132u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class DoorIcon
+    /// Class SaveMapAsIcon
     /// </summary>
-    public class DoorIcon : RectItem
+    public class SaveMapAsIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.5f, 0.5f, 0.5f, 0.5f, -0.334f, -0.5f, -0.33f, -0.33f, 0.33f, 0.33f, 0.33f, 0.33f, -0.25f, -0.25f, 0.25f, 0.25f, 0f, 0.666f, 0.666f, 0f, -0.25f };
         private static readonly float[] OutlineY = { -0.5f, -0.5f, -0.334f, -0.166f, 0.5f, 0.5f, 0.334f, -0.5f, 0f, 0f, -0.166f, -0.334f, -0.5f, 0.5f, 0.166f, 0.166f, 0.5f, -0.33f, -0.33f, -0.166f, -0.166f, -0.25f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 3, 4, 4, 5, 5, 6, 6, 0, 7, 8, 8, 9, 9, 10, 11, 12, 13, 14, 14, 15, 15, 16, 17, 18, 18, 19, 19, 20, 20, 17, 17, 21, 21, 20 };
         private static readonly int[] Dots = { 0, 1, 4, 5, 6, 7, 8, 9, 12, 13, 14, 15, 16, 21 };
 
-        public DoorIcon(float y)
+        public SaveMapAsIcon(float y)
             : base(0f, y, 24f, 24f, 133u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class TriangleIcon
+    /// Class PlayTestIcon
     /// </summary>
-    public class TriangleIcon : RectItem
+    public class PlayTestIcon : RectItem
     {
         private static readonly float[] OutlineX = { 0.5f, -0.5f, -0.5f };
         private static readonly float[] OutlineY = { 0f, -0.5f, 0.5f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 0 };
         private static readonly int[] Dots = { 0, 1, 2 };
 
-        public TriangleIcon(float y)
+        public PlayTestIcon(float y)
             : base(0f, y, 24f, 24f, 134u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class ShoeIcon
+    /// Class UndoIcon
     /// </summary>
-    public class ShoeIcon : RectItem
+    public class UndoIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.3f, 0.5f, 0.5f, 0.3f, -0.1f, -0.3f, -0.3f };
         private static readonly float[] OutlineY = { -0.3f, -0.3f, -0.1f, 0.2f, 0.4f, 0.4f, -0.5f, -0.1f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 0, 7 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public ShoeIcon(float y)
+        public UndoIcon(float y)
             : base(0f, y, 24f, 24f, 135u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 
     /// <summary>
-    /// Class MirroredShoeIcon
+    /// Class RedoIcon
     /// </summary>
-    public class MirroredShoeIcon : RectItem
+    public class RedoIcon : RectItem
     {
         private static readonly float[] OutlineX = { 0.5f, -0.3f, -0.5f, -0.5f, -0.3f, 0.1f, 0.3f, 0.3f };
         private static readonly float[] OutlineY = { -0.3f, -0.3f, -0.1f, 0.2f, 0.4f, 0.4f, -0.5f, -0.1f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 0, 7 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public MirroredShoeIcon(float y)
+        public RedoIcon(float y)
             : base(0f, y, 24f, 24f, 136u)
         {
         }
 
-        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
+        public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, common);
+            float iconColor = GetIconColor(dialog, charge);
             PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
+            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
         }
     }
 }

@@ -8,18 +8,18 @@ abstract class Page : Actor, IBindingHost
     /// </summary>
     public abstract void Initialize();
 
-    public virtual float HalfDefaultSpeed
-    { get { return DefaultSpeed / 2.0f; } }
+    public virtual float HalfTransitionTime
+    { get { return TransitionTime / 2.0f; } }
 
-    public virtual void AddItem(ModalDialog __oobVolumeComponent)
+    public virtual void AddItem(ModalDialog dialog)
     { }
 
     /// <summary>
     /// Supplies any back modification needed in regards to
     /// an oob volume.
     /// </summary>
-    /// <param name="__oobVolumeComponent"></param>
-    public virtual void RemoveItem(ModalDialog __oobVolumeComponent)
+    /// <param name="dialog"></param>
+    public virtual void RemoveItem(ModalDialog dialog)
     { }
 
     protected Page()

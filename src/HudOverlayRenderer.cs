@@ -13,13 +13,13 @@ class HudOverlayRenderer : Renderer {
 
     public const float DefaultStep = 5f;
     public const float HalfScale = 0.5f;
-    public const float NegativeFadeAngle = -500f;
-    public const float PositiveFadeAngle = 90f;
+    public const float FarFadeDepth = -500f;
+    public const float NearFadeDepth = 90f;
 
     float offsetX; // X offset of camera
     float offsetY; // Y offset of camera
 
-    float rotation;
+    float cameraDepth;
 
     bool fadeWithDepth;
 
@@ -99,12 +99,12 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public float Rotation {
+    public float CameraDepth {
         get {
-            return rotation;
+            return cameraDepth;
         }
         set {
-            rotation = value;
+            cameraDepth = value;
         }
     }
 
@@ -144,8 +144,8 @@ class HudOverlayRenderer : Renderer {
     void ProjectPoint (float depth, ref float x, ref float y, ref float alpha) {
         x -= offsetX;
         y -= offsetY;
-        if (rotation != 0f || depth != 0f) {
-            depth += ReferenceSize - rotation;
+        if (cameraDepth != 0f || depth != 0f) {
+            depth += ReferenceSize - cameraDepth;
             x = ReferenceSize * x / depth;
             y = ReferenceSize * y / depth;
 
@@ -155,20 +155,20 @@ class HudOverlayRenderer : Renderer {
 
     public float Scale (float alpha) {
         if (fadeWithDepth) {
-            if (rotation < 0f) {
-                if (rotation <= NegativeFadeAngle) {
+            if (cameraDepth < 0f) {
+                if (cameraDepth <= FarFadeDepth) {
                     alpha = 0f;
                 }
                 else {
-                    alpha = alpha * (NegativeFadeAngle - rotation) / NegativeFadeAngle;
+                    alpha = alpha * (FarFadeDepth - cameraDepth) / FarFadeDepth;
                 }
             }
-            else if (rotation > 0f) {
-                if (rotation >= PositiveFadeAngle) {
+            else if (cameraDepth > 0f) {
+                if (cameraDepth >= NearFadeDepth) {
                     alpha = 0f;
                 }
                 else {
-                    alpha = alpha * (PositiveFadeAngle - rotation) / PositiveFadeAngle;
+                    alpha = alpha * (NearFadeDepth - cameraDepth) / NearFadeDepth;
                 }
             }
         }
@@ -183,8 +183,8 @@ class HudOverlayRenderer : Renderer {
     public void GetOffset (float depth, ref float x, ref float y) {
         x -= offsetX;
         y -= offsetY;
-        if (rotation != 0f || depth != 0f) {
-            depth += ReferenceSize - rotation;
+        if (cameraDepth != 0f || depth != 0f) {
+            depth += ReferenceSize - cameraDepth;
             x = ReferenceSize * x / depth;
             y = ReferenceSize * y / depth;
         }
@@ -192,7 +192,7 @@ class HudOverlayRenderer : Renderer {
 
     public bool HasRotation {
         get {
-            return rotation != 0f;
+            return cameraDepth != 0f;
         }
     }
 
@@ -333,13 +333,12 @@ class HudOverlayRenderer : Renderer {
 
         // set up draw matrix 
 
-        AffineMatrix matrix;
-        matrix = new AffineMatrix();
+        AffineMatrix matrix = new AffineMatrix();
         matrix.SetIdentity();
         matrix.RotateY(angle);
         matrix.Scale(width, height, 1f);
         if (useCamera) {
-            matrix.Translate(x - this.OffsetX, y - this.OffsetY, depth + this.ReferenceSize - this.Rotation);
+            matrix.Translate(x - this.OffsetX, y - this.OffsetY, depth + this.ReferenceSize - this.CameraDepth);
         }
         else {
             matrix.Translate(x, y, 0);
@@ -499,8 +498,7 @@ class HudOverlayRenderer : Renderer {
 
         // spinner
 
-        Vec2 spinner;
-        spinner = new Vec2();
+        Vec2 spinner = new Vec2();
         spinner.SetPolar(-360f * progress, 1f);
         spinner.X = spinner.X * (halfWidth * 0.5f);
         spinner.Y = spinner.Y * (halfHeight * 0.5f);
@@ -671,20 +669,20 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
-    public void DrawFrame (Renderer2 renderer, IRenderTarget target) {
-        const float angle = 30f;
+    public void DrawCrosshair (Renderer2 renderer, IRenderTarget target) {
+        const float gap = 30f;
 
         // left horizontal
-        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - angle, 0f, 1f, 0.1f);
+        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - gap, 0f, 1f, 0.1f);
 
         // right horizontal
-        this.DrawDualLine(target, angle, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
+        this.DrawDualLine(target, gap, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
 
         // bottom vertical
-        this.DrawDualLine(target, 0f, -100f, 0f, 0f - angle, 1f, 0.1f);
+        this.DrawDualLine(target, 0f, -100f, 0f, 0f - gap, 1f, 0.1f);
 
         // top vertical
-        this.DrawDualLine(target, 0f, angle, 0f, 100f, 0.1f, 1f);
+        this.DrawDualLine(target, 0f, gap, 0f, 100f, 0.1f, 1f);
     }
 
     public void DrawGridLine (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha) {
@@ -809,7 +807,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     private float SnapToGrid (float value) {
-        return (float)Math.Round((double)(value / (100 * 0.05f))) * (100 * 0.05f);
+        return (float)Math.Round(value / (100 * 0.05f)) * (100 * 0.05f);
     }
 
     static RgbaColor BevelLight (float alpha) {

@@ -7,27 +7,27 @@ internal class MapEditorScreen : Dialog
 {
 	const string NewMapLabel = "<new map>";
 	LevelMap.MapStorageLocations storageLocation;
-	System.Text.StringBuilder storageRootText;
+	StringBuilder storageRootText;
 	EditableLevelMap map;
 	HudOverlayRenderer view;
 	SidePanel mainToolbar;
-	IconPainter.ForwardingIcon toolGroup;
-	IconPainter.IconBase cellTool, playerStartTool, redSwitchTool, blueSwitchTool;
-	RectItem labelButton;
-	IconPainter.ForwardingIcon editGroup;
-	IconPainter.IconBase saveIcon, copyIcon, deleteIcon, highlightIcon;
-	IconPainter.ForwardingIcon storageGroup;
-	IconPainter.IconBase storageIcon;
-	IconPainter.IconBase storageMedalIcon;
-	IconPainter.IconBase logIcon;
-	IconPainter.IconBase crossIcon;
-	IconPainter.ForwardingIcon logicGroup;
-	IconPainter.IconBase lockIcon;
-	IconPainter.IconBase signalIcon;
-	IconPainter.IconBase switchIcon;
-	IconPainter.IconBase gateIcon;
-	IconPainter.IconBase toggleBarIcon;
-	RectItem timerButton, helpButton;
+	IconPainter.ToolGroupIcon selectGroup;
+	IconPainter.ToolIcon selectTool, addSelectTool, toggleSelectTool, removeSelectTool;
+	RectItem selectAllButton;
+	IconPainter.ToolGroupIcon lineGroup;
+	IconPainter.ToolIcon wireTool, bumperTool, barrierTool, tintZoneTool;
+	IconPainter.ToolGroupIcon objectGroup;
+	IconPainter.ToolIcon exitPortalTool;
+	IconPainter.ToolIcon medalMarkerTool;
+	IconPainter.ToolIcon textLabelTool;
+	IconPainter.ToolIcon colorBandTool;
+	IconPainter.ToolGroupIcon logicGroup;
+	IconPainter.ToolIcon timedSwitchTool;
+	IconPainter.ToolIcon pressurePadTool;
+	IconPainter.ToolIcon signalConverterTool;
+	IconPainter.ToolIcon delaySwitchTool;
+	IconPainter.ToolIcon counterTool;
+	RectItem deleteButton, helpButton;
 	bool showHelp;
 	SidePanel sideToolbar;
 	RectItem exitButton;
@@ -36,14 +36,14 @@ internal class MapEditorScreen : Dialog
 	RectItem saveButton;
 	RectItem saveAsButton;
 	RectItem playButton;
-	RectItem shoeButton;
-	RectItem mirroredShoeButton;
+	RectItem undoButton;
+	RectItem redoButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
 	ElementPropertyPanel statusGauge;
 	LoadMapScreen mapSelector;
 	SaveMapScreen mapExporter;
 
-	System.Text.StringBuilder mapName = new System.Text.StringBuilder("");
+	StringBuilder mapName = new StringBuilder("");
 	Scene bodyScene = PlayerCraft.BuildBodyMesh();
 	SpriteBatch spriteBatch = new SpriteBatch("EditWorld.DrawWorld", 1500, false);
 
@@ -57,7 +57,7 @@ internal class MapEditorScreen : Dialog
 
 	public LevelMap.MapStorageLocations StorageLocation { get { return storageLocation; } }
 
-	public override uint DefaultId { get { return 7; } }
+	public override uint SpriteSheetId { get { return 7; } }
 
 	public override void OnStart()
 	{
@@ -66,141 +66,141 @@ internal class MapEditorScreen : Dialog
 		float y = 0;
 		mainToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Top, 48);
 		AddListener(mainToolbar);
-		toolGroup = new IconPainter.ForwardingIcon(y); y += 24;
-		mainToolbar.AddChild(toolGroup);
-		editGroup = new IconPainter.ForwardingIcon(y); y += 24;
-		mainToolbar.AddChild(editGroup);
-		storageGroup = new IconPainter.ForwardingIcon(y); y += 24;
-		mainToolbar.AddChild(storageGroup);
-		logicGroup = new IconPainter.ForwardingIcon(y); y += 24;
+		selectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		mainToolbar.AddChild(selectGroup);
+		lineGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		mainToolbar.AddChild(lineGroup);
+		objectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		mainToolbar.AddChild(objectGroup);
+		logicGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(logicGroup);
 		y += 2.5f;
-		timerButton = new IconPainter.TimerIcon(y, new IconPainter.TimerIcon.CountProvider(GetTimerCount));
+		deleteButton = new IconPainter.DeleteIcon(y, new IconPainter.DeleteIcon.CountProvider(GetSelectedCount));
 		y += 24;
-		mainToolbar.AddChild(timerButton);
+		mainToolbar.AddChild(deleteButton);
 		y += 2.5f;
-		helpButton = new IconPainter.GearIcon(y);
+		helpButton = new IconPainter.HelpIcon(y);
 		y += 24;
 		mainToolbar.AddChild(helpButton);
-		float modeY = toolGroup.OffsetY;
+		float selectY = selectGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		cellTool = new IconPainter.ModifierIcon(24, modeY, SelectMode.Cell);
-		modeY += 24;
-		mainToolbar.AddChild(cellTool);
-		toolGroup.AddChild(cellTool);
-		playerStartTool = new IconPainter.ModifierIcon(24, modeY, SelectMode.PlayerStart);
-		modeY += 24;
-		mainToolbar.AddChild(playerStartTool);
-		toolGroup.AddChild(playerStartTool);
-		redSwitchTool = new IconPainter.ModifierIcon(24, modeY, SelectMode.RedSwitch);
-		modeY += 24;
-		mainToolbar.AddChild(redSwitchTool);
-		toolGroup.AddChild(redSwitchTool);
-		blueSwitchTool = new IconPainter.ModifierIcon(24, modeY, SelectMode.BlueSwitch);
-		modeY += 24;
-		mainToolbar.AddChild(blueSwitchTool);
-		toolGroup.AddChild(blueSwitchTool);
-		labelButton = new IconPainter.LabelIcon(24, modeY);
-		modeY += 24;
-		mainToolbar.AddChild(labelButton);
-		toolGroup.AddChild(labelButton);
-		float editY = editGroup.OffsetY;
+		selectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Replace);
+		selectY += 24;
+		mainToolbar.AddChild(selectTool);
+		selectGroup.AddChild(selectTool);
+		addSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Add);
+		selectY += 24;
+		mainToolbar.AddChild(addSelectTool);
+		selectGroup.AddChild(addSelectTool);
+		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Subtract);
+		selectY += 24;
+		mainToolbar.AddChild(toggleSelectTool);
+		selectGroup.AddChild(toggleSelectTool);
+		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Intersect);
+		selectY += 24;
+		mainToolbar.AddChild(removeSelectTool);
+		selectGroup.AddChild(removeSelectTool);
+		selectAllButton = new IconPainter.SelectAllIcon(24, selectY);
+		selectY += 24;
+		mainToolbar.AddChild(selectAllButton);
+		selectGroup.AddChild(selectAllButton);
+		float lineY = lineGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		saveIcon = new IconPainter.SaveIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(saveIcon);
-		editGroup.AddChild(saveIcon);
-		copyIcon = new IconPainter.CopyIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(copyIcon);
-		editGroup.AddChild(copyIcon);
-		deleteIcon = new IconPainter.DeleteIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(deleteIcon);
-		editGroup.AddChild(deleteIcon);
-		highlightIcon = new IconPainter.HighlightIcon(24, editY);
-		editY += 24;
-		mainToolbar.AddChild(highlightIcon);
-		editGroup.AddChild(highlightIcon);
-		float storageY = storageGroup.OffsetY;
+		wireTool = new IconPainter.WireIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(wireTool);
+		lineGroup.AddChild(wireTool);
+		bumperTool = new IconPainter.BumperIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(bumperTool);
+		lineGroup.AddChild(bumperTool);
+		barrierTool = new IconPainter.BarrierIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(barrierTool);
+		lineGroup.AddChild(barrierTool);
+		tintZoneTool = new IconPainter.TintZoneIcon(24, lineY);
+		lineY += 24;
+		mainToolbar.AddChild(tintZoneTool);
+		lineGroup.AddChild(tintZoneTool);
+		float objectY = objectGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		storageIcon = new IconPainter.StorageIcon(24, storageY, storageLocation);
-		storageY += 24;
-		mainToolbar.AddChild(storageIcon);
-		storageGroup.AddChild(storageIcon);
-		storageMedalIcon = new IconPainter.StorageMedalIcon(24, storageY, storageLocation);
-		storageY += 24;
-		mainToolbar.AddChild(storageMedalIcon);
-		storageGroup.AddChild(storageMedalIcon);
-		logIcon = new IconPainter.LogIcon(24, storageY);
-		storageY += 24;
-		mainToolbar.AddChild(logIcon);
-		storageGroup.AddChild(logIcon);
-		crossIcon = new IconPainter.CrossIcon(24, storageY);
-		storageY += 24;
-		mainToolbar.AddChild(crossIcon);
-		storageGroup.AddChild(crossIcon);
+		exitPortalTool = new IconPainter.ExitPortalIcon(24, objectY, storageLocation);
+		objectY += 24;
+		mainToolbar.AddChild(exitPortalTool);
+		objectGroup.AddChild(exitPortalTool);
+		medalMarkerTool = new IconPainter.MedalMarkerIcon(24, objectY, storageLocation);
+		objectY += 24;
+		mainToolbar.AddChild(medalMarkerTool);
+		objectGroup.AddChild(medalMarkerTool);
+		textLabelTool = new IconPainter.TextLabelIcon(24, objectY);
+		objectY += 24;
+		mainToolbar.AddChild(textLabelTool);
+		objectGroup.AddChild(textLabelTool);
+		colorBandTool = new IconPainter.ColorBandIcon(24, objectY);
+		objectY += 24;
+		mainToolbar.AddChild(colorBandTool);
+		objectGroup.AddChild(colorBandTool);
 		float logicY = logicGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		lockIcon = new IconPainter.LockIcon(24, logicY);
+		timedSwitchTool = new IconPainter.TimedSwitchIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(lockIcon);
-		logicGroup.AddChild(lockIcon);
-		signalIcon = new IconPainter.SignalIcon(24, logicY);
+		mainToolbar.AddChild(timedSwitchTool);
+		logicGroup.AddChild(timedSwitchTool);
+		pressurePadTool = new IconPainter.PressurePadIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(signalIcon);
-		logicGroup.AddChild(signalIcon);
-		switchIcon = new IconPainter.SwitchIcon(24, logicY);
+		mainToolbar.AddChild(pressurePadTool);
+		logicGroup.AddChild(pressurePadTool);
+		signalConverterTool = new IconPainter.SignalConverterIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(switchIcon);
-		logicGroup.AddChild(switchIcon);
-		gateIcon = new IconPainter.GateIcon(24, logicY);
+		mainToolbar.AddChild(signalConverterTool);
+		logicGroup.AddChild(signalConverterTool);
+		delaySwitchTool = new IconPainter.DelaySwitchIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(gateIcon);
-		logicGroup.AddChild(gateIcon);
-		toggleBarIcon = new IconPainter.ToggleBarIcon(24, logicY);
+		mainToolbar.AddChild(delaySwitchTool);
+		logicGroup.AddChild(delaySwitchTool);
+		counterTool = new IconPainter.CounterIcon(24, logicY);
 		logicY += 24;
-		mainToolbar.AddChild(toggleBarIcon);
-		logicGroup.AddChild(toggleBarIcon);
-		editGroup.Select();
+		mainToolbar.AddChild(counterTool);
+		logicGroup.AddChild(counterTool);
+		lineGroup.Select();
 		if (SessionRunner.Instance.ActiveConsole.IsTouchEnabled)
 		{
-			cellTool.Select();
+			selectTool.Select();
 		}
 		else
 		{
-			playerStartTool.Select();
+			addSelectTool.Select();
 		}
-		saveIcon.Select();
-		storageIcon.Select();
-		lockIcon.Select();
+		wireTool.Select();
+		exitPortalTool.Select();
+		timedSwitchTool.Select();
 		//Advanced Menu
 		float sideY = 0;
 		sideToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Left, 24);
 		AddListener(sideToolbar);
-		exitButton = new IconPainter.CornerIcon(sideY); sideY += 24;
+		exitButton = new IconPainter.ExitIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(exitButton);
 		sideY += 2.5f;
-		newButton = new IconPainter.FlagIcon(sideY); sideY += 24;
+		newButton = new IconPainter.NewMapIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(newButton);
-		openButton = new IconPainter.ArrowIcon(sideY); sideY += 24;
+		openButton = new IconPainter.OpenMapIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(openButton);
-		saveButton = new IconPainter.ShieldIcon(sideY); sideY += 24;
+		saveButton = new IconPainter.SaveMapIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(saveButton);
-		saveAsButton = new IconPainter.DoorIcon(sideY); sideY += 24;
+		saveAsButton = new IconPainter.SaveMapAsIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(saveAsButton);
 		sideY += 2.5f;
-		playButton = new IconPainter.TriangleIcon(sideY); sideY += 24;
+		playButton = new IconPainter.PlayTestIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(playButton);
 		sideY += 2.5f;
-		shoeButton = new IconPainter.ShoeIcon(sideY); sideY += 24;
-		sideToolbar.AddChild(shoeButton);
-		mirroredShoeButton = new IconPainter.MirroredShoeIcon(sideY); sideY += 24;
-		sideToolbar.AddChild(mirroredShoeButton);
-		noticeDialog = new ModalDialog((ControlData)HudTheme.Instance);
-		exitConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
-		newMapConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
-		openConfirmDialog = new ModalDialog((ControlData)HudTheme.Instance);
+		undoButton = new IconPainter.UndoIcon(sideY); sideY += 24;
+		sideToolbar.AddChild(undoButton);
+		redoButton = new IconPainter.RedoIcon(sideY); sideY += 24;
+		sideToolbar.AddChild(redoButton);
+		noticeDialog = new ModalDialog(HudTheme.Instance);
+		exitConfirmDialog = new ModalDialog(HudTheme.Instance);
+		newMapConfirmDialog = new ModalDialog(HudTheme.Instance);
+		openConfirmDialog = new ModalDialog(HudTheme.Instance);
 
 		statusGauge = new ElementPropertyPanel(); AddListener(statusGauge);
 
@@ -211,7 +211,7 @@ internal class MapEditorScreen : Dialog
 		mapExporter = new SaveMapScreen(this);
 	}
 
-	uint GetTimerCount() { return map.TimerCount; }
+	uint GetSelectedCount() { return map.SelectedCount; }
 
 	public override void OnUpdate()
 	{
@@ -245,14 +245,14 @@ internal class MapEditorScreen : Dialog
 		}
 		//Keyboard
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftArrow))
-		{ view.Translate(-5, 0); }
+		{ view.Translate(-HudOverlayRenderer.DefaultStep, 0); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightArrow))
-		{ view.Translate(5, 0); }
+		{ view.Translate(HudOverlayRenderer.DefaultStep, 0); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_UpArrow))
-		{ view.Translate(0, -5); }
+		{ view.Translate(0, -HudOverlayRenderer.DefaultStep); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_DownArrow))
-		{ view.Translate(0, 5); }
-		statusGauge.Bind(138, map.StatusValue);
+		{ view.Translate(0, HudOverlayRenderer.DefaultStep); }
+		statusGauge.Bind(138, map.PropertyTarget);
 	}
 
 	Vec2 Midpoint(Vec2 start, Vec2 end)
@@ -281,8 +281,7 @@ internal class MapEditorScreen : Dialog
 		view.DrawGrid(spriteBatch);
 		spriteBatch.Accept(renderer);
 		//World From Top - Contents
-		AffineMatrix matrix;
-		matrix = new AffineMatrix();
+		AffineMatrix matrix = new AffineMatrix();
 		matrix.SetIdentity();
 		matrix.RotateZ(map.StartAngle);
 		matrix.Translate(-view.OffsetX, -view.OffsetY, 0);
@@ -296,15 +295,15 @@ internal class MapEditorScreen : Dialog
 		spriteBatch.Accept(renderer);
 
 		HitTestTarget bounds = renderer.Bounds;
-		float y = (bounds.Depth * 0.08f) * 1;
+		float y = bounds.Depth * 0.08f;
 		float x = y * 0.5f;
-		renderer.DrawTextLayout(2, ((x * 0.8f)), bounds.X, bounds.Z, bounds.Rotation, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
+		renderer.DrawTextLayout(2, x * 0.8f, bounds.X, bounds.Z, bounds.Rotation, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
 		RgbaColor nameColour = new RgbaColor(255, 128, 0);
 		if (map.IsDirty == false)
 		{
 			nameColour = new RgbaColor(0, 255, 0);
 		}
-		renderer.DrawTextLayout(2, (y * 0.8f), bounds.X, bounds.Z + x, bounds.Rotation, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
+		renderer.DrawTextLayout(2, y * 0.8f, bounds.X, bounds.Z + x, bounds.Rotation, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
 	public override void OnAfterDraw(Renderer2 renderer, bool deferFlush)
@@ -320,7 +319,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
 			{ renderer.Flush(); }
-			IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
+			IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 
 			if (tool != null)
 			{
@@ -338,7 +337,7 @@ internal class MapEditorScreen : Dialog
 
 	void DrawHelpOverlay(Renderer2 renderer)
 	{
-		renderer.DrawGradientQuad((this.mainToolbar.X + this.mainToolbar.Width), ((renderer.Bounds.Z)), ((renderer.Bounds.Rotation) - this.mainToolbar.Width - this.sideToolbar.Width), (renderer.Bounds.Depth), TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
+		renderer.DrawGradientQuad(this.mainToolbar.X + this.mainToolbar.Width, renderer.Bounds.Z, renderer.Bounds.Rotation - this.mainToolbar.Width - this.sideToolbar.Width, renderer.Bounds.Depth, TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
 		for (uint index = 0; index < this.mainToolbar.ChildCount; ++index)
 		{
 			RectItem item = this.mainToolbar.GetChild(index) as RectItem;
@@ -363,9 +362,9 @@ internal class MapEditorScreen : Dialog
 		{
 			var item = this.sideToolbar.GetChild(index) as RectItem;
 			if (item != null && item.IsVisible)
-			{ renderer.DrawTextAligned(2, 5, (item.X - 250 - item.Width * 0.25f), item.Y, 250, item.Height, item.TextureId, TextAlign.BottomLeft, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null); }
+			{ renderer.DrawTextAligned(2, 5, item.X - 250 - item.Width * 0.25f, item.Y, 250, item.Height, item.TextureId, TextAlign.BottomLeft, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null); }
 		}
-		renderer.DrawTextAligned(2, 4, (renderer.Bounds.ScaleY), renderer.Bounds.Z + renderer.Bounds.Depth * 0.1f, renderer.Bounds.Rotation * 0.25f, renderer.Bounds.Depth, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
+		renderer.DrawTextAligned(2, 4, renderer.Bounds.ScaleY, renderer.Bounds.Z + renderer.Bounds.Depth * 0.1f, renderer.Bounds.Rotation * 0.25f, renderer.Bounds.Depth, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
 	}
 
 	public override void OnCommit(Widget widget)
@@ -382,14 +381,14 @@ internal class MapEditorScreen : Dialog
 		{ ShowSaveAs(); }
 		if (widget == playButton)
 		{ PlayTest(); }
-		if (widget == shoeButton)
-		{ map.ApplyShoe(); }
-		if (widget == mirroredShoeButton)
-		{ map.ApplyMirroredShoe(); }
-		if (widget == labelButton)
-		{ map.ApplyLabel(); }
-		if (widget == timerButton)
-		{ map.CycleTimer(); }
+		if (widget == undoButton)
+		{ map.Undo(); }
+		if (widget == redoButton)
+		{ map.Redo(); }
+		if (widget == selectAllButton)
+		{ map.SelectAll(); }
+		if (widget == deleteButton)
+		{ map.DeleteSelected(); }
 		if (widget == helpButton)
 		{ showHelp = (showHelp == false); }
 	}
@@ -470,13 +469,13 @@ internal class MapEditorScreen : Dialog
 	}
 
 	void Exit()
-	{ StartTransitionWith(GameServices.Instance.HubMenuScreen, DefaultSpeed, 100, false); }
+	{ StartTransitionWith(GameServices.Instance.HubMenuScreen, TransitionTime, 100, false); }
 
 	void PreviewTool(Renderer2 renderer, BoundingBox box)
 	{
 		if (IsOverToolbar(box))
 			return;
-		IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
+		IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 		if (tool != null)
 		{
 			tool.DrawPreview(view, renderer, map, box);
@@ -492,7 +491,7 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
 		}
-		IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
+		IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 		if (tool != null)
 		{
 			tool.Place(view, map, box);
@@ -545,7 +544,7 @@ internal class MapEditorScreen : Dialog
 	}
 
 	void ShowMapSelector()
-	{ StartTransitionWith(mapSelector, HalfDefaultSpeed, 100, false); }
+	{ StartTransitionWith(mapSelector, HalfTransitionTime, 100, false); }
 
 	void SaveMap()
 	{
@@ -571,7 +570,7 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 105u, 0);
 			return;
 		}
-		StartTransitionWith(mapExporter, HalfDefaultSpeed, 100, false);
+		StartTransitionWith(mapExporter, HalfTransitionTime, 100, false);
 	}
 
 	void PlayTest()
