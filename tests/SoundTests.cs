@@ -25,17 +25,17 @@ public class SoundTests
     public void AWavPlayedOnAChannelPlaysThenStops()
     {
         using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
-        using (pr sound = new pr())
-        using (pt channel = new pt())
+        using (OpenALSound sound = new OpenALSound())
+        using (OpenALVoice channel = new OpenALVoice())
         {
-            sound.__nce9c58d0a1be345e8a4bddf1(StringTable.Get(18641));
-            Assert.True(sound.gqh);
+            sound.Load(StringTable.Get(18641));
+            Assert.True(sound.IsLoaded);
 
-            channel.__n2f485ecfcaf45d88f873a621(sound, 100f, 1f, false);
-            Assert.True(channel.gqp);
+            channel.Play(sound, 100f, 1f, false);
+            Assert.True(channel.IsPlaying);
 
             Thread.Sleep((int)(sound.Length * 1000f) + 500);
-            Assert.False(channel.gqp);
+            Assert.False(channel.IsPlaying);
         }
     }
 

@@ -3,15 +3,15 @@ using System;
 internal interface IVoicePlayer<TSound> : IDisposable
     where TSound : ISoundData
 {
-    void __n2f485ecfcaf45d88f873a621(TSound sound, float volume, float pitch, bool loop);
-    void __n63811db690319dd62c216dbb();
+    void Play(TSound sound, float volume, float pitch, bool loop);
+    void Stop();
 
-    float gqk
+    float Volume
     {
         set;
     }
 
-    float gql
+    float Pitch
     {
         set;
     }
@@ -19,11 +19,11 @@ internal interface IVoicePlayer<TSound> : IDisposable
 
 internal interface ISoundData : IDisposable
 {
-    bool gqh
+    bool IsLoaded
     {
         get;
     }
 
-    void __nc59582f9267722e5fe04187e();
-    void __nce9c58d0a1be345e8a4bddf1(string path);
+    void Unload();
+    void Load(string path);
 }

@@ -129,7 +129,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         {
             for (uint i = 0; i < ChannelCount; i++)
             {
-                voicePlayers[i].__n63811db690319dd62c216dbb();
+                voicePlayers[i].Stop();
                 voicePriorities[i].Reset();
             }
         }
@@ -222,7 +222,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             return false;
 
         TSound sound = sounds[(int)index];
-        return sound.gqh;
+        return sound.IsLoaded;
     }
 
     public void Stop(uint index)
@@ -234,7 +234,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             return;
 
         TSound sound = sounds[(int)index];
-        sound.__nc59582f9267722e5fe04187e();
+        sound.Unload();
     }
 
     public void LoadStream(uint index, string path)
@@ -248,7 +248,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         TSound sound = sounds[(int)index];
         LogWriter.Instance.WriteError(StringTable.Get(1485) + path + StringTable.Get(1597) + index + StringTable.Get(25158));
 
-        sound.__nce9c58d0a1be345e8a4bddf1(path);
+        sound.Load(path);
     }
 
     public bool IsLoaded(uint index)
@@ -334,7 +334,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             player = tonePlayersB[channel];
 
         toneUseA[channel] = !toneUseA[channel];
-        player.__n2f485ecfcaf45d88f873a621(sounds[(int)sound], volume * soundVolumeScale, pitch, false);
+        player.Play(sounds[(int)sound], volume * soundVolumeScale, pitch, false);
     }
 
     public void PlayToneFaded(uint channel, uint sound, float volume, float range, float distance, float pitch = 1.0f)
@@ -366,7 +366,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
 
     public void SetPosition(uint channel, uint sound, float volume, float pitch)
     {
-        voicePlayers[channel].__n2f485ecfcaf45d88f873a621(sounds[(int)sound], volume, pitch, true);
+        voicePlayers[channel].Play(sounds[(int)sound], volume, pitch, true);
     }
 
     public float GetMusicVolume()

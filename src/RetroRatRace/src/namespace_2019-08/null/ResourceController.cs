@@ -5,41 +5,41 @@ using OpenTK.Audio;
 class ResourceController
             : Tween2<ResourceHandle>
 {
-    private pt controller = new pt();
+    private OpenALVoice controller = new OpenALVoice();
 
 
     public override float MinValue {
-        get { return controller.eze(); }
+        get { return controller.GetPosition(); }
     }
 
     public override float MaxValue {
-        get { return controller.ezf(); }
+        get { return controller.GetLength(); }
     }
     protected override bool CanStep {
-        get { return controller.gqp; }
+        get { return controller.IsPlaying; }
     }
-    protected override void OnComplete() { controller.ezh(); }   
+    protected override void OnComplete() { controller.Pause(); }   
 
     protected override float CurrentValue {
-        get { return (controller.ezj()); }
-        set { controller.gqk = value; }
+        get { return (controller.GetVolume()); }
+        set { controller.Volume = value; }
     }
     protected override float Goal {
-        get { return (controller.ezk()); }
-        set { controller.gql = value; }
+        get { return (controller.GetPitch()); }
+        set { controller.Pitch = value; }
     }
 
     protected override void StartTween(ResourceBase a, float x, float y)
     {
-        pr handle = ((ResourceHandle)a).Native;
+        OpenALSound handle = ((ResourceHandle)a).Native;
 
-        controller.__n2f485ecfcaf45d88f873a621(handle, x, y, true);
+        controller.Play(handle, x, y, true);
     }
 
 
     protected override void Seek(float x, float y)
     {
-        controller.ezi(x, y);
+        controller.Resume(x, y);
     }
     
     

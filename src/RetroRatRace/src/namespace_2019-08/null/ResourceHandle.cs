@@ -6,17 +6,17 @@ class ResourceHandle
 
         : ResourceBase
 {
-    private pr handle = new pr();
-    public pr Native {
+    private OpenALSound handle = new OpenALSound();
+    public OpenALSound Native {
         get { return (handle); }
     }
 
     public override bool IsActive {
-        get { return (handle.gqh); }
+        get { return (handle.IsLoaded); }
     }
 
-    public override void Activate() { handle.__nc59582f9267722e5fe04187e(); }
-    public override void Load(String a) { handle.__nce9c58d0a1be345e8a4bddf1(a); }   
+    public override void Activate() { handle.Unload(); }
+    public override void Load(String a) { handle.Load(a); }   
 
     ~ResourceHandle()
     {

@@ -66,7 +66,7 @@ internal class VoicePriority<TPlayer, TSound>
         {
             if (pendingSound == NoSound)
             {
-                player.__n63811db690319dd62c216dbb();
+                player.Stop();
                 currentSound = NoSound;
             }
 
@@ -74,8 +74,8 @@ internal class VoicePriority<TPlayer, TSound>
             {
                 if (currentSound == pendingSound)
                 {
-                    player.gqk = pendingVolume * volumeScale;
-                    player.gql = pendingPitch;
+                    player.Volume = pendingVolume * volumeScale;
+                    player.Pitch = pendingPitch;
                 }
 
                 else

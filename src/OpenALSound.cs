@@ -2,7 +2,7 @@ using OpenTK.Audio.OpenAL;
 using System.IO;
 
 // a sound loaded from a WAV in the sound folder into an OpenAL buffer
-internal class pr : ISoundData
+internal class OpenALSound : ISoundData
 {
     private static readonly ALFormat[] formats = { ALFormat.Mono8, ALFormat.Mono16, ALFormat.Stereo8, ALFormat.Stereo16 };
 
@@ -20,12 +20,12 @@ internal class pr : ISoundData
         get { return length; }
     }
 
-    public bool gqh
+    public bool IsLoaded
     {
         get { return buffer != 0; }
     }
 
-    public void __nce9c58d0a1be345e8a4bddf1(string path)
+    public void Load(string path)
     {
         SoundBuffer sound;
 
@@ -35,13 +35,13 @@ internal class pr : ISoundData
         }
 
         sound.ApplyXorMask();
-        __nc59582f9267722e5fe04187e();
+        Unload();
         buffer = AL.GenBuffer();
         AL.BufferData(buffer, formats[(int)sound.Format], sound.Data, sound.Length, sound.SampleRate);
         length = (float)sound.Length / (sound.Channels * sound.BitsPerSample / 8) / sound.SampleRate;
     }
 
-    public void __nc59582f9267722e5fe04187e()
+    public void Unload()
     {
         if (buffer == 0)
             return;
@@ -52,6 +52,6 @@ internal class pr : ISoundData
 
     public void Dispose()
     {
-        __nc59582f9267722e5fe04187e();
+        Unload();
     }
 }

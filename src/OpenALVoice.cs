@@ -1,51 +1,51 @@
 using OpenTK.Audio.OpenAL;
 
 // an OpenAL source; volume on the 0-100 scale of the mixer
-internal class pt : IVoicePlayer<pr>
+internal class OpenALVoice : IVoicePlayer<OpenALSound>
 {
     private int source = AL.GenSource();
     private float volume;
     private float pitch = 1.0f;
     private float length;
 
-    public void __n2f485ecfcaf45d88f873a621(pr sound, float volume, float pitch, bool loop)
+    public void Play(OpenALSound sound, float volume, float pitch, bool loop)
     {
         AL.SourceStop(source);
         AL.Source(source, ALSourcei.Buffer, sound.Buffer);
         AL.Source(source, ALSourceb.Looping, loop);
         length = sound.Length;
-        gqk = volume;
-        gql = pitch;
+        Volume = volume;
+        Pitch = pitch;
         AL.SourcePlay(source);
     }
 
-    public void __n63811db690319dd62c216dbb()
+    public void Stop()
     {
         AL.SourceStop(source);
     }
 
-    // pause; ezi resumes
-    public void ezh()
+    // pause; Resume resumes
+    public void Pause()
     {
         AL.SourcePause(source);
     }
 
-    public void ezi(float volume, float pitch)
+    public void Resume(float volume, float pitch)
     {
-        gqk = volume;
-        gql = pitch;
+        Volume = volume;
+        Pitch = pitch;
 
-        if (!gqp)
+        if (!IsPlaying)
             AL.SourcePlay(source);
     }
 
-    public bool gqp
+    public bool IsPlaying
     {
         get { return AL.GetSourceState(source) == ALSourceState.Playing; }
     }
 
     // position in seconds
-    public float eze()
+    public float GetPosition()
     {
         float offset;
         AL.GetSource(source, ALSourcef.SecOffset, out offset);
@@ -53,22 +53,22 @@ internal class pt : IVoicePlayer<pr>
     }
 
     // length in seconds
-    public float ezf()
+    public float GetLength()
     {
         return length;
     }
 
-    public float ezj()
+    public float GetVolume()
     {
         return volume;
     }
 
-    public float ezk()
+    public float GetPitch()
     {
         return pitch;
     }
 
-    public float gqk
+    public float Volume
     {
         set
         {
@@ -77,7 +77,7 @@ internal class pt : IVoicePlayer<pr>
         }
     }
 
-    public float gql
+    public float Pitch
     {
         set
         {
