@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoiceMixer, ClickInfo, IDisposable
+internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IVoiceMixer, ClickInfo, IDisposable
     where TPlayer : IVoicePlayer<TSound>, new()
     where TSound : ISoundData, new()
-    where TTween : Tween2<TTrack>, new()
-    where TTrack : ResourceBase, new()
+    where TChannel : MusicChannel<TTrack>, new()
+    where TTrack : MusicTrack, new()
 {
     private const int ChannelCount = 16;
     private const int ReservedChannelCount = 16;
@@ -19,9 +19,9 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
     private bool[] toneUseA = new bool[ChannelCount];
     private TPlayer[] voicePlayers = new TPlayer[ChannelCount];
     private VoicePriority<TPlayer, TSound>[] voicePriorities = new VoicePriority<TPlayer, TSound>[ChannelCount];
-    private TTween primaryMusic = default(TTween);
-    private TTween secondaryMusic = default(TTween);
-    private TTween currentMusic = default(TTween);
+    private TChannel primaryMusic = default(TChannel);
+    private TChannel secondaryMusic = default(TChannel);
+    private TChannel currentMusic = default(TChannel);
 
     private List<TSound> sounds;
     private List<TTrack> tracks;
@@ -47,8 +47,8 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
                 voicePriorities[i] = new VoicePriority<TPlayer, TSound>();
             }
 
-            primaryMusic = new TTween();
-            secondaryMusic = new TTween();
+            primaryMusic = new TChannel();
+            secondaryMusic = new TChannel();
 
             sounds = new List<TSound>();
             tracks = new List<TTrack>();
@@ -144,7 +144,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
     public void ResumeAll()
     {
         if (currentMusic != null)
-            currentMusic.Rewind();
+            currentMusic.Resume();
     }
 
     public void StopAllSounds()
@@ -260,7 +260,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             return false;
 
         TTrack track = tracks[(int)index];
-        return track.IsActive;
+        return track.IsLoaded;
     }
 
     public void Unload(uint index)
@@ -272,7 +272,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             return;
 
         TTrack track = tracks[(int)index];
-        track.Activate();
+        track.Unload();
     }
 
     public void LoadFile(uint index, string path)
@@ -426,7 +426,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
         if (IsPlaying(index) && !restart)
             return;
 
-        currentMusic.Halt(fadeOut);
+        currentMusic.FadeOut(fadeOut);
 
         if (currentMusic == primaryMusic)
             currentMusic = secondaryMusic;
@@ -452,7 +452,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             if (currentMusic == null)
                 return 0;
 
-            return currentMusic.MinValue;
+            return currentMusic.Position;
         }
     }
 
@@ -463,7 +463,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             if (currentMusic == null)
                 return 0;
 
-            return currentMusic.MaxValue;
+            return currentMusic.Length;
         }
     }
 
@@ -474,7 +474,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             if (currentMusic == null)
                 return;
 
-            currentMusic.Target = value;
+            currentMusic.Pitch = value;
         }
     }
 
@@ -485,7 +485,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             if (primaryMusic == null)
                 return 0;
 
-            return primaryMusic.Value;
+            return primaryMusic.Volume;
         }
     }
 
@@ -496,7 +496,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TTween, TTrack> : IVoi
             if (secondaryMusic == null)
                 return 0;
 
-            return secondaryMusic.Value;
+            return secondaryMusic.Volume;
         }
     }
 

@@ -3,39 +3,39 @@ using System;
 /// <summary>
 /// 目標量に向けて現在量を更新ごとに徐々に増減させるベースクラス
 /// </summary>
-/// <typeparam name="TResource">対象リソース</typeparam>
-internal abstract class Tween2<TResource> : IDisposable where TResource : ResourceBase
+/// <typeparam name="TTrack">対象リソース</typeparam>
+internal abstract class MusicChannel<TTrack> : IDisposable where TTrack : MusicTrack
 {
-	public abstract float MinValue { get; }
-	public abstract float MaxValue { get; }
+	public abstract float Position { get; }
+	public abstract float Length { get; }
 	
 	
 	
 	
-	protected abstract bool CanStep { get; }
+	protected abstract bool IsPlaying { get; }
 
 	/// <summary>
 	///  現在量がゼロに達したときに呼ばれる。
 	/// </summary>
-	protected abstract void OnComplete();
+	protected abstract void PauseTrack();
 
-	protected abstract float CurrentValue { get; set; }
-	protected abstract float Goal { get; set; }
+	protected abstract float CurrentVolume { get; set; }
+	protected abstract float CurrentPitch { get; set; }
 
 	/// <summary>
 	/// 対象リソースで開始する。
 	/// </summary>
-	/// <param name="resource"> 対象リソース</param>
-	/// <param name="value"> 開始量</param>
-	/// <param name="scale"> 倍率</param>
-	protected abstract void StartTween(ResourceBase resource, float value, float scale);
+	/// <param name="track"> 対象リソース</param>
+	/// <param name="volume"> 開始量</param>
+	/// <param name="pitch"> 倍率</param>
+	protected abstract void StartTrack(MusicTrack track, float volume, float pitch);
 
 	/// <summary>
 	/// 現在の対象のまま指定量へ移る。
 	/// </summary>
-	/// <param name="value"> 量</param>
-	/// <param name="scale"> 倍率</param>
-	protected abstract void Seek(float value, float scale);
+	/// <param name="volume"> 量</param>
+	/// <param name="pitch"> 倍率</param>
+	protected abstract void ResumeTrack(float volume, float pitch);
 
 	/// <summary>
 	/// 現在量を1更新単位分更新する。
@@ -50,46 +50,46 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 			return;
 		}
 
-		if(!CanStep)
+		if(!IsPlaying)
 		{
 			return;
 		}
 
-		if(CurrentValue == target)
+		if(CurrentVolume == target)
 		{
 			// 変化が起こらない場合…
 			return;
 		}
 
-		if(target > CurrentValue)
+		if(target > CurrentVolume)
 		{
 			// 目標量が現時点を超える場合…
 
-			float increased = CurrentValue + step;
+			float increased = CurrentVolume + step;
 			if(increased >= target)
 			{
 				increased = target;
 			}
 
-			CurrentValue = increased;
+			CurrentVolume = increased;
 		}
 		else
 		{
 			// 徐々に減らしていく場合…
 
-			float decreased = CurrentValue - step;
+			float decreased = CurrentVolume - step;
 			if(decreased <= target)
 			{
 				decreased = target;
 			}
 
-			CurrentValue = decreased;
+			CurrentVolume = decreased;
 
 			if(decreased == 0.0F)
 			{
 				// 零に達した場合は完了…
 
-				OnComplete();
+				PauseTrack();
 			}
 		}
 	}
@@ -104,7 +104,7 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 	/// <param name="duration">変化にかける時間、 ゼロ以下なら即時</param>
 	/// <param name="restart">True なら必ず開始し直す</param>
 	/// <param name="initialScale">即時の場合の開始量の倍率</param>
-	public void Play(TResource resource, uint ownerId, float target, float duration, bool restart, float initialScale)
+	public void Play(TTrack resource, uint ownerId, float target, float duration, bool restart, float initialScale)
 	{
 		targetLevel = target;
 
@@ -118,12 +118,12 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 		{
 			// 対象が変更される場合…
 
-			StartTween(resource, startValue, 1.0F);
+			StartTrack(resource, startValue, 1.0F);
 			ownerIdValue = ownerId;
 		}
 		else
 		{
-			Seek(startValue, 1.0F);
+			ResumeTrack(startValue, 1.0F);
 		}
 
 		// 更新量を設定…
@@ -139,18 +139,18 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 	/// </summary>
 	public void Reset()
 	{
-		OnComplete();
-		CurrentValue = 0.0F;
+		PauseTrack();
+		CurrentVolume = 0.0F;
 	}
 
 	/// <summary>
 	/// 所有者がいて目標量が正の場合、 量ゼロへ戻す。
 	/// </summary>
-	public void Rewind()
+	public void Resume()
 	{
 		if((ownerIdValue != uint.MaxValue) && (targetLevel > 0.0F))
 		{
-			Seek(0.0F, 1.0F);
+			ResumeTrack(0.0F, 1.0F);
 		}
 	}
 
@@ -158,7 +158,7 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 	/// 目標量をゼロにして、 指定時間で停止させる。
 	/// </summary>
 	/// <param name="duration">停止にかける時間</param>
-	public void Halt(float duration)
+	public void FadeOut(float duration)
 	{
 		SetDuration(duration);
 		targetLevel = 0.0F;
@@ -167,13 +167,13 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 	/// <summary>
 	/// 目標値の設定
 	/// </summary>
-	public float Target
+	public float Pitch
 	{
 		set
 		{
-			if(Goal != value)
+			if(CurrentPitch != value)
 			{
-				Goal = value;
+				CurrentPitch = value;
 			}
 		}
 	}
@@ -191,11 +191,11 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 	/// <summary>
 	/// 現在量を得る。
 	/// </summary>
-	public float Value
+	public float Volume
 	{
 		get
 		{
-			return CurrentValue;
+			return CurrentVolume;
 		}
 	}
 
@@ -205,13 +205,13 @@ internal abstract class Tween2<TResource> : IDisposable where TResource : Resour
 	/// <param name="factor">倍率</param>
 	public void Scale(float factor)
 	{
-		CurrentValue = (CurrentValue * factor);
+		CurrentVolume = (CurrentVolume * factor);
 	}
 
 	/// <summary>
 	/// (ファイナライザ)
 	/// </summary>
-	~Tween2()
+	~MusicChannel()
 	{
 		Dispose(false);
 	}

@@ -1,15 +1,15 @@
 using System;
 
-abstract class ResourceBase
+abstract class MusicTrack
 {
-    public abstract bool IsActive {
+    public abstract bool IsLoaded {
         get;
     }
-    public abstract void Activate();
+    public abstract void Unload();
     public abstract void Load(String fileName);
         
 
-    ~ResourceBase()
+    ~MusicTrack()
     {
         Dispose(false);
     }
