@@ -231,7 +231,7 @@ public class MenuTests
             driver.Load();
             OptionsPanel audio = driver.Open(GameServices.Instance.CameraRig);
             Item<SliderControl>(audio).Percent = 35f;
-            Assert.Equal(35f, SessionRunner.Instance.ImageOutput.MasterVolume);
+            Assert.Equal(35f, SessionRunner.Instance.SoundOutput.MasterVolume);
         }, "Ann");
 
         Pipeline restarted = new Pipeline(new UserFolder(folder));

@@ -48,7 +48,7 @@ public class WorldTests
             craft.SteerToward(1f);
             craft.ApplyPhysics(100f);
             map.UpdateTimers(100f);
-            map.RenderVisible(craft, SessionRunner.Instance.ImageOutput);
+            map.RenderVisible(craft, SessionRunner.Instance.SoundOutput);
         }
     }
 

@@ -68,7 +68,7 @@ interface IMapComponent {
     void DrawLabels(Renderer renderer, Renderer2 target, bool selected);
     void DrawOutlines(Renderer renderer, Renderer2 target);
     void Update(float elapsed);
-    void ClickAll(ShotController controller, ClickInfo info);
+    void ClickAll(ShotController controller, ISoundOutput info);
     void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
     void Attach(ScreenElement element);
     void Attach(Wire wire);
@@ -517,7 +517,7 @@ interface RunnerBase {
     {
         get;
     }
-    ClickInfo ImageOutput
+    ISoundOutput SoundOutput
     {
         get;
     }
@@ -564,7 +564,7 @@ interface InputState {
     void Reset();
 }
 
-interface ClickInfo {
+interface ISoundOutput {
     float GetMasterVolume();
     float MasterVolume
     {
@@ -710,7 +710,7 @@ interface ITimed {
     void ToggleFullscreen();
 }
 
-interface IVoiceMixer : ClickInfo, System.IDisposable {
+interface IVoiceMixer : ISoundOutput, System.IDisposable {
     bool HasSound(uint soundId);
     void Stop(uint soundId);
     void LoadStream(uint soundId, string path);

@@ -104,7 +104,7 @@ class Hovercraft : ScreenElement
 
             if (inverted)
             {
-                SessionRunner.Instance.ImageOutput.PlayVoice(3u, 1u, prox, 1f);
+                SessionRunner.Instance.SoundOutput.PlayVoice(3u, 1u, prox, 1f);
                 velocity.Add(acceleration);
             }
 
@@ -126,7 +126,7 @@ class Hovercraft : ScreenElement
             if (IsNearFloor)
             {
                 float pitchScaler = 1f + 0.5f * (float)random.NextDouble();
-                SessionRunner.Instance.ImageOutput.PlayTone(0u, 2u, 100f, pitchScaler);
+                SessionRunner.Instance.SoundOutput.PlayTone(0u, 2u, 100f, pitchScaler);
                 EmitBurst();
             }
         }
@@ -184,7 +184,7 @@ class Hovercraft : ScreenElement
             return false;
         }
     }
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Layout(ShotController shot, ISoundOutput click)
     {
     }
     private bool IsNearFloor

@@ -99,7 +99,7 @@ class SignalCounter : StatefulElement
             {
                 NotifyChildren(switchStateToSend, Duration, sourceId);
                 Highlight.Amount = 1f;
-                SessionRunner.Instance.ImageOutput.PlayTone(1u, 5u, 60f, 1f);
+                SessionRunner.Instance.SoundOutput.PlayTone(1u, 5u, 60f, 1f);
             }
             else if (Highlight.Amount < 0.5f)
             {

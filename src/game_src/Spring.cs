@@ -219,7 +219,7 @@ class Switch2 : Wire
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Layout(ShotController shot, ISoundOutput click)
     {
         Vec2 reflectionVectorAtGrapplePoint = new Vec2(shot.Position);
         if (TryHitPoint(shot.Position, ShotController.ArmLength, out reflectionVectorAtGrapplePoint))

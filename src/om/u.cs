@@ -207,7 +207,7 @@ internal class SessionRunner : RunnerBase
 
     public InputState Source { get { return encoder; } }
 
-    public ClickInfo ImageOutput { get { return voiceMixer; } }
+    public ISoundOutput SoundOutput { get { return voiceMixer; } }
 
     public IRenderer Renderer { get { return Application.Renderer; } }
 

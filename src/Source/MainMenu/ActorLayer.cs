@@ -44,7 +44,7 @@ internal class ActorLayer
     /// <summary>
     /// Follows the craft and blows exhaust behind it while it thrusts.
     /// </summary>
-    public void TrackPlayer(ShotController player, ClickInfo click)
+    public void TrackPlayer(ShotController player, ISoundOutput click)
     {
         center = player.Position;
         if (player.IsTerminal && player.Thrust > 0f)
@@ -69,7 +69,7 @@ internal class ActorLayer
     /// <summary>
     /// A live wire this frame: dust crossing it bounces off and makes it glow.
     /// </summary>
-    public void AddLink(Vec2 start, Vec2 end, Wire wire, ClickInfo click)
+    public void AddLink(Vec2 start, Vec2 end, Wire wire, ISoundOutput click)
     {
         for (int i = 0; i < dust.Count; i++)
         {

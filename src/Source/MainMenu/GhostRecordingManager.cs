@@ -223,7 +223,7 @@ class GameSession
 
     public void UpdateCamera()
     {
-        SessionRunner.Instance.ImageOutput.PlaySound(Instance.MapOrder, 100f, 2f, false);
+        SessionRunner.Instance.SoundOutput.PlaySound(Instance.MapOrder, 100f, 2f, false);
     }
 
     private uint MapOrder
@@ -278,9 +278,9 @@ class GameSession
         player.Tick(hud.ReferenceSize, allowInput);
         map.UpdateTimers(hud.ReferenceSize);
         layers.Update();
-        map.RenderVisible(player, SessionRunner.Instance.ImageOutput);
-        map.RenderLinkLabels(layers, SessionRunner.Instance.ImageOutput);
-        layers.TrackPlayer(player, SessionRunner.Instance.ImageOutput);
+        map.RenderVisible(player, SessionRunner.Instance.SoundOutput);
+        map.RenderLinkLabels(layers, SessionRunner.Instance.SoundOutput);
+        layers.TrackPlayer(player, SessionRunner.Instance.SoundOutput);
 
         if (!Player.HasMotion && Player.IsTerminal)
         {

@@ -204,7 +204,7 @@ internal class ShotController
     /// <summary>
     /// Reflects the craft off the wall point it touches, losing the given share of its speed.
     /// </summary>
-    public void Bounce(Vec2 hit, ClickInfo click, bool bumper, float loss)
+    public void Bounce(Vec2 hit, ISoundOutput click, bool bumper, float loss)
     {
         Vec2 normal = hit.VectorTo(position);
         normal.Normalize();
@@ -222,7 +222,7 @@ internal class ShotController
     /// <summary>
     /// Crash into a live barrier: the craft stops and the instant replay starts.
     /// </summary>
-    public void EnterSwing(ClickInfo click)
+    public void EnterSwing(ISoundOutput click)
     {
         click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullBand, MotionTuning.JumpTuning.UnitScale);
         velocity.Set(0f, 0f);

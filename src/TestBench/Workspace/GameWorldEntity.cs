@@ -27,7 +27,7 @@ internal abstract class ScreenElement
 	public abstract bool IsVisible { get; }
 	public abstract bool IsEnabled { get; }
 
-	public abstract void Layout(ShotController controller, ClickInfo click);
+	public abstract void Layout(ShotController controller, ISoundOutput click);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 

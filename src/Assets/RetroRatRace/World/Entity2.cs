@@ -60,7 +60,7 @@ internal abstract class StatefulElement : SizedElement
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Layout(ShotController shot, ISoundOutput click)
     {
     }
 

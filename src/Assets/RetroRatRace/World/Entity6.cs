@@ -182,7 +182,7 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Layout(ShotController shot, ISoundOutput click)
     {
         Vec2 hit = new Vec2(shot.Position);
         if (this.TryHitPoint(shot.Position, ShotController.ArmLength, out hit))

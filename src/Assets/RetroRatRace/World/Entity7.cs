@@ -100,7 +100,7 @@ internal class Switch : Wire
                 distance = endDistance;
             }
             float pitch = this.glow.InterpolateEased(this.cycle.InterpolateEased(15f, 35f), this.cycle.InterpolateEased(55f, 75f));
-            SessionRunner.Instance.ImageOutput.PlayVoiceFaded(2u, 3u, pitch, 75f, distance, 1f);
+            SessionRunner.Instance.SoundOutput.PlayVoiceFaded(2u, 3u, pitch, 75f, distance, 1f);
             return;
         }
         if (this.brightness > 0f)
@@ -159,7 +159,7 @@ internal class Switch : Wire
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Layout(ShotController shot, ISoundOutput click)
     {
         Vec2 hit = new Vec2(shot.Position);
         if (this.TryHitPoint(shot.Position, ShotController.LimbWidth, out hit) && shot.IsTerminal)

@@ -262,7 +262,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void ClickAll(ShotController shot, ClickInfo click)
+    public void ClickAll(ShotController shot, ISoundOutput click)
     {
         foreach (T item in this.items.Values)
         {

@@ -182,7 +182,7 @@ class ColorBand : SizedElement
         get { return false; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Layout(ShotController player, ISoundOutput layer)
     {
     }
 }

@@ -171,7 +171,7 @@ class MedalEffect : ScreenElement
         get { return false; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Layout(ShotController player, ISoundOutput layer)
     {
     }
 }

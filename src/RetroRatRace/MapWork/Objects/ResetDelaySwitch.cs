@@ -209,7 +209,7 @@ class ResetDelaySwitch : StatefulElement
         get { return true; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Layout(ShotController player, ISoundOutput layer)
     {
         if (resetFade.Amount < 1 && this.ContainsPoint(player.Position, ShotController.ArmLength))
         {

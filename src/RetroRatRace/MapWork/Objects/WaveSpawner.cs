@@ -114,7 +114,7 @@ abstract class WaveSpawner : ScreenElement
         get { return false; }
     }
 
-    public override void Layout(ShotController player, ClickInfo layer)
+    public override void Layout(ShotController player, ISoundOutput layer)
     {
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IVoiceMixer, ClickInfo, IDisposable
+internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IVoiceMixer, ISoundOutput, IDisposable
     where TPlayer : IVoicePlayer<TSound>, new()
     where TSound : ISoundData, new()
     where TChannel : MusicChannel<TTrack>, new()

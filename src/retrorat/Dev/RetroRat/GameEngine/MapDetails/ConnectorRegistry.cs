@@ -65,7 +65,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    public void ApplyLinkLabels(ActorLayer layer, ClickInfo click)
+    public void ApplyLinkLabels(ActorLayer layer, ISoundOutput click)
     {
         foreach (Wire wire in Items.Values)
         {

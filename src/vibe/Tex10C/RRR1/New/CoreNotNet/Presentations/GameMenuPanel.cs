@@ -105,7 +105,7 @@ internal class GameMenuPanel : Dialog
 			LevelProgress.Instance.IsBonusUnlocked = true;
 
 			GameSession.Instance.Player.EnterSwing(
-				SessionRunner.Instance.ImageOutput
+				SessionRunner.Instance.SoundOutput
 			);
 
 			GameSession.Instance.RecordAttempt();

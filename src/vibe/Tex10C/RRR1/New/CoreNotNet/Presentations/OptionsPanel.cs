@@ -41,15 +41,15 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void OnStart()
 	{
-		firstSlider.Percent = SessionRunner.Instance.ImageOutput.MasterVolume;
-		secondSlider.Percent = SessionRunner.Instance.ImageOutput.MusicVolume;
+		firstSlider.Percent = SessionRunner.Instance.SoundOutput.MasterVolume;
+		secondSlider.Percent = SessionRunner.Instance.SoundOutput.MusicVolume;
 	}
 
 	public override void TickCountdown()
 	{
 		if (firstSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
 		{
-			SessionRunner.Instance.ImageOutput.PlayTone(
+			SessionRunner.Instance.SoundOutput.PlayTone(
 				1,
 				4,
 				35.0f,
@@ -62,11 +62,11 @@ internal class OptionsPanel : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, firstSlider))
 		{
-			SessionRunner.Instance.ImageOutput.MasterVolume = firstSlider.Percent;
+			SessionRunner.Instance.SoundOutput.MasterVolume = firstSlider.Percent;
 		}
 		else if (ReferenceEquals(item, secondSlider))
 		{
-			SessionRunner.Instance.ImageOutput.MusicVolume = secondSlider.Percent;
+			SessionRunner.Instance.SoundOutput.MusicVolume = secondSlider.Percent;
 		}
 	}
 
@@ -74,8 +74,8 @@ internal class OptionsPanel : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, resetButton))
 		{
-			firstSlider.Percent = SessionRunner.Instance.ImageOutput.GetMasterVolume();
-			secondSlider.Percent = SessionRunner.Instance.ImageOutput.GetMusicVolume();
+			firstSlider.Percent = SessionRunner.Instance.SoundOutput.GetMasterVolume();
+			secondSlider.Percent = SessionRunner.Instance.SoundOutput.GetMusicVolume();
 		}
 
 		if (ReferenceEquals(item, backButton))

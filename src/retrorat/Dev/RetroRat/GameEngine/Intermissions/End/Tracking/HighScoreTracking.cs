@@ -233,7 +233,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override void Layout(ShotController shot, ClickInfo click)
+    public override void Layout(ShotController shot, ISoundOutput click)
     {
     }
 }
