@@ -44,31 +44,31 @@ public class SoundTests
     {
         using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
         {
-            mixer.LoadFile(0, StringTable.Get(18626));
-            mixer.LoadFile(1, StringTable.Get(18739));
+            mixer.LoadMusic(0, StringTable.Get(18626));
+            mixer.LoadMusic(1, StringTable.Get(18739));
             float full = mixer.MusicVolume;
 
-            mixer.PlaySound(0, 100f, 0f, false);
-            mixer.ReleaseDevice();
-            Assert.True(mixer.IsPlaying(0));
-            Assert.Equal(full, mixer.Pitch);
+            mixer.PlayMusic(0, 100f, 0f, false);
+            mixer.UpdateMusic();
+            Assert.True(mixer.IsMusicPlaying(0));
+            Assert.Equal(full, mixer.PrimaryMusicVolume);
 
             // half a second at 60 frames a second: half way after 15 frames, done after 30
-            mixer.PlaySound(1, 100f, 0.5f, false);
-            Assert.True(mixer.IsPlaying(1));
+            mixer.PlayMusic(1, 100f, 0.5f, false);
+            Assert.True(mixer.IsMusicPlaying(1));
             for (int frame = 0; frame < 15; frame++)
             {
-                mixer.ReleaseDevice();
+                mixer.UpdateMusic();
             }
-            Assert.InRange(mixer.Pitch, full * 0.4f, full * 0.6f);
-            Assert.InRange(mixer.Balance, full * 0.4f, full * 0.6f);
+            Assert.InRange(mixer.PrimaryMusicVolume, full * 0.4f, full * 0.6f);
+            Assert.InRange(mixer.SecondaryMusicVolume, full * 0.4f, full * 0.6f);
 
             for (int frame = 0; frame < 20; frame++)
             {
-                mixer.ReleaseDevice();
+                mixer.UpdateMusic();
             }
-            Assert.Equal(0f, mixer.Pitch);
-            Assert.Equal(full, mixer.Balance);
+            Assert.Equal(0f, mixer.PrimaryMusicVolume);
+            Assert.Equal(full, mixer.SecondaryMusicVolume);
         }
     }
 
@@ -77,22 +77,22 @@ public class SoundTests
     {
         using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
         {
-            mixer.LoadFile(0, StringTable.Get(18626));
-            mixer.PlaySound(0, 100f, 0f, false);
+            mixer.LoadMusic(0, StringTable.Get(18626));
+            mixer.PlayMusic(0, 100f, 0f, false);
             Thread.Sleep(200);
 
             mixer.PauseAll();
-            float paused = mixer.SfxVolume;
+            float paused = mixer.MusicPosition;
             Thread.Sleep(200);
-            mixer.ReleaseDevice();
-            Assert.Equal(0f, mixer.Pitch);
-            Assert.Equal(paused, mixer.SfxVolume);
+            mixer.UpdateMusic();
+            Assert.Equal(0f, mixer.PrimaryMusicVolume);
+            Assert.Equal(paused, mixer.MusicPosition);
 
             mixer.ResumeAll();
-            mixer.ReleaseDevice();
-            Assert.Equal(mixer.MusicVolume, mixer.Pitch);
+            mixer.UpdateMusic();
+            Assert.Equal(mixer.MusicVolume, mixer.PrimaryMusicVolume);
             Thread.Sleep(100);
-            Assert.True(mixer.SfxVolume > paused);
+            Assert.True(mixer.MusicPosition > paused);
         }
     }
 
@@ -107,7 +107,7 @@ public class SoundTests
             Assert.Equal(40, SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), 0));
 
             // reset: back to the default of the layout
-            Assert.Equal(80f, mixer.GetMusicVolume());
+            Assert.Equal(80f, mixer.ResetMusicVolume());
             Assert.Equal(80f, mixer.MusicVolume);
         }
     }

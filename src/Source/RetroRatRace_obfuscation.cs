@@ -565,41 +565,41 @@ interface InputState {
 }
 
 interface ISoundOutput {
-    float GetMasterVolume();
+    float ResetMasterVolume();
     float MasterVolume
     {
         get;
         set;
     }
-    void PlayTone(uint soundId, uint channel, float volume, float pitch = 1f);
-    void PlayToneFaded(uint soundId, uint channel, float volume, float fadeIn, float fadeOut, float pitch = 1f);
-    void PlayVoice(uint soundId, uint channel, float volume, float pitch = 1f);
-    void PlayVoiceFaded(uint soundId, uint channel, float volume, float fadeIn, float fadeOut, float pitch = 1f);
-    float GetMusicVolume();
+    void PlayTone(uint channel, uint sound, float volume, float pitch = 1f);
+    void PlayToneFaded(uint channel, uint sound, float volume, float range, float distance, float pitch = 1f);
+    void PlayVoice(uint channel, uint sound, float volume, float pitch = 1f);
+    void PlayVoiceFaded(uint channel, uint sound, float volume, float range, float distance, float pitch = 1f);
+    float ResetMusicVolume();
     float MusicVolume
     {
         get;
         set;
     }
-    void PlaySound(uint soundId, float volume, float pan, bool loop);
-    bool IsPlaying(uint soundId);
-    float SfxVolume
+    void PlayMusic(uint track, float volume, float fadeTime, bool restart);
+    bool IsMusicPlaying(uint track);
+    float MusicPosition
     {
         get;
     }
-    float VoiceVolume
+    float MusicLength
     {
         get;
     }
-    float Pan
+    float MusicPitch
     {
         set;
     }
-    float Pitch
+    float PrimaryMusicVolume
     {
         get;
     }
-    float Balance
+    float SecondaryMusicVolume
     {
         get;
     }
@@ -711,17 +711,17 @@ interface ITimed {
 }
 
 interface IVoiceMixer : ISoundOutput, System.IDisposable {
-    bool HasSound(uint soundId);
-    void Stop(uint soundId);
-    void LoadStream(uint soundId, string path);
-    bool IsLoaded(uint soundId);
-    void Unload(uint soundId);
-    void LoadFile(uint soundId, string path);
+    bool IsSoundLoaded(uint sound);
+    void UnloadSound(uint sound);
+    void LoadSound(uint sound, string path);
+    bool IsMusicLoaded(uint track);
+    void UnloadMusic(uint track);
+    void LoadMusic(uint track, string path);
     void PauseAll();
     void ResumeAll();
-    void StopAllSounds();
-    void ReleaseDevice();
-    void SetPosition(uint soundId, uint channel, float x, float y);
+    void UpdateVoices();
+    void UpdateMusic();
+    void StartVoice(uint channel, uint sound, float volume, float pitch);
 }
 
 struct IntPoint {

@@ -38,9 +38,9 @@ internal class SettingsStore : ISettings
     {
         Add(() =>
         {
-            if (restart || !SessionRunner.Instance.Stream.HasSound(channel))
+            if (restart || !SessionRunner.Instance.Stream.IsSoundLoaded(channel))
             {
-                SessionRunner.Instance.Stream.LoadStream(channel, name);
+                SessionRunner.Instance.Stream.LoadSound(channel, name);
             }
         });
     }
@@ -48,7 +48,7 @@ internal class SettingsStore : ISettings
     // a music track
     public void Queue(uint channel, string name)
     {
-        Add(() => SessionRunner.Instance.Stream.LoadFile(channel, name));
+        Add(() => SessionRunner.Instance.Stream.LoadMusic(channel, name));
     }
 
     // resources registered

@@ -170,8 +170,8 @@ internal class SessionRunner : RunnerBase
     {
         if (voiceMixer != null)
         {
-            voiceMixer.StopAllSounds();
-            voiceMixer.ReleaseDevice();
+            voiceMixer.UpdateVoices();
+            voiceMixer.UpdateMusic();
         }
     }
 

@@ -223,7 +223,7 @@ class GameSession
 
     public void UpdateCamera()
     {
-        SessionRunner.Instance.SoundOutput.PlaySound(Instance.MapOrder, 100f, 2f, false);
+        SessionRunner.Instance.SoundOutput.PlayMusic(Instance.MapOrder, 100f, 2f, false);
     }
 
     private uint MapOrder

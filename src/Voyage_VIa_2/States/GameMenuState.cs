@@ -100,7 +100,7 @@ internal class ResultsScreen : BaseMenuScreen
 
     public override void OnLayout()
     {
-        SessionRunner.Instance.SoundOutput.PlaySound(0u, 100f, 2f, false);
+        SessionRunner.Instance.SoundOutput.PlayMusic(0u, 100f, 2f, false);
         titleLabel.SetId(28u);
         titleLabel.AppendText(SessionRunner.Instance.Session.LastSavedName);
         savesButton.SetId(29u);

@@ -147,7 +147,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
             currentMusic.Resume();
     }
 
-    public void StopAllSounds()
+    public void UpdateVoices()
     {
         if (sounds == null)
             return;
@@ -158,7 +158,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
             voicePriorities[i].Apply(voicePlayers[i], soundVolumeScale, this, i);
     }
 
-    public void ReleaseDevice()
+    public void UpdateMusic()
     {
         float volume = MusicVolume / 100.0f;
 
@@ -213,7 +213,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         return true;
     }
 
-    public bool HasSound(uint index)
+    public bool IsSoundLoaded(uint index)
     {
         if (sounds == null)
             return true;
@@ -225,7 +225,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         return sound.IsLoaded;
     }
 
-    public void Stop(uint index)
+    public void UnloadSound(uint index)
     {
         if (sounds == null)
             return;
@@ -237,7 +237,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         sound.Unload();
     }
 
-    public void LoadStream(uint index, string path)
+    public void LoadSound(uint index, string path)
     {
         if (sounds == null)
             return;
@@ -251,7 +251,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         sound.Load(path);
     }
 
-    public bool IsLoaded(uint index)
+    public bool IsMusicLoaded(uint index)
     {
         if (tracks == null)
             return true;
@@ -263,7 +263,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         return track.IsLoaded;
     }
 
-    public void Unload(uint index)
+    public void UnloadMusic(uint index)
     {
         if (tracks == null)
             return;
@@ -275,7 +275,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         track.Unload();
     }
 
-    public void LoadFile(uint index, string path)
+    public void LoadMusic(uint index, string path)
     {
         if (tracks == null)
             return;
@@ -289,7 +289,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         track.Load(path);
     }
 
-    public float GetMasterVolume()
+    public float ResetMasterVolume()
     {
         SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), SessionRunner.Instance.PreviewWidth, true);
         return SessionRunner.Instance.PreviewWidth;
@@ -364,12 +364,12 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         PlayVoice(channel, sound, Attenuate(volume, range, distance), pitch);
     }
 
-    public void SetPosition(uint channel, uint sound, float volume, float pitch)
+    public void StartVoice(uint channel, uint sound, float volume, float pitch)
     {
         voicePlayers[channel].Play(sounds[(int)sound], volume, pitch, true);
     }
 
-    public float GetMusicVolume()
+    public float ResetMusicVolume()
     {
         SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), SessionRunner.Instance.PreviewHeight, true);
         return SessionRunner.Instance.PreviewHeight;
@@ -415,7 +415,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         }
     }
 
-    public void PlaySound(uint index, float fadeIn, float fadeOut, bool restart)
+    public void PlayMusic(uint index, float volume, float fadeTime, bool restart)
     {
         if (!IsTrackIndexValid(index))
             return;
@@ -423,10 +423,10 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (currentMusic == null)
             currentMusic = secondaryMusic;
 
-        if (IsPlaying(index) && !restart)
+        if (IsMusicPlaying(index) && !restart)
             return;
 
-        currentMusic.FadeOut(fadeOut);
+        currentMusic.FadeOut(fadeTime);
 
         if (currentMusic == primaryMusic)
             currentMusic = secondaryMusic;
@@ -434,10 +434,10 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         else
             currentMusic = primaryMusic;
 
-        currentMusic.Play(tracks[(int)index], index, fadeIn, fadeOut, restart, MusicVolume / 100.0f);
+        currentMusic.Play(tracks[(int)index], index, volume, fadeTime, restart, MusicVolume / 100.0f);
     }
 
-    public bool IsPlaying(uint index)
+    public bool IsMusicPlaying(uint index)
     {
         if (currentMusic == null)
             return false;
@@ -445,7 +445,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         return currentMusic.IsOwnedBy(index);
     }
 
-    public float SfxVolume
+    public float MusicPosition
     {
         get
         {
@@ -456,7 +456,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         }
     }
 
-    public float VoiceVolume
+    public float MusicLength
     {
         get
         {
@@ -467,7 +467,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         }
     }
 
-    public float Pan
+    public float MusicPitch
     {
         set
         {
@@ -478,7 +478,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         }
     }
 
-    public float Pitch
+    public float PrimaryMusicVolume
     {
         get
         {
@@ -489,7 +489,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         }
     }
 
-    public float Balance
+    public float SecondaryMusicVolume
     {
         get
         {

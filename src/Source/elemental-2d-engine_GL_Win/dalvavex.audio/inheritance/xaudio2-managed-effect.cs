@@ -80,7 +80,7 @@ internal class VoicePriority<TPlayer, TSound>
 
                 else
                 {
-                    mixer.SetPosition(channel, pendingSound, pendingVolume * volumeScale, pendingPitch);
+                    mixer.StartVoice(channel, pendingSound, pendingVolume * volumeScale, pendingPitch);
                     currentSound = pendingSound;
                 }
             }
@@ -88,7 +88,7 @@ internal class VoicePriority<TPlayer, TSound>
 
         else if (pendingSound != NoSound)
         {
-            mixer.SetPosition(channel, pendingSound, pendingVolume * volumeScale, pendingPitch);
+            mixer.StartVoice(channel, pendingSound, pendingVolume * volumeScale, pendingPitch);
             currentSound = pendingSound;
         }
 

@@ -74,8 +74,8 @@ internal class OptionsPanel : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, resetButton))
 		{
-			firstSlider.Percent = SessionRunner.Instance.SoundOutput.GetMasterVolume();
-			secondSlider.Percent = SessionRunner.Instance.SoundOutput.GetMusicVolume();
+			firstSlider.Percent = SessionRunner.Instance.SoundOutput.ResetMasterVolume();
+			secondSlider.Percent = SessionRunner.Instance.SoundOutput.ResetMusicVolume();
 		}
 
 		if (ReferenceEquals(item, backButton))
