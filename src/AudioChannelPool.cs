@@ -33,7 +33,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!enabled)
             return;
 
-        if (HasCapability(32))
+        if (OpenDevice(32))
         {
             for (uint i = 0; i < ChannelCount; i++) 
             {
@@ -114,14 +114,14 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
                         v.Close();
             }
 
-            OnReleaseResources();
+            CloseDevice();
         }
 
         disposed = true;
     }
 
-    protected abstract bool HasCapability(uint capability);
-    protected abstract void OnReleaseResources();
+    protected abstract bool OpenDevice(uint capability);
+    protected abstract void CloseDevice();
 
     public void PauseAll()
     {

@@ -12,7 +12,7 @@ internal class OpenALVoiceMixer : AudioChannelPool<OpenALVoice, OpenALSound, Ope
     {
     }
 
-    protected override bool HasCapability(uint capability)
+    protected override bool OpenDevice(uint capability)
     {
         try
         {
@@ -26,7 +26,7 @@ internal class OpenALVoiceMixer : AudioChannelPool<OpenALVoice, OpenALSound, Ope
         return true;
     }
 
-    protected override void OnReleaseResources()
+    protected override void CloseDevice()
     {
         if (context != null)
             context.Dispose();
