@@ -311,15 +311,15 @@ interface HostConsole {
     {
         get;
     }
-    bool gdx
+    bool IsWideScreen
     {
         get;
     }
-    string gdy
+    string GameVersion
     {
         get;
     }
-    string gdz
+    string OSVersion
     {
         get;
     }

@@ -60,7 +60,7 @@ internal class DesktopConsole : HostConsole
 
     public bool IsSmallScreen { get { return true; } }
 
-    public bool gdx { get { return false; } }
+    public bool IsWideScreen { get { return false; } }
 
     public bool IsTouchEnabled { get { return false; } }
 
@@ -70,9 +70,9 @@ internal class DesktopConsole : HostConsole
 
     public bool SupportsSignIn { get { return true; } }
 
-    public string gdy { get { return SessionRunner.Instance.CallingAssembly.GetName().Version.ToString(); } }
+    public string GameVersion { get { return SessionRunner.Instance.CallingAssembly.GetName().Version.ToString(); } }
 
-    public string gdz { get { return Environment.OSVersion.VersionString; } }
+    public string OSVersion { get { return Environment.OSVersion.VersionString; } }
 
     public string ClipboardText
     {

@@ -589,7 +589,7 @@ class HudOverlayRenderer : Renderer {
         uint speedText = 197u;
         uint leftControlsText = 193u;
         uint rightControlsText = 194u;
-        if (SessionRunner.Instance.ActiveConsole.gdx) {
+        if (SessionRunner.Instance.ActiveConsole.IsWideScreen) {
             distanceText = 196u;
             speedText = 195u;
             leftControlsText = 191u;

@@ -89,7 +89,7 @@ class ProgressScreen : Actor
             registry.SetText(0x00000040u, StringTable.Get(22169));
             registry.SetText(0x00000041u, StringTable.Get(22159));
             registry.SetText(0x00000042u, StringTable.Get(21916));
-            registry.SetText(0x00000043u, string.Concat(StringTable.Get(22261), SessionRunner.Instance.ActiveConsole.gdy, StringTable.Get(20882), SessionRunner.Instance.ActiveConsole.gdz, StringTable.Get(22246)));
+            registry.SetText(0x00000043u, string.Concat(StringTable.Get(22261), SessionRunner.Instance.ActiveConsole.GameVersion, StringTable.Get(20882), SessionRunner.Instance.ActiveConsole.OSVersion, StringTable.Get(22246)));
             registry.SetText(0x00000044u, StringTable.Get(22382));
             registry.SetText(0x00000045u, StringTable.Get(21599));
             registry.SetText(0x00000046u, StringTable.Get(22655));
@@ -226,7 +226,7 @@ class ProgressScreen : Actor
             registry.SetText(0x000000beu, StringTable.Get(18537));
             settings.Play(0x00000000u, StringTable.Get(18525), false);
             settings.Play(0x00000001u, StringTable.Get(18497), false);
-            if (SessionRunner.Instance.ActiveConsole.gdx)
+            if (SessionRunner.Instance.ActiveConsole.IsWideScreen)
             {
                 settings.Play(0x00000002u, StringTable.Get(18506), false);
                 settings.Play(0x00000003u, StringTable.Get(18593), false);

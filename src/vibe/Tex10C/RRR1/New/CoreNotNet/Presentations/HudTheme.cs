@@ -17,11 +17,11 @@ internal class HudTheme : ControlData
 	private ControlData.HighlightStyle accentBar;
 
 	private static float BaseWidth {
-		get { return (SessionRunner.Instance.ActiveConsole.gdx ? WideBaseWidth : NormalBaseWidth); }
+		get { return (SessionRunner.Instance.ActiveConsole.IsWideScreen ? WideBaseWidth : NormalBaseWidth); }
 	}
 
 	private static float BaseHeight {
-		get { return (SessionRunner.Instance.ActiveConsole.gdx ? WideBaseHeight : NormalBaseHeight); }
+		get { return (SessionRunner.Instance.ActiveConsole.IsWideScreen ? WideBaseHeight : NormalBaseHeight); }
 	}
 
 	// Colors
