@@ -291,8 +291,8 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
 
     public float ResetMasterVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), SessionRunner.Instance.PreviewWidth, true);
-        return SessionRunner.Instance.PreviewWidth;
+        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume, true);
+        return SessionRunner.Instance.DefaultMasterVolume;
     }
 
     public float MasterVolume
@@ -300,9 +300,9 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         get
         {
             if (!SessionRunner.Instance.Session.HasChanges)
-                return SessionRunner.Instance.PreviewWidth;
+                return SessionRunner.Instance.DefaultMasterVolume;
 
-            return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1556), SessionRunner.Instance.PreviewWidth);
+            return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume);
         }
 
         set
@@ -371,8 +371,8 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
 
     public float ResetMusicVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), SessionRunner.Instance.PreviewHeight, true);
-        return SessionRunner.Instance.PreviewHeight;
+        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), SessionRunner.Instance.DefaultMusicVolume, true);
+        return SessionRunner.Instance.DefaultMusicVolume;
     }
 
     public float MusicVolume
@@ -382,10 +382,10 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
             float volume;
 
             if (!SessionRunner.Instance.Session.HasChanges)
-                volume = SessionRunner.Instance.PreviewHeight;
+                volume = SessionRunner.Instance.DefaultMusicVolume;
 
             else
-                volume = SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), SessionRunner.Instance.PreviewHeight);
+                volume = SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), SessionRunner.Instance.DefaultMusicVolume);
 
             if (lastMusicVolume != volume)
             {

@@ -531,7 +531,7 @@ interface RunnerBase {
 }
 
 interface InputState {
-    float GetWheelDelta();
+    float ResetSensitivity();
     float Sensitivity
     {
         get;

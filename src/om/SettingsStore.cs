@@ -38,9 +38,9 @@ internal class SettingsStore : ISettings
     {
         Add(() =>
         {
-            if (restart || !SessionRunner.Instance.Stream.IsSoundLoaded(channel))
+            if (restart || !SessionRunner.Instance.VoiceMixer.IsSoundLoaded(channel))
             {
-                SessionRunner.Instance.Stream.LoadSound(channel, name);
+                SessionRunner.Instance.VoiceMixer.LoadSound(channel, name);
             }
         });
     }
@@ -48,7 +48,7 @@ internal class SettingsStore : ISettings
     // a music track
     public void Queue(uint channel, string name)
     {
-        Add(() => SessionRunner.Instance.Stream.LoadMusic(channel, name));
+        Add(() => SessionRunner.Instance.VoiceMixer.LoadMusic(channel, name));
     }
 
     // resources registered

@@ -87,7 +87,7 @@ internal class SessionRunner : RunnerBase
             compositor.TransitionTo(initialActor, 0.0f, 0.0f, false);
             string title = CallingAssembly.GetName().Name + StringTable.Get(8069) + CallingAssembly.GetName().Version.ToString();
             encoder.Configure(title, arguments.OptionL, arguments.OptionM, arguments.OptionN);
-            Shutdown2();
+            ReleaseServices();
             if (arguments.OptionG && arguments.OptionJ)
             {
                 LogWriter.Instance.Release();
@@ -96,7 +96,7 @@ internal class SessionRunner : RunnerBase
         catch (Exception e)
         {
             Application.ErrorHandler.Report(e);
-            Shutdown2();
+            ReleaseServices();
         }
     }
 
@@ -117,7 +117,7 @@ internal class SessionRunner : RunnerBase
         LogWriter.Instance.Release();
     }
 
-    public void Shutdown2()
+    public void ReleaseServices()
     {
         if (encoder != null)
         {
@@ -136,11 +136,11 @@ internal class SessionRunner : RunnerBase
 
     internal uint FrameLimit { get { return layout.Id; } }
 
-    internal int PreviewWidth { get { return layout.Width; } }
+    internal int DefaultMasterVolume { get { return layout.Width; } }
 
-    internal int PreviewHeight { get { return layout.Height; } }
+    internal int DefaultMusicVolume { get { return layout.Height; } }
 
-    internal int BatchSize { get { return layout.PaddingY; } }
+    internal int DefaultSensitivity { get { return layout.PaddingY; } }
 
     // show the console's command list, or bring the console up
     public void ApplyView()
@@ -155,18 +155,18 @@ internal class SessionRunner : RunnerBase
         }
     }
 
-    public void ResetRecorder()
+    public void ResetButtons()
     {
         buttonPoller.ResetPressed();
     }
 
-    public void Record(IInputSink sink)
+    public void PollButtons(IInputSink sink)
     {
         buttonPoller.PollButtons(sink);
     }
 
-    // stop all sounds and release the audio device
-    public void FlushOutput()
+    // once a frame: the voices asked for and the music fades
+    public void UpdateSound()
     {
         if (voiceMixer != null)
         {
@@ -240,7 +240,7 @@ internal class SessionRunner : RunnerBase
 
     internal IEngineBase Exporter { get { return encoder; } }
 
-    internal IVoiceMixer Stream { get { return voiceMixer; } }
+    internal IVoiceMixer VoiceMixer { get { return voiceMixer; } }
 
     internal Compositor Compositor { get { return compositor; } }
 

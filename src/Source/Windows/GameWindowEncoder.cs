@@ -99,7 +99,7 @@ internal class GameWindowEncoder : Encoder, Theme
 
 		if(paused == false)
 		{
-			Deliver(actor => SessionRunner.Instance.Record(actor));
+			Deliver(actor => SessionRunner.Instance.PollButtons(actor));
 			SessionRunner.Instance.Compositor.Update();
 		}
 
@@ -110,7 +110,7 @@ internal class GameWindowEncoder : Encoder, Theme
 		{DrawMarkers(Bounds2.Depth / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
 
 		((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
-		SessionRunner.Instance.FlushOutput();
+		SessionRunner.Instance.UpdateSound();
 		ResetClip();
 		Flush();
 		Profiler.Instance.EndFrame();
@@ -141,7 +141,7 @@ internal class GameWindowEncoder : Encoder, Theme
 		buttonsDown.Clear();
 		ReleasePrimaryLanes();
 		if(window.Focused == true)
-		{SessionRunner.Instance.ResetRecorder();}
+		{SessionRunner.Instance.ResetButtons();}
 	}
 
 	private void OnKeyDown(object sender, KeyboardKeyEventArgs e)

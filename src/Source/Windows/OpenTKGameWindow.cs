@@ -761,10 +761,10 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		}
 	}
 
-	public float GetWheelDelta()
+	public float ResetSensitivity()
 	{
-		SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(342), SessionRunner.Instance.BatchSize, true);
-		return SessionRunner.Instance.BatchSize;
+		SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity, true);
+		return SessionRunner.Instance.DefaultSensitivity;
 	}
 
 	public float Sensitivity
@@ -772,9 +772,9 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		get
 		{
 			if(SessionRunner.Instance.Session.HasChanges == false)
-			{return SessionRunner.Instance.BatchSize;}
+			{return SessionRunner.Instance.DefaultSensitivity;}
 		
-			return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(342), SessionRunner.Instance.BatchSize);
+			return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity);
 		}
 
 		set

@@ -45,7 +45,7 @@ class ControlsMenuScreen : BaseMenuScreen
     {
         if (item == defaultButton)
         {
-            sensitivitySlider.Percent = SessionRunner.Instance.Source.GetWheelDelta();
+            sensitivitySlider.Percent = SessionRunner.Instance.Source.ResetSensitivity();
         }
 
         if (item == backButton)
