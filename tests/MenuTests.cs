@@ -66,7 +66,7 @@ public class MenuTests
             for (int frame = 0; frame < 2000 && !(Current == screen && screen.Progress >= 100f); frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
-                ((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
+                ((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
             }
             Assert.Same(screen, Current);
             return screen;
@@ -86,7 +86,7 @@ public class MenuTests
             for (int frame = 0; frame < 2000 && Current == GameServices.Instance.MenuNavigator; frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
-                ((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
+                ((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
             }
             return Current;
         }
@@ -164,9 +164,9 @@ public class MenuTests
         Run(driver =>
         {
             Assert.Same(GameServices.Instance.SettingsStore, driver.Load());
-            ISettings settings = SessionRunner.Instance.Settings;
-            Assert.False(settings.IsMuted());
-            Assert.Equal(settings.ChannelCount, settings.MaxChannels);
+            ILoadQueue settings = SessionRunner.Instance.LoadQueue;
+            Assert.False(settings.IsLoading());
+            Assert.Equal(settings.QueuedCount, settings.LoadedCount);
             Assert.Equal("Ann", SessionRunner.Instance.Session.LastSavedName);
             Assert.Equal("OK", SessionRunner.Instance.Registry.GetText(0).ToString());
         }, "Ann");

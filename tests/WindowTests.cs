@@ -90,10 +90,10 @@ public class WindowTests
     // queues a sheet file and lets the queue load it, as the loading screen does
     private static void Load(uint id, int file)
     {
-        SettingsStore settings = (SettingsStore)SessionRunner.Instance.Settings;
-        settings.StopAll();
-        settings.Play(id, StringTable.Get(file), false);
-        while (settings.IsMuted())
+        LoadQueue settings = (LoadQueue)SessionRunner.Instance.LoadQueue;
+        settings.DropPending();
+        settings.AddSheet(id, StringTable.Get(file), false);
+        while (settings.IsLoading())
         {
             settings.LoadNext();
         }
@@ -188,20 +188,20 @@ public class WindowTests
     [Fact]
     public void TheQueueCountsWhatIsRegisteredAndLoadedAndDropsWhatIsStopped()
     {
-        SettingsStore settings = new SettingsStore();
+        LoadQueue settings = new LoadQueue();
         int made = 0;
-        settings.Play(5u, (id, engine) => made++);
-        settings.Play(6u, (id, engine) => made++);
-        settings.Play(7u, (id, engine) => made++);
-        Assert.True(settings.IsMuted());
+        settings.AddSheet(5u, (id, engine) => made++);
+        settings.AddSheet(6u, (id, engine) => made++);
+        settings.AddSheet(7u, (id, engine) => made++);
+        Assert.True(settings.IsLoading());
         settings.LoadNext();
         Assert.Equal(1, made);
-        Assert.Equal(3u, settings.ChannelCount);
-        Assert.Equal(1u, settings.MaxChannels);
+        Assert.Equal(3u, settings.QueuedCount);
+        Assert.Equal(1u, settings.LoadedCount);
 
-        settings.StopAll();
-        Assert.False(settings.IsMuted());
-        Assert.Equal(1u, settings.ChannelCount);
+        settings.DropPending();
+        Assert.False(settings.IsLoading());
+        Assert.Equal(1u, settings.QueuedCount);
         settings.LoadNext();
         Assert.Equal(1, made);
     }

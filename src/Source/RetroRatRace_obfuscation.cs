@@ -378,22 +378,22 @@ interface ISession {
 
 delegate void PlaybackCallback(uint channel, IEngineBase engine);
 
-interface ISettings {
-    void Play(uint channel, PlaybackCallback callback, bool loop = false);
-    void Play(uint channel, string name, bool loop = false);
-    void Play(uint channel, string name, bool loop, bool fadeIn, bool restart = false);
-    void PlayLooped(uint channel, string name, bool restart = false);
-    void Queue(uint channel, string name);
-    uint ChannelCount
+interface ILoadQueue {
+    void AddSheet(uint channel, PlaybackCallback callback, bool repeat = false);
+    void AddSheet(uint channel, string name, bool repeat = false);
+    void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false);
+    void AddSound(uint channel, string name, bool restart = false);
+    void AddMusic(uint channel, string name);
+    uint QueuedCount
     {
         get;
     }
-    uint MaxChannels
+    uint LoadedCount
     {
         get;
     }
-    bool IsMuted();
-    void StopAll();
+    bool IsLoading();
+    void DropPending();
 }
 
 interface FrameSink {
@@ -485,7 +485,7 @@ interface RunnerBase {
     {
         get;
     }
-    ISettings Settings
+    ILoadQueue LoadQueue
     {
         get;
     }

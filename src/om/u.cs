@@ -13,7 +13,7 @@ internal class SessionRunner : RunnerBase
     private Pipeline pipeline;
     private Compositor compositor = new Compositor();
     private StringRegistry registry = new StringRegistry();
-    private SettingsStore settings = new SettingsStore();
+    private LoadQueue loadQueue = new LoadQueue();
     private Encoder encoder;
     private IVoiceMixer voiceMixer;
     private Controller controller;
@@ -189,7 +189,7 @@ internal class SessionRunner : RunnerBase
 
     public IRegistry Registry { get { return registry; } }
 
-    public ISettings Settings { get { return settings; } }
+    public ILoadQueue LoadQueue { get { return loadQueue; } }
 
     public IFileSystem FileSystem2 { get { return Application.FileSystem; } }
 

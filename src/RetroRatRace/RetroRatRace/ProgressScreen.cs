@@ -18,7 +18,7 @@ class ProgressScreen : Actor
 
     public override void Refresh()
     {
-        ISettings settings = SessionRunner.Instance.Settings;
+        ILoadQueue settings = SessionRunner.Instance.LoadQueue;
         if (!this.resourcesRegistered)
         {
             IRegistry registry = SessionRunner.Instance.Registry;
@@ -224,33 +224,33 @@ class ProgressScreen : Actor
             registry.SetText(0x000000bcu, StringTable.Get(18549));
             registry.SetText(0x000000bdu, StringTable.Get(18532));
             registry.SetText(0x000000beu, StringTable.Get(18537));
-            settings.Play(0x00000000u, StringTable.Get(18525), false);
-            settings.Play(0x00000001u, StringTable.Get(18497), false);
+            settings.AddSheet(0x00000000u, StringTable.Get(18525), false);
+            settings.AddSheet(0x00000001u, StringTable.Get(18497), false);
             if (SessionRunner.Instance.ActiveConsole.IsWideScreen)
             {
-                settings.Play(0x00000002u, StringTable.Get(18506), false);
-                settings.Play(0x00000003u, StringTable.Get(18593), false);
+                settings.AddSheet(0x00000002u, StringTable.Get(18506), false);
+                settings.AddSheet(0x00000003u, StringTable.Get(18593), false);
             } else
             {
-                settings.Play(0x00000002u, StringTable.Get(18586), false);
-                settings.Play(0x00000003u, StringTable.Get(18572), false);
+                settings.AddSheet(0x00000002u, StringTable.Get(18586), false);
+                settings.AddSheet(0x00000003u, StringTable.Get(18572), false);
             }
-            settings.Play(0x00000004u, StringTable.Get(18672), false);
+            settings.AddSheet(0x00000004u, StringTable.Get(18672), false);
             this.RegisterTextureGenerators();
-            settings.PlayLooped(0x00000000u, StringTable.Get(18686), false);
-            settings.PlayLooped(0x00000001u, StringTable.Get(18661), false);
-            settings.PlayLooped(0x00000002u, StringTable.Get(18658), false);
-            settings.PlayLooped(0x00000003u, StringTable.Get(18644), false);
-            settings.PlayLooped(0x00000004u, StringTable.Get(18641), false);
-            settings.PlayLooped(0x00000005u, StringTable.Get(18654), false);
-            settings.Queue(0x00000000u, StringTable.Get(18626));
-            settings.Queue(0x00000001u, StringTable.Get(18739));
-            settings.Queue(0x00000002u, StringTable.Get(18709));
-            settings.Queue(0x00000003u, StringTable.Get(18696));
-            settings.Queue(0x00000004u, StringTable.Get(18810));
+            settings.AddSound(0x00000000u, StringTable.Get(18686), false);
+            settings.AddSound(0x00000001u, StringTable.Get(18661), false);
+            settings.AddSound(0x00000002u, StringTable.Get(18658), false);
+            settings.AddSound(0x00000003u, StringTable.Get(18644), false);
+            settings.AddSound(0x00000004u, StringTable.Get(18641), false);
+            settings.AddSound(0x00000005u, StringTable.Get(18654), false);
+            settings.AddMusic(0x00000000u, StringTable.Get(18626));
+            settings.AddMusic(0x00000001u, StringTable.Get(18739));
+            settings.AddMusic(0x00000002u, StringTable.Get(18709));
+            settings.AddMusic(0x00000003u, StringTable.Get(18696));
+            settings.AddMusic(0x00000004u, StringTable.Get(18810));
             this.resourcesRegistered = true;
         }
-        if (!settings.IsMuted())
+        if (!settings.IsLoading())
         {
             this.BuildHolderScene();
             SessionRunner.Instance.Output.RegisterLayout(new DrawHandler(this.DrawHolder));
@@ -281,9 +281,9 @@ class ProgressScreen : Actor
                 }
                 return;
             }
-        } else if (settings.ChannelCount != 0U)
+        } else if (settings.QueuedCount != 0U)
         {
-            this.progress = (float)settings.MaxChannels / settings.ChannelCount;
+            this.progress = (float)settings.LoadedCount / settings.QueuedCount;
         } else
         {
             this.progress = 1f;
@@ -348,28 +348,28 @@ class ProgressScreen : Actor
 
     private void RegisterTextureGenerators()
     {
-        ISettings settings = SessionRunner.Instance.Settings;
-        ISettings primaryTarget = settings;
+        ILoadQueue settings = SessionRunner.Instance.LoadQueue;
+        ILoadQueue primaryTarget = settings;
         uint primarySlot = 0x00000005u;
         if (ProgressScreen.primarySheetGenerator == null)
         {
             ProgressScreen.primarySheetGenerator = new PlaybackCallback(ProgressScreen.GeneratePrimarySheet);
         }
-        primaryTarget.Play(primarySlot, ProgressScreen.primarySheetGenerator, false);
-        ISettings secondaryTarget = settings;
+        primaryTarget.AddSheet(primarySlot, ProgressScreen.primarySheetGenerator, false);
+        ILoadQueue secondaryTarget = settings;
         uint secondarySlot = 0x00000006u;
         if (ProgressScreen.secondarySheetGenerator == null)
         {
             ProgressScreen.secondarySheetGenerator = new PlaybackCallback(ProgressScreen.GenerateSecondarySheet);
         }
-        secondaryTarget.Play(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
-        ISettings accentTarget = settings;
+        secondaryTarget.AddSheet(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
+        ILoadQueue accentTarget = settings;
         uint accentSlot = 0x00000007u;
         if (ProgressScreen.accentSheetGenerator == null)
         {
             ProgressScreen.accentSheetGenerator = new PlaybackCallback(ProgressScreen.GenerateAccentSheet);
         }
-        accentTarget.Play(accentSlot, ProgressScreen.accentSheetGenerator, false);
+        accentTarget.AddSheet(accentSlot, ProgressScreen.accentSheetGenerator, false);
     }
 
     private void BuildHolderScene()

@@ -109,7 +109,7 @@ internal class GameWindowEncoder : Encoder, Theme
 		if(markers == true)
 		{DrawMarkers(Bounds2.Depth / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
 
-		((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
+		((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
 		SessionRunner.Instance.UpdateSound();
 		ResetClip();
 		Flush();

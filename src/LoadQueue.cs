@@ -3,38 +3,38 @@ using System.Collections.Generic;
 
 // the queue of resources the loading screen registers: sprite sheets (files and generated ones) into the
 // window, sounds and music into the voice mixer; the window's loop loads one of them a frame
-internal class SettingsStore : ISettings
+internal class LoadQueue : ILoadQueue
 {
     private Queue<Action> pending = new Queue<Action>();
     private uint total;
     private uint loaded;
 
     // a sheet made by a generator
-    public void Play(uint channel, PlaybackCallback callback, bool loop = false)
+    public void AddSheet(uint channel, PlaybackCallback callback, bool repeat = false)
     {
         Add(() => callback(channel, SessionRunner.Instance.Exporter));
     }
 
     // a sheet file of the sprite folder
-    public void Play(uint channel, string name, bool loop = false)
+    public void AddSheet(uint channel, string name, bool repeat = false)
     {
-        Play(channel, name, loop, false, false);
+        AddSheet(channel, name, repeat, false, false);
     }
 
-    public void Play(uint channel, string name, bool loop, bool fadeIn, bool restart = false)
+    public void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false)
     {
         Add(() =>
         {
             if (restart || !SessionRunner.Instance.Exporter.IsActive(channel))
             {
                 SessionRunner.Instance.Exporter.Start(channel);
-                new SpriteLoader(name, loop, fadeIn).LoadInto(channel, SessionRunner.Instance.Exporter);
+                new SpriteLoader(name, repeat, nearest).LoadInto(channel, SessionRunner.Instance.Exporter);
             }
         });
     }
 
     // a sound effect
-    public void PlayLooped(uint channel, string name, bool restart = false)
+    public void AddSound(uint channel, string name, bool restart = false)
     {
         Add(() =>
         {
@@ -46,25 +46,25 @@ internal class SettingsStore : ISettings
     }
 
     // a music track
-    public void Queue(uint channel, string name)
+    public void AddMusic(uint channel, string name)
     {
         Add(() => SessionRunner.Instance.VoiceMixer.LoadMusic(channel, name));
     }
 
     // resources registered
-    public uint ChannelCount { get { return total; } }
+    public uint QueuedCount { get { return total; } }
 
     // resources loaded
-    public uint MaxChannels { get { return loaded; } }
+    public uint LoadedCount { get { return loaded; } }
 
     // still loading
-    public bool IsMuted()
+    public bool IsLoading()
     {
         return pending.Count != 0;
     }
 
     // drops what is not loaded yet
-    public void StopAll()
+    public void DropPending()
     {
         total -= (uint)pending.Count;
         pending.Clear();
