@@ -102,7 +102,7 @@ public class WindowTests
     // the columns of the picture (in screen units) that are not black along the given screen row band
     private static float[] LitSpan(float top, float bottom)
     {
-        HitTestTarget screen = SessionRunner.Instance.ActiveEncoder.Bounds2;
+        HitTestTarget screen = SessionRunner.Instance.ActiveWindow.Bounds2;
         int[] view = new int[4];
         GL.GetInteger(GetPName.Viewport, view);
         float scale = view[3] / screen.Depth;
@@ -129,7 +129,7 @@ public class WindowTests
     {
         Run(() =>
         {
-            Encoder window = SessionRunner.Instance.ActiveEncoder;
+            GameWindowBase window = SessionRunner.Instance.ActiveWindow;
             Load(0u, 18525);
             Assert.True(window.IsActive(0u));
             Assert.Equal(1024f, window.MeasureWidth(0u, 0u));
@@ -152,7 +152,7 @@ public class WindowTests
     {
         Run(() =>
         {
-            Encoder window = SessionRunner.Instance.ActiveEncoder;
+            GameWindowBase window = SessionRunner.Instance.ActiveWindow;
             Load(2u, 18586);
             StringBuilder hello = new StringBuilder("Hello Rat Race");
             float width = window.MeasureBuilder(2u, 20f, hello);
@@ -177,7 +177,7 @@ public class WindowTests
         Assert.Equal(FixedControl.MouseButton2, bindings.FindControlByMouseButton(MouseButton.Right));
         Assert.Equal(FixedControl.None, bindings.FindControlByKey(Key.LWin));
 
-        Encoder window = Application.CreateEncoder();
+        GameWindowBase window = Application.CreateWindow();
         Assert.Equal("A", window.GetControlName(FixedControl.Key_A));
         Assert.Equal("Unknown", window.GetControlName((FixedControl)1000));
         Assert.True(window.WasControlPressed(FixedControl.Reserved_Joystick1_Back));

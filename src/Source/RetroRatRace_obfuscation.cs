@@ -465,7 +465,7 @@ enum TextAlign : int
 }
 
 interface RunnerBase {
-    long EncodedFrameCount
+    long FrameCount
     {
         get;
     }

@@ -117,7 +117,7 @@ class Hovercraft : ScreenElement
             outline.ApplyTransform();
 
             // Create colour change particles.
-            if ((SessionRunner.Instance.EncodedFrameCount % 2) == 0)
+            if ((SessionRunner.Instance.FrameCount % 2) == 0)
             {
                 EmitTrail();
             }

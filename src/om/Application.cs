@@ -22,9 +22,9 @@ internal static class Application
 
     public static readonly DesktopApplication Current = new DesktopApplication();
 
-    public static Encoder CreateEncoder()
+    public static GameWindowBase CreateWindow()
     {
-        return new GameWindowEncoder();
+        return new DesktopWindow();
     }
 
     public static IVoiceMixer CreateVoiceMixer(bool enabled)

@@ -14,7 +14,7 @@ internal class SessionRunner : RunnerBase
     private Compositor compositor = new Compositor();
     private StringRegistry registry = new StringRegistry();
     private LoadQueue loadQueue = new LoadQueue();
-    private Encoder encoder;
+    private GameWindowBase encoder;
     private IVoiceMixer voiceMixer;
     private Controller controller;
     private ButtonPoller buttonPoller = new ButtonPoller();
@@ -76,7 +76,7 @@ internal class SessionRunner : RunnerBase
                 LogWriter.Instance.WriteError(StringTable.Get(8000));
             }
 
-            encoder = Application.CreateEncoder();
+            encoder = Application.CreateWindow();
             voiceMixer = Application.CreateVoiceMixer(!arguments.OptionH);
             pipeline = new Pipeline(Application.FileSystem);
             if (arguments.OptionK)
@@ -179,7 +179,7 @@ internal class SessionRunner : RunnerBase
 
     public string SessionLabel { get { return pipeline.Label; } }
 
-    public long EncodedFrameCount { get { return encoder.FrameCount; } }
+    public long FrameCount { get { return encoder.FrameCount; } }
 
     public Controller InputState { get { return controller; } }
 
@@ -236,7 +236,7 @@ internal class SessionRunner : RunnerBase
 
     internal Assembly CallingAssembly { get { return callingAssembly; } }
 
-    internal Encoder ActiveEncoder { get { return encoder; } }
+    internal GameWindowBase ActiveWindow { get { return encoder; } }
 
     internal IEngineBase Exporter { get { return encoder; } }
 

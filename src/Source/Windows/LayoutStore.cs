@@ -12,7 +12,7 @@ internal class LayoutStore : IDisposable
 	private static readonly FontMetrics NoMetrics = new FontMetrics(0, 0.0f, 0.0f, new List<KerningPair>(), 0);
 
 	// the textures live in the GL context of the given window
-	public LayoutStore(Encoder window)
+	public LayoutStore(GameWindowBase window)
 	{
 	}
 

@@ -172,7 +172,7 @@ internal class ResultsScreen : BaseMenuScreen
         {
             return baseAngle;
         }
-        long phase = SessionRunner.Instance.EncodedFrameCount % period;
+        long phase = SessionRunner.Instance.FrameCount % period;
         return baseAngle + (float)phase / (float)period * 360f;
     }
 

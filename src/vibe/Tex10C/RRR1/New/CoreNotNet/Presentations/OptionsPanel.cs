@@ -47,7 +47,7 @@ internal class OptionsPanel : BaseMenuScreen
 
 	public override void TickCountdown()
 	{
-		if (firstSlider.IsInside && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
+		if (firstSlider.IsInside && SessionRunner.Instance.FrameCount % 60 == 0)
 		{
 			SessionRunner.Instance.SoundOutput.PlayTone(
 				1,

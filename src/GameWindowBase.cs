@@ -6,7 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using OpenTK.Input;
 using System.Collections.Generic;
 
-internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, InputState
+internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Renderer2, InputState
 {
 	protected const uint SmallLaneCount = 2;
 
@@ -36,7 +36,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	private StrokeTracker[] secondaryTracks = new StrokeTracker[LargeLaneCount];
 
-	internal abstract void Configure(string name, bool firstOption, bool secondOption, bool thirdOption);
+	internal abstract void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers);
 
 	internal abstract void OnSchedulerTick();
 
@@ -122,7 +122,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 		get;
 	}
 
-	internal Encoder()
+	internal GameWindowBase()
 	{
 		scheduler = new Scheduler(OnSchedulerTick);
 
@@ -368,12 +368,12 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 
 	private static void DefaultDraw(Renderer2 target, float x, float y, uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
-		if(SessionRunner.Instance.ActiveEncoder.MeasureWidth(layout, frame) == 0.0f)
+		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(layout, frame) == 0.0f)
 		{
-			float width = (SessionRunner.Instance.ActiveEncoder.Bounds2.Rotation * 1.0f) / 50.0f;
+			float width = (SessionRunner.Instance.ActiveWindow.Bounds2.Rotation * 1.0f) / 50.0f;
 			float height = width*1.5f;
 			float tipHeight = width*1.1f;
-			float thickness = SessionRunner.Instance.ActiveEncoder.Bounds2.Rotation / 150.0f;
+			float thickness = SessionRunner.Instance.ActiveWindow.Bounds2.Rotation / 150.0f;
 
 			System.Random random = new System.Random();
 			

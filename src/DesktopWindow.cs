@@ -12,7 +12,7 @@ using SimpleEngineDotNet;
 // the desktop window: an OpenTK GameWindow drawn with OpenGL, its keyboard, mouse and game pad, and the
 // display modes of the video menu. The screen is ScreenHeight units high, as wide as the window's
 // aspect, centred on (0, 0), and drawn on the window's middle ScreenScale part.
-internal class GameWindowEncoder : Encoder, Theme
+internal class DesktopWindow : GameWindowBase, Theme
 {
 	private const float ScreenHeight = 480.0f;
 
@@ -40,10 +40,10 @@ internal class GameWindowEncoder : Encoder, Theme
 	private ResolutionChoice pendingMode;
 
 	// L: full screen; M: no vertical sync; N: draw the pointer markers
-	internal override void Configure(string name, bool firstOption, bool secondOption, bool thirdOption)
+	internal override void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers)
 	{
 		window = new GameWindow(1280, 720, GraphicsMode.Default, name);
-		window.VSync = secondOption ? VSyncMode.Off : VSyncMode.On;
+		window.VSync = noVerticalSync ? VSyncMode.Off : VSyncMode.On;
 		window.CursorVisible = false;
 		window.Resize += (sender, e) => Update();
 		window.Closing += (sender, e) => quit = true;
@@ -55,7 +55,7 @@ internal class GameWindowEncoder : Encoder, Theme
 		window.MouseUp += OnMouseUp;
 		window.MouseMove += (sender, e) => OnMouseMove(e.X, e.Y);
 		window.Visible = true;
-		if(firstOption == true)
+		if(fullScreen == true)
 		{window.WindowState = WindowState.Fullscreen;}
 
 		GL.Disable(EnableCap.DepthTest);
@@ -72,7 +72,7 @@ internal class GameWindowEncoder : Encoder, Theme
 				if(quit == true || window.Exists == false)
 				{break;}
 
-				RunFrame(thirdOption);
+				RunFrame(drawMarkers);
 				window.SwapBuffers();
 
 				int rest = FrameMilliseconds - (int)clock.ElapsedMilliseconds;
