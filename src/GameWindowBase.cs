@@ -286,21 +286,21 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		layouts.Start(id);
 	}
 
-	public void Spawn(uint id, uint frame, PixelBuffer buffer, bool firstOption, bool secondOption) 
+	public void Spawn(uint id, uint frame, PixelBuffer buffer, bool repeat, bool nearest) 
 	{
 		using(TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(226), ""))
 		{
 			EnsureActive();
-			layouts.Spawn(id, frame, buffer, buffer.OriginX, buffer.OriginY, firstOption, secondOption);
+			layouts.Spawn(id, frame, buffer, buffer.OriginX, buffer.OriginY, repeat, nearest);
 		}
 	}
 
-	public void SpawnAt(uint id, PixelBuffer buffer, uint column, uint row, bool firstOption, bool secondOption)
+	public void SpawnAt(uint id, PixelBuffer buffer, uint column, uint row, bool repeat, bool nearest)
 	{
 		using (TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(221), ""))
 		{
 			EnsureActive();
-			layouts.SpawnAt(id, 0, buffer, column, row, buffer.OriginX, buffer.OriginY, firstOption, secondOption);
+			layouts.SpawnAt(id, 0, buffer, column, row, buffer.OriginX, buffer.OriginY, repeat, nearest);
 		}
 	}
 

@@ -411,9 +411,9 @@ interface FrameSink {
 
 interface IEngineBase {
     void Start(uint id);
-    void Spawn(uint id, uint kind, PixelBuffer buffer, bool flipX = false, bool flipY = false);
-    void SpawnAt(uint id, PixelBuffer buffer, uint x, uint y, bool flipX = false, bool flipY = false);
-    void Schedule(uint id, uint kind, PixelBuffer buffer, uint x, uint y);
+    void Spawn(uint id, uint frame, PixelBuffer buffer, bool repeat = false, bool nearest = false);
+    void SpawnAt(uint id, PixelBuffer buffer, uint column, uint row, bool repeat = false, bool nearest = false);
+    void Schedule(uint id, uint frame, PixelBuffer buffer, uint column, uint row);
     void Fill(uint id, uint kind, float size, float spacing, System.Collections.Generic.List<KerningPair> pairs, uint count);
     bool IsActive(uint id);
 }

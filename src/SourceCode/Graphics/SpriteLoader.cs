@@ -6,14 +6,14 @@ using System.IO;
 class SpriteLoader
 {
     private string privPath;
-    private bool privFirstFlag;
-    private bool privSecondFlag;
+    private bool privRepeat;
+    private bool privNearest;
 
-    public SpriteLoader(string path, bool first_flag, bool second_flag)
+    public SpriteLoader(string path, bool repeat, bool nearest)
     {
         privPath = path;
-        privFirstFlag = first_flag;
-        privSecondFlag = second_flag;
+        privRepeat = repeat;
+        privNearest = nearest;
     }
 
     public void LoadInto(uint sprite_id, IEngineBase engine)
@@ -51,14 +51,14 @@ class SpriteLoader
                         frame.CopyRegion(0, 0, frame.Width, frame.Height, sheet, offset_x, offset_y);
                     }
 
-                    engine.SpawnAt(sprite_id, sheet, 1, 1, privFirstFlag, privSecondFlag);
+                    engine.SpawnAt(sprite_id, sheet, 1, 1, privRepeat, privNearest);
                 }
                 else
                 {
                     for (uint ind = 0; ind < reader.FrameCount; ind++)
                     {
                         PixelBuffer frame = reader.ReadFrame(out offset_x, out offset_y);
-                        engine.Spawn(sprite_id, ind, frame, privFirstFlag, privSecondFlag);
+                        engine.Spawn(sprite_id, ind, frame, privRepeat, privNearest);
                     }
                 }
 
