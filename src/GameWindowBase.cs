@@ -6,7 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using OpenTK.Input;
 using System.Collections.Generic;
 
-internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Renderer2, InputState
+internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Renderer2, InputState
 {
 	protected const uint SmallLaneCount = 2;
 
@@ -30,7 +30,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 
 	private SpriteBatch batch = new SpriteBatch(StringTable.Get(130), 40, false);
 
-	private LayoutStore layouts;
+	private SpriteSheetStore sheets;
 
 	private StrokeTracker[] primaryTracks = new StrokeTracker[SmallLaneCount];
 
@@ -126,7 +126,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 	{
 		scheduler = new Scheduler(OnSchedulerTick);
 
-		layouts = new LayoutStore(this);
+		sheets = new SpriteSheetStore(this);
 		
 		for(int primaryIndex = 0; primaryIndex < primaryTracks.Length; primaryIndex ++)
 		{primaryTracks[primaryIndex] = default(StrokeTracker);}
@@ -167,7 +167,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 	}
 
 	public void Dispose()
-	{layouts.Dispose();}
+	{sheets.Dispose();}
 	
 	public long FrameCount
 	{
@@ -275,32 +275,32 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		return null;
 	}
 
-	public SpriteSheet GetLayout(uint id)
+	public SpriteSheet GetSheet(uint id)
 	{
-		return layouts.GetLayout(id);
+		return sheets.GetSheet(id);
 	}
 
-	public void Start(uint id)
+	public void Unload(uint id)
 	{
 		EnsureActive();
-		layouts.Start(id);
+		sheets.Unload(id);
 	}
 
-	public void Spawn(uint id, uint frame, PixelBuffer buffer, bool repeat, bool nearest) 
+	public void AddFrame(uint id, uint frame, PixelBuffer buffer, bool repeat, bool nearest) 
 	{
 		using(TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(226), ""))
 		{
 			EnsureActive();
-			layouts.Spawn(id, frame, buffer, buffer.OriginX, buffer.OriginY, repeat, nearest);
+			sheets.AddFrame(id, frame, buffer, buffer.OriginX, buffer.OriginY, repeat, nearest);
 		}
 	}
 
-	public void SpawnAt(uint id, PixelBuffer buffer, uint column, uint row, bool repeat, bool nearest)
+	public void AddAtlas(uint id, PixelBuffer buffer, uint column, uint row, bool repeat, bool nearest)
 	{
 		using (TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(221), ""))
 		{
 			EnsureActive();
-			layouts.SpawnAt(id, 0, buffer, column, row, buffer.OriginX, buffer.OriginY, repeat, nearest);
+			sheets.AddAtlas(id, 0, buffer, column, row, buffer.OriginX, buffer.OriginY, repeat, nearest);
 		}
 	}
 
@@ -309,23 +309,23 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		using(TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(309), ""))
 		{
 			EnsureActive();
-			layouts.Schedule(id, frame, buffer, column, row, buffer.OriginX, buffer.OriginY);
+			sheets.Schedule(id, frame, buffer, column, row, buffer.OriginX, buffer.OriginY);
 		}
 	}
 
-	public void Fill(uint id, uint size, float lineSpacing, float baseline, List<KerningPair> kerning, uint version)
+	public void SetMetrics(uint id, uint size, float lineSpacing, float baseline, List<KerningPair> kerning, uint version)
 	{
 		using(TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(289), ""))
 		{
 			EnsureActive();
-			layouts.SetMetrics(id, new FontMetrics(size, lineSpacing, baseline, kerning, version));
+			sheets.SetMetrics(id, new FontMetrics(size, lineSpacing, baseline, kerning, version));
 		}
 	}
 
-	public bool IsActive(uint id)
+	public bool HasSheet(uint id)
 	{
 		EnsureActive();
-		return layouts.IsActive(id);
+		return sheets.HasSheet(id);
 	}
 
 	public HitTestTarget Bounds2
@@ -395,22 +395,22 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 	}
 
 	public float MeasureWidth(uint id, uint frame)
-	{return layouts.MeasureWidth(id, frame);}
+	{return sheets.MeasureWidth(id, frame);}
 
 	public float MeasureHeight(uint id, uint frame)
-	{return layouts.MeasureHeight(id, frame);}
+	{return sheets.MeasureHeight(id, frame);}
 
 	public float MeasureAscent(uint id, uint frame)
-	{return layouts.MeasureAscent(id, frame);}
+	{return sheets.MeasureAscent(id, frame);}
 
 	public float MeasureDescent(uint id, uint frame)
-	{return layouts.MeasureDescent(id, frame);}
+	{return sheets.MeasureDescent(id, frame);}
 
 	public float MeasureLineSpacing(uint id, uint frame)
-	{return layouts.MeasureLineSpacing(id, frame);}
+	{return sheets.MeasureLineSpacing(id, frame);}
 
 	public RgbColor GetGlyphBounds(uint id, uint frame)
-	{return layouts.GetGlyphBounds(id, frame);}
+	{return sheets.GetGlyphBounds(id, frame);}
 
 	public float MeasureWrapped(uint font, float scale, uint textId, float? spacing = null)
 	{
@@ -430,7 +430,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 
 	public float MeasureBuilder(uint font, float scale, StringBuilder text, float? spacing = null) 
 	{
-		FontMetrics metrics = layouts.GetMetrics(font);
+		FontMetrics metrics = sheets.GetMetrics(font);
 		float letterSpacing = -(float)metrics.Version;
 		if(spacing.HasValue == true)
 		{letterSpacing += spacing.Value;}
@@ -440,7 +440,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 
 	public float MeasureBuilderLines(uint font, float scale, StringBuilder text)
 	{
-		FontMetrics metrics = layouts.GetMetrics(font);
+		FontMetrics metrics = sheets.GetMetrics(font);
 
 		float lineHeight = metrics.LineSpacing * scale;
 
@@ -457,7 +457,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		layouts.DrawCell(id, frame, x, y, depth);
+		sheets.DrawCell(id, frame, x, y, depth);
 	}
 
 	public void DrawCellStyled(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style)
@@ -465,7 +465,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		layouts.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
 	}
 
 	public void DrawCell(uint id, uint frame, float x, float y, float depth, TextStyle style, RgbaColor color)
@@ -473,7 +473,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		layouts.DrawCell(id, frame, x, y, depth);
+		sheets.DrawCell(id, frame, x, y, depth);
 	}
 
 	public void DrawCellStyled(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style, RgbaColor color)
@@ -481,7 +481,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		layouts.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style)
@@ -489,7 +489,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		layouts.DrawFrame(id, frame, x, y);
+		sheets.DrawFrame(id, frame, x, y);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style)
@@ -497,7 +497,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		layouts.DrawFrame(id, frame, x, y, depth, scale);
+		sheets.DrawFrame(id, frame, x, y, depth, scale);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style)
@@ -505,7 +505,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		layouts.DrawFrame(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawFrame(id, frame, x, y, depth, scale, rotation);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style, RgbaColor color)
@@ -513,7 +513,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		layouts.DrawFrame(id, frame, x, y);
+		sheets.DrawFrame(id, frame, x, y);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style, RgbaColor color)
@@ -521,7 +521,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		layouts.DrawFrame(id, frame, x, y, depth, scale);
+		sheets.DrawFrame(id, frame, x, y, depth, scale);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style, RgbaColor color)
@@ -529,13 +529,13 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		layouts.DrawFrame(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawFrame(id, frame, x, y, depth, scale, rotation);
 	}
 
 	public void DrawText(SpriteBatch sprites)
 	{
 		ApplyStyle(sprites.Texture);
-		layouts.DrawText(sprites);
+		sheets.DrawText(sprites);
 	}
 
 	public void DrawLabel(uint font, float x, float y, float scale, TextStyle style)
@@ -551,7 +551,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 	{
 		DrawLabel(font, x, y, scale, style);
 
-		SpriteSheet sheet = layouts.GetLayout(font);
+		SpriteSheet sheet = sheets.GetSheet(font);
 		if(sheet != null && frame < sheet.FrameCount)
 		{
 			float left = x + (sheet[frame].GetOffsetX(sheet[0]) * sheet[0].CellWidth * scale);
@@ -577,7 +577,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 			ApplyStyle(style);
 			ApplyColor(color);
 
-			FontMetrics metrics = layouts.GetMetrics(font);
+			FontMetrics metrics = sheets.GetMetrics(font);
 			if(metrics.Size == 0)
 			{return;}
 
@@ -599,7 +599,7 @@ internal abstract class GameWindowBase : IEngineBase, ITimed, FrameSink, Rendere
 
 	private float LayoutText(uint font, float scale, float x, float y, float width, StringBuilder text, TextAlign align, float spacing, bool showCursor, int start, TextLayoutMode mode)
 	{
-		FontMetrics metrics = layouts.GetMetrics(font);
+		FontMetrics metrics = sheets.GetMetrics(font);
 
 		float maxWidth = 0.0f;
 		float glyphScale = scale / metrics.Size;

@@ -10,9 +10,9 @@ internal class LoadQueue : ILoadQueue
     private uint loaded;
 
     // a sheet made by a generator
-    public void AddSheet(uint channel, PlaybackCallback callback, bool repeat = false)
+    public void AddSheet(uint channel, SheetGenerator callback, bool repeat = false)
     {
-        Add(() => callback(channel, SessionRunner.Instance.Exporter));
+        Add(() => callback(channel, SessionRunner.Instance.SheetStore));
     }
 
     // a sheet file of the sprite folder
@@ -25,10 +25,10 @@ internal class LoadQueue : ILoadQueue
     {
         Add(() =>
         {
-            if (restart || !SessionRunner.Instance.Exporter.IsActive(channel))
+            if (restart || !SessionRunner.Instance.SheetStore.HasSheet(channel))
             {
-                SessionRunner.Instance.Exporter.Start(channel);
-                new SpriteLoader(name, repeat, nearest).LoadInto(channel, SessionRunner.Instance.Exporter);
+                SessionRunner.Instance.SheetStore.Unload(channel);
+                new SpriteLoader(name, repeat, nearest).LoadInto(channel, SessionRunner.Instance.SheetStore);
             }
         });
     }

@@ -131,7 +131,7 @@ public class WindowTests
         {
             GameWindowBase window = SessionRunner.Instance.ActiveWindow;
             Load(0u, 18525);
-            Assert.True(window.IsActive(0u));
+            Assert.True(window.HasSheet(0u));
             Assert.Equal(1024f, window.MeasureWidth(0u, 0u));
             Assert.Equal(256f, window.MeasureHeight(0u, 0u));
 

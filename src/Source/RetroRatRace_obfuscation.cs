@@ -376,10 +376,10 @@ interface ISession {
     }
 }
 
-delegate void PlaybackCallback(uint channel, IEngineBase engine);
+delegate void SheetGenerator(uint channel, ISheetStore engine);
 
 interface ILoadQueue {
-    void AddSheet(uint channel, PlaybackCallback callback, bool repeat = false);
+    void AddSheet(uint channel, SheetGenerator callback, bool repeat = false);
     void AddSheet(uint channel, string name, bool repeat = false);
     void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false);
     void AddSound(uint channel, string name, bool restart = false);
@@ -409,13 +409,13 @@ interface FrameSink {
     float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
 }
 
-interface IEngineBase {
-    void Start(uint id);
-    void Spawn(uint id, uint frame, PixelBuffer buffer, bool repeat = false, bool nearest = false);
-    void SpawnAt(uint id, PixelBuffer buffer, uint column, uint row, bool repeat = false, bool nearest = false);
+interface ISheetStore {
+    void Unload(uint id);
+    void AddFrame(uint id, uint frame, PixelBuffer buffer, bool repeat = false, bool nearest = false);
+    void AddAtlas(uint id, PixelBuffer buffer, uint column, uint row, bool repeat = false, bool nearest = false);
     void Schedule(uint id, uint frame, PixelBuffer buffer, uint column, uint row);
-    void Fill(uint id, uint kind, float size, float spacing, System.Collections.Generic.List<KerningPair> pairs, uint count);
-    bool IsActive(uint id);
+    void SetMetrics(uint id, uint kind, float size, float spacing, System.Collections.Generic.List<KerningPair> pairs, uint count);
+    bool HasSheet(uint id);
 }
 
 interface IRegistry {

@@ -238,7 +238,7 @@ internal class SessionRunner : RunnerBase
 
     internal GameWindowBase ActiveWindow { get { return encoder; } }
 
-    internal IEngineBase Exporter { get { return encoder; } }
+    internal ISheetStore SheetStore { get { return encoder; } }
 
     internal IVoiceMixer VoiceMixer { get { return voiceMixer; } }
 

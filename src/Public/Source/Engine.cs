@@ -1043,7 +1043,7 @@ class SpriteBatch : IRenderTarget
 		tinted = false;
 		tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 		quadCount = 0;
-		sheet = SessionRunner.Instance.ActiveWindow.GetLayout(_image);
+		sheet = SessionRunner.Instance.ActiveWindow.GetSheet(_image);
 	}
 	// starts a new tinted batch for the given sheet
 	public void BeginTinted(uint _image, TextStyle _sizes, RgbaColor _tint)
@@ -1053,7 +1053,7 @@ class SpriteBatch : IRenderTarget
 		tinted = true;
 		tint = _tint;
 		quadCount = 0;
-		sheet = SessionRunner.Instance.ActiveWindow.GetLayout(_image);
+		sheet = SessionRunner.Instance.ActiveWindow.GetSheet(_image);
 	}
 
 	public uint SheetId { get { return (sheetId);  } }

@@ -8,9 +8,9 @@ class ProgressScreen : Actor
     private bool resourcesRegistered;
     private float progress;
     private Scene holderScene;
-    private static PlaybackCallback primarySheetGenerator;
-    private static PlaybackCallback secondarySheetGenerator;
-    private static PlaybackCallback accentSheetGenerator;
+    private static SheetGenerator primarySheetGenerator;
+    private static SheetGenerator secondarySheetGenerator;
+    private static SheetGenerator accentSheetGenerator;
 
     public override void Activate()
     {
@@ -353,21 +353,21 @@ class ProgressScreen : Actor
         uint primarySlot = 0x00000005u;
         if (ProgressScreen.primarySheetGenerator == null)
         {
-            ProgressScreen.primarySheetGenerator = new PlaybackCallback(ProgressScreen.GeneratePrimarySheet);
+            ProgressScreen.primarySheetGenerator = new SheetGenerator(ProgressScreen.GeneratePrimarySheet);
         }
         primaryTarget.AddSheet(primarySlot, ProgressScreen.primarySheetGenerator, false);
         ILoadQueue secondaryTarget = settings;
         uint secondarySlot = 0x00000006u;
         if (ProgressScreen.secondarySheetGenerator == null)
         {
-            ProgressScreen.secondarySheetGenerator = new PlaybackCallback(ProgressScreen.GenerateSecondarySheet);
+            ProgressScreen.secondarySheetGenerator = new SheetGenerator(ProgressScreen.GenerateSecondarySheet);
         }
         secondaryTarget.AddSheet(secondarySlot, ProgressScreen.secondarySheetGenerator, false);
         ILoadQueue accentTarget = settings;
         uint accentSlot = 0x00000007u;
         if (ProgressScreen.accentSheetGenerator == null)
         {
-            ProgressScreen.accentSheetGenerator = new PlaybackCallback(ProgressScreen.GenerateAccentSheet);
+            ProgressScreen.accentSheetGenerator = new SheetGenerator(ProgressScreen.GenerateAccentSheet);
         }
         accentTarget.AddSheet(accentSlot, ProgressScreen.accentSheetGenerator, false);
     }
@@ -407,7 +407,7 @@ class ProgressScreen : Actor
         this.holderBatch.Accept(renderer);
     }
 
-    private static void GeneratePrimarySheet(uint sheetId, IEngineBase engine)
+    private static void GeneratePrimarySheet(uint sheetId, ISheetStore engine)
     {
         PixelBuffer atlas = new PixelBuffer(1024U, 64U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -514,10 +514,10 @@ class ProgressScreen : Actor
         tile11.ApplyShadows(new RgbColor((byte)192, (byte)192, (byte)192), new RgbColor((byte)192, (byte)192, (byte)192));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
-        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateSecondarySheet(uint sheetId, IEngineBase engine)
+    private static void GenerateSecondarySheet(uint sheetId, ISheetStore engine)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 256U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -652,10 +652,10 @@ class ProgressScreen : Actor
         tile18.ApplyShadows(new RgbColor((byte)96, (byte)96, (byte)96), new RgbColor((byte)128, (byte)128, (byte)128));
         tile18.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 18U, tile18.Bitmap, column, row);
-        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateAccentSheet(uint sheetId, IEngineBase engine)
+    private static void GenerateAccentSheet(uint sheetId, ISheetStore engine)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 128U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -712,6 +712,6 @@ class ProgressScreen : Actor
         tile8.FadeRightColumns(1U);
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
-        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 }

@@ -16,7 +16,7 @@ class SpriteLoader
         privNearest = nearest;
     }
 
-    public void LoadInto(uint sprite_id, IEngineBase engine)
+    public void LoadInto(uint sprite_id, ISheetStore engine)
     {
         using (new TraceScope(StringTable.Get(24618), StringTable.Get(24579), privPath))
         {
@@ -51,20 +51,20 @@ class SpriteLoader
                         frame.CopyRegion(0, 0, frame.Width, frame.Height, sheet, offset_x, offset_y);
                     }
 
-                    engine.SpawnAt(sprite_id, sheet, 1, 1, privRepeat, privNearest);
+                    engine.AddAtlas(sprite_id, sheet, 1, 1, privRepeat, privNearest);
                 }
                 else
                 {
                     for (uint ind = 0; ind < reader.FrameCount; ind++)
                     {
                         PixelBuffer frame = reader.ReadFrame(out offset_x, out offset_y);
-                        engine.Spawn(sprite_id, ind, frame, privRepeat, privNearest);
+                        engine.AddFrame(sprite_id, ind, frame, privRepeat, privNearest);
                     }
                 }
 
                 if (reader.HasFontSection)
                 {
-                    engine.Fill(sprite_id, reader.FontSize, reader.LineHeight, reader.Spacing, reader.Glyphs, reader.Footer);
+                    engine.SetMetrics(sprite_id, reader.FontSize, reader.LineHeight, reader.Spacing, reader.Glyphs, reader.Footer);
                 }
             }
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using OpenTK.Graphics.OpenGL;
 
 // the sprite sheets and font metrics of the window, by sheet id, with their GL textures
-internal class LayoutStore : IDisposable
+internal class SpriteSheetStore : IDisposable
 {
 	private Dictionary<uint, SpriteSheet> sheets = new Dictionary<uint, SpriteSheet>();
 
@@ -12,17 +12,17 @@ internal class LayoutStore : IDisposable
 	private static readonly FontMetrics NoMetrics = new FontMetrics(0, 0.0f, 0.0f, new List<KerningPair>(), 0);
 
 	// the textures live in the GL context of the given window
-	public LayoutStore(GameWindowBase window)
+	public SpriteSheetStore(GameWindowBase window)
 	{
 	}
 
 	public void Dispose()
 	{
 		foreach(uint id in new List<uint>(sheets.Keys))
-		{Start(id);}
+		{Unload(id);}
 	}
 
-	public SpriteSheet GetLayout(uint id)
+	public SpriteSheet GetSheet(uint id)
 	{
 		SpriteSheet sheet;
 		sheets.TryGetValue(id, out sheet);
@@ -30,9 +30,9 @@ internal class LayoutStore : IDisposable
 	}
 
 	// drops a sheet and its textures, so that the id can be loaded afresh
-	public void Start(uint id)
+	public void Unload(uint id)
 	{
-		SpriteSheet sheet = GetLayout(id);
+		SpriteSheet sheet = GetSheet(id);
 		if(sheet == null)
 		{return;}
 
@@ -43,13 +43,13 @@ internal class LayoutStore : IDisposable
 		metrics.Remove(id);
 	}
 
-	public bool IsActive(uint id)
+	public bool HasSheet(uint id)
 	{
 		return sheets.ContainsKey(id);
 	}
 
 	// a frame with a texture of its own
-	public void Spawn(uint id, uint frame, PixelBuffer buffer, float originX, float originY, bool repeat, bool nearest)
+	public void AddFrame(uint id, uint frame, PixelBuffer buffer, float originX, float originY, bool repeat, bool nearest)
 	{
 		SpriteFrame item = MakeFrame(buffer, 0, 0, originX, originY);
 		item.Texture = Upload(buffer, repeat, nearest);
@@ -59,7 +59,7 @@ internal class LayoutStore : IDisposable
 	}
 
 	// the atlas of a sheet: its frame sits at (column, row), the frames scheduled before share its texture
-	public void SpawnAt(uint id, uint frame, PixelBuffer atlas, uint column, uint row, float originX, float originY, bool repeat, bool nearest)
+	public void AddAtlas(uint id, uint frame, PixelBuffer atlas, uint column, uint row, float originX, float originY, bool repeat, bool nearest)
 	{
 		SpriteSheet sheet = Sheet(id);
 		sheet.SetFrame(frame, MakeFrame(atlas, column, row, originX, originY));
@@ -77,7 +77,7 @@ internal class LayoutStore : IDisposable
 		}
 	}
 
-	// a frame of the atlas that SpawnAt uploads next
+	// a frame of the atlas that AddAtlas uploads next
 	public void Schedule(uint id, uint frame, PixelBuffer buffer, uint column, uint row, float originX, float originY)
 	{
 		Sheet(id).SetFrame(frame, MakeFrame(buffer, column, row, originX, originY));
@@ -190,7 +190,7 @@ internal class LayoutStore : IDisposable
 	// the quads of a batch, with the texture of its sheet
 	public void DrawText(SpriteBatch sprites)
 	{
-		SpriteSheet sheet = GetLayout(sprites.SheetId);
+		SpriteSheet sheet = GetSheet(sprites.SheetId);
 		if(sheet == null || sheet[0] == null || sprites.QuadCount == 0)
 		{return;}
 
@@ -218,13 +218,13 @@ internal class LayoutStore : IDisposable
 
 	private SpriteFrame GetFrame(uint id, uint frame)
 	{
-		SpriteSheet sheet = GetLayout(id);
+		SpriteSheet sheet = GetSheet(id);
 		return sheet == null ? null : sheet[frame];
 	}
 
 	private SpriteSheet Sheet(uint id)
 	{
-		SpriteSheet sheet = GetLayout(id);
+		SpriteSheet sheet = GetSheet(id);
 		if(sheet == null)
 		{
 			sheet = new SpriteSheet();
@@ -283,7 +283,7 @@ internal class LayoutStore : IDisposable
 	// one textured quad through the four corners (top left, top right, bottom right, bottom left)
 	private void DrawCorners(uint id, uint frame, float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4)
 	{
-		SpriteSheet sheet = GetLayout(id);
+		SpriteSheet sheet = GetSheet(id);
 		SpriteFrame item = GetFrame(id, frame);
 		if(item == null)
 		{return;}
