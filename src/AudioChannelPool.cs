@@ -291,7 +291,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
 
     public float ResetMasterVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume, true);
+        SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume, true);
         return SessionRunner.Instance.DefaultMasterVolume;
     }
 
@@ -302,12 +302,12 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
             if (!SessionRunner.Instance.Session.HasChanges)
                 return SessionRunner.Instance.DefaultMasterVolume;
 
-            return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume);
+            return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume);
         }
 
         set
         {
-            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1556), (int)value, true);
+            SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(1556), (int)value, true);
         }
     }
 
@@ -371,7 +371,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
 
     public float ResetMusicVolume()
     {
-        SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), SessionRunner.Instance.DefaultMusicVolume, true);
+        SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(1538), SessionRunner.Instance.DefaultMusicVolume, true);
         return SessionRunner.Instance.DefaultMusicVolume;
     }
 
@@ -385,7 +385,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
                 volume = SessionRunner.Instance.DefaultMusicVolume;
 
             else
-                volume = SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), SessionRunner.Instance.DefaultMusicVolume);
+                volume = SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(1538), SessionRunner.Instance.DefaultMusicVolume);
 
             if (lastMusicVolume != volume)
             {
@@ -411,7 +411,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
 
         set
         {
-            SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(1538), (int)value, true);
+            SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(1538), (int)value, true);
         }
     }
 

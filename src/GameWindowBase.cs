@@ -763,7 +763,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 	public float ResetSensitivity()
 	{
-		SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity, true);
+		SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity, true);
 		return SessionRunner.Instance.DefaultSensitivity;
 	}
 
@@ -774,12 +774,12 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 			if(SessionRunner.Instance.Session.HasChanges == false)
 			{return SessionRunner.Instance.DefaultSensitivity;}
 		
-			return SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity);
+			return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity);
 		}
 
 		set
 		{
-			SessionRunner.Instance.PrimaryFrame.SetValue(StringTable.Get(342), (int)value, true);
+			SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(342), (int)value, true);
 		}
 	}
 

@@ -137,7 +137,7 @@ public class MenuTests
         try
         {
             Application.FileSystem = new UserFolder((string)domain.GetData("folder"));
-            Pipeline existing = new Pipeline(Application.FileSystem);
+            ProfileStore existing = new ProfileStore(Application.FileSystem);
             foreach (string save in (string[])domain.GetData("saves"))
             {
                 existing.SaveProfile(save);
@@ -234,9 +234,9 @@ public class MenuTests
             Assert.Equal(35f, SessionRunner.Instance.SoundOutput.MasterVolume);
         }, "Ann");
 
-        Pipeline restarted = new Pipeline(new UserFolder(folder));
+        ProfileStore restarted = new ProfileStore(new UserFolder(folder));
         restarted.SaveProfile("Ann");
-        Assert.Equal(35, restarted.Frames.Primary.GetInt(StringTable.Get(1556), 0));
+        Assert.Equal(35, restarted.Settings.Profile.GetInt(StringTable.Get(1556), 0));
     }
 
     [Fact]

@@ -33,42 +33,42 @@ public class PlatformTests
     public void SaveProfilesAreCreatedListedRenamedDeletedAndLoadedFromDisk()
     {
         UserFolder folder = NewFolder();
-        Pipeline session = new Pipeline(folder);
+        ProfileStore session = new ProfileStore(folder);
         Assert.False(session.HasChanges);
         session.SaveProfile("Bob");
         session.SaveProfile("Ann/1");
-        session.Frames.Primary.SetValue("best", 42);
+        session.Settings.Profile.SetValue("best", 42);
         Assert.True(session.RenameProfile("Ann/1", "Cat"));
         Assert.False(session.RenameProfile("Bob", "Cat"));
         Assert.Equal("Cat", session.LastSavedName);
 
-        Pipeline restarted = new Pipeline(folder);
+        ProfileStore restarted = new ProfileStore(folder);
         Assert.Equal(2u, restarted.SlotCount);
         Assert.Equal("Bob", restarted.GetProfileName(0));
         Assert.Equal("Cat", restarted.GetProfileName(1));
         Assert.True(restarted.LoadProfile("Cat"));
         Assert.True(restarted.HasChanges);
-        Assert.Equal(42, restarted.Frames.Primary.GetInt("best", 0));
+        Assert.Equal(42, restarted.Settings.Profile.GetInt("best", 0));
         Assert.True(restarted.DeleteProfile("Bob"));
         Assert.False(restarted.LoadProfile("Bob"));
-        Assert.Equal(1u, new Pipeline(folder).SlotCount);
+        Assert.Equal(1u, new ProfileStore(folder).SlotCount);
     }
 
     [Fact]
     public void SettingsAreReadBackAfterTheStoreRestarts()
     {
         UserFolder folder = NewFolder();
-        Pipeline session = new Pipeline(folder);
-        session.Frames.Secondary.SetValue(StringTable.Get(1556), 40);
+        ProfileStore session = new ProfileStore(folder);
+        session.Settings.Shared.SetValue(StringTable.Get(1556), 40);
         session.SaveProfile("Ann");
-        session.Frames.Primary.SetValue(StringTable.Get(1538), 25);
-        session.Frames.Primary.SetValue(StringTable.Get(342), 99, false);
+        session.Settings.Profile.SetValue(StringTable.Get(1538), 25);
+        session.Settings.Profile.SetValue(StringTable.Get(342), 99, false);
 
-        Pipeline restarted = new Pipeline(folder);
-        Assert.Equal(40, restarted.Frames.Secondary.GetInt(StringTable.Get(1556), 100));
+        ProfileStore restarted = new ProfileStore(folder);
+        Assert.Equal(40, restarted.Settings.Shared.GetInt(StringTable.Get(1556), 100));
         restarted.SaveProfile("Ann");
-        Assert.Equal(25, restarted.Frames.Primary.GetInt(StringTable.Get(1538), 80));
-        Assert.Equal(20, restarted.Frames.Primary.GetInt(StringTable.Get(342), 20));
+        Assert.Equal(25, restarted.Settings.Profile.GetInt(StringTable.Get(1538), 80));
+        Assert.Equal(20, restarted.Settings.Profile.GetInt(StringTable.Get(342), 20));
     }
 
     [Fact]

@@ -13,7 +13,7 @@ public class SoundTests
         AssetLocator.PathRegistry.dus(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
         SetRunner("layout", new DefaultLayout());
-        SetRunner("pipeline", new Pipeline(Application.FileSystem));
+        SetRunner("pipeline", new ProfileStore(Application.FileSystem));
     }
 
     private static void SetRunner(string field, object value)
@@ -104,7 +104,7 @@ public class SoundTests
         {
             mixer.MusicVolume = 40f;
             Assert.Equal(40f, mixer.MusicVolume);
-            Assert.Equal(40, SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), 0));
+            Assert.Equal(40, SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(1538), 0));
 
             // reset: back to the default of the layout
             Assert.Equal(80f, mixer.ResetMusicVolume());

@@ -14,7 +14,7 @@ public class UiTests
     {
         // what SessionRunner.Launch sets up before the window opens (no window is opened here)
         SetUp("layout", new DefaultLayout());
-        SetUp("pipeline", new Pipeline(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
+        SetUp("pipeline", new ProfileStore(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
         SetUp("encoder", Application.CreateWindow());
     }
 

@@ -29,7 +29,7 @@ public class WorldTests
 
     private static void LoadProfile()
     {
-        Pipeline profiles = new Pipeline(new UserFolder(Path.Combine(Root, "user")));
+        ProfileStore profiles = new ProfileStore(new UserFolder(Path.Combine(Root, "user")));
         profiles.SaveProfile("Tester");
         SetRunner("pipeline", profiles);
     }

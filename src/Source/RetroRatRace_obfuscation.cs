@@ -337,7 +337,7 @@ interface HostConsole {
     bool SupportsSignIn { get; }
 }
 
-interface ImageSource {
+interface ISettingsFile {
     System.Collections.Generic.List<string> GetKeys();
     int GetInt(string key);
     int GetInt(string key, int defaultValue);
@@ -501,7 +501,7 @@ interface RunnerBase {
     {
         get;
     }
-    ImageSource PrimaryFrame
+    ISettingsFile ProfileSettings
     {
         get;
     }

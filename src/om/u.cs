@@ -10,7 +10,7 @@ internal class SessionRunner : RunnerBase
     private Assembly callingAssembly;
     private ComponentBase layout;
     private DebugConsole console;
-    private Pipeline pipeline;
+    private ProfileStore pipeline;
     private Compositor compositor = new Compositor();
     private StringRegistry registry = new StringRegistry();
     private LoadQueue loadQueue = new LoadQueue();
@@ -78,7 +78,7 @@ internal class SessionRunner : RunnerBase
 
             encoder = Application.CreateWindow();
             voiceMixer = Application.CreateVoiceMixer(!arguments.OptionH);
-            pipeline = new Pipeline(Application.FileSystem);
+            pipeline = new ProfileStore(Application.FileSystem);
             if (arguments.OptionK)
             {
                 Profiler.Instance.Start();
@@ -175,7 +175,7 @@ internal class SessionRunner : RunnerBase
         }
     }
 
-    public ImageSource PrimaryFrame { get { return pipeline.Frames.Primary; } }
+    public ISettingsFile ProfileSettings { get { return pipeline.Settings.Profile; } }
 
     public string SessionLabel { get { return pipeline.Label; } }
 
@@ -199,7 +199,7 @@ internal class SessionRunner : RunnerBase
 
     public ISession Session { get { return pipeline; } }
 
-    public ImageSource SecondaryFrame { get { return pipeline.Frames.Secondary; } }
+    public ISettingsFile SharedSettings { get { return pipeline.Settings.Shared; } }
 
     public ITimed Output { get { return encoder; } }
 

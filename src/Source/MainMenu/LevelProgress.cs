@@ -23,9 +23,9 @@ internal class LevelProgress
 
     private LevelProgress() { }
 
-    private static ImageSource Store
+    private static ISettingsFile Store
     {
-        get { return SessionRunner.Instance.PrimaryFrame; }
+        get { return SessionRunner.Instance.ProfileSettings; }
     }
 
     private static string Key(LevelMap.MapStorageLocations location, string mapName, string value)

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 
 // the save profiles (a settings file each, in the "profiles" folder) and the settings of all profiles
-internal class Pipeline : ISession
+internal class ProfileStore : ISession
 {
     private const string ProfileFolder = "profiles";
 
@@ -14,34 +14,34 @@ internal class Pipeline : ISession
 
     private IFileSystem fileSystem;
 
-    private FrameSet frames;
+    private SettingsFiles settings;
 
     private string current;
 
     private string lastSaved = "";
 
-    public Pipeline(IFileSystem fileSystem)
+    public ProfileStore(IFileSystem fileSystem)
     {
         this.fileSystem = fileSystem;
-        frames = new FrameSet(new KeyValueFile(fileSystem, ProfileFolder), new KeyValueFile(fileSystem, ""));
-        frames.Secondary.Open(SettingsFile);
+        settings = new SettingsFiles(new KeyValueFile(fileSystem, ProfileFolder), new KeyValueFile(fileSystem, ""));
+        settings.Shared.Open(SettingsFile);
     }
 
-    // Primary: the settings of the loaded profile; Secondary: the settings of all profiles
-    internal class FrameSet
+    // Profile: the settings of the loaded profile; Shared: the settings of all profiles
+    internal class SettingsFiles
     {
-        public readonly KeyValueFile Primary;
+        public readonly KeyValueFile Profile;
 
-        public readonly KeyValueFile Secondary;
+        public readonly KeyValueFile Shared;
 
-        public FrameSet(KeyValueFile primary, KeyValueFile secondary)
+        public SettingsFiles(KeyValueFile profile, KeyValueFile shared)
         {
-            Primary = primary;
-            Secondary = secondary;
+            Profile = profile;
+            Shared = shared;
         }
     }
 
-    public FrameSet Frames { get { return frames; } }
+    public SettingsFiles Settings { get { return settings; } }
 
     // name of the loaded profile
     public string Label { get { return current; } }
@@ -105,7 +105,7 @@ internal class Pipeline : ISession
         if (!LoadProfile(name))
         {
             Select(name);
-            frames.Primary.Save();
+            settings.Profile.Save();
         }
 
         lastSaved = name;
@@ -138,12 +138,12 @@ internal class Pipeline : ISession
     private void Select(string name)
     {
         current = name;
-        frames.Primary.Open(name == null ? null : FileName(name));
+        settings.Profile.Open(name == null ? null : FileName(name));
     }
 }
 
 // key-value settings kept in a file, one "key=value" a line
-internal class KeyValueFile : ImageSource
+internal class KeyValueFile : ISettingsFile
 {
     private IFileSystem fileSystem;
 
