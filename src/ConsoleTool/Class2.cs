@@ -74,7 +74,7 @@ partial class FontConverter
         }
         entries = allo.fck(columns, rows);
 
-        using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, SpriteSheetReader.AssetPath))
+        using (Stream output_stream = Application.ResourceProvider.CreateStream(output_file, SpriteSheetReader.AssetPath))
         {
             SpriteSheetWriter writer = new SpriteSheetWriter(output_stream, 256u, packed, columns, rows, height, line_height, baseline, kerning, mLengthMark.Value);
             int index = 0;

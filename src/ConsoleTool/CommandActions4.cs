@@ -69,7 +69,7 @@ class CommandProcessor
 
                     editor.ApplyXorMask();
 
-                    using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, StringTable.Get(6766)))
+                    using (Stream output_stream = Application.ResourceProvider.CreateStream(output_file, StringTable.Get(6766)))
                     {
                         WavWriter.WriteClip(output_stream, editor);
                     }

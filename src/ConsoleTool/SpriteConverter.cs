@@ -30,7 +30,7 @@ internal class SpriteConverter
             image = image.Crop();
         }
 
-        using (Stream output_stream = Application.ResourceProvider.__nc81559e39112d3a8723b67e8(output_file, SpriteSheetReader.AssetPath))
+        using (Stream output_stream = Application.ResourceProvider.CreateStream(output_file, SpriteSheetReader.AssetPath))
         {
             SpriteSheetWriter writer = new SpriteSheetWriter(output_stream, 1u, false, image.PaddedWidth, image.PaddedHeight);
             writer.WriteFrame(image);

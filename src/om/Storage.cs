@@ -112,7 +112,7 @@ internal class AssetFolder : IHost
     }
 
     // creates (or replaces) an asset in the folder
-    public Stream __nc81559e39112d3a8723b67e8(string file, string folder)
+    public Stream CreateStream(string file, string folder)
     {
         string path = Path.Combine(RootPath, folder);
         Directory.CreateDirectory(path);
