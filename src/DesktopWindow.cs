@@ -107,7 +107,7 @@ internal class DesktopWindow : GameWindowBase, Theme
 		SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
 		SessionRunner.Instance.Compositor.Render(this);
 		if(markers == true)
-		{DrawMarkers(Bounds2.Depth / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
+		{DrawMarkers(ScreenRect.Depth / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
 
 		((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
 		SessionRunner.Instance.UpdateSound();
@@ -186,12 +186,12 @@ internal class DesktopWindow : GameWindowBase, Theme
 	}
 
 	// the picture of the screen scale, centred in the window, and the screen in units
-	internal override void OnSchedulerTick()
+	internal override void OnViewportChanged()
 	{
 		GL.Viewport((int)pictureLeft, window.ClientSize.Height - (int)(pictureTop + pictureHeight), (int)pictureWidth, (int)pictureHeight);
 		GL.MatrixMode(MatrixMode.Projection);
 		GL.LoadIdentity();
-		GL.Ortho(Bounds2.X, Bounds2.Y, Bounds2.ScaleX, Bounds2.Z, -1.0, 1.0);
+		GL.Ortho(ScreenRect.X, ScreenRect.Y, ScreenRect.ScaleX, ScreenRect.Z, -1.0, 1.0);
 		GL.MatrixMode(MatrixMode.Modelview);
 		GL.LoadIdentity();
 	}
@@ -298,8 +298,8 @@ internal class DesktopWindow : GameWindowBase, Theme
 		pictureTop = (window.ClientSize.Height - pictureHeight) / 2.0f;
 
 		float width = ScreenHeight * pictureWidth / pictureHeight;
-		scheduler.Rotate(width, ScreenHeight, 0.0f);
-		scheduler.Translate(-width / 2.0f, -ScreenHeight / 2.0f, 0.0f);
+		viewport.Rotate(width, ScreenHeight, 0.0f);
+		viewport.Translate(-width / 2.0f, -ScreenHeight / 2.0f, 0.0f);
 	}
 
 	// the keyboard types straight into the field: the platform has no text editor to show
@@ -330,9 +330,9 @@ internal class DesktopWindow : GameWindowBase, Theme
 
 	public override void SetClipRect(float x, float y, float width, float height)
 	{
-		float scale = pictureHeight / Bounds2.Depth;
-		float left = pictureLeft + (x - Bounds2.X) * scale;
-		float bottom = pictureTop + (y + height - Bounds2.Z) * scale;
+		float scale = pictureHeight / ScreenRect.Depth;
+		float left = pictureLeft + (x - ScreenRect.X) * scale;
+		float bottom = pictureTop + (y + height - ScreenRect.Z) * scale;
 		GL.Enable(EnableCap.ScissorTest);
 		GL.Scissor((int)left, window.ClientSize.Height - (int)bottom, (int)(width * scale), (int)(height * scale));
 	}

@@ -608,7 +608,7 @@ interface ISoundOutput {
 interface Renderer2 {
     void SetTint(RgbColor color);
     void SetTint(RgbaColor color);
-    HitTestTarget Bounds
+    IViewport Bounds
     {
         get;
     }
@@ -641,7 +641,7 @@ interface Renderer2 {
     void DrawMarkers(float size, RgbaColor color, uint count);
 }
 
-interface HitTestTarget {
+interface IViewport {
     void Translate(float x, float y, float z);
     void Rotate(float x, float y, float z);
     float X
@@ -685,7 +685,7 @@ interface HitTestTarget {
 delegate void DrawHandler(Renderer2 target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
 
 interface ITimed {
-    HitTestTarget Camera
+    IViewport Camera
     {
         get;
     }

@@ -12,7 +12,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 	protected const uint LargeLaneCount = 10;
 
-	protected Scheduler scheduler;
+	protected Viewport viewport;
 
 	private long frameCount;
 
@@ -38,7 +38,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 	internal abstract void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers);
 
-	internal abstract void OnSchedulerTick();
+	internal abstract void OnViewportChanged();
 
 	internal abstract bool IsActive3
 	{
@@ -124,7 +124,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 	internal GameWindowBase()
 	{
-		scheduler = new Scheduler(OnSchedulerTick);
+		viewport = new Viewport(OnViewportChanged);
 
 		sheets = new SpriteSheetStore(this);
 		
@@ -328,22 +328,22 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 		return sheets.HasSheet(id);
 	}
 
-	public HitTestTarget Bounds2
+	public IViewport ScreenRect
 	{
 		get
-		{return scheduler;}
+		{return viewport;}
 	}
 
-	HitTestTarget ITimed.Camera
+	IViewport ITimed.Camera
 	{
 		get
-		{return scheduler;}
+		{return viewport;}
 	}
 
-	HitTestTarget Renderer2.Bounds
+	IViewport Renderer2.Bounds
 	{
 		get
-		{return scheduler;}
+		{return viewport;}
 	}
 
 	public void Enter()
@@ -370,10 +370,10 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 	{
 		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(layout, frame) == 0.0f)
 		{
-			float width = (SessionRunner.Instance.ActiveWindow.Bounds2.Rotation * 1.0f) / 50.0f;
+			float width = (SessionRunner.Instance.ActiveWindow.ScreenRect.Rotation * 1.0f) / 50.0f;
 			float height = width*1.5f;
 			float tipHeight = width*1.1f;
-			float thickness = SessionRunner.Instance.ActiveWindow.Bounds2.Rotation / 150.0f;
+			float thickness = SessionRunner.Instance.ActiveWindow.ScreenRect.Rotation / 150.0f;
 
 			System.Random random = new System.Random();
 			
@@ -449,7 +449,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 	
 	public void SetTint(RgbaColor color)
 	{
-		DrawQuad(Bounds2.X, Bounds2.Z, Bounds2.Rotation, Bounds2.Depth, TextStyle.Normal, color);
+		DrawQuad(ScreenRect.X, ScreenRect.Z, ScreenRect.Rotation, ScreenRect.Depth, TextStyle.Normal, color);
 	}
 
 	public void DrawCell(uint id, uint frame, float x, float y, float depth, TextStyle style)
@@ -736,7 +736,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 				StringBuilder secondaryFrame = new StringBuilder();
 				secondaryFrame.Append(secondaryState.FrameId);
-				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, Bounds2.Rotation, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Rotation, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
 			}
 		}
 		
@@ -756,7 +756,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 				StringBuilder primaryFrame = new StringBuilder();
 				primaryFrame.Append(primaryState.FrameId);
-				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, Bounds2.Rotation, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Rotation, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
 			}
 		}
 	}
@@ -888,10 +888,10 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 	{return lane < LargeLaneCount;}
 
 	private float ToScreenX(float value)
-	{return Bounds2.X + (value * Bounds2.Rotation);}
+	{return ScreenRect.X + (value * ScreenRect.Rotation);}
 
 	private float ToScreenY(float value)
-	{return Bounds2.Z + (value * Bounds2.Depth);}
+	{return ScreenRect.Z + (value * ScreenRect.Depth);}
 
 	internal struct NamePair
 	{

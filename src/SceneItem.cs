@@ -396,7 +396,7 @@ class AnchoredPanel : Panel {
     
     public override float X {
         get {
-            HitTestTarget view = SessionRunner.Instance.Output.Camera;
+            IViewport view = SessionRunner.Instance.Output.Camera;
 
             if (PanelWidth == UnsetValue) {
                 return view.X;

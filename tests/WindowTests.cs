@@ -102,7 +102,7 @@ public class WindowTests
     // the columns of the picture (in screen units) that are not black along the given screen row band
     private static float[] LitSpan(float top, float bottom)
     {
-        HitTestTarget screen = SessionRunner.Instance.ActiveWindow.Bounds2;
+        IViewport screen = SessionRunner.Instance.ActiveWindow.ScreenRect;
         int[] view = new int[4];
         GL.GetInteger(GetPName.Viewport, view);
         float scale = view[3] / screen.Depth;
@@ -209,7 +209,7 @@ public class WindowTests
     [Fact]
     public void TheViewportIsCentredAndHitTestsRectanglesAndCircles()
     {
-        Scheduler viewport = new Scheduler(() => { });
+        Viewport viewport = new Viewport(() => { });
         viewport.Rotate(800f, 480f, 0f);
         viewport.Translate(-400f, -240f, 0f);
         Assert.Equal(400f, viewport.Y);

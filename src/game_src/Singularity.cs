@@ -92,7 +92,7 @@ class Hovercraft : ScreenElement
         if (!IsNearFloor)
         {
             updateInvertStates();
-            HitTestTarget view = SessionRunner.Instance.Output.Camera;
+            IViewport view = SessionRunner.Instance.Output.Camera;
             float prox = (1f - (position.Y - view.ScaleZ) / (view.ScaleX - view.ScaleZ)) * 70f;
             if (prox > 70f)
             {
@@ -156,7 +156,7 @@ class Hovercraft : ScreenElement
             }
         }
     }
-    public override bool TryHit(HitTestTarget target, float x, float y)
+    public override bool TryHit(IViewport target, float x, float y)
     {
         return true;
     }

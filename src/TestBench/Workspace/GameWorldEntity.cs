@@ -20,7 +20,7 @@ internal abstract class ScreenElement
 
 	public abstract void Tick(float elapsed);
 
-	public abstract bool TryHit(HitTestTarget target, float x, float y);
+	public abstract bool TryHit(IViewport target, float x, float y);
 
 	public abstract void Draw(Renderer renderer, IRenderTarget target, bool highlighted);
 

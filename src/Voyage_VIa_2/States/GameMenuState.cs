@@ -114,7 +114,7 @@ internal class ResultsScreen : BaseMenuScreen
 
     public override void DrawOverlay(Renderer2 renderer, float left, float top, float width, float height)
     {
-        HitTestTarget bounds = renderer.Bounds;
+        IViewport bounds = renderer.Bounds;
         float progress = ((Actor)this).ProgressFraction;
 
         RgbaColor percentColor = FloatColor.Sample(completionColors, stats.PercentageCompleteDecimal).ScaleAlpha(progress * 0.9f);

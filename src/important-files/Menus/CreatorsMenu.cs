@@ -21,7 +21,7 @@ abstract class BaseMenuScreen : MenuScreen
     {
         GameServices.Instance.MapCache.ReleaseParticles();
 
-        HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
+        IViewport viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)
             GameServices.Instance.MapCache.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
     }
@@ -59,7 +59,7 @@ abstract class BaseMenuScreen : MenuScreen
     //Information box
     void DrawInfoBox(Renderer2 renderer, float percent, bool withSparks)
     {
-        HitTestTarget bounds = renderer.Bounds;
+        IViewport bounds = renderer.Bounds;
         RgbaColor tint = new RgbaColor(4, 12, 12, 200).ScaleAlphaPercent(percent);
         RgbaColor edgeOuter = new RgbaColor(0, 16, 16, 0).ScaleAlphaPercent(percent);
         RgbaColor edgeInner = new RgbaColor(0, 8, 8, 0).ScaleAlphaPercent(percent);

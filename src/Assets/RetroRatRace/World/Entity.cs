@@ -68,7 +68,7 @@ internal abstract class SizedElement : PositionedElement
         }
     }
 
-    public override bool TryHit(HitTestTarget target, float offsetX, float offsetY)
+    public override bool TryHit(IViewport target, float offsetX, float offsetY)
     {
         return target.IntersectsRect(base.X - offsetX, base.Y - offsetY, this.Width, this.Height, UiMetrics.ButtonHeight);
     }

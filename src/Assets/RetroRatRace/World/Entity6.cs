@@ -133,7 +133,7 @@ internal class Wire : ScreenElement
         this.glow.Amount -= 0.025f;
     }
 
-    public override bool TryHit(HitTestTarget target, float offsetX, float offsetY)
+    public override bool TryHit(IViewport target, float offsetX, float offsetY)
     {
         return target.IntersectsBox(this.start.X - offsetX, this.start.Y - offsetY, this.end.X - offsetX, this.end.Y - offsetY, UiMetrics.ButtonHeight);
     }

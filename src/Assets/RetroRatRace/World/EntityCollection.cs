@@ -224,7 +224,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
 
     public virtual void DrawAll(Renderer renderer, IRenderTarget target, bool editing)
     {
-        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
+        IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (T item in this.items.Values)
         {
             ScreenElement element = (ScreenElement)item;

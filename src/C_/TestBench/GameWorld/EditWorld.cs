@@ -295,7 +295,7 @@ internal class MapEditorScreen : Dialog
 		map.ProcessFrame(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 
-		HitTestTarget bounds = renderer.Bounds;
+		IViewport bounds = renderer.Bounds;
 		float y = (bounds.Depth * 0.08f) * 1;
 		float x = y * 0.5f;
 		renderer.DrawTextLayout(2, ((x * 0.8f)), bounds.X, bounds.Z, bounds.Rotation, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);

@@ -98,7 +98,7 @@ internal class DebugConsole : Actor
             NextActor.Render(renderer);
         }
 
-        HitTestTarget bounds = renderer.Bounds;
+        IViewport bounds = renderer.Bounds;
         float lineHeight = size + spacing;
         renderer.DrawQuad(bounds.X, bounds.Z, bounds.Rotation, bounds.Depth, TextStyle.Normal, new RgbaColor((byte)0, (byte)0, (byte)0, (byte)224).ScaleAlphaPercent(Progress));
         RgbaColor color = new RgbaColor((byte)160, (byte)255, (byte)255, (byte)255).ScaleAlphaPercent(Progress);

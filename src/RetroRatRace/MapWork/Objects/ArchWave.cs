@@ -14,7 +14,7 @@ class ArchWave : WaveSpawner
 
     protected override void BuildFormation(LevelMap level)
     {
-        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
+        IViewport cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.ScaleX + 60;
         float endx = cam.Z + cam.Depth * 0.8f;

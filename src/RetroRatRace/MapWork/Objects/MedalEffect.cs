@@ -124,7 +124,7 @@ class MedalEffect : ScreenElement
         rx.RotateY(spin.Degrees);
         spin.Degrees += 4;
 
-        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
+        IViewport cam = SessionRunner.Instance.Output.Camera;
         float y = cam.Z + 65 - GameSession.Instance.Hud.Rotation * 1.75f;
         float x;
         if (isLeftSide)
@@ -151,7 +151,7 @@ class MedalEffect : ScreenElement
         }
     }
 
-    public override bool TryHit(HitTestTarget start, float winLeft, float winTop)
+    public override bool TryHit(IViewport start, float winLeft, float winTop)
     {
         return true;
     }

@@ -20,7 +20,7 @@ class PairWave : WaveSpawner
 
     private void AddFormationRow(LevelMap level, float addX, float addZ, float addEndX)
     {
-        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
+        IViewport cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.ScaleX + 80 + addZ;
         float endx = cam.Z + cam.Depth * 0.65f + addEndX;

@@ -88,7 +88,7 @@ abstract class WaveSpawner : ScreenElement
             GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
-    public override bool TryHit(HitTestTarget ss, float winLeft, float winTop)
+    public override bool TryHit(IViewport ss, float winLeft, float winTop)
     {
         return true;
     }

@@ -65,7 +65,7 @@ internal class IconControl : Panel
     {
         get
         {
-            HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
+            IViewport viewport = SessionRunner.Instance.Output.Camera;
             if (height == NoValue)
             {
                 return viewport.Z;

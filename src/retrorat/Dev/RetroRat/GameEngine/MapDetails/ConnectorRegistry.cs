@@ -55,7 +55,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     public override void DrawAll(Renderer renderer, IRenderTarget target, bool selected)
     {
         base.DrawAll(renderer, target, selected);
-        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
+        IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (ConnectionPoint point in connectionPoints)
         {
             if (renderer.HasRotation || camera.Contains(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))

@@ -222,7 +222,7 @@ internal class HudTheme : ControlData
 
 	public static void DrawPanelFrame(Renderer2 renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
 	{
-		HitTestTarget bounds = renderer.Bounds;
+		IViewport bounds = renderer.Bounds;
 
 		RgbaColor tint = new RgbaColor(2, 12, 12, 192).ScaleAlphaPercent(alpha);
 		RgbaColor fill = new RgbaColor(4, 24, 24, 160).ScaleAlphaPercent(alpha);

@@ -150,7 +150,7 @@ internal class ResultsMedalOverlay : ScreenElement
         return false;
     }
 
-    public override bool TryHit(HitTestTarget target, float dx, float dy)
+    public override bool TryHit(IViewport target, float dx, float dy)
     {
         return true;
     }

@@ -2,7 +2,7 @@ using System;
 
 // the viewport rectangle of the window in screen units, centred on (0, 0);
 // X = left, Y = right, Z = top, ScaleX = bottom, ScaleY/ScaleZ = centre, Rotation = width, Depth = height
-internal class Scheduler : HitTestTarget
+internal class Viewport : IViewport
 {
 	private Action changed;
 
@@ -14,7 +14,7 @@ internal class Scheduler : HitTestTarget
 
 	private float height;
 
-	public Scheduler(Action changed)
+	public Viewport(Action changed)
 	{
 		this.changed = changed;
 	}
