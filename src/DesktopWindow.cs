@@ -107,7 +107,7 @@ internal class DesktopWindow : GameWindowBase, Theme
 		SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
 		SessionRunner.Instance.Compositor.Render(this);
 		if(markers == true)
-		{DrawMarkers(ScreenRect.Depth / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
+		{DrawMarkers(ScreenRect.Height / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
 
 		((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
 		SessionRunner.Instance.UpdateSound();
@@ -191,7 +191,7 @@ internal class DesktopWindow : GameWindowBase, Theme
 		GL.Viewport((int)pictureLeft, window.ClientSize.Height - (int)(pictureTop + pictureHeight), (int)pictureWidth, (int)pictureHeight);
 		GL.MatrixMode(MatrixMode.Projection);
 		GL.LoadIdentity();
-		GL.Ortho(ScreenRect.X, ScreenRect.Y, ScreenRect.ScaleX, ScreenRect.Z, -1.0, 1.0);
+		GL.Ortho(ScreenRect.Left, ScreenRect.Right, ScreenRect.Bottom, ScreenRect.Top, -1.0, 1.0);
 		GL.MatrixMode(MatrixMode.Modelview);
 		GL.LoadIdentity();
 	}
@@ -298,8 +298,8 @@ internal class DesktopWindow : GameWindowBase, Theme
 		pictureTop = (window.ClientSize.Height - pictureHeight) / 2.0f;
 
 		float width = ScreenHeight * pictureWidth / pictureHeight;
-		viewport.Rotate(width, ScreenHeight, 0.0f);
-		viewport.Translate(-width / 2.0f, -ScreenHeight / 2.0f, 0.0f);
+		viewport.Resize(width, ScreenHeight, 0.0f);
+		viewport.MoveTo(-width / 2.0f, -ScreenHeight / 2.0f, 0.0f);
 	}
 
 	// the keyboard types straight into the field: the platform has no text editor to show
@@ -330,9 +330,9 @@ internal class DesktopWindow : GameWindowBase, Theme
 
 	public override void SetClipRect(float x, float y, float width, float height)
 	{
-		float scale = pictureHeight / ScreenRect.Depth;
-		float left = pictureLeft + (x - ScreenRect.X) * scale;
-		float bottom = pictureTop + (y + height - ScreenRect.Z) * scale;
+		float scale = pictureHeight / ScreenRect.Height;
+		float left = pictureLeft + (x - ScreenRect.Left) * scale;
+		float bottom = pictureTop + (y + height - ScreenRect.Top) * scale;
 		GL.Enable(EnableCap.ScissorTest);
 		GL.Scissor((int)left, window.ClientSize.Height - (int)bottom, (int)(width * scale), (int)(height * scale));
 	}

@@ -642,44 +642,44 @@ interface Renderer2 {
 }
 
 interface IViewport {
-    void Translate(float x, float y, float z);
-    void Rotate(float x, float y, float z);
-    float X
+    void MoveTo(float x, float y, float z);
+    void Resize(float x, float y, float z);
+    float Left
     {
         get;
     }
-    float Y
+    float Right
     {
         get;
     }
-    float Z
+    float Top
     {
         get;
     }
-    float ScaleX
+    float Bottom
     {
         get;
     }
-    float ScaleY
+    float CenterX
     {
         get;
     }
-    float ScaleZ
+    float CenterY
     {
         get;
     }
-    float Rotation
+    float Width
     {
         get;
     }
-    float Depth
+    float Height
     {
         get;
     }
-    bool Contains(float x, float y, float z);
-    bool IntersectsBox(float x, float y, float width, float height, float depth);
+    bool IntersectsCircle(float x, float y, float radius);
+    bool IntersectsBox(float x1, float y1, float x2, float y2, float margin);
     bool IntersectsRect(float x, float y, float width, float height);
-    bool IntersectsRect(float x, float y, float width, float height, float depth);
+    bool IntersectsRect(float x, float y, float width, float height, float margin);
 }
 
 delegate void DrawHandler(Renderer2 target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);

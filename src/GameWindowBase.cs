@@ -370,10 +370,10 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 	{
 		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(layout, frame) == 0.0f)
 		{
-			float width = (SessionRunner.Instance.ActiveWindow.ScreenRect.Rotation * 1.0f) / 50.0f;
+			float width = (SessionRunner.Instance.ActiveWindow.ScreenRect.Width * 1.0f) / 50.0f;
 			float height = width*1.5f;
 			float tipHeight = width*1.1f;
-			float thickness = SessionRunner.Instance.ActiveWindow.ScreenRect.Rotation / 150.0f;
+			float thickness = SessionRunner.Instance.ActiveWindow.ScreenRect.Width / 150.0f;
 
 			System.Random random = new System.Random();
 			
@@ -449,7 +449,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 	
 	public void SetTint(RgbaColor color)
 	{
-		DrawQuad(ScreenRect.X, ScreenRect.Z, ScreenRect.Rotation, ScreenRect.Depth, TextStyle.Normal, color);
+		DrawQuad(ScreenRect.Left, ScreenRect.Top, ScreenRect.Width, ScreenRect.Height, TextStyle.Normal, color);
 	}
 
 	public void DrawCell(uint id, uint frame, float x, float y, float depth, TextStyle style)
@@ -736,7 +736,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 				StringBuilder secondaryFrame = new StringBuilder();
 				secondaryFrame.Append(secondaryState.FrameId);
-				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Rotation, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Width, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
 			}
 		}
 		
@@ -756,7 +756,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 				StringBuilder primaryFrame = new StringBuilder();
 				primaryFrame.Append(primaryState.FrameId);
-				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Rotation, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Width, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
 			}
 		}
 	}
@@ -888,10 +888,10 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 	{return lane < LargeLaneCount;}
 
 	private float ToScreenX(float value)
-	{return ScreenRect.X + (value * ScreenRect.Rotation);}
+	{return ScreenRect.Left + (value * ScreenRect.Width);}
 
 	private float ToScreenY(float value)
-	{return ScreenRect.Z + (value * ScreenRect.Depth);}
+	{return ScreenRect.Top + (value * ScreenRect.Height);}
 
 	internal struct NamePair
 	{

@@ -221,13 +221,13 @@ internal abstract class MenuScreen : Page
             ITimed output = SessionRunner.Instance.Output;
             if ((this.anchor & MenuScreen.Alignment.CenterX) != MenuScreen.Alignment.None)
             {
-                return output.Camera.X + this.left + (output.Camera.Rotation - this.left - this.right - this.Width) / 2f;
+                return output.Camera.Left + this.left + (output.Camera.Width - this.left - this.right - this.Width) / 2f;
             }
             if ((this.anchor & MenuScreen.Alignment.Right) != MenuScreen.Alignment.None)
             {
-                return output.Camera.X + output.Camera.Rotation - this.right - this.Width;
+                return output.Camera.Left + output.Camera.Width - this.right - this.Width;
             }
-            return output.Camera.X + this.left;
+            return output.Camera.Left + this.left;
         }
     }
     public float ScreenY
@@ -241,13 +241,13 @@ internal abstract class MenuScreen : Page
             ITimed output = SessionRunner.Instance.Output;
             if ((this.anchor & MenuScreen.Alignment.Up) != MenuScreen.Alignment.None)
             {
-                return output.Camera.Z + this.top + (output.Camera.Depth - this.top - this.bottom - this.Height) / 2f;
+                return output.Camera.Top + this.top + (output.Camera.Height - this.top - this.bottom - this.Height) / 2f;
             }
             if ((this.anchor & MenuScreen.Alignment.Bottom) != MenuScreen.Alignment.None)
             {
-                return output.Camera.Z + output.Camera.Depth - this.bottom - this.Height;
+                return output.Camera.Top + output.Camera.Height - this.bottom - this.Height;
             }
-            return output.Camera.Z + this.top;
+            return output.Camera.Top + this.top;
         }
     }
     public override void Initialize()

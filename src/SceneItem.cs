@@ -399,16 +399,16 @@ class AnchoredPanel : Panel {
             IViewport view = SessionRunner.Instance.Output.Camera;
 
             if (PanelWidth == UnsetValue) {
-                return view.X;
+                return view.Left;
             }
             
             switch (HAlign) {
                 case HorizontalAlign2.Left:
-                    return view.X;
+                    return view.Left;
                 case HorizontalAlign2.Center:
-                    return view.X + (view.Rotation - PanelWidth) / 2.0f;
+                    return view.Left + (view.Width - PanelWidth) / 2.0f;
                 default:
-                    return view.Y - PanelWidth;
+                    return view.Right - PanelWidth;
             }
         }
     }
@@ -417,9 +417,9 @@ class AnchoredPanel : Panel {
         get {
             switch (VAlign) {
                 case VerticalAlign2.Top:
-                    return SessionRunner.Instance.Output.Camera.Z;
+                    return SessionRunner.Instance.Output.Camera.Top;
                 default:
-                    return SessionRunner.Instance.Output.Camera.ScaleX - Height;
+                    return SessionRunner.Instance.Output.Camera.Bottom - Height;
             }
         }
     }
@@ -427,7 +427,7 @@ class AnchoredPanel : Panel {
     public override float Width {
         get {
             if (PanelWidth == UnsetValue) {
-                return SessionRunner.Instance.Output.Camera.Rotation;
+                return SessionRunner.Instance.Output.Camera.Width;
             }
             return PanelWidth;
         }

@@ -1,7 +1,6 @@
 using System;
 
-// the viewport rectangle of the window in screen units, centred on (0, 0);
-// X = left, Y = right, Z = top, ScaleX = bottom, ScaleY/ScaleZ = centre, Rotation = width, Depth = height
+// the viewport rectangle of the window in screen units, centred on (0, 0)
 internal class Viewport : IViewport
 {
 	private Action changed;
@@ -20,7 +19,7 @@ internal class Viewport : IViewport
 	}
 
 	// places the top left corner
-	public void Translate(float x, float y, float z)
+	public void MoveTo(float x, float y, float z)
 	{
 		left = x;
 		top = y;
@@ -28,65 +27,65 @@ internal class Viewport : IViewport
 	}
 
 	// sets the width and height
-	public void Rotate(float x, float y, float z)
+	public void Resize(float x, float y, float z)
 	{
 		width = x;
 		height = y;
 		changed();
 	}
 
-	public float X
+	public float Left
 	{
 		get
 		{return left;}
 	}
 
-	public float Y
+	public float Right
 	{
 		get
 		{return left + width;}
 	}
 
-	public float Z
+	public float Top
 	{
 		get
 		{return top;}
 	}
 
-	public float ScaleX
+	public float Bottom
 	{
 		get
 		{return top + height;}
 	}
 
-	public float ScaleY
+	public float CenterX
 	{
 		get
 		{return left + width / 2.0f;}
 	}
 
-	public float ScaleZ
+	public float CenterY
 	{
 		get
 		{return top + height / 2.0f;}
 	}
 
-	public float Rotation
+	public float Width
 	{
 		get
 		{return width;}
 	}
 
-	public float Depth
+	public float Height
 	{
 		get
 		{return height;}
 	}
 
-	// a circle of radius z around (x, y) touches the viewport
-	public bool Contains(float x, float y, float z)
+	// a circle of the given radius around (x, y) touches the viewport
+	public bool IntersectsCircle(float x, float y, float radius)
 	{
-		return IntersectsRect(x - z, y - z, z * 2.0f, z * 2.0f);
+		return IntersectsRect(x - radius, y - radius, radius * 2.0f, radius * 2.0f);
 	}
 
 	// the box spanned by the corners (x1, y1) and (x2, y2), grown by margin, touches the viewport
@@ -97,7 +96,7 @@ internal class Viewport : IViewport
 
 	public bool IntersectsRect(float x, float y, float width, float height)
 	{
-		return x <= Y && x + width >= X && y <= ScaleX && y + height >= Z;
+		return x <= Right && x + width >= Left && y <= Bottom && y + height >= Top;
 	}
 
 	public bool IntersectsRect(float x, float y, float width, float height, float margin)

@@ -105,8 +105,8 @@ public class WindowTests
         IViewport screen = SessionRunner.Instance.ActiveWindow.ScreenRect;
         int[] view = new int[4];
         GL.GetInteger(GetPName.Viewport, view);
-        float scale = view[3] / screen.Depth;
-        int y0 = view[1] + view[3] - (int)((bottom - screen.Z) * scale);
+        float scale = view[3] / screen.Height;
+        int y0 = view[1] + view[3] - (int)((bottom - screen.Top) * scale);
         int rows = (int)((bottom - top) * scale);
         byte[] pixels = new byte[view[2] * rows * 3];
         GL.ReadPixels(view[0], y0, view[2], rows, PixelFormat.Rgb, PixelType.UnsignedByte, pixels);
@@ -121,7 +121,7 @@ public class WindowTests
                 last = Math.Max(last, column);
             }
         }
-        return last < 0 ? new float[0] : new float[] { screen.X + first / scale, screen.X + (last + 1) / scale };
+        return last < 0 ? new float[0] : new float[] { screen.Left + first / scale, screen.Left + (last + 1) / scale };
     }
 
     [Fact]
@@ -210,15 +210,15 @@ public class WindowTests
     public void TheViewportIsCentredAndHitTestsRectanglesAndCircles()
     {
         Viewport viewport = new Viewport(() => { });
-        viewport.Rotate(800f, 480f, 0f);
-        viewport.Translate(-400f, -240f, 0f);
-        Assert.Equal(400f, viewport.Y);
-        Assert.Equal(240f, viewport.ScaleX);
-        Assert.Equal(0f, viewport.ScaleY);
+        viewport.Resize(800f, 480f, 0f);
+        viewport.MoveTo(-400f, -240f, 0f);
+        Assert.Equal(400f, viewport.Right);
+        Assert.Equal(240f, viewport.Bottom);
+        Assert.Equal(0f, viewport.CenterX);
         Assert.True(viewport.IntersectsRect(390f, 230f, 50f, 50f));
         Assert.False(viewport.IntersectsRect(401f, 0f, 10f, 10f));
         Assert.True(viewport.IntersectsRect(405f, 0f, 10f, 10f, 6f));
-        Assert.True(viewport.Contains(-410f, 0f, 11f));
+        Assert.True(viewport.IntersectsCircle(-410f, 0f, 11f));
         Assert.False(viewport.IntersectsBox(-500f, 300f, 500f, 260f, 10f));
     }
 

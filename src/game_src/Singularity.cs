@@ -93,7 +93,7 @@ class Hovercraft : ScreenElement
         {
             updateInvertStates();
             IViewport view = SessionRunner.Instance.Output.Camera;
-            float prox = (1f - (position.Y - view.ScaleZ) / (view.ScaleX - view.ScaleZ)) * 70f;
+            float prox = (1f - (position.Y - view.CenterY) / (view.Bottom - view.CenterY)) * 70f;
             if (prox > 70f)
             {
                 prox = 70f;

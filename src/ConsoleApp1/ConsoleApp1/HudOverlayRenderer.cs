@@ -638,8 +638,8 @@ class HudOverlayRenderer : Renderer {
             uint text = leftControlsText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
             float height = renderer.MeasureLines(font, measureSize, text);
-            float left = renderer.Bounds.X + LayoutConstants.HeaderHeight * 1.1f;
-            float top = renderer.Bounds.Z + LayoutConstants.HeaderHeight * 0.25f;
+            float left = renderer.Bounds.Left + LayoutConstants.HeaderHeight * 1.1f;
+            float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
             renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
         }
@@ -647,8 +647,8 @@ class HudOverlayRenderer : Renderer {
             uint text = rightControlsText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
             float height = renderer.MeasureLines(font, measureSize, text);
-            float left = renderer.Bounds.Y - LayoutConstants.HeaderHeight * 1.1f - width;
-            float top = renderer.Bounds.Z + LayoutConstants.HeaderHeight * 0.25f;
+            float left = renderer.Bounds.Right - LayoutConstants.HeaderHeight * 1.1f - width;
+            float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
             renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
         }
@@ -661,12 +661,12 @@ class HudOverlayRenderer : Renderer {
         float lineSpacing = 2f;
         float width = renderer.MeasureBuilder(font, measureSize, text, lineSpacing);
         float height = renderer.MeasureBuilderLines(font, measureSize, text) * 2f;
-        float left = renderer.Bounds.X + (renderer.Bounds.Rotation - width) / 2f;
-        float top = renderer.Bounds.ScaleX - height;
+        float left = renderer.Bounds.Left + (renderer.Bounds.Width - width) / 2f;
+        float top = renderer.Bounds.Bottom - height;
 
         RgbaColor fadeTop = new RgbaColor(0, 0, 0, 64).ScaleAlpha(fade);
         RgbaColor fadeBottom = new RgbaColor(0, 4, 4, 0xff).ScaleAlpha(fade);
-        renderer.DrawGradientQuad(renderer.Bounds.X, top, renderer.Bounds.Rotation, renderer.Bounds.ScaleX - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
+        renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
         
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
@@ -675,10 +675,10 @@ class HudOverlayRenderer : Renderer {
         const float angle = 30f;
 
         // left horizontal
-        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - angle, 0f, 1f, 0.1f);
+        this.DrawDualLine(target, renderer.Bounds.Left, 0f, 0f - angle, 0f, 1f, 0.1f);
 
         // right horizontal
-        this.DrawDualLine(target, angle, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
+        this.DrawDualLine(target, angle, 0f, renderer.Bounds.Right, 0f, 0.1f, 1f);
 
         // bottom vertical
         this.DrawDualLine(target, 0f, -100f, 0f, 0f - angle, 1f, 0.1f);
@@ -782,14 +782,14 @@ class HudOverlayRenderer : Renderer {
 
         tmin = 0f - offsetY;
 
-        for (ortho_y = tmin; ortho_y > output.Camera.Z; ortho_y -= grid) {
-            this.DrawGridLine(target, output.Camera.X, ortho_y, output.Camera.Y, ortho_y, alpha);
+        for (ortho_y = tmin; ortho_y > output.Camera.Top; ortho_y -= grid) {
+            this.DrawGridLine(target, output.Camera.Left, ortho_y, output.Camera.Right, ortho_y, alpha);
         }
 
         tmax = 0f - offsetY + grid;
 
-        for (ortho_y = tmax; ortho_y < output.Camera.ScaleX; ortho_y += grid) {
-            this.DrawGridLine(target, output.Camera.X, ortho_y, output.Camera.Y, ortho_y, alpha);
+        for (ortho_y = tmax; ortho_y < output.Camera.Bottom; ortho_y += grid) {
+            this.DrawGridLine(target, output.Camera.Left, ortho_y, output.Camera.Right, ortho_y, alpha);
         }
 
         // horizontal
@@ -797,14 +797,14 @@ class HudOverlayRenderer : Renderer {
 
         min = 0f - offsetX;
 
-        for (ortho_x = min; ortho_x > output.Camera.X; ortho_x -= grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.Z, ortho_x, output.Camera.ScaleX, alpha);
+        for (ortho_x = min; ortho_x > output.Camera.Left; ortho_x -= grid) {
+            this.DrawGridLine(target, ortho_x, output.Camera.Top, ortho_x, output.Camera.Bottom, alpha);
         }
 
         max = 0f - offsetX + grid;
 
-        for (ortho_x = max; ortho_x < output.Camera.Y; ortho_x += grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.Z, ortho_x, output.Camera.ScaleX, alpha);
+        for (ortho_x = max; ortho_x < output.Camera.Right; ortho_x += grid) {
+            this.DrawGridLine(target, ortho_x, output.Camera.Top, ortho_x, output.Camera.Bottom, alpha);
         }
     }
 

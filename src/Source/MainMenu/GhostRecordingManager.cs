@@ -385,9 +385,9 @@ class GameSession
             {
                 depth = 200;
             }
-            renderer.DrawTextAligned(3, 16f, renderer.Bounds.X, renderer.Bounds.Z, renderer.Bounds.Rotation, renderer.Bounds.Depth * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
+            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
             if (player.State == JumpButtonState.Instance)
-                renderer.DrawTextAligned(3, 12f, renderer.Bounds.X, renderer.Bounds.Z + (renderer.Bounds.Depth * 0.77f), renderer.Bounds.Rotation, renderer.Bounds.Depth * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
         {
@@ -422,13 +422,13 @@ class GameSession
         {
             history.Length = 0;
             history.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, history, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, history, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (bestTime > 0.0f)
         {
             history.Length = 0;
             history.AppendFormat(StringTable.Get(29853), bestTime);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.X + marginSpacing, renderer.Bounds.Z + marginSpacing, renderer.Bounds.Rotation - marginSpacing * 2, 20, history, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, history, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (titleFade.EasedAmount > 0.0f)
         {
@@ -450,10 +450,10 @@ class GameSession
             hud.DrawFrame(renderer, overlayBatch);
             if (player.ShouldReset)
             {
-                float x = renderer.Bounds.X + (renderer.Bounds.Rotation * 0.25f);
-                float y = renderer.Bounds.Z + (renderer.Bounds.Depth * 0.25f);
-                float width = renderer.Bounds.Rotation * 0.5f;
-                float height = renderer.Bounds.Depth * 0.5f;
+                float x = renderer.Bounds.Left + (renderer.Bounds.Width * 0.25f);
+                float y = renderer.Bounds.Top + (renderer.Bounds.Height * 0.25f);
+                float width = renderer.Bounds.Width * 0.5f;
+                float height = renderer.Bounds.Height * 0.5f;
                 RgbaColor c = new RgbaColor(0.4f);
                 overlayBatch.DrawShape(3, x, y, x + width, y, UiMetrics.ShadowOffset, c);
                 overlayBatch.DrawShape(3, x, y + height, x + width, y + height, UiMetrics.ShadowOffset, c);

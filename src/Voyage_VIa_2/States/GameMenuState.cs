@@ -121,17 +121,17 @@ internal class ResultsScreen : BaseMenuScreen
         RgbaColor captionColor = percentColor;
         float textY = ContentTop;
         float columnWidth = ColumnWidth;
-        float textSize = bounds.Depth * (0.13f - 0.02f * progress);
+        float textSize = bounds.Height * (0.13f - 0.02f * progress);
         StringBuilder measureText = new StringBuilder(StringTable.Get(20835));
         float lineHeight = renderer.MeasureBuilderLines(3u, textSize, measureText);
-        renderer.DrawTextLayout(3u, textSize, bounds.X, textY, columnWidth, lineHeight, stats.PercentageCompleteText, TextAlign.TopCenter, TextStyle.Plain, percentColor, false, null);
+        renderer.DrawTextLayout(3u, textSize, bounds.Left, textY, columnWidth, lineHeight, stats.PercentageCompleteText, TextAlign.TopCenter, TextStyle.Plain, percentColor, false, null);
         textY += lineHeight;
-        renderer.DrawTextAligned(3u, textSize * 0.4f, bounds.X, textY, columnWidth, 1000f, 41u, TextAlign.TopCenter, TextStyle.Plain, captionColor, null);
+        renderer.DrawTextAligned(3u, textSize * 0.4f, bounds.Left, textY, columnWidth, 1000f, 41u, TextAlign.TopCenter, TextStyle.Plain, captionColor, null);
 
         RgbaColor labelColor = new RgbaColor(1f, 1f, 1f, progress * 0.5f);
         float medalX = MedalColumnX;
         float rowY = ContentTop;
-        float labelSize = bounds.Depth * 0.04f;
+        float labelSize = bounds.Height * 0.04f;
 
         medalBatch.Begin(6u, TextStyle.Shadowed);
         GameSession.Instance.Hud.DrawMedal(medalBatch, medalX, rowY, MedalSize, MedalSize, 0f, SpinAngle(30f, 120L), progress * 0.9f, ResultsIntermission.Medal.Bronze, false);
@@ -158,12 +158,12 @@ internal class ResultsScreen : BaseMenuScreen
 
     private float ColumnWidth
     {
-        get { return (SessionRunner.Instance.Output.Camera.Rotation - SessionRunner.Instance.Output.Camera.Depth * 0.5f) * 0.5f; }
+        get { return (SessionRunner.Instance.Output.Camera.Width - SessionRunner.Instance.Output.Camera.Height * 0.5f) * 0.5f; }
     }
 
     private float MedalColumnX
     {
-        get { return SessionRunner.Instance.Output.Camera.Y - ColumnWidth * 0.5f - 20f; }
+        get { return SessionRunner.Instance.Output.Camera.Right - ColumnWidth * 0.5f - 20f; }
     }
 
     private float SpinAngle(float baseAngle, long period)

@@ -38,7 +38,7 @@ class EffectsManager
             x += width / 2f;
             y += height * (float)random.NextDouble();
 
-            float speed = SessionRunner.Instance.Output.Camera.Rotation * 0.006f * (0.125f + 0.375f * (float)random.NextDouble());
+            float speed = SessionRunner.Instance.Output.Camera.Width * 0.006f * (0.125f + 0.375f * (float)random.NextDouble());
             float strength = 0.65f + 0.25f * (float)random.NextDouble();
             if (random.Next() % 2 == 0)
             {

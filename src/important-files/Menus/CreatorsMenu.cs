@@ -23,7 +23,7 @@ abstract class BaseMenuScreen : MenuScreen
 
         IViewport viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)
-            GameServices.Instance.MapCache.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
+            GameServices.Instance.MapCache.EmitSmoke(viewport.Left, viewport.Top + Top * 0.375f, viewport.Width, Top * 0.25f);
     }
 
     public override void DrawBackground(Renderer2 renderer)
@@ -69,9 +69,9 @@ abstract class BaseMenuScreen : MenuScreen
         renderer.SetTint(tint);
 
         //Lids
-        float lidHeight = bounds.Depth * 0.1f;
-        renderer.DrawGradientQuad(bounds.X, bounds.ScaleX - lidHeight, bounds.Rotation, lidHeight, TextStyle.Additive, edgeOuter, edgeInner, lidLight, lidDark);
-        renderer.DrawGradientQuad(bounds.X, bounds.Z, bounds.Rotation, lidHeight, TextStyle.Additive, lidDark, lidLight, edgeInner, edgeOuter);
+        float lidHeight = bounds.Height * 0.1f;
+        renderer.DrawGradientQuad(bounds.Left, bounds.Bottom - lidHeight, bounds.Width, lidHeight, TextStyle.Additive, edgeOuter, edgeInner, lidLight, lidDark);
+        renderer.DrawGradientQuad(bounds.Left, bounds.Top, bounds.Width, lidHeight, TextStyle.Additive, lidDark, lidLight, edgeInner, edgeOuter);
 
         if (withSparks)
             GameServices.Instance.MapCache.DrawSparks(renderer, percent / 100f);
@@ -84,7 +84,7 @@ abstract class BaseMenuScreen : MenuScreen
         float glow = 0.85f + 0.15f * pulse.EasedPhase;
         float width = 0.65f * (4f - 3f * fade) * scaleX;
         float height = 0.50f * (8f - 7f * fade) * scaleY;
-        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
-        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
+        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
+        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
     }
 }

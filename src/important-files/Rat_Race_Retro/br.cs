@@ -12,13 +12,13 @@ class StatusGauge : PropertyPanel
     private const float CompactEditorSize = 6f;
     private const float SmallTextScale = 4.5f;
     private const float TextScale = 6f;
-    private static float PanelX { get { return SessionRunner.Instance.Output.Camera.X + 48f; } }
+    private static float PanelX { get { return SessionRunner.Instance.Output.Camera.Left + 48f; } }
 
-    public StatusGauge() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
+    public StatusGauge() : base(PanelX, SessionRunner.Instance.Output.Camera.Top, GaugeWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
 
     public override void Prepare()
     {
-        SetPosition(PanelX, SessionRunner.Instance.Output.Camera.Z);
+        SetPosition(PanelX, SessionRunner.Instance.Output.Camera.Top);
     }
 
     protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)

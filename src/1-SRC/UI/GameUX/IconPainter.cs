@@ -343,7 +343,7 @@ internal class IconPainter
         public override void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
             BuildString(this.ActiveMode);
-            overlay.DrawTextLayout(2u, overlay.Bounds.Depth * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
+            overlay.DrawTextLayout(2u, overlay.Bounds.Height * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
         }
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
@@ -510,8 +510,8 @@ internal class IconPainter
             hud.DrawGridLine(sprites, x1, y1, x1, y2, iconColor);
             hud.DrawGridLine(sprites, x2, y1, x2 + step, y1 - step, iconColor);
             hud.DrawGridLine(sprites, x2, y2, x2 + step, y2 + step, iconColor);
-            hud.DrawGridLine(sprites, x2 + step, y1 - step, x2 + step, SessionRunner.Instance.Output.Camera.Z, iconColor);
-            hud.DrawGridLine(sprites, x2 + step, y2 + step, x2 + step, SessionRunner.Instance.Output.Camera.ScaleX, iconColor);
+            hud.DrawGridLine(sprites, x2 + step, y1 - step, x2 + step, SessionRunner.Instance.Output.Camera.Top, iconColor);
+            hud.DrawGridLine(sprites, x2 + step, y2 + step, x2 + step, SessionRunner.Instance.Output.Camera.Bottom, iconColor);
             hud.DrawDot(sprites, x1, y1, iconColor);
             hud.DrawDot(sprites, x2, y1, iconColor);
             hud.DrawDot(sprites, x1, y2, iconColor);

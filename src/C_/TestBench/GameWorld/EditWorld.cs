@@ -296,15 +296,15 @@ internal class MapEditorScreen : Dialog
 		spriteBatch.Accept(renderer);
 
 		IViewport bounds = renderer.Bounds;
-		float y = (bounds.Depth * 0.08f) * 1;
+		float y = (bounds.Height * 0.08f) * 1;
 		float x = y * 0.5f;
-		renderer.DrawTextLayout(2, ((x * 0.8f)), bounds.X, bounds.Z, bounds.Rotation, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
+		renderer.DrawTextLayout(2, ((x * 0.8f)), bounds.Left, bounds.Top, bounds.Width, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
 		RgbaColor nameColour = new RgbaColor(255, 128, 0);
 		if (map.IsDirty == false)
 		{
 			nameColour = new RgbaColor(0, 255, 0);
 		}
-		renderer.DrawTextLayout(2, (y * 0.8f), bounds.X, bounds.Z + x, bounds.Rotation, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
+		renderer.DrawTextLayout(2, (y * 0.8f), bounds.Left, bounds.Top + x, bounds.Width, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
 	public override void OnAfterDraw(Renderer2 renderer, bool deferFlush)
@@ -338,7 +338,7 @@ internal class MapEditorScreen : Dialog
 
 	void DrawHelpOverlay(Renderer2 renderer)
 	{
-		renderer.DrawGradientQuad((this.mainToolbar.X + this.mainToolbar.Width), ((renderer.Bounds.Z)), ((renderer.Bounds.Rotation) - this.mainToolbar.Width - this.sideToolbar.Width), (renderer.Bounds.Depth), TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
+		renderer.DrawGradientQuad((this.mainToolbar.X + this.mainToolbar.Width), ((renderer.Bounds.Top)), ((renderer.Bounds.Width) - this.mainToolbar.Width - this.sideToolbar.Width), (renderer.Bounds.Height), TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
 		for (uint index = 0; index < this.mainToolbar.ChildCount; ++index)
 		{
 			RectItem item = this.mainToolbar.GetChild(index) as RectItem;
@@ -365,7 +365,7 @@ internal class MapEditorScreen : Dialog
 			if (item != null && item.IsVisible)
 			{ renderer.DrawTextAligned(2, 5, (item.X - 250 - item.Width * 0.25f), item.Y, 250, item.Height, item.TextureId, TextAlign.BottomLeft, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null); }
 		}
-		renderer.DrawTextAligned(2, 4, (renderer.Bounds.ScaleY), renderer.Bounds.Z + renderer.Bounds.Depth * 0.1f, renderer.Bounds.Rotation * 0.25f, renderer.Bounds.Depth, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
+		renderer.DrawTextAligned(2, 4, (renderer.Bounds.CenterX), renderer.Bounds.Top + renderer.Bounds.Height * 0.1f, renderer.Bounds.Width * 0.25f, renderer.Bounds.Height, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
 	}
 
 	public override void OnCommit(Widget widget)

@@ -100,9 +100,9 @@ internal class DebugConsole : Actor
 
         IViewport bounds = renderer.Bounds;
         float lineHeight = size + spacing;
-        renderer.DrawQuad(bounds.X, bounds.Z, bounds.Rotation, bounds.Depth, TextStyle.Normal, new RgbaColor((byte)0, (byte)0, (byte)0, (byte)224).ScaleAlphaPercent(Progress));
+        renderer.DrawQuad(bounds.Left, bounds.Top, bounds.Width, bounds.Height, TextStyle.Normal, new RgbaColor((byte)0, (byte)0, (byte)0, (byte)224).ScaleAlphaPercent(Progress));
         RgbaColor color = new RgbaColor((byte)160, (byte)255, (byte)255, (byte)255).ScaleAlphaPercent(Progress);
-        renderer.DrawTextLayout(fontId, size, bounds.X + spacing, bounds.Z, bounds.Rotation - spacing * 2f, bounds.Depth - lineHeight * 1.5f, LogWriter.Instance.Transcript, TextAlign.Bottom, TextStyle.Normal, color, false, null);
-        renderer.DrawTextLayout(fontId, size, bounds.X + spacing, bounds.ScaleX - lineHeight * 1.5f, bounds.Rotation - spacing * 2f, lineHeight, line, TextAlign.VerticalCenter, TextStyle.Normal, color, true, null);
+        renderer.DrawTextLayout(fontId, size, bounds.Left + spacing, bounds.Top, bounds.Width - spacing * 2f, bounds.Height - lineHeight * 1.5f, LogWriter.Instance.Transcript, TextAlign.Bottom, TextStyle.Normal, color, false, null);
+        renderer.DrawTextLayout(fontId, size, bounds.Left + spacing, bounds.Bottom - lineHeight * 1.5f, bounds.Width - spacing * 2f, lineHeight, line, TextAlign.VerticalCenter, TextStyle.Normal, color, true, null);
     }
 }

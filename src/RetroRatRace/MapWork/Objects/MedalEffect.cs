@@ -125,12 +125,12 @@ class MedalEffect : ScreenElement
         spin.Degrees += 4;
 
         IViewport cam = SessionRunner.Instance.Output.Camera;
-        float y = cam.Z + 65 - GameSession.Instance.Hud.Rotation * 1.75f;
+        float y = cam.Top + 65 - GameSession.Instance.Hud.Rotation * 1.75f;
         float x;
         if (isLeftSide)
-            x = cam.Y - 40 + GameSession.Instance.Hud.Rotation;
+            x = cam.Right - 40 + GameSession.Instance.Hud.Rotation;
         else
-            x = cam.X + 40 - GameSession.Instance.Hud.Rotation;
+            x = cam.Left + 40 - GameSession.Instance.Hud.Rotation;
 
         rx.Translate(x, y, -GameSession.Instance.Hud.Rotation * 10);
         scene.Transform = rx;

@@ -22,23 +22,23 @@ class PairWave : WaveSpawner
     {
         IViewport cam = SessionRunner.Instance.Output.Camera;
 
-        float posY = cam.ScaleX + 80 + addZ;
-        float endx = cam.Z + cam.Depth * 0.65f + addEndX;
-        float posY2 = cam.ScaleX + 40 + addZ;
-        float endx2 = cam.Z + cam.Depth * 0.33f + addEndX;
+        float posY = cam.Bottom + 80 + addZ;
+        float endx = cam.Top + cam.Height * 0.65f + addEndX;
+        float posY2 = cam.Bottom + 40 + addZ;
+        float endx2 = cam.Top + cam.Height * 0.33f + addEndX;
 
         uint vas = 12;
         uint hor = 13;
         float horx1 = UiMetrics.Instance.LineHeightA;
         float horx2 = UiMetrics.Instance.LineHeightE;
 
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.01f), endx, 80, vas, hor, horx1, horx2));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.01f), endx2, 80, vas, hor, horx1, horx2));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
             new Vec2(0, -0.01f), endx2, 80, vas, hor, horx1, horx2));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.X + cam.Rotation * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
             new Vec2(0, -0.01f), endx, 80, vas, hor, horx1, horx2));
     }
 }

@@ -55,9 +55,9 @@ internal class IconControl : Panel
         {
             if (mode == IconStyle.Absolute)
             {
-                return SessionRunner.Instance.Output.Camera.X;
+                return SessionRunner.Instance.Output.Camera.Left;
             }
-            return SessionRunner.Instance.Output.Camera.Y - Width;
+            return SessionRunner.Instance.Output.Camera.Right - Width;
         }
     }
 
@@ -68,17 +68,17 @@ internal class IconControl : Panel
             IViewport viewport = SessionRunner.Instance.Output.Camera;
             if (height == NoValue)
             {
-                return viewport.Z;
+                return viewport.Top;
             }
             if (align == IconAlign.Start)
             {
-                return viewport.Z;
+                return viewport.Top;
             }
             else if (align == IconAlign.Center)
             {
-                return viewport.Z + (viewport.Depth - height) / 2f;
+                return viewport.Top + (viewport.Height - height) / 2f;
             }
-            return viewport.ScaleX - height;
+            return viewport.Bottom - height;
         }
     }
 
@@ -94,7 +94,7 @@ internal class IconControl : Panel
         {
             if (height == NoValue)
             {
-                return SessionRunner.Instance.Output.Camera.Depth;
+                return SessionRunner.Instance.Output.Camera.Height;
             }
             return height;
         }

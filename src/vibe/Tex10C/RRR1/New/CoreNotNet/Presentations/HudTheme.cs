@@ -234,11 +234,11 @@ internal class HudTheme : ControlData
 		RgbaColor capDark = new RgbaColor(12, 48, 48, 208).ScaleAlphaPercent(alpha);
 
 		renderer.SetTint(tint);
-		renderer.DrawQuad(bounds.X, top, bounds.Rotation, height, TextStyle.Normal, fill);
+		renderer.DrawQuad(bounds.Left, top, bounds.Width, height, TextStyle.Normal, fill);
 
 		float capHeight = height * 0.15f;
-		renderer.DrawGradientQuad(bounds.X, top, bounds.Rotation, capHeight, TextStyle.Additive, capDark, capLight, edgeFaint, edgeClear);
-		renderer.DrawGradientQuad(bounds.X, top + height - capHeight, bounds.Rotation, capHeight, TextStyle.Additive, edgeClear, edgeFaint, capLight, capDark);
+		renderer.DrawGradientQuad(bounds.Left, top, bounds.Width, capHeight, TextStyle.Additive, capDark, capLight, edgeFaint, edgeClear);
+		renderer.DrawGradientQuad(bounds.Left, top + height - capHeight, bounds.Width, capHeight, TextStyle.Additive, edgeClear, edgeFaint, capLight, capDark);
 
 		if (fullBrightness)
 		{
@@ -282,9 +282,9 @@ internal class HudTheme : ControlData
 		renderer.DrawCellStyled(
 			7,
 			6,
-			renderer.Bounds.X,
+			renderer.Bounds.Left,
 			centerY,
-			renderer.Bounds.Y,
+			renderer.Bounds.Right,
 			centerY,
 			item.SizeY * 3.0f,
 			TextStyle.Additive,

@@ -172,9 +172,9 @@ internal class ResultsMedalOverlay : ScreenElement
         viewport.DrawTextLayout(
             3,
             GameSession.Instance.Hud.Scale(12.0f) * fader.InterpolateEased(0.99f, 1f),
-            viewport.Bounds.X + 10f,
-            viewport.Bounds.Z + 20f + GameSession.Instance.Hud.Rotation * 0.25f,
-            viewport.Bounds.Rotation - 20f,
+            viewport.Bounds.Left + 10f,
+            viewport.Bounds.Top + 20f + GameSession.Instance.Hud.Rotation * 0.25f,
+            viewport.Bounds.Width - 20f,
             60.0f,
             descriptionStringBuilder,
             TextAlign.Left,
@@ -187,10 +187,10 @@ internal class ResultsMedalOverlay : ScreenElement
         viewport.DrawCellStyled(
             7,
             6,
-            viewport.Bounds.X,
-            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
-            viewport.Bounds.Y,
-            viewport.Bounds.Z + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
+            viewport.Bounds.Left,
+            viewport.Bounds.Top + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
+            viewport.Bounds.Right,
+            viewport.Bounds.Top + 50f + GameSession.Instance.Hud.Rotation * 0.125f,
             GameSession.Instance.Hud.Scale(30.0f) * fader.InterpolateEased(0.8f, 1f),
             TextStyle.Outlined,
             new RgbaColor(GameSession.Instance.Hud.Scale(0.4f) * fader.InterpolateEased(0.8f, 1f))
