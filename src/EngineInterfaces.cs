@@ -181,7 +181,7 @@ enum TextStyle : int
     Highlight,
     Accent,
     None = 0, Default = 0, Plain = 0, Additive = 1,
-    Blended = 0, Counted = 0, Outlined = 0, Proportional = 0, Shadowed = 0, giw = 0
+    Blended = 0, Counted = 0, Outlined = 0, Proportional = 0, Shadowed = 0
 }
 
 enum EngineTextCode : uint

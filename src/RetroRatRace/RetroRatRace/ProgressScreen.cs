@@ -317,7 +317,7 @@ class ProgressScreen : Actor
         }
         if (SessionRunner.Instance.Frames.MeasureWidth(0U, 0U) > 0f)
         {
-            renderer.DrawTile(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.giw, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
+            renderer.DrawTile(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.Normal, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
         }
         float width = renderer.Bounds.Width;
         float height = renderer.Bounds.Height;
@@ -326,15 +326,15 @@ class ProgressScreen : Actor
         float barWidth = width - marginX * 2f;
         float barHeight = height * 0.035f;
         float inset = height * 0.0025f;
-        renderer.DrawGradientQuad(renderer.Bounds.Left + marginX, renderer.Bounds.Top + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor((byte)0, (byte)16, (byte)16, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)12, (byte)12, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)32, (byte)64, (byte)64, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)24, (byte)48, (byte)48, (byte)255).ScaleAlpha(this.ProgressFraction));
+        renderer.DrawGradientQuad(renderer.Bounds.Left + marginX, renderer.Bounds.Top + barY, barWidth, barHeight, TextStyle.Normal, new RgbaColor((byte)0, (byte)16, (byte)16, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)12, (byte)12, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)32, (byte)64, (byte)64, (byte)255).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)24, (byte)48, (byte)48, (byte)255).ScaleAlpha(this.ProgressFraction));
         if (this.progress > 0f)
         {
             byte bright = (byte)(96 + (int)(96f * this.progress));
             byte dim = (byte)(64 + (int)(64f * this.progress));
             byte brightHalf = (byte)(bright / 2);
             byte dimHalf = (byte)(dim / 2);
-            renderer.DrawGradientQuad(renderer.Bounds.Left + marginX + inset, renderer.Bounds.Top + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor((byte)0, (byte)64, (byte)64).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)48, (byte)48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
-            renderer.DrawGradientQuad(renderer.Bounds.Left + marginX + inset, renderer.Bounds.Top + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)32, (byte)32).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)24, (byte)24).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.Left + marginX + inset, renderer.Bounds.Top + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.Normal, new RgbaColor((byte)0, (byte)64, (byte)64).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)48, (byte)48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.Left + marginX + inset, renderer.Bounds.Top + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.Normal, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)32, (byte)32).ScaleAlpha(this.ProgressFraction), new RgbaColor((byte)0, (byte)24, (byte)24).ScaleAlpha(this.ProgressFraction));
         }
     }
 
@@ -402,7 +402,7 @@ class ProgressScreen : Actor
         transform.Translate(x, y, 0f);
         this.holderScene.Transform = transform;
         this.holderScene.ApplyCamera(GameSession.Instance.Hud.ReferenceSize, true);
-        this.holderBatch.Begin(0x00000007u, TextStyle.giw);
+        this.holderBatch.Begin(0x00000007u, TextStyle.Normal);
         this.holderScene.Draw(this.holderBatch, 0.85f);
         this.holderBatch.Accept(renderer);
     }
