@@ -12,7 +12,7 @@ using SimpleEngineDotNet;
 // the desktop window: an OpenTK GameWindow drawn with OpenGL, its keyboard, mouse and game pad, and the
 // display modes of the video menu. The screen is ScreenHeight units high, as wide as the window's
 // aspect, centred on (0, 0), and drawn on the window's middle ScreenScale part.
-internal class DesktopWindow : GameWindowBase, Theme
+internal class DesktopWindow : GameWindowBase, IDisplayModes
 {
 	private const float ScreenHeight = 480.0f;
 
@@ -269,7 +269,7 @@ internal class DesktopWindow : GameWindowBase, Theme
 		paused = enabled;
 	}
 
-	public override Theme Layers
+	public override IDisplayModes DisplayModes
 	{
 		get
 		{return this;}
@@ -426,23 +426,23 @@ internal class DesktopWindow : GameWindowBase, Theme
 	}
 
 	// the display mode in use
-	public ResolutionChoice PrimaryScreen
+	public ResolutionChoice CurrentMode
 	{
 		get
 		{return new ResolutionChoice(DisplayDevice.Default.Width, DisplayDevice.Default.Height, DisplayDevice.Default.BitsPerPixel);}
 	}
 
 	// the display mode chosen but not yet applied
-	public ResolutionChoice SecondaryScreen
+	public ResolutionChoice PendingMode
 	{
 		get
 		{return pendingMode;}
 	}
 
 	// the display's modes of a colour depth: Red 16, Green 24, Blue 32 bits
-	public List<ResolutionChoice> GetScreensByKind(QualityLevel kind)
+	public List<ResolutionChoice> GetModes(QualityLevel depth)
 	{
-		int bits = 16 + 8 * (int)kind;
+		int bits = 16 + 8 * (int)depth;
 		return DisplayDevice.Default.AvailableResolutions
 			.Where(mode => mode.BitsPerPixel == bits)
 			.Select(mode => new ResolutionChoice(mode.Width, mode.Height, mode.BitsPerPixel))
@@ -451,13 +451,13 @@ internal class DesktopWindow : GameWindowBase, Theme
 			.ToList();
 	}
 
-	public void AddScreen(ResolutionChoice choice)
+	public void ChooseMode(ResolutionChoice choice)
 	{
 		pendingMode = choice;
 	}
 
 	// switches the display to the chosen mode
-	public void ShowAll()
+	public void ApplyMode()
 	{
 		if(pendingMode == null)
 		{return;}
@@ -467,7 +467,7 @@ internal class DesktopWindow : GameWindowBase, Theme
 	}
 
 	// goes back to the display's own mode
-	public void HideAll()
+	public void RestoreMode()
 	{
 		pendingMode = null;
 		DisplayDevice.Default.RestoreResolution();

@@ -423,19 +423,19 @@ interface IRegistry {
     System.Text.StringBuilder GetText(uint id);
 }
 
-interface Theme {
-    ResolutionChoice PrimaryScreen
+interface IDisplayModes {
+    ResolutionChoice CurrentMode
     {
         get;
     }
-    ResolutionChoice SecondaryScreen
+    ResolutionChoice PendingMode
     {
         get;
     }
-    System.Collections.Generic.List<ResolutionChoice> GetScreensByKind(QualityLevel kind);
-    void AddScreen(ResolutionChoice choice);
-    void ShowAll();
-    void HideAll();
+    System.Collections.Generic.List<ResolutionChoice> GetModes(QualityLevel depth);
+    void ChooseMode(ResolutionChoice choice);
+    void ApplyMode();
+    void RestoreMode();
     SimpleEngineDotNet.VideoModeVerticalSync VerticalSync
     {
         get;
@@ -694,7 +694,7 @@ interface ITimed {
     void Enter();
     void Exit();
     void SetPaused(bool paused);
-    Theme Layers
+    IDisplayModes DisplayModes
     {
         get;
     }

@@ -74,7 +74,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 	public abstract void SetPaused(bool enabled);
 
-	public abstract Theme Layers
+	public abstract IDisplayModes DisplayModes
 	{
 		get;
 	}

@@ -48,11 +48,11 @@ class VideoMenuScreen : BaseMenuScreen
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.Layers.SupportsModes ? (System.Enum)QualityLevel.Blue : (System.Enum)QualityLevel.Red;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)QualityLevel.Blue : (System.Enum)QualityLevel.Red;
         modePicker.SizeY *= 0.65f;
         modePicker.LineSpacing *= 0.65f;
 
-        if (SessionRunner.Instance.Output.Layers.SupportsModes)
+        if (SessionRunner.Instance.Output.DisplayModes.SupportsModes)
             AddItem(modePicker, true);
 
         //Resolution
@@ -97,14 +97,14 @@ class VideoMenuScreen : BaseMenuScreen
         originalScale = SessionRunner.Instance.Output.Index;
         RefreshResolutions();
 
-        vsyncPicker.SelectedValue = SessionRunner.Instance.Output.Layers.VerticalSync;
-        originalVerticalSync = SessionRunner.Instance.Output.Layers.VerticalSync;
+        vsyncPicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.VerticalSync;
+        originalVerticalSync = SessionRunner.Instance.Output.DisplayModes.VerticalSync;
     }
 
     void RefreshResolutions()
     {
         resolutionNavigator.ClearLabels();
-        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.Layers.GetScreensByKind((QualityLevel)modePicker.SelectedValue))
+        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.DisplayModes.GetModes((QualityLevel)modePicker.SelectedValue))
             resolutionNavigator.AddLabel(mode.ToString());
 
         SelectCurrentResolution();
@@ -112,7 +112,7 @@ class VideoMenuScreen : BaseMenuScreen
 
     void SelectCurrentResolution()
     {
-        string current = SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString();
+        string current = SessionRunner.Instance.Output.DisplayModes.CurrentMode.ToString();
         foreach (RadioButton button in resolutionButtons)
             if (button.TextBuilder.ToString() == current)
                 button.Select();
@@ -139,13 +139,13 @@ class VideoMenuScreen : BaseMenuScreen
             {
                 TransitionTo(GameServices.Instance.SpriteAtlas, false);
             }
-            else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString())
+            else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.DisplayModes.CurrentMode.ToString())
             {
                 TransitionTo(GameServices.Instance.SpriteAtlas, false);
             }
             else
             {
-                SessionRunner.Instance.Output.Layers.AddScreen(new ResolutionChoice(selected.TextBuilder.ToString()));
+                SessionRunner.Instance.Output.DisplayModes.ChooseMode(new ResolutionChoice(selected.TextBuilder.ToString()));
                 confirmDialog.ShowChoice(this, 63u, 2u, 3u);
             }
         }
@@ -160,7 +160,7 @@ class VideoMenuScreen : BaseMenuScreen
         //Original values
     {
         SessionRunner.Instance.Output.Index = originalScale;
-        SessionRunner.Instance.Output.Layers.VerticalSync = originalVerticalSync;
+        SessionRunner.Instance.Output.DisplayModes.VerticalSync = originalVerticalSync;
         TransitionTo(GameServices.Instance.SpriteAtlas, false);
     }
 
@@ -176,7 +176,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
         else if (item == vsyncPicker)
         {
-            SessionRunner.Instance.Output.Layers.VerticalSync = (VideoModeVerticalSync)vsyncPicker.SelectedValue;
+            SessionRunner.Instance.Output.DisplayModes.VerticalSync = (VideoModeVerticalSync)vsyncPicker.SelectedValue;
         }
     }
 
@@ -184,7 +184,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (dialog == confirmDialog)
         {
-            SessionRunner.Instance.Output.Layers.ShowAll();
+            SessionRunner.Instance.Output.DisplayModes.ApplyMode();
 
             TransitionTo(GameServices.Instance.SpriteAtlas, false);
         }
@@ -194,7 +194,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (dialog == confirmDialog)
         {
-            SessionRunner.Instance.Output.Layers.HideAll();
+            SessionRunner.Instance.Output.DisplayModes.RestoreMode();
         }
     }
 }
