@@ -124,14 +124,14 @@ internal class DesktopRenderer : IRenderer
 
     public void IncreaseScale()
     {
-        ITimed output = SessionRunner.Instance.Output;
-        output.Index = Math.Min(100, output.Index + ScaleStep);
+        IGameWindow output = SessionRunner.Instance.Output;
+        output.ScreenScale = Math.Min(100, output.ScreenScale + ScaleStep);
     }
 
     public void DecreaseScale()
     {
-        ITimed output = SessionRunner.Instance.Output;
-        output.Index = Math.Max(0, output.Index - ScaleStep);
+        IGameWindow output = SessionRunner.Instance.Output;
+        output.ScreenScale = Math.Max(0, output.ScreenScale - ScaleStep);
     }
 
     public void ToggleFullscreen()

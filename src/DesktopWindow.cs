@@ -112,7 +112,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
 		SessionRunner.Instance.UpdateSound();
 		ResetClip();
-		Flush();
+		DrawPointer();
 		Profiler.Instance.EndFrame();
 	}
 
@@ -276,7 +276,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// the share of the window the picture takes: 0 = half, 100 = all of it
-	public override int Index
+	public override int ScreenScale
 	{
 		get
 		{return screenScale;}

@@ -505,7 +505,7 @@ interface RunnerBase {
     {
         get;
     }
-    ITimed Output
+    IGameWindow Output
     {
         get;
     }
@@ -614,7 +614,7 @@ interface Renderer2 {
     }
     void SetClipRect(float x, float y, float width, float height);
     void ResetClip();
-    void Flush();
+    void DrawPointer();
     void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style);
     void DrawCellStyled(uint textureId, uint cell, float x, float y, float width, float height, float rotation, TextStyle style);
     void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style, RgbaColor color);
@@ -682,23 +682,23 @@ interface IViewport {
     bool IntersectsRect(float x, float y, float width, float height, float margin);
 }
 
-delegate void DrawHandler(Renderer2 target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+delegate void PointerDrawer(Renderer2 target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
 
-interface ITimed {
+interface IGameWindow {
     IViewport Camera
     {
         get;
     }
-    void DrawScene(uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
-    void RegisterLayout(DrawHandler handler);
-    void Enter();
+    void SetPointer(uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+    void SetPointerDrawer(PointerDrawer handler);
+    void ResetPointerDrawer();
     void Exit();
     void SetPaused(bool paused);
     IDisplayModes DisplayModes
     {
         get;
     }
-    int Index
+    int ScreenScale
     {
         get;
         set;

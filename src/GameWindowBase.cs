@@ -6,7 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using OpenTK.Input;
 using System.Collections.Generic;
 
-internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Renderer2, InputState
+internal abstract class GameWindowBase : ISheetStore, IGameWindow, FrameSink, Renderer2, InputState
 {
 	protected const uint SmallLaneCount = 2;
 
@@ -24,7 +24,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 
 	private RgbaColor sceneColor = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 
-	private DrawHandler drawHandler;
+	private PointerDrawer drawHandler;
 
 	private uint sceneFrame;
 
@@ -79,7 +79,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 		get;
 	}
 
-	public abstract int Index
+	public abstract int ScreenScale
 	{
 		get;
 		set;
@@ -175,7 +175,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 		{return frameCount;}
 	}
 
-	public void Flush()
+	public void DrawPointer()
 	{
 		float x = LeftStickX;
 		float y = LeftStickY;
@@ -334,7 +334,7 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 		{return viewport;}
 	}
 
-	IViewport ITimed.Camera
+	IViewport IGameWindow.Camera
 	{
 		get
 		{return viewport;}
@@ -346,17 +346,17 @@ internal abstract class GameWindowBase : ISheetStore, ITimed, FrameSink, Rendere
 		{return viewport;}
 	}
 
-	public void Enter()
+	public void ResetPointerDrawer()
 	{
 		drawHandler = drawHandler = DefaultDraw;
 	}
 
-	public void RegisterLayout(DrawHandler handler)
+	public void SetPointerDrawer(PointerDrawer handler)
 	{
 		drawHandler = handler;
 	}
 
-	public void DrawScene(uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
+	public void SetPointer(uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
 		sceneLayout = layout;
 		sceneFrame = frame;

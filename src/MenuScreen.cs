@@ -218,7 +218,7 @@ internal abstract class MenuScreen : Page
             {
                 return 0f;
             }
-            ITimed output = SessionRunner.Instance.Output;
+            IGameWindow output = SessionRunner.Instance.Output;
             if ((this.anchor & MenuScreen.Alignment.CenterX) != MenuScreen.Alignment.None)
             {
                 return output.Camera.Left + this.left + (output.Camera.Width - this.left - this.right - this.Width) / 2f;
@@ -238,7 +238,7 @@ internal abstract class MenuScreen : Page
             {
                 return 0f;
             }
-            ITimed output = SessionRunner.Instance.Output;
+            IGameWindow output = SessionRunner.Instance.Output;
             if ((this.anchor & MenuScreen.Alignment.Up) != MenuScreen.Alignment.None)
             {
                 return output.Camera.Top + this.top + (output.Camera.Height - this.top - this.bottom - this.Height) / 2f;

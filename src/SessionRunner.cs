@@ -201,7 +201,7 @@ internal class SessionRunner : RunnerBase
 
     public ISettingsFile SharedSettings { get { return pipeline.Settings.Shared; } }
 
-    public ITimed Output { get { return encoder; } }
+    public IGameWindow Output { get { return encoder; } }
 
     public FrameSink Frames { get { return encoder; } }
 

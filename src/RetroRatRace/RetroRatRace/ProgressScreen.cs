@@ -253,7 +253,7 @@ class ProgressScreen : Actor
         if (!settings.IsLoading())
         {
             this.BuildHolderScene();
-            SessionRunner.Instance.Output.RegisterLayout(new DrawHandler(this.DrawHolder));
+            SessionRunner.Instance.Output.SetPointerDrawer(new PointerDrawer(this.DrawHolder));
             if (this.NextActor != null)
             {
                 this.TransitionTo(this.NextActor, true);

@@ -93,8 +93,8 @@ class VideoMenuScreen : BaseMenuScreen
 
     public override void OnLayout()
     {
-        scaleSlider.Percent = SessionRunner.Instance.Output.Index;
-        originalScale = SessionRunner.Instance.Output.Index;
+        scaleSlider.Percent = SessionRunner.Instance.Output.ScreenScale;
+        originalScale = SessionRunner.Instance.Output.ScreenScale;
         RefreshResolutions();
 
         vsyncPicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.VerticalSync;
@@ -123,7 +123,7 @@ class VideoMenuScreen : BaseMenuScreen
         if (item == fullscreenButton)
         {
             SessionRunner.Instance.Output.ToggleFullscreen();
-            scaleSlider.Percent = SessionRunner.Instance.Output.Index;
+            scaleSlider.Percent = SessionRunner.Instance.Output.ScreenScale;
         }
 
         if (item == previousLabel || item == nextLabel)
@@ -159,7 +159,7 @@ class VideoMenuScreen : BaseMenuScreen
     public override void Close()
         //Original values
     {
-        SessionRunner.Instance.Output.Index = originalScale;
+        SessionRunner.Instance.Output.ScreenScale = originalScale;
         SessionRunner.Instance.Output.DisplayModes.VerticalSync = originalVerticalSync;
         TransitionTo(GameServices.Instance.SpriteAtlas, false);
     }
@@ -168,7 +168,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (item == scaleSlider)
         {
-            SessionRunner.Instance.Output.Index = (int)scaleSlider.Percent;
+            SessionRunner.Instance.Output.ScreenScale = (int)scaleSlider.Percent;
         }
         else if (item == modePicker)
         {

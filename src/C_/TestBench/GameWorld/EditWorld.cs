@@ -319,7 +319,7 @@ internal class MapEditorScreen : Dialog
 			if (input.IsButtonDown(0))
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
-			{ renderer.Flush(); }
+			{ renderer.DrawPointer(); }
 			IconPainter.IIconRenderer tool = toolGroup.SelectedItem as IconPainter.IIconRenderer;
 
 			if (tool != null)
