@@ -65,8 +65,8 @@ interface IMapComponent {
     void DeleteSelected(CompositeHandler handler);
     bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeHandler handler);
     void DrawAll(Renderer renderer, IRenderTarget target, bool selected);
-    void DrawLabels(Renderer renderer, Renderer2 target, bool selected);
-    void DrawOutlines(Renderer renderer, Renderer2 target);
+    void DrawLabels(Renderer renderer, IScreenRenderer target, bool selected);
+    void DrawOutlines(Renderer renderer, IScreenRenderer target);
     void Update(float elapsed);
     void ClickAll(ShotController controller, ISoundOutput info);
     void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
@@ -107,13 +107,13 @@ interface Renderer {
         get;
         set;
     }
-    void DrawImage(Renderer2 target, float x, float y, float width, float height, bool flip);
-    void DrawImage(Renderer2 target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
-    void DrawImageTinted(Renderer2 target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
-    void DrawImageFlipped(Renderer2 target, float x, float y, bool flip, float alpha, RgbaColor tint);
+    void DrawImage(IScreenRenderer target, float x, float y, float width, float height, bool flip);
+    void DrawImage(IScreenRenderer target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
+    void DrawImageTinted(IScreenRenderer target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
+    void DrawImageFlipped(IScreenRenderer target, float x, float y, bool flip, float alpha, RgbaColor tint);
     void DrawIcon(IRenderTarget target, float x, float y, float size, HudOverlayRenderer.RenderFlags flags, bool enabled);
-    void DrawIconImage(Renderer2 target, float size, HudOverlayRenderer.RenderFlags flags);
-    void DrawTextBlock(Renderer2 target, System.Text.StringBuilder text, float size);
+    void DrawIconImage(IScreenRenderer target, float size, HudOverlayRenderer.RenderFlags flags);
+    void DrawTextBlock(IScreenRenderer target, System.Text.StringBuilder text, float size);
 }
 
 interface ElementReader {
@@ -301,7 +301,7 @@ interface IHost {
     bool DeleteDirectory(string path);
 }
 
-interface LogSinkBase {
+interface ILogSink {
     void Write(string message);
     void WriteError(string message);
 }
@@ -396,7 +396,7 @@ interface ILoadQueue {
     void DropPending();
 }
 
-interface FrameSink {
+interface ITextMeasurer {
     float MeasureWidth(uint fontId, uint textId);
     float MeasureHeight(uint fontId, uint textId);
     float MeasureAscent(uint fontId, uint textId);
@@ -464,7 +464,7 @@ enum TextAlign : int
     Justify = 0, CenterTop = 1, TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, Centre = 5, paInCenter = 5, BottomLeft = 8, CenterBottom = 9
 }
 
-interface RunnerBase {
+interface IRunner {
     long FrameCount
     {
         get;
@@ -477,7 +477,7 @@ interface RunnerBase {
     {
         get;
     }
-    LogSinkBase Log
+    ILogSink Log
     {
         get;
     }
@@ -509,7 +509,7 @@ interface RunnerBase {
     {
         get;
     }
-    FrameSink Frames
+    ITextMeasurer TextMeasurer
     {
         get;
     }
@@ -605,7 +605,7 @@ interface ISoundOutput {
     }
 }
 
-interface Renderer2 {
+interface IScreenRenderer {
     void SetTint(RgbColor color);
     void SetTint(RgbaColor color);
     IViewport Bounds
@@ -682,7 +682,7 @@ interface IViewport {
     bool IntersectsRect(float x, float y, float width, float height, float margin);
 }
 
-delegate void PointerDrawer(Renderer2 target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+delegate void PointerDrawer(IScreenRenderer target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
 
 interface IGameWindow {
     IViewport Camera

@@ -6,7 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using OpenTK.Input;
 using System.Collections.Generic;
 
-internal abstract class GameWindowBase : ISheetStore, IGameWindow, FrameSink, Renderer2, InputState
+internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer, IScreenRenderer, InputState
 {
 	protected const uint SmallLaneCount = 2;
 
@@ -340,7 +340,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, FrameSink, Re
 		{return viewport;}
 	}
 
-	IViewport Renderer2.Bounds
+	IViewport IScreenRenderer.Bounds
 	{
 		get
 		{return viewport;}
@@ -366,7 +366,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, FrameSink, Re
 		sceneColor = color;
 	}
 
-	private static void DefaultDraw(Renderer2 target, float x, float y, uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
+	private static void DefaultDraw(IScreenRenderer target, float x, float y, uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
 		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(layout, frame) == 0.0f)
 		{

@@ -55,15 +55,15 @@ internal abstract class MenuScreen : Page
     public virtual void OnCharacterInput(Entity item)
     {
     }
-    public virtual void DrawBackground(Renderer2 renderer)
+    public virtual void DrawBackground(IScreenRenderer renderer)
     {
         renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
     }
-    public virtual void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
+    public virtual void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)16).ScaleAlphaPercent(Progress));
     }
-    public virtual void DrawOverlay(Renderer2 renderer, float x, float y, float width, float height)
+    public virtual void DrawOverlay(IScreenRenderer renderer, float x, float y, float width, float height)
     {
     }
     public virtual void OnFocusChanged(Entity previous, Entity next)
@@ -322,7 +322,7 @@ internal abstract class MenuScreen : Page
             }
         }
     }
-    public virtual void Render(Renderer2 renderer, float x, float y, float width, float height)
+    public virtual void Render(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         if (this.NextActor != null && (!this.NextActor.IsOverlay && (this.IsVisible && this.Progress < 100f)))
         {
@@ -399,7 +399,7 @@ internal abstract class MenuScreen : Page
     public override void Deactivate()
     {
     }
-    public override void Render(Renderer2 renderer)
+    public override void Render(IScreenRenderer renderer)
     {
         this.Render(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
         this.DrawItems(renderer);
@@ -669,7 +669,7 @@ internal abstract class MenuScreen : Page
             }
         }
     }
-    private void DrawItems(Renderer2 renderer)
+    private void DrawItems(IScreenRenderer renderer)
     {
         foreach (Entity item in this.items)
         {

@@ -163,8 +163,8 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.Frames.MeasureBuilder(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder, default(System.Nullable<float>));
-        float height = SessionRunner.Instance.Frames.MeasureBuilderLines(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder);
+        float width = SessionRunner.Instance.TextMeasurer.MeasureBuilder(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder, default(System.Nullable<float>));
+        float height = SessionRunner.Instance.TextMeasurer.MeasureBuilderLines(this.titleItem.GlyphId, this.titleItem.LineSpacing, this.titleItem.TextBuilder);
         float spacing = this.titleItem.LineSpacing;
         this.titleItem.SetSize(width, height);
         if (this.confirmItem.SizeY == 0f)
@@ -226,7 +226,7 @@ internal class ModalDialog : MenuScreen
             }
         }
     }
-    public override void Render(Renderer2 renderer, float x, float y, float width, float height)
+    public override void Render(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         if (this.IsVisible)
         {
@@ -243,7 +243,7 @@ internal class ModalDialog : MenuScreen
         }
         handler(renderer, x, y, width, height, this.Progress, this.IsVisible);
     }
-    public static void DrawDialogFrame(Renderer2 renderer, float x, float y, float width, float height, float progress, bool visible)
+    public static void DrawDialogFrame(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible)
     {
         renderer.SetTint(new RgbaColor((byte)0, (byte)0, (byte)0, (byte)160).ScaleAlphaPercent(progress));
         renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor((byte)16, (byte)16, (byte)16, (byte)160).ScaleAlphaPercent(progress));
@@ -269,7 +269,7 @@ internal class ModalDialog : MenuScreen
             }
         }
     }
-    protected void RenderCaller(Renderer2 renderer)
+    protected void RenderCaller(IScreenRenderer renderer)
     {
         if (this.caller != null)
         {
@@ -278,5 +278,5 @@ internal class ModalDialog : MenuScreen
     }
     public delegate void AcceptHandler();
     public delegate void CancelHandler();
-    public delegate void DrawHandler(Renderer2 renderer, float x, float y, float width, float height, float progress, bool visible);
+    public delegate void DrawHandler(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible);
 }

@@ -120,7 +120,7 @@ class RadioButton : Button
         }
     }
 
-    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
     {
         RgbaColor color;
         if (this.IsSelected)

@@ -218,13 +218,13 @@ class ObjectPool<T> where T : SceneItem, new() {
         return created;
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style) {
+    public void Render(SpriteBatch batch, IScreenRenderer renderer, float x, float y, uint i, TextStyle style) {
         batch.Begin(i, style);
         DrawItems(batch, x, y);
         batch.Accept(renderer);
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint i, TextStyle style, float z) {
+    public void Render(SpriteBatch batch, IScreenRenderer renderer, float x, float y, uint i, TextStyle style, float z) {
         batch.Begin(i, style);
         DrawItems(batch, x, y, z);
         batch.Accept(renderer);
@@ -356,7 +356,7 @@ abstract class Panel {
         }
     }
     
-    internal void DrawAllWith(Dialog dialog, Renderer2 renderer) {
+    internal void DrawAllWith(Dialog dialog, IScreenRenderer renderer) {
         foreach (Widget child in Children) {
             if (child.IsVisible) {
                 child.DrawOverlay(dialog, renderer, child.X, child.Y, child.Charge);
@@ -494,7 +494,7 @@ class ColorBar : AnchoredPanel {
         }
         
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
-            float size = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, BarTexture);
+            float size = SessionRunner.Instance.TextMeasurer.MeasureHeight(dialog.DefaultId, BarTexture);
             if (size == 0) {
                 size = 1;
             }
@@ -517,7 +517,7 @@ abstract class Widget {
     bool Enabled;
     
     public abstract void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge);
-    public abstract void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge);
+    public abstract void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge);
     
     internal void SetParent(Panel p) {
         ParentPanel = p;
@@ -700,7 +700,7 @@ class RectItem : Widget {
         batch.DrawRectColored(0, x, y, Width, Height, oc.ScaleAlphaPercent(dialog.Progress));
     }
 
-    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge) {
+    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge) {
     }
     
     public void ResetTextureId() {
@@ -733,7 +733,7 @@ abstract class Entity {
     Entity.ActionHandler Acted;
 
     public abstract void Apply(MenuScreen screen, float x, float y, bool flag);
-    public abstract void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float alpha);
+    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float alpha);
     public abstract bool IsBlocking { get; }
     public abstract bool Intersects(MenuScreen screen, float x, float y, float w, float h);
         
@@ -865,7 +865,7 @@ abstract class Entity {
         }
     }
     
-    internal void RaiseActed(Renderer2 renderer, float x, float y, float alpha) {
+    internal void RaiseActed(IScreenRenderer renderer, float x, float y, float alpha) {
         if (Acted != null) {
             Acted(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
         }
@@ -928,6 +928,6 @@ abstract class Entity {
     internal virtual void OnBlur() {
     }
     public delegate void MovedHandler(float x, float y, float charge, Entity entity);
-    public delegate void ActionHandler(Renderer2 renderer, float x, float y, float alpha, Entity entity);
+    public delegate void ActionHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
     public delegate void EntityHandler(Entity entity);
 }

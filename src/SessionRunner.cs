@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using OpenTK;
 
-internal class SessionRunner : RunnerBase
+internal class SessionRunner : IRunner
 {
     private static SessionRunner instance;
     private DateTime startTime;
@@ -185,7 +185,7 @@ internal class SessionRunner : RunnerBase
 
     public HostConsole ActiveConsole { get { return Application.HostConsole; } }
 
-    public LogSinkBase Log { get { return LogWriter.Instance; } }
+    public ILogSink Log { get { return LogWriter.Instance; } }
 
     public IRegistry Registry { get { return registry; } }
 
@@ -203,7 +203,7 @@ internal class SessionRunner : RunnerBase
 
     public IGameWindow Output { get { return encoder; } }
 
-    public FrameSink Frames { get { return encoder; } }
+    public ITextMeasurer TextMeasurer { get { return encoder; } }
 
     public InputState Source { get { return encoder; } }
 

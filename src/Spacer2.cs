@@ -19,7 +19,7 @@ internal class Spacer2 : Entity
     public override void Apply(MenuScreen screen, float x, float y, bool focused)
     {
     }
-    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float charge)
+    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float charge)
     {
     }
     public override bool IsBlocking

@@ -222,7 +222,7 @@ class TextInput : Entity
     {
     }
 
-    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
     {
         RgbaColor color = this.ActiveColor;
         if (this.IsActive)
@@ -239,7 +239,7 @@ class TextInput : Entity
     {
         get
         {
-            return SessionRunner.Instance.Frames.MeasureBuilder(this.fontId, this.fontSize, this.text, new float?(this.LetterSpacing));
+            return SessionRunner.Instance.TextMeasurer.MeasureBuilder(this.fontId, this.fontSize, this.text, new float?(this.LetterSpacing));
         }
     }
 

@@ -46,7 +46,7 @@ public class MenuTests
         {
         }
 
-        public override void Render(Renderer2 renderer)
+        public override void Render(IScreenRenderer renderer)
         {
         }
 

@@ -72,7 +72,7 @@ public class UiTests
         public override void Activate() { Activations++; }
         public override void Refresh() { }
         public override void Deactivate() { }
-        public override void Render(Renderer2 renderer) { }
+        public override void Render(IScreenRenderer renderer) { }
         public override bool IsActive { get { return true; } }
         public override void OnPointerDown(uint button, BoundingBox box) { Presses++; }
     }
@@ -102,7 +102,7 @@ public class UiTests
 
         public override void OnUpdate() { }
         public override void OnPreUpdate(bool hover) { }
-        public override void OnDraw(Renderer2 renderer) { }
+        public override void OnDraw(IScreenRenderer renderer) { }
         public override void Deactivate() { }
         public override void OnCommit(Widget widget) { Committed.Add(widget); }
     }

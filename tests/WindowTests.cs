@@ -67,7 +67,7 @@ public class WindowTests
         {
         }
 
-        public override void Render(Renderer2 renderer)
+        public override void Render(IScreenRenderer renderer)
         {
         }
 

@@ -73,7 +73,7 @@ class Hovercraft : ScreenElement
     {
         return false;
     }
-    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
     {
     }
     public override ScreenElement OffsetBy(Vec2 shift)

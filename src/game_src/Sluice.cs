@@ -146,7 +146,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 overlay, bool debug)
+    public override void OnInput(Renderer renderer, IScreenRenderer overlay, bool debug)
     {
         if (debug)
         {

@@ -584,7 +584,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawIconImage (Renderer2 renderer, float fade, RenderFlags flags) {
+    public void DrawIconImage (IScreenRenderer renderer, float fade, RenderFlags flags) {
         uint distanceText = 198u;
         uint speedText = 197u;
         uint leftControlsText = 193u;
@@ -654,7 +654,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawTextBlock (Renderer2 renderer, System.Text.StringBuilder text, float fade) {
+    public void DrawTextBlock (IScreenRenderer renderer, System.Text.StringBuilder text, float fade) {
         uint font = 3u;
         float measureSize = 18f;
         float textSize = measureSize * (1f - fade * 0.2f);
@@ -671,7 +671,7 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
-    public void DrawFrame (Renderer2 renderer, IRenderTarget target) {
+    public void DrawFrame (IScreenRenderer renderer, IRenderTarget target) {
         const float angle = 30f;
 
         // left horizontal
@@ -729,11 +729,11 @@ class HudOverlayRenderer : Renderer {
         target.DrawRectGradient(7u, x1, y1, x2, y2, light, shade, shade, shade);
     }
 
-    public void DrawImage (Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera) {
+    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
         DrawImage(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
     }
 
-    public void DrawImage (Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
         if (pointer.Length != 0f) {
             color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF * 2f);
             thickness *= 0.5f;
@@ -749,14 +749,14 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
     }
 
-    public void DrawImageTinted (Renderer2 renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawImageTinted (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
         DrawImage(renderer, x, y, x + width, y, useCamera, thickness, color); // top
         DrawImage(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
         DrawImage(renderer, x, y, x, y + height, useCamera, thickness, color); // left
         DrawImage(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
     }
 
-    public void DrawImageFlipped (Renderer2 renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
+    public void DrawImageFlipped (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
         float alpha = color.AlphaF;
         if (pointer.Length != 0f) {
             alpha *= 2f;

@@ -1182,7 +1182,7 @@ class SpriteBatch : IRenderTarget
 		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color2, _color3, _color4);
 	}
 	// hands the collected quads to the renderer
-	public void Accept(Renderer2 _renderer)
+	public void Accept(IScreenRenderer _renderer)
 	{
 		if (quadCount == 0)
 			return;

@@ -302,7 +302,7 @@ class ProgressScreen : Actor
         }
     }
 
-    public override void Render(Renderer2 renderer)
+    public override void Render(IScreenRenderer renderer)
     {
         if (this.IsVisible)
         {
@@ -315,7 +315,7 @@ class ProgressScreen : Actor
         {
             renderer.SetTint(new RgbaColor(0f, 0f, 0f));
         }
-        if (SessionRunner.Instance.Frames.MeasureWidth(0U, 0U) > 0f)
+        if (SessionRunner.Instance.TextMeasurer.MeasureWidth(0U, 0U) > 0f)
         {
             renderer.DrawTile(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.Normal, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
         }
@@ -389,7 +389,7 @@ class ProgressScreen : Actor
 
     private SpriteBatch holderBatch = new SpriteBatch(StringTable.Get(18775), 0x00000006u, true);
 
-    private void DrawHolder(Renderer2 renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
+    private void DrawHolder(IScreenRenderer renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
     {
         if (this.holderScene == null)
         {

@@ -82,13 +82,13 @@ internal class ActorLayer
         }
     }
 
-    public void DrawBackground(Renderer2 renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawBackground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
     {
         dust.DrawAllScaled(target, x, y, scale);
         sparks.DrawAllScaled(target, x, y, scale);
     }
 
-    public void DrawForeground(Renderer2 renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawForeground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
     {
         exhaust.DrawAllScaled(target, x, y, scale);
     }

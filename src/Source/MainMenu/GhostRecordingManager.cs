@@ -371,7 +371,7 @@ class GameSession
         }
     }
 
-    public void Draw(Renderer2 renderer, bool display)
+    public void Draw(IScreenRenderer renderer, bool display)
     {
         hud.SetOffset(player.Position.X, player.Position.Y);
         renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));

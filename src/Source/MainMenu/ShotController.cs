@@ -259,7 +259,7 @@ internal class ShotController
         }
     }
 
-    public void Draw(Renderer renderer, Renderer2 overlay, IRenderTarget target)
+    public void Draw(Renderer renderer, IScreenRenderer overlay, IRenderTarget target)
     {
         state.Draw(this, renderer, target);
     }

@@ -17,7 +17,7 @@ class SelectionHighlight : TextField
     {
     }
 
-    public override void DrawOverlay(Dialog parent, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawOverlay(Dialog parent, IScreenRenderer renderer, float x, float y, float highlight)
     {
         RgbaColor top_color = new RgbaColor(0.5f, 1f, 0.75f, 0f).ScaleAlphaPercent(parent.Progress);
         RgbaColor bottom_color = new RgbaColor(0.5f, 1f, 0.75f, 0.1f + 0.05f * highlight / 100f).ScaleAlphaPercent(parent.Progress);

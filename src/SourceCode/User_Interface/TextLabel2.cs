@@ -23,7 +23,7 @@ class TextLabel2 : RectItem
     {
     }
 
-    public override void DrawOverlay(Dialog parent, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawOverlay(Dialog parent, IScreenRenderer renderer, float x, float y, float highlight)
     {
         RgbaColor top_color = new RgbaColor(privColor, 0.5f + 0.2f * highlight / 100f).ScaleAlphaPercent(parent.Progress);
         RgbaColor bottom_color = new RgbaColor(privColor, 0.2f + 0.15f * highlight / 100f).ScaleAlphaPercent(parent.Progress);

@@ -33,7 +33,7 @@ internal abstract class ScreenElement
 
 	public abstract bool Overlaps(Vec2 min, Vec2 max);
 
-	public abstract void DrawOverlay(Renderer renderer, Renderer2 overlay);
+	public abstract void DrawOverlay(Renderer renderer, IScreenRenderer overlay);
 
 	public abstract ScreenElement OffsetBy(Vec2 offset);
 
@@ -79,7 +79,7 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual void OnInput(Renderer renderer, Renderer2 overlay, bool highlighted)
+	public virtual void OnInput(Renderer renderer, IScreenRenderer overlay, bool highlighted)
 	{ }
 
 	public void Deselect()

@@ -112,7 +112,7 @@ internal class ResultsScreen : BaseMenuScreen
         SetFocus(playButton, false);
     }
 
-    public override void DrawOverlay(Renderer2 renderer, float left, float top, float width, float height)
+    public override void DrawOverlay(IScreenRenderer renderer, float left, float top, float width, float height)
     {
         IViewport bounds = renderer.Bounds;
         float progress = ((Actor)this).ProgressFraction;
@@ -355,7 +355,7 @@ internal class ResultsScreen : BaseMenuScreen
             }
         }
 
-        public override void OnDraw(Renderer2 renderer)
+        public override void OnDraw(IScreenRenderer renderer)
         {
         }
     }

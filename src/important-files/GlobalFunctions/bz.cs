@@ -20,12 +20,12 @@ class EffectsManager
         sparks.AdvanceAll();
     }
 
-    public void DrawSmoke(Renderer2 renderer, float alpha)
+    public void DrawSmoke(IScreenRenderer renderer, float alpha)
     {
         smoke.DrawTransformedScaled(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
     }
 
-    public void DrawSparks(Renderer2 renderer, float alpha)
+    public void DrawSparks(IScreenRenderer renderer, float alpha)
     {
         sparks.DrawTransformedScaled(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
     }

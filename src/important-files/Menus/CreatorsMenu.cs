@@ -26,7 +26,7 @@ abstract class BaseMenuScreen : MenuScreen
             GameServices.Instance.MapCache.EmitSmoke(viewport.Left, viewport.Top + Top * 0.375f, viewport.Width, Top * 0.25f);
     }
 
-    public override void DrawBackground(Renderer2 renderer)
+    public override void DrawBackground(IScreenRenderer renderer)
     {
         if (GameSession.Instance.IsActive)
         {
@@ -45,7 +45,7 @@ abstract class BaseMenuScreen : MenuScreen
         DrawInfoBox(renderer, percent, IsVisible);
     }
 
-    public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
+    public override void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         if (Progress != 100f)
         {
@@ -57,7 +57,7 @@ abstract class BaseMenuScreen : MenuScreen
     }
 
     //Information box
-    void DrawInfoBox(Renderer2 renderer, float percent, bool withSparks)
+    void DrawInfoBox(IScreenRenderer renderer, float percent, bool withSparks)
     {
         IViewport bounds = renderer.Bounds;
         RgbaColor tint = new RgbaColor(4, 12, 12, 200).ScaleAlphaPercent(percent);
@@ -84,7 +84,7 @@ abstract class BaseMenuScreen : MenuScreen
         float glow = 0.85f + 0.15f * pulse.EasedPhase;
         float width = 0.65f * (4f - 3f * fade) * scaleX;
         float height = 0.50f * (8f - 7f * fade) * scaleY;
-        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
-        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
+        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
+        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
     }
 }

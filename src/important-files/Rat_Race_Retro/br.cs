@@ -53,7 +53,7 @@ class StatusGauge : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor color = new RgbaColor(byte.MaxValue, byte.MaxValue, byte.MaxValue, 192);
             renderer.DrawTextAligned(2u, TextScale, x, y, Width, Height, ColorKey, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
@@ -67,7 +67,7 @@ class StatusGauge : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor color = new RgbaColor(byte.MaxValue, byte.MaxValue, byte.MaxValue, 128);
             renderer.DrawTextAligned(2u, SmallTextScale, x, y, Width, Height, ColorKey, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
@@ -81,7 +81,7 @@ class StatusGauge : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor background = new RgbaColor(0f, 0f, 0f, 0.75f).ScaleAlphaPercent(dialog.Progress);
             renderer.DrawQuad(x, y, Width, Height, TextStyle.Normal, background);
@@ -109,7 +109,7 @@ class StatusGauge : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor background = new RgbaColor(0f, 0f, 0f, 0.75f).ScaleAlphaPercent(dialog.Progress);
             renderer.DrawQuad(x, y, Width, Height, TextStyle.Normal, background);

@@ -132,7 +132,7 @@ internal class IconPainter
         /// </summary>
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float common)
         {
-            float ratio = SessionRunner.Instance.Frames.MeasureHeight(dialog.DefaultId, this.frameIndex);
+            float ratio = SessionRunner.Instance.TextMeasurer.MeasureHeight(dialog.DefaultId, this.frameIndex);
             if (ratio == 0f)
             {
                 ratio = 1f;
@@ -181,7 +181,7 @@ internal class IconPainter
         /// <summary>
         /// Draws the shape as text.
         /// </summary>
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float common)
         {
             RgbaColor color = new RgbaColor(GetIconColor(dialog, common, 0.75f, 0.25f));
             float textSize = Height * fillShape;
@@ -194,7 +194,7 @@ internal class IconPainter
         /// </summary>
         private static float GetShapeDimension(float height, uint shape)
         {
-            return SessionRunner.Instance.Frames.MeasureWrapped(2u, height * fillShape * 1.1f, shape, null);
+            return SessionRunner.Instance.TextMeasurer.MeasureWrapped(2u, height * fillShape * 1.1f, shape, null);
         }
     }
 
@@ -259,9 +259,9 @@ internal class IconPainter
     /// </summary>
     public interface IIconRenderer
     {
-        void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y);
+        void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y);
 
-        void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area);
+        void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area);
 
         void Place(Renderer renderer, EditableLevelMap host, BoundingBox area);
     }
@@ -278,18 +278,18 @@ internal class IconPainter
         {
         }
 
-        public abstract void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area);
+        public abstract void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area);
 
         public abstract void Place(Renderer renderer, EditableLevelMap host, BoundingBox area);
 
-        public virtual void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
+        public virtual void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
         {
         }
 
         /// <summary>
         /// Shows the width, the height and the diagonal of the area.
         /// </summary>
-        protected void ShowValues(Renderer2 overlay, float x, float y, float width, float height)
+        protected void ShowValues(IScreenRenderer overlay, float x, float y, float width, float height)
         {
             float length = (float)Math.Sqrt(width * width + height * height);
             valuesText.Length = 0;
@@ -340,7 +340,7 @@ internal class IconPainter
             }
         }
 
-        public override void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
+        public override void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
         {
             BuildString(this.ActiveMode);
             overlay.DrawTextLayout(2u, overlay.Bounds.Height * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
@@ -367,7 +367,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             BuildString(this.mode);
             overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
@@ -393,7 +393,7 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             host.DrawSelectionPreview(renderer, overlay, area);
             ShowValues(overlay, area.X1, area.Y1, area.Width, area.Height);
@@ -453,7 +453,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float common)
         {
             overlay.DrawTextLayout(2u, Height * 0.2f, x, y, Width, Height, this.textBuffer, TextAlign.MiddleCenter, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * common), false, null);
         }
@@ -469,7 +469,7 @@ internal class IconPainter
         {
         }
 
-        public void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
+        public void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
         {
             IconBase selected = FindSelected() as IconBase;
             if (selected != null)
@@ -478,7 +478,7 @@ internal class IconPainter
             }
         }
 
-        public void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             IconBase selected = FindSelected() as IconBase;
             if (selected != null)
@@ -520,7 +520,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x2 + step, y2 + step, iconColor);
         }
 
-        public override void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed)
+        public override void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed)
         {
         }
     }
@@ -560,7 +560,7 @@ internal class IconPainter
 
         }
 
-        public override void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
+        public override void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
         {
             if (this.OverlayId.HasValue)
             {
@@ -574,7 +574,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
 
@@ -592,7 +592,7 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -753,7 +753,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
             this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.2f, iconColor);
@@ -761,7 +761,7 @@ internal class IconPainter
             this.PaintArrows(overlay, x, y, offsetX, offsetY, 0.38f, iconColor * 0.15f);
         }
 
-        private void PaintArrows(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
+        private void PaintArrows(IScreenRenderer overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
         {
             float x2 = x + offsetX * offset;
             float y2 = y + offsetY * offset;
@@ -779,7 +779,7 @@ internal class IconPainter
             overlay.DrawCell(6u, 10u, x3, y3, activeHeight, TextStyle.Additive, new RgbaColor(clr));
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -823,7 +823,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
@@ -832,7 +832,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -877,13 +877,13 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
             overlay.DrawTextLayout(3u, offsetY * 0.8f, x, y, offsetX, offsetY, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             float left = bounds.MinX;
@@ -927,14 +927,14 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
             this.PaintSquare(overlay, x, y, offsetX, offsetY, 0.2f, iconColor);
             this.PaintSquare(overlay, x, y, offsetX, offsetY, 0.3f, iconColor * 0.35f);
         }
 
-        private void PaintSquare(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
+        private void PaintSquare(IScreenRenderer overlay, float x, float y, float offsetX, float offsetY, float offset, float clr)
         {
             float x2 = x + offsetX * offset;
             float y2 = y + offsetY * offset;
@@ -947,7 +947,7 @@ internal class IconPainter
             overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, clr));
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1020,14 +1020,14 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
             this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.2f, iconColor, StatefulElement.HighlightColor);
             this.PaintPanel(overlay, x, y, offsetX, offsetY, 0.29000002f, iconColor, StatefulElement.IdleColor);
         }
 
-        private void PaintPanel(Renderer2 overlay, float x, float y, float offsetX, float offsetY, float offset, float clr, RgbColor color)
+        private void PaintPanel(IScreenRenderer overlay, float x, float y, float offsetX, float offsetY, float offset, float clr, RgbColor color)
         {
             float x2 = x + offsetX * offset;
             float y2 = y + offsetY * offset;
@@ -1038,7 +1038,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1086,7 +1086,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, common, 0.7f, 0.3f);
@@ -1099,7 +1099,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1140,7 +1140,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float x1 = x + 0.2f * offsetX;
@@ -1152,7 +1152,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1193,7 +1193,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, offsetX, offsetY, iconColor, common, hover);
         }
 
-        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float common, float offsetX, float offsetY, bool pressed, bool hover)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float x1 = x + 0.2f * offsetX;
@@ -1205,7 +1205,7 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
@@ -1256,7 +1256,7 @@ internal class IconPainter
             PaintShadow(sprites, x, y, Width, Height, iconColor, common, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float common)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float common)
         {
             uint count = this.counter();
             this.countText.Length = 0;

@@ -213,7 +213,7 @@ internal class Wire : ScreenElement
         return Geometry2.TryFindClosest(point, tolerance, this.start, this.end, out closest);
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 target)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer target)
     {
         if (!this.Selected)
         {

@@ -235,7 +235,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public virtual void DrawLabels(Renderer renderer, Renderer2 target, bool editing)
+    public virtual void DrawLabels(Renderer renderer, IScreenRenderer target, bool editing)
     {
         foreach (T item in this.items.Values)
         {
@@ -244,7 +244,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void DrawOutlines(Renderer renderer, Renderer2 target)
+    public void DrawOutlines(Renderer renderer, IScreenRenderer target)
     {
         foreach (T item in this.items.Values)
         {

@@ -265,7 +265,7 @@ internal class MapEditorScreen : Dialog
 	{
 	}
 
-	public override void OnDraw(Renderer2 renderer)
+	public override void OnDraw(IScreenRenderer renderer)
 	{
 		if (Progress != 100 && NextActor != null)
 		{
@@ -307,7 +307,7 @@ internal class MapEditorScreen : Dialog
 		renderer.DrawTextLayout(2, (y * 0.8f), bounds.Left, bounds.Top + x, bounds.Width, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
-	public override void OnAfterDraw(Renderer2 renderer, bool deferFlush)
+	public override void OnAfterDraw(IScreenRenderer renderer, bool deferFlush)
 	{
 		if (IsVisible && IsPaused == false)
 		{
@@ -336,7 +336,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	void DrawHelpOverlay(Renderer2 renderer)
+	void DrawHelpOverlay(IScreenRenderer renderer)
 	{
 		renderer.DrawGradientQuad((this.mainToolbar.X + this.mainToolbar.Width), ((renderer.Bounds.Top)), ((renderer.Bounds.Width) - this.mainToolbar.Width - this.sideToolbar.Width), (renderer.Bounds.Height), TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
 		for (uint index = 0; index < this.mainToolbar.ChildCount; ++index)
@@ -472,7 +472,7 @@ internal class MapEditorScreen : Dialog
 	void Exit()
 	{ StartTransitionWith(GameServices.Instance.SettingsStore, DefaultSpeed, 100, false); }
 
-	void PreviewTool(Renderer2 renderer, BoundingBox box)
+	void PreviewTool(IScreenRenderer renderer, BoundingBox box)
 	{
 		if (IsOverToolbar(box))
 			return;

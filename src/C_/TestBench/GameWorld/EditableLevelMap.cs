@@ -180,7 +180,7 @@ internal class EditableLevelMap : LevelMap
         return area.Width < PickRadius && area.Height < PickRadius;
     }
 
-    public void DrawSelectionPreview(Renderer renderer, Renderer2 overlay, BoundingBox area)
+    public void DrawSelectionPreview(Renderer renderer, IScreenRenderer overlay, BoundingBox area)
     {
         RgbaColor color = new RgbaColor(0, 255, 255, 128);
         if (IsMove(renderer, area, SelectMode.Replace))

@@ -94,7 +94,7 @@ internal class Compositor
         current.Refresh();
     }
 
-    public void Render(Renderer2 renderer)
+    public void Render(IScreenRenderer renderer)
     {
         if (current != null)
         {

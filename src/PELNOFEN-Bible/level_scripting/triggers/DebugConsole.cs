@@ -91,7 +91,7 @@ internal class DebugConsole : Actor
         }
     }
 
-    public override void Render(Renderer2 renderer)
+    public override void Render(IScreenRenderer renderer)
     {
         if (NextActor != null && Progress < 100f)
         {

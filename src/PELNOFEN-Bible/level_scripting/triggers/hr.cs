@@ -16,7 +16,7 @@ abstract class Actor : IInputSink
 
     public abstract void Deactivate();
 
-    public abstract void Render(Renderer2 in__renderer);
+    public abstract void Render(IScreenRenderer in__renderer);
 
     public abstract bool IsActive
     { get; }

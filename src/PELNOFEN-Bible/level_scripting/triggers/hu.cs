@@ -348,7 +348,7 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Draws the actor, its list entries and a following overlay actor.
 	/// </summary>
-	public sealed override void Render(Renderer2 __graphicsController)
+	public sealed override void Render(IScreenRenderer __graphicsController)
 	{
 		OnDraw(__graphicsController);			// Get numerical control override first - virtual.
 
@@ -374,12 +374,12 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Supplies an override on a per-class basis for number key table usage.
 	/// </summary>
-	public abstract void OnDraw(Renderer2 __graphicsController);
+	public abstract void OnDraw(IScreenRenderer __graphicsController);
 
 	/// <summary>
 	/// Supplies the as-of-call-time updated textbase availability.
 	/// </summary>
-	public virtual void OnAfterDraw(Renderer2 __graphicsController, bool __actorRegistered)
+	public virtual void OnAfterDraw(IScreenRenderer __graphicsController, bool __actorRegistered)
 	{
 	}
 

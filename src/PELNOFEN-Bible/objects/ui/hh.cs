@@ -182,7 +182,7 @@ class CachedTextDrawable : Entity
         // Do nothing.
     }
 
-    public override void DrawEntity(MenuScreen in__scene, Renderer2 in__renderer, float in__x, float in__y, float in__layer)
+    public override void DrawEntity(MenuScreen in__scene, IScreenRenderer in__renderer, float in__x, float in__y, float in__layer)
     {
         RgbaColor colors_used = Tint;
 
@@ -195,7 +195,7 @@ class CachedTextDrawable : Entity
 
     public float MeasuredSize
     {
-        get { return SessionRunner.Instance.Frames.MeasureBuilder(m_stringRendererId, m_stringStipRecipe, TextBuilder, WrapWidth); }
+        get { return SessionRunner.Instance.TextMeasurer.MeasureBuilder(m_stringRendererId, m_stringStipRecipe, TextBuilder, WrapWidth); }
     }
 
     // HUD does not care about interactive areas.

@@ -216,7 +216,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// <summary>
     /// Renders the string in the buffer with calculated scroll color/alpha.
     /// </summary>
-    public override void DrawEntity(MenuScreen in__scene, Renderer2 in__renderer, float in__x, float in__y, float in__layer)
+    public override void DrawEntity(MenuScreen in__scene, IScreenRenderer in__renderer, float in__x, float in__y, float in__layer)
     {
         float timeRatio;
 

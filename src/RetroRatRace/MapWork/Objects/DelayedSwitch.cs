@@ -192,7 +192,7 @@ class DelayedSwitch : StatefulElement
         }
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void OnInput(Renderer renderer, IScreenRenderer font, bool showLabel)
     {
         if (showLabel)
         {

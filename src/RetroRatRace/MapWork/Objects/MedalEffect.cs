@@ -100,7 +100,7 @@ class MedalEffect : ScreenElement
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
     {
     }
 

@@ -49,7 +49,7 @@ abstract class WaveSpawner : ScreenElement
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
     {
     }
 
@@ -97,7 +97,7 @@ abstract class WaveSpawner : ScreenElement
     {
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void OnInput(Renderer renderer, IScreenRenderer font, bool showLabel)
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 

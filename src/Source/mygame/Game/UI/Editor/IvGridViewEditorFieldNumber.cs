@@ -68,7 +68,7 @@ internal class BarBase : TextField, IBinding
         isValid = true;
     }
 
-    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float fade)
+    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float fade)
     {
         base.DrawOverlay(dialog, renderer, x, y, fade);
 

@@ -48,7 +48,7 @@ internal class GameMenuPanel : Dialog
 		TransitionTo(GameServices.Instance.SettingsStore, false);
 	}
 
-	public override void OnDraw(Renderer2 renderer)
+	public override void OnDraw(IScreenRenderer renderer)
 	{
 		if ((NextActor != null) && (Progress != 100.0f))
 		{

@@ -220,7 +220,7 @@ internal class HudTheme : ControlData
 		GameServices.Instance.MapCache.ReleaseParticles();
 	}
 
-	public static void DrawPanelFrame(Renderer2 renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
+	public static void DrawPanelFrame(IScreenRenderer renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
 	{
 		IViewport bounds = renderer.Bounds;
 
@@ -248,7 +248,7 @@ internal class HudTheme : ControlData
 		GameServices.Instance.MapCache.DrawSparks(renderer, alpha / 100.0f);
 	}
 
-	public static void DrawGlow(Renderer2 renderer, float x, float y, float alpha, Entity item)
+	public static void DrawGlow(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -292,7 +292,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawFrameBack(Renderer2 renderer, float x, float y, float alpha, Entity item)
+	public static void DrawFrameBack(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -324,7 +324,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawShadow(Renderer2 renderer, float x, float y, float alpha, Entity item)
+	public static void DrawShadow(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -360,7 +360,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawBorderedBox(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
+	public static void DrawBorderedBox(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider)
 	{
 		spriteBatch.Begin(7, TextStyle.Additive);
 		RgbaColor color = slider.TrackColor;

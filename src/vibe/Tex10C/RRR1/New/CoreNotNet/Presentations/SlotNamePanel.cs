@@ -79,7 +79,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		GameServices.Instance.MapCache.ReleaseParticles();
 	}
 
-	public override void DrawBackground(Renderer2 renderer)
+	public override void DrawBackground(IScreenRenderer renderer)
 	{
 		if (IsVisible)
 		{
@@ -93,7 +93,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		GameServices.Instance.MapCache.DrawSparks(renderer, Progress / 100.0f);
 	}
 
-	public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
+	public override void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
 	{
 		renderer.SetTint(new RgbaColor(0, 0, 0, 128).ScaleAlphaPercent(Progress));
 	}

@@ -159,11 +159,11 @@ internal class ResultsMedalOverlay : ScreenElement
     {
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
     {
     }
 
-    public override void OnInput(Renderer renderer, Renderer2 viewport, bool selected)
+    public override void OnInput(Renderer renderer, IScreenRenderer viewport, bool selected)
     {
         RgbaColor color = new RgbaColor(medalTrackingColor.RedF, medalTrackingColor.GreenF, medalTrackingColor.BlueF,
             GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
