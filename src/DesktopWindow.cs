@@ -196,14 +196,14 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		GL.LoadIdentity();
 	}
 
-	internal override bool IsActive3
+	internal override bool IsOpen
 	{
 		get
 		{return window != null && window.Exists;}
 	}
 
 	// quits at the end of the frame
-	internal override void Refresh()
+	internal override void Quit()
 	{
 		quit = true;
 	}

@@ -40,12 +40,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	internal abstract void OnViewportChanged();
 
-	internal abstract bool IsActive3
+	internal abstract bool IsOpen
 	{
 		get;
 	}
 
-	internal abstract void Refresh();
+	internal abstract void Quit();
 
 	internal abstract NamePair[] NamePairs
 	{
@@ -877,7 +877,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	private void EnsureActive()
 	{
-		if(IsActive3 == false)
+		if(IsOpen == false)
 		{throw new EngineException(StringTable.Get(329));}
 	}
 

@@ -231,7 +231,7 @@ internal class SessionRunner : IRunner
 
     public void Shutdown()
     {
-        encoder.Refresh();
+        encoder.Quit();
     }
 
     internal Assembly CallingAssembly { get { return callingAssembly; } }
