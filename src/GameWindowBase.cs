@@ -348,7 +348,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void ResetPointerDrawer()
 	{
-		drawHandler = drawHandler = DefaultDraw;
+		drawHandler = DefaultDraw;
 	}
 
 	public void SetPointerDrawer(PointerDrawer handler)

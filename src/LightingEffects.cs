@@ -11,7 +11,7 @@ internal class LightingEffects
 
 		 ramp.Add(0.0f, new RgbaColor(224, 224, 224, 160));
 
-		 return GradientFilter.ApplyRamp(buffer, (float)amount, ramp);
+		 return GradientFilter.ApplyRamp(buffer, amount, ramp);
 	}
 
 	public static PixelBuffer ApplyHighlight(char ch, uint amount, PixelBuffer source) 
@@ -25,7 +25,7 @@ internal class LightingEffects
 			
 		ramp.Add(0.0f, new RgbaColor(255,255,255,136));
 			 
-		PixelBuffer shaded = GradientFilter.ApplyRamp(buffer, (float)amount, ramp);
+		PixelBuffer shaded = GradientFilter.ApplyRamp(buffer, amount, ramp);
 
 		PixelBuffer result = buffer;
 

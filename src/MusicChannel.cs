@@ -245,6 +245,6 @@ internal abstract class MusicChannel<TTrack> : IDisposable where TTrack : MusicT
 
 	private float targetLevel; // 目標量
 	private float stepPerUpdate; // 一度の更新で増減する量
-	private uint ownerIdValue = 4294967295; // 所有者ID
+	private uint ownerIdValue = uint.MaxValue; // 所有者ID
 	private bool disposed; // 破棄済みか？
 }

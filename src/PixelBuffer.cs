@@ -30,7 +30,7 @@ internal class PixelBuffer
 
     // bitmap, 32-bit unsigned RGBA per pixel, with its origin at the center
     public PixelBuffer(uint width, uint height, bool powerOfTwo = false)
-        : this(width, height, (float)width / 2f, (float)height / 2f, powerOfTwo)
+        : this(width, height, width / 2f, height / 2f, powerOfTwo)
     {
     }
 
