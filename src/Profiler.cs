@@ -121,7 +121,7 @@ sealed class Profiler
         nodeCount = 0;
         currentNode = null;
 
-        frameMicroseconds = __stopWatchElapsedMicroSecondsForEdofDotNet(frameWatch);
+        frameMicroseconds = ElapsedMicroseconds(frameWatch);
     }
 
     public void BeginScope(String path, String func, String args)
@@ -130,17 +130,17 @@ sealed class Profiler
 
         if ((currentNode != null) && (currentNode.Category == path) && (currentNode.Label == func) && (currentNode.Detail == args))
         {
-            __somethingWentWrong("Repeating passive function from 10 lines ago: increase profiling code's memory");
+            ReportProblem("Repeating passive function from 10 lines ago: increase profiling code's memory");
             return;
         }
 
-        ProfileNode g = __find(path, func, args, currentNode);
+        ProfileNode g = FindNode(path, func, args, currentNode);
 
         if (g == null)
         {
             if (nodeCount == MaxNodes)
             {
-                __somethingWentWrong("MISSED ADDING NODE - more memory needed");
+                ReportProblem("MISSED ADDING NODE - more memory needed");
                 return;
             }
 
@@ -169,17 +169,17 @@ sealed class Profiler
 
         if (currentNode == null)
         {
-            __somethingWentWrong("Node mismatch (1), missing start call...");
+            ReportProblem("Node mismatch (1), missing start call...");
             return;
         }
 
         if ((currentNode.Category != path) || (currentNode.Label != func) || (currentNode.Detail != args))
         {
-            __somethingWentWrong("Node mismatch (2), calls out of synch with start...");
+            ReportProblem("Node mismatch (2), calls out of synch with start...");
             return;
         }
 
-        int microsecondsLocal = __stopWatchElapsedMicroSecondsForEdofDotNet(currentNode.Timer);
+        int microsecondsLocal = ElapsedMicroseconds(currentNode.Timer);
 
         currentNode.TotalMicroseconds += microsecondsLocal;
         if (microsecondsLocal < currentNode.MinMicroseconds) { currentNode.MinMicroseconds = microsecondsLocal; }
@@ -194,7 +194,7 @@ sealed class Profiler
 
         if (currentNode != null)
         {
-            __somethingWentWrong("Node end check, we are NOT back at the root of profiling begin... mismatch here!!!");
+            ReportProblem("Node end check, we are NOT back at the root of profiling begin... mismatch here!!!");
             return;
         }
 
@@ -202,15 +202,15 @@ sealed class Profiler
         frameWatch.Start();
 
 
-        __reportAll();
+        WriteReport();
     }
 
     
-    private void __reportAll()      // Write the profiling data to the log
+    private void WriteReport()      // Write the profiling data to the log
     {
         if (writer == null) { return; }
 
-        if (!__doesProfiledHaveResultsToDisplay) { return; }
+        if (!HasResultsToShow) { return; }
 
 
         writer.WriteLine();
@@ -225,14 +225,14 @@ sealed class Profiler
             
         if (ticks_per_microsecond == 0.0f)
         {
-            __somethingWentWrong("Indivisible by zero below, 0x44554362454, because KDyx or secPerReport is zero...");
+            ReportProblem("Indivisible by zero below, 0x44554362454, because KDyx or secPerReport is zero...");
             return;
         }
 
         float avg_usec_f = (float)frameMicroseconds / ticks_per_microsecond;
         writer.WriteLine("{0:####.00}(2)  {1}, {2}, {3}, {4}: +/- forclass overhead, [usually center edges]", avg_usec_f, avg_usec_f, avg_usec_f, avg_usec_f, 1);
 
-        __writeTreeElements(null, 0, ticks_per_microsecond);
+        WriteNodes(null, 0, ticks_per_microsecond);
 
         writer.WriteLine();
         writer.Flush();
@@ -240,7 +240,7 @@ sealed class Profiler
 
 
     
-    private ProfileNode __find(String path, String func, String args, ProfileNode parent)
+    private ProfileNode FindNode(String path, String func, String args, ProfileNode parent)
     {
         for (int i = 0; i < nodeCount; i++)
         {
@@ -250,7 +250,7 @@ sealed class Profiler
         return (null);
     }
 
-    private void __somethingWentWrong(String text)
+    private void ReportProblem(String text)
     {
         LogWriter.Instance.Write("PROFILED.CS ISSUE -> ");
         LogWriter.Instance.Write(text);
@@ -259,7 +259,7 @@ sealed class Profiler
     }
     
 
-    private bool __doesProfiledHaveResultsToDisplay
+    private bool HasResultsToShow
     {
         get
         {
@@ -270,11 +270,11 @@ sealed class Profiler
                 bool a = (contextName == null);
                 bool b = (contextDetail == null);
 
-                if (__PROFILING_STRINGS_EQUAL(n.Category, contextName))
+                if (MatchesFilter(n.Category, contextName))
                 {
                     a = true;
                 }
-                if (__PROFILING_STRINGS_EQUAL(n.Label, contextDetail))
+                if (MatchesFilter(n.Label, contextDetail))
                 {
                     b = true;
                 }
@@ -291,7 +291,7 @@ sealed class Profiler
     }
 
     // if b is null, returns true... if both exist and are the same ignoring case, returns true, otherwise returns false
-    private bool __PROFILING_STRINGS_EQUAL(String a, String b)
+    private bool MatchesFilter(String a, String b)
     {
         if (b == null) { return true; }
                             
@@ -300,7 +300,7 @@ sealed class Profiler
         return (a.ToUpper() == b.ToUpper());
     }
 
-    private void __writeTreeElements(ProfileNode node, int number_of_tabs, float tics_per_microsecond)
+    private void WriteNodes(ProfileNode node, int number_of_tabs, float tics_per_microsecond)
     {
         if (node != null)
         {
@@ -333,12 +333,12 @@ sealed class Profiler
         for (int i = 0; i < nodeCount; i++)
         {
             ProfileNode n = nodes[i];
-            if (n.Parent == node) { __writeTreeElements(n, number_of_tabs + 1, tics_per_microsecond); }
+            if (n.Parent == node) { WriteNodes(n, number_of_tabs + 1, tics_per_microsecond); }
         }
 
     }
 
-    private int __stopWatchElapsedMicroSecondsForEdofDotNet(Stopwatch stopWatch)  // the DotNet Diagnostic Tools "Stopwatch" don't give ".ElapsedMicroseconds", but give ".ElapsedTicks", and have a .Frequency...
+    private int ElapsedMicroseconds(Stopwatch stopWatch)  // the DotNet Diagnostic Tools "Stopwatch" don't give ".ElapsedMicroseconds", but give ".ElapsedTicks", and have a .Frequency...
     {
         return ((int)(((double)stopWatch.ElapsedTicks / (double)Stopwatch.Frequency) * 1000000.0));
     }
