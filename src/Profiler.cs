@@ -29,7 +29,7 @@ sealed class Profiler
     private float secondsPerReport;
     private int frameCount;
 
-    private ProfileNode[] nodes = new ProfileNode[100];
+    private ProfileNode[] nodes = new ProfileNode[MaxNodes];
     private ProfileNode currentNode;
     private int nodeCount;
 
@@ -51,7 +51,7 @@ sealed class Profiler
         this.writer = null;
         this.secondsPerReport = 0.0f;
         this.frameCount = 0;
-        this.nodes = new ProfileNode[100];      
+        this.nodes = new ProfileNode[MaxNodes];      
         for (int i = 0; i < Profiler.MaxNodes; i++) { this.nodes[i] = new ProfileNode(); }
         currentNode = null;
         nodeCount = 0;
