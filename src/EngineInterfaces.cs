@@ -414,7 +414,7 @@ interface ISheetStore {
     void AddFrame(uint id, uint frame, PixelBuffer buffer, bool repeat = false, bool nearest = false);
     void AddAtlas(uint id, PixelBuffer buffer, uint column, uint row, bool repeat = false, bool nearest = false);
     void Schedule(uint id, uint frame, PixelBuffer buffer, uint column, uint row);
-    void SetMetrics(uint id, uint kind, float size, float spacing, System.Collections.Generic.List<KerningPair> pairs, uint count);
+    void SetMetrics(uint id, uint size, float lineSpacing, float baseline, System.Collections.Generic.List<KerningPair> kerning, uint glyphPadding);
     bool HasSheet(uint id);
 }
 

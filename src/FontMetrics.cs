@@ -9,17 +9,17 @@ class FontMetrics
     private float privLineSpacing;
     private float privBaseline;
     private Dictionary<CharPair, float> privKerning;
-    private uint privVersion;
+    private uint privGlyphPadding;
 
     public FontMetrics()
     {
         privSize = 16;
         privLineSpacing = 1.1f;
         privBaseline = 0.8f;
-        privVersion = 0;
+        privGlyphPadding = 0;
     }
 
-    public FontMetrics(uint size, float line_spacing, float baseline, List<KerningPair> kerning_pairs, uint version)
+    public FontMetrics(uint size, float line_spacing, float baseline, List<KerningPair> kerning_pairs, uint glyph_padding)
     {
         privSize = size;
         privLineSpacing = line_spacing;
@@ -34,7 +34,7 @@ class FontMetrics
             }
         }
 
-        privVersion = version;
+        privGlyphPadding = glyph_padding;
     }
 
     private bool IsIgnoredPair(KerningPair pair)
@@ -74,9 +74,9 @@ class FontMetrics
         return 0f;
     }
 
-    public uint Version
+    public uint GlyphPadding
     {
-        get { return privVersion; }
+        get { return privGlyphPadding; }
     }
 
     private struct CharPair

@@ -313,12 +313,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		}
 	}
 
-	public void SetMetrics(uint id, uint size, float lineSpacing, float baseline, List<KerningPair> kerning, uint version)
+	public void SetMetrics(uint id, uint size, float lineSpacing, float baseline, List<KerningPair> kerning, uint glyphPadding)
 	{
 		using(TraceScope scope = new TraceScope(StringTable.Get(130), StringTable.Get(289), ""))
 		{
 			EnsureActive();
-			sheets.SetMetrics(id, new FontMetrics(size, lineSpacing, baseline, kerning, version));
+			sheets.SetMetrics(id, new FontMetrics(size, lineSpacing, baseline, kerning, glyphPadding));
 		}
 	}
 
@@ -431,7 +431,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public float MeasureBuilder(uint font, float scale, StringBuilder text, float? spacing = null) 
 	{
 		FontMetrics metrics = sheets.GetMetrics(font);
-		float letterSpacing = -(float)metrics.Version;
+		float letterSpacing = -(float)metrics.GlyphPadding;
 		if(spacing.HasValue == true)
 		{letterSpacing += spacing.Value;}
 
@@ -587,7 +587,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			{y += height - MeasureTextHeight(text, metrics.LineSpacing * scale);}
 
 			y += metrics.Baseline * scale;
-			float letterSpacing = -(float)metrics.Version;
+			float letterSpacing = -(float)metrics.GlyphPadding;
 			if(spacing.HasValue == true)
 			{letterSpacing += spacing.Value;}
 

@@ -64,7 +64,7 @@ class SpriteLoader
 
                 if (reader.HasFontSection)
                 {
-                    engine.SetMetrics(sprite_id, reader.FontSize, reader.LineHeight, reader.Spacing, reader.Glyphs, reader.Footer);
+                    engine.SetMetrics(sprite_id, reader.FontSize, reader.LineHeight, reader.Baseline, reader.KerningPairs, reader.GlyphPadding);
                 }
             }
         }

@@ -15,9 +15,9 @@ class SpriteSheetReader
     private uint privHeight;
     private uint privFontSize;
     private float privLineHeight;
-    private float privSpacing;
-    private List<KerningPair> privGlyphs;
-    private uint privFooter;
+    private float privBaseline;
+    private List<KerningPair> privKerningPairs;
+    private uint privGlyphPadding;
 
     public SpriteSheetReader(Stream file_stream)
     {
@@ -79,19 +79,19 @@ class SpriteSheetReader
 
             privFontSize = privFile.ReadUInt32();
             privLineHeight = privFile.ReadSingle();
-            privSpacing = privFile.ReadSingle();
+            privBaseline = privFile.ReadSingle();
 
             //Load the kern pairs
-            privGlyphs = new List<KerningPair>();
+            privKerningPairs = new List<KerningPair>();
 
             uint num_kern_pairs = privFile.ReadUInt32();
 
             for (uint ind = 0; ind < num_kern_pairs; ind++)
             {
-                privGlyphs.Add(new KerningPair(privFile.ReadChar(), privFile.ReadChar(), privFile.ReadSingle()));
+                privKerningPairs.Add(new KerningPair(privFile.ReadChar(), privFile.ReadChar(), privFile.ReadSingle()));
             }
 
-            privFooter = privFile.ReadUInt32();
+            privGlyphPadding = privFile.ReadUInt32();
         }
     }
 
@@ -132,19 +132,19 @@ class SpriteSheetReader
         get { return privLineHeight; }
     }
 
-    public float Spacing
+    public float Baseline
     {
-        get { return privSpacing; }
+        get { return privBaseline; }
     }
 
-    public List<KerningPair> Glyphs
+    public List<KerningPair> KerningPairs
     {
-        get { return privGlyphs; }
+        get { return privKerningPairs; }
     }
 
-    public uint Footer
+    public uint GlyphPadding
     {
-        get { return privFooter; }
+        get { return privGlyphPadding; }
     }
 
     /// <summary>

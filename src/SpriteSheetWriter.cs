@@ -28,7 +28,7 @@ class SpriteSheetWriter
         WriteHeaderEnd();
     }
 
-    public SpriteSheetWriter(Stream save_stream, uint frame_count, bool has_frame_offsets, uint width, uint height, uint font_size, float line_height, float spacing, List<KerningPair> kerning_pairs, uint footer)
+    public SpriteSheetWriter(Stream save_stream, uint frame_count, bool has_frame_offsets, uint width, uint height, uint font_size, float line_height, float baseline, List<KerningPair> kerning_pairs, uint glyph_padding)
     {
         privWriter = new BinaryWriter(save_stream);
 
@@ -40,7 +40,7 @@ class SpriteSheetWriter
         }
 
         WriteHeader(flags, frame_count, width, height);
-        WriteFontSection(font_size, line_height, spacing, kerning_pairs, footer);
+        WriteFontSection(font_size, line_height, baseline, kerning_pairs, glyph_padding);
         WriteHeaderEnd();
     }
 
@@ -60,7 +60,7 @@ class SpriteSheetWriter
         privWriter.Write(height);
     }
 
-    private void WriteFontSection(uint font_size, float line_height, float spacing, List<KerningPair> kerning_pairs, uint footer)
+    private void WriteFontSection(uint font_size, float line_height, float baseline, List<KerningPair> kerning_pairs, uint glyph_padding)
     {
         privWriter.Write((byte)'F');
         privWriter.Write((byte)'N');
@@ -68,7 +68,7 @@ class SpriteSheetWriter
 
         privWriter.Write(font_size);
         privWriter.Write(line_height);
-        privWriter.Write(spacing);
+        privWriter.Write(baseline);
 
         //Store the kernings
         privWriter.Write((uint)kerning_pairs.Count);
@@ -80,7 +80,7 @@ class SpriteSheetWriter
             privWriter.Write(pair.Amount);
         }
 
-        privWriter.Write(footer);
+        privWriter.Write(glyph_padding);
     }
 
     private void WriteHeaderEnd()

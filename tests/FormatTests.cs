@@ -129,9 +129,9 @@ public class FormatTests
         Assert.Equal(64u, reader.Width);
         Assert.Equal(12u, reader.FontSize);
         Assert.Equal(14.5f, reader.LineHeight);
-        Assert.Equal(7u, reader.Footer);
-        Assert.Equal('V', reader.Glyphs[0].Right);
-        Assert.Equal(-1.5f, reader.Glyphs[0].Amount);
+        Assert.Equal(7u, reader.GlyphPadding);
+        Assert.Equal('V', reader.KerningPairs[0].Right);
+        Assert.Equal(-1.5f, reader.KerningPairs[0].Amount);
         Assert.Equal(5u, offsetX);
         Assert.Equal(6u, offsetY);
         Assert.Equal(1.5f, frame.OriginX);
