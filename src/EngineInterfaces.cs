@@ -403,9 +403,9 @@ interface ITextMeasurer {
     float MeasureDescent(uint fontId, uint textId);
     float MeasureLineSpacing(uint fontId, uint textId);
     RgbColor GetGlyphBounds(uint fontId, uint glyph);
-    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> maxWidth = null);
+    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
     float MeasureLines(uint fontId, float size, uint textId);
-    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> maxWidth = null);
+    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
     float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
 }
 
@@ -616,29 +616,29 @@ interface IScreenRenderer {
     void ResetClip();
     void DrawPointer();
     void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style);
-    void DrawCellStyled(uint textureId, uint cell, float x, float y, float width, float height, float rotation, TextStyle style);
+    void DrawCellStyled(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style);
     void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style, RgbaColor color);
-    void DrawCellStyled(uint textureId, uint cell, float x, float y, float width, float height, float rotation, TextStyle style, RgbaColor color);
+    void DrawCellStyled(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
     void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style);
-    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, TextStyle style);
-    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, float rotation, TextStyle style);
+    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style);
+    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style);
     void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style, RgbaColor color);
-    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, TextStyle style, RgbaColor color);
-    void DrawTile(uint textureId, uint tile, float x, float y, float width, float height, float rotation, TextStyle style, RgbaColor color);
+    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style, RgbaColor color);
+    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style, RgbaColor color);
     void DrawText(SpriteBatch batch);
-    void DrawLabel(uint textId, float x, float y, float size, TextStyle style);
-    void DrawLabelAligned(uint textId, float x, float y, float size, TextStyle style, uint fontId, RgbaColor color);
+    void DrawLabel(uint fontId, float x, float y, float size, TextStyle style);
+    void DrawLabelAligned(uint fontId, float x, float y, float size, TextStyle style, uint frame, RgbaColor color);
     void DrawQuad(float x, float y, float width, float height, TextStyle style, RgbaColor color);
     void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
     void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha);
     void DrawLine(float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
-    void DrawTextAligned(uint fontId, float x, float y, float width, float height, float size, uint textId, TextAlign align, TextStyle style, RgbaColor color, System.Nullable<float> maxWidth = null);
-    void DrawTextLayout(uint fontId, float x, float y, float width, float height, float size, System.Text.StringBuilder text, TextAlign align, TextStyle style, RgbaColor color, bool wrap = false, System.Nullable<float> maxWidth = null);
-    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> maxWidth = null);
+    void DrawTextAligned(uint fontId, float size, float x, float y, float width, float height, uint textId, TextAlign align, TextStyle style, RgbaColor color, System.Nullable<float> spacing = null);
+    void DrawTextLayout(uint fontId, float size, float x, float y, float width, float height, System.Text.StringBuilder text, TextAlign align, TextStyle style, RgbaColor color, bool showCursor = false, System.Nullable<float> spacing = null);
+    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
     float MeasureLines(uint fontId, float size, uint textId);
-    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> maxWidth = null);
+    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
     float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
-    void DrawMarkers(float size, RgbaColor color, uint count);
+    void DrawMarkers(float size, RgbaColor color, uint fontId);
 }
 
 interface IViewport {

@@ -452,36 +452,36 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		DrawQuad(ScreenRect.Left, ScreenRect.Top, ScreenRect.Width, ScreenRect.Height, TextStyle.Normal, color);
 	}
 
-	public void DrawCell(uint id, uint frame, float x, float y, float depth, TextStyle style)
+	public void DrawCell(uint id, uint frame, float x, float y, float size, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		sheets.DrawCell(id, frame, x, y, depth);
+		sheets.DrawCell(id, frame, x, y, size);
 	}
 
-	public void DrawCellStyled(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style)
+	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		sheets.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
 	}
 
-	public void DrawCell(uint id, uint frame, float x, float y, float depth, TextStyle style, RgbaColor color)
+	public void DrawCell(uint id, uint frame, float x, float y, float size, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		sheets.DrawCell(id, frame, x, y, depth);
+		sheets.DrawCell(id, frame, x, y, size);
 	}
 
-	public void DrawCellStyled(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style, RgbaColor color)
+	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		sheets.DrawCellStyled(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style)
@@ -492,20 +492,20 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawFrame(id, frame, x, y);
 	}
 
-	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style)
+	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		sheets.DrawFrame(id, frame, x, y, depth, scale);
+		sheets.DrawFrame(id, frame, x, y, angle, scale);
 	}
 
-	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style)
+	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scaleX, float scaleY, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
 
-		sheets.DrawFrame(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawFrame(id, frame, x, y, angle, scaleX, scaleY);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style, RgbaColor color)
@@ -516,20 +516,20 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawFrame(id, frame, x, y);
 	}
 
-	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, TextStyle style, RgbaColor color)
+	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scale, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		sheets.DrawFrame(id, frame, x, y, depth, scale);
+		sheets.DrawFrame(id, frame, x, y, angle, scale);
 	}
 
-	public void DrawTile(uint id, uint frame, float x, float y, float depth, float scale, float rotation, TextStyle style, RgbaColor color)
+	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scaleX, float scaleY, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		sheets.DrawFrame(id, frame, x, y, depth, scale, rotation);
+		sheets.DrawFrame(id, frame, x, y, angle, scaleX, scaleY);
 	}
 
 	public void DrawText(SpriteBatch sprites)
