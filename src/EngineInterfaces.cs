@@ -546,22 +546,22 @@ interface InputState {
         get;
     }
     bool IsButtonDown(uint button = 0u);
-    float LeftStickX
+    float PointerX
     {
         get;
     }
-    float LeftStickY
+    float PointerY
     {
         get;
     }
     BoundingBox GetButtonState(uint button = 0u);
-    void Poll();
-    uint GetDeviceId();
-    bool IsKeyDown(uint key);
-    float GetKeyValue(uint key);
-    float GetAxisValue(uint axis);
-    BoundingBox GetKeyState(uint key);
-    void Reset();
+    void ResetButtons();
+    uint GetTouchCount();
+    bool IsTouchDown(uint touch);
+    float GetTouchX(uint touch);
+    float GetTouchY(uint touch);
+    BoundingBox GetTouchState(uint touch);
+    void ResetTouches();
 }
 
 interface ISoundOutput {

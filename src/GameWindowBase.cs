@@ -177,8 +177,8 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void DrawPointer()
 	{
-		float x = LeftStickX;
-		float y = LeftStickY;
+		float x = PointerX;
+		float y = PointerY;
 
 		drawHandler(this, x, y, sceneLayout, sceneFrame, sceneScale, sceneStyle, sceneColor);
 	}
@@ -268,7 +268,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	{
 		for(uint lane = 0; lane < LargeLaneCount; lane ++)
 		{
-			if(IsKeyDown(lane) == false)
+			if(IsTouchDown(lane) == false)
 			{return lane;}
 		}
 
@@ -720,14 +720,14 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		float halfSize = size / 2.0f;
 		RgbaColor inverse = new RgbaColor(1.0f - color.RedF, 1.0f - color.GreenF, 1.0f - color.BlueF, color.AlphaF);
 
-		for(uint secondaryLane = 0; secondaryLane < GetDeviceId(); secondaryLane ++)
+		for(uint secondaryLane = 0; secondaryLane < GetTouchCount(); secondaryLane ++)
 		{
 			StringBuilder secondaryLabel = new StringBuilder();
 			secondaryLabel.Append((uint)secondaryLane);
 			
-			if(IsKeyDown(secondaryLane) == true)
+			if(IsTouchDown(secondaryLane) == true)
 			{
-				BoundingBox secondaryState = GetKeyState(secondaryLane);
+				BoundingBox secondaryState = GetTouchState(secondaryLane);
 				DrawQuad(secondaryState.X2 - halfSize / 2.0f, secondaryState.Y2 - halfSize / 2.0f, halfSize, halfSize, TextStyle.Normal, color);
 				DrawLine(secondaryState.X2, secondaryState.Y2, secondaryState.X1, secondaryState.Y1, thickness, TextStyle.Normal, color);
 				DrawQuad(secondaryState.X1 - size / 2.0f, secondaryState.Y1 - size / 2.0f, size, size, TextStyle.Normal, color);
@@ -808,13 +808,13 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return primaryTracks[lane].IsActive;
 	}
 
-	public float LeftStickX
+	public float PointerX
 	{
 		get
 		{return ToScreenX(NormalizedX);}
 	}
 
-	public float LeftStickY
+	public float PointerY
 	{
 		get
 		{return ToScreenY(NormalizedY);}
@@ -825,19 +825,19 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		if(!IsPrimaryLane(lane) == true)
 		{return new BoundingBox(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
 
-		return new BoundingBox(IsButtonDown(lane), LeftStickX, LeftStickY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
+		return new BoundingBox(IsButtonDown(lane), PointerX, PointerY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
 	}
 
-	public void Poll()
+	public void ResetButtons()
 	{
 		for(uint lane = 0; lane < SmallLaneCount; lane ++)
 		{primaryTracks[lane].Reset();}
 	}
 
-	public uint GetDeviceId()
+	public uint GetTouchCount()
 	{return LargeLaneCount;}
 
-	public bool IsKeyDown(uint lane)
+	public bool IsTouchDown(uint lane)
 	{
 		if(!IsSecondaryLane(lane) == true)
 		{return false;}
@@ -845,7 +845,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return secondaryTracks[lane].IsActive;
 	}
 
-	public float GetKeyValue(uint lane)
+	public float GetTouchX(uint lane)
 	{
 		if(!IsSecondaryLane(lane) == true)
 		{return 0.0f;}
@@ -853,7 +853,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return ToScreenX(secondaryTracks[lane].CurrentX);
 	}
 	
-	public float GetAxisValue(uint lane)
+	public float GetTouchY(uint lane)
 	{
 		if(!IsSecondaryLane(lane))
 		{return 0.0f;}
@@ -861,7 +861,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return ToScreenY(secondaryTracks[lane].CurrentY);
 	}
 
-	public BoundingBox GetKeyState(uint lane)
+	public BoundingBox GetTouchState(uint lane)
 	{
 		if(!IsSecondaryLane(lane))
 		{return new BoundingBox(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
@@ -869,7 +869,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return new BoundingBox(secondaryTracks[lane].IsActive, ToScreenX(secondaryTracks[lane].CurrentX), ToScreenY(secondaryTracks[lane].CurrentY), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY));
 	}
 
-	public void Reset()
+	public void ResetTouches()
 	{
 		for(uint lane = 0; lane < LargeLaneCount; lane ++)
 		{secondaryTracks[lane].Reset();}

@@ -350,7 +350,7 @@ internal abstract class MenuScreen : Page
         InputState input = SessionRunner.Instance.Source;
         foreach (Entity item in this.items)
         {
-            if (item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.LeftStickX, input.LeftStickY))
+            if (item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.PointerX, input.PointerY))
             {
                 this.hoveredItem = item;
             }
@@ -517,7 +517,7 @@ internal abstract class MenuScreen : Page
         if (control == SimpleEngineDotNet.FixedControl.MouseButton1)
         {
             InputState input = SessionRunner.Instance.Source;
-            this.ClickAt(input.LeftStickX, input.LeftStickY);
+            this.ClickAt(input.PointerX, input.PointerY);
             return;
         }
         if (this.editItem != null && control == SimpleEngineDotNet.FixedControl.Key_Backspace)
@@ -652,7 +652,7 @@ internal abstract class MenuScreen : Page
         InputState input = SessionRunner.Instance.Source;
         foreach (Entity item in this.items)
         {
-            if (!object.ReferenceEquals(item, this.hoveredItem) && input.IsKeyDown(0u) && item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.GetKeyValue(0u), input.GetAxisValue(0u)))
+            if (!object.ReferenceEquals(item, this.hoveredItem) && input.IsTouchDown(0u) && item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.GetTouchX(0u), input.GetTouchY(0u)))
             {
                 this.hoveredItem = item;
                 this.SetFocus(item, false);
@@ -661,7 +661,7 @@ internal abstract class MenuScreen : Page
         }
         foreach (Entity pointedItem in this.items)
         {
-            if (!object.ReferenceEquals(pointedItem, this.hoveredItem) && pointedItem.Intersects(this, this.GetItemX(pointedItem), this.GetItemY(pointedItem), input.LeftStickX, input.LeftStickY))
+            if (!object.ReferenceEquals(pointedItem, this.hoveredItem) && pointedItem.Intersects(this, this.GetItemX(pointedItem), this.GetItemY(pointedItem), input.PointerX, input.PointerY))
             {
                 this.hoveredItem = pointedItem;
                 this.SetFocus(pointedItem, false);

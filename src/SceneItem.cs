@@ -319,10 +319,10 @@ abstract class Panel {
         }
 
         InputState input = SessionRunner.Instance.Source;
-        if (input.IsKeyDown(0)) {
-            if (Contains(input.GetKeyValue(0), input.GetAxisValue(0))) {
+        if (input.IsTouchDown(0)) {
+            if (Contains(input.GetTouchX(0), input.GetTouchY(0))) {
                 foreach (Widget child in Children) {
-                    if (child.HitTest(input.GetKeyValue(0), input.GetAxisValue(0))) {
+                    if (child.HitTest(input.GetTouchX(0), input.GetTouchY(0))) {
                         w = child;
                         return true;
                     }
@@ -331,9 +331,9 @@ abstract class Panel {
                 return true;
             }
         } else {
-            if (Contains(input.LeftStickX, input.LeftStickY)) {
+            if (Contains(input.PointerX, input.PointerY)) {
                 foreach (Widget child in Children) {
-                    if (child.HitTest(input.LeftStickX, input.LeftStickY)) {
+                    if (child.HitTest(input.PointerX, input.PointerY)) {
                         w = child;
                         return true;
                     }

@@ -239,13 +239,13 @@ class SliderControl : Entity
     private void UpdateFromPointer(MenuScreen screen, float x, float y)
     {
         InputState mqInput = SessionRunner.Instance.Source;
-        if (!mqInput.IsKeyDown(0U) && !mqInput.IsControlDown(FixedControl.MouseButton1))
+        if (!mqInput.IsTouchDown(0U) && !mqInput.IsControlDown(FixedControl.MouseButton1))
             return;
         float pointerX;
-        if (mqInput.IsKeyDown(0U))
-            pointerX = mqInput.GetKeyValue(0U);
+        if (mqInput.IsTouchDown(0U))
+            pointerX = mqInput.GetTouchX(0U);
         else
-            pointerX = mqInput.LeftStickX;
+            pointerX = mqInput.PointerX;
         float offset = pointerX - x - this.BorderWidth - this.InnerSpacing;
         this.Percent = offset / (this.SizeX - this.BorderWidth * 2f - this.InnerSpacing * 2f) * 100f;
     }

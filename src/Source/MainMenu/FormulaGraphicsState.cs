@@ -24,7 +24,7 @@ class JumpButtonState : ShotState
         get
         {
             InputState input = SessionRunner.Instance.Source;
-            return (input.IsKeyDown(0u) ||
+            return (input.IsTouchDown(0u) ||
                     input.IsButtonDown(0u) ||
                     input.IsControlDown(FixedControl.Key_Space) ||
                     input.IsControlDown(FixedControl.Joystick1_A) ||

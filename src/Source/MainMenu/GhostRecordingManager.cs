@@ -274,7 +274,7 @@ class GameSession
 
     public void Step(bool allowInput)
     {
-        stick.Set(SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
+        stick.Set(SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY);
         player.Tick(hud.ReferenceSize, allowInput);
         map.UpdateTimers(hud.ReferenceSize);
         layers.Update();

@@ -155,8 +155,8 @@ internal class ShotController
         throttle = Math.Min(MathUtil.Magnitude(x, y), 1f);
         if (throttle == 0f && input.IsControlDown(FixedControl.MouseButton1))
         {
-            x = input.LeftStickX;
-            y = input.LeftStickY;
+            x = input.PointerX;
+            y = input.PointerY;
             throttle = GameSession.Instance.ConvertRatio(x, y);
         }
         if (throttle > 0f)

@@ -235,10 +235,10 @@ internal class MapEditorScreen : Dialog
 			{ panStart = null; }
 		}
 		// Two Finger
-		if (twoFingerPanStart.HasValue && input.IsKeyDown(0) && input.IsKeyDown(1))
+		if (twoFingerPanStart.HasValue && input.IsTouchDown(0) && input.IsTouchDown(1))
 		{
-			BoundingBox first = view.Transform(input.GetKeyState(0), false);
-			BoundingBox second = view.Transform(input.GetKeyState(1), false);
+			BoundingBox first = view.Transform(input.GetTouchState(0), false);
+			BoundingBox second = view.Transform(input.GetTouchState(1), false);
 			Vec2 currentMid = Midpoint(new Vec2(first.X2, first.Y2), new Vec2(second.X2, second.Y2));
 			Vec2 startMid = Midpoint(new Vec2(first.X1, first.Y1), new Vec2(second.X1, second.Y1));
 			view.SetOffset(twoFingerPanStart.Value.X + (currentMid.X - startMid.X), twoFingerPanStart.Value.Y + (currentMid.Y - startMid.Y));
@@ -314,8 +314,8 @@ internal class MapEditorScreen : Dialog
 			view.Pointer = new Vec2(0, 0);
 			//Multi Touch
 			InputState input = SessionRunner.Instance.Source;
-			if (input.IsKeyDown(0) && twoFingerPanStart.HasValue == false)
-			{ PreviewTool(renderer, input.GetKeyState(0)); }
+			if (input.IsTouchDown(0) && twoFingerPanStart.HasValue == false)
+			{ PreviewTool(renderer, input.GetTouchState(0)); }
 			if (input.IsButtonDown(0))
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
@@ -326,7 +326,7 @@ internal class MapEditorScreen : Dialog
 			{
 				if (SessionRunner.Instance.Source.HasGamepad)
 				{
-					tool.DrawCursor(view, renderer, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
+					tool.DrawCursor(view, renderer, SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY);
 				}
 			}
 		}
@@ -433,9 +433,9 @@ internal class MapEditorScreen : Dialog
 	public override void OnPointerMove(uint button, BoundingBox box)
 	{
 		InputState input = SessionRunner.Instance.Source;
-		if (button == 1 && input.IsKeyDown(0))
+		if (button == 1 && input.IsTouchDown(0))
 		{
-			if (input.GetKeyState(0).FrameId <= 250)
+			if (input.GetTouchState(0).FrameId <= 250)
 			{
 				twoFingerPanStart = new Vec2(view.OffsetX, view.OffsetY);
 			}
@@ -448,7 +448,7 @@ internal class MapEditorScreen : Dialog
 		{
 			if (button == 0 || button == 1)
 			{
-				SessionRunner.Instance.Source.Reset();
+				SessionRunner.Instance.Source.ResetTouches();
 				twoFingerPanStart = null;
 			}
 		}

@@ -165,15 +165,15 @@ class AnimatedCachedText : CachedTextDrawable
         {
             // If mouse over element, jump to after fade.
             if(SessionRunner.Instance.Source.IsButtonDown(0))
-                if (Intersects(in__scene, in__x, in__y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
+                if (Intersects(in__scene, in__x, in__y, SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
                     return; // Do not increment the timer.
                 }
 
-            if(SessionRunner.Instance.Source.IsKeyDown(0))
+            if(SessionRunner.Instance.Source.IsTouchDown(0))
                 if(Intersects(in__scene, in__x, in__y,
-                    SessionRunner.Instance.Source.GetKeyValue(0), SessionRunner.Instance.Source.GetAxisValue(0)))
+                    SessionRunner.Instance.Source.GetTouchX(0), SessionRunner.Instance.Source.GetTouchY(0)))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
                     return;
