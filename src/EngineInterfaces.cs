@@ -216,18 +216,18 @@ interface Controller {
 }
 
 interface IRenderTarget {
-    void SetColor(float red, float green, float blue);
+    void DrawSheet(float x, float y, float scale);
     void DrawQuad(uint textureId, float x, float y, float size);
-    void DrawShape(uint textureId, float x, float y, float width, float height, float rotation);
+    void DrawStretched(uint textureId, float x1, float y1, float x2, float y2, float width);
     void DrawQuad(uint textureId, float x, float y, float size, RgbaColor color);
-    void DrawShape(uint textureId, float x, float y, float width, float height, float rotation, RgbaColor color);
-    void DrawShape(uint textureId, float x, float y, float width, float height, float rotation, RgbaColor startColor, RgbaColor endColor);
-    void DrawPoint(uint textureId, float x, float y);
-    void DrawLine(uint textureId, float x1, float y1, float x2, float y2);
-    void DrawLine(uint textureId, float x1, float y1, float x2, float y2, float width);
-    void DrawPointColored(uint textureId, float x, float y, RgbaColor color);
-    void DrawLineColored(uint textureId, float x1, float y1, float x2, float y2, RgbaColor color);
-    void DrawLineColored(uint textureId, float x1, float y1, float x2, float y2, float width, RgbaColor color);
+    void DrawStretched(uint textureId, float x1, float y1, float x2, float y2, float width, RgbaColor color);
+    void DrawStretched(uint textureId, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor);
+    void DrawFrame(uint textureId, float x, float y);
+    void DrawRotated(uint textureId, float x, float y, float angle, float scale);
+    void DrawRotated(uint textureId, float x, float y, float angle, float scaleX, float scaleY);
+    void DrawFrameColored(uint textureId, float x, float y, RgbaColor color);
+    void DrawRotatedColored(uint textureId, float x, float y, float angle, float scale, RgbaColor color);
+    void DrawRotatedColored(uint textureId, float x, float y, float angle, float scaleX, float scaleY, RgbaColor color);
     void DrawRectColored(uint textureId, float x, float y, float width, float height, RgbaColor color);
     void DrawRectGradient(uint textureId, float x, float y, float width, float height, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
 }

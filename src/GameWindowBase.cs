@@ -543,7 +543,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 		batch.Begin(font, style);
-		batch.SetColor(x, y, scale);
+		batch.DrawSheet(x, y, scale);
 		batch.Accept(this);
 	}
 
@@ -657,7 +657,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 				MeasureHeight(font, character);
 
 				if(mode == TextLayoutMode.Draw)
-				{batch.DrawLine(character, x, y, 0.0f, glyphScale);}
+				{batch.DrawRotated(character, x, y, 0.0f, glyphScale);}
 				previous = character;
 
 				x += advance;
@@ -686,7 +686,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 					x += (MeasureAscent(font, 124) - 1.0f) * glyphScale;
 				}
 
-				batch.DrawLine(124, x, y, 0.0f, glyphScale);
+				batch.DrawRotated(124, x, y, 0.0f, glyphScale);
 			}
 		}
 		

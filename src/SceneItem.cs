@@ -79,11 +79,11 @@ abstract class Sprite : SceneItem {
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
-        target.DrawLineColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint);
+        target.DrawRotatedColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint);
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
-        target.DrawLineColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint.ScaleAlpha(alpha));
+        target.DrawRotatedColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint.ScaleAlpha(alpha));
     }
 }
 
@@ -154,11 +154,11 @@ abstract class Line : SceneItem {
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
-        target.DrawShape(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
+        target.DrawStretched(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
     }    
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
-        target.DrawShape(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
+        target.DrawStretched(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
     }
 }
 
@@ -501,7 +501,7 @@ class ColorBar : AnchoredPanel {
             
             float scale = Height / size;
             RgbaColor color = new RgbaColor(dialog.ProgressFraction * 1.0f);
-            batch.DrawLineColored(BarTexture, x + Width / 2.0f, y + Height / 2.0f, 0, scale, color);
+            batch.DrawRotatedColored(BarTexture, x + Width / 2.0f, y + Height / 2.0f, 0, scale, color);
         }
     }
 }

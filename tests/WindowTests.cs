@@ -241,9 +241,9 @@ public class WindowTests
     public void AnImageDrawnAtAnAngleIsTurnedAboutItsOrigin()
     {
         SpriteBatch batch = new SpriteBatch("", 4u);
-        batch.DrawLine(0u, 0f, 0f, 0f, 1f);
-        batch.DrawLine(0u, 0f, 0f, 90f, 1f);
-        batch.DrawLine(0u, 0f, 0f, 180f, 2f, 1f);
+        batch.DrawRotated(0u, 0f, 0f, 0f, 1f);
+        batch.DrawRotated(0u, 0f, 0f, 90f, 1f);
+        batch.DrawRotated(0u, 0f, 0f, 180f, 2f, 1f);
         float[] corners = batch.Positions;
         Assert.Equal(new float[] { -5f, -5f, 5f, -5f }, new float[] { corners[0], corners[1], corners[2], corners[3] });
         Assert.Equal(5f, corners[8], 3);

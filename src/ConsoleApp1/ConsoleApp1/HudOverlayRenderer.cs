@@ -222,7 +222,7 @@ class HudOverlayRenderer : Renderer {
         float alpha = 1f;
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
-        target.DrawShape(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
+        target.DrawStretched(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
     }
 
     public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size) {
@@ -236,7 +236,7 @@ class HudOverlayRenderer : Renderer {
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
-        target.DrawShape(sprite, x1, y1, x2, y2, width, color);
+        target.DrawStretched(sprite, x1, y1, x2, y2, width, color);
     }
 
     public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor) {
@@ -246,7 +246,7 @@ class HudOverlayRenderer : Renderer {
         ProjectPoint(ref x2, ref y2, ref endAlpha);
         startColor = new RgbaColor(startColor.RedF, startColor.GreenF, startColor.BlueF, startAlpha);
         endColor = new RgbaColor(endColor.RedF, endColor.GreenF, endColor.BlueF, endAlpha);
-        target.DrawShape(sprite, x1, y1, x2, y2, width, startColor, endColor);
+        target.DrawStretched(sprite, x1, y1, x2, y2, width, startColor, endColor);
     }
 
     public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color) {
@@ -313,16 +313,16 @@ class HudOverlayRenderer : Renderer {
 
         // sides
         if (y1 > minY || !clamp) {
-            target.DrawShape(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (y2 < maxY || !clamp) {
-            target.DrawShape(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (x1 > minX || !clamp) {
-            target.DrawShape(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (x2 < maxX || !clamp) {
-            target.DrawShape(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
     }
 
@@ -377,10 +377,10 @@ class HudOverlayRenderer : Renderer {
         color.AlphaF = alpha;
 
         // simple
-        target.DrawShape(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
-        target.DrawShape(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
-        target.DrawShape(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
-        target.DrawShape(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
 
         // directional
         if (extrusion != 0f) {
@@ -389,16 +389,16 @@ class HudOverlayRenderer : Renderer {
             ProjectPoint(-(depth + extrusion), ref farX1, ref farY1, ref farAlpha);
             this.GetOffset(-(depth + extrusion), ref farX2, ref farY2);
             extrusionColor.AlphaF = farAlpha;
-            target.DrawShape(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
-            target.DrawShape(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.DrawShape(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.DrawShape(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
 
             // connecting
-            target.DrawShape(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawShape(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawShape(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawShape(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
         }
     }
 
@@ -415,10 +415,10 @@ class HudOverlayRenderer : Renderer {
         
         RgbaColor lineColor = new RgbaColor(color, alpha);
 
-        target.DrawShape(7u, x1, y1, x2, y1, thickness, lineColor);
-        target.DrawShape(7u, x1, y2, x2, y2, thickness, lineColor);
-        target.DrawShape(7u, x1, y1, x1, y2, thickness, lineColor);
-        target.DrawShape(7u, x2, y1, x2, y2, thickness, lineColor);
+        target.DrawStretched(7u, x1, y1, x2, y1, thickness, lineColor);
+        target.DrawStretched(7u, x1, y2, x2, y2, thickness, lineColor);
+        target.DrawStretched(7u, x1, y1, x1, y2, thickness, lineColor);
+        target.DrawStretched(7u, x2, y1, x2, y2, thickness, lineColor);
 
         // corners
         
@@ -446,15 +446,15 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor lineColor = new RgbaColor(color, alpha);
 
-        target.DrawShape(7u, midX, y1, x2, midY, thickness, lineColor);
-        target.DrawShape(7u, x2, midY, midX, y2, thickness, lineColor);
-        target.DrawShape(7u, midX, y2, x1, midY, thickness, lineColor);
-        target.DrawShape(7u, x1, midY, midX, y1, thickness, lineColor);
+        target.DrawStretched(7u, midX, y1, x2, midY, thickness, lineColor);
+        target.DrawStretched(7u, x2, midY, midX, y2, thickness, lineColor);
+        target.DrawStretched(7u, midX, y2, x1, midY, thickness, lineColor);
+        target.DrawStretched(7u, x1, midY, midX, y1, thickness, lineColor);
 
         // middle
 
         if (showDivider) {
-            target.DrawShape(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
+            target.DrawStretched(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
         }
 
         // corners
@@ -488,7 +488,7 @@ class HudOverlayRenderer : Renderer {
         foreach (Vec2 point in this.hexagonPoints) {
             // hexa lines
 
-            target.DrawShape(7u, centerX + previous.X * halfWidth, centerY + previous.Y * halfHeight, centerX + point.X * halfWidth, centerY + point.Y * halfHeight, thickness, lineColor);
+            target.DrawStretched(7u, centerX + previous.X * halfWidth, centerY + previous.Y * halfHeight, centerX + point.X * halfWidth, centerY + point.Y * halfHeight, thickness, lineColor);
 
             // hexa corners
 
@@ -525,10 +525,10 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor frameColor = new RgbaColor(color, alpha);
 
-        target.DrawShape(7u, x1, y1, x2, y1, thickness, frameColor);
-        target.DrawShape(7u, x1, y2, x2, y2, thickness, frameColor);
-        target.DrawShape(7u, x1, y1, x1, y2, thickness, frameColor);
-        target.DrawShape(7u, x2, y1, x2, y2, thickness, frameColor);
+        target.DrawStretched(7u, x1, y1, x2, y1, thickness, frameColor);
+        target.DrawStretched(7u, x1, y2, x2, y2, thickness, frameColor);
+        target.DrawStretched(7u, x1, y1, x1, y2, thickness, frameColor);
+        target.DrawStretched(7u, x2, y1, x2, y2, thickness, frameColor);
 
         // corners
 
@@ -550,14 +550,14 @@ class HudOverlayRenderer : Renderer {
 
             RgbaColor stateColor = activeBars > bar ? frameColor : inactiveColor; // set active state
 
-            target.DrawShape(7u, left, barY, right, barY, thickness, stateColor);
+            target.DrawStretched(7u, left, barY, right, barY, thickness, stateColor);
             target.DrawQuad(6u, left, barY, cornerSize, stateColor);
             target.DrawQuad(6u, right, barY, cornerSize, stateColor);
 
             if (activeBars > bar) {
                 if (highlightActive) {
                     // active content
-                    target.DrawShape(8u, left, barY, right, barY, thickness * 2f, activeColor);
+                    target.DrawStretched(8u, left, barY, right, barY, thickness * 2f, activeColor);
                     target.DrawQuad(6u, left, barY, cornerSize * 1.5f, activeColor);
                     target.DrawQuad(6u, right, barY, cornerSize * 1.5f, activeColor);
                 }
@@ -688,7 +688,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawGridLine (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha) {
-        target.DrawShape(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
+        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
     }
 
     public void DrawDot (IRenderTarget target, float x, float y, float alpha) {
@@ -696,7 +696,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawDualLine (IRenderTarget target, float x1, float y1, float x2, float y2, float startAlpha, float endAlpha) {
-        target.DrawShape(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
+        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
     }
 
     public void DrawFlatBevel (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha = 0.5f) {
@@ -842,7 +842,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     private void DrawPointerLine (IRenderTarget target, float x1, float y1, float x2, float y2, bool active, bool pressed) {
-        target.DrawShape(1u, x1, y1, x2, y2, this.GetLineWidth(active, pressed), this.GetPointerColor(active, pressed));
+        target.DrawStretched(1u, x1, y1, x2, y2, this.GetLineWidth(active, pressed), this.GetPointerColor(active, pressed));
     }
 
     private void DrawPointerCenter (IRenderTarget target, float x, float y, bool active, bool pressed) {

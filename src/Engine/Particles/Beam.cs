@@ -78,12 +78,12 @@ class Beam : Particle
 
     public override void Draw(IRenderTarget aTarget, float aScrollX, float aScrollY)
     {
-        aTarget.DrawShape(m_Style, m_Tail.X - aScrollX, m_Tail.Y - aScrollY, m_Head.X - aScrollX, m_Head.Y - aScrollY, m_Width, new RgbaColor(m_Life));
+        aTarget.DrawStretched(m_Style, m_Tail.X - aScrollX, m_Tail.Y - aScrollY, m_Head.X - aScrollX, m_Head.Y - aScrollY, m_Width, new RgbaColor(m_Life));
     }
 
     public override void Draw(IRenderTarget aTarget, float aScrollX, float aScrollY, float aAlpha)
     {
-        aTarget.DrawShape(m_Style, m_Tail.X - aScrollX, m_Tail.Y - aScrollY, m_Head.X - aScrollX, m_Head.Y - aScrollY, m_Width, new RgbaColor(m_Life * aAlpha));
+        aTarget.DrawStretched(m_Style, m_Tail.X - aScrollX, m_Tail.Y - aScrollY, m_Head.X - aScrollX, m_Head.Y - aScrollY, m_Width, new RgbaColor(m_Life * aAlpha));
     }
 
     public bool Collides(Vec2 aStart, Vec2 aEnd)

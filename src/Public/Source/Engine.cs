@@ -831,7 +831,7 @@ class ArcLink : Link
 
 	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
 	{
-		_target.DrawShape(Style, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
+		_target.DrawStretched(Style, _x1, _y1, _x2, _y2, Width, new RgbaColor(_alpha));
 	}
 };
 class ColoredArcLink : ArcLink
@@ -845,7 +845,7 @@ class ColoredArcLink : ArcLink
 
 	public override void DrawLink(IRenderTarget _target, float _x1, float _y1, float _x2, float _y2, float _alpha)
 	{
-		_target.DrawShape(Style, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
+		_target.DrawStretched(Style, _x1, _y1, _x2, _y2, Width, Tint.ScaleAlpha(_alpha));
 	}
 };
 class CircleNode : Point3
@@ -1068,7 +1068,7 @@ class SpriteBatch : IRenderTarget
 	/// <summary>
 	/// Draw the first image of the sheet at the given position, scaled by _depth
 	/// </summary>
-	public void SetColor(float _x, float _y, float _depth)
+	public void DrawSheet(float _x, float _y, float _depth)
 	{
 		if ((sheet != null) && (sheet.Count > 0))
 			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _depth, sheet[0u].SourceHeight * _depth, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
@@ -1085,7 +1085,7 @@ class SpriteBatch : IRenderTarget
 	/// <summary>
 	/// Draw an image stretched between the two given points with the given width
 	/// </summary>
-	public void DrawShape(uint _image, float _x, float _y, float _x2, float _y2, float _width)
+	public void DrawStretched(uint _image, float _x, float _y, float _x2, float _y2, float _width)
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
@@ -1096,34 +1096,34 @@ class SpriteBatch : IRenderTarget
 		float dist = _s/2;
 		AddRect(_image, _x - dist, _y - dist, _s, _s, _color);
 	}
-	public void DrawShape(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
+	public void DrawStretched(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
 		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, _color);
 	}
-	public void DrawShape(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _start, RgbaColor _end)
+	public void DrawStretched(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _start, RgbaColor _end)
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
 		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, _end, _end, _start, _start);
 	}
-	public void DrawPoint(uint _image, float _x, float _y)
+	public void DrawFrame(uint _image, float _x, float _y)
 	{
-		DrawPointColored(_image, _x, _y, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawFrameColored(_image, _x, _y, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
-	public void DrawLine(uint _image, float _x, float _y, float _angle, float _scale)
+	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _scale)
 	{
-		DrawLineColored(_image, _x, _y, _angle, _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
-	public void DrawLine(uint _image, float _x, float _y, float _angle, float _xs, float _ys)
+	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _xs, float _ys)
 	{
-		DrawLineColored(_image, _x, _y, _angle, _xs, _ys, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _xs, _ys, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin
 	/// </summary>
-	public void DrawPointColored(uint _image, float _x, float _y, RgbaColor _border)
+	public void DrawFrameColored(uint _image, float _x, float _y, RgbaColor _border)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
@@ -1141,7 +1141,7 @@ class SpriteBatch : IRenderTarget
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin and scaled by _scale
 	/// </summary>
-	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _scale, RgbaColor _border)
+	public void DrawRotatedColored(uint _image, float _x, float _y, float _angle, float _scale, RgbaColor _border)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
@@ -1157,7 +1157,7 @@ class SpriteBatch : IRenderTarget
 		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, myTileOffsetx, myTileOffsety, _border);
 	}
 
-	public void DrawLineColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _border)
+	public void DrawRotatedColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _border)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;

@@ -141,7 +141,7 @@ internal class IconPainter
             float size = Height / ratio;
             RgbaColor color = new RgbaColor(GetIconColor(dialog, common, 0.75f, 0.25f));
             size *= 1f + common / 100f * 0.1f;
-            sprites.DrawLineColored(this.frameIndex, x + Width / 2f, y + Height / 2f, 0f, size, color);
+            sprites.DrawRotatedColored(this.frameIndex, x + Width / 2f, y + Height / 2f, 0f, size, color);
         }
     }
 

@@ -386,10 +386,10 @@ internal class HudTheme : ControlData
 		float right = x + slider.SizeX - slider.BorderWidth * 0.5f;
 		float bottom = y + slider.SizeY - slider.BorderWidth * 0.5f;
 
-		spriteBatch.DrawShape(3, left, top, right, top, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawShape(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawShape(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawShape(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, top, right, top, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
 
 		spriteBatch.DrawQuad(2, left, top, UiMetrics.BadgeText, cornerColor);
 		spriteBatch.DrawQuad(2, right, top, UiMetrics.BadgeText, cornerColor);
