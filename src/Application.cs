@@ -14,7 +14,7 @@ internal static class Application
     // the assets that ship beside the exe
     public static readonly AssetFolder ResourceProvider = new AssetFolder();
 
-    public static readonly IRenderer Renderer = new DesktopRenderer();
+    public static readonly IShell Renderer = new DesktopShell();
 
     public static readonly DesktopConsole HostConsole = new DesktopConsole();
 
@@ -105,7 +105,7 @@ internal class DesktopConsole : HostConsole
     }
 }
 
-internal class DesktopRenderer : IRenderer
+internal class DesktopShell : IShell
 {
     private const int ScaleStep = 10;
 
@@ -141,7 +141,7 @@ internal class DesktopRenderer : IRenderer
 
     // signs the player up for news: posts the e-mail address to the sign-up server this machine's
     // setting RETRORATRACE_SIGNUP_URL names (stubs/signup_server.py stands in for it)
-    public bool TryCreateProfile(string text)
+    public bool TrySignUp(string text)
     {
         string url = Environment.GetEnvironmentVariable("RETRORATRACE_SIGNUP_URL");
         if (string.IsNullOrEmpty(url))

@@ -447,8 +447,8 @@ interface IDisplayModes {
     }
 }
 
-interface IRenderer {
-    bool TryCreateProfile(string path);
+interface IShell {
+    bool TrySignUp(string email);
     bool FilesEqual(string first, string second);
     string ReadAllText(string path);
     void Open(string path);
@@ -521,7 +521,7 @@ interface IRunner {
     {
         get;
     }
-    IRenderer Renderer
+    IShell Renderer
     {
         get;
     }

@@ -53,7 +53,7 @@ class ProfileNameScreen : BaseMenuScreen
                 return;
             }
 
-            if (!SessionRunner.Instance.Renderer.TryCreateProfile(nameInput.Text))
+            if (!SessionRunner.Instance.Renderer.TrySignUp(nameInput.Text))
             {
                 errorDialog.ShowNotice(this, 27u, 0u);
                 return;
