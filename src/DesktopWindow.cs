@@ -440,7 +440,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// the display's modes of a colour depth: Red 16, Green 24, Blue 32 bits
-	public List<ResolutionChoice> GetModes(QualityLevel depth)
+	public List<ResolutionChoice> GetModes(ColorDepth depth)
 	{
 		int bits = 16 + 8 * (int)depth;
 		return DisplayDevice.Default.AvailableResolutions

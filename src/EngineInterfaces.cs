@@ -232,7 +232,7 @@ interface IRenderTarget {
     void DrawRectGradient(uint textureId, float x, float y, float width, float height, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
 }
 
-enum QualityLevel : int
+enum ColorDepth : int
 {
     [CodeAttribute(2000000008u)]
     Red = 0,
@@ -432,7 +432,7 @@ interface IDisplayModes {
     {
         get;
     }
-    System.Collections.Generic.List<ResolutionChoice> GetModes(QualityLevel depth);
+    System.Collections.Generic.List<ResolutionChoice> GetModes(ColorDepth depth);
     void ChooseMode(ResolutionChoice choice);
     void ApplyMode();
     void RestoreMode();

@@ -48,7 +48,7 @@ class VideoMenuScreen : BaseMenuScreen
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)QualityLevel.Blue : (System.Enum)QualityLevel.Red;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)ColorDepth.Blue : (System.Enum)ColorDepth.Red;
         modePicker.SizeY *= 0.65f;
         modePicker.LineSpacing *= 0.65f;
 
@@ -104,7 +104,7 @@ class VideoMenuScreen : BaseMenuScreen
     void RefreshResolutions()
     {
         resolutionNavigator.ClearLabels();
-        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.DisplayModes.GetModes((QualityLevel)modePicker.SelectedValue))
+        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.DisplayModes.GetModes((ColorDepth)modePicker.SelectedValue))
             resolutionNavigator.AddLabel(mode.ToString());
 
         SelectCurrentResolution();
