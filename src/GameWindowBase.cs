@@ -16,17 +16,17 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	private long frameCount;
 
-	private uint sceneLayout = 2000000;
+	private uint pointerSheet = 2000000;
 
-	private float sceneScale = 1.0f;
+	private float pointerScale = 1.0f;
 
-	private TextStyle sceneStyle;
+	private TextStyle pointerStyle;
 
-	private RgbaColor sceneColor = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+	private RgbaColor pointerColor = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 
-	private PointerDrawer drawHandler;
+	private PointerDrawer pointerDrawer;
 
-	private uint sceneFrame;
+	private uint pointerFrame;
 
 	private SpriteBatch batch = new SpriteBatch(StringTable.Get(130), 40, false);
 
@@ -134,7 +134,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		for(int secondaryIndex = 0; secondaryIndex < secondaryTracks.Length; secondaryIndex ++)
 		{secondaryTracks[secondaryIndex] = default(StrokeTracker);}
 
-		drawHandler = DefaultDraw;
+		pointerDrawer = DefaultDraw;
 	}
 
 	protected void ApplyStyle(TextStyle style)
@@ -180,7 +180,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		float x = PointerX;
 		float y = PointerY;
 
-		drawHandler(this, x, y, sceneLayout, sceneFrame, sceneScale, sceneStyle, sceneColor);
+		pointerDrawer(this, x, y, pointerSheet, pointerFrame, pointerScale, pointerStyle, pointerColor);
 	}
 
 	protected void BeginPrimaryTrack(uint lane, float x, float y)
@@ -348,22 +348,22 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void ResetPointerDrawer()
 	{
-		drawHandler = DefaultDraw;
+		pointerDrawer = DefaultDraw;
 	}
 
 	public void SetPointerDrawer(PointerDrawer handler)
 	{
-		drawHandler = handler;
+		pointerDrawer = handler;
 	}
 
 	public void SetPointer(uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
-		sceneLayout = layout;
-		sceneFrame = frame;
+		pointerSheet = layout;
+		pointerFrame = frame;
 
-		sceneScale = scale;
-		sceneStyle = style;
-		sceneColor = color;
+		pointerScale = scale;
+		pointerStyle = style;
+		pointerColor = color;
 	}
 
 	private static void DefaultDraw(IScreenRenderer target, float x, float y, uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
