@@ -525,8 +525,8 @@ interface IRunner {
     {
         get;
     }
-    void Start();
-    bool Handle(Actor actor);
+    void ShowConsole();
+    bool IsConsoleChild(Actor actor);
     void Shutdown();
 }
 

@@ -151,7 +151,7 @@ internal class SessionRunner : IRunner
         }
         else
         {
-            Start();
+            ShowConsole();
         }
     }
 
@@ -211,7 +211,7 @@ internal class SessionRunner : IRunner
 
     public IShell Renderer { get { return Application.Renderer; } }
 
-    public void Start()
+    public void ShowConsole()
     {
         if (compositor.Current != console)
         {
@@ -219,7 +219,7 @@ internal class SessionRunner : IRunner
         }
     }
 
-    public bool Handle(Actor actor)
+    public bool IsConsoleChild(Actor actor)
     {
         if (compositor.Current != console)
         {
@@ -244,5 +244,5 @@ internal class SessionRunner : IRunner
 
     internal Compositor Compositor { get { return compositor; } }
 
-    internal bool IsViewportActive { get { return compositor.Current == console; } }
+    internal bool IsConsoleShown { get { return compositor.Current == console; } }
 }

@@ -328,7 +328,7 @@ internal class ResultsScreen : BaseMenuScreen
         {
             if ((object)widget == footerBar.Bar)
             {
-                SessionRunner.Instance.Start();
+                SessionRunner.Instance.ShowConsole();
             }
 
             if ((object)widget == scaleUpIcon)
