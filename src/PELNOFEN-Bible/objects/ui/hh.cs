@@ -44,7 +44,7 @@ class CachedTextDrawable : Entity
         m_color = toolComponents.Color;
     }
 
-    public void Configure(uint in__renderer, float in__textScale, TextAlign in__textDraw = TextAlign.paInCenter, float in__textPadding = 0.0f)
+    public void Configure(uint in__renderer, float in__textScale, TextAlign in__textDraw = TextAlign.Center, float in__textPadding = 0.0f)
     {
         m_stringRendererId = in__renderer;
         m_stringStipRecipe = in__textScale;
