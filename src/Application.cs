@@ -14,7 +14,7 @@ internal static class Application
     // the assets that ship beside the exe
     public static readonly AssetFolder ResourceProvider = new AssetFolder();
 
-    public static readonly IShell Renderer = new DesktopShell();
+    public static readonly IShell Shell = new DesktopShell();
 
     public static readonly DesktopConsole HostConsole = new DesktopConsole();
 

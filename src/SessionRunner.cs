@@ -209,7 +209,7 @@ internal class SessionRunner : IRunner
 
     public ISoundOutput SoundOutput { get { return voiceMixer; } }
 
-    public IShell Renderer { get { return Application.Renderer; } }
+    public IShell Renderer { get { return Application.Shell; } }
 
     public void ShowConsole()
     {

@@ -132,7 +132,7 @@ public class PlatformTests
     public async Task SignUpPostsTheAddressToTheServerTheSettingNames()
     {
         Environment.SetEnvironmentVariable("RETRORATRACE_SIGNUP_URL", null);
-        Assert.False(Application.Renderer.TrySignUp("ann@example.com"));
+        Assert.False(Application.Shell.TrySignUp("ann@example.com"));
 
         string url = "http://127.0.0.1:" + new Random().Next(20000, 60000) + "/signup/";
         HttpListener server = new HttpListener();
@@ -148,7 +148,7 @@ public class PlatformTests
                 request.Response.Close();
                 return body;
             });
-            Assert.True(Application.Renderer.TrySignUp("ann@example.com"));
+            Assert.True(Application.Shell.TrySignUp("ann@example.com"));
             Assert.Equal("email=ann%40example.com", await posted);
         }
         finally
