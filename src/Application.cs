@@ -9,7 +9,7 @@ internal static class Application
     public static UserFolder FileSystem = new UserFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "RetroRatRace"));
 
     // the user's documents: custom maps
-    public static UserFolder TempFileSystem = new UserFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "RetroRatRace"));
+    public static UserFolder DocumentsFolder = new UserFolder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "RetroRatRace"));
 
     // the assets that ship beside the exe
     public static readonly AssetFolder ResourceProvider = new AssetFolder();

@@ -493,7 +493,7 @@ interface IRunner {
     {
         get;
     }
-    IFileSystem TempFileSystem
+    IFileSystem DocumentsFolder
     {
         get;
     }

@@ -193,7 +193,7 @@ internal class SessionRunner : IRunner
 
     public IFileSystem FileSystem2 { get { return Application.FileSystem; } }
 
-    public IFileSystem TempFileSystem { get { return Application.TempFileSystem; } }
+    public IFileSystem DocumentsFolder { get { return Application.DocumentsFolder; } }
 
     public IHost Host { get { return Application.ResourceProvider; } }
 

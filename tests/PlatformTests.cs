@@ -21,7 +21,7 @@ public class PlatformTests
     internal static void RedirectUserStorage()
     {
         Application.FileSystem = new UserFolder(Path.Combine(Root, "user"));
-        Application.TempFileSystem = new UserFolder(Path.Combine(Root, "documents"));
+        Application.DocumentsFolder = new UserFolder(Path.Combine(Root, "documents"));
     }
 
     private static UserFolder NewFolder()

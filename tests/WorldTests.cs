@@ -15,7 +15,7 @@ public class WorldTests
     // the game's storage and profile store, as the program has them after start, in scratch folders
     static WorldTests()
     {
-        Application.TempFileSystem = new UserFolder(Path.Combine(Root, "documents"));
+        Application.DocumentsFolder = new UserFolder(Path.Combine(Root, "documents"));
         AssetLocator.PathRegistry.dus(Path.Combine(Root, "assets"));
         SetRunner("voiceMixer", Application.CreateVoiceMixer(false));
         SetRunner("controller", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
