@@ -288,7 +288,7 @@ interface IFileSystem {
     bool DeleteFile(string directory, string fileName);
 }
 
-interface IHost {
+interface IAssetFolder {
     bool IsReadOnly
     {
         get;

@@ -195,7 +195,7 @@ internal class SessionRunner : IRunner
 
     public IFileSystem DocumentsFolder { get { return Application.DocumentsFolder; } }
 
-    public IHost Host { get { return Application.ResourceProvider; } }
+    public IAssetFolder Assets { get { return Application.ResourceProvider; } }
 
     public ISession Session { get { return pipeline; } }
 
