@@ -104,7 +104,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		}
 
 		GL.Disable(EnableCap.ScissorTest);
-		SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+		Clear(new RgbColor((byte)0, (byte)0, (byte)0));
 		SessionRunner.Instance.Compositor.Render(this);
 		if(markers == true)
 		{DrawMarkers(ScreenRect.Height / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
@@ -322,7 +322,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// clears the screen
-	public override void SetTint(RgbColor color)
+	public override void Clear(RgbColor color)
 	{
 		GL.ClearColor(color.RedF, color.GreenF, color.BlueF, 1.0f);
 		GL.Clear(ClearBufferMask.ColorBufferBit);

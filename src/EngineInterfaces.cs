@@ -606,7 +606,7 @@ interface ISoundOutput {
 }
 
 interface IScreenRenderer {
-    void SetTint(RgbColor color);
+    void Clear(RgbColor color);
     void SetTint(RgbaColor color);
     IViewport Bounds
     {

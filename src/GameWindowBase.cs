@@ -95,7 +95,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public abstract void ToggleFullscreen();
 
-	public abstract void SetTint(RgbColor color);
+	public abstract void Clear(RgbColor color);
 
 	public abstract void SetClipRect(float x, float y, float width, float height);
 

@@ -57,7 +57,7 @@ internal abstract class MenuScreen : Page
     }
     public virtual void DrawBackground(IScreenRenderer renderer)
     {
-        renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+        renderer.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
     }
     public virtual void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {

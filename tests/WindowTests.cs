@@ -138,7 +138,7 @@ public class WindowTests
             Load(2u, 18586);
             float width = window.MeasureWidth(2u, 'W');
             Assert.True(width > 20f);
-            window.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+            window.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
             window.DrawTile(0u, 0u, 0f, 0f, 0f, 0.25f, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
             window.DrawTile(2u, 'W', 0f, 0f, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
             float[] span = LitSpan(-40f, 10f);
@@ -160,7 +160,7 @@ public class WindowTests
             Assert.True(window.MeasureBuilder(2u, 20f, new StringBuilder("AV")) < window.MeasureBuilder(2u, 20f, new StringBuilder("A")) + window.MeasureBuilder(2u, 20f, new StringBuilder("V")));
             Assert.Equal(2f * window.MeasureBuilderLines(2u, 20f, hello), window.MeasureBuilderLines(2u, 20f, new StringBuilder("Hello\nRat Race")), 3);
 
-            window.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+            window.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
             window.DrawTextLayout(2u, 40f, -200f, -50f, 400f, 100f, hello, TextAlign.None, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
             float[] span = LitSpan(-50f, 50f);
             Assert.Equal(2, span.Length);

@@ -374,7 +374,7 @@ class GameSession
     public void Draw(IScreenRenderer renderer, bool display)
     {
         hud.SetOffset(player.Position.X, player.Position.Y);
-        renderer.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+        renderer.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
 
         bool record = player.CanAdvanceStage;
         if (player.ShouldReset)

@@ -34,7 +34,7 @@ abstract class BaseMenuScreen : MenuScreen
         }
         else
         {
-            renderer.SetTint(new RgbColor(0f, 0f, 0f));
+            renderer.Clear(new RgbColor(0f, 0f, 0f));
         }
 
         float percent = 100f;

@@ -274,7 +274,7 @@ internal class MapEditorScreen : Dialog
 		}
 		else
 		{
-			renderer.SetTint(new RgbColor(0, 0, 0));
+			renderer.Clear(new RgbColor(0, 0, 0));
 		}
 		spriteBatch.Begin(7, TextStyle.Blended);
 		//World From Top - Grid

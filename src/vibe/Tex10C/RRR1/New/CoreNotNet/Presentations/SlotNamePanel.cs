@@ -87,7 +87,7 @@ internal abstract class SlotNamePanel : MenuScreen
 		}
 		else
 		{
-			renderer.SetTint(new RgbColor(0, 0, 0));
+			renderer.Clear(new RgbColor(0, 0, 0));
 		}
 
 		GameServices.Instance.MapCache.DrawSparks(renderer, Progress / 100.0f);
