@@ -625,7 +625,7 @@ interface IScreenRenderer {
     void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style, RgbaColor color);
     void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style, RgbaColor color);
     void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style, RgbaColor color);
-    void DrawText(SpriteBatch batch);
+    void DrawBatch(SpriteBatch batch);
     void DrawLabel(uint fontId, float x, float y, float size, TextStyle style);
     void DrawLabelAligned(uint fontId, float x, float y, float size, TextStyle style, uint frame, RgbaColor color);
     void DrawQuad(float x, float y, float width, float height, TextStyle style, RgbaColor color);

@@ -532,10 +532,10 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawFrame(id, frame, x, y, angle, scaleX, scaleY);
 	}
 
-	public void DrawText(SpriteBatch sprites)
+	public void DrawBatch(SpriteBatch sprites)
 	{
 		ApplyStyle(sprites.Texture);
-		sheets.DrawText(sprites);
+		sheets.DrawBatch(sprites);
 	}
 
 	public void DrawLabel(uint font, float x, float y, float scale, TextStyle style)

@@ -188,7 +188,7 @@ internal class SpriteSheetStore : IDisposable
 	}
 
 	// the quads of a batch, with the texture of its sheet
-	public void DrawText(SpriteBatch sprites)
+	public void DrawBatch(SpriteBatch sprites)
 	{
 		SpriteSheet sheet = GetSheet(sprites.SheetId);
 		if(sheet == null || sheet[0] == null || sprites.QuadCount == 0)

@@ -1186,7 +1186,7 @@ class SpriteBatch : IRenderTarget
 	{
 		if (quadCount == 0)
 			return;
-		_renderer.DrawText(this);
+		_renderer.DrawBatch(this);
 	}
 
 	private void AddRect(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color)
