@@ -89,13 +89,13 @@ interface Renderer {
     float OffsetY {
         get;
     }
-    void DrawRect(IRenderTarget target, float x, float y, float width, float height, float alpha);
-    void DrawText(IRenderTarget target, uint textId, float x, float y, float width, float height, float size);
-    void DrawLabel(IRenderTarget target, uint textId, float x, float y, float size);
-    void DrawText(IRenderTarget target, uint textId, float x, float y, float width, float height, float size, RgbaColor color);
-    void DrawText(IRenderTarget target, uint textId, float x, float y, float width, float height, float size, RgbaColor color, RgbaColor shadowColor);
-    void DrawTextShadowed(IRenderTarget target, uint textId, float x, float y, float width, float height, float size, RgbaColor color);
-    void DrawLabel(IRenderTarget target, uint textId, float x, float y, float size, RgbaColor color);
+    void DrawGlow(IRenderTarget target, float x, float y, float size, float intensity, float phase);
+    void DrawStretched(IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width);
+    void DrawQuad(IRenderTarget target, uint sprite, float x, float y, float size);
+    void DrawStretched(IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color);
+    void DrawStretched(IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor);
+    void DrawOutline(IRenderTarget target, uint sprite, float x, float y, float width, float height, float thickness, RgbaColor color);
+    void DrawQuad(IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color);
     void DrawBar(IRenderTarget target, float x, float y, float width, float height, float value = 0f, float maximum = 1f);
     void DrawMedal(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, global::RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool animated = true);
     void DrawDepthBox(IRenderTarget target, float x, float y, float width, float height, float depth, float alpha, RgbaColor topColor, RgbaColor bottomColor);

@@ -77,7 +77,7 @@ class TimedSwitch : Wire
             }
         }
 
-        renderer.DrawText(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.CaptionSize, colourUsed);
+        renderer.DrawStretched(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.CaptionSize, colourUsed);
 
         if (glow.Amount != 0f)
         {
@@ -87,8 +87,8 @@ class TimedSwitch : Wire
                 pulseColour = StatefulElement.ErrorColor;
             }
             RgbaColor flashColour = new RgbaColor(pulseColour, glow.Amount * 0.4f);
-            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
-            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
+            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
+            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
         }
     }
 

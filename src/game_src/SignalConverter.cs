@@ -119,21 +119,21 @@ class SignalConverter : StatefulElement
         switch (signalConverterType)
         {
             case SignalConverterType.OffSender:
-                renderer.DrawLabel(target, 6u, X + Width * 0.5f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, 1f));
+                renderer.DrawQuad(target, 6u, X + Width * 0.5f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, 1f));
                 break;
 
             case SignalConverterType.OnSender:
-                renderer.DrawLabel(target, 6u, X + Width * 0.5f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, 1f));
+                renderer.DrawQuad(target, 6u, X + Width * 0.5f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, 1f));
                 break;
 
             case SignalConverterType.OffOnSender:
-                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, Highlight.Lerp(1f, 0.25f)));
-                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(ErrorColor, Highlight.Lerp(0.25f, 1f)));
+                renderer.DrawQuad(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(IdleColor, Highlight.Lerp(1f, 0.25f)));
+                renderer.DrawQuad(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(ErrorColor, Highlight.Lerp(0.25f, 1f)));
                 break;
 
             case SignalConverterType.OnOffSender:
-                renderer.DrawLabel(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(IdleColor, Highlight.Lerp(0.25f, 1f)));
-                renderer.DrawLabel(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, Highlight.Lerp(1f, 0.25f)));
+                renderer.DrawQuad(target, 6u, X + Width * 0.33f, Y + Height * 0.5f, symbolTriangleSize, new RgbaColor(IdleColor, Highlight.Lerp(0.25f, 1f)));
+                renderer.DrawQuad(target, 6u, X + Width * 0.66f, Y + Height * 0.5f, symbolSquareSize, new RgbaColor(ErrorColor, Highlight.Lerp(1f, 0.25f)));
                 break;
 
             case SignalConverterType.NotGate:

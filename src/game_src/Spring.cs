@@ -192,14 +192,14 @@ class Switch2 : Wire
         lineWidth *= 1.0f - velocityLossDecimal * 0.75f;
         float alphaMultiplier = 1f - velocityLossDecimal * 0.5f;
 
-        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * tempActiveScaler, 1f * tempActiveScaler)));
+        renderer.DrawStretched(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * tempActiveScaler, 1f * tempActiveScaler)));
 
         if (glow.Amount != 0f)
         {
             RgbaColor flyLineColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
-            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), flyLineColour);
-            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
-            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
+            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), flyLineColour);
+            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
+            renderer.DrawQuad(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), flyLineColour);
         }
     }
 

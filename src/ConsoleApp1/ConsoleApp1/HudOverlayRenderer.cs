@@ -203,7 +203,7 @@ class HudOverlayRenderer : Renderer {
         target.DrawQuad(4u, x, y, size * 2.75f, new RgbaColor(1f, 1f, 1f, alpha));
     }
 
-    public void DrawRect (IRenderTarget target, float x, float y, float size, float intensity, float phase) {
+    public void DrawGlow (IRenderTarget target, float x, float y, float size, float intensity, float phase) {
         float coreAlpha = 0.0f + intensity * 0.75f;
         float ringAlpha = 0.0f + intensity * 1.00f;
         float innerAlpha = intensity * 0.50f;
@@ -218,20 +218,20 @@ class HudOverlayRenderer : Renderer {
         target.DrawQuad(4u, x, y, size * (3f + 6f * spread), new RgbaColor(1.0f, 1.0f, 1.0f, outerAlpha));
     }
 
-    public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width) {
+    public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width) {
         float alpha = 1f;
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
         target.DrawStretched(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
     }
 
-    public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size) {
+    public void DrawQuad (IRenderTarget target, uint sprite, float x, float y, float size) {
         float alpha = 1f;
         ProjectPoint(ref x, ref y, ref alpha);
         target.DrawQuad(sprite, x, y, size, new RgbaColor(alpha));
     }
 
-    public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color) {
+    public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color) {
         float alpha = color.AlphaF;
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
@@ -239,7 +239,7 @@ class HudOverlayRenderer : Renderer {
         target.DrawStretched(sprite, x1, y1, x2, y2, width, color);
     }
 
-    public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor) {
+    public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor) {
         float startAlpha = startColor.AlphaF;
         float endAlpha = endColor.AlphaF;
         ProjectPoint(ref x1, ref y1, ref startAlpha);
@@ -249,18 +249,18 @@ class HudOverlayRenderer : Renderer {
         target.DrawStretched(sprite, x1, y1, x2, y2, width, startColor, endColor);
     }
 
-    public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color) {
+    public void DrawQuad (IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color) {
         float alpha = color.AlphaF;
         ProjectPoint(ref x, ref y, ref alpha);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
         target.DrawQuad(sprite, x, y, size, color);
     }
 
-    public void DrawTextShadowed (IRenderTarget target, uint sprite, float x, float y, float width, float height, float thickness, RgbaColor color) {
-        DrawText(target, sprite, x, y, x + width, y, thickness, color);
-        DrawText(target, sprite, x, y + height, x + width, y + height, thickness, color);
-        DrawText(target, sprite, x, y, x, y + height, thickness, color);
-        DrawText(target, sprite, x + width, y, x + width, y + height, thickness, color);
+    public void DrawOutline (IRenderTarget target, uint sprite, float x, float y, float width, float height, float thickness, RgbaColor color) {
+        DrawStretched(target, sprite, x, y, x + width, y, thickness, color);
+        DrawStretched(target, sprite, x, y + height, x + width, y + height, thickness, color);
+        DrawStretched(target, sprite, x, y, x, y + height, thickness, color);
+        DrawStretched(target, sprite, x + width, y, x + width, y + height, thickness, color);
     }
 
     public void DrawBar (IRenderTarget target, float x1, float y1, float x2, float y2, float depth, float alpha) {

@@ -596,8 +596,8 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawText(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
-            renderer.DrawText(overlayBatch, this.ItemId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
+            renderer.DrawStretched(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
+            renderer.DrawStretched(overlayBatch, this.ItemId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -951,7 +951,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawTextShadowed(overlayBatch, 7u, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, UiMetrics.SmallText, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, 0.5f));
+            renderer.DrawOutline(overlayBatch, 7u, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, UiMetrics.SmallText, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, 0.5f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }

@@ -140,13 +140,13 @@ internal class Wire : ScreenElement
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        renderer.DrawText(target, 1u, this.start.X, this.start.Y, this.end.X, this.end.Y, UiMetrics.SmallText);
+        renderer.DrawStretched(target, 1u, this.start.X, this.start.Y, this.end.X, this.end.Y, UiMetrics.SmallText);
         if (this.glow.Amount != 0f)
         {
             RgbaColor glowColor = new RgbaColor(0.75f, 1f, 0.75f, this.glow.Amount);
-            renderer.DrawText(target, 8u, this.start.X, this.start.Y, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.SmallText, UiMetrics.WideButton), glowColor);
-            renderer.DrawLabel(target, 6u, this.start.X, this.start.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
-            renderer.DrawLabel(target, 6u, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
+            renderer.DrawStretched(target, 8u, this.start.X, this.start.Y, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.SmallText, UiMetrics.WideButton), glowColor);
+            renderer.DrawQuad(target, 6u, this.start.X, this.start.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
+            renderer.DrawQuad(target, 6u, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
         }
     }
 

@@ -140,7 +140,7 @@ internal class Switch : Wire
             }
         }
         float width = this.glow.InterpolateEased(this.cycle.InterpolateEased(UiMetrics.PanelPadding, UiMetrics.HeaderHeight), this.cycle.InterpolateEased(UiMetrics.ListWidth, UiMetrics.ListHeight));
-        renderer.DrawText(target, 3u, this.start.X, this.start.Y, this.end.X, this.end.Y, width, new RgbaColor(this.brightness));
+        renderer.DrawStretched(target, 3u, this.start.X, this.start.Y, this.end.X, this.end.Y, width, new RgbaColor(this.brightness));
     }
 
     public override bool IsVisible

@@ -60,7 +60,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         {
             if (renderer.HasRotation || camera.IntersectsCircle(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
             {
-                renderer.DrawLabel(target, point.OwnerId, point.Position.X, point.Position.Y, point.Radius);
+                renderer.DrawQuad(target, point.OwnerId, point.Position.X, point.Position.Y, point.Radius);
             }
         }
     }

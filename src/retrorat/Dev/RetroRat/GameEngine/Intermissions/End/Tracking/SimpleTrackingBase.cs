@@ -89,7 +89,7 @@ internal class ColorTintZone : Wire
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
     {
-        renderer.DrawText(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(styleInterior, fillInterior / 100f));
+        renderer.DrawStretched(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(styleInterior, fillInterior / 100f));
     }
 
     public override bool IsVisible
