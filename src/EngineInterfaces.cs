@@ -76,8 +76,8 @@ interface IMapComponent {
 }
 
 interface Renderer {
-    BoundingBox Transform(BoundingBox box, bool inverse = false);
-    float Scale(float value);
+    BoundingBox Transform(BoundingBox bounds, bool snap = false);
+    float Scale(float alpha);
     void GetOffset(ref float x, ref float y);
     void GetOffset(float depth, ref float x, ref float y);
     bool HasRotation {
@@ -96,24 +96,24 @@ interface Renderer {
     void DrawStretched(IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor);
     void DrawOutline(IRenderTarget target, uint sprite, float x, float y, float width, float height, float thickness, RgbaColor color);
     void DrawQuad(IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color);
-    void DrawBar(IRenderTarget target, float x, float y, float width, float height, float value = 0f, float maximum = 1f);
-    void DrawMedal(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, global::RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool animated = true);
-    void DrawDepthBox(IRenderTarget target, float x, float y, float width, float height, float depth, float alpha, RgbaColor topColor, RgbaColor bottomColor);
-    void DrawPanel(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor color, bool highlighted);
-    void DrawButton(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor color, bool highlighted, bool pressed);
-    void DrawGauge(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor fillColor, RgbColor backColor, float value, bool vertical);
-    void DrawGrid(IRenderTarget target, float x, float y, float width, float height, float depth, float scale, float alpha, RgbColor lineColor, RgbColor backColor, int columns, int rows, bool showColumns, bool showRows);
+    void DrawBar(IRenderTarget target, float x1, float y1, float x2, float y2, float depth = 0f, float alpha = 1f);
+    void DrawMedal(IRenderTarget target, float x, float y, float width, float height, float depth, float angle, float alpha, global::RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool useCamera = true);
+    void DrawDepthBox(IRenderTarget target, float x1, float y1, float x2, float y2, float depth, float extrusion, RgbaColor color, RgbaColor extrusionColor);
+    void DrawPanel(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, bool useCamera);
+    void DrawButton(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, bool showDivider, bool useCamera);
+    void DrawGauge(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, RgbColor spinnerColor, float progress, bool useCamera);
+    void DrawGrid(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, RgbColor barColor, int barCount, int activeBars, bool highlightActive, bool useCamera);
     Vec2 Pointer {
         get;
         set;
     }
-    void DrawImage(IScreenRenderer target, float x, float y, float width, float height, bool flip);
-    void DrawImage(IScreenRenderer target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
-    void DrawImageTinted(IScreenRenderer target, float x, float y, float width, float height, bool flip, float alpha, RgbaColor tint);
-    void DrawImageFlipped(IScreenRenderer target, float x, float y, bool flip, float alpha, RgbaColor tint);
-    void DrawIcon(IRenderTarget target, float x, float y, float size, HudOverlayRenderer.RenderFlags flags, bool enabled);
-    void DrawIconImage(IScreenRenderer target, float size, HudOverlayRenderer.RenderFlags flags);
-    void DrawTextBlock(IScreenRenderer target, System.Text.StringBuilder text, float size);
+    void DrawImage(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera);
+    void DrawImage(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
+    void DrawImageTinted(IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
+    void DrawImageFlipped(IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color);
+    void DrawIcon(IRenderTarget target, float x, float y, float fade, HudOverlayRenderer.RenderFlags flags, bool active);
+    void DrawIconImage(IScreenRenderer renderer, float fade, HudOverlayRenderer.RenderFlags flags);
+    void DrawTextBlock(IScreenRenderer renderer, System.Text.StringBuilder text, float fade);
 }
 
 interface ElementReader {
