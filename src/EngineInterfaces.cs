@@ -397,16 +397,16 @@ interface ILoadQueue {
 }
 
 interface ITextMeasurer {
-    float MeasureWidth(uint fontId, uint textId);
-    float MeasureHeight(uint fontId, uint textId);
-    float MeasureAscent(uint fontId, uint textId);
-    float MeasureDescent(uint fontId, uint textId);
-    float MeasureLineSpacing(uint fontId, uint textId);
-    RgbColor GetGlyphBounds(uint fontId, uint glyph);
-    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
-    float MeasureLines(uint fontId, float size, uint textId);
-    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
-    float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
+    float MeasureWidth(uint id, uint frame);
+    float MeasureHeight(uint id, uint frame);
+    float MeasureAscent(uint id, uint frame);
+    float MeasureDescent(uint id, uint frame);
+    float MeasureLineSpacing(uint id, uint frame);
+    RgbColor GetGlyphBounds(uint id, uint frame);
+    float MeasureWrapped(uint font, float scale, uint textId, System.Nullable<float> spacing = null);
+    float MeasureLines(uint font, float scale, uint textId);
+    float MeasureBuilder(uint font, float scale, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
+    float MeasureBuilderLines(uint font, float scale, System.Text.StringBuilder text);
 }
 
 interface ISheetStore {
@@ -682,14 +682,14 @@ interface IViewport {
     bool IntersectsRect(float x, float y, float width, float height, float margin);
 }
 
-delegate void PointerDrawer(IScreenRenderer target, float x, float y, uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+delegate void PointerDrawer(IScreenRenderer target, float x, float y, uint sheet, uint frame, float scale, TextStyle style, RgbaColor color);
 
 interface IGameWindow {
     IViewport Camera
     {
         get;
     }
-    void SetPointer(uint fontId, uint textId, float size, TextStyle style, RgbaColor color);
+    void SetPointer(uint sheet, uint frame, float scale, TextStyle style, RgbaColor color);
     void SetPointerDrawer(PointerDrawer handler);
     void ResetPointerDrawer();
     void Exit();

@@ -356,9 +356,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		pointerDrawer = handler;
 	}
 
-	public void SetPointer(uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
+	public void SetPointer(uint sheet, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
-		pointerSheet = layout;
+		pointerSheet = sheet;
 		pointerFrame = frame;
 
 		pointerScale = scale;
