@@ -278,8 +278,8 @@ interface IFileSystem {
     {
         get;
     }
-    string GetDirectoryPath(string path);
-    System.Collections.Generic.List<string> ListFiles(string directory, string pattern, bool recursive);
+    string GetDirectoryPath(string directory);
+    System.Collections.Generic.List<string> ListFiles(string directory, string suffix, bool recursive);
     bool CopyFile(string source, string destination);
     System.IO.StreamWriter OpenWriter(string directory, string fileName);
     System.IO.StreamReader OpenReader(string directory, string fileName);
@@ -293,7 +293,7 @@ interface IAssetFolder {
     {
         get;
     }
-    System.Collections.Generic.List<string> ListFiles(string path, bool recursive);
+    System.Collections.Generic.List<string> ListFiles(string suffix, bool recursive);
     bool FileExists(string path);
     System.IO.StreamWriter OpenWriter(string path);
     System.IO.StreamReader OpenReader(string path);
