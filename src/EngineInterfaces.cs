@@ -54,7 +54,7 @@ interface IMapComponent {
     void UpdateSelectionInRect(Vec2 start, Vec2 end, SelectMode mode);
     bool SelectAtPoint(Vec2 point, float radius, SelectMode mode);
     void SelectAll();
-    uint CommandCount
+    uint SelectedCount
     {
         get;
     }

@@ -113,7 +113,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public uint CommandCount
+    public uint SelectedCount
     {
         get
         {

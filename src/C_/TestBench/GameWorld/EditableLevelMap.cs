@@ -103,7 +103,7 @@ internal class EditableLevelMap : LevelMap
             uint count = 0;
             foreach (IMapComponent formatter in Handlers)
             {
-                count += formatter.CommandCount;
+                count += formatter.SelectedCount;
             }
             return count;
         }
