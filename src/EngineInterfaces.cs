@@ -129,9 +129,9 @@ interface ElementWriter {
     void SetValue(string name, bool value);
 }
 
-interface IActionHandler {
-    void OnStateEntered(LevelMap map);
-    void OnStateExited(LevelMap map);
+interface IUndoableAction {
+    void Do(LevelMap map);
+    void Undo(LevelMap map);
 }
 
 enum SelectMode : int

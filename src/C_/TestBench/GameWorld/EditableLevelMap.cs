@@ -7,8 +7,8 @@ internal class EditableLevelMap : LevelMap
 {
     private const float PickRadius = 5f;
 
-    private List<IActionHandler> undoActions = new List<IActionHandler>();
-    private List<IActionHandler> redoActions = new List<IActionHandler>();
+    private List<IUndoableAction> undoActions = new List<IUndoableAction>();
+    private List<IUndoableAction> redoActions = new List<IUndoableAction>();
 
     public EditableLevelMap()
     {
@@ -27,11 +27,11 @@ internal class EditableLevelMap : LevelMap
         Record(new GuardedActionPair(action, undo), true);
     }
 
-    private void Record(IActionHandler handler, bool run)
+    private void Record(IUndoableAction handler, bool run)
     {
         if (run)
         {
-            handler.OnStateEntered(this);
+            handler.Do(this);
         }
         undoActions.Add(handler);
         redoActions.Clear();
@@ -45,9 +45,9 @@ internal class EditableLevelMap : LevelMap
     {
         if (undoActions.Count > 0)
         {
-            IActionHandler handler = undoActions[undoActions.Count - 1];
+            IUndoableAction handler = undoActions[undoActions.Count - 1];
             undoActions.RemoveAt(undoActions.Count - 1);
-            handler.OnStateExited(this);
+            handler.Undo(this);
             redoActions.Add(handler);
         }
     }
@@ -59,9 +59,9 @@ internal class EditableLevelMap : LevelMap
     {
         if (redoActions.Count > 0)
         {
-            IActionHandler handler = redoActions[redoActions.Count - 1];
+            IUndoableAction handler = redoActions[redoActions.Count - 1];
             redoActions.RemoveAt(redoActions.Count - 1);
-            handler.OnStateEntered(this);
+            handler.Do(this);
             undoActions.Add(handler);
         }
     }
