@@ -165,15 +165,15 @@ class AnimatedCachedText : CachedTextDrawable
         {
             // If mouse over element, jump to after fade.
             if(SessionRunner.Instance.Source.IsButtonDown(0))
-                if (Intersects(screen, x, y, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY))
+                if (Intersects(screen, x, y, SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
                     return; // Do not increment the timer.
                 }
 
-            if(SessionRunner.Instance.Source.IsKeyDown(0))
+            if(SessionRunner.Instance.Source.IsTouchDown(0))
                 if(Intersects(screen, x, y,
-                    SessionRunner.Instance.Source.GetKeyValue(0), SessionRunner.Instance.Source.GetAxisValue(0)))
+                    SessionRunner.Instance.Source.GetTouchX(0), SessionRunner.Instance.Source.GetTouchY(0)))
                 {
                     m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
                     return;
@@ -216,7 +216,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// <summary>
     /// Renders the string in the buffer with calculated scroll color/alpha.
     /// </summary>
-    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
     {
         float timeRatio;
 

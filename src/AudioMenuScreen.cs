@@ -41,15 +41,15 @@ internal class AudioMenuScreen : BaseMenuScreen
 
 	public override void OnStart()
 	{
-		volumeSlider.Percent = SessionRunner.Instance.ImageOutput.MasterVolume;
-		musicSlider.Percent = SessionRunner.Instance.ImageOutput.MusicVolume;
+		volumeSlider.Percent = SessionRunner.Instance.SoundOutput.MasterVolume;
+		musicSlider.Percent = SessionRunner.Instance.SoundOutput.MusicVolume;
 	}
 
 	public override void TickCountdown()
 	{
-		if (volumeSlider.IsFocused && SessionRunner.Instance.EncodedFrameCount % 60 == 0)
+		if (volumeSlider.IsFocused && SessionRunner.Instance.FrameCount % 60 == 0)
 		{
-			SessionRunner.Instance.ImageOutput.PlayTone(
+			SessionRunner.Instance.SoundOutput.PlayTone(
 				1,
 				4,
 				35.0f,
@@ -62,11 +62,11 @@ internal class AudioMenuScreen : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, volumeSlider))
 		{
-			SessionRunner.Instance.ImageOutput.MasterVolume = volumeSlider.Percent;
+			SessionRunner.Instance.SoundOutput.MasterVolume = volumeSlider.Percent;
 		}
 		else if (ReferenceEquals(item, musicSlider))
 		{
-			SessionRunner.Instance.ImageOutput.MusicVolume = musicSlider.Percent;
+			SessionRunner.Instance.SoundOutput.MusicVolume = musicSlider.Percent;
 		}
 	}
 
@@ -74,8 +74,8 @@ internal class AudioMenuScreen : BaseMenuScreen
 	{
 		if (ReferenceEquals(item, resetButton))
 		{
-			volumeSlider.Percent = SessionRunner.Instance.ImageOutput.GetMasterVolume();
-			musicSlider.Percent = SessionRunner.Instance.ImageOutput.GetMusicVolume();
+			volumeSlider.Percent = SessionRunner.Instance.SoundOutput.ResetMasterVolume();
+			musicSlider.Percent = SessionRunner.Instance.SoundOutput.ResetMusicVolume();
 		}
 
 		if (ReferenceEquals(item, backButton))

@@ -100,7 +100,7 @@ internal class Barrier : Wire
                 distance = endDistance;
             }
             float pitch = this.glow.InterpolateEased(this.cycle.InterpolateEased(15f, 35f), this.cycle.InterpolateEased(55f, 75f));
-            SessionRunner.Instance.ImageOutput.PlayVoiceFaded(2u, 3u, pitch, 75f, distance, 1f);
+            SessionRunner.Instance.SoundOutput.PlayVoiceFaded(2u, 3u, pitch, 75f, distance, 1f);
             return;
         }
         if (this.brightness > 0f)
@@ -140,7 +140,7 @@ internal class Barrier : Wire
             }
         }
         float width = this.glow.InterpolateEased(this.cycle.InterpolateEased(UiMetrics.PanelPadding, UiMetrics.HeaderHeight), this.cycle.InterpolateEased(UiMetrics.ListWidth, UiMetrics.ListHeight));
-        renderer.DrawText(target, 3u, this.start.X, this.start.Y, this.end.X, this.end.Y, width, new RgbaColor(this.brightness));
+        renderer.DrawStretched(target, 3u, this.start.X, this.start.Y, this.end.X, this.end.Y, width, new RgbaColor(this.brightness));
     }
 
     public override bool Collides
@@ -159,7 +159,7 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (this.TryHitPoint(craft.Position, PlayerCraft.CrashRadius, out hit) && craft.IsInPlay)

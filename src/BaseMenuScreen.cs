@@ -21,12 +21,12 @@ abstract class BaseMenuScreen : MenuScreen
     {
         GameServices.Instance.EffectsManager.ReleaseParticles();
 
-        HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
+        IViewport viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)
-            GameServices.Instance.EffectsManager.EmitSmoke(viewport.X, viewport.Z + Top * 0.375f, viewport.Rotation, Top * 0.25f);
+            GameServices.Instance.EffectsManager.EmitSmoke(viewport.Left, viewport.Top + Top * 0.375f, viewport.Width, Top * 0.25f);
     }
 
-    public override void DrawBackground(Renderer2 renderer)
+    public override void DrawBackground(IScreenRenderer renderer)
     {
         if (GameSession.Instance.IsActive)
         {
@@ -34,7 +34,7 @@ abstract class BaseMenuScreen : MenuScreen
         }
         else
         {
-            renderer.SetTint(new RgbColor(0f, 0f, 0f));
+            renderer.Clear(new RgbColor(0f, 0f, 0f));
         }
 
         float percent = 100f;
@@ -45,7 +45,7 @@ abstract class BaseMenuScreen : MenuScreen
         DrawInfoBox(renderer, percent, IsVisible);
     }
 
-    public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
+    public override void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         if (Progress != 100f)
         {
@@ -57,9 +57,9 @@ abstract class BaseMenuScreen : MenuScreen
     }
 
     //Information box
-    void DrawInfoBox(Renderer2 renderer, float percent, bool withSparks)
+    void DrawInfoBox(IScreenRenderer renderer, float percent, bool withSparks)
     {
-        HitTestTarget bounds = renderer.Bounds;
+        IViewport bounds = renderer.Bounds;
         RgbaColor tint = new RgbaColor(4, 12, 12, 200).ScaleAlphaPercent(percent);
         RgbaColor edgeOuter = new RgbaColor(0, 16, 16, 0).ScaleAlphaPercent(percent);
         RgbaColor edgeInner = new RgbaColor(0, 8, 8, 0).ScaleAlphaPercent(percent);
@@ -69,9 +69,9 @@ abstract class BaseMenuScreen : MenuScreen
         renderer.SetTint(tint);
 
         //Lids
-        float lidHeight = bounds.Depth * 0.1f;
-        renderer.DrawGradientQuad(bounds.X, bounds.ScaleX - lidHeight, bounds.Rotation, lidHeight, TextStyle.Additive, edgeOuter, edgeInner, lidLight, lidDark);
-        renderer.DrawGradientQuad(bounds.X, bounds.Z, bounds.Rotation, lidHeight, TextStyle.Additive, lidDark, lidLight, edgeInner, edgeOuter);
+        float lidHeight = bounds.Height * 0.1f;
+        renderer.DrawGradientQuad(bounds.Left, bounds.Bottom - lidHeight, bounds.Width, lidHeight, TextStyle.Additive, edgeOuter, edgeInner, lidLight, lidDark);
+        renderer.DrawGradientQuad(bounds.Left, bounds.Top, bounds.Width, lidHeight, TextStyle.Additive, lidDark, lidLight, edgeInner, edgeOuter);
 
         if (withSparks)
             GameServices.Instance.EffectsManager.DrawSparks(renderer, percent / 100f);
@@ -84,7 +84,7 @@ abstract class BaseMenuScreen : MenuScreen
         float glow = 0.85f + 0.15f * pulse.EasedPhase;
         float width = 0.65f * (4f - 3f * fade) * scaleX;
         float height = 0.50f * (8f - 7f * fade) * scaleY;
-        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
-        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Z + Top * 0.50f, 0f, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.Frames.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
+        renderer.DrawTile(1u, 0u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * height, TextStyle.Additive, new RgbaColor(1f, 1f, 1f, 0.6f * fade * glow));
+        renderer.DrawTile(1u, 1u, 0f, renderer.Bounds.Top + Top * 0.50f, 0f, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * width, Top / SessionRunner.Instance.TextMeasurer.MeasureHeight(1u, 0u) * height, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 0.65f * fade));
     }
 }

@@ -192,14 +192,14 @@ class Bumper : Wire
         lineWidth *= 1.0f - velocityLossDecimal * 0.75f;
         float alphaMultiplier = 1f - velocityLossDecimal * 0.5f;
 
-        renderer.DrawText(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * brightness, 1f * brightness)));
+        renderer.DrawStretched(target, 5u, start.X, start.Y, end.X, end.Y, lineWidth, new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Lerp(0.75f * brightness, 1f * brightness)));
 
         if (glow.Amount != 0f)
         {
             RgbaColor glowColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
-            renderer.DrawText(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), glowColour);
-            renderer.DrawLabel(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
-            renderer.DrawLabel(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
+            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), glowColour);
+            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
+            renderer.DrawQuad(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
         }
     }
 
@@ -219,7 +219,7 @@ class Bumper : Wire
         }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))

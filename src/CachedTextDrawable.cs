@@ -44,7 +44,7 @@ class CachedTextDrawable : Entity
         m_color = style.Color;
     }
 
-    public void Configure(uint fontId, float fontSize, TextAlign alignment = TextAlign.paInCenter, float letterSpacing = 0.0f)
+    public void Configure(uint fontId, float fontSize, TextAlign alignment = TextAlign.Center, float letterSpacing = 0.0f)
     {
         m_fontId = fontId;
         m_fontSize = fontSize;
@@ -182,7 +182,7 @@ class CachedTextDrawable : Entity
         // Do nothing.
     }
 
-    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
     {
         RgbaColor color = Tint;
 
@@ -195,7 +195,7 @@ class CachedTextDrawable : Entity
 
     public float MeasuredSize
     {
-        get { return SessionRunner.Instance.Frames.MeasureBuilder(m_fontId, m_fontSize, TextBuilder, LetterSpacing); }
+        get { return SessionRunner.Instance.TextMeasurer.MeasureBuilder(m_fontId, m_fontSize, TextBuilder, LetterSpacing); }
     }
 
     // HUD does not care about interactive areas.

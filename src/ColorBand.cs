@@ -182,7 +182,7 @@ class ColorBand : SizedElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
     }
 }

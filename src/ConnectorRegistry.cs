@@ -55,17 +55,17 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     public override void DrawAll(Renderer renderer, IRenderTarget target, bool selected)
     {
         base.DrawAll(renderer, target, selected);
-        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
+        IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (ConnectionPoint point in connectionPoints)
         {
-            if (renderer.HasRotation || camera.Contains(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
+            if (renderer.HasRotation || camera.IntersectsCircle(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
             {
-                renderer.DrawLabel(target, point.Kind, point.Position.X, point.Position.Y, point.Radius);
+                renderer.DrawQuad(target, point.Kind, point.Position.X, point.Position.Y, point.Radius);
             }
         }
     }
 
-    public void DeflectDust(ParticleLayer layer, ClickInfo click)
+    public void DeflectDust(ParticleLayer layer, ISoundOutput click)
     {
         foreach (Wire wire in Items.Values)
         {

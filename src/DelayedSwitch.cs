@@ -192,7 +192,7 @@ class DelayedSwitch : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
     {
         if (showLabel)
         {

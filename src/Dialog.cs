@@ -348,7 +348,7 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Draws the actor, its list entries and a following overlay actor.
 	/// </summary>
-	public sealed override void Render(Renderer2 renderer)
+	public sealed override void Render(IScreenRenderer renderer)
 	{
 		OnDraw(renderer);			// Get numerical control override first - virtual.
 
@@ -374,12 +374,12 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Supplies an override on a per-class basis for number key table usage.
 	/// </summary>
-	public abstract void OnDraw(Renderer2 renderer);
+	public abstract void OnDraw(IScreenRenderer renderer);
 
 	/// <summary>
 	/// Supplies the as-of-call-time updated textbase availability.
 	/// </summary>
-	public virtual void OnAfterDraw(Renderer2 renderer, bool hasHover)
+	public virtual void OnAfterDraw(IScreenRenderer renderer, bool hasHover)
 	{
 	}
 

@@ -12,13 +12,13 @@ class ElementPropertyPanel : PropertyPanel
     private const float CompactEditorSize = 6f;
     private const float SmallTextScale = 4.5f;
     private const float TextScale = 6f;
-    private static float PanelX { get { return SessionRunner.Instance.Output.Camera.X + 48f; } }
+    private static float PanelX { get { return SessionRunner.Instance.Output.Camera.Left + 48f; } }
 
-    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Z, PanelWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
+    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Top, PanelWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
 
     public override void Prepare()
     {
-        SetPosition(PanelX, SessionRunner.Instance.Output.Camera.Z);
+        SetPosition(PanelX, SessionRunner.Instance.Output.Camera.Top);
     }
 
     protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
@@ -53,7 +53,7 @@ class ElementPropertyPanel : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor color = new RgbaColor(byte.MaxValue, byte.MaxValue, byte.MaxValue, 192);
             renderer.DrawTextAligned(2u, TextScale, x, y, Width, Height, TextId, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
@@ -67,7 +67,7 @@ class ElementPropertyPanel : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor color = new RgbaColor(byte.MaxValue, byte.MaxValue, byte.MaxValue, 128);
             renderer.DrawTextAligned(2u, SmallTextScale, x, y, Width, Height, TextId, TextAlign.MiddleLeft, TextStyle.Normal, color.ScaleAlphaPercent(dialog.Progress));
@@ -81,7 +81,7 @@ class ElementPropertyPanel : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor background = new RgbaColor(0f, 0f, 0f, 0.75f).ScaleAlphaPercent(dialog.Progress);
             renderer.DrawQuad(x, y, Width, Height, TextStyle.Normal, background);
@@ -109,7 +109,7 @@ class ElementPropertyPanel : PropertyPanel
 
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float highlight) { }
 
-        public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float highlight)
+        public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float highlight)
         {
             RgbaColor background = new RgbaColor(0f, 0f, 0f, 0.75f).ScaleAlphaPercent(dialog.Progress);
             renderer.DrawQuad(x, y, Width, Height, TextStyle.Normal, background);

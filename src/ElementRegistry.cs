@@ -113,7 +113,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public uint CommandCount
+    public uint SelectedCount
     {
         get
         {
@@ -224,7 +224,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
 
     public virtual void DrawAll(Renderer renderer, IRenderTarget target, bool editing)
     {
-        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
+        IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (T item in this.items.Values)
         {
             if (renderer.HasRotation || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
@@ -234,7 +234,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public virtual void DrawLabels(Renderer renderer, Renderer2 target, bool editing)
+    public virtual void DrawLabels(Renderer renderer, IScreenRenderer target, bool editing)
     {
         foreach (T item in this.items.Values)
         {
@@ -242,7 +242,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void DrawOutlines(Renderer renderer, Renderer2 target)
+    public void DrawOutlines(Renderer renderer, IScreenRenderer target)
     {
         foreach (T item in this.items.Values)
         {
@@ -258,7 +258,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void ClickAll(PlayerCraft craft, ClickInfo click)
+    public void ClickAll(PlayerCraft craft, ISoundOutput click)
     {
         foreach (T item in this.items.Values)
         {

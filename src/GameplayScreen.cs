@@ -48,7 +48,7 @@ internal class GameplayScreen : Dialog
 		TransitionTo(GameServices.Instance.HubMenuScreen, false);
 	}
 
-	public override void OnDraw(Renderer2 renderer)
+	public override void OnDraw(IScreenRenderer renderer)
 	{
 		if ((NextActor != null) && (Progress != 100.0f))
 		{
@@ -105,7 +105,7 @@ internal class GameplayScreen : Dialog
 			LevelProgress.Instance.HasRestarted = true;
 
 			GameSession.Instance.Player.Crash(
-				SessionRunner.Instance.ImageOutput
+				SessionRunner.Instance.SoundOutput
 			);
 
 			GameSession.Instance.RecordRestart();

@@ -73,7 +73,7 @@ class Hovercraft : ScreenElement
     {
         return false;
     }
-    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
     {
     }
     public override ScreenElement OffsetBy(Vec2 shift)
@@ -92,8 +92,8 @@ class Hovercraft : ScreenElement
         if (!IsNearFloor)
         {
             updateInvertStates();
-            HitTestTarget view = SessionRunner.Instance.Output.Camera;
-            float volume = (1f - (position.Y - view.ScaleZ) / (view.ScaleX - view.ScaleZ)) * 70f;
+            IViewport view = SessionRunner.Instance.Output.Camera;
+            float volume = (1f - (position.Y - view.CenterY) / (view.Bottom - view.CenterY)) * 70f;
             if (volume > 70f)
             {
                 volume = 70f;
@@ -104,7 +104,7 @@ class Hovercraft : ScreenElement
 
             if (inverted)
             {
-                SessionRunner.Instance.ImageOutput.PlayVoice(3u, 1u, volume, 1f);
+                SessionRunner.Instance.SoundOutput.PlayVoice(3u, 1u, volume, 1f);
                 velocity.Add(acceleration);
             }
 
@@ -117,7 +117,7 @@ class Hovercraft : ScreenElement
             outline.ApplyTransform();
 
             // Create colour change particles.
-            if ((SessionRunner.Instance.EncodedFrameCount % 2) == 0)
+            if ((SessionRunner.Instance.FrameCount % 2) == 0)
             {
                 EmitTrail();
             }
@@ -126,7 +126,7 @@ class Hovercraft : ScreenElement
             if (IsNearFloor)
             {
                 float pitchScaler = 1f + 0.5f * (float)random.NextDouble();
-                SessionRunner.Instance.ImageOutput.PlayTone(0u, 2u, 100f, pitchScaler);
+                SessionRunner.Instance.SoundOutput.PlayTone(0u, 2u, 100f, pitchScaler);
                 EmitBurst();
             }
         }
@@ -156,7 +156,7 @@ class Hovercraft : ScreenElement
             }
         }
     }
-    public override bool IsInView(HitTestTarget target, float x, float y)
+    public override bool IsInView(IViewport target, float x, float y)
     {
         return true;
     }
@@ -184,7 +184,7 @@ class Hovercraft : ScreenElement
             return false;
         }
     }
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
     }
     private bool IsNearFloor

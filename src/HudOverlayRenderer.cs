@@ -203,7 +203,7 @@ class HudOverlayRenderer : Renderer {
         target.DrawQuad(4u, x, y, size * 2.75f, new RgbaColor(1f, 1f, 1f, alpha));
     }
 
-    public void DrawRect (IRenderTarget target, float x, float y, float size, float intensity, float phase) {
+    public void DrawGlow (IRenderTarget target, float x, float y, float size, float intensity, float phase) {
         float coreAlpha = 0.0f + intensity * 0.75f;
         float ringAlpha = 0.0f + intensity * 1.00f;
         float innerAlpha = intensity * 0.50f;
@@ -218,49 +218,49 @@ class HudOverlayRenderer : Renderer {
         target.DrawQuad(4u, x, y, size * (3f + 6f * spread), new RgbaColor(1.0f, 1.0f, 1.0f, outerAlpha));
     }
 
-    public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width) {
+    public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width) {
         float alpha = 1f;
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
-        target.DrawShape(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
+        target.DrawStretched(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
     }
 
-    public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size) {
+    public void DrawQuad (IRenderTarget target, uint sprite, float x, float y, float size) {
         float alpha = 1f;
         ProjectPoint(ref x, ref y, ref alpha);
         target.DrawQuad(sprite, x, y, size, new RgbaColor(alpha));
     }
 
-    public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color) {
+    public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color) {
         float alpha = color.AlphaF;
         ProjectPoint(ref x1, ref y1, ref alpha);
         this.GetOffset(ref x2, ref y2);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
-        target.DrawShape(sprite, x1, y1, x2, y2, width, color);
+        target.DrawStretched(sprite, x1, y1, x2, y2, width, color);
     }
 
-    public void DrawText (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor) {
+    public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor startColor, RgbaColor endColor) {
         float startAlpha = startColor.AlphaF;
         float endAlpha = endColor.AlphaF;
         ProjectPoint(ref x1, ref y1, ref startAlpha);
         ProjectPoint(ref x2, ref y2, ref endAlpha);
         startColor = new RgbaColor(startColor.RedF, startColor.GreenF, startColor.BlueF, startAlpha);
         endColor = new RgbaColor(endColor.RedF, endColor.GreenF, endColor.BlueF, endAlpha);
-        target.DrawShape(sprite, x1, y1, x2, y2, width, startColor, endColor);
+        target.DrawStretched(sprite, x1, y1, x2, y2, width, startColor, endColor);
     }
 
-    public void DrawLabel (IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color) {
+    public void DrawQuad (IRenderTarget target, uint sprite, float x, float y, float size, RgbaColor color) {
         float alpha = color.AlphaF;
         ProjectPoint(ref x, ref y, ref alpha);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
         target.DrawQuad(sprite, x, y, size, color);
     }
 
-    public void DrawTextShadowed (IRenderTarget target, uint sprite, float x, float y, float width, float height, float thickness, RgbaColor color) {
-        DrawText(target, sprite, x, y, x + width, y, thickness, color);
-        DrawText(target, sprite, x, y + height, x + width, y + height, thickness, color);
-        DrawText(target, sprite, x, y, x, y + height, thickness, color);
-        DrawText(target, sprite, x + width, y, x + width, y + height, thickness, color);
+    public void DrawOutline (IRenderTarget target, uint sprite, float x, float y, float width, float height, float thickness, RgbaColor color) {
+        DrawStretched(target, sprite, x, y, x + width, y, thickness, color);
+        DrawStretched(target, sprite, x, y + height, x + width, y + height, thickness, color);
+        DrawStretched(target, sprite, x, y, x, y + height, thickness, color);
+        DrawStretched(target, sprite, x + width, y, x + width, y + height, thickness, color);
     }
 
     public void DrawBar (IRenderTarget target, float x1, float y1, float x2, float y2, float depth, float alpha) {
@@ -313,16 +313,16 @@ class HudOverlayRenderer : Renderer {
 
         // sides
         if (y1 > minY || !clamp) {
-            target.DrawShape(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (y2 < maxY || !clamp) {
-            target.DrawShape(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (x1 > minX || !clamp) {
-            target.DrawShape(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
         if (x2 < maxX || !clamp) {
-            target.DrawShape(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
         }
     }
 
@@ -376,10 +376,10 @@ class HudOverlayRenderer : Renderer {
         color.AlphaF = alpha;
 
         // simple
-        target.DrawShape(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
-        target.DrawShape(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
-        target.DrawShape(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
-        target.DrawShape(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
 
         // directional
         if (extrusion != 0f) {
@@ -388,16 +388,16 @@ class HudOverlayRenderer : Renderer {
             ProjectPoint(-(depth + extrusion), ref farX1, ref farY1, ref farAlpha);
             this.GetOffset(-(depth + extrusion), ref farX2, ref farY2);
             extrusionColor.AlphaF = farAlpha;
-            target.DrawShape(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
-            target.DrawShape(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.DrawShape(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.DrawShape(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
 
             // connecting
-            target.DrawShape(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawShape(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawShape(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawShape(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
         }
     }
 
@@ -414,10 +414,10 @@ class HudOverlayRenderer : Renderer {
         
         RgbaColor lineColor = new RgbaColor(color, alpha);
 
-        target.DrawShape(7u, x1, y1, x2, y1, thickness, lineColor);
-        target.DrawShape(7u, x1, y2, x2, y2, thickness, lineColor);
-        target.DrawShape(7u, x1, y1, x1, y2, thickness, lineColor);
-        target.DrawShape(7u, x2, y1, x2, y2, thickness, lineColor);
+        target.DrawStretched(7u, x1, y1, x2, y1, thickness, lineColor);
+        target.DrawStretched(7u, x1, y2, x2, y2, thickness, lineColor);
+        target.DrawStretched(7u, x1, y1, x1, y2, thickness, lineColor);
+        target.DrawStretched(7u, x2, y1, x2, y2, thickness, lineColor);
 
         // corners
         
@@ -445,15 +445,15 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor lineColor = new RgbaColor(color, alpha);
 
-        target.DrawShape(7u, midX, y1, x2, midY, thickness, lineColor);
-        target.DrawShape(7u, x2, midY, midX, y2, thickness, lineColor);
-        target.DrawShape(7u, midX, y2, x1, midY, thickness, lineColor);
-        target.DrawShape(7u, x1, midY, midX, y1, thickness, lineColor);
+        target.DrawStretched(7u, midX, y1, x2, midY, thickness, lineColor);
+        target.DrawStretched(7u, x2, midY, midX, y2, thickness, lineColor);
+        target.DrawStretched(7u, midX, y2, x1, midY, thickness, lineColor);
+        target.DrawStretched(7u, x1, midY, midX, y1, thickness, lineColor);
 
         // middle
 
         if (showDivider) {
-            target.DrawShape(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
+            target.DrawStretched(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
         }
 
         // corners
@@ -487,7 +487,7 @@ class HudOverlayRenderer : Renderer {
         foreach (Vec2 point in this.hexagonPoints) {
             // hexa lines
 
-            target.DrawShape(7u, centerX + previous.X * halfWidth, centerY + previous.Y * halfHeight, centerX + point.X * halfWidth, centerY + point.Y * halfHeight, thickness, lineColor);
+            target.DrawStretched(7u, centerX + previous.X * halfWidth, centerY + previous.Y * halfHeight, centerX + point.X * halfWidth, centerY + point.Y * halfHeight, thickness, lineColor);
 
             // hexa corners
 
@@ -523,10 +523,10 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor frameColor = new RgbaColor(color, alpha);
 
-        target.DrawShape(7u, x1, y1, x2, y1, thickness, frameColor);
-        target.DrawShape(7u, x1, y2, x2, y2, thickness, frameColor);
-        target.DrawShape(7u, x1, y1, x1, y2, thickness, frameColor);
-        target.DrawShape(7u, x2, y1, x2, y2, thickness, frameColor);
+        target.DrawStretched(7u, x1, y1, x2, y1, thickness, frameColor);
+        target.DrawStretched(7u, x1, y2, x2, y2, thickness, frameColor);
+        target.DrawStretched(7u, x1, y1, x1, y2, thickness, frameColor);
+        target.DrawStretched(7u, x2, y1, x2, y2, thickness, frameColor);
 
         // corners
 
@@ -548,14 +548,14 @@ class HudOverlayRenderer : Renderer {
 
             RgbaColor stateColor = activeBars > bar ? frameColor : inactiveColor; // set active state
 
-            target.DrawShape(7u, left, barY, right, barY, thickness, stateColor);
+            target.DrawStretched(7u, left, barY, right, barY, thickness, stateColor);
             target.DrawQuad(6u, left, barY, cornerSize, stateColor);
             target.DrawQuad(6u, right, barY, cornerSize, stateColor);
 
             if (activeBars > bar) {
                 if (highlightActive) {
                     // active content
-                    target.DrawShape(8u, left, barY, right, barY, thickness * 2f, activeColor);
+                    target.DrawStretched(8u, left, barY, right, barY, thickness * 2f, activeColor);
                     target.DrawQuad(6u, left, barY, cornerSize * 1.5f, activeColor);
                     target.DrawQuad(6u, right, barY, cornerSize * 1.5f, activeColor);
                 }
@@ -582,12 +582,12 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawIconImage (Renderer2 renderer, float fade, RenderFlags flags) {
+    public void DrawIconImage (IScreenRenderer renderer, float fade, RenderFlags flags) {
         uint distanceText = 198u;
         uint speedText = 197u;
         uint leftControlsText = 193u;
         uint rightControlsText = 194u;
-        if (SessionRunner.Instance.ActiveConsole.gdx) {
+        if (SessionRunner.Instance.ActiveConsole.IsWideScreen) {
             distanceText = 196u;
             speedText = 195u;
             leftControlsText = 191u;
@@ -636,8 +636,8 @@ class HudOverlayRenderer : Renderer {
             uint text = leftControlsText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
             float height = renderer.MeasureLines(font, measureSize, text);
-            float left = renderer.Bounds.X + LayoutConstants.HeaderHeight * 1.1f;
-            float top = renderer.Bounds.Z + LayoutConstants.HeaderHeight * 0.25f;
+            float left = renderer.Bounds.Left + LayoutConstants.HeaderHeight * 1.1f;
+            float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
             renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
         }
@@ -645,38 +645,38 @@ class HudOverlayRenderer : Renderer {
             uint text = rightControlsText;
             float width = renderer.MeasureWrapped(font, measureSize, text, null);
             float height = renderer.MeasureLines(font, measureSize, text);
-            float left = renderer.Bounds.Y - LayoutConstants.HeaderHeight * 1.1f - width;
-            float top = renderer.Bounds.Z + LayoutConstants.HeaderHeight * 0.25f;
+            float left = renderer.Bounds.Right - LayoutConstants.HeaderHeight * 1.1f - width;
+            float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
             renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
         }
     }
 
-    public void DrawTextBlock (Renderer2 renderer, System.Text.StringBuilder text, float fade) {
+    public void DrawTextBlock (IScreenRenderer renderer, System.Text.StringBuilder text, float fade) {
         uint font = 3u;
         float measureSize = 18f;
         float textSize = measureSize * (1f - fade * 0.2f);
         float lineSpacing = 2f;
         float width = renderer.MeasureBuilder(font, measureSize, text, lineSpacing);
         float height = renderer.MeasureBuilderLines(font, measureSize, text) * 2f;
-        float left = renderer.Bounds.X + (renderer.Bounds.Rotation - width) / 2f;
-        float top = renderer.Bounds.ScaleX - height;
+        float left = renderer.Bounds.Left + (renderer.Bounds.Width - width) / 2f;
+        float top = renderer.Bounds.Bottom - height;
 
         RgbaColor fadeTop = new RgbaColor(0, 0, 0, 64).ScaleAlpha(fade);
         RgbaColor fadeBottom = new RgbaColor(0, 4, 4, 0xff).ScaleAlpha(fade);
-        renderer.DrawGradientQuad(renderer.Bounds.X, top, renderer.Bounds.Rotation, renderer.Bounds.ScaleX - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
+        renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
         
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
-    public void DrawCrosshair (Renderer2 renderer, IRenderTarget target) {
+    public void DrawCrosshair (IScreenRenderer renderer, IRenderTarget target) {
         const float gap = 30f;
 
         // left horizontal
-        this.DrawDualLine(target, renderer.Bounds.X, 0f, 0f - gap, 0f, 1f, 0.1f);
+        this.DrawDualLine(target, renderer.Bounds.Left, 0f, 0f - gap, 0f, 1f, 0.1f);
 
         // right horizontal
-        this.DrawDualLine(target, gap, 0f, renderer.Bounds.Y, 0f, 0.1f, 1f);
+        this.DrawDualLine(target, gap, 0f, renderer.Bounds.Right, 0f, 0.1f, 1f);
 
         // bottom vertical
         this.DrawDualLine(target, 0f, -100f, 0f, 0f - gap, 1f, 0.1f);
@@ -686,7 +686,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawGridLine (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha) {
-        target.DrawShape(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
+        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
     }
 
     public void DrawDot (IRenderTarget target, float x, float y, float alpha) {
@@ -694,7 +694,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawDualLine (IRenderTarget target, float x1, float y1, float x2, float y2, float startAlpha, float endAlpha) {
-        target.DrawShape(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
+        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
     }
 
     public void DrawFlatBevel (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha = 0.5f) {
@@ -727,11 +727,11 @@ class HudOverlayRenderer : Renderer {
         target.DrawRectGradient(7u, x1, y1, x2, y2, light, shade, shade, shade);
     }
 
-    public void DrawImage (Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera) {
+    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
         DrawImage(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
     }
 
-    public void DrawImage (Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
         if (pointer.Length != 0f) {
             color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF * 2f);
             thickness *= 0.5f;
@@ -747,14 +747,14 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
     }
 
-    public void DrawImageTinted (Renderer2 renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawImageTinted (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
         DrawImage(renderer, x, y, x + width, y, useCamera, thickness, color); // top
         DrawImage(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
         DrawImage(renderer, x, y, x, y + height, useCamera, thickness, color); // left
         DrawImage(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
     }
 
-    public void DrawImageFlipped (Renderer2 renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
+    public void DrawImageFlipped (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
         float alpha = color.AlphaF;
         if (pointer.Length != 0f) {
             alpha *= 2f;
@@ -780,14 +780,14 @@ class HudOverlayRenderer : Renderer {
 
         tmin = 0f - offsetY;
 
-        for (ortho_y = tmin; ortho_y > output.Camera.Z; ortho_y -= grid) {
-            this.DrawGridLine(target, output.Camera.X, ortho_y, output.Camera.Y, ortho_y, alpha);
+        for (ortho_y = tmin; ortho_y > output.Camera.Top; ortho_y -= grid) {
+            this.DrawGridLine(target, output.Camera.Left, ortho_y, output.Camera.Right, ortho_y, alpha);
         }
 
         tmax = 0f - offsetY + grid;
 
-        for (ortho_y = tmax; ortho_y < output.Camera.ScaleX; ortho_y += grid) {
-            this.DrawGridLine(target, output.Camera.X, ortho_y, output.Camera.Y, ortho_y, alpha);
+        for (ortho_y = tmax; ortho_y < output.Camera.Bottom; ortho_y += grid) {
+            this.DrawGridLine(target, output.Camera.Left, ortho_y, output.Camera.Right, ortho_y, alpha);
         }
 
         // horizontal
@@ -795,14 +795,14 @@ class HudOverlayRenderer : Renderer {
 
         min = 0f - offsetX;
 
-        for (ortho_x = min; ortho_x > output.Camera.X; ortho_x -= grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.Z, ortho_x, output.Camera.ScaleX, alpha);
+        for (ortho_x = min; ortho_x > output.Camera.Left; ortho_x -= grid) {
+            this.DrawGridLine(target, ortho_x, output.Camera.Top, ortho_x, output.Camera.Bottom, alpha);
         }
 
         max = 0f - offsetX + grid;
 
-        for (ortho_x = max; ortho_x < output.Camera.Y; ortho_x += grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.Z, ortho_x, output.Camera.ScaleX, alpha);
+        for (ortho_x = max; ortho_x < output.Camera.Right; ortho_x += grid) {
+            this.DrawGridLine(target, ortho_x, output.Camera.Top, ortho_x, output.Camera.Bottom, alpha);
         }
     }
 
@@ -840,7 +840,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     private void DrawPointerLine (IRenderTarget target, float x1, float y1, float x2, float y2, bool active, bool pressed) {
-        target.DrawShape(1u, x1, y1, x2, y2, this.GetLineWidth(active, pressed), this.GetPointerColor(active, pressed));
+        target.DrawStretched(1u, x1, y1, x2, y2, this.GetLineWidth(active, pressed), this.GetPointerColor(active, pressed));
     }
 
     private void DrawPointerCenter (IRenderTarget target, float x, float y, bool active, bool pressed) {

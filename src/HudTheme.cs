@@ -17,11 +17,11 @@ internal class HudTheme : ControlData
 	private ControlData.HighlightStyle accentButton;
 
 	private static float BaseWidth {
-		get { return (SessionRunner.Instance.ActiveConsole.gdx ? WideBaseWidth : NormalBaseWidth); }
+		get { return (SessionRunner.Instance.ActiveConsole.IsWideScreen ? WideBaseWidth : NormalBaseWidth); }
 	}
 
 	private static float BaseHeight {
-		get { return (SessionRunner.Instance.ActiveConsole.gdx ? WideBaseHeight : NormalBaseHeight); }
+		get { return (SessionRunner.Instance.ActiveConsole.IsWideScreen ? WideBaseHeight : NormalBaseHeight); }
 	}
 
 	// Colors
@@ -220,9 +220,9 @@ internal class HudTheme : ControlData
 		GameServices.Instance.EffectsManager.ReleaseParticles();
 	}
 
-	public static void DrawPanelFrame(Renderer2 renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
+	public static void DrawPanelFrame(IScreenRenderer renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
 	{
-		HitTestTarget bounds = renderer.Bounds;
+		IViewport bounds = renderer.Bounds;
 
 		RgbaColor tint = new RgbaColor(2, 12, 12, 192).ScaleAlphaPercent(alpha);
 		RgbaColor fill = new RgbaColor(4, 24, 24, 160).ScaleAlphaPercent(alpha);
@@ -234,11 +234,11 @@ internal class HudTheme : ControlData
 		RgbaColor capDark = new RgbaColor(12, 48, 48, 208).ScaleAlphaPercent(alpha);
 
 		renderer.SetTint(tint);
-		renderer.DrawQuad(bounds.X, top, bounds.Rotation, height, TextStyle.Normal, fill);
+		renderer.DrawQuad(bounds.Left, top, bounds.Width, height, TextStyle.Normal, fill);
 
 		float capHeight = height * 0.15f;
-		renderer.DrawGradientQuad(bounds.X, top, bounds.Rotation, capHeight, TextStyle.Additive, capDark, capLight, edgeFaint, edgeClear);
-		renderer.DrawGradientQuad(bounds.X, top + height - capHeight, bounds.Rotation, capHeight, TextStyle.Additive, edgeClear, edgeFaint, capLight, capDark);
+		renderer.DrawGradientQuad(bounds.Left, top, bounds.Width, capHeight, TextStyle.Additive, capDark, capLight, edgeFaint, edgeClear);
+		renderer.DrawGradientQuad(bounds.Left, top + height - capHeight, bounds.Width, capHeight, TextStyle.Additive, edgeClear, edgeFaint, capLight, capDark);
 
 		if (fullBrightness)
 		{
@@ -248,7 +248,7 @@ internal class HudTheme : ControlData
 		GameServices.Instance.EffectsManager.DrawSparks(renderer, alpha / 100.0f);
 	}
 
-	public static void DrawGlow(Renderer2 renderer, float x, float y, float alpha, Entity item)
+	public static void DrawGlow(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -282,9 +282,9 @@ internal class HudTheme : ControlData
 		renderer.DrawCellStyled(
 			7,
 			6,
-			renderer.Bounds.X,
+			renderer.Bounds.Left,
 			centerY,
-			renderer.Bounds.Y,
+			renderer.Bounds.Right,
 			centerY,
 			item.SizeY * 3.0f,
 			TextStyle.Additive,
@@ -292,7 +292,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawFrameBack(Renderer2 renderer, float x, float y, float alpha, Entity item)
+	public static void DrawFrameBack(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -324,7 +324,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawShadow(Renderer2 renderer, float x, float y, float alpha, Entity item)
+	public static void DrawShadow(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -360,7 +360,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawBorderedBox(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
+	public static void DrawBorderedBox(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider)
 	{
 		spriteBatch.Begin(7, TextStyle.Additive);
 		RgbaColor color = slider.TrackColor;
@@ -386,10 +386,10 @@ internal class HudTheme : ControlData
 		float right = x + slider.SizeX - slider.BorderWidth * 0.5f;
 		float bottom = y + slider.SizeY - slider.BorderWidth * 0.5f;
 
-		spriteBatch.DrawShape(3, left, top, right, top, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawShape(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawShape(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawShape(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, top, right, top, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
 
 		spriteBatch.DrawQuad(2, left, top, UiMetrics.BadgeText, cornerColor);
 		spriteBatch.DrawQuad(2, right, top, UiMetrics.BadgeText, cornerColor);

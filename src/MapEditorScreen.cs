@@ -235,10 +235,10 @@ internal class MapEditorScreen : Dialog
 			{ panStart = null; }
 		}
 		// Two Finger
-		if (twoFingerPanStart.HasValue && input.IsKeyDown(0) && input.IsKeyDown(1))
+		if (twoFingerPanStart.HasValue && input.IsTouchDown(0) && input.IsTouchDown(1))
 		{
-			BoundingBox first = view.Transform(input.GetKeyState(0), false);
-			BoundingBox second = view.Transform(input.GetKeyState(1), false);
+			BoundingBox first = view.Transform(input.GetTouchState(0), false);
+			BoundingBox second = view.Transform(input.GetTouchState(1), false);
 			Vec2 currentMid = Midpoint(new Vec2(first.X2, first.Y2), new Vec2(second.X2, second.Y2));
 			Vec2 startMid = Midpoint(new Vec2(first.X1, first.Y1), new Vec2(second.X1, second.Y1));
 			view.SetOffset(twoFingerPanStart.Value.X + (currentMid.X - startMid.X), twoFingerPanStart.Value.Y + (currentMid.Y - startMid.Y));
@@ -265,7 +265,7 @@ internal class MapEditorScreen : Dialog
 	{
 	}
 
-	public override void OnDraw(Renderer2 renderer)
+	public override void OnDraw(IScreenRenderer renderer)
 	{
 		if (Progress != 100 && NextActor != null)
 		{
@@ -274,7 +274,7 @@ internal class MapEditorScreen : Dialog
 		}
 		else
 		{
-			renderer.SetTint(new RgbColor(0, 0, 0));
+			renderer.Clear(new RgbColor(0, 0, 0));
 		}
 		spriteBatch.Begin(7, TextStyle.Blended);
 		//World From Top - Grid
@@ -294,38 +294,38 @@ internal class MapEditorScreen : Dialog
 		map.Draw(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 
-		HitTestTarget bounds = renderer.Bounds;
-		float y = bounds.Depth * 0.08f;
+		IViewport bounds = renderer.Bounds;
+		float y = bounds.Height * 0.08f;
 		float x = y * 0.5f;
-		renderer.DrawTextLayout(2, x * 0.8f, bounds.X, bounds.Z, bounds.Rotation, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
+		renderer.DrawTextLayout(2, x * 0.8f, bounds.Left, bounds.Top, bounds.Width, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
 		RgbaColor nameColour = new RgbaColor(255, 128, 0);
 		if (map.IsDirty == false)
 		{
 			nameColour = new RgbaColor(0, 255, 0);
 		}
-		renderer.DrawTextLayout(2, y * 0.8f, bounds.X, bounds.Z + x, bounds.Rotation, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
+		renderer.DrawTextLayout(2, y * 0.8f, bounds.Left, bounds.Top + x, bounds.Width, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
-	public override void OnAfterDraw(Renderer2 renderer, bool deferFlush)
+	public override void OnAfterDraw(IScreenRenderer renderer, bool deferFlush)
 	{
 		if (IsVisible && IsPaused == false)
 		{
 			view.Pointer = new Vec2(0, 0);
 			//Multi Touch
 			InputState input = SessionRunner.Instance.Source;
-			if (input.IsKeyDown(0) && twoFingerPanStart.HasValue == false)
-			{ PreviewTool(renderer, input.GetKeyState(0)); }
+			if (input.IsTouchDown(0) && twoFingerPanStart.HasValue == false)
+			{ PreviewTool(renderer, input.GetTouchState(0)); }
 			if (input.IsButtonDown(0))
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (deferFlush == false)
-			{ renderer.Flush(); }
+			{ renderer.DrawPointer(); }
 			IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 
 			if (tool != null)
 			{
 				if (SessionRunner.Instance.Source.HasGamepad)
 				{
-					tool.DrawCursor(view, renderer, SessionRunner.Instance.Source.LeftStickX, SessionRunner.Instance.Source.LeftStickY);
+					tool.DrawCursor(view, renderer, SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY);
 				}
 			}
 		}
@@ -335,9 +335,9 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	void DrawHelpOverlay(Renderer2 renderer)
+	void DrawHelpOverlay(IScreenRenderer renderer)
 	{
-		renderer.DrawGradientQuad(this.mainToolbar.X + this.mainToolbar.Width, renderer.Bounds.Z, renderer.Bounds.Rotation - this.mainToolbar.Width - this.sideToolbar.Width, renderer.Bounds.Depth, TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
+		renderer.DrawGradientQuad(this.mainToolbar.X + this.mainToolbar.Width, renderer.Bounds.Top, renderer.Bounds.Width - this.mainToolbar.Width - this.sideToolbar.Width, renderer.Bounds.Height, TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
 		for (uint index = 0; index < this.mainToolbar.ChildCount; ++index)
 		{
 			RectItem item = this.mainToolbar.GetChild(index) as RectItem;
@@ -364,7 +364,7 @@ internal class MapEditorScreen : Dialog
 			if (item != null && item.IsVisible)
 			{ renderer.DrawTextAligned(2, 5, item.X - 250 - item.Width * 0.25f, item.Y, 250, item.Height, item.TextureId, TextAlign.BottomLeft, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null); }
 		}
-		renderer.DrawTextAligned(2, 4, renderer.Bounds.ScaleY, renderer.Bounds.Z + renderer.Bounds.Depth * 0.1f, renderer.Bounds.Rotation * 0.25f, renderer.Bounds.Depth, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
+		renderer.DrawTextAligned(2, 4, renderer.Bounds.CenterX, renderer.Bounds.Top + renderer.Bounds.Height * 0.1f, renderer.Bounds.Width * 0.25f, renderer.Bounds.Height, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
 	}
 
 	public override void OnCommit(Widget widget)
@@ -432,9 +432,9 @@ internal class MapEditorScreen : Dialog
 	public override void OnPointerMove(uint button, BoundingBox box)
 	{
 		InputState input = SessionRunner.Instance.Source;
-		if (button == 1 && input.IsKeyDown(0))
+		if (button == 1 && input.IsTouchDown(0))
 		{
-			if (input.GetKeyState(0).FrameId <= 250)
+			if (input.GetTouchState(0).FrameId <= 250)
 			{
 				twoFingerPanStart = new Vec2(view.OffsetX, view.OffsetY);
 			}
@@ -447,7 +447,7 @@ internal class MapEditorScreen : Dialog
 		{
 			if (button == 0 || button == 1)
 			{
-				SessionRunner.Instance.Source.Reset();
+				SessionRunner.Instance.Source.ResetTouches();
 				twoFingerPanStart = null;
 			}
 		}
@@ -471,7 +471,7 @@ internal class MapEditorScreen : Dialog
 	void Exit()
 	{ StartTransitionWith(GameServices.Instance.HubMenuScreen, TransitionTime, 100, false); }
 
-	void PreviewTool(Renderer2 renderer, BoundingBox box)
+	void PreviewTool(IScreenRenderer renderer, BoundingBox box)
 	{
 		if (IsOverToolbar(box))
 			return;

@@ -100,7 +100,7 @@ class MedalEffect : ScreenElement
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
     {
     }
 
@@ -124,13 +124,13 @@ class MedalEffect : ScreenElement
         rx.RotateY(spin.Degrees);
         spin.Degrees += 4;
 
-        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
-        float y = cam.Z + 65 - GameSession.Instance.Hud.CameraDepth * 1.75f;
+        IViewport cam = SessionRunner.Instance.Output.Camera;
+        float y = cam.Top + 65 - GameSession.Instance.Hud.CameraDepth * 1.75f;
         float x;
         if (isLeftSide)
-            x = cam.Y - 40 + GameSession.Instance.Hud.CameraDepth;
+            x = cam.Right - 40 + GameSession.Instance.Hud.CameraDepth;
         else
-            x = cam.X + 40 - GameSession.Instance.Hud.CameraDepth;
+            x = cam.Left + 40 - GameSession.Instance.Hud.CameraDepth;
 
         rx.Translate(x, y, -GameSession.Instance.Hud.CameraDepth * 10);
         scene.Transform = rx;
@@ -151,7 +151,7 @@ class MedalEffect : ScreenElement
         }
     }
 
-    public override bool IsInView(HitTestTarget start, float winLeft, float winTop)
+    public override bool IsInView(IViewport start, float winLeft, float winTop)
     {
         return true;
     }
@@ -171,7 +171,7 @@ class MedalEffect : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
     }
 }

@@ -55,15 +55,15 @@ internal abstract class MenuScreen : Page
     public virtual void OnCharacterInput(Entity item)
     {
     }
-    public virtual void DrawBackground(Renderer2 renderer)
+    public virtual void DrawBackground(IScreenRenderer renderer)
     {
-        renderer.SetTint(new RgbColor(0, 0, 0));
+        renderer.Clear(new RgbColor(0, 0, 0));
     }
-    public virtual void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
+    public virtual void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
     }
-    public virtual void DrawOverlay(Renderer2 renderer, float x, float y, float width, float height)
+    public virtual void DrawOverlay(IScreenRenderer renderer, float x, float y, float width, float height)
     {
     }
     public virtual void OnFocusChanged(Entity previous, Entity next)
@@ -218,16 +218,16 @@ internal abstract class MenuScreen : Page
             {
                 return 0f;
             }
-            ITimed output = SessionRunner.Instance.Output;
+            IGameWindow output = SessionRunner.Instance.Output;
             if ((this.anchor & Alignment.CenterX) != Alignment.None)
             {
-                return output.Camera.X + this.left + (output.Camera.Rotation - this.left - this.right - this.Width) / 2f;
+                return output.Camera.Left + this.left + (output.Camera.Width - this.left - this.right - this.Width) / 2f;
             }
             if ((this.anchor & Alignment.Right) != Alignment.None)
             {
-                return output.Camera.X + output.Camera.Rotation - this.right - this.Width;
+                return output.Camera.Left + output.Camera.Width - this.right - this.Width;
             }
-            return output.Camera.X + this.left;
+            return output.Camera.Left + this.left;
         }
     }
     public float ScreenY
@@ -238,16 +238,16 @@ internal abstract class MenuScreen : Page
             {
                 return 0f;
             }
-            ITimed output = SessionRunner.Instance.Output;
+            IGameWindow output = SessionRunner.Instance.Output;
             if ((this.anchor & Alignment.Up) != Alignment.None)
             {
-                return output.Camera.Z + this.top + (output.Camera.Depth - this.top - this.bottom - this.Height) / 2f;
+                return output.Camera.Top + this.top + (output.Camera.Height - this.top - this.bottom - this.Height) / 2f;
             }
             if ((this.anchor & Alignment.Bottom) != Alignment.None)
             {
-                return output.Camera.Z + output.Camera.Depth - this.bottom - this.Height;
+                return output.Camera.Top + output.Camera.Height - this.bottom - this.Height;
             }
-            return output.Camera.Z + this.top;
+            return output.Camera.Top + this.top;
         }
     }
     public override void Initialize()
@@ -322,7 +322,7 @@ internal abstract class MenuScreen : Page
             }
         }
     }
-    public virtual void Render(Renderer2 renderer, float x, float y, float width, float height)
+    public virtual void Render(IScreenRenderer renderer, float x, float y, float width, float height)
     {
         if (this.NextActor != null && (!this.NextActor.IsOverlay && (this.IsVisible && this.Progress < 100f)))
         {
@@ -350,7 +350,7 @@ internal abstract class MenuScreen : Page
         InputState input = SessionRunner.Instance.Source;
         foreach (Entity item in this.items)
         {
-            if (item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.LeftStickX, input.LeftStickY))
+            if (item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.PointerX, input.PointerY))
             {
                 this.hoveredItem = item;
             }
@@ -399,7 +399,7 @@ internal abstract class MenuScreen : Page
     public override void Deactivate()
     {
     }
-    public override void Render(Renderer2 renderer)
+    public override void Render(IScreenRenderer renderer)
     {
         this.Render(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
         this.DrawItems(renderer);
@@ -517,7 +517,7 @@ internal abstract class MenuScreen : Page
         if (control == FixedControl.MouseButton1)
         {
             InputState input = SessionRunner.Instance.Source;
-            this.ClickAt(input.LeftStickX, input.LeftStickY);
+            this.ClickAt(input.PointerX, input.PointerY);
             return;
         }
         if (this.editItem != null && control == FixedControl.Key_Backspace)
@@ -652,7 +652,7 @@ internal abstract class MenuScreen : Page
         InputState input = SessionRunner.Instance.Source;
         foreach (Entity item in this.items)
         {
-            if (!object.ReferenceEquals(item, this.hoveredItem) && input.IsKeyDown(0u) && item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.GetKeyValue(0u), input.GetAxisValue(0u)))
+            if (!object.ReferenceEquals(item, this.hoveredItem) && input.IsTouchDown(0u) && item.Intersects(this, this.GetItemX(item), this.GetItemY(item), input.GetTouchX(0u), input.GetTouchY(0u)))
             {
                 this.hoveredItem = item;
                 this.SetFocus(item, false);
@@ -661,7 +661,7 @@ internal abstract class MenuScreen : Page
         }
         foreach (Entity pointedItem in this.items)
         {
-            if (!object.ReferenceEquals(pointedItem, this.hoveredItem) && pointedItem.Intersects(this, this.GetItemX(pointedItem), this.GetItemY(pointedItem), input.LeftStickX, input.LeftStickY))
+            if (!object.ReferenceEquals(pointedItem, this.hoveredItem) && pointedItem.Intersects(this, this.GetItemX(pointedItem), this.GetItemY(pointedItem), input.PointerX, input.PointerY))
             {
                 this.hoveredItem = pointedItem;
                 this.SetFocus(pointedItem, false);
@@ -669,7 +669,7 @@ internal abstract class MenuScreen : Page
             }
         }
     }
-    private void DrawItems(Renderer2 renderer)
+    private void DrawItems(IScreenRenderer renderer)
     {
         foreach (Entity item in this.items)
         {

@@ -53,7 +53,7 @@ class NewsSignupScreen : BaseMenuScreen
                 return;
             }
 
-            if (!SessionRunner.Instance.Renderer.TryCreateProfile(emailInput.Text))
+            if (!SessionRunner.Instance.Renderer.TrySignUp(emailInput.Text))
             {
                 errorDialog.ShowNotice(this, 27u, 0u);
                 return;

@@ -44,7 +44,7 @@ internal class ParticleLayer
     /// <summary>
     /// Follows the craft and blows exhaust behind it while it thrusts.
     /// </summary>
-    public void TrackPlayer(PlayerCraft player, ClickInfo click)
+    public void TrackPlayer(PlayerCraft player, ISoundOutput click)
     {
         center = player.Position;
         if (player.IsInPlay && player.Thrust > 0f)
@@ -69,7 +69,7 @@ internal class ParticleLayer
     /// <summary>
     /// A live wire this frame: dust crossing it bounces off and makes it glow.
     /// </summary>
-    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ClickInfo click)
+    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ISoundOutput click)
     {
         for (int i = 0; i < dust.Count; i++)
         {
@@ -82,13 +82,13 @@ internal class ParticleLayer
         }
     }
 
-    public void DrawBackground(Renderer2 renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawBackground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
     {
         dust.DrawAllScaled(target, x, y, scale);
         sparks.DrawAllScaled(target, x, y, scale);
     }
 
-    public void DrawForeground(Renderer2 renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawForeground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
     {
         exhaust.DrawAllScaled(target, x, y, scale);
     }

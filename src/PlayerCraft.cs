@@ -155,8 +155,8 @@ internal class PlayerCraft
         throttle = Math.Min(MathUtil.Magnitude(x, y), 1f);
         if (throttle == 0f && input.IsControlDown(FixedControl.MouseButton1))
         {
-            x = input.LeftStickX;
-            y = input.LeftStickY;
+            x = input.PointerX;
+            y = input.PointerY;
             throttle = GameSession.Instance.ConvertRatio(x, y);
         }
         if (throttle > 0f)
@@ -204,7 +204,7 @@ internal class PlayerCraft
     /// <summary>
     /// Reflects the craft off the wall point it touches, losing the given share of its speed.
     /// </summary>
-    public void Bounce(Vec2 hit, ClickInfo click, bool bumper, float loss)
+    public void Bounce(Vec2 hit, ISoundOutput click, bool bumper, float loss)
     {
         Vec2 normal = hit.VectorTo(position);
         normal.Normalize();
@@ -222,7 +222,7 @@ internal class PlayerCraft
     /// <summary>
     /// Crash into a live barrier: the craft stops and the instant replay starts.
     /// </summary>
-    public void Crash(ClickInfo click)
+    public void Crash(ISoundOutput click)
     {
         click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullBand, MotionTuning.JumpTuning.UnitScale);
         velocity.Set(0f, 0f);
@@ -259,7 +259,7 @@ internal class PlayerCraft
         }
     }
 
-    public void Draw(Renderer renderer, Renderer2 overlay, IRenderTarget target)
+    public void Draw(Renderer renderer, IScreenRenderer overlay, IRenderTarget target)
     {
         state.Draw(this, renderer, target);
     }

@@ -8,9 +8,9 @@ class ProgressScreen : Actor
     private bool resourcesRegistered;
     private float progress;
     private Scene cursorScene;
-    private static PlaybackCallback primarySheetGenerator;
-    private static PlaybackCallback secondarySheetGenerator;
-    private static PlaybackCallback accentSheetGenerator;
+    private static SheetGenerator primarySheetGenerator;
+    private static SheetGenerator secondarySheetGenerator;
+    private static SheetGenerator accentSheetGenerator;
 
     public override void Activate()
     {
@@ -18,7 +18,7 @@ class ProgressScreen : Actor
 
     public override void Refresh()
     {
-        ISettings settings = SessionRunner.Instance.Settings;
+        ILoadQueue settings = SessionRunner.Instance.LoadQueue;
         if (!this.resourcesRegistered)
         {
             IRegistry registry = SessionRunner.Instance.Registry;
@@ -89,7 +89,7 @@ class ProgressScreen : Actor
             registry.SetText(0x00000040u, StringTable.Get(22169));
             registry.SetText(0x00000041u, StringTable.Get(22159));
             registry.SetText(0x00000042u, StringTable.Get(21916));
-            registry.SetText(0x00000043u, string.Concat(StringTable.Get(22261), SessionRunner.Instance.ActiveConsole.gdy, StringTable.Get(20882), SessionRunner.Instance.ActiveConsole.gdz, StringTable.Get(22246)));
+            registry.SetText(0x00000043u, string.Concat(StringTable.Get(22261), SessionRunner.Instance.ActiveConsole.GameVersion, StringTable.Get(20882), SessionRunner.Instance.ActiveConsole.OSVersion, StringTable.Get(22246)));
             registry.SetText(0x00000044u, StringTable.Get(22382));
             registry.SetText(0x00000045u, StringTable.Get(21599));
             registry.SetText(0x00000046u, StringTable.Get(22655));
@@ -224,36 +224,36 @@ class ProgressScreen : Actor
             registry.SetText(0x000000bcu, StringTable.Get(18549));
             registry.SetText(0x000000bdu, StringTable.Get(18532));
             registry.SetText(0x000000beu, StringTable.Get(18537));
-            settings.Play(0x00000000u, StringTable.Get(18525), false);
-            settings.Play(0x00000001u, StringTable.Get(18497), false);
-            if (SessionRunner.Instance.ActiveConsole.gdx)
+            settings.AddSheet(0x00000000u, StringTable.Get(18525), false);
+            settings.AddSheet(0x00000001u, StringTable.Get(18497), false);
+            if (SessionRunner.Instance.ActiveConsole.IsWideScreen)
             {
-                settings.Play(0x00000002u, StringTable.Get(18506), false);
-                settings.Play(0x00000003u, StringTable.Get(18593), false);
+                settings.AddSheet(0x00000002u, StringTable.Get(18506), false);
+                settings.AddSheet(0x00000003u, StringTable.Get(18593), false);
             } else
             {
-                settings.Play(0x00000002u, StringTable.Get(18586), false);
-                settings.Play(0x00000003u, StringTable.Get(18572), false);
+                settings.AddSheet(0x00000002u, StringTable.Get(18586), false);
+                settings.AddSheet(0x00000003u, StringTable.Get(18572), false);
             }
-            settings.Play(0x00000004u, StringTable.Get(18672), false);
+            settings.AddSheet(0x00000004u, StringTable.Get(18672), false);
             this.RegisterTextureGenerators();
-            settings.PlayLooped(0x00000000u, StringTable.Get(18686), false);
-            settings.PlayLooped(0x00000001u, StringTable.Get(18661), false);
-            settings.PlayLooped(0x00000002u, StringTable.Get(18658), false);
-            settings.PlayLooped(0x00000003u, StringTable.Get(18644), false);
-            settings.PlayLooped(0x00000004u, StringTable.Get(18641), false);
-            settings.PlayLooped(0x00000005u, StringTable.Get(18654), false);
-            settings.Queue(0x00000000u, StringTable.Get(18626));
-            settings.Queue(0x00000001u, StringTable.Get(18739));
-            settings.Queue(0x00000002u, StringTable.Get(18709));
-            settings.Queue(0x00000003u, StringTable.Get(18696));
-            settings.Queue(0x00000004u, StringTable.Get(18810));
+            settings.AddSound(0x00000000u, StringTable.Get(18686), false);
+            settings.AddSound(0x00000001u, StringTable.Get(18661), false);
+            settings.AddSound(0x00000002u, StringTable.Get(18658), false);
+            settings.AddSound(0x00000003u, StringTable.Get(18644), false);
+            settings.AddSound(0x00000004u, StringTable.Get(18641), false);
+            settings.AddSound(0x00000005u, StringTable.Get(18654), false);
+            settings.AddMusic(0x00000000u, StringTable.Get(18626));
+            settings.AddMusic(0x00000001u, StringTable.Get(18739));
+            settings.AddMusic(0x00000002u, StringTable.Get(18709));
+            settings.AddMusic(0x00000003u, StringTable.Get(18696));
+            settings.AddMusic(0x00000004u, StringTable.Get(18810));
             this.resourcesRegistered = true;
         }
-        if (!settings.IsMuted())
+        if (!settings.IsLoading())
         {
             this.BuildCursorScene();
-            SessionRunner.Instance.Output.RegisterLayout(new DrawHandler(this.DrawCursor));
+            SessionRunner.Instance.Output.SetPointerDrawer(new PointerDrawer(this.DrawCursor));
             if (this.NextActor != null)
             {
                 this.TransitionTo(this.NextActor, true);
@@ -281,9 +281,9 @@ class ProgressScreen : Actor
                 }
                 return;
             }
-        } else if (settings.ChannelCount != 0U)
+        } else if (settings.QueuedCount != 0U)
         {
-            this.progress = (float)settings.MaxChannels / settings.ChannelCount;
+            this.progress = (float)settings.LoadedCount / settings.QueuedCount;
         } else
         {
             this.progress = 1f;
@@ -302,7 +302,7 @@ class ProgressScreen : Actor
         }
     }
 
-    public override void Render(Renderer2 renderer)
+    public override void Render(IScreenRenderer renderer)
     {
         if (this.IsVisible)
         {
@@ -315,26 +315,26 @@ class ProgressScreen : Actor
         {
             renderer.SetTint(new RgbaColor(0f, 0f, 0f));
         }
-        if (SessionRunner.Instance.Frames.MeasureWidth(0U, 0U) > 0f)
+        if (SessionRunner.Instance.TextMeasurer.MeasureWidth(0U, 0U) > 0f)
         {
-            renderer.DrawTile(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.giw, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
+            renderer.DrawTile(0U, 0U, 0f, 0f, 0f, 0.25f, TextStyle.Normal, new RgbaColor(0.85f, 1f, 1f, this.ProgressFraction));
         }
-        float width = renderer.Bounds.Rotation;
-        float height = renderer.Bounds.Depth;
+        float width = renderer.Bounds.Width;
+        float height = renderer.Bounds.Height;
         float marginX = 0.25f * width;
         float barY = 0.8f * height;
         float barWidth = width - marginX * 2f;
         float barHeight = height * 0.035f;
         float inset = height * 0.0025f;
-        renderer.DrawGradientQuad(renderer.Bounds.X + marginX, renderer.Bounds.Z + barY, barWidth, barHeight, TextStyle.giw, new RgbaColor(0, 16, 16, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 12, 12, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(32, 64, 64, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(24, 48, 48, 255).ScaleAlpha(this.ProgressFraction));
+        renderer.DrawGradientQuad(renderer.Bounds.Left + marginX, renderer.Bounds.Top + barY, barWidth, barHeight, TextStyle.Normal, new RgbaColor(0, 16, 16, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 12, 12, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(32, 64, 64, 255).ScaleAlpha(this.ProgressFraction), new RgbaColor(24, 48, 48, 255).ScaleAlpha(this.ProgressFraction));
         if (this.progress > 0f)
         {
             byte bright = (byte)(96 + (int)(96f * this.progress));
             byte dim = (byte)(64 + (int)(64f * this.progress));
             byte brightHalf = (byte)(bright / 2);
             byte dimHalf = (byte)(dim / 2);
-            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.giw, new RgbaColor(0, 64, 64).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 48, 48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
-            renderer.DrawGradientQuad(renderer.Bounds.X + marginX + inset, renderer.Bounds.Z + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.giw, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 32, 32).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 24, 24).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.Left + marginX + inset, renderer.Bounds.Top + barY + inset, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.25f, TextStyle.Normal, new RgbaColor(0, 64, 64).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 48, 48).ScaleAlpha(this.ProgressFraction), new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction));
+            renderer.DrawGradientQuad(renderer.Bounds.Left + marginX + inset, renderer.Bounds.Top + barY + inset + (barHeight - inset * 2f) * 0.25f, (barWidth - inset * 2f) * this.progress, (barHeight - inset * 2f) * 0.75f, TextStyle.Normal, new RgbaColor(brightHalf, bright, bright).ScaleAlpha(this.ProgressFraction), new RgbaColor(dimHalf, dim, dim).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 32, 32).ScaleAlpha(this.ProgressFraction), new RgbaColor(0, 24, 24).ScaleAlpha(this.ProgressFraction));
         }
     }
 
@@ -348,22 +348,22 @@ class ProgressScreen : Actor
 
     private void RegisterTextureGenerators()
     {
-        ISettings settings = SessionRunner.Instance.Settings;
+        ILoadQueue settings = SessionRunner.Instance.LoadQueue;
         if (primarySheetGenerator == null)
         {
-            primarySheetGenerator = new PlaybackCallback(GeneratePrimarySheet);
+            primarySheetGenerator = new SheetGenerator(GeneratePrimarySheet);
         }
-        settings.Play(0x00000005u, primarySheetGenerator, false);
+        settings.AddSheet(0x00000005u, primarySheetGenerator, false);
         if (secondarySheetGenerator == null)
         {
-            secondarySheetGenerator = new PlaybackCallback(GenerateSecondarySheet);
+            secondarySheetGenerator = new SheetGenerator(GenerateSecondarySheet);
         }
-        settings.Play(0x00000006u, secondarySheetGenerator, false);
+        settings.AddSheet(0x00000006u, secondarySheetGenerator, false);
         if (accentSheetGenerator == null)
         {
-            accentSheetGenerator = new PlaybackCallback(GenerateAccentSheet);
+            accentSheetGenerator = new SheetGenerator(GenerateAccentSheet);
         }
-        settings.Play(0x00000007u, accentSheetGenerator, false);
+        settings.AddSheet(0x00000007u, accentSheetGenerator, false);
     }
 
     private void BuildCursorScene()
@@ -383,7 +383,7 @@ class ProgressScreen : Actor
 
     private SpriteBatch cursorBatch = new SpriteBatch(StringTable.Get(18775), 0x00000006u, true);
 
-    private void DrawCursor(Renderer2 renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
+    private void DrawCursor(IScreenRenderer renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
     {
         if (this.cursorScene == null)
         {
@@ -395,12 +395,12 @@ class ProgressScreen : Actor
         transform.Translate(x, y, 0f);
         this.cursorScene.Transform = transform;
         this.cursorScene.ApplyCamera(GameSession.Instance.Hud.ReferenceSize, true);
-        this.cursorBatch.Begin(0x00000007u, TextStyle.giw);
+        this.cursorBatch.Begin(0x00000007u, TextStyle.Normal);
         this.cursorScene.Draw(this.cursorBatch, 0.85f);
         this.cursorBatch.Accept(renderer);
     }
 
-    private static void GeneratePrimarySheet(uint sheetId, IEngineBase engine)
+    private static void GeneratePrimarySheet(uint sheetId, ISheetStore engine)
     {
         PixelBuffer atlas = new PixelBuffer(1024U, 64U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -507,10 +507,10 @@ class ProgressScreen : Actor
         tile11.ApplyShadows(new RgbColor(192, 192, 192), new RgbColor(192, 192, 192));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
-        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateSecondarySheet(uint sheetId, IEngineBase engine)
+    private static void GenerateSecondarySheet(uint sheetId, ISheetStore engine)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 256U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -645,10 +645,10 @@ class ProgressScreen : Actor
         tile18.ApplyShadows(new RgbColor(96, 96, 96), new RgbColor(128, 128, 128));
         tile18.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 18U, tile18.Bitmap, column, row);
-        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateAccentSheet(uint sheetId, IEngineBase engine)
+    private static void GenerateAccentSheet(uint sheetId, ISheetStore engine)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 128U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -705,6 +705,6 @@ class ProgressScreen : Actor
         tile8.FadeRightColumns(1U);
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
-        engine.SpawnAt(sheetId, atlas, 1U, 1U, false, false);
+        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 }

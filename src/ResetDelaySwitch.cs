@@ -192,7 +192,7 @@ class ResetDelaySwitch : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
     {
         if (showLabel)
         {
@@ -209,7 +209,7 @@ class ResetDelaySwitch : StatefulElement
         get { return true; }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
         if (resetFade.Amount < 1 && this.ContainsPoint(craft.Position, PlayerCraft.Radius))
         {

@@ -79,11 +79,11 @@ abstract class Sprite : SceneItem {
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
-        target.DrawLineColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint);
+        target.DrawRotatedColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint);
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
-        target.DrawLineColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint.ScaleAlpha(alpha));
+        target.DrawRotatedColored(Texture, Position.X - offsetX, Position.Y - offsetY, W, H, Tint.ScaleAlpha(alpha));
     }
 }
 
@@ -154,11 +154,11 @@ abstract class Line : SceneItem {
     }
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY) {
-        target.DrawShape(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
+        target.DrawStretched(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint);
     }    
     
     public override void DrawOnMap(IRenderTarget target, float offsetX, float offsetY, float alpha) {
-        target.DrawShape(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
+        target.DrawStretched(Texture, start.X - offsetX, start.Y - offsetY, end.X - offsetX, end.Y - offsetY, LineThickness, Tint.ScaleAlpha(alpha));
     }
 }
 
@@ -218,13 +218,13 @@ class ObjectPool<T> where T : SceneItem, new() {
         return created;
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style) {
+    public void Render(SpriteBatch batch, IScreenRenderer renderer, float x, float y, uint textureId, TextStyle style) {
         batch.Begin(textureId, style);
         DrawItems(batch, x, y);
         batch.Accept(renderer);
     }
 
-    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style, float alpha) {
+    public void Render(SpriteBatch batch, IScreenRenderer renderer, float x, float y, uint textureId, TextStyle style, float alpha) {
         batch.Begin(textureId, style);
         DrawItems(batch, x, y, alpha);
         batch.Accept(renderer);
@@ -319,10 +319,10 @@ abstract class Panel {
         }
 
         InputState input = SessionRunner.Instance.Source;
-        if (input.IsKeyDown(0)) {
-            if (Contains(input.GetKeyValue(0), input.GetAxisValue(0))) {
+        if (input.IsTouchDown(0)) {
+            if (Contains(input.GetTouchX(0), input.GetTouchY(0))) {
                 foreach (Widget child in Children) {
-                    if (child.HitTest(input.GetKeyValue(0), input.GetAxisValue(0))) {
+                    if (child.HitTest(input.GetTouchX(0), input.GetTouchY(0))) {
                         w = child;
                         return true;
                     }
@@ -331,9 +331,9 @@ abstract class Panel {
                 return true;
             }
         } else {
-            if (Contains(input.LeftStickX, input.LeftStickY)) {
+            if (Contains(input.PointerX, input.PointerY)) {
                 foreach (Widget child in Children) {
-                    if (child.HitTest(input.LeftStickX, input.LeftStickY)) {
+                    if (child.HitTest(input.PointerX, input.PointerY)) {
                         w = child;
                         return true;
                     }
@@ -356,7 +356,7 @@ abstract class Panel {
         }
     }
     
-    internal void DrawAllWith(Dialog dialog, Renderer2 renderer) {
+    internal void DrawAllWith(Dialog dialog, IScreenRenderer renderer) {
         foreach (Widget child in Children) {
             if (child.IsVisible) {
                 child.DrawOverlay(dialog, renderer, child.X, child.Y, child.Charge);
@@ -396,19 +396,19 @@ class AnchoredPanel : Panel {
     
     public override float X {
         get {
-            HitTestTarget view = SessionRunner.Instance.Output.Camera;
+            IViewport view = SessionRunner.Instance.Output.Camera;
 
             if (PanelWidth == UnsetValue) {
-                return view.X;
+                return view.Left;
             }
             
             switch (HAlign) {
                 case HorizontalAlign2.Left:
-                    return view.X;
+                    return view.Left;
                 case HorizontalAlign2.Center:
-                    return view.X + (view.Rotation - PanelWidth) / 2.0f;
+                    return view.Left + (view.Width - PanelWidth) / 2.0f;
                 default:
-                    return view.Y - PanelWidth;
+                    return view.Right - PanelWidth;
             }
         }
     }
@@ -417,9 +417,9 @@ class AnchoredPanel : Panel {
         get {
             switch (VAlign) {
                 case VerticalAlign2.Top:
-                    return SessionRunner.Instance.Output.Camera.Z;
+                    return SessionRunner.Instance.Output.Camera.Top;
                 default:
-                    return SessionRunner.Instance.Output.Camera.ScaleX - Height;
+                    return SessionRunner.Instance.Output.Camera.Bottom - Height;
             }
         }
     }
@@ -427,7 +427,7 @@ class AnchoredPanel : Panel {
     public override float Width {
         get {
             if (PanelWidth == UnsetValue) {
-                return SessionRunner.Instance.Output.Camera.Rotation;
+                return SessionRunner.Instance.Output.Camera.Width;
             }
             return PanelWidth;
         }
@@ -494,14 +494,14 @@ class ColorBar : AnchoredPanel {
         }
         
         public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
-            float size = SessionRunner.Instance.Frames.MeasureHeight(dialog.SpriteSheetId, BarTexture);
+            float size = SessionRunner.Instance.TextMeasurer.MeasureHeight(dialog.SpriteSheetId, BarTexture);
             if (size == 0) {
                 size = 1;
             }
             
             float scale = Height / size;
             RgbaColor color = new RgbaColor(dialog.ProgressFraction * 1.0f);
-            batch.DrawLineColored(BarTexture, x + Width / 2.0f, y + Height / 2.0f, 0, scale, color);
+            batch.DrawRotatedColored(BarTexture, x + Width / 2.0f, y + Height / 2.0f, 0, scale, color);
         }
     }
 }
@@ -517,7 +517,7 @@ abstract class Widget {
     bool Enabled;
     
     public abstract void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge);
-    public abstract void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge);
+    public abstract void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge);
     
     internal void SetParent(Panel p) {
         ParentPanel = p;
@@ -700,7 +700,7 @@ class RectItem : Widget {
         batch.DrawRectColored(0, x, y, Width, Height, color.ScaleAlphaPercent(dialog.Progress));
     }
 
-    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge) {
+    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge) {
     }
     
     public void ResetTextureId() {
@@ -733,7 +733,7 @@ abstract class Entity {
     Entity.ActionHandler Acted;
 
     public abstract void Apply(MenuScreen screen, float x, float y, bool flag);
-    public abstract void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float alpha);
+    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float alpha);
     public abstract bool IsBlocking { get; }
     public abstract bool Intersects(MenuScreen screen, float x, float y, float w, float h);
         
@@ -865,7 +865,7 @@ abstract class Entity {
         }
     }
     
-    internal void RaiseActed(Renderer2 renderer, float x, float y, float alpha) {
+    internal void RaiseActed(IScreenRenderer renderer, float x, float y, float alpha) {
         if (Acted != null) {
             Acted(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
         }
@@ -928,6 +928,6 @@ abstract class Entity {
     internal virtual void OnBlur() {
     }
     public delegate void MovedHandler(float x, float y, float charge, Entity entity);
-    public delegate void ActionHandler(Renderer2 renderer, float x, float y, float alpha, Entity entity);
+    public delegate void ActionHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
     public delegate void EntityHandler(Entity entity);
 }

@@ -20,20 +20,20 @@ internal abstract class ScreenElement
 
 	public abstract void Tick(float elapsed);
 
-	public abstract bool IsInView(HitTestTarget target, float x, float y);
+	public abstract bool IsInView(IViewport target, float x, float y);
 
 	public abstract void Draw(Renderer renderer, IRenderTarget target, bool highlighted);
 
 	public abstract bool Collides { get; }
 	public abstract bool DeflectsDust { get; }
 
-	public abstract void Collide(PlayerCraft controller, ClickInfo click);
+	public abstract void Collide(PlayerCraft controller, ISoundOutput click);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 
 	public abstract bool Overlaps(Vec2 min, Vec2 max);
 
-	public abstract void DrawOverlay(Renderer renderer, Renderer2 overlay);
+	public abstract void DrawOverlay(Renderer renderer, IScreenRenderer overlay);
 
 	public abstract ScreenElement OffsetBy(Vec2 offset);
 
@@ -79,7 +79,7 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual void DrawText(Renderer renderer, Renderer2 overlay, bool highlighted)
+	public virtual void DrawText(Renderer renderer, IScreenRenderer overlay, bool highlighted)
 	{ }
 
 	public void Deselect()

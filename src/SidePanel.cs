@@ -55,9 +55,9 @@ internal class SidePanel : Panel
         {
             if (side == DockSide.Absolute)
             {
-                return SessionRunner.Instance.Output.Camera.X;
+                return SessionRunner.Instance.Output.Camera.Left;
             }
-            return SessionRunner.Instance.Output.Camera.Y - Width;
+            return SessionRunner.Instance.Output.Camera.Right - Width;
         }
     }
 
@@ -65,20 +65,20 @@ internal class SidePanel : Panel
     {
         get
         {
-            HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
+            IViewport viewport = SessionRunner.Instance.Output.Camera;
             if (height == NoValue)
             {
-                return viewport.Z;
+                return viewport.Top;
             }
             if (align == DockAlign.Start)
             {
-                return viewport.Z;
+                return viewport.Top;
             }
             else if (align == DockAlign.Center)
             {
-                return viewport.Z + (viewport.Depth - height) / 2f;
+                return viewport.Top + (viewport.Height - height) / 2f;
             }
-            return viewport.ScaleX - height;
+            return viewport.Bottom - height;
         }
     }
 
@@ -94,7 +94,7 @@ internal class SidePanel : Panel
         {
             if (height == NoValue)
             {
-                return SessionRunner.Instance.Output.Camera.Depth;
+                return SessionRunner.Instance.Output.Camera.Height;
             }
             return height;
         }

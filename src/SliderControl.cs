@@ -181,7 +181,7 @@ class SliderControl : Entity
             this.rightRepeat = 0.0f;
     }
 
-    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
     {
         SliderControl.DrawCallback callback;
         if (this.drawCallback == null)
@@ -191,7 +191,7 @@ class SliderControl : Entity
         callback(renderer, x, y, screen.Progress, highlight, this);
     }
 
-    public static void DrawSlider(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
+    public static void DrawSlider(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider)
     {
         RgbaColor color = slider.TrackColor;
         if (highlight > 0.0)
@@ -239,13 +239,13 @@ class SliderControl : Entity
     private void UpdateFromPointer(MenuScreen screen, float x, float y)
     {
         InputState input = SessionRunner.Instance.Source;
-        if (!input.IsKeyDown(0U) && !input.IsControlDown(FixedControl.MouseButton1))
+        if (!input.IsTouchDown(0U) && !input.IsControlDown(FixedControl.MouseButton1))
             return;
         float pointerX;
-        if (input.IsKeyDown(0U))
-            pointerX = input.GetKeyValue(0U);
+        if (input.IsTouchDown(0U))
+            pointerX = input.GetTouchX(0U);
         else
-            pointerX = input.LeftStickX;
+            pointerX = input.PointerX;
         float offset = pointerX - x - this.BorderWidth - this.InnerSpacing;
         this.Percent = offset / (this.SizeX - this.BorderWidth * 2f - this.InnerSpacing * 2f) * 100f;
     }
@@ -270,5 +270,5 @@ class SliderControl : Entity
     private float leftRepeat;
     private float rightRepeat;
 
-    public delegate void DrawCallback(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider);
+    public delegate void DrawCallback(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider);
 }

@@ -48,11 +48,11 @@ class VideoMenuScreen : BaseMenuScreen
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.Layers.SupportsModes ? (System.Enum)QualityLevel.Blue : (System.Enum)QualityLevel.Red;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)ColorDepth.Blue : (System.Enum)ColorDepth.Red;
         modePicker.SizeY *= 0.65f;
         modePicker.FontSize *= 0.65f;
 
-        if (SessionRunner.Instance.Output.Layers.SupportsModes)
+        if (SessionRunner.Instance.Output.DisplayModes.SupportsModes)
             AddItem(modePicker, true);
 
         //Resolution
@@ -93,18 +93,18 @@ class VideoMenuScreen : BaseMenuScreen
 
     public override void OnLayout()
     {
-        scaleSlider.Percent = SessionRunner.Instance.Output.Index;
-        originalScale = SessionRunner.Instance.Output.Index;
+        scaleSlider.Percent = SessionRunner.Instance.Output.ScreenScale;
+        originalScale = SessionRunner.Instance.Output.ScreenScale;
         RefreshResolutions();
 
-        vsyncPicker.SelectedValue = SessionRunner.Instance.Output.Layers.VerticalSync;
-        originalVerticalSync = SessionRunner.Instance.Output.Layers.VerticalSync;
+        vsyncPicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.VerticalSync;
+        originalVerticalSync = SessionRunner.Instance.Output.DisplayModes.VerticalSync;
     }
 
     void RefreshResolutions()
     {
         resolutionNavigator.ClearLabels();
-        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.Layers.GetScreensByKind((QualityLevel)modePicker.SelectedValue))
+        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.DisplayModes.GetModes((ColorDepth)modePicker.SelectedValue))
             resolutionNavigator.AddLabel(mode.ToString());
 
         SelectCurrentResolution();
@@ -112,7 +112,7 @@ class VideoMenuScreen : BaseMenuScreen
 
     void SelectCurrentResolution()
     {
-        string current = SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString();
+        string current = SessionRunner.Instance.Output.DisplayModes.CurrentMode.ToString();
         foreach (RadioButton button in resolutionButtons)
             if (button.TextBuilder.ToString() == current)
                 button.Select();
@@ -123,7 +123,7 @@ class VideoMenuScreen : BaseMenuScreen
         if (item == fullscreenButton)
         {
             SessionRunner.Instance.Output.ToggleFullscreen();
-            scaleSlider.Percent = SessionRunner.Instance.Output.Index;
+            scaleSlider.Percent = SessionRunner.Instance.Output.ScreenScale;
         }
 
         if (item == previousLabel || item == nextLabel)
@@ -139,13 +139,13 @@ class VideoMenuScreen : BaseMenuScreen
             {
                 TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
             }
-            else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.Layers.PrimaryScreen.ToString())
+            else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.DisplayModes.CurrentMode.ToString())
             {
                 TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
             }
             else
             {
-                SessionRunner.Instance.Output.Layers.AddScreen(new ResolutionChoice(selected.TextBuilder.ToString()));
+                SessionRunner.Instance.Output.DisplayModes.ChooseMode(new ResolutionChoice(selected.TextBuilder.ToString()));
                 confirmDialog.ShowChoice(this, 63u, 2u, 3u);
             }
         }
@@ -159,8 +159,8 @@ class VideoMenuScreen : BaseMenuScreen
     public override void Close()
         //Original values
     {
-        SessionRunner.Instance.Output.Index = originalScale;
-        SessionRunner.Instance.Output.Layers.VerticalSync = originalVerticalSync;
+        SessionRunner.Instance.Output.ScreenScale = originalScale;
+        SessionRunner.Instance.Output.DisplayModes.VerticalSync = originalVerticalSync;
         TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
     }
 
@@ -168,7 +168,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (item == scaleSlider)
         {
-            SessionRunner.Instance.Output.Index = (int)scaleSlider.Percent;
+            SessionRunner.Instance.Output.ScreenScale = (int)scaleSlider.Percent;
         }
         else if (item == modePicker)
         {
@@ -176,7 +176,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
         else if (item == vsyncPicker)
         {
-            SessionRunner.Instance.Output.Layers.VerticalSync = (VideoModeVerticalSync)vsyncPicker.SelectedValue;
+            SessionRunner.Instance.Output.DisplayModes.VerticalSync = (VideoModeVerticalSync)vsyncPicker.SelectedValue;
         }
     }
 
@@ -184,7 +184,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (dialog == confirmDialog)
         {
-            SessionRunner.Instance.Output.Layers.ShowAll();
+            SessionRunner.Instance.Output.DisplayModes.ApplyMode();
 
             TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
         }
@@ -194,7 +194,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         if (dialog == confirmDialog)
         {
-            SessionRunner.Instance.Output.Layers.HideAll();
+            SessionRunner.Instance.Output.DisplayModes.RestoreMode();
         }
     }
 }

@@ -49,7 +49,7 @@ abstract class WaveSpawner : ScreenElement
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
     {
     }
 
@@ -88,7 +88,7 @@ abstract class WaveSpawner : ScreenElement
             GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
-    public override bool IsInView(HitTestTarget ss, float winLeft, float winTop)
+    public override bool IsInView(IViewport ss, float winLeft, float winTop)
     {
         return true;
     }
@@ -97,11 +97,11 @@ abstract class WaveSpawner : ScreenElement
     {
     }
 
-    public override void DrawText(Renderer renderer, Renderer2 font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
-        font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.X + 10, font.Bounds.Z + 25 - fade.EasedAmount * 5, font.Bounds.Rotation - 20, 60, SpriteIndex, TextAlign.Centre, TextStyle.Proportional, colour, 2);
+        font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.Left + 10, font.Bounds.Top + 25 - fade.EasedAmount * 5, font.Bounds.Width - 20, 60, SpriteIndex, TextAlign.Centre, TextStyle.Proportional, colour, 2);
     }
 
     public override bool Collides
@@ -114,7 +114,7 @@ abstract class WaveSpawner : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
     }
 }

@@ -133,20 +133,20 @@ internal class Wire : ScreenElement
         this.glow.Amount -= 0.025f;
     }
 
-    public override bool IsInView(HitTestTarget target, float offsetX, float offsetY)
+    public override bool IsInView(IViewport target, float offsetX, float offsetY)
     {
         return target.IntersectsBox(this.start.X - offsetX, this.start.Y - offsetY, this.end.X - offsetX, this.end.Y - offsetY, UiMetrics.ButtonHeight);
     }
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        renderer.DrawText(target, 1u, this.start.X, this.start.Y, this.end.X, this.end.Y, UiMetrics.SmallText);
+        renderer.DrawStretched(target, 1u, this.start.X, this.start.Y, this.end.X, this.end.Y, UiMetrics.SmallText);
         if (this.glow.Amount != 0f)
         {
             RgbaColor glowColor = new RgbaColor(0.75f, 1f, 0.75f, this.glow.Amount);
-            renderer.DrawText(target, 8u, this.start.X, this.start.Y, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.SmallText, UiMetrics.WideButton), glowColor);
-            renderer.DrawLabel(target, 6u, this.start.X, this.start.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
-            renderer.DrawLabel(target, 6u, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
+            renderer.DrawStretched(target, 8u, this.start.X, this.start.Y, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.SmallText, UiMetrics.WideButton), glowColor);
+            renderer.DrawQuad(target, 6u, this.start.X, this.start.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
+            renderer.DrawQuad(target, 6u, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
         }
     }
 
@@ -182,7 +182,7 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ClickInfo click)
+    public override void Collide(PlayerCraft craft, ISoundOutput click)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (this.TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
@@ -213,7 +213,7 @@ internal class Wire : ScreenElement
         return Geometry2.TryFindClosest(point, tolerance, this.start, this.end, out closest);
     }
 
-    public override void DrawOverlay(Renderer renderer, Renderer2 target)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer target)
     {
         if (!this.Selected)
         {

@@ -46,7 +46,7 @@ public class MenuTests
         {
         }
 
-        public override void Render(Renderer2 renderer)
+        public override void Render(IScreenRenderer renderer)
         {
         }
 
@@ -66,7 +66,7 @@ public class MenuTests
             for (int frame = 0; frame < 2000 && !(Current == screen && screen.Progress >= 100f); frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
-                ((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
+                ((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
             }
             Assert.Same(screen, Current);
             return screen;
@@ -86,7 +86,7 @@ public class MenuTests
             for (int frame = 0; frame < 2000 && Current == GameServices.Instance.ProgressScreen; frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
-                ((SettingsStore)SessionRunner.Instance.Settings).LoadNext();
+                ((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
             }
             return Current;
         }
@@ -137,7 +137,7 @@ public class MenuTests
         try
         {
             Application.FileSystem = new UserFolder((string)domain.GetData("folder"));
-            Pipeline existing = new Pipeline(Application.FileSystem);
+            ProfileStore existing = new ProfileStore(Application.FileSystem);
             foreach (string save in (string[])domain.GetData("saves"))
             {
                 existing.SaveProfile(save);
@@ -164,9 +164,9 @@ public class MenuTests
         Run(driver =>
         {
             Assert.Same(GameServices.Instance.HubMenuScreen, driver.Load());
-            ISettings settings = SessionRunner.Instance.Settings;
-            Assert.False(settings.IsMuted());
-            Assert.Equal(settings.ChannelCount, settings.MaxChannels);
+            ILoadQueue settings = SessionRunner.Instance.LoadQueue;
+            Assert.False(settings.IsLoading());
+            Assert.Equal(settings.QueuedCount, settings.LoadedCount);
             Assert.Equal("Ann", SessionRunner.Instance.Session.LastSavedName);
             Assert.Equal("OK", SessionRunner.Instance.Registry.GetText(0).ToString());
         }, "Ann");
@@ -231,12 +231,12 @@ public class MenuTests
             driver.Load();
             AudioMenuScreen audio = driver.Open(GameServices.Instance.AudioMenuScreen);
             Item<SliderControl>(audio).Percent = 35f;
-            Assert.Equal(35f, SessionRunner.Instance.ImageOutput.MasterVolume);
+            Assert.Equal(35f, SessionRunner.Instance.SoundOutput.MasterVolume);
         }, "Ann");
 
-        Pipeline restarted = new Pipeline(new UserFolder(folder));
+        ProfileStore restarted = new ProfileStore(new UserFolder(folder));
         restarted.SaveProfile("Ann");
-        Assert.Equal(35, restarted.Frames.Primary.GetInt(StringTable.Get(1556), 0));
+        Assert.Equal(35, restarted.Settings.Profile.GetInt(StringTable.Get(1556), 0));
     }
 
     [Fact]

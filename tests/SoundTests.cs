@@ -13,7 +13,7 @@ public class SoundTests
         AssetLocator.Instance.SetRoot(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
         SetRunner("layout", new DefaultLayout());
-        SetRunner("pipeline", new Pipeline(Application.FileSystem));
+        SetRunner("pipeline", new ProfileStore(Application.FileSystem));
     }
 
     private static void SetRunner(string field, object value)
@@ -25,17 +25,17 @@ public class SoundTests
     public void AWavPlayedOnAChannelPlaysThenStops()
     {
         using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
-        using (pr sound = new pr())
-        using (pt channel = new pt())
+        using (OpenALSound sound = new OpenALSound())
+        using (OpenALVoice channel = new OpenALVoice())
         {
-            sound.__nce9c58d0a1be345e8a4bddf1(StringTable.Get(18641));
-            Assert.True(sound.gqh);
+            sound.Load(StringTable.Get(18641));
+            Assert.True(sound.IsLoaded);
 
-            channel.__n2f485ecfcaf45d88f873a621(sound, 100f, 1f, false);
-            Assert.True(channel.gqp);
+            channel.Play(sound, 100f, 1f, false);
+            Assert.True(channel.IsPlaying);
 
             Thread.Sleep((int)(sound.Length * 1000f) + 500);
-            Assert.False(channel.gqp);
+            Assert.False(channel.IsPlaying);
         }
     }
 
@@ -44,31 +44,31 @@ public class SoundTests
     {
         using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
         {
-            mixer.LoadFile(0, StringTable.Get(18626));
-            mixer.LoadFile(1, StringTable.Get(18739));
+            mixer.LoadMusic(0, StringTable.Get(18626));
+            mixer.LoadMusic(1, StringTable.Get(18739));
             float full = mixer.MusicVolume;
 
-            mixer.PlaySound(0, 100f, 0f, false);
-            mixer.ReleaseDevice();
-            Assert.True(mixer.IsPlaying(0));
-            Assert.Equal(full, mixer.Pitch);
+            mixer.PlayMusic(0, 100f, 0f, false);
+            mixer.UpdateMusic();
+            Assert.True(mixer.IsMusicPlaying(0));
+            Assert.Equal(full, mixer.PrimaryMusicVolume);
 
             // half a second at 60 frames a second: half way after 15 frames, done after 30
-            mixer.PlaySound(1, 100f, 0.5f, false);
-            Assert.True(mixer.IsPlaying(1));
+            mixer.PlayMusic(1, 100f, 0.5f, false);
+            Assert.True(mixer.IsMusicPlaying(1));
             for (int frame = 0; frame < 15; frame++)
             {
-                mixer.ReleaseDevice();
+                mixer.UpdateMusic();
             }
-            Assert.InRange(mixer.Pitch, full * 0.4f, full * 0.6f);
-            Assert.InRange(mixer.Balance, full * 0.4f, full * 0.6f);
+            Assert.InRange(mixer.PrimaryMusicVolume, full * 0.4f, full * 0.6f);
+            Assert.InRange(mixer.SecondaryMusicVolume, full * 0.4f, full * 0.6f);
 
             for (int frame = 0; frame < 20; frame++)
             {
-                mixer.ReleaseDevice();
+                mixer.UpdateMusic();
             }
-            Assert.Equal(0f, mixer.Pitch);
-            Assert.Equal(full, mixer.Balance);
+            Assert.Equal(0f, mixer.PrimaryMusicVolume);
+            Assert.Equal(full, mixer.SecondaryMusicVolume);
         }
     }
 
@@ -77,22 +77,22 @@ public class SoundTests
     {
         using (OpenALVoiceMixer mixer = new OpenALVoiceMixer(true))
         {
-            mixer.LoadFile(0, StringTable.Get(18626));
-            mixer.PlaySound(0, 100f, 0f, false);
+            mixer.LoadMusic(0, StringTable.Get(18626));
+            mixer.PlayMusic(0, 100f, 0f, false);
             Thread.Sleep(200);
 
             mixer.PauseAll();
-            float paused = mixer.SfxVolume;
+            float paused = mixer.MusicPosition;
             Thread.Sleep(200);
-            mixer.ReleaseDevice();
-            Assert.Equal(0f, mixer.Pitch);
-            Assert.Equal(paused, mixer.SfxVolume);
+            mixer.UpdateMusic();
+            Assert.Equal(0f, mixer.PrimaryMusicVolume);
+            Assert.Equal(paused, mixer.MusicPosition);
 
             mixer.ResumeAll();
-            mixer.ReleaseDevice();
-            Assert.Equal(mixer.MusicVolume, mixer.Pitch);
+            mixer.UpdateMusic();
+            Assert.Equal(mixer.MusicVolume, mixer.PrimaryMusicVolume);
             Thread.Sleep(100);
-            Assert.True(mixer.SfxVolume > paused);
+            Assert.True(mixer.MusicPosition > paused);
         }
     }
 
@@ -104,10 +104,10 @@ public class SoundTests
         {
             mixer.MusicVolume = 40f;
             Assert.Equal(40f, mixer.MusicVolume);
-            Assert.Equal(40, SessionRunner.Instance.PrimaryFrame.GetInt(StringTable.Get(1538), 0));
+            Assert.Equal(40, SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(1538), 0));
 
             // reset: back to the default of the layout
-            Assert.Equal(80f, mixer.GetMusicVolume());
+            Assert.Equal(80f, mixer.ResetMusicVolume());
             Assert.Equal(80f, mixer.MusicVolume);
         }
     }

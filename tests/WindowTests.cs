@@ -67,7 +67,7 @@ public class WindowTests
         {
         }
 
-        public override void Render(Renderer2 renderer)
+        public override void Render(IScreenRenderer renderer)
         {
         }
 
@@ -90,10 +90,10 @@ public class WindowTests
     // queues a sheet file and lets the queue load it, as the loading screen does
     private static void Load(uint id, int file)
     {
-        SettingsStore settings = (SettingsStore)SessionRunner.Instance.Settings;
-        settings.StopAll();
-        settings.Play(id, StringTable.Get(file), false);
-        while (settings.IsMuted())
+        LoadQueue settings = (LoadQueue)SessionRunner.Instance.LoadQueue;
+        settings.DropPending();
+        settings.AddSheet(id, StringTable.Get(file), false);
+        while (settings.IsLoading())
         {
             settings.LoadNext();
         }
@@ -102,11 +102,11 @@ public class WindowTests
     // the columns of the picture (in screen units) that are not black along the given screen row band
     private static float[] LitSpan(float top, float bottom)
     {
-        HitTestTarget screen = SessionRunner.Instance.ActiveEncoder.Bounds2;
+        IViewport screen = SessionRunner.Instance.ActiveWindow.ScreenRect;
         int[] view = new int[4];
         GL.GetInteger(GetPName.Viewport, view);
-        float scale = view[3] / screen.Depth;
-        int y0 = view[1] + view[3] - (int)((bottom - screen.Z) * scale);
+        float scale = view[3] / screen.Height;
+        int y0 = view[1] + view[3] - (int)((bottom - screen.Top) * scale);
         int rows = (int)((bottom - top) * scale);
         byte[] pixels = new byte[view[2] * rows * 3];
         GL.ReadPixels(view[0], y0, view[2], rows, PixelFormat.Rgb, PixelType.UnsignedByte, pixels);
@@ -121,7 +121,7 @@ public class WindowTests
                 last = Math.Max(last, column);
             }
         }
-        return last < 0 ? new float[0] : new float[] { screen.X + first / scale, screen.X + (last + 1) / scale };
+        return last < 0 ? new float[0] : new float[] { screen.Left + first / scale, screen.Left + (last + 1) / scale };
     }
 
     [Fact]
@@ -129,16 +129,16 @@ public class WindowTests
     {
         Run(() =>
         {
-            Encoder window = SessionRunner.Instance.ActiveEncoder;
+            GameWindowBase window = SessionRunner.Instance.ActiveWindow;
             Load(0u, 18525);
-            Assert.True(window.IsActive(0u));
+            Assert.True(window.HasSheet(0u));
             Assert.Equal(1024f, window.MeasureWidth(0u, 0u));
             Assert.Equal(256f, window.MeasureHeight(0u, 0u));
 
             Load(2u, 18586);
             float width = window.MeasureWidth(2u, 'W');
             Assert.True(width > 20f);
-            window.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+            window.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
             window.DrawTile(0u, 0u, 0f, 0f, 0f, 0.25f, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
             window.DrawTile(2u, 'W', 0f, 0f, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
             float[] span = LitSpan(-40f, 10f);
@@ -152,7 +152,7 @@ public class WindowTests
     {
         Run(() =>
         {
-            Encoder window = SessionRunner.Instance.ActiveEncoder;
+            GameWindowBase window = SessionRunner.Instance.ActiveWindow;
             Load(2u, 18586);
             StringBuilder hello = new StringBuilder("Hello Rat Race");
             float width = window.MeasureBuilder(2u, 20f, hello);
@@ -160,7 +160,7 @@ public class WindowTests
             Assert.True(window.MeasureBuilder(2u, 20f, new StringBuilder("AV")) < window.MeasureBuilder(2u, 20f, new StringBuilder("A")) + window.MeasureBuilder(2u, 20f, new StringBuilder("V")));
             Assert.Equal(2f * window.MeasureBuilderLines(2u, 20f, hello), window.MeasureBuilderLines(2u, 20f, new StringBuilder("Hello\nRat Race")), 3);
 
-            window.SetTint(new RgbColor((byte)0, (byte)0, (byte)0));
+            window.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
             window.DrawTextLayout(2u, 40f, -200f, -50f, 400f, 100f, hello, TextAlign.None, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
             float[] span = LitSpan(-50f, 50f);
             Assert.Equal(2, span.Length);
@@ -177,7 +177,7 @@ public class WindowTests
         Assert.Equal(FixedControl.MouseButton2, bindings.FindControlByMouseButton(MouseButton.Right));
         Assert.Equal(FixedControl.None, bindings.FindControlByKey(Key.LWin));
 
-        Encoder window = Application.CreateEncoder();
+        GameWindowBase window = Application.CreateWindow();
         Assert.Equal("A", window.GetControlName(FixedControl.Key_A));
         Assert.Equal("Unknown", window.GetControlName((FixedControl)1000));
         Assert.True(window.WasControlPressed(FixedControl.Reserved_Joystick1_Back));
@@ -188,20 +188,20 @@ public class WindowTests
     [Fact]
     public void TheQueueCountsWhatIsRegisteredAndLoadedAndDropsWhatIsStopped()
     {
-        SettingsStore settings = new SettingsStore();
+        LoadQueue settings = new LoadQueue();
         int made = 0;
-        settings.Play(5u, (id, engine) => made++);
-        settings.Play(6u, (id, engine) => made++);
-        settings.Play(7u, (id, engine) => made++);
-        Assert.True(settings.IsMuted());
+        settings.AddSheet(5u, (id, engine) => made++);
+        settings.AddSheet(6u, (id, engine) => made++);
+        settings.AddSheet(7u, (id, engine) => made++);
+        Assert.True(settings.IsLoading());
         settings.LoadNext();
         Assert.Equal(1, made);
-        Assert.Equal(3u, settings.ChannelCount);
-        Assert.Equal(1u, settings.MaxChannels);
+        Assert.Equal(3u, settings.QueuedCount);
+        Assert.Equal(1u, settings.LoadedCount);
 
-        settings.StopAll();
-        Assert.False(settings.IsMuted());
-        Assert.Equal(1u, settings.ChannelCount);
+        settings.DropPending();
+        Assert.False(settings.IsLoading());
+        Assert.Equal(1u, settings.QueuedCount);
         settings.LoadNext();
         Assert.Equal(1, made);
     }
@@ -209,16 +209,16 @@ public class WindowTests
     [Fact]
     public void TheViewportIsCentredAndHitTestsRectanglesAndCircles()
     {
-        Scheduler viewport = new Scheduler(() => { });
-        viewport.Rotate(800f, 480f, 0f);
-        viewport.Translate(-400f, -240f, 0f);
-        Assert.Equal(400f, viewport.Y);
-        Assert.Equal(240f, viewport.ScaleX);
-        Assert.Equal(0f, viewport.ScaleY);
+        Viewport viewport = new Viewport(() => { });
+        viewport.Resize(800f, 480f, 0f);
+        viewport.MoveTo(-400f, -240f, 0f);
+        Assert.Equal(400f, viewport.Right);
+        Assert.Equal(240f, viewport.Bottom);
+        Assert.Equal(0f, viewport.CenterX);
         Assert.True(viewport.IntersectsRect(390f, 230f, 50f, 50f));
         Assert.False(viewport.IntersectsRect(401f, 0f, 10f, 10f));
         Assert.True(viewport.IntersectsRect(405f, 0f, 10f, 10f, 6f));
-        Assert.True(viewport.Contains(-410f, 0f, 11f));
+        Assert.True(viewport.IntersectsCircle(-410f, 0f, 11f));
         Assert.False(viewport.IntersectsBox(-500f, 300f, 500f, 260f, 10f));
     }
 
@@ -241,9 +241,9 @@ public class WindowTests
     public void AnImageDrawnAtAnAngleIsTurnedAboutItsOrigin()
     {
         SpriteBatch batch = new SpriteBatch("", 4u);
-        batch.DrawLine(0u, 0f, 0f, 0f, 1f);
-        batch.DrawLine(0u, 0f, 0f, 90f, 1f);
-        batch.DrawLine(0u, 0f, 0f, 180f, 2f, 1f);
+        batch.DrawRotated(0u, 0f, 0f, 0f, 1f);
+        batch.DrawRotated(0u, 0f, 0f, 90f, 1f);
+        batch.DrawRotated(0u, 0f, 0f, 180f, 2f, 1f);
         float[] corners = batch.Positions;
         Assert.Equal(new float[] { -5f, -5f, 5f, -5f }, new float[] { corners[0], corners[1], corners[2], corners[3] });
         Assert.Equal(5f, corners[8], 3);

@@ -15,7 +15,7 @@ public class WorldTests
     // the game's storage and profile store, as the program has them after start, in scratch folders
     static WorldTests()
     {
-        Application.TempFileSystem = new UserFolder(Path.Combine(Root, "documents"));
+        Application.DocumentsFolder = new UserFolder(Path.Combine(Root, "documents"));
         AssetLocator.Instance.SetRoot(Path.Combine(Root, "assets"));
         SetRunner("voiceMixer", Application.CreateVoiceMixer(false));
         SetRunner("controller", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
@@ -29,7 +29,7 @@ public class WorldTests
 
     private static void LoadProfile()
     {
-        Pipeline profiles = new Pipeline(new UserFolder(Path.Combine(Root, "user")));
+        ProfileStore profiles = new ProfileStore(new UserFolder(Path.Combine(Root, "user")));
         profiles.SaveProfile("Tester");
         SetRunner("pipeline", profiles);
     }
@@ -48,7 +48,7 @@ public class WorldTests
             craft.SteerToward(1f);
             craft.ApplyPhysics(100f);
             map.Update(100f);
-            map.Collide(craft, SessionRunner.Instance.ImageOutput);
+            map.Collide(craft, SessionRunner.Instance.SoundOutput);
         }
     }
 

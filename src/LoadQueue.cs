@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+
+// the queue of resources the loading screen registers: sprite sheets (files and generated ones) into the
+// window, sounds and music into the voice mixer; the window's loop loads one of them a frame
+internal class LoadQueue : ILoadQueue
+{
+    private Queue<Action> pending = new Queue<Action>();
+    private uint total;
+    private uint loaded;
+
+    // a sheet made by a generator
+    public void AddSheet(uint channel, SheetGenerator callback, bool repeat = false)
+    {
+        Add(() => callback(channel, SessionRunner.Instance.SheetStore));
+    }
+
+    // a sheet file of the sprite folder
+    public void AddSheet(uint channel, string name, bool repeat = false)
+    {
+        AddSheet(channel, name, repeat, false, false);
+    }
+
+    public void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false)
+    {
+        Add(() =>
+        {
+            if (restart || !SessionRunner.Instance.SheetStore.HasSheet(channel))
+            {
+                SessionRunner.Instance.SheetStore.Unload(channel);
+                new SpriteLoader(name, repeat, nearest).LoadInto(channel, SessionRunner.Instance.SheetStore);
+            }
+        });
+    }
+
+    // a sound effect
+    public void AddSound(uint channel, string name, bool restart = false)
+    {
+        Add(() =>
+        {
+            if (restart || !SessionRunner.Instance.VoiceMixer.IsSoundLoaded(channel))
+            {
+                SessionRunner.Instance.VoiceMixer.LoadSound(channel, name);
+            }
+        });
+    }
+
+    // a music track
+    public void AddMusic(uint channel, string name)
+    {
+        Add(() => SessionRunner.Instance.VoiceMixer.LoadMusic(channel, name));
+    }
+
+    // resources registered
+    public uint QueuedCount { get { return total; } }
+
+    // resources loaded
+    public uint LoadedCount { get { return loaded; } }
+
+    // still loading
+    public bool IsLoading()
+    {
+        return pending.Count != 0;
+    }
+
+    // drops what is not loaded yet
+    public void DropPending()
+    {
+        total -= (uint)pending.Count;
+        pending.Clear();
+    }
+
+    // loads the next resource
+    public void LoadNext()
+    {
+        if (pending.Count != 0)
+        {
+            pending.Dequeue()();
+            loaded++;
+        }
+    }
+
+    private void Add(Action load)
+    {
+        pending.Enqueue(load);
+        total++;
+    }
+}
