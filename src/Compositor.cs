@@ -110,7 +110,7 @@ internal class Compositor
         }
     }
 
-    public void OnPrimaryDown(uint lane, BoundingBox box)
+    public void OnPrimaryDown(uint lane, TouchState box)
     {
         if (current != null)
         {
@@ -118,7 +118,7 @@ internal class Compositor
         }
     }
 
-    public void OnPrimaryUp(uint lane, BoundingBox box)
+    public void OnPrimaryUp(uint lane, TouchState box)
     {
         if (current != null)
         {
@@ -126,7 +126,7 @@ internal class Compositor
         }
     }
 
-    public void OnSecondaryDown(uint lane, BoundingBox box)
+    public void OnSecondaryDown(uint lane, TouchState box)
     {
         if (current != null)
         {
@@ -134,7 +134,7 @@ internal class Compositor
         }
     }
 
-    public void OnSecondaryUp(uint lane, BoundingBox box)
+    public void OnSecondaryUp(uint lane, TouchState box)
     {
         if (current != null)
         {

@@ -332,7 +332,7 @@ struct Vec2
 	}
 }
 
-struct BoundingBox
+struct TouchState
 {
 	private bool visible;
 	// first corner
@@ -341,7 +341,7 @@ struct BoundingBox
 	// second corner
 	private float x2, y2;
 	//initialisation
-	public BoundingBox(bool _visible, float _x1, float _y1, long _frameId, float _x2, float _y2)
+	public TouchState(bool _visible, float _x1, float _y1, long _frameId, float _x2, float _y2)
 	{
 		visible = _visible;
 		x1 = _x1;

@@ -76,7 +76,7 @@ interface IMapComponent {
 }
 
 interface Renderer {
-    BoundingBox Transform(BoundingBox bounds, bool snap = false);
+    TouchState Transform(TouchState bounds, bool snap = false);
     float Scale(float alpha);
     void GetOffset(ref float x, ref float y);
     void GetOffset(float depth, ref float x, ref float y);
@@ -246,10 +246,10 @@ interface IInputSink {
     void OnControlPressed(SimpleEngineDotNet.FixedControl control);
     void OnControlReleased(SimpleEngineDotNet.FixedControl control);
     void OnCharTyped(char character);
-    void OnPointerDown(uint pointerId, BoundingBox area);
-    void OnPointerUp(uint pointerId, BoundingBox area);
-    void OnPointerMove(uint pointerId, BoundingBox area);
-    void OnPointerCancel(uint pointerId, BoundingBox area);
+    void OnPointerDown(uint pointerId, TouchState area);
+    void OnPointerUp(uint pointerId, TouchState area);
+    void OnPointerMove(uint pointerId, TouchState area);
+    void OnPointerCancel(uint pointerId, TouchState area);
 }
 
 interface IBindingHost {
@@ -554,13 +554,13 @@ interface InputState {
     {
         get;
     }
-    BoundingBox GetButtonState(uint button = 0u);
+    TouchState GetButtonState(uint button = 0u);
     void ResetButtons();
     uint GetTouchCount();
     bool IsTouchDown(uint touch);
     float GetTouchX(uint touch);
     float GetTouchY(uint touch);
-    BoundingBox GetTouchState(uint touch);
+    TouchState GetTouchState(uint touch);
     void ResetTouches();
 }
 

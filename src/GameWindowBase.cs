@@ -190,7 +190,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		
 		primaryTracks[lane].Start(x, y, SessionRunner.Instance.ElapsedMilliseconds);
 		
-		SessionRunner.Instance.Compositor.OnPrimaryDown(lane, new BoundingBox(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
+		SessionRunner.Instance.Compositor.OnPrimaryDown(lane, new TouchState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
 	protected void EndPrimaryTracks(float x, float y)
@@ -218,7 +218,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return;}
 
 		primaryTracks[lane].SetTime(SessionRunner.Instance.ElapsedMilliseconds);
-		SessionRunner.Instance.Compositor.OnPrimaryUp(lane, new BoundingBox(false, ToScreenX(x), ToScreenY(y), primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY)));
+		SessionRunner.Instance.Compositor.OnPrimaryUp(lane, new TouchState(false, ToScreenX(x), ToScreenY(y), primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY)));
 
 		primaryTracks[lane].Reset();
 	}
@@ -235,7 +235,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return;}
 
 		secondaryTracks[lane].Start(x, y, SessionRunner.Instance.ElapsedMilliseconds);
-		SessionRunner.Instance.Compositor.OnSecondaryDown(lane, new BoundingBox(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
+		SessionRunner.Instance.Compositor.OnSecondaryDown(lane, new TouchState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
 	protected void EndSecondaryTrack(uint lane, float x, float y)
@@ -252,7 +252,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return;}
 
 		secondaryTracks[lane].SetTime(SessionRunner.Instance.ElapsedMilliseconds);
-		SessionRunner.Instance.Compositor.OnSecondaryUp(lane, new BoundingBox(false, ToScreenX(x), ToScreenY(y), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY)));
+		SessionRunner.Instance.Compositor.OnSecondaryUp(lane, new TouchState(false, ToScreenX(x), ToScreenY(y), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY)));
 		secondaryTracks[lane].Reset();
 	}
 
@@ -727,7 +727,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			
 			if(IsTouchDown(secondaryLane) == true)
 			{
-				BoundingBox secondaryState = GetTouchState(secondaryLane);
+				TouchState secondaryState = GetTouchState(secondaryLane);
 				DrawQuad(secondaryState.X2 - halfSize / 2.0f, secondaryState.Y2 - halfSize / 2.0f, halfSize, halfSize, TextStyle.Normal, color);
 				DrawLine(secondaryState.X2, secondaryState.Y2, secondaryState.X1, secondaryState.Y1, thickness, TextStyle.Normal, color);
 				DrawQuad(secondaryState.X1 - size / 2.0f, secondaryState.Y1 - size / 2.0f, size, size, TextStyle.Normal, color);
@@ -747,7 +747,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			
 			if(IsButtonDown(primaryLane) == true)
 			{
-				BoundingBox primaryState = GetButtonState(primaryLane);
+				TouchState primaryState = GetButtonState(primaryLane);
 				DrawQuad(primaryState.X2 - halfSize / 2.0f, primaryState.Y2 - halfSize / 2.0f, halfSize, halfSize, TextStyle.Normal, color);
 				DrawLine(primaryState.X2, primaryState.Y2, primaryState.X1, primaryState.Y1, thickness, TextStyle.Normal, color);
 				DrawQuad(primaryState.X1 - size / 2.0f, primaryState.Y1 - size / 2.0f, size, size, TextStyle.Normal, color);
@@ -820,12 +820,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return ToScreenY(NormalizedY);}
 	}
 
-	public BoundingBox GetButtonState(uint lane)
+	public TouchState GetButtonState(uint lane)
 	{
 		if(!IsPrimaryLane(lane) == true)
-		{return new BoundingBox(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
+		{return new TouchState(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
 
-		return new BoundingBox(IsButtonDown(lane), PointerX, PointerY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
+		return new TouchState(IsButtonDown(lane), PointerX, PointerY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
 	}
 
 	public void ResetButtons()
@@ -861,12 +861,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return ToScreenY(secondaryTracks[lane].CurrentY);
 	}
 
-	public BoundingBox GetTouchState(uint lane)
+	public TouchState GetTouchState(uint lane)
 	{
 		if(!IsSecondaryLane(lane))
-		{return new BoundingBox(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
+		{return new TouchState(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
 		
-		return new BoundingBox(secondaryTracks[lane].IsActive, ToScreenX(secondaryTracks[lane].CurrentX), ToScreenY(secondaryTracks[lane].CurrentY), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY));
+		return new TouchState(secondaryTracks[lane].IsActive, ToScreenX(secondaryTracks[lane].CurrentX), ToScreenY(secondaryTracks[lane].CurrentY), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY));
 	}
 
 	public void ResetTouches()

@@ -117,8 +117,8 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public BoundingBox Transform (BoundingBox bounds, bool snap = false) {
-        BoundingBox result = bounds;
+    public TouchState Transform (TouchState bounds, bool snap = false) {
+        TouchState result = bounds;
 
         result.X1 += offsetX;
         result.Y1 += offsetY;
