@@ -334,26 +334,26 @@ struct Vec2
 
 struct TouchState
 {
-	private bool visible;
+	private bool down;
 	// first corner
 	private float x1, y1;
-	private long frameId;
+	private long elapsedTime;
 	// second corner
 	private float x2, y2;
 	//initialisation
-	public TouchState(bool _visible, float _x1, float _y1, long _frameId, float _x2, float _y2)
+	public TouchState(bool _down, float _x1, float _y1, long _elapsedTime, float _x2, float _y2)
 	{
-		visible = _visible;
+		down = _down;
 		x1 = _x1;
 		y1 = _y1;
-		frameId = _frameId;
+		elapsedTime = _elapsedTime;
 		x2 = _x2;
 		y2 = _y2;
 	}
-	public bool IsVisible { get { return (visible);  } }
+	public bool IsDown { get { return (down);  } }
 	public float X1 { get { return (x1);  } set { x1 = value; } }
 	public float Y1 { get { return (y1);  } set { y1 = value; } }
-	public long FrameId { get { return (frameId);  } }
+	public long ElapsedTime { get { return (elapsedTime);  } }
 	public float X2 { get { return (x2);  } set { x2 = value; } }
 	public float Y2 { get { return (y2);  } set { y2 = value; } }
 	// return the left boundary

@@ -735,7 +735,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 				DrawTextLayout(font, size, secondaryState.X1 - size / 2.0f, secondaryState.Y1 - size / 2.0f, size, size, secondaryLabel, TextAlign.Center, TextStyle.Normal, inverse);
 
 				StringBuilder secondaryFrame = new StringBuilder();
-				secondaryFrame.Append(secondaryState.FrameId);
+				secondaryFrame.Append(secondaryState.ElapsedTime);
 				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Width, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
 			}
 		}
@@ -755,7 +755,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 				DrawTextLayout(font, size, primaryState.X1 - size / 2.0f, primaryState.Y1 - size / 2.0f, size, size, primaryLabel, TextAlign.Center, TextStyle.Normal, inverse);
 
 				StringBuilder primaryFrame = new StringBuilder();
-				primaryFrame.Append(primaryState.FrameId);
+				primaryFrame.Append(primaryState.ElapsedTime);
 				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Width, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
 			}
 		}

@@ -226,7 +226,7 @@ internal class MapEditorScreen : Dialog
 		if (panStart.HasValue)
 		{
 			TouchState pointer = input.GetButtonState(1);
-			if (pointer.IsVisible)
+			if (pointer.IsDown)
 			{
 				pointer = view.Transform(pointer, false);
 				view.SetOffset(panStart.Value.X + (pointer.X2 - pointer.X1), panStart.Value.Y + (pointer.Y2 - pointer.Y1));
@@ -434,7 +434,7 @@ internal class MapEditorScreen : Dialog
 		InputState input = SessionRunner.Instance.Source;
 		if (button == 1 && input.IsTouchDown(0))
 		{
-			if (input.GetTouchState(0).FrameId <= 250)
+			if (input.GetTouchState(0).ElapsedTime <= 250)
 			{
 				twoFingerPanStart = new Vec2(view.OffsetX, view.OffsetY);
 			}
