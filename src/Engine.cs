@@ -1015,7 +1015,7 @@ class SpriteBatch : IRenderTarget
 	const int FloatsPerQuad = 8;
 	const int IndicesPerQuad = 6;
 	const int ColorBytesPerQuad = 16;
-	string fileName;
+	string name;
 	uint sheetId;
 	TextStyle style;
 	bool tinted;
@@ -1030,9 +1030,9 @@ class SpriteBatch : IRenderTarget
 	uint quadCount;
 	RgbaColor tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
 
-	public SpriteBatch(string _file, uint _capacity, bool _allocate = true)
+	public SpriteBatch(string _name, uint _capacity, bool _allocate = true)
 	{
-		fileName = _file;
+		name = _name;
 		Allocate(_capacity);
 	}
 	// starts a new batch for the given sheet
@@ -1066,21 +1066,21 @@ class SpriteBatch : IRenderTarget
 	internal ushort[] Indices { get { return (indices);  } }
 	internal uint QuadCount { get { return (quadCount);  } }
 	/// <summary>
-	/// Draw the first image of the sheet at the given position, scaled by _depth
+	/// Draw the first image of the sheet at the given position, scaled by _scale
 	/// </summary>
-	public void DrawSheet(float _x, float _y, float _depth)
+	public void DrawSheet(float _x, float _y, float _scale)
 	{
 		if ((sheet != null) && (sheet.Count > 0))
-			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _depth, sheet[0u].SourceHeight * _depth, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _scale, sheet[0u].SourceHeight * _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
 	/// <summary>
-	/// Draw a _s sized image centered at the given position
+	/// Draw a _size sized image centered at the given position
 	/// </summary>
-	public void DrawQuad(uint _image, float _x, float _y, float _s)
+	public void DrawQuad(uint _image, float _x, float _y, float _size)
 	{
 		// distance from the center is half the size
-		float dist = _s/2;
-		AddRect(_image, _x - dist, _y - dist, _s, _s, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		float dist = _size/2;
+		AddRect(_image, _x - dist, _y - dist, _size, _size, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
 	/// <summary>
 	/// Draw an image stretched between the two given points with the given width
@@ -1091,10 +1091,10 @@ class SpriteBatch : IRenderTarget
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
 		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
-	public void DrawQuad(uint _image, float _x, float _y, float _s, RgbaColor _color)
+	public void DrawQuad(uint _image, float _x, float _y, float _size, RgbaColor _color)
 	{
-		float dist = _s/2;
-		AddRect(_image, _x - dist, _y - dist, _s, _s, _color);
+		float dist = _size/2;
+		AddRect(_image, _x - dist, _y - dist, _size, _size, _color);
 	}
 	public void DrawStretched(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
 	{
@@ -1116,9 +1116,9 @@ class SpriteBatch : IRenderTarget
 	{
 		DrawRotatedColored(_image, _x, _y, _angle, _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
-	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _xs, float _ys)
+	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _scaleX, float _scaleY)
 	{
-		DrawRotatedColored(_image, _x, _y, _angle, _xs, _ys, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _scaleX, _scaleY, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
 	}
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin
@@ -1157,7 +1157,7 @@ class SpriteBatch : IRenderTarget
 		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, originX, originY, _color);
 	}
 
-	public void DrawRotatedColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _color)
+	public void DrawRotatedColored(uint _image, float _x, float _y, float _angle, float _scaleX, float _scaleY, RgbaColor _color)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
@@ -1165,10 +1165,10 @@ class SpriteBatch : IRenderTarget
 		float originY = 5.0f;
 		if ((sheet != null) && (_image < sheet.Count))
 		{
-			tileWidth = sheet[_image].Width * _xs;
-			tileHeight = sheet[_image].Height * _ys;
-			originX = sheet[_image].OriginX * _xs;
-			originY = sheet[_image].OriginY * _ys;
+			tileWidth = sheet[_image].Width * _scaleX;
+			tileHeight = sheet[_image].Height * _scaleY;
+			originX = sheet[_image].OriginX * _scaleX;
+			originY = sheet[_image].OriginY * _scaleY;
 		}
 		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, originX, originY, _color);
 	}
@@ -1245,31 +1245,31 @@ class SpriteBatch : IRenderTarget
 			Allocate(capacity + grow);
 		}
 		// first vertice of our quad
-		ushort quadFirst = (ushort)(quadCount * 4);
+		ushort firstVertex = (ushort)(quadCount * 4);
 		// quad index
-		uint firstIntOfQuad = quadCount * FloatsPerQuad;
+		uint firstFloat = quadCount * FloatsPerQuad;
 		// index of first rgba integer of image
 		uint firstColorOfQuad = quadCount * ColorBytesPerQuad;
 		// vertice indices of our quad
-		uint firstVertex = quadCount * IndicesPerQuad;
+		uint firstIndex = quadCount * IndicesPerQuad;
 		// add vertex coordinates to our array
-		positions[firstIntOfQuad] = _x;
-		positions[firstIntOfQuad + 1] = _y;
-		positions[firstIntOfQuad + 2] = _x2;
-		positions[firstIntOfQuad + 3] = _y2;
-		positions[firstIntOfQuad + 4] = _x3;
-		positions[firstIntOfQuad + 5] = _y3;
-		positions[firstIntOfQuad + 6] = _x4;
-		positions[firstIntOfQuad + 7] = _y4;
+		positions[firstFloat] = _x;
+		positions[firstFloat + 1] = _y;
+		positions[firstFloat + 2] = _x2;
+		positions[firstFloat + 3] = _y2;
+		positions[firstFloat + 4] = _x3;
+		positions[firstFloat + 5] = _y3;
+		positions[firstFloat + 6] = _x4;
+		positions[firstFloat + 7] = _y4;
 		// texture coordinates needed to match up this 'quad' image with 2 triangles
-		texCoords[firstIntOfQuad] = u0;
-		texCoords[firstIntOfQuad + 1] = v0;
-		texCoords[firstIntOfQuad + 2] = u1;
-		texCoords[firstIntOfQuad + 3] = v0;
-		texCoords[firstIntOfQuad + 4] = u0;
-		texCoords[firstIntOfQuad + 5] = v1;
-		texCoords[firstIntOfQuad + 6] = u1;
-		texCoords[firstIntOfQuad + 7] = v1;
+		texCoords[firstFloat] = u0;
+		texCoords[firstFloat + 1] = v0;
+		texCoords[firstFloat + 2] = u1;
+		texCoords[firstFloat + 3] = v0;
+		texCoords[firstFloat + 4] = u0;
+		texCoords[firstFloat + 5] = v1;
+		texCoords[firstFloat + 6] = u1;
+		texCoords[firstFloat + 7] = v1;
 		// per-vertex colors are only stored when the batch is not tinted
 		if (!IsTinted)
 		{
@@ -1279,12 +1279,12 @@ class SpriteBatch : IRenderTarget
 			SetColorAt(firstColorOfQuad + 12, _color4);
 		}
 		// add indexes, pointing to vertices (and indirectly also texture indexes) for rendering
-		indices[firstVertex] = quadFirst;
-		indices[firstVertex + 1] = (ushort)(quadFirst + 1);
-		indices[firstVertex + 2] = (ushort)(quadFirst + 2);
-		indices[firstVertex + 3] = (ushort)(quadFirst + 1);
-		indices[firstVertex + 4] = (ushort)(quadFirst + 3);
-		indices[firstVertex + 5] = (ushort)(quadFirst + 2);
+		indices[firstIndex] = firstVertex;
+		indices[firstIndex + 1] = (ushort)(firstVertex + 1);
+		indices[firstIndex + 2] = (ushort)(firstVertex + 2);
+		indices[firstIndex + 3] = (ushort)(firstVertex + 1);
+		indices[firstIndex + 4] = (ushort)(firstVertex + 3);
+		indices[firstIndex + 5] = (ushort)(firstVertex + 2);
 		quadCount++;
 	}
 
@@ -1296,30 +1296,30 @@ class SpriteBatch : IRenderTarget
 		colors[_position + 3] = _color.Alpha;
 	}
 
-	private void Allocate(uint _s)
+	private void Allocate(uint _quadCapacity)
 	{
 		using (new TraceScope("Graphical Resources Adjustment", "Size allocated", ""))
 		{
 			if (positions == null)
-				positions = new float[_s * FloatsPerQuad];
+				positions = new float[_quadCapacity * FloatsPerQuad];
 			else
-				System.Array.Resize<float>(ref positions, (int)_s * FloatsPerQuad);
+				System.Array.Resize<float>(ref positions, (int)_quadCapacity * FloatsPerQuad);
 			if (texCoords == null)
-				texCoords = new float[_s * FloatsPerQuad];
+				texCoords = new float[_quadCapacity * FloatsPerQuad];
 			else
-				System.Array.Resize<float>(ref texCoords, (int)_s * FloatsPerQuad);
+				System.Array.Resize<float>(ref texCoords, (int)_quadCapacity * FloatsPerQuad);
 
 			if (indices == null)
-				indices = new ushort[_s * IndicesPerQuad];
+				indices = new ushort[_quadCapacity * IndicesPerQuad];
 			else
-				System.Array.Resize<ushort>(ref indices, (int)_s * IndicesPerQuad);
+				System.Array.Resize<ushort>(ref indices, (int)_quadCapacity * IndicesPerQuad);
 
 			if (colors == null)
-				colors = new byte[_s * ColorBytesPerQuad];
+				colors = new byte[_quadCapacity * ColorBytesPerQuad];
 			else
-				System.Array.Resize<byte>(ref colors, (int)_s * ColorBytesPerQuad);
+				System.Array.Resize<byte>(ref colors, (int)_quadCapacity * ColorBytesPerQuad);
 
-			capacity = _s;
+			capacity = _quadCapacity;
 		}
 	}
 };
