@@ -372,7 +372,7 @@ struct TouchState
 		y2 += _byY;
 	}
 }
-class Scene
+class WireMesh
 {
 	/// <summary>
 	/// Returns the number of nodes that are currently stored

@@ -2,7 +2,7 @@ class Hovercraft : ScreenElement
 {
     private const float NearRange = 40f;
     private const float FarRange = 120f;
-    private Scene outline;
+    private WireMesh outline;
     private Vec2 position;
     private Vec2 velocity;
     private Vec2 acceleration;
@@ -49,10 +49,10 @@ class Hovercraft : ScreenElement
         autoReverse = false;
         inverted = true;
         switchTimer = 0;
-        outline = new Scene();
+        outline = new WireMesh();
         BuildOutline(outline, internalShipSize, internalBallSize, meshColour, nodeSize, linkColour, linkSize);
     }
-    public static void BuildOutline(Scene mesh, float internalShipSize, float internalBallSize, uint meshColour, float nodeSize, uint linkColour, float linkSize)
+    public static void BuildOutline(WireMesh mesh, float internalShipSize, float internalBallSize, uint meshColour, float nodeSize, uint linkColour, float linkSize)
     {
         // Create the outline mesh.
         mesh.AddNode(new CircleNode(0f, 0f, 0f, meshColour, nodeSize));

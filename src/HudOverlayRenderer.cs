@@ -27,7 +27,7 @@ class HudOverlayRenderer : Renderer {
 
     List<Vec2> hexagonPoints;
 
-    Dictionary<ResultsIntermission.Medal, Scene> medalScenes;
+    Dictionary<ResultsIntermission.Medal, WireMesh> medalScenes;
 
     #endregion members
 
@@ -47,25 +47,25 @@ class HudOverlayRenderer : Renderer {
             this.hexagonPoints.Add(point);
         }
 
-        medalScenes = new Dictionary<ResultsIntermission.Medal, Scene>(Enum.GetValues(typeof(ResultsIntermission.Medal)).Length);
+        medalScenes = new Dictionary<ResultsIntermission.Medal, WireMesh>(Enum.GetValues(typeof(ResultsIntermission.Medal)).Length);
 
         // none
-        Scene none = new Scene();
+        WireMesh none = new WireMesh();
         MedalEffect.BuildPentagon(none, 0.5f, 0.25f, 6u, UiMetrics.Instance.LineHeightC, 7u, UiMetrics.Instance.LineHeightG);
         this.medalScenes.Add(ResultsIntermission.Medal.None, none);
 
         // bronze
-        Scene bronze = new Scene();
+        WireMesh bronze = new WireMesh();
         MedalEffect.BuildPentagon(bronze, 0.5f, 0.25f, 16u, UiMetrics.Instance.LineHeightC, 17u, UiMetrics.Instance.LineHeightG);
         this.medalScenes.Add(ResultsIntermission.Medal.Bronze, bronze);
 
         // silver
-        Scene silver = new Scene();
+        WireMesh silver = new WireMesh();
         MedalEffect.BuildPentagon(silver, 0.5f, 0.25f, 14u, UiMetrics.Instance.LineHeightB, 15u, UiMetrics.Instance.LineHeightF);
         this.medalScenes.Add(ResultsIntermission.Medal.Silver, silver);
 
         // gold
-        Scene gold = new Scene();
+        WireMesh gold = new WireMesh();
         MedalEffect.BuildPentagon(gold, 0.5f, 0.25f, 12u, UiMetrics.Instance.LineHeightA, 13u, UiMetrics.Instance.LineHeightE);
         this.medalScenes.Add(ResultsIntermission.Medal.Gold, gold);
 
@@ -344,7 +344,7 @@ class HudOverlayRenderer : Renderer {
             matrix.Translate(x, y, 0);
         }
 
-        Scene scene = this.medalScenes[ResultsIntermission.Medal.None];
+        WireMesh scene = this.medalScenes[ResultsIntermission.Medal.None];
         try {
             scene = medalScenes[medal];
         }

@@ -44,7 +44,7 @@ internal class MapEditorScreen : Dialog
 	SaveMapScreen mapExporter;
 
 	StringBuilder mapName = new StringBuilder("");
-	Scene bodyScene = PlayerCraft.BuildBodyMesh();
+	WireMesh bodyScene = PlayerCraft.BuildBodyMesh();
 	SpriteBatch spriteBatch = new SpriteBatch("EditWorld.DrawWorld", 1500, false);
 
 	Vec2? panStart = null;

@@ -4,7 +4,7 @@ using SimpleEngineDotNet;
 
 class MedalEffect : ScreenElement
 {
-    private Scene scene;
+    private WireMesh scene;
     private float sparkScale;
     private float sparkLength;
     private bool isLeftSide;
@@ -65,11 +65,11 @@ class MedalEffect : ScreenElement
                 }
         }
 
-        scene = new Scene();
+        scene = new WireMesh();
         BuildPentagon(scene, outerRadius, innerRadius, nodeColour, nodeSize, linkColour, linkSize);
     }
 
-    public static void BuildPentagon(Scene polygon, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
+    public static void BuildPentagon(WireMesh polygon, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
     {
         float gap = 360.0f / 5.0f;
 

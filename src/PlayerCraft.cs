@@ -21,7 +21,7 @@ internal class PlayerCraft
     private bool hasMotion;
     private bool mapStarted;
     private Tween stage = new Tween(0f);
-    private Scene body = BuildBodyMesh();
+    private WireMesh body = BuildBodyMesh();
     private PreResultsEffects pendingEffects;
     private LevelMap.MapStorageLocations warpLocation;
     private string warpDestination;
@@ -32,9 +32,9 @@ internal class PlayerCraft
         Reset(0f);
     }
 
-    public static Scene BuildBodyMesh()
+    public static WireMesh BuildBodyMesh()
     {
-        Scene mesh = new Scene();
+        WireMesh mesh = new WireMesh();
         mesh.AddNode(new CircleNode(0f, -Radius, 0f, 0u, 4f));
         mesh.AddNode(new CircleNode(-Radius * 0.75f, Radius * 0.75f, 0f, 0u, 3f));
         mesh.AddNode(new CircleNode(0f, Radius * 0.25f, 0f, 0u, 3f));

@@ -7,7 +7,7 @@ class ProgressScreen : Actor
 {
     private bool resourcesRegistered;
     private float progress;
-    private Scene cursorScene;
+    private WireMesh cursorScene;
     private static SheetGenerator primarySheetGenerator;
     private static SheetGenerator secondarySheetGenerator;
     private static SheetGenerator accentSheetGenerator;
@@ -372,7 +372,7 @@ class ProgressScreen : Actor
         {
             return;
         }
-        this.cursorScene = new Scene();
+        this.cursorScene = new WireMesh();
         this.cursorScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.KnobSize));
         this.cursorScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
         this.cursorScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
