@@ -22,9 +22,9 @@ class ArgumentReader
 
     private string[] mArgs;
 
-    public ArgumentReader(string[] pargs)
+    public ArgumentReader(string[] args)
     {
-        mArgs = pargs;
+        mArgs = args;
     }
 
     public uint ArgumentCount { get { return (uint)mArgs.Length; } }
@@ -47,19 +47,19 @@ class ArgumentReader
 
     public bool MarkersOption { get { return IsName(StringTable.Get(5775)); } }
 
-    public bool IsAssetPathArgument(uint num) { return IsName(num, AssetPathKey); }
+    public bool IsAssetPathArgument(uint index) { return IsName(index, AssetPathKey); }
 
-    public bool IsProfileClassArgument(uint num) { return IsName(num, ProfileClassKey); }
+    public bool IsProfileClassArgument(uint index) { return IsName(index, ProfileClassKey); }
 
-    public bool IsProfileBlockArgument(uint num) { return IsName(num, ProfileBlockKey); }
+    public bool IsProfileBlockArgument(uint index) { return IsName(index, ProfileBlockKey); }
 
-    public bool IsSpriteConvertArgument(uint num) { return IsName(num, SpriteConvertKey); }
+    public bool IsSpriteConvertArgument(uint index) { return IsName(index, SpriteConvertKey); }
 
     public bool CropOption { get { return IsName(StringTable.Get(5827)); } }
 
-    public bool IsFontConvertArgument(uint num) { return IsName(num, FontConvertKey); }
+    public bool IsFontConvertArgument(uint index) { return IsName(index, FontConvertKey); }
 
-    public bool IsWavConvertArgument(uint num) { return IsName(num, WavConvertKey); }
+    public bool IsWavConvertArgument(uint index) { return IsName(index, WavConvertKey); }
 
     public string GetRequiredArgument(string option, string valueName, uint index)
     {
@@ -119,13 +119,13 @@ class ArgumentReader
         return false;
     }
 
-    private bool IsName(uint num, string name)
+    private bool IsName(uint index, string name)
     {
-        return (mArgs[num].ToUpper() == (@"-" + name.ToUpper()));
+        return (mArgs[index].ToUpper() == (@"-" + name.ToUpper()));
     }
 
-    private bool IsValid(uint num)
+    private bool IsValid(uint index)
     {
-        return (num < mArgs.Length);
+        return (index < mArgs.Length);
     }
 }

@@ -18,9 +18,9 @@ class ConverterRegistry
     /// </summary>
     internal ConverterRegistry.GlyphFilter FindConverter(string key)
     {
-        if (mProcessor.ContainsKey(key))
+        if (mConverters.ContainsKey(key))
         {
-            return mProcessor[key];
+            return mConverters[key];
         }
         return null;
     }
@@ -31,15 +31,15 @@ class ConverterRegistry
     ///Second parameter is the pixel height value. It is equal to font height.
     ///Third parameter is the current output character and returned value is a new one.
     /// </summary>
-    public delegate PixelBuffer GlyphFilter(char c, UInt32 height, PixelBuffer i);
+    public delegate PixelBuffer GlyphFilter(char c, UInt32 height, PixelBuffer glyph);
 
     /// <summary>
     /// Sets a string key equal to a function pointer.
     /// </summary>
-    public void AddConverter(string key, ConverterRegistry.GlyphFilter _processor)
+    public void AddConverter(string key, ConverterRegistry.GlyphFilter converter)
     {
-        mProcessor.Add(key, _processor);
+        mConverters.Add(key, converter);
     }
 
-    private Dictionary<string, ConverterRegistry.GlyphFilter> mProcessor = new Dictionary<string, ConverterRegistry.GlyphFilter>();
+    private Dictionary<string, ConverterRegistry.GlyphFilter> mConverters = new Dictionary<string, ConverterRegistry.GlyphFilter>();
 }

@@ -39,50 +39,50 @@ partial class FontConverter
 
         GlyphTable table = new GlyphTable();
 
-        UInt32 length;
+        UInt32 padding;
 
         // Loop over all 8bit character and get their new allocation.
         for (char c = FirstCharacter; c <= LastCharacter; c++)
         {
             LogWriter.Instance.Write(StringTable.Get(6856) + (int)c);
 
-            PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
+            PixelBuffer character = RenderGlyph(typeface, c, height, filter, out padding);
 
             // Adds the width and height to the glyph table.
             table.AddGlyph(character.PaddedWidth, character.PaddedHeight);
 
             // Do a little error checking.
-            if (mLengthMark.HasValue)
+            if (mGlyphPadding.HasValue)
             {
-                if (mLengthMark.Value != length)
+                if (mGlyphPadding.Value != padding)
                     throw new EngineException(@"The above character isn't the same a one before it.");
             }
             else
             {
-                mLengthMark = length;
+                mGlyphPadding = padding;
             }
         }
 
         // Calculates new X and Y dimentions of a single tiled sprite sheet.
-        UInt32 columns = 0;
-        UInt32 rows = 0;
-        bool packed = table.FindSheetSize(out columns, out rows);
+        UInt32 sheet_width = 0;
+        UInt32 sheet_height = 0;
+        bool packed = table.FindSheetSize(out sheet_width, out sheet_height);
         List<GlyphTable.GlyphEntry> entries = null;
         if (!packed)
         {
             throw new EngineException(StringTable.Get(7073));
         }
-        entries = table.PlaceGlyphs(columns, rows);
+        entries = table.PlaceGlyphs(sheet_width, sheet_height);
 
         using (Stream output_stream = Application.ResourceProvider.CreateStream(output_file, SpriteSheetReader.AssetPath))
         {
-            SpriteSheetWriter writer = new SpriteSheetWriter(output_stream, 256u, packed, columns, rows, height, line_height, baseline, kerning, mLengthMark.Value);
+            SpriteSheetWriter writer = new SpriteSheetWriter(output_stream, 256u, packed, sheet_width, sheet_height, height, line_height, baseline, kerning, mGlyphPadding.Value);
             int index = 0;
             for (char c = FirstCharacter; c <= LastCharacter; c++)
             {
                 LogWriter.Instance.Write(StringTable.Get(7157) + (int)c);
 
-                PixelBuffer character = RenderGlyph(typeface, c, height, filter, out length);
+                PixelBuffer character = RenderGlyph(typeface, c, height, filter, out padding);
                 writer.WriteFrameRuns(character, entries[index].X, entries[index].Y);
                 index++;
             }
@@ -97,7 +97,7 @@ partial class FontConverter
     /// Renders a single character of the font into a pixel buffer.
     /// A character missing from the font is replaced by a marked 'I'.
     /// </summary>
-    public PixelBuffer RenderGlyph(GlyphTypeface typeface, char c, uint height, ConverterRegistry.GlyphFilter filter, out uint length)
+    public PixelBuffer RenderGlyph(GlyphTypeface typeface, char c, uint height, ConverterRegistry.GlyphFilter filter, out uint padding)
     {
         double size = height;
         ushort glyph_index;
@@ -107,7 +107,7 @@ partial class FontConverter
         }
         catch (Exception)
         {
-            PixelBuffer substitute = RenderGlyph(typeface, 'I', height, filter, out length);
+            PixelBuffer substitute = RenderGlyph(typeface, 'I', height, filter, out padding);
             substitute.Fill(new RgbaColor(255, 255, 255, 128));
             LogWriter.Instance.WriteError(StringTable.Get(7149) + substitute.PaddedWidth
                 + StringTable.Get(7135) + substitute.PaddedHeight
@@ -163,11 +163,11 @@ partial class FontConverter
         {
             uint width_before = buffer.PaddedWidth;
             buffer = filter(c, height, buffer);
-            length = buffer.PaddedWidth - width_before;
+            padding = buffer.PaddedWidth - width_before;
         }
         else
         {
-            length = 0u;
+            padding = 0u;
         }
         return buffer;
     }
@@ -197,8 +197,8 @@ partial class FontConverter
         }
     }
 
-    // Dynamic length of the last conversion.
-    private Nullable<uint> mLengthMark = null;
+    // Dynamic padding of the last conversion.
+    private Nullable<uint> mGlyphPadding = null;
 
     private struct GdiKerningPair
     {
