@@ -53,7 +53,7 @@ class ImageFilters
         return ImageFilters.ApplyKernel(source, kernel, ImageFilters.FilterMode.Normal, 1U, 1f);
     }
 
-    public static PixelBuffer DetectEdges(PixelBuffer source)
+    public static PixelBuffer Erode(PixelBuffer source)
     {
         ImageFilters.KernelEntry[] kernel = new ImageFilters.KernelEntry[9];
         kernel[0].Set(-1, -1, 0.35f);
@@ -68,7 +68,7 @@ class ImageFilters
         return ImageFilters.ApplyKernel(source, kernel, ImageFilters.FilterMode.Erode, 0U, 1f);
     }
 
-    public static PixelBuffer Sharpen(PixelBuffer source, float amount = 0.15f)
+    public static PixelBuffer Dilate(PixelBuffer source, float amount = 0.15f)
     {
         ImageFilters.KernelEntry[] kernel = new ImageFilters.KernelEntry[9];
         kernel[0].Set(-1, -1, 0.35f);
@@ -86,7 +86,7 @@ class ImageFilters
         return ImageFilters.ApplyKernel(source, kernel, ImageFilters.FilterMode.Dilate, 1U, divisor);
     }
 
-    public static PixelBuffer Scale(PixelBuffer source, float factor)
+    public static PixelBuffer ScaleAlpha(PixelBuffer source, float factor)
     {
         PixelBuffer result = new PixelBuffer(source.PaddedWidth, source.PaddedHeight, source.OriginX, source.OriginY, false);
         for (uint row = 0U; row < source.PaddedHeight; ++row)

@@ -2,7 +2,7 @@ internal class LightingEffects
 {
 	public static PixelBuffer ApplyShadow(char ch, uint amount, PixelBuffer source)
 	{
-		 PixelBuffer buffer = ImageFilters.DetectEdges(source);
+		 PixelBuffer buffer = ImageFilters.Erode(source);
 		 System.Collections.Generic.SortedDictionary<float, RgbaColor> ramp = new System.Collections.Generic.SortedDictionary<float,RgbaColor>();
 
 		 ramp.Add(-0.65f, new RgbaColor(224,224,224,224));
@@ -31,10 +31,10 @@ internal class LightingEffects
 
 		for (uint pass = 0; pass < 10; pass++)
 		{
-			result = ImageFilters.Sharpen(result, 0.15f);
+			result = ImageFilters.Dilate(result, 0.15f);
 		}
             
-		result = ImageFilters.Scale(result, 0.2f);
+		result = ImageFilters.ScaleAlpha(result, 0.2f);
 
 		shaded.BlendInto(result, 10, 10, BlendMode.Normal);
 		
