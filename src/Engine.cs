@@ -1028,7 +1028,7 @@ class SpriteBatch : IRenderTarget
 	SpriteSheet sheet;
 	// number of quads in buffer
 	uint quadCount;
-	RgbaColor tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+	RgbaColor tint = new RgbaColor(255, 255, 255, 255);
 
 	public SpriteBatch(string _name, uint _capacity, bool _allocate = true)
 	{
@@ -1041,7 +1041,7 @@ class SpriteBatch : IRenderTarget
 		sheetId = _sheetId;
 		style = _style;
 		tinted = false;
-		tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+		tint = new RgbaColor(255, 255, 255, 255);
 		quadCount = 0;
 		sheet = SessionRunner.Instance.ActiveWindow.GetSheet(_sheetId);
 	}
@@ -1071,7 +1071,7 @@ class SpriteBatch : IRenderTarget
 	public void DrawSheet(float _x, float _y, float _scale)
 	{
 		if ((sheet != null) && (sheet.Count > 0))
-			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _scale, sheet[0u].SourceHeight * _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _scale, sheet[0u].SourceHeight * _scale, new RgbaColor(255, 255, 255, 255));
 	}
 	/// <summary>
 	/// Draw a _size sized image centered at the given position
@@ -1080,7 +1080,7 @@ class SpriteBatch : IRenderTarget
 	{
 		// distance from the center is half the size
 		float dist = _size/2;
-		AddRect(_image, _x - dist, _y - dist, _size, _size, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		AddRect(_image, _x - dist, _y - dist, _size, _size, new RgbaColor(255, 255, 255, 255));
 	}
 	/// <summary>
 	/// Draw an image stretched between the two given points with the given width
@@ -1089,7 +1089,7 @@ class SpriteBatch : IRenderTarget
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
-		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, new RgbaColor(255, 255, 255, 255));
 	}
 	public void DrawQuad(uint _image, float _x, float _y, float _size, RgbaColor _color)
 	{
@@ -1110,15 +1110,15 @@ class SpriteBatch : IRenderTarget
 	}
 	public void DrawFrame(uint _image, float _x, float _y)
 	{
-		DrawFrameColored(_image, _x, _y, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawFrameColored(_image, _x, _y, new RgbaColor(255, 255, 255, 255));
 	}
 	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _scale)
 	{
-		DrawRotatedColored(_image, _x, _y, _angle, _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _scale, new RgbaColor(255, 255, 255, 255));
 	}
 	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _scaleX, float _scaleY)
 	{
-		DrawRotatedColored(_image, _x, _y, _angle, _scaleX, _scaleY, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _scaleX, _scaleY, new RgbaColor(255, 255, 255, 255));
 	}
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin

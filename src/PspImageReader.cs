@@ -27,7 +27,7 @@ class PspImageReader
         PixelBuffer image = new PixelBuffer((uint)info.Width, (uint)info.Height, false);
         if (!hasMask)
         {
-            image.Fill(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+            image.Fill(new RgbaColor(255, 255, 255, 255));
         }
 
         ReadBlocks(reader, info, image, hasMask);

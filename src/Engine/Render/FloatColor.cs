@@ -98,10 +98,10 @@ struct FloatColor
             return new RgbaColor(1.0f, 1.0f, 1.0f, 1.0f);
 
         if (aKey < aColorByKey.Keys[0])
-            return new RgbaColor((byte)0, (byte)0, (byte)0, (byte)0);
+            return new RgbaColor(0, 0, 0, 0);
 
         if (aKey > aColorByKey.Keys[aColorByKey.Count - 1])
-            return new RgbaColor((byte)0, (byte)0, (byte)0, (byte)0);
+            return new RgbaColor(0, 0, 0, 0);
 
         for (int i = 0; i <= aColorByKey.Count - 2; i++)
         {
@@ -119,7 +119,7 @@ struct FloatColor
             }
         }
 
-        return new RgbaColor((byte)0, (byte)0, (byte)0, (byte)0);
+        return new RgbaColor(0, 0, 0, 0);
     }
 
     public RgbaColor ToColor

@@ -17,15 +17,15 @@ class GradientPainter : PixelWriter
         float vRelY;
         float vDistance;
 
-        float CenterX = (float)Bitmap.PaddedWidth / 2.0f;
-        float CenterY = (float)Bitmap.PaddedHeight / 2.0f;
+        float CenterX = Bitmap.PaddedWidth / 2.0f;
+        float CenterY = Bitmap.PaddedHeight / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = ((float)x + 0.5f - CenterX) / CenterX;
-                vRelY = ((float)y + 0.5f - CenterY) / CenterY;
+                vRelX = (x + 0.5f - CenterX) / CenterX;
+                vRelY = (y + 0.5f - CenterY) / CenterY;
                 vDistance = (float)Math.Sqrt(vRelX * vRelX + vRelY * vRelY);
                 vDistance = vDistance / aRangeFrom0To1;
 
@@ -44,15 +44,15 @@ class GradientPainter : PixelWriter
         float vRelY;
         float vDistance;
 
-        float CenterX = (float)Bitmap.PaddedWidth / 2.0f;
-        float CenterY = (float)Bitmap.PaddedHeight / 2.0f;
+        float CenterX = Bitmap.PaddedWidth / 2.0f;
+        float CenterY = Bitmap.PaddedHeight / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = ((float)x + 0.5f - CenterX) / CenterX;
-                vRelY = ((float)y + 0.5f - CenterY) / CenterY;
+                vRelX = (x + 0.5f - CenterX) / CenterX;
+                vRelY = (y + 0.5f - CenterY) / CenterY;
                 vDistance = (float)Math.Sqrt(vRelX * vRelX + vRelY * vRelY);
 
                 if (vDistance <= 1.0f)
@@ -68,13 +68,13 @@ class GradientPainter : PixelWriter
     {
         float vRelX;
 
-        float CenterX = (float)Bitmap.PaddedWidth / 2.0f;
+        float CenterX = Bitmap.PaddedWidth / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = System.Math.Abs(((float)x + 0.5f - CenterX) / CenterX);
+                vRelX = System.Math.Abs((x + 0.5f - CenterX) / CenterX);
 
                 vRelX = vRelX / aRangeFrom0To1;
                 if (!limit1 || vRelX <= 1.0f)
@@ -90,11 +90,11 @@ class GradientPainter : PixelWriter
     {
         float vRelY;
 
-        float CenterY = (float)Bitmap.PaddedHeight / 2.0f;
+        float CenterY = Bitmap.PaddedHeight / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
-            vRelY = System.Math.Abs(((float)y + 0.5f - CenterY) / CenterY);
+            vRelY = System.Math.Abs((y + 0.5f - CenterY) / CenterY);
 
             vRelY = vRelY / aRangeFrom0To1;
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
@@ -112,21 +112,21 @@ class GradientPainter : PixelWriter
     {
         float vRelX;
 
-        float CenterX = (float)Bitmap.PaddedWidth / 2.0f;
+        float CenterX = Bitmap.PaddedWidth / 2.0f;
 
         float vRowPart, vRange;
         FloatColor vColorStart, vColorEnd;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
-            vRowPart = (float)y / ((float)Bitmap.PaddedHeight - 1.0f);
+            vRowPart = y / (Bitmap.PaddedHeight - 1.0f);
             vRange = aRange_Top + (aRange_Bottom - aRange_Top) * vRowPart;
             vColorStart = aColorStart_Top.Lerp(aColorStart_Bottom, vRowPart);
             vColorEnd = aColorEnd_Top.Lerp(aColorEnd_Bottom, vRowPart);
 
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = System.Math.Abs(((float)x + 0.5f - CenterX) / CenterX);
+                vRelX = System.Math.Abs((x + 0.5f - CenterX) / CenterX);
                 vRelX = vRelX / vRange;
                 BlendPixel(x, y, vColorStart.Lerp(vColorEnd, vRelX).ToColor);
             }
@@ -140,7 +140,7 @@ class GradientPainter : PixelWriter
     {
         float vRelY;
 
-        float CenterY = (float)Bitmap.PaddedHeight / 2.0f;
+        float CenterY = Bitmap.PaddedHeight / 2.0f;
 
         float vColumnPart, vRange;
         FloatColor vColorStart, vColorEnd;
@@ -149,12 +149,12 @@ class GradientPainter : PixelWriter
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vColumnPart = (float)x / ((float)Bitmap.PaddedWidth - 1.0f);
+                vColumnPart = x / (Bitmap.PaddedWidth - 1.0f);
                 vRange = aRange_Left + (aRange_Right - aRange_Left) * vColumnPart;
                 vColorStart = aColorStart_Left.Lerp(aColorStart_Right, vColumnPart);
                 vColorEnd = aColorEnd_Left.Lerp(aColorEnd_Right, vColumnPart);
 
-                vRelY = System.Math.Abs(((float)y + 0.5f - CenterY) / CenterY);
+                vRelY = System.Math.Abs((y + 0.5f - CenterY) / CenterY);
                 vRelY = vRelY / vRange;
                 BlendPixel(x, y, vColorStart.Lerp(vColorEnd, vRelY).ToColor);
             }
