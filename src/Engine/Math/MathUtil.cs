@@ -1,4 +1,5 @@
 using System;
+using OpenTK;
 
 class MathUtil
 {
@@ -51,12 +52,12 @@ class MathUtil
 
     public static float ToRadians(float aDegrees)
     {
-        return aDegrees * 3.1415927f / 180.0f;
+        return aDegrees * MathHelper.Pi / 180.0f;
     }
 
     public static float ToDegrees(float aRadians)
     {
-        return aRadians * 180.0f / 3.1415927f;
+        return aRadians * 180.0f / MathHelper.Pi;
     }
 
     public static void Normalize(ref float aX, ref float aY)

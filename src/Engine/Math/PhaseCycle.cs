@@ -1,4 +1,5 @@
 using System;
+using OpenTK;
 
 class PhaseCycle
 {
@@ -44,7 +45,7 @@ class PhaseCycle
         if (aPhase >= 1.0f || aPhase < 0.0f)
             aPhase -= (float)Math.Floor(aPhase);
 
-        float vValue = (aPhase * 2.0f - 1.0f) * 3.1415927f;
+        float vValue = (aPhase * 2.0f - 1.0f) * MathHelper.Pi;
         vValue = (float)Math.Cos(vValue);
         vValue = (vValue + 1.0f) * 0.5f;
         return vValue;

@@ -1,4 +1,5 @@
 using System;
+using OpenTK;
 
 class Tween
 {
@@ -65,18 +66,18 @@ class Tween
         float vValue;
         if (aEasing == Tween.EasingType.In)
         {
-            vValue = -3.1415927f + aAmount * 3.1415927f * 0.5f;
+            vValue = -MathHelper.Pi + aAmount * MathHelper.Pi * 0.5f;
             vValue = (float)Math.Cos(vValue);
             vValue++;
         }
         else if (aEasing == Tween.EasingType.Out)
         {
-            vValue = -1.5707964f + aAmount * 3.1415927f * 0.5f;
+            vValue = -MathHelper.PiOver2 + aAmount * MathHelper.Pi * 0.5f;
             vValue = (float)Math.Cos(vValue);
         }
         else
         {
-            vValue = (aAmount - 1.0f) * 3.1415927f;
+            vValue = (aAmount - 1.0f) * MathHelper.Pi;
             vValue = (float)Math.Cos(vValue);
             vValue = (vValue + 1.0f) * 0.5f;
         }
