@@ -11,26 +11,26 @@ class GradientPainter : PixelWriter
     /// <summary>
     /// A color gradient from the center to the edge, scaled by the range.
     /// </summary>
-    public void PaintRadialGradient(FloatColor aColorRedGreenBlueTransparent_Center, FloatColor aColorRedGreenBlueTransparent_Edge, float aRangeFrom0To1 = 1.0f)
+    public void PaintRadialGradient(FloatColor aCenterColor, FloatColor aEdgeColor, float aRange = 1.0f)
     {
         float vRelX;
         float vRelY;
         float vDistance;
 
-        float CenterX = Bitmap.PaddedWidth / 2.0f;
-        float CenterY = Bitmap.PaddedHeight / 2.0f;
+        float vCenterX = Bitmap.PaddedWidth / 2.0f;
+        float vCenterY = Bitmap.PaddedHeight / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = (x + 0.5f - CenterX) / CenterX;
-                vRelY = (y + 0.5f - CenterY) / CenterY;
+                vRelX = (x + 0.5f - vCenterX) / vCenterX;
+                vRelY = (y + 0.5f - vCenterY) / vCenterY;
                 vDistance = (float)Math.Sqrt(vRelX * vRelX + vRelY * vRelY);
-                vDistance = vDistance / aRangeFrom0To1;
+                vDistance = vDistance / aRange;
 
                 if (vDistance <= 1.0f)
-                    BlendPixel(x, y, aColorRedGreenBlueTransparent_Center.Lerp(aColorRedGreenBlueTransparent_Edge, vDistance).ToColor);
+                    BlendPixel(x, y, aCenterColor.Lerp(aEdgeColor, vDistance).ToColor);
             }
         }
     }
@@ -38,25 +38,25 @@ class GradientPainter : PixelWriter
     /// <summary>
     /// A color gradient from the center (key 0.0) to the edge (key 1.0).
     /// </summary>
-    public void PaintRadialGradientSorted(SortedList<float, FloatColor> aColorRedGreenBlueTransparent_ColorByKey)
+    public void PaintRadialGradientSorted(SortedList<float, FloatColor> aColorByKey)
     {
         float vRelX;
         float vRelY;
         float vDistance;
 
-        float CenterX = Bitmap.PaddedWidth / 2.0f;
-        float CenterY = Bitmap.PaddedHeight / 2.0f;
+        float vCenterX = Bitmap.PaddedWidth / 2.0f;
+        float vCenterY = Bitmap.PaddedHeight / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = (x + 0.5f - CenterX) / CenterX;
-                vRelY = (y + 0.5f - CenterY) / CenterY;
+                vRelX = (x + 0.5f - vCenterX) / vCenterX;
+                vRelY = (y + 0.5f - vCenterY) / vCenterY;
                 vDistance = (float)Math.Sqrt(vRelX * vRelX + vRelY * vRelY);
 
                 if (vDistance <= 1.0f)
-                    BlendPixel(x, y, FloatColor.Sample(aColorRedGreenBlueTransparent_ColorByKey, vDistance));
+                    BlendPixel(x, y, FloatColor.Sample(aColorByKey, vDistance));
             }
         }
     }
@@ -64,21 +64,21 @@ class GradientPainter : PixelWriter
     /// <summary>
     /// A linear fade from the vertical center line to the left and right edges.
     /// </summary>
-    public void PaintHorizontalGradient(FloatColor aColorRedGreenBlueTransparent_Start, FloatColor aColorRedGreenBlueTransparent_End, float aRangeFrom0To1 = 1.0f, bool limit1 = false)
+    public void PaintHorizontalGradient(FloatColor aStartColor, FloatColor aEndColor, float aRange = 1.0f, bool aClipToRange = false)
     {
         float vRelX;
 
-        float CenterX = Bitmap.PaddedWidth / 2.0f;
+        float vCenterX = Bitmap.PaddedWidth / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = System.Math.Abs((x + 0.5f - CenterX) / CenterX);
+                vRelX = System.Math.Abs((x + 0.5f - vCenterX) / vCenterX);
 
-                vRelX = vRelX / aRangeFrom0To1;
-                if (!limit1 || vRelX <= 1.0f)
-                    BlendPixel(x, y, aColorRedGreenBlueTransparent_Start.Lerp(aColorRedGreenBlueTransparent_End, vRelX).ToColor);
+                vRelX = vRelX / aRange;
+                if (!aClipToRange || vRelX <= 1.0f)
+                    BlendPixel(x, y, aStartColor.Lerp(aEndColor, vRelX).ToColor);
             }
         }
     }
@@ -86,21 +86,21 @@ class GradientPainter : PixelWriter
     /// <summary>
     /// A linear fade from the horizontal center line to the top and bottom edges.
     /// </summary>
-    public void PaintVerticalGradient(FloatColor aColorRedGreenBlueTransparent_Start, FloatColor aColorRedGreenBlueTransparent_End, float aRangeFrom0To1 = 1.0f, bool limit1 = false)
+    public void PaintVerticalGradient(FloatColor aStartColor, FloatColor aEndColor, float aRange = 1.0f, bool aClipToRange = false)
     {
         float vRelY;
 
-        float CenterY = Bitmap.PaddedHeight / 2.0f;
+        float vCenterY = Bitmap.PaddedHeight / 2.0f;
 
         for (UInt32 y = 0; y < Bitmap.PaddedHeight; y++)
         {
-            vRelY = System.Math.Abs((y + 0.5f - CenterY) / CenterY);
+            vRelY = System.Math.Abs((y + 0.5f - vCenterY) / vCenterY);
 
-            vRelY = vRelY / aRangeFrom0To1;
+            vRelY = vRelY / aRange;
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                if (!limit1 || vRelY <= 1.0f)
-                    BlendPixel(x, y, aColorRedGreenBlueTransparent_Start.Lerp(aColorRedGreenBlueTransparent_End, vRelY).ToColor);
+                if (!aClipToRange || vRelY <= 1.0f)
+                    BlendPixel(x, y, aStartColor.Lerp(aEndColor, vRelY).ToColor);
             }
         }
     }
@@ -112,7 +112,7 @@ class GradientPainter : PixelWriter
     {
         float vRelX;
 
-        float CenterX = Bitmap.PaddedWidth / 2.0f;
+        float vCenterX = Bitmap.PaddedWidth / 2.0f;
 
         float vRowPart, vRange;
         FloatColor vColorStart, vColorEnd;
@@ -126,7 +126,7 @@ class GradientPainter : PixelWriter
 
             for (UInt32 x = 0; x < Bitmap.PaddedWidth; x++)
             {
-                vRelX = System.Math.Abs((x + 0.5f - CenterX) / CenterX);
+                vRelX = System.Math.Abs((x + 0.5f - vCenterX) / vCenterX);
                 vRelX = vRelX / vRange;
                 BlendPixel(x, y, vColorStart.Lerp(vColorEnd, vRelX).ToColor);
             }
@@ -140,7 +140,7 @@ class GradientPainter : PixelWriter
     {
         float vRelY;
 
-        float CenterY = Bitmap.PaddedHeight / 2.0f;
+        float vCenterY = Bitmap.PaddedHeight / 2.0f;
 
         float vColumnPart, vRange;
         FloatColor vColorStart, vColorEnd;
@@ -154,7 +154,7 @@ class GradientPainter : PixelWriter
                 vColorStart = aColorStart_Left.Lerp(aColorStart_Right, vColumnPart);
                 vColorEnd = aColorEnd_Left.Lerp(aColorEnd_Right, vColumnPart);
 
-                vRelY = System.Math.Abs((y + 0.5f - CenterY) / CenterY);
+                vRelY = System.Math.Abs((y + 0.5f - vCenterY) / vCenterY);
                 vRelY = vRelY / vRange;
                 BlendPixel(x, y, vColorStart.Lerp(vColorEnd, vRelY).ToColor);
             }
