@@ -7,7 +7,7 @@ class InputBinding
     private string mName;
     private char mCharacter;
     private bool mRepeats;
-    private InputBinding.ValueSource mHandler;
+    private InputBinding.ValueSource mValueReader;
     private Key? mKey = null;
     private MouseButton? mMouseButton = null;
 
@@ -27,11 +27,11 @@ class InputBinding
         mMouseButton = button;
     }
 
-    public InputBinding(FixedControl control, string name, InputBinding.ValueSource handler, bool repeats = false)
+    public InputBinding(FixedControl control, string name, InputBinding.ValueSource valueReader, bool repeats = false)
     {
         mControl = control;
         mName = name;
-        mHandler = handler;
+        mValueReader = valueReader;
         mRepeats = repeats;
     }
 
@@ -47,7 +47,7 @@ class InputBinding
 
     public MouseButton? MouseButton { get { return mMouseButton; } }
 
-    public InputBinding.ValueSource Handler { get { return mHandler; } }
+    public InputBinding.ValueSource ValueReader { get { return mValueReader; } }
 
     public delegate float ValueSource();
 }

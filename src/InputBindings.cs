@@ -273,7 +273,7 @@ new InputBinding(FixedControl.Joystick1_Start,					StringTable.Get(7859),						s
 	public InputBinding.ValueSource GetValueReader(FixedControl pCFCType)
 	{
 		if (IsFixedControlTypeValid(pCFCType))
-			return fmaFixedControlDescriptions[(int)pCFCType].Handler;
+			return fmaFixedControlDescriptions[(int)pCFCType].ValueReader;
 		return null;
 	}
 
