@@ -377,16 +377,16 @@ class WireMesh
 	/// <summary>
 	/// Returns the number of nodes that are currently stored
 	/// </summary>
-	public uint NodeCount { get { return ((uint)myVertices.Count); } }
+	public uint NodeCount { get { return ((uint)myNodes.Count); } }
 	/// <summary>
 	/// Returns the node with the given index
 	/// Returns null if the index is out of range
 	/// </summary>
 	public Point3 GetNode(uint _index)
 	{
-		if (_index >= myVertices.Count)
+		if (_index >= myNodes.Count)
 			return (null);
-		return (myVertices[(int)_index]);
+		return (myNodes[(int)_index]);
 	}
 	/// <summary>
 	/// Returns the transformed node with the given index
@@ -394,14 +394,14 @@ class WireMesh
 	/// </summary>
 	public Point3 GetTransformedNode(uint _index)
 	{
-		if (_index >= myVertices.Count)
+		if (_index >= myNodes.Count)
 			return (null);
-		return (myTransformedVertices[(int)_index]);
+		return (myTransformedNodes[(int)_index]);
 	}
 	/// <summary>
 	/// Returns the number of links that are currently stored
 	/// </summary>
-	public uint LinkCount { get { return ((uint)myLines.Count); } }
+	public uint LinkCount { get { return ((uint)myLinks.Count); } }
 	/// <summary>
 	/// Returns the transformed end points of the link with the given index, or two zero vectors
 	/// if the given index does not reference an existing link.
@@ -409,37 +409,37 @@ class WireMesh
 	public void GetLinkEndpoints(uint _index, out Vec2 _p1, out Vec2 _p2)
 	{
 		// no such line data
-		if (_index >= myLines.Count)
+		if (_index >= myLinks.Count)
 		{
 			_p1 = new Vec2();
 			_p2 = new Vec2();
 			return;
 		}
-		Link result = myLines[(int)_index];
-		_p1 = new Vec2(myTransformedVertices[(int)result.StartIndex].X, myTransformedVertices[(int)result.StartIndex].Y);
-		_p2 = new Vec2(myTransformedVertices[(int)result.EndIndex].X, myTransformedVertices[(int)result.EndIndex].Y);
+		Link result = myLinks[(int)_index];
+		_p1 = new Vec2(myTransformedNodes[(int)result.StartIndex].X, myTransformedNodes[(int)result.StartIndex].Y);
+		_p2 = new Vec2(myTransformedNodes[(int)result.EndIndex].X, myTransformedNodes[(int)result.EndIndex].Y);
 	}
 	/// <summary>
 	/// Puts a node into the storage and returns its index
 	/// </summary>
-	public uint AddNode(Point3 _vertex)
+	public uint AddNode(Point3 _node)
 	{
-		uint result = (uint)myVertices.Count;
-		myVertices.Add(_vertex);
-		myTransformedVertices.Add(new Point3(_vertex.X, _vertex.Y, _vertex.Z));
+		uint result = (uint)myNodes.Count;
+		myNodes.Add(_node);
+		myTransformedNodes.Add(new Point3(_node.X, _node.Y, _node.Z));
 		return (result);
 	}
 	/// <summary>
 	/// Puts a link into the storage which refers to two stored nodes
 	/// </summary>
-	public void AddLink(Link _line)
+	public void AddLink(Link _link)
 	{
 		// sanity check - refering to existing vertices, of course
-		if (_line.StartIndex >= myVertices.Count)
+		if (_link.StartIndex >= myNodes.Count)
 			return;
-		if (_line.EndIndex >= myVertices.Count)
+		if (_link.EndIndex >= myNodes.Count)
 			return;
-		myLines.Add(_line);
+		myLinks.Add(_link);
 	}
 
 	public AffineMatrix Transform
@@ -454,8 +454,8 @@ class WireMesh
 	/// </summary>
 	public void ApplyTransform()
 	{
-		for (int index = 0; index < myVertices.Count; index++)
-			myTransformedVertices[index] = myTransform.TransformPoint(myVertices[index]);
+		for (int index = 0; index < myNodes.Count; index++)
+			myTransformedNodes[index] = myTransform.TransformPoint(myNodes[index]);
 	}
 	/// <summary>
 	/// Transforms all nodes and applies perspective for the given depth
@@ -473,10 +473,10 @@ class WireMesh
 		}
 		else
 			combined.CopyFrom(myTransform);
-		for (int index = 0; index < myVertices.Count; index++)
+		for (int index = 0; index < myNodes.Count; index++)
 		{
-			myTransformedVertices[index] = combined.TransformPoint(myVertices[index]);
-			myTransformedVertices[index].ApplyPerspective(_depth);
+			myTransformedNodes[index] = combined.TransformPoint(myNodes[index]);
+			myTransformedNodes[index].ApplyPerspective(_depth);
 		}
 	}
 	/// <summary>
@@ -487,23 +487,23 @@ class WireMesh
 	public void Draw(IRenderTarget _target, float _alpha = 1.0f)
 	{
 		// iterate across all lines and render them
-		for (int index = 0; index < myLines.Count; index++)
+		for (int index = 0; index < myLinks.Count; index++)
 		{
-			Link line = myLines[index];
-			Point3 v1 = myTransformedVertices[(int)line.StartIndex];
-			Point3 v2 = myTransformedVertices[(int)line.EndIndex];
+			Link line = myLinks[index];
+			Point3 v1 = myTransformedNodes[(int)line.StartIndex];
+			Point3 v2 = myTransformedNodes[(int)line.EndIndex];
 			line.DrawLink(_target, v1.X, v1.Y, v2.X, v2.Y, _alpha);
 		}
-		for (int index = 0; index < myVertices.Count; index++)
-			myVertices[index].DrawNode(_target, myTransformedVertices[index].X, myTransformedVertices[index].Y, _alpha);
+		for (int index = 0; index < myNodes.Count; index++)
+			myNodes[index].DrawNode(_target, myTransformedNodes[index].X, myTransformedNodes[index].Y, _alpha);
 	}
 
 	// the transformed nodes
-	System.Collections.Generic.List<Point3> myTransformedVertices = new System.Collections.Generic.List<Point3>();
+	System.Collections.Generic.List<Point3> myTransformedNodes = new System.Collections.Generic.List<Point3>();
 	// the collection filled with nodes
-	System.Collections.Generic.List<Point3> myVertices = new System.Collections.Generic.List<Point3>();
+	System.Collections.Generic.List<Point3> myNodes = new System.Collections.Generic.List<Point3>();
 	// the collection filled with links
-	System.Collections.Generic.List<Link> myLines = new System.Collections.Generic.List<Link>();
+	System.Collections.Generic.List<Link> myLinks = new System.Collections.Generic.List<Link>();
 	// the transformation applied to the nodes
 	AffineMatrix myTransform = default(AffineMatrix);
 };
