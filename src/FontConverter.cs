@@ -28,8 +28,7 @@ partial class FontConverter
     /// </summary>
     public void ConvertFont(string file_name, string output_file, uint height, ConverterRegistry.GlyphFilter filter)
     {
-        LogWriter log = LogWriter.Instance;
-        log.WriteError(StringTable.Get(6886) + output_file + StringTable.Get(6870) + height);
+        LogWriter.Instance.WriteError(StringTable.Get(6886) + output_file + StringTable.Get(6870) + height);
         LogWriter.Instance.WriteError(StringTable.Get(6855) + file_name);
 
         GlyphTypeface typeface = new GlyphTypeface(new Uri(Path.GetFullPath(file_name)));

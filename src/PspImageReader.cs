@@ -90,13 +90,7 @@ class PspImageReader
         {
             if (expected[index] != actual[index])
             {
-                string[] parts = new string[5];
-                parts[0] = StringTable.Get(26201);
-                parts[1] = name;
-                parts[2] = StringTable.Get(26295);
-                parts[3] = index.ToString();
-                parts[4] = StringTable.Get(32228);
-                throw new EngineException(String.Concat(parts));
+                throw new EngineException(String.Concat(StringTable.Get(26201), name, StringTable.Get(26295), index.ToString(), StringTable.Get(32228)));
             }
         }
     }
@@ -262,14 +256,7 @@ class PspImageReader
             BlockHeader block = ReadBlockHeader(reader);
             if (DebugOutput)
             {
-                LogWriter log = LogWriter.Instance;
-                object[] parts = new object[5];
-                parts[0] = StringTable.Get(27376);
-                parts[1] = GetBlockName(block.BlockId);
-                parts[2] = StringTable.Get(27387);
-                parts[3] = block.BlockId;
-                parts[4] = StringTable.Get(20882);
-                log.Write(String.Concat(parts));
+                LogWriter.Instance.Write(String.Concat(StringTable.Get(27376), GetBlockName(block.BlockId), StringTable.Get(27387), block.BlockId, StringTable.Get(20882)));
             }
 
             if (block.BlockId == (ushort)PSPBlockID.PSP_LAYER_START_BLOCK)
@@ -345,17 +332,9 @@ class PspImageReader
         for (int channel = 0; channel < channelCount; channel++)
         {
             BlockHeader block = ReadBlockHeader(reader);
-            object[] parts;
             if (DebugOutput)
             {
-                LogWriter log = LogWriter.Instance;
-                parts = new object[5];
-                parts[0] = StringTable.Get(27376);
-                parts[1] = GetBlockName(block.BlockId);
-                parts[2] = StringTable.Get(27387);
-                parts[3] = block.BlockId;
-                parts[4] = StringTable.Get(20882);
-                log.Write(String.Concat(parts));
+                LogWriter.Instance.Write(String.Concat(StringTable.Get(27376), GetBlockName(block.BlockId), StringTable.Get(27387), block.BlockId, StringTable.Get(20882)));
             }
 
             if (block.BlockId == (ushort)PSPBlockID.PSP_CHANNEL_BLOCK)
@@ -562,14 +541,7 @@ class PspImageReader
             return;
         }
 
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[5];
-        parts[0] = StringTable.Get(28059);
-        parts[1] = header.MajorVersion;
-        parts[2] = StringTable.Get(28112);
-        parts[3] = header.MinorVersion;
-        parts[4] = StringTable.Get(28111);
-        log.Write(String.Concat(parts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(28059), header.MajorVersion, StringTable.Get(28112), header.MinorVersion, StringTable.Get(28111)));
     }
 
     private void LogImageInfo(ImageInfo info)
@@ -579,34 +551,7 @@ class PspImageReader
             return;
         }
 
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[25];
-        parts[0] = StringTable.Get(28106);
-        parts[1] = info.DataLength;
-        parts[2] = StringTable.Get(28192);
-        parts[3] = info.Width;
-        parts[4] = StringTable.Get(28191);
-        parts[5] = info.Height;
-        parts[6] = StringTable.Get(28278);
-        parts[7] = info.Compression;
-        parts[8] = StringTable.Get(28269);
-        parts[9] = info.BitsPerPixel;
-        parts[10] = StringTable.Get(28228);
-        parts[11] = info.Planes;
-        parts[12] = StringTable.Get(28339);
-        parts[13] = info.MaxColors;
-        parts[14] = StringTable.Get(28330);
-        parts[15] = info.Greyscale;
-        parts[16] = StringTable.Get(28289);
-        parts[17] = info.TotalSize;
-        parts[18] = StringTable.Get(28408);
-        parts[19] = info.ActiveLayer;
-        parts[20] = StringTable.Get(28375);
-        parts[21] = info.LayerCount;
-        parts[22] = StringTable.Get(28366);
-        parts[23] = info.Contents;
-        parts[24] = StringTable.Get(20882);
-        log.Write(String.Concat(parts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(28106), info.DataLength, StringTable.Get(28192), info.Width, StringTable.Get(28191), info.Height, StringTable.Get(28278), info.Compression, StringTable.Get(28269), info.BitsPerPixel, StringTable.Get(28228), info.Planes, StringTable.Get(28339), info.MaxColors, StringTable.Get(28330), info.Greyscale, StringTable.Get(28289), info.TotalSize, StringTable.Get(28408), info.ActiveLayer, StringTable.Get(28375), info.LayerCount, StringTable.Get(28366), info.Contents, StringTable.Get(20882)));
         LogContents(info.Contents);
         LogWriter.Instance.NewLine();
     }
@@ -621,34 +566,10 @@ class PspImageReader
         LogWriter.Instance.Write(String.Concat(StringTable.Get(28453), layer.Type, StringTable.Get(20882)));
         LogRect(StringTable.Get(28528), layer.ImageRect);
         LogRect(StringTable.Get(28502), layer.SavedImageRect);
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[11];
-        parts[0] = StringTable.Get(28596);
-        parts[1] = layer.Opacity;
-        parts[2] = StringTable.Get(28586);
-        parts[3] = layer.BlendMode;
-        parts[4] = StringTable.Get(28553);
-        parts[5] = layer.Visible;
-        parts[6] = StringTable.Get(28648);
-        parts[7] = layer.TransparencyProtected;
-        parts[8] = StringTable.Get(28623);
-        parts[9] = layer.LinkGroup;
-        parts[10] = StringTable.Get(20882);
-        log.Write(String.Concat(parts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(28596), layer.Opacity, StringTable.Get(28586), layer.BlendMode, StringTable.Get(28553), layer.Visible, StringTable.Get(28648), layer.TransparencyProtected, StringTable.Get(28623), layer.LinkGroup, StringTable.Get(20882)));
         LogRect(StringTable.Get(4142), layer.MaskRect);
         LogRect(StringTable.Get(4108), layer.SavedMaskRect);
-        LogWriter groupLog = LogWriter.Instance;
-        object[] groupParts = new object[9];
-        groupParts[0] = StringTable.Get(4194);
-        groupParts[1] = layer.MaskLinked;
-        groupParts[2] = StringTable.Get(4160);
-        groupParts[3] = layer.MaskDisabled;
-        groupParts[4] = StringTable.Get(4263);
-        groupParts[5] = layer.InvertMask;
-        groupParts[6] = StringTable.Get(4230);
-        groupParts[7] = layer.BlendRangeCount;
-        groupParts[8] = StringTable.Get(20882);
-        groupLog.Write(String.Concat(groupParts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(4194), layer.MaskLinked, StringTable.Get(4160), layer.MaskDisabled, StringTable.Get(4263), layer.InvertMask, StringTable.Get(4230), layer.BlendRangeCount, StringTable.Get(20882)));
     }
 
     private void LogLayerBitmapInfo(LayerBitmapInfo header)
@@ -658,16 +579,7 @@ class PspImageReader
             return;
         }
 
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[7];
-        parts[0] = StringTable.Get(4325);
-        parts[1] = header.Length;
-        parts[2] = StringTable.Get(4409);
-        parts[3] = header.BitmapCount;
-        parts[4] = StringTable.Get(4358);
-        parts[5] = header.ChannelCount;
-        parts[6] = StringTable.Get(20882);
-        log.Write(String.Concat(parts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(4325), header.Length, StringTable.Get(4409), header.BitmapCount, StringTable.Get(4358), header.ChannelCount, StringTable.Get(20882)));
     }
 
     private void LogChannel(ChannelHeader channel)
@@ -677,20 +589,7 @@ class PspImageReader
             return;
         }
 
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[11];
-        parts[0] = StringTable.Get(4451);
-        parts[1] = channel.Length;
-        parts[2] = StringTable.Get(4512);
-        parts[3] = channel.CompressedSize;
-        parts[4] = StringTable.Get(4493);
-        parts[5] = channel.UncompressedSize;
-        parts[6] = StringTable.Get(4586);
-        parts[7] = channel.BitmapType;
-        parts[8] = StringTable.Get(4663);
-        parts[9] = channel.ChannelType;
-        parts[10] = StringTable.Get(20882);
-        log.Write(String.Concat(parts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(4451), channel.Length, StringTable.Get(4512), channel.CompressedSize, StringTable.Get(4493), channel.UncompressedSize, StringTable.Get(4586), channel.BitmapType, StringTable.Get(4663), channel.ChannelType, StringTable.Get(20882)));
     }
 
     private void LogRect(string name, Rect2 rect)
@@ -700,19 +599,7 @@ class PspImageReader
             return;
         }
 
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[10];
-        parts[0] = name;
-        parts[1] = StringTable.Get(25812);
-        parts[2] = rect.Left;
-        parts[3] = StringTable.Get(19842);
-        parts[4] = rect.Top;
-        parts[5] = StringTable.Get(4636);
-        parts[6] = rect.Right;
-        parts[7] = StringTable.Get(19842);
-        parts[8] = rect.Bottom;
-        parts[9] = StringTable.Get(25158);
-        log.Write(string.Concat(parts));
+        LogWriter.Instance.Write(string.Concat(name, StringTable.Get(25812), rect.Left, StringTable.Get(19842), rect.Top, StringTable.Get(4636), rect.Right, StringTable.Get(19842), rect.Bottom, StringTable.Get(25158)));
     }
 
     private void Skip(BinaryReader reader, long count)

@@ -241,34 +241,7 @@ class TgaImageReader
             return;
         }
 
-        LogWriter log = LogWriter.Instance;
-        object[] parts = new object[25];
-        parts[0] = StringTable.Get(5428);
-        parts[1] = header.IdLength;
-        parts[2] = StringTable.Get(5401);
-        parts[3] = header.ColorMapType;
-        parts[4] = StringTable.Get(5502);
-        parts[5] = header.ImageType;
-        parts[6] = StringTable.Get(5459);
-        parts[7] = header.ColorMapStart;
-        parts[8] = StringTable.Get(5543);
-        parts[9] = header.ColorMapLength;
-        parts[10] = StringTable.Get(5508);
-        parts[11] = header.ColorMapDepth;
-        parts[12] = StringTable.Get(5625);
-        parts[13] = header.XOrigin;
-        parts[14] = StringTable.Get(5581);
-        parts[15] = header.YOrigin;
-        parts[16] = StringTable.Get(5666);
-        parts[17] = header.Width;
-        parts[18] = StringTable.Get(5639);
-        parts[19] = header.Height;
-        parts[20] = StringTable.Get(5732);
-        parts[21] = header.BitsPerPixel;
-        parts[22] = StringTable.Get(5721);
-        parts[23] = header.Descriptor;
-        parts[24] = StringTable.Get(28111);
-        log.Write(String.Concat(parts));
+        LogWriter.Instance.Write(String.Concat(StringTable.Get(5428), header.IdLength, StringTable.Get(5401), header.ColorMapType, StringTable.Get(5502), header.ImageType, StringTable.Get(5459), header.ColorMapStart, StringTable.Get(5543), header.ColorMapLength, StringTable.Get(5508), header.ColorMapDepth, StringTable.Get(5625), header.XOrigin, StringTable.Get(5581), header.YOrigin, StringTable.Get(5666), header.Width, StringTable.Get(5639), header.Height, StringTable.Get(5732), header.BitsPerPixel, StringTable.Get(5721), header.Descriptor, StringTable.Get(28111)));
     }
 
     private class ImageHeader
