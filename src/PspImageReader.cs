@@ -327,7 +327,7 @@ class PspImageReader
         return header;
     }
 
-    private void ReadChannels(BinaryReader reader, Rect2 bounds, CompressionMode compression, int channelCount, PixelBuffer image)
+    private void ReadChannels(BinaryReader reader, Rect bounds, CompressionMode compression, int channelCount, PixelBuffer image)
     {
         for (int channel = 0; channel < channelCount; channel++)
         {
@@ -348,7 +348,7 @@ class PspImageReader
         }
     }
 
-    private void ReadChannel(BinaryReader reader, Rect2 bounds, CompressionMode compression,
+    private void ReadChannel(BinaryReader reader, Rect bounds, CompressionMode compression,
         PixelBuffer image)
     {
         ChannelHeader channel = new ChannelHeader();
@@ -394,7 +394,7 @@ class PspImageReader
         throw new EngineException(StringTable.Get(27538));
     }
 
-    private void ReadRawChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
+    private void ReadRawChannel(BinaryReader reader, Rect bounds, uint dataLength,
         uint channelOffset, PixelBuffer image)
     {
         uint pixelCount = (uint)((bounds.Right - bounds.Left) * (bounds.Bottom - bounds.Top));
@@ -426,7 +426,7 @@ class PspImageReader
         }
     }
 
-    private void ReadRleChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
+    private void ReadRleChannel(BinaryReader reader, Rect bounds, uint dataLength,
         uint channelOffset, PixelBuffer image)
     {
         if (bounds.Left < 0 || bounds.Top < 0 || bounds.Right > image.PaddedWidth ||
@@ -524,9 +524,9 @@ class PspImageReader
         }
     }
 
-    private Rect2 ReadRect(BinaryReader reader)
+    private Rect ReadRect(BinaryReader reader)
     {
-        Rect2 rect = new Rect2();
+        Rect rect = new Rect();
         rect.Left = reader.ReadInt32();
         rect.Top = reader.ReadInt32();
         rect.Right = reader.ReadInt32();
@@ -592,7 +592,7 @@ class PspImageReader
         LogWriter.Instance.Write(String.Concat(StringTable.Get(4451), channel.Length, StringTable.Get(4512), channel.CompressedSize, StringTable.Get(4493), channel.UncompressedSize, StringTable.Get(4586), channel.BitmapType, StringTable.Get(4663), channel.ChannelType, StringTable.Get(20882)));
     }
 
-    private void LogRect(string name, Rect2 rect)
+    private void LogRect(string name, Rect rect)
     {
         if (!DebugOutput)
         {
@@ -710,7 +710,7 @@ class PspImageReader
         }
     }
 
-    private class Rect2
+    private class Rect
     {
         public int Left;
         public int Top;
@@ -754,15 +754,15 @@ class PspImageReader
     {
         public uint Length;
         public byte Type;
-        public Rect2 ImageRect;
-        public Rect2 SavedImageRect;
+        public Rect ImageRect;
+        public Rect SavedImageRect;
         public byte Opacity;
         public byte BlendMode;
         public byte Visible;
         public byte TransparencyProtected;
         public byte LinkGroup;
-        public Rect2 MaskRect;
-        public Rect2 SavedMaskRect;
+        public Rect MaskRect;
+        public Rect SavedMaskRect;
         public byte MaskLinked;
         public byte MaskDisabled;
         public byte InvertMask;
