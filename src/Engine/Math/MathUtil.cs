@@ -6,7 +6,7 @@ class MathUtil
     /// <summary>
     /// The offset for an angle in degrees, with 0 degrees pointing up.
     /// </summary>
-    public static void RotateOffset(float aDegrees, float aLength, out float aX, out float aY)
+    public static void FromPolar(float aDegrees, float aLength, out float aX, out float aY)
     {
         aDegrees = ToRadians(aDegrees);
         aX = (float)Math.Sin(aDegrees) * aLength;
