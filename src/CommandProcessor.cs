@@ -76,10 +76,10 @@ class CommandProcessor
                 }
             }
         }
-        catch (System.Exception e1)
+        catch (System.Exception e)
         {
             LogWriter.Instance.WriteError(@"Failed at following programming error:");
-            LogWriter.Instance.WriteError(e1.Message);
+            LogWriter.Instance.WriteError(e.Message);
             LogWriter.Instance.NewLine();
             return false;
         }
@@ -115,10 +115,10 @@ class CommandProcessor
                 }
             }
         }
-        catch (System.Exception e1)
+        catch (System.Exception e)
         {
             LogWriter.Instance.WriteError(@"Failed at following programming error:");
-            LogWriter.Instance.WriteError(e1.Message);
+            LogWriter.Instance.WriteError(e.Message);
             LogWriter.Instance.NewLine();
             return false;
         }
