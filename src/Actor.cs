@@ -94,19 +94,19 @@ abstract class Actor : IInputSink
     {
     }
 
-    public virtual void OnPointerDown(uint button, TouchState area)
+    public virtual void OnPointerDown(uint button, PointerState area)
     {
     }
 
-    public virtual void OnPointerUp(uint button, TouchState area)
+    public virtual void OnPointerUp(uint button, PointerState area)
     {
     }
 
-    public virtual void OnPointerMove(uint button, TouchState area)
+    public virtual void OnPointerMove(uint button, PointerState area)
     {
     }
 
-    public virtual void OnPointerCancel(uint button, TouchState area)
+    public virtual void OnPointerCancel(uint button, PointerState area)
     {
     }
 

@@ -110,7 +110,7 @@ internal class Compositor
         }
     }
 
-    public void OnPrimaryDown(uint lane, TouchState box)
+    public void OnPrimaryDown(uint lane, PointerState box)
     {
         if (current != null)
         {
@@ -118,7 +118,7 @@ internal class Compositor
         }
     }
 
-    public void OnPrimaryUp(uint lane, TouchState box)
+    public void OnPrimaryUp(uint lane, PointerState box)
     {
         if (current != null)
         {
@@ -126,7 +126,7 @@ internal class Compositor
         }
     }
 
-    public void OnSecondaryDown(uint lane, TouchState box)
+    public void OnSecondaryDown(uint lane, PointerState box)
     {
         if (current != null)
         {
@@ -134,7 +134,7 @@ internal class Compositor
         }
     }
 
-    public void OnSecondaryUp(uint lane, TouchState box)
+    public void OnSecondaryUp(uint lane, PointerState box)
     {
         if (current != null)
         {

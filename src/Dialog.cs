@@ -133,7 +133,7 @@ abstract class Dialog : Page
 
 	public override bool IsOverlay { get { return false; } }
 
-	public sealed override void OnPointerUp(uint button, TouchState area)
+	public sealed override void OnPointerUp(uint button, PointerState area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
@@ -145,7 +145,7 @@ abstract class Dialog : Page
 		OnPointerPressed(button, area);
 	}
 
-	public sealed override void OnPointerCancel(uint button, TouchState area)
+	public sealed override void OnPointerCancel(uint button, PointerState area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
@@ -158,11 +158,11 @@ abstract class Dialog : Page
 		OnPointerReleased(button, area);
 	}
 
-	public virtual void OnPointerPressed(uint button, TouchState area)
+	public virtual void OnPointerPressed(uint button, PointerState area)
 	{
 	}
 
-	public virtual void OnPointerReleased(uint button, TouchState area)
+	public virtual void OnPointerReleased(uint button, PointerState area)
 	{
 	}
 

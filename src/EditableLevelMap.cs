@@ -158,13 +158,13 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// A drag that starts on a selected element moves the selection.
     /// </summary>
-    private bool IsMove(Renderer renderer, TouchState area, SelectMode mode)
+    private bool IsMove(Renderer renderer, PointerState area, SelectMode mode)
     {
         if (mode != SelectMode.Replace || IsClick(area))
         {
             return false;
         }
-        TouchState bounds = renderer.Transform(area, false);
+        PointerState bounds = renderer.Transform(area, false);
         foreach (IMapComponent component in Handlers)
         {
             if (component.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))
@@ -175,12 +175,12 @@ internal class EditableLevelMap : LevelMap
         return false;
     }
 
-    private static bool IsClick(TouchState area)
+    private static bool IsClick(PointerState area)
     {
         return area.Width < PickRadius && area.Height < PickRadius;
     }
 
-    public void DrawSelectionPreview(Renderer renderer, IScreenRenderer overlay, TouchState area)
+    public void DrawSelectionPreview(Renderer renderer, IScreenRenderer overlay, PointerState area)
     {
         RgbaColor color = new RgbaColor(0, 255, 255, 128);
         if (IsMove(renderer, area, SelectMode.Replace))
@@ -198,11 +198,11 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// Moves the selection, or selects at a point or in a rectangle.
     /// </summary>
-    public void ApplySelection(Renderer renderer, TouchState area, SelectMode mode)
+    public void ApplySelection(Renderer renderer, PointerState area, SelectMode mode)
     {
         if (IsMove(renderer, area, mode))
         {
-            TouchState snapped = renderer.Transform(area, true);
+            PointerState snapped = renderer.Transform(area, true);
             Vec2 offset = new Vec2(snapped.X2 - snapped.X1, snapped.Y2 - snapped.Y1);
             CompositeHandler removals = new CompositeHandler();
             CompositeHandler additions = new CompositeHandler();
@@ -216,7 +216,7 @@ internal class EditableLevelMap : LevelMap
             Record(move, true);
             return;
         }
-        TouchState bounds = renderer.Transform(area, false);
+        PointerState bounds = renderer.Transform(area, false);
         foreach (IMapComponent component in Handlers)
         {
             if (IsClick(area))

@@ -332,7 +332,7 @@ struct Vec2
 	}
 }
 
-struct TouchState
+struct PointerState
 {
 	private bool down;
 	// first corner
@@ -341,7 +341,7 @@ struct TouchState
 	// second corner
 	private float x2, y2;
 	//initialisation
-	public TouchState(bool _down, float _x1, float _y1, long _elapsedTime, float _x2, float _y2)
+	public PointerState(bool _down, float _x1, float _y1, long _elapsedTime, float _x2, float _y2)
 	{
 		down = _down;
 		x1 = _x1;

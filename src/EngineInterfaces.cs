@@ -76,7 +76,7 @@ interface IMapComponent {
 }
 
 interface Renderer {
-    TouchState Transform(TouchState bounds, bool snap = false);
+    PointerState Transform(PointerState bounds, bool snap = false);
     float Scale(float alpha);
     void GetOffset(ref float x, ref float y);
     void GetOffset(float depth, ref float x, ref float y);
@@ -246,10 +246,10 @@ interface IInputSink {
     void OnControlPressed(SimpleEngineDotNet.FixedControl control);
     void OnControlReleased(SimpleEngineDotNet.FixedControl control);
     void OnCharTyped(char character);
-    void OnPointerDown(uint pointerId, TouchState area);
-    void OnPointerUp(uint pointerId, TouchState area);
-    void OnPointerMove(uint pointerId, TouchState area);
-    void OnPointerCancel(uint pointerId, TouchState area);
+    void OnPointerDown(uint pointerId, PointerState area);
+    void OnPointerUp(uint pointerId, PointerState area);
+    void OnPointerMove(uint pointerId, PointerState area);
+    void OnPointerCancel(uint pointerId, PointerState area);
 }
 
 interface IBindingHost {
@@ -554,13 +554,13 @@ interface InputState {
     {
         get;
     }
-    TouchState GetButtonState(uint button = 0u);
+    PointerState GetButtonState(uint button = 0u);
     void ResetButtons();
     uint GetTouchCount();
     bool IsTouchDown(uint touch);
     float GetTouchX(uint touch);
     float GetTouchY(uint touch);
-    TouchState GetTouchState(uint touch);
+    PointerState GetTouchState(uint touch);
     void ResetTouches();
 }
 

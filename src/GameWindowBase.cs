@@ -190,7 +190,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		
 		primaryTracks[lane].Start(x, y, SessionRunner.Instance.ElapsedMilliseconds);
 		
-		SessionRunner.Instance.Compositor.OnPrimaryDown(lane, new TouchState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
+		SessionRunner.Instance.Compositor.OnPrimaryDown(lane, new PointerState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
 	protected void EndPrimaryTracks(float x, float y)
@@ -218,7 +218,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return;}
 
 		primaryTracks[lane].SetTime(SessionRunner.Instance.ElapsedMilliseconds);
-		SessionRunner.Instance.Compositor.OnPrimaryUp(lane, new TouchState(false, ToScreenX(x), ToScreenY(y), primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY)));
+		SessionRunner.Instance.Compositor.OnPrimaryUp(lane, new PointerState(false, ToScreenX(x), ToScreenY(y), primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY)));
 
 		primaryTracks[lane].Reset();
 	}
@@ -235,7 +235,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return;}
 
 		secondaryTracks[lane].Start(x, y, SessionRunner.Instance.ElapsedMilliseconds);
-		SessionRunner.Instance.Compositor.OnSecondaryDown(lane, new TouchState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
+		SessionRunner.Instance.Compositor.OnSecondaryDown(lane, new PointerState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
 	protected void EndSecondaryTrack(uint lane, float x, float y)
@@ -252,7 +252,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return;}
 
 		secondaryTracks[lane].SetTime(SessionRunner.Instance.ElapsedMilliseconds);
-		SessionRunner.Instance.Compositor.OnSecondaryUp(lane, new TouchState(false, ToScreenX(x), ToScreenY(y), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY)));
+		SessionRunner.Instance.Compositor.OnSecondaryUp(lane, new PointerState(false, ToScreenX(x), ToScreenY(y), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY)));
 		secondaryTracks[lane].Reset();
 	}
 
@@ -727,7 +727,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			
 			if(IsTouchDown(secondaryLane) == true)
 			{
-				TouchState secondaryState = GetTouchState(secondaryLane);
+				PointerState secondaryState = GetTouchState(secondaryLane);
 				DrawQuad(secondaryState.X2 - halfSize / 2.0f, secondaryState.Y2 - halfSize / 2.0f, halfSize, halfSize, TextStyle.Normal, color);
 				DrawLine(secondaryState.X2, secondaryState.Y2, secondaryState.X1, secondaryState.Y1, thickness, TextStyle.Normal, color);
 				DrawQuad(secondaryState.X1 - size / 2.0f, secondaryState.Y1 - size / 2.0f, size, size, TextStyle.Normal, color);
@@ -747,7 +747,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			
 			if(IsButtonDown(primaryLane) == true)
 			{
-				TouchState primaryState = GetButtonState(primaryLane);
+				PointerState primaryState = GetButtonState(primaryLane);
 				DrawQuad(primaryState.X2 - halfSize / 2.0f, primaryState.Y2 - halfSize / 2.0f, halfSize, halfSize, TextStyle.Normal, color);
 				DrawLine(primaryState.X2, primaryState.Y2, primaryState.X1, primaryState.Y1, thickness, TextStyle.Normal, color);
 				DrawQuad(primaryState.X1 - size / 2.0f, primaryState.Y1 - size / 2.0f, size, size, TextStyle.Normal, color);
@@ -820,12 +820,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{return ToScreenY(NormalizedY);}
 	}
 
-	public TouchState GetButtonState(uint lane)
+	public PointerState GetButtonState(uint lane)
 	{
 		if(!IsPrimaryLane(lane) == true)
-		{return new TouchState(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
+		{return new PointerState(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
 
-		return new TouchState(IsButtonDown(lane), PointerX, PointerY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
+		return new PointerState(IsButtonDown(lane), PointerX, PointerY, primaryTracks[lane].ElapsedTime, ToScreenX(primaryTracks[lane].FirstX), ToScreenY(primaryTracks[lane].FirstY));
 	}
 
 	public void ResetButtons()
@@ -861,12 +861,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return ToScreenY(secondaryTracks[lane].CurrentY);
 	}
 
-	public TouchState GetTouchState(uint lane)
+	public PointerState GetTouchState(uint lane)
 	{
 		if(!IsSecondaryLane(lane))
-		{return new TouchState(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
+		{return new PointerState(false, 0.0f, 0.0f, 0L, 0.0f, 0.0f);}
 		
-		return new TouchState(secondaryTracks[lane].IsActive, ToScreenX(secondaryTracks[lane].CurrentX), ToScreenY(secondaryTracks[lane].CurrentY), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY));
+		return new PointerState(secondaryTracks[lane].IsActive, ToScreenX(secondaryTracks[lane].CurrentX), ToScreenY(secondaryTracks[lane].CurrentY), secondaryTracks[lane].ElapsedTime, ToScreenX(secondaryTracks[lane].FirstX), ToScreenY(secondaryTracks[lane].FirstY));
 	}
 
 	public void ResetTouches()

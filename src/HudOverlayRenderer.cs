@@ -117,8 +117,8 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public TouchState Transform (TouchState bounds, bool snap = false) {
-        TouchState result = bounds;
+    public PointerState Transform (PointerState bounds, bool snap = false) {
+        PointerState result = bounds;
 
         result.X1 += offsetX;
         result.Y1 += offsetY;

@@ -261,9 +261,9 @@ internal class IconPainter
     {
         void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y);
 
-        void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area);
+        void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area);
 
-        void Place(Renderer renderer, EditableLevelMap host, TouchState area);
+        void Place(Renderer renderer, EditableLevelMap host, PointerState area);
     }
 
     /// <summary>
@@ -278,9 +278,9 @@ internal class IconPainter
         {
         }
 
-        public abstract void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area);
+        public abstract void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area);
 
-        public abstract void Place(Renderer renderer, EditableLevelMap host, TouchState area);
+        public abstract void Place(Renderer renderer, EditableLevelMap host, PointerState area);
 
         public virtual void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
         {
@@ -393,13 +393,13 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
             host.DrawSelectionPreview(renderer, overlay, area);
             ShowValues(overlay, area.X1, area.Y1, area.Width, area.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
             host.ApplySelection(renderer, area, this.ActiveMode);
         }
@@ -478,7 +478,7 @@ internal class IconPainter
             }
         }
 
-        public void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
             ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
@@ -487,7 +487,7 @@ internal class IconPainter
             }
         }
 
-        public void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
             ToolIcon selected = FindSelected() as ToolIcon;
             if (selected != null)
@@ -592,9 +592,9 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawStretched(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
             renderer.DrawStretched(overlayBatch, this.ItemId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
@@ -619,9 +619,9 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.MediumText; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -651,9 +651,9 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.ScrollStep; } }
         public override RgbColor Tint { get { return new RgbColor(255, 64, 64); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -683,9 +683,9 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.ScrollSpeed; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -715,9 +715,9 @@ internal class IconPainter
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return new RgbColor(0, 255, 255); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -779,18 +779,18 @@ internal class IconPainter
             overlay.DrawCell(6u, 10u, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(alpha));
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawBar(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 0f, 1f);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -832,9 +832,9 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawMedal(overlayBatch, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, 0f, 0f, 0.5f, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, true);
             overlayBatch.Accept(overlay);
@@ -842,9 +842,9 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -883,9 +883,9 @@ internal class IconPainter
             overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             float left = bounds.MinX;
             float bottom = bounds.MinY;
             float width = bounds.Width;
@@ -895,9 +895,9 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -947,18 +947,18 @@ internal class IconPainter
             overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawOutline(overlayBatch, 7u, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, UiMetrics.SmallText, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, 0.5f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -988,9 +988,9 @@ internal class IconPainter
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return StatefulElement.HighlightColor; } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1038,9 +1038,9 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawPanel(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.HighlightColor, true);
             float borderX, borderY;
@@ -1054,9 +1054,9 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1099,18 +1099,18 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawButton(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.HighlightColor, false, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1152,18 +1152,18 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawGauge(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1205,18 +1205,18 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, TouchState area)
+        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawGrid(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 3, 0, true, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, TouchState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
         {
-            TouchState bounds = renderer.Transform(area, true);
+            PointerState bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>

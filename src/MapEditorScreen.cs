@@ -225,7 +225,7 @@ internal class MapEditorScreen : Dialog
 		InputState input = SessionRunner.Instance.Source;
 		if (panStart.HasValue)
 		{
-			TouchState pointer = input.GetButtonState(1);
+			PointerState pointer = input.GetButtonState(1);
 			if (pointer.IsDown)
 			{
 				pointer = view.Transform(pointer, false);
@@ -237,8 +237,8 @@ internal class MapEditorScreen : Dialog
 		// Two Finger
 		if (twoFingerPanStart.HasValue && input.IsTouchDown(0) && input.IsTouchDown(1))
 		{
-			TouchState first = view.Transform(input.GetTouchState(0), false);
-			TouchState second = view.Transform(input.GetTouchState(1), false);
+			PointerState first = view.Transform(input.GetTouchState(0), false);
+			PointerState second = view.Transform(input.GetTouchState(1), false);
 			Vec2 currentMid = Midpoint(new Vec2(first.X2, first.Y2), new Vec2(second.X2, second.Y2));
 			Vec2 startMid = Midpoint(new Vec2(first.X1, first.Y1), new Vec2(second.X1, second.Y1));
 			view.SetOffset(twoFingerPanStart.Value.X + (currentMid.X - startMid.X), twoFingerPanStart.Value.Y + (currentMid.Y - startMid.Y));
@@ -409,7 +409,7 @@ internal class MapEditorScreen : Dialog
 		{ RequestExit(); }
 	}
 
-	public override void OnPointerDown(uint button, TouchState box)
+	public override void OnPointerDown(uint button, PointerState box)
 	{
 		if (button == 1)
 		{
@@ -418,7 +418,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerPressed(uint button, TouchState box)
+	public override void OnPointerPressed(uint button, PointerState box)
 	{
 		if (button == 0)
 		{ ApplyTool(box); }
@@ -429,7 +429,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerMove(uint button, TouchState box)
+	public override void OnPointerMove(uint button, PointerState box)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (button == 1 && input.IsTouchDown(0))
@@ -441,7 +441,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerReleased(uint button, TouchState box)
+	public override void OnPointerReleased(uint button, PointerState box)
 	{
 		if (twoFingerPanStart.HasValue == true)
 		{
@@ -471,7 +471,7 @@ internal class MapEditorScreen : Dialog
 	void Exit()
 	{ StartTransitionWith(GameServices.Instance.HubMenuScreen, TransitionTime, 100, false); }
 
-	void PreviewTool(IScreenRenderer renderer, TouchState box)
+	void PreviewTool(IScreenRenderer renderer, PointerState box)
 	{
 		if (IsOverToolbar(box))
 			return;
@@ -482,7 +482,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	void ApplyTool(TouchState box)
+	void ApplyTool(PointerState box)
 	{
 		if (IsOverToolbar(box))
 			return;
@@ -498,7 +498,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	bool IsOverToolbar(TouchState box)
+	bool IsOverToolbar(PointerState box)
 	{
 		if (HitAnyListener(box.X2, box.Y2) || HitAnyListener(box.X1, box.Y1))
 			return true;

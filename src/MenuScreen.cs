@@ -553,14 +553,14 @@ internal abstract class MenuScreen : Page
             this.SetFocus(this.editItem, true);
         }
     }
-    public override void OnPointerUp(uint pointer, TouchState bounds)
+    public override void OnPointerUp(uint pointer, PointerState bounds)
     {
         if (this.childLayer != null)
         {
             this.childLayer.OnPointerUp(pointer, bounds);
         }
     }
-    public override void OnPointerCancel(uint pointer, TouchState bounds)
+    public override void OnPointerCancel(uint pointer, PointerState bounds)
     {
         if (this.childLayer != null)
         {

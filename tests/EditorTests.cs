@@ -7,9 +7,9 @@ public class EditorTests
     private static readonly HudOverlayRenderer view = new HudOverlayRenderer(false);
 
     // a pointer drag from (x1, y1) to (x2, y2), as the editor screen hands it to a tool
-    private static TouchState Drag(float x1, float y1, float x2, float y2)
+    private static PointerState Drag(float x1, float y1, float x2, float y2)
     {
-        return new TouchState(true, x1, y1, 0, x2, y2);
+        return new PointerState(true, x1, y1, 0, x2, y2);
     }
 
     private static uint CountAll(EditableLevelMap map)

@@ -74,7 +74,7 @@ public class UiTests
         public override void Deactivate() { }
         public override void Render(IScreenRenderer renderer) { }
         public override bool IsActive { get { return true; } }
-        public override void OnPointerDown(uint button, TouchState box) { Presses++; }
+        public override void OnPointerDown(uint button, PointerState box) { Presses++; }
     }
 
     private class CountingField : TextField
@@ -179,7 +179,7 @@ public class UiTests
         }
         Assert.Equal(100f, second.Progress);
         Assert.Equal(50f, first.Progress);
-        compositor.OnPrimaryDown(0, new TouchState(true, 1f, 2f, 0L, 1f, 2f));
+        compositor.OnPrimaryDown(0, new PointerState(true, 1f, 2f, 0L, 1f, 2f));
         Assert.Equal(1, second.Presses);
         Assert.Equal(0, first.Presses);
     }
@@ -208,7 +208,7 @@ public class UiTests
         dialog.Field.Activate();
         // the pointer rests on the other field, as the frame's hover test found it
         typeof(Dialog).GetField("m_hoverWidget", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, dialog.Other);
-        dialog.OnPointerUp(0, new TouchState(false, dialog.Other.X + 1f, dialog.Other.Y + 1f, 0L, dialog.Other.X + 1f, dialog.Other.Y + 1f));
+        dialog.OnPointerUp(0, new PointerState(false, dialog.Other.X + 1f, dialog.Other.Y + 1f, 0L, dialog.Other.X + 1f, dialog.Other.Y + 1f));
         Assert.True(dialog.IsFocused(dialog.Other));
         Assert.Equal(1, dialog.Field.Deactivations);
         Assert.Equal(0, dialog.Other.Deactivations);
