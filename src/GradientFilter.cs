@@ -29,17 +29,17 @@ class GradientFilter
     {
         float previousKey = float.MinValue;
         RgbaColor previous = stops.First().Value;
-        foreach (KeyValuePair<float, RgbaColor> keyValuePair in stops)
+        foreach (KeyValuePair<float, RgbaColor> stop in stops)
         {
-            if (position >= previousKey && position < keyValuePair.Key)
+            if (position >= previousKey && position < stop.Key)
             {
-                float fraction = (position - previousKey) / (keyValuePair.Key - previousKey);
-                return previous.LerpPercent(keyValuePair.Value, fraction * 100f);
+                float fraction = (position - previousKey) / (stop.Key - previousKey);
+                return previous.LerpPercent(stop.Value, fraction * 100f);
             }
             else
             {
-                previousKey = keyValuePair.Key;
-                previous = keyValuePair.Value;
+                previousKey = stop.Key;
+                previous = stop.Value;
             }
         }
         return previous;
