@@ -1177,9 +1177,9 @@ class SpriteBatch : IRenderTarget
 		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color, _color, _color);
 	}
 
-	public void DrawRectGradient(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
+	public void DrawRectGradient(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _topLeft, RgbaColor _topRight, RgbaColor _bottomLeft, RgbaColor _bottomRight)
 	{
-		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color2, _color3, _color4);
+		AddRect(_image, _x, _y, _xsize, _ysize, _topLeft, _topRight, _bottomLeft, _bottomRight);
 	}
 	// hands the collected quads to the renderer
 	public void Accept(IScreenRenderer _renderer)
