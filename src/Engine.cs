@@ -332,28 +332,28 @@ struct Vec2
 	}
 }
 
-struct BoundingBox
+struct PointerState
 {
-	private bool visible;
+	private bool down;
 	// first corner
 	private float x1, y1;
-	private long frameId;
+	private long elapsedTime;
 	// second corner
 	private float x2, y2;
 	//initialisation
-	public BoundingBox(bool _visible, float _x1, float _y1, long _frameId, float _x2, float _y2)
+	public PointerState(bool _down, float _x1, float _y1, long _elapsedTime, float _x2, float _y2)
 	{
-		visible = _visible;
+		down = _down;
 		x1 = _x1;
 		y1 = _y1;
-		frameId = _frameId;
+		elapsedTime = _elapsedTime;
 		x2 = _x2;
 		y2 = _y2;
 	}
-	public bool IsVisible { get { return (visible);  } }
+	public bool IsDown { get { return (down);  } }
 	public float X1 { get { return (x1);  } set { x1 = value; } }
 	public float Y1 { get { return (y1);  } set { y1 = value; } }
-	public long FrameId { get { return (frameId);  } }
+	public long ElapsedTime { get { return (elapsedTime);  } }
 	public float X2 { get { return (x2);  } set { x2 = value; } }
 	public float Y2 { get { return (y2);  } set { y2 = value; } }
 	// return the left boundary
@@ -372,21 +372,21 @@ struct BoundingBox
 		y2 += _byY;
 	}
 }
-class Scene
+class WireMesh
 {
 	/// <summary>
 	/// Returns the number of nodes that are currently stored
 	/// </summary>
-	public uint NodeCount { get { return ((uint)myVertices.Count); } }
+	public uint NodeCount { get { return ((uint)myNodes.Count); } }
 	/// <summary>
 	/// Returns the node with the given index
 	/// Returns null if the index is out of range
 	/// </summary>
 	public Point3 GetNode(uint _index)
 	{
-		if (_index >= myVertices.Count)
+		if (_index >= myNodes.Count)
 			return (null);
-		return (myVertices[(int)_index]);
+		return (myNodes[(int)_index]);
 	}
 	/// <summary>
 	/// Returns the transformed node with the given index
@@ -394,14 +394,14 @@ class Scene
 	/// </summary>
 	public Point3 GetTransformedNode(uint _index)
 	{
-		if (_index >= myVertices.Count)
+		if (_index >= myNodes.Count)
 			return (null);
-		return (myTransformedVertices[(int)_index]);
+		return (myTransformedNodes[(int)_index]);
 	}
 	/// <summary>
 	/// Returns the number of links that are currently stored
 	/// </summary>
-	public uint LinkCount { get { return ((uint)myLines.Count); } }
+	public uint LinkCount { get { return ((uint)myLinks.Count); } }
 	/// <summary>
 	/// Returns the transformed end points of the link with the given index, or two zero vectors
 	/// if the given index does not reference an existing link.
@@ -409,37 +409,37 @@ class Scene
 	public void GetLinkEndpoints(uint _index, out Vec2 _p1, out Vec2 _p2)
 	{
 		// no such line data
-		if (_index >= myLines.Count)
+		if (_index >= myLinks.Count)
 		{
 			_p1 = new Vec2();
 			_p2 = new Vec2();
 			return;
 		}
-		Link result = myLines[(int)_index];
-		_p1 = new Vec2(myTransformedVertices[(int)result.StartIndex].X, myTransformedVertices[(int)result.StartIndex].Y);
-		_p2 = new Vec2(myTransformedVertices[(int)result.EndIndex].X, myTransformedVertices[(int)result.EndIndex].Y);
+		Link result = myLinks[(int)_index];
+		_p1 = new Vec2(myTransformedNodes[(int)result.StartIndex].X, myTransformedNodes[(int)result.StartIndex].Y);
+		_p2 = new Vec2(myTransformedNodes[(int)result.EndIndex].X, myTransformedNodes[(int)result.EndIndex].Y);
 	}
 	/// <summary>
 	/// Puts a node into the storage and returns its index
 	/// </summary>
-	public uint AddNode(Point3 _vertex)
+	public uint AddNode(Point3 _node)
 	{
-		uint result = (uint)myVertices.Count;
-		myVertices.Add(_vertex);
-		myTransformedVertices.Add(new Point3(_vertex.X, _vertex.Y, _vertex.Z));
+		uint result = (uint)myNodes.Count;
+		myNodes.Add(_node);
+		myTransformedNodes.Add(new Point3(_node.X, _node.Y, _node.Z));
 		return (result);
 	}
 	/// <summary>
 	/// Puts a link into the storage which refers to two stored nodes
 	/// </summary>
-	public void AddLink(Link _line)
+	public void AddLink(Link _link)
 	{
 		// sanity check - refering to existing vertices, of course
-		if (_line.StartIndex >= myVertices.Count)
+		if (_link.StartIndex >= myNodes.Count)
 			return;
-		if (_line.EndIndex >= myVertices.Count)
+		if (_link.EndIndex >= myNodes.Count)
 			return;
-		myLines.Add(_line);
+		myLinks.Add(_link);
 	}
 
 	public AffineMatrix Transform
@@ -454,8 +454,8 @@ class Scene
 	/// </summary>
 	public void ApplyTransform()
 	{
-		for (int index = 0; index < myVertices.Count; index++)
-			myTransformedVertices[index] = myTransform.TransformPoint(myVertices[index]);
+		for (int index = 0; index < myNodes.Count; index++)
+			myTransformedNodes[index] = myTransform.TransformPoint(myNodes[index]);
 	}
 	/// <summary>
 	/// Transforms all nodes and applies perspective for the given depth
@@ -473,10 +473,10 @@ class Scene
 		}
 		else
 			combined.CopyFrom(myTransform);
-		for (int index = 0; index < myVertices.Count; index++)
+		for (int index = 0; index < myNodes.Count; index++)
 		{
-			myTransformedVertices[index] = combined.TransformPoint(myVertices[index]);
-			myTransformedVertices[index].ApplyPerspective(_depth);
+			myTransformedNodes[index] = combined.TransformPoint(myNodes[index]);
+			myTransformedNodes[index].ApplyPerspective(_depth);
 		}
 	}
 	/// <summary>
@@ -487,23 +487,23 @@ class Scene
 	public void Draw(IRenderTarget _target, float _alpha = 1.0f)
 	{
 		// iterate across all lines and render them
-		for (int index = 0; index < myLines.Count; index++)
+		for (int index = 0; index < myLinks.Count; index++)
 		{
-			Link line = myLines[index];
-			Point3 v1 = myTransformedVertices[(int)line.StartIndex];
-			Point3 v2 = myTransformedVertices[(int)line.EndIndex];
+			Link line = myLinks[index];
+			Point3 v1 = myTransformedNodes[(int)line.StartIndex];
+			Point3 v2 = myTransformedNodes[(int)line.EndIndex];
 			line.DrawLink(_target, v1.X, v1.Y, v2.X, v2.Y, _alpha);
 		}
-		for (int index = 0; index < myVertices.Count; index++)
-			myVertices[index].DrawNode(_target, myTransformedVertices[index].X, myTransformedVertices[index].Y, _alpha);
+		for (int index = 0; index < myNodes.Count; index++)
+			myNodes[index].DrawNode(_target, myTransformedNodes[index].X, myTransformedNodes[index].Y, _alpha);
 	}
 
 	// the transformed nodes
-	System.Collections.Generic.List<Point3> myTransformedVertices = new System.Collections.Generic.List<Point3>();
+	System.Collections.Generic.List<Point3> myTransformedNodes = new System.Collections.Generic.List<Point3>();
 	// the collection filled with nodes
-	System.Collections.Generic.List<Point3> myVertices = new System.Collections.Generic.List<Point3>();
+	System.Collections.Generic.List<Point3> myNodes = new System.Collections.Generic.List<Point3>();
 	// the collection filled with links
-	System.Collections.Generic.List<Link> myLines = new System.Collections.Generic.List<Link>();
+	System.Collections.Generic.List<Link> myLinks = new System.Collections.Generic.List<Link>();
 	// the transformation applied to the nodes
 	AffineMatrix myTransform = default(AffineMatrix);
 };
@@ -1015,7 +1015,7 @@ class SpriteBatch : IRenderTarget
 	const int FloatsPerQuad = 8;
 	const int IndicesPerQuad = 6;
 	const int ColorBytesPerQuad = 16;
-	string fileName;
+	string name;
 	uint sheetId;
 	TextStyle style;
 	bool tinted;
@@ -1028,11 +1028,11 @@ class SpriteBatch : IRenderTarget
 	SpriteSheet sheet;
 	// number of quads in buffer
 	uint quadCount;
-	RgbaColor tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+	RgbaColor tint = new RgbaColor(255, 255, 255, 255);
 
-	public SpriteBatch(string _file, uint _capacity, bool _allocate = true)
+	public SpriteBatch(string _name, uint _capacity, bool _allocate = true)
 	{
-		fileName = _file;
+		name = _name;
 		Allocate(_capacity);
 	}
 	// starts a new batch for the given sheet
@@ -1041,7 +1041,7 @@ class SpriteBatch : IRenderTarget
 		sheetId = _sheetId;
 		style = _style;
 		tinted = false;
-		tint = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+		tint = new RgbaColor(255, 255, 255, 255);
 		quadCount = 0;
 		sheet = SessionRunner.Instance.ActiveWindow.GetSheet(_sheetId);
 	}
@@ -1066,21 +1066,21 @@ class SpriteBatch : IRenderTarget
 	internal ushort[] Indices { get { return (indices);  } }
 	internal uint QuadCount { get { return (quadCount);  } }
 	/// <summary>
-	/// Draw the first image of the sheet at the given position, scaled by _depth
+	/// Draw the first image of the sheet at the given position, scaled by _scale
 	/// </summary>
-	public void DrawSheet(float _x, float _y, float _depth)
+	public void DrawSheet(float _x, float _y, float _scale)
 	{
 		if ((sheet != null) && (sheet.Count > 0))
-			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _depth, sheet[0u].SourceHeight * _depth, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+			AddRect(uint.MaxValue, _x, _y, sheet[0u].SourceWidth * _scale, sheet[0u].SourceHeight * _scale, new RgbaColor(255, 255, 255, 255));
 	}
 	/// <summary>
-	/// Draw a _s sized image centered at the given position
+	/// Draw a _size sized image centered at the given position
 	/// </summary>
-	public void DrawQuad(uint _image, float _x, float _y, float _s)
+	public void DrawQuad(uint _image, float _x, float _y, float _size)
 	{
 		// distance from the center is half the size
-		float dist = _s/2;
-		AddRect(_image, _x - dist, _y - dist, _s, _s, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		float dist = _size/2;
+		AddRect(_image, _x - dist, _y - dist, _size, _size, new RgbaColor(255, 255, 255, 255));
 	}
 	/// <summary>
 	/// Draw an image stretched between the two given points with the given width
@@ -1089,12 +1089,12 @@ class SpriteBatch : IRenderTarget
 	{
 		float angle = MathUtil.AngleOf(_x2 - _x, _y2 - _y);
 		float length = MathUtil.Magnitude(_x2 - _x, _y2 - _y);
-		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		AddRotated(_image, _x, _y, angle, _width, length, _width / 2, length, new RgbaColor(255, 255, 255, 255));
 	}
-	public void DrawQuad(uint _image, float _x, float _y, float _s, RgbaColor _color)
+	public void DrawQuad(uint _image, float _x, float _y, float _size, RgbaColor _color)
 	{
-		float dist = _s/2;
-		AddRect(_image, _x - dist, _y - dist, _s, _s, _color);
+		float dist = _size/2;
+		AddRect(_image, _x - dist, _y - dist, _size, _size, _color);
 	}
 	public void DrawStretched(uint _image, float _x, float _y, float _x2, float _y2, float _width, RgbaColor _color)
 	{
@@ -1110,15 +1110,15 @@ class SpriteBatch : IRenderTarget
 	}
 	public void DrawFrame(uint _image, float _x, float _y)
 	{
-		DrawFrameColored(_image, _x, _y, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawFrameColored(_image, _x, _y, new RgbaColor(255, 255, 255, 255));
 	}
 	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _scale)
 	{
-		DrawRotatedColored(_image, _x, _y, _angle, _scale, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _scale, new RgbaColor(255, 255, 255, 255));
 	}
-	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _xs, float _ys)
+	public void DrawRotated(uint _image, float _x, float _y, float _angle, float _scaleX, float _scaleY)
 	{
-		DrawRotatedColored(_image, _x, _y, _angle, _xs, _ys, new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		DrawRotatedColored(_image, _x, _y, _angle, _scaleX, _scaleY, new RgbaColor(255, 255, 255, 255));
 	}
 	/// <summary>
 	/// Draw an image at the given position, placed by its origin
@@ -1157,7 +1157,7 @@ class SpriteBatch : IRenderTarget
 		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, originX, originY, _color);
 	}
 
-	public void DrawRotatedColored(uint _image, float _x, float _y, float _angle, float _xs, float _ys, RgbaColor _color)
+	public void DrawRotatedColored(uint _image, float _x, float _y, float _angle, float _scaleX, float _scaleY, RgbaColor _color)
 	{
 		float tileWidth = 10.0f;
 		float tileHeight = 10.0f;
@@ -1165,10 +1165,10 @@ class SpriteBatch : IRenderTarget
 		float originY = 5.0f;
 		if ((sheet != null) && (_image < sheet.Count))
 		{
-			tileWidth = sheet[_image].Width * _xs;
-			tileHeight = sheet[_image].Height * _ys;
-			originX = sheet[_image].OriginX * _xs;
-			originY = sheet[_image].OriginY * _ys;
+			tileWidth = sheet[_image].Width * _scaleX;
+			tileHeight = sheet[_image].Height * _scaleY;
+			originX = sheet[_image].OriginX * _scaleX;
+			originY = sheet[_image].OriginY * _scaleY;
 		}
 		AddRotated(_image, _x, _y, _angle, tileWidth, tileHeight, originX, originY, _color);
 	}
@@ -1177,9 +1177,9 @@ class SpriteBatch : IRenderTarget
 		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color, _color, _color);
 	}
 
-	public void DrawRectGradient(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _color, RgbaColor _color2, RgbaColor _color3, RgbaColor _color4)
+	public void DrawRectGradient(uint _image, float _x, float _y, float _xsize, float _ysize, RgbaColor _topLeft, RgbaColor _topRight, RgbaColor _bottomLeft, RgbaColor _bottomRight)
 	{
-		AddRect(_image, _x, _y, _xsize, _ysize, _color, _color2, _color3, _color4);
+		AddRect(_image, _x, _y, _xsize, _ysize, _topLeft, _topRight, _bottomLeft, _bottomRight);
 	}
 	// hands the collected quads to the renderer
 	public void Accept(IScreenRenderer _renderer)
@@ -1245,31 +1245,31 @@ class SpriteBatch : IRenderTarget
 			Allocate(capacity + grow);
 		}
 		// first vertice of our quad
-		ushort quadFirst = (ushort)(quadCount * 4);
+		ushort firstVertex = (ushort)(quadCount * 4);
 		// quad index
-		uint firstIntOfQuad = quadCount * FloatsPerQuad;
+		uint firstFloat = quadCount * FloatsPerQuad;
 		// index of first rgba integer of image
 		uint firstColorOfQuad = quadCount * ColorBytesPerQuad;
 		// vertice indices of our quad
-		uint firstVertex = quadCount * IndicesPerQuad;
+		uint firstIndex = quadCount * IndicesPerQuad;
 		// add vertex coordinates to our array
-		positions[firstIntOfQuad] = _x;
-		positions[firstIntOfQuad + 1] = _y;
-		positions[firstIntOfQuad + 2] = _x2;
-		positions[firstIntOfQuad + 3] = _y2;
-		positions[firstIntOfQuad + 4] = _x3;
-		positions[firstIntOfQuad + 5] = _y3;
-		positions[firstIntOfQuad + 6] = _x4;
-		positions[firstIntOfQuad + 7] = _y4;
+		positions[firstFloat] = _x;
+		positions[firstFloat + 1] = _y;
+		positions[firstFloat + 2] = _x2;
+		positions[firstFloat + 3] = _y2;
+		positions[firstFloat + 4] = _x3;
+		positions[firstFloat + 5] = _y3;
+		positions[firstFloat + 6] = _x4;
+		positions[firstFloat + 7] = _y4;
 		// texture coordinates needed to match up this 'quad' image with 2 triangles
-		texCoords[firstIntOfQuad] = u0;
-		texCoords[firstIntOfQuad + 1] = v0;
-		texCoords[firstIntOfQuad + 2] = u1;
-		texCoords[firstIntOfQuad + 3] = v0;
-		texCoords[firstIntOfQuad + 4] = u0;
-		texCoords[firstIntOfQuad + 5] = v1;
-		texCoords[firstIntOfQuad + 6] = u1;
-		texCoords[firstIntOfQuad + 7] = v1;
+		texCoords[firstFloat] = u0;
+		texCoords[firstFloat + 1] = v0;
+		texCoords[firstFloat + 2] = u1;
+		texCoords[firstFloat + 3] = v0;
+		texCoords[firstFloat + 4] = u0;
+		texCoords[firstFloat + 5] = v1;
+		texCoords[firstFloat + 6] = u1;
+		texCoords[firstFloat + 7] = v1;
 		// per-vertex colors are only stored when the batch is not tinted
 		if (!IsTinted)
 		{
@@ -1279,12 +1279,12 @@ class SpriteBatch : IRenderTarget
 			SetColorAt(firstColorOfQuad + 12, _color4);
 		}
 		// add indexes, pointing to vertices (and indirectly also texture indexes) for rendering
-		indices[firstVertex] = quadFirst;
-		indices[firstVertex + 1] = (ushort)(quadFirst + 1);
-		indices[firstVertex + 2] = (ushort)(quadFirst + 2);
-		indices[firstVertex + 3] = (ushort)(quadFirst + 1);
-		indices[firstVertex + 4] = (ushort)(quadFirst + 3);
-		indices[firstVertex + 5] = (ushort)(quadFirst + 2);
+		indices[firstIndex] = firstVertex;
+		indices[firstIndex + 1] = (ushort)(firstVertex + 1);
+		indices[firstIndex + 2] = (ushort)(firstVertex + 2);
+		indices[firstIndex + 3] = (ushort)(firstVertex + 1);
+		indices[firstIndex + 4] = (ushort)(firstVertex + 3);
+		indices[firstIndex + 5] = (ushort)(firstVertex + 2);
 		quadCount++;
 	}
 
@@ -1296,30 +1296,30 @@ class SpriteBatch : IRenderTarget
 		colors[_position + 3] = _color.Alpha;
 	}
 
-	private void Allocate(uint _s)
+	private void Allocate(uint _quadCapacity)
 	{
 		using (new TraceScope("Graphical Resources Adjustment", "Size allocated", ""))
 		{
 			if (positions == null)
-				positions = new float[_s * FloatsPerQuad];
+				positions = new float[_quadCapacity * FloatsPerQuad];
 			else
-				System.Array.Resize<float>(ref positions, (int)_s * FloatsPerQuad);
+				System.Array.Resize<float>(ref positions, (int)_quadCapacity * FloatsPerQuad);
 			if (texCoords == null)
-				texCoords = new float[_s * FloatsPerQuad];
+				texCoords = new float[_quadCapacity * FloatsPerQuad];
 			else
-				System.Array.Resize<float>(ref texCoords, (int)_s * FloatsPerQuad);
+				System.Array.Resize<float>(ref texCoords, (int)_quadCapacity * FloatsPerQuad);
 
 			if (indices == null)
-				indices = new ushort[_s * IndicesPerQuad];
+				indices = new ushort[_quadCapacity * IndicesPerQuad];
 			else
-				System.Array.Resize<ushort>(ref indices, (int)_s * IndicesPerQuad);
+				System.Array.Resize<ushort>(ref indices, (int)_quadCapacity * IndicesPerQuad);
 
 			if (colors == null)
-				colors = new byte[_s * ColorBytesPerQuad];
+				colors = new byte[_quadCapacity * ColorBytesPerQuad];
 			else
-				System.Array.Resize<byte>(ref colors, (int)_s * ColorBytesPerQuad);
+				System.Array.Resize<byte>(ref colors, (int)_quadCapacity * ColorBytesPerQuad);
 
-			capacity = _s;
+			capacity = _quadCapacity;
 		}
 	}
 };

@@ -1,11 +1,12 @@
 using System;
+using OpenTK;
 
 class MathUtil
 {
     /// <summary>
     /// The offset for an angle in degrees, with 0 degrees pointing up.
     /// </summary>
-    public static void RotateOffset(float aDegrees, float aLength, out float aX, out float aY)
+    public static void FromPolar(float aDegrees, float aLength, out float aX, out float aY)
     {
         aDegrees = ToRadians(aDegrees);
         aX = (float)Math.Sin(aDegrees) * aLength;
@@ -51,12 +52,12 @@ class MathUtil
 
     public static float ToRadians(float aDegrees)
     {
-        return aDegrees * 3.1415927f / 180.0f;
+        return aDegrees * MathHelper.Pi / 180.0f;
     }
 
     public static float ToDegrees(float aRadians)
     {
-        return aRadians * 180.0f / 3.1415927f;
+        return aRadians * 180.0f / MathHelper.Pi;
     }
 
     public static void Normalize(ref float aX, ref float aY)
