@@ -34,7 +34,7 @@ abstract class Actor : IInputSink
     /// <summary>
 	/// Usually used for pseudo object destruction in replacement to properly destroy.
 	/// </summary>
-	public virtual void OnEnter()
+	public virtual void OnFadingOut()
 	{ }
 
     public virtual bool IsOverlay
@@ -43,7 +43,7 @@ abstract class Actor : IInputSink
     public virtual float TransitionTime
     { get { return 0.75f; } }
 
-    public virtual float DefaultDistance 
+    public virtual float TransitionHold 
     { get { return 50.0f; } }
 
     public virtual bool IsVisible
@@ -51,14 +51,14 @@ abstract class Actor : IInputSink
         get { return SessionRunner.Instance.Compositor.IsVisible(this); }
     }
 
-    public Actor RootActor
+    public Actor PreviousActor
     {
-        get { return SessionRunner.Instance.Compositor.RootActor; }
+        get { return SessionRunner.Instance.Compositor.PreviousActor; }
     }
 
-    public Actor NextActor
+    public Actor ActorBelow
     {
-        get { return SessionRunner.Instance.Compositor.GetNextActor(this); }
+        get { return SessionRunner.Instance.Compositor.GetActorBelow(this); }
     }
 
     /// <summary>
@@ -77,8 +77,8 @@ abstract class Actor : IInputSink
         get { return Progress / 100f; }
     }
 
-    public bool IsPaused
-    { get { return SessionRunner.Instance.Compositor.IsPaused; } }
+    public bool IsInTransition
+    { get { return SessionRunner.Instance.Compositor.IsInTransition; } }
 
     // Input virtuals.
 
@@ -112,13 +112,13 @@ abstract class Actor : IInputSink
 
     // Hard coded actions; hijacks internal menu navigation abilities.
 
-    protected void TransitionTo(Actor next, bool addOverhead = false)
+    protected void TransitionTo(Actor next, bool returning = false)
     {
-        StartTransitionWith(next, TransitionTime, DefaultDistance, addOverhead);
+        StartTransitionWith(next, TransitionTime, TransitionHold, returning);
     }
 
-    protected void StartTransitionWith(Actor next, float time, float distance, bool addOverhead = false)
+    protected void StartTransitionWith(Actor next, float time, float hold, bool returning = false)
     {
-        SessionRunner.Instance.Compositor.TransitionTo(next, time, distance, addOverhead);
+        SessionRunner.Instance.Compositor.TransitionTo(next, time, hold, returning);
     }
 }

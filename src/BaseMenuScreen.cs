@@ -38,7 +38,7 @@ abstract class BaseMenuScreen : MenuScreen
         }
 
         float percent = 100f;
-        if (RootActor is MenuScreen == false)
+        if (PreviousActor is MenuScreen == false)
             percent = Progress;
 
         //Information box
@@ -49,7 +49,7 @@ abstract class BaseMenuScreen : MenuScreen
     {
         if (Progress != 100f)
         {
-            if (NextActor != null && NextActor is MenuScreen == false)
+            if (ActorBelow != null && ActorBelow is MenuScreen == false)
             {
                 DrawInfoBox(renderer, Progress, IsVisible);
             }

@@ -19,17 +19,17 @@ internal class Compositor
         get { return current; }
     }
 
-    public Actor RootActor
+    public Actor PreviousActor
     {
         get { return previous; }
     }
 
-    public bool IsPaused
+    public bool IsInTransition
     {
         get { return position < 100f; }
     }
 
-    public void TransitionTo(Actor next, float time, float distance, bool addOverhead)
+    public void TransitionTo(Actor next, float time, float hold, bool returning)
     {
         if (next == null || next == current)
         {
@@ -38,8 +38,8 @@ internal class Compositor
 
         previous = current;
         current = next;
-        hold = distance;
-        returning = addOverhead;
+        this.hold = hold;
+        this.returning = returning;
         position = time > 0f ? 0f : 100f;
         step = time > 0f ? 100f / (time * 60f) : 100f;
         current.Activate();
@@ -65,14 +65,14 @@ internal class Compositor
         return actor == current;
     }
 
-    public Actor GetNextActor(Actor actor)
+    public Actor GetActorBelow(Actor actor)
     {
         return actor == current ? previous : null;
     }
 
     public Actor GetActiveChild(Actor actor)
     {
-        return GetNextActor(actor);
+        return GetActorBelow(actor);
     }
 
     public void Update()
@@ -87,7 +87,7 @@ internal class Compositor
             position = Math.Min(100f, position + step);
             if (previous != null)
             {
-                previous.OnEnter();
+                previous.OnFadingOut();
             }
         }
 

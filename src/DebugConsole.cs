@@ -77,9 +77,9 @@ internal class DebugConsole : Actor
 
     public override void OnControlReleased(FixedControl control)
     {
-        if (control == FixedControl.Reserved_Escape && NextActor != null)
+        if (control == FixedControl.Reserved_Escape && ActorBelow != null)
         {
-            StartTransitionWith(NextActor, 0.35f, 0f);
+            StartTransitionWith(ActorBelow, 0.35f, 0f);
         }
     }
 
@@ -93,9 +93,9 @@ internal class DebugConsole : Actor
 
     public override void Render(IScreenRenderer renderer)
     {
-        if (NextActor != null && Progress < 100f)
+        if (ActorBelow != null && Progress < 100f)
         {
-            NextActor.Render(renderer);
+            ActorBelow.Render(renderer);
         }
 
         IViewport bounds = renderer.Bounds;

@@ -297,7 +297,7 @@ abstract class Dialog : Page
 		OnPreUpdate(m_hasHover);
     }
 
-	public override void OnEnter()
+	public override void OnFadingOut()
 	{
 		m_hoverWidget = null;			// Needs to cease existing in mouse frame.
 		UpdateListeners();
@@ -365,9 +365,9 @@ abstract class Dialog : Page
 
 		OnAfterDraw(renderer, m_hasHover);
 
-		if(NextActor != null)
-			if(NextActor.IsOverlay)
-				NextActor.Render(renderer);
+		if(ActorBelow != null)
+			if(ActorBelow.IsOverlay)
+				ActorBelow.Render(renderer);
 	}
 
 

@@ -50,9 +50,9 @@ internal class GameplayScreen : Dialog
 
 	public override void OnDraw(IScreenRenderer renderer)
 	{
-		if ((NextActor != null) && (Progress != 100.0f))
+		if ((ActorBelow != null) && (Progress != 100.0f))
 		{
-			NextActor.Render(renderer);
+			ActorBelow.Render(renderer);
 		}
 		else
 		{

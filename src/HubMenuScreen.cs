@@ -86,7 +86,7 @@ internal class HubMenuScreen : BaseMenuScreen
     public override void OnStart()
     {
         resumeButton.IsEnabled = GameSession.Instance.IsActive;
-        GameServices.Instance.EffectsManager.ResetParticles(!(RootActor is MenuScreen));
+        GameServices.Instance.EffectsManager.ResetParticles(!(PreviousActor is MenuScreen));
         stats.Refresh();
         if (signInButton != null)
         {

@@ -267,9 +267,9 @@ internal class MapEditorScreen : Dialog
 
 	public override void OnDraw(IScreenRenderer renderer)
 	{
-		if (Progress != 100 && NextActor != null)
+		if (Progress != 100 && ActorBelow != null)
 		{
-			NextActor.Render(renderer);
+			ActorBelow.Render(renderer);
 			renderer.SetTint(new RgbaColor(0, 0, 0, ProgressFraction));
 		}
 		else
@@ -308,7 +308,7 @@ internal class MapEditorScreen : Dialog
 
 	public override void OnAfterDraw(IScreenRenderer renderer, bool deferFlush)
 	{
-		if (IsVisible && IsPaused == false)
+		if (IsVisible && IsInTransition == false)
 		{
 			view.Pointer = new Vec2(0, 0);
 			//Multi Touch

@@ -324,9 +324,9 @@ internal abstract class MenuScreen : Page
     }
     public virtual void Render(IScreenRenderer renderer, float x, float y, float width, float height)
     {
-        if (this.NextActor != null && (!this.NextActor.IsOverlay && (this.IsVisible && this.Progress < 100f)))
+        if (this.ActorBelow != null && (!this.ActorBelow.IsOverlay && (this.IsVisible && this.Progress < 100f)))
         {
-            this.NextActor.Render(renderer);
+            this.ActorBelow.Render(renderer);
             this.DrawFrame(renderer, x, y, width, height);
             return;
         }
@@ -387,11 +387,11 @@ internal abstract class MenuScreen : Page
         this.TickCountdown();
         this.OnPostUpdate();
     }
-    public override void OnEnter()
+    public override void OnFadingOut()
     {
         if (this.childLayer != null)
         {
-            this.childLayer.OnEnter();
+            this.childLayer.OnFadingOut();
         }
         this.hoveredItem = null;
         this.UpdateCharges();
@@ -404,9 +404,9 @@ internal abstract class MenuScreen : Page
         this.Render(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
         this.DrawItems(renderer);
         this.DrawOverlay(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
-        if (this.NextActor != null && (this.NextActor.IsOverlay && this.NextActor.Progress > 0f))
+        if (this.ActorBelow != null && (this.ActorBelow.IsOverlay && this.ActorBelow.Progress > 0f))
         {
-            this.NextActor.Render(renderer);
+            this.ActorBelow.Render(renderer);
         }
         if (this.childLayer != null)
         {

@@ -254,9 +254,9 @@ class ProgressScreen : Actor
         {
             this.BuildCursorScene();
             SessionRunner.Instance.Output.SetPointerDrawer(new PointerDrawer(this.DrawCursor));
-            if (this.NextActor != null)
+            if (this.ActorBelow != null)
             {
-                this.TransitionTo(this.NextActor, true);
+                this.TransitionTo(this.ActorBelow, true);
             } else
             {
                 ISession session = SessionRunner.Instance.Session;

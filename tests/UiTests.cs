@@ -170,8 +170,8 @@ public class UiTests
         Assert.Equal(1, second.Activations);
         Assert.InRange(second.Progress, 40f, 60f);
         Assert.InRange(first.Progress, 70f, 80f);
-        Assert.Same(first, second.NextActor);
-        Assert.True(second.IsVisible && !first.IsVisible && second.IsPaused);
+        Assert.Same(first, second.ActorBelow);
+        Assert.True(second.IsVisible && !first.IsVisible && second.IsInTransition);
 
         for (int frame = 0; frame < 15; frame++)
         {
