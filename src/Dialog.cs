@@ -95,7 +95,7 @@ abstract class Dialog : Page
 		}
 	}
 
-	public virtual float HoldDuration { get { return 0.25f; } }
+	public virtual float HighlightFadeTime { get { return 0.25f; } }
 
     public virtual uint SpriteSheetId { get { return uint.MaxValue; } }
 
@@ -108,13 +108,13 @@ abstract class Dialog : Page
 	}
 
 	#region INTERACTIVE LIST
-	public void AddListener(Panel panel)	// Optionally public.
+	public void AddPanel(Panel panel)	// Optionally public.
 	{
-		m_listeners.Add(panel);
+		m_panels.Add(panel);
 		panel.SetOwner(this);
 	}
 
-    private List<Panel> m_listeners = new List<Panel>();
+    private List<Panel> m_panels = new List<Panel>();
 
 	#endregion
 
@@ -142,7 +142,7 @@ abstract class Dialog : Page
 			if(HandlePointerFocus(area.X1, area.Y1))
 				return;
 
-		OnPointerPressed(button, area);
+		OnPrimaryPointerUp(button, area);
 	}
 
 	public sealed override void OnPointerCancel(uint button, BoundingBox area)
@@ -155,14 +155,14 @@ abstract class Dialog : Page
 			if(HandlePointerFocus(area.X1, area.Y1))
 				return;
 
-		OnPointerReleased(button, area);
+		OnSecondaryPointerUp(button, area);
 	}
 
-	public virtual void OnPointerPressed(uint button, BoundingBox area)
+	public virtual void OnPrimaryPointerUp(uint button, BoundingBox area)
 	{
 	}
 
-	public virtual void OnPointerReleased(uint button, BoundingBox area)
+	public virtual void OnSecondaryPointerUp(uint button, BoundingBox area)
 	{
 	}
 
@@ -224,9 +224,9 @@ abstract class Dialog : Page
 
 	// UI component members.
 
-	public bool HitAnyListener(float x, float y)
+	public bool HitAnyPanel(float x, float y)
 	{
-		foreach (Panel panel in m_listeners)
+		foreach (Panel panel in m_panels)
 		{
 			if (panel.Contains(x, y))
 			{
@@ -281,7 +281,7 @@ abstract class Dialog : Page
 
 	public sealed override void Refresh()
 	{
-		UpdateListeners();
+		UpdatePanels();
 	
 		if(m_focusedWidget != null)
 			if(!m_focusedWidget.TakesFocus)
@@ -289,7 +289,7 @@ abstract class Dialog : Page
 
 		if(Progress == 100.0f)	UpdateHover();
 
-		foreach(Panel panel in m_listeners)
+		foreach(Panel panel in m_panels)
 			panel.UpdateAll();
 
 		// Allow children to have pre-interactive logic.
@@ -300,17 +300,17 @@ abstract class Dialog : Page
 	public override void OnFadingOut()
 	{
 		m_hoverWidget = null;			// Needs to cease existing in mouse frame.
-		UpdateListeners();
+		UpdatePanels();
 	}
 
 	// The basic component list update.
-	private void UpdateListeners()
+	private void UpdatePanels()
 	{
 		float step;
 
-		step = 100.0f / HoldDuration / 60f;       // 60 fps for 0.25 seconds.
+		step = 100.0f / HighlightFadeTime / 60f;       // 60 fps for 0.25 seconds.
 
-		foreach(Panel panel in m_listeners)
+		foreach(Panel panel in m_panels)
 		{		
 			if(IsVisible)
 				panel.FocusChild(m_hoverWidget, step);
@@ -328,7 +328,7 @@ abstract class Dialog : Page
 		m_hasHover = false;
 		m_hoverWidget = null;
 
-		foreach(Panel panel in m_listeners)
+		foreach(Panel panel in m_panels)
 			if(panel.TryHitTest(out m_hoverWidget))
 			{ 
 				m_hasHover = true;
@@ -354,13 +354,13 @@ abstract class Dialog : Page
 
 		s_spriteBatch.Begin(SpriteSheetId, SpriteStyle);
 
-		foreach(Panel panel in m_listeners)
+		foreach(Panel panel in m_panels)
 			panel.DrawAll(this, s_spriteBatch);
 
 		s_spriteBatch.Accept(renderer);
 
 		// Let children draw before list entries; small edge over mouse.
-		foreach(Panel panel in m_listeners)
+		foreach(Panel panel in m_panels)
 			panel.DrawAllWith(this, renderer);
 
 		OnAfterDraw(renderer, m_hasHover);

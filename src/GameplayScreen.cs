@@ -11,13 +11,13 @@ internal class GameplayScreen : Dialog
 	public override void OnStart()
 	{
 		restartButton = new LayoutConstants.IconButton(SidePanel.DockSide.Primary);
-		AddListener(restartButton);
+		AddPanel(restartButton);
 
 		restartIcon = new IconPainter.RestartIcon(0.0f);
 		restartButton.AddChild(restartIcon);
 
 		menuButton = new LayoutConstants.IconButton(SidePanel.DockSide.Secondary);
-		AddListener(menuButton);
+		AddPanel(menuButton);
 
 		menuIcon = new IconPainter.PauseIcon(0.0f);
 		menuButton.AddChild(menuIcon);

@@ -294,7 +294,7 @@ internal class HubMenuScreen : BaseMenuScreen
         public override void OnStart()
         {
             leftGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Left);
-            AddListener(leftGroup);
+            AddPanel(leftGroup);
             float leftX = LayoutConstants.HeaderInset;
             scaleUpIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 43u, 1u);
             leftGroup.AddChild(scaleUpIcon);
@@ -308,10 +308,10 @@ internal class HubMenuScreen : BaseMenuScreen
             leftGroup.Width = leftX;
 
             footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
-            AddListener(footerBar);
+            AddPanel(footerBar);
 
             rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Right);
-            AddListener(rightGroup);
+            AddPanel(rightGroup);
             float rightX = LayoutConstants.HeaderInset;
             fullscreenIcon = new IconPainter.TextIcon(rightX, LayoutConstants.HeaderInset, 46u);
             rightGroup.AddChild(fullscreenIcon);

@@ -65,7 +65,7 @@ internal class MapEditorScreen : Dialog
 		storageRootText = new StringBuilder(LevelMap.GetStorageRoot(storageLocation));
 		float y = 0;
 		mainToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Top, 48);
-		AddListener(mainToolbar);
+		AddPanel(mainToolbar);
 		selectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(selectGroup);
 		lineGroup = new IconPainter.ToolGroupIcon(y); y += 24;
@@ -177,7 +177,7 @@ internal class MapEditorScreen : Dialog
 		//Advanced Menu
 		float sideY = 0;
 		sideToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Left, 24);
-		AddListener(sideToolbar);
+		AddPanel(sideToolbar);
 		exitButton = new IconPainter.ExitIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(exitButton);
 		sideY += 2.5f;
@@ -202,7 +202,7 @@ internal class MapEditorScreen : Dialog
 		newMapConfirmDialog = new ModalDialog(HudTheme.Instance);
 		openConfirmDialog = new ModalDialog(HudTheme.Instance);
 
-		statusGauge = new ElementPropertyPanel(); AddListener(statusGauge);
+		statusGauge = new ElementPropertyPanel(); AddPanel(statusGauge);
 
 		//Map selection
 		mapSelector = new LoadMapScreen(this);
@@ -220,7 +220,7 @@ internal class MapEditorScreen : Dialog
 			NewMap();
 	}
 
-	public override void OnPreUpdate(bool active)
+	public override void OnPreUpdate(bool hasHover)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (panStart.HasValue)
@@ -306,7 +306,7 @@ internal class MapEditorScreen : Dialog
 		renderer.DrawTextLayout(2, y * 0.8f, bounds.Left, bounds.Top + x, bounds.Width, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
-	public override void OnAfterDraw(IScreenRenderer renderer, bool deferFlush)
+	public override void OnAfterDraw(IScreenRenderer renderer, bool hasHover)
 	{
 		if (IsVisible && IsInTransition == false)
 		{
@@ -317,7 +317,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetTouchState(0)); }
 			if (input.IsButtonDown(0))
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
-			if (deferFlush == false)
+			if (hasHover == false)
 			{ renderer.DrawPointer(); }
 			IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 
@@ -418,7 +418,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerPressed(uint button, BoundingBox box)
+	public override void OnPrimaryPointerUp(uint button, BoundingBox box)
 	{
 		if (button == 0)
 		{ ApplyTool(box); }
@@ -441,7 +441,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerReleased(uint button, BoundingBox box)
+	public override void OnSecondaryPointerUp(uint button, BoundingBox box)
 	{
 		if (twoFingerPanStart.HasValue == true)
 		{
@@ -500,7 +500,7 @@ internal class MapEditorScreen : Dialog
 
 	bool IsOverToolbar(BoundingBox box)
 	{
-		if (HitAnyListener(box.X2, box.Y2) || HitAnyListener(box.X1, box.Y1))
+		if (HitAnyPanel(box.X2, box.Y2) || HitAnyPanel(box.X1, box.Y1))
 			return true;
 		return false;
 	}

@@ -12,7 +12,7 @@ internal abstract class MenuLayer : Dialog
     public override void OnUpdate()
     {
     }
-    public override void OnPreUpdate(bool value)
+    public override void OnPreUpdate(bool hasHover)
     {
     }
     public override void OnDraw(IScreenRenderer renderer)

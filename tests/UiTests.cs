@@ -97,7 +97,7 @@ public class UiTests
             AnchoredPanel panel = new AnchoredPanel(AnchoredPanel.VerticalAlign2.Top, 20f);
             panel.AddChild(Field);
             panel.AddChild(Other);
-            AddListener(panel);
+            AddPanel(panel);
         }
 
         public override void OnUpdate() { }
