@@ -39,9 +39,9 @@ internal class MapEditorScreen : Dialog
 	RectItem undoButton;
 	RectItem redoButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
-	ElementPropertyPanel statusGauge;
+	ElementPropertyPanel propertyPanel;
 	LoadMapScreen mapSelector;
-	SaveMapScreen mapExporter;
+	SaveMapScreen saveAsScreen;
 
 	StringBuilder mapName = new StringBuilder("");
 	Scene bodyScene = PlayerCraft.BuildBodyMesh();
@@ -202,13 +202,13 @@ internal class MapEditorScreen : Dialog
 		newMapConfirmDialog = new ModalDialog(HudTheme.Instance);
 		openConfirmDialog = new ModalDialog(HudTheme.Instance);
 
-		statusGauge = new ElementPropertyPanel(); AddPanel(statusGauge);
+		propertyPanel = new ElementPropertyPanel(); AddPanel(propertyPanel);
 
 		//Map selection
 		mapSelector = new LoadMapScreen(this);
 
-		//Map Exporter
-		mapExporter = new SaveMapScreen(this);
+		//Save As
+		saveAsScreen = new SaveMapScreen(this);
 	}
 
 	uint GetSelectedCount() { return map.SelectedCount; }
@@ -252,7 +252,7 @@ internal class MapEditorScreen : Dialog
 		{ view.Translate(0, -HudOverlayRenderer.DefaultStep); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_DownArrow))
 		{ view.Translate(0, HudOverlayRenderer.DefaultStep); }
-		statusGauge.Bind(138, map.PropertyTarget);
+		propertyPanel.Bind(138, map.PropertyTarget);
 	}
 
 	Vec2 Midpoint(Vec2 start, Vec2 end)
@@ -295,15 +295,15 @@ internal class MapEditorScreen : Dialog
 		spriteBatch.Accept(renderer);
 
 		IViewport bounds = renderer.Bounds;
-		float y = bounds.Height * 0.08f;
-		float x = y * 0.5f;
-		renderer.DrawTextLayout(2, x * 0.8f, bounds.Left, bounds.Top, bounds.Width, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
+		float nameHeight = bounds.Height * 0.08f;
+		float rootHeight = nameHeight * 0.5f;
+		renderer.DrawTextLayout(2, rootHeight * 0.8f, bounds.Left, bounds.Top, bounds.Width, rootHeight, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
 		RgbaColor nameColour = new RgbaColor(255, 128, 0);
 		if (map.IsDirty == false)
 		{
 			nameColour = new RgbaColor(0, 255, 0);
 		}
-		renderer.DrawTextLayout(2, y * 0.8f, bounds.Left, bounds.Top + x, bounds.Width, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
+		renderer.DrawTextLayout(2, nameHeight * 0.8f, bounds.Left, bounds.Top + rootHeight, bounds.Width, nameHeight, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
 	public override void OnAfterDraw(IScreenRenderer renderer, bool hasHover)
@@ -486,7 +486,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsOverToolbar(box))
 			return;
-		if (statusGauge.IsValid == false)
+		if (propertyPanel.IsValid == false)
 		{
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
@@ -548,7 +548,7 @@ internal class MapEditorScreen : Dialog
 
 	void SaveMap()
 	{
-		if (statusGauge.IsValid == false)
+		if (propertyPanel.IsValid == false)
 		{
 			noticeDialog.ShowNotice(this, 105u, 0);
 			return;
@@ -565,12 +565,12 @@ internal class MapEditorScreen : Dialog
 
 	void ShowSaveAs()
 	{
-		if (statusGauge.IsValid == false)
+		if (propertyPanel.IsValid == false)
 		{
 			noticeDialog.ShowNotice(this, 105u, 0);
 			return;
 		}
-		StartTransitionWith(mapExporter, HalfTransitionTime, 100, false);
+		StartTransitionWith(saveAsScreen, HalfTransitionTime, 100, false);
 	}
 
 	void PlayTest()
