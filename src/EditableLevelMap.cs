@@ -27,13 +27,13 @@ internal class EditableLevelMap : LevelMap
         Record(new GuardedActionPair(action, undo), true);
     }
 
-    private void Record(IUndoableAction handler, bool run)
+    private void Record(IUndoableAction action, bool run)
     {
         if (run)
         {
-            handler.Do(this);
+            action.Do(this);
         }
-        undoActions.Add(handler);
+        undoActions.Add(action);
         redoActions.Clear();
         IsDirty = true;
     }
@@ -45,10 +45,10 @@ internal class EditableLevelMap : LevelMap
     {
         if (undoActions.Count > 0)
         {
-            IUndoableAction handler = undoActions[undoActions.Count - 1];
+            IUndoableAction action = undoActions[undoActions.Count - 1];
             undoActions.RemoveAt(undoActions.Count - 1);
-            handler.Undo(this);
-            redoActions.Add(handler);
+            action.Undo(this);
+            redoActions.Add(action);
         }
     }
 
@@ -59,10 +59,10 @@ internal class EditableLevelMap : LevelMap
     {
         if (redoActions.Count > 0)
         {
-            IUndoableAction handler = redoActions[redoActions.Count - 1];
+            IUndoableAction action = redoActions[redoActions.Count - 1];
             redoActions.RemoveAt(redoActions.Count - 1);
-            handler.Do(this);
-            undoActions.Add(handler);
+            action.Do(this);
+            undoActions.Add(action);
         }
     }
 
