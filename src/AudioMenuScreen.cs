@@ -58,7 +58,7 @@ internal class AudioMenuScreen : BaseMenuScreen
 		}
 	}
 
-	public override void OnItemFocused(Entity item)
+	public override void OnItemChanged(Entity item)
 	{
 		if (ReferenceEquals(item, volumeSlider))
 		{

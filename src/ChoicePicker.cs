@@ -97,7 +97,7 @@ internal class ChoicePicker : Button
             selectedValue = value;
             if (Owner != null)
             {
-                Owner.OnItemFocused(this);
+                Owner.OnItemChanged(this);
             }
         }
     }

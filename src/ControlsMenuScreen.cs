@@ -33,7 +33,7 @@ class ControlsMenuScreen : BaseMenuScreen
         sensitivitySlider.Percent = SessionRunner.Instance.Source.Sensitivity;
     }
 
-    public override void OnItemFocused(Entity item)
+    public override void OnItemChanged(Entity item)
     {
         if (item == sensitivitySlider)
         {

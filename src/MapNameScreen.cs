@@ -98,7 +98,7 @@ internal abstract class MapNameScreen : MenuScreen
 		renderer.SetTint(new RgbaColor(0, 0, 0, 128).ScaleAlphaPercent(Progress));
 	}
 
-	public override void OnItemFocused(Entity item)
+	public override void OnItemChanged(Entity item)
 	{
 		foreach (RadioButton button in mapButtons)
 		{

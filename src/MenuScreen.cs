@@ -49,7 +49,7 @@ internal abstract class MenuScreen : Page
     public virtual void OnItemDoubleActivated(Entity item)
     {
     }
-    public virtual void OnItemFocused(Entity item)
+    public virtual void OnItemChanged(Entity item)
     {
     }
     public virtual void OnCharacterInput(Entity item)

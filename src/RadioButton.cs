@@ -146,7 +146,7 @@ class RadioButton : Button
         this.Select();
         if (this.Owner == null)
             return;
-        this.Owner.OnItemFocused(this);
+        this.Owner.OnItemChanged(this);
     }
 
     private uint? FindGroupStart()

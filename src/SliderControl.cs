@@ -127,7 +127,7 @@ class SliderControl : Entity
             this.percent = value;
             if (value == previous || this.Owner == null)
                 return;
-            this.Owner.OnItemFocused(this);
+            this.Owner.OnItemChanged(this);
         }
     }
 

@@ -91,7 +91,7 @@ class TextInput : Entity
             if (this.allowedChars.Contains<char>(c) && this.text.Length < this.MaxLength)
                 this.text.Append(c);
         }
-        this.Owner.OnItemFocused(this);
+        this.Owner.OnItemChanged(this);
     }
 
     public void SetTextBuilder(StringBuilder value)
@@ -103,7 +103,7 @@ class TextInput : Entity
             if (this.allowedChars.Contains<char>(ch) && this.text.Length < this.MaxLength)
                 this.text.Append(ch);
         }
-        this.Owner.OnItemFocused(this);
+        this.Owner.OnItemChanged(this);
     }
 
     public string Text
@@ -276,7 +276,7 @@ class TextInput : Entity
         if (!this.allowedChars.Contains<char>(c))
             return;
         this.text.Append(c);
-        this.Owner.OnItemFocused(this);
+        this.Owner.OnItemChanged(this);
         this.Owner.OnCharacterInput(this);
     }
 
@@ -285,7 +285,7 @@ class TextInput : Entity
         if (this.text.Length <= 0)
             return;
         --this.text.Length;
-        this.Owner.OnItemFocused(this);
+        this.Owner.OnItemChanged(this);
         this.Owner.OnCharacterInput(this);
     }
 

@@ -164,7 +164,7 @@ class VideoMenuScreen : BaseMenuScreen
         TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
     }
 
-    public override void OnItemFocused(Entity item)
+    public override void OnItemChanged(Entity item)
     {
         if (item == scaleSlider)
         {
