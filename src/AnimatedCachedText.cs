@@ -157,7 +157,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// <summary>
     /// Timer and control for reading the lines of text.
     /// </summary>
-    public override void Apply(MenuScreen screen, float x, float y, bool pressed)
+    public override void Apply(MenuScreen screen, float x, float y, bool focused)
     {
         // Ignore mouse inputs during the fade in time.
 

@@ -11,7 +11,7 @@ class CachedTextDrawable : Entity
     private float m_fontSize;
     private float m_letterSpacing;
     private TextAlign m_alignment;
-    private uint m_cachedId;
+    private uint m_stringId;
     private StringBuilder m_text;
     private TextStyle m_style;
     private RgbaColor m_color;
@@ -36,7 +36,7 @@ class CachedTextDrawable : Entity
         m_letterSpacing = style.LetterSpacing;
         m_alignment = style.Alignment;
 
-        m_cachedId = StringRegistry.DefaultKey; // At first, never succeed in comparison.
+        m_stringId = StringRegistry.DefaultKey; // At first, never succeed in comparison.
         m_text = new StringBuilder();
         SetId(stringId); // This sets both the string id and the display text.
 
@@ -86,14 +86,14 @@ class CachedTextDrawable : Entity
 
     public void Reset()
     {
-        m_cachedId = StringRegistry.DefaultKey; // Force new update.
+        m_stringId = StringRegistry.DefaultKey; // Force new update.
 
         m_text.Length = 0;    // Clear().
     }
 
     public void SetId(uint stringId)
     {
-        m_cachedId = stringId;
+        m_stringId = stringId;
 
         m_text.Length = 0;     // Clear().
         m_text.Append(SessionRunner.Instance.Registry.GetText(stringId));
@@ -101,7 +101,7 @@ class CachedTextDrawable : Entity
 
     public void SetText(string text)
     {
-        m_cachedId = StringRegistry.DefaultKey;  // Force new text update.
+        m_stringId = StringRegistry.DefaultKey;  // Force new text update.
 
         m_text.Length = 0;     // Clear().
         m_text.Append(text);
@@ -109,7 +109,7 @@ class CachedTextDrawable : Entity
 
     public void SetBuilder(StringBuilder builder)
     {
-        m_cachedId = StringRegistry.DefaultKey;  // Force new text update.
+        m_stringId = StringRegistry.DefaultKey;  // Force new text update.
 
         // Clear and copy.
         m_text.Length = 0;
@@ -140,7 +140,7 @@ class CachedTextDrawable : Entity
         // and then reuse them every frame.
 
         if (m_text.Length == 0)
-            m_cachedId = stringId;
+            m_stringId = stringId;
 
         m_text.Append(SessionRunner.Instance.Registry.GetText(stringId));
     }
@@ -170,14 +170,14 @@ class CachedTextDrawable : Entity
         get { return m_text; }
     }
 
-    public uint CachedId
+    public uint StringId
     {
-        get { return m_cachedId; }
+        get { return m_stringId; }
     }
 
     #endregion
 
-    public override void Apply(MenuScreen screen, float x, float y, bool pressed)
+    public override void Apply(MenuScreen screen, float x, float y, bool focused)
     {
         // Do nothing.
     }
