@@ -45,11 +45,11 @@ internal class IconPainter
     /// <summary>
     /// Paints the frame.
     /// </summary>
-    private static void PaintFrame(SpriteBatch sprites, float x, float y, float w, float h, float alpha, float charge, bool hover = false)
+    private static void PaintFrame(SpriteBatch sprites, float x, float y, float w, float h, float alpha, float charge, bool selected = false)
     {
         float highlight = alpha * 0.2f;
 
-        if (hover)
+        if (selected)
         {
             alpha *= 0.75f;
         }
@@ -77,7 +77,7 @@ internal class IconPainter
             sprites.DrawRectColored(7u, x1, y1, x2 - x1, y2 - y1, new RgbaColor(0.5f, 1f, 1f, charge / 100f * 0.1f));
         }
 
-        if (hover)
+        if (selected)
         {
             sprites.DrawRectColored(7u, x1, y1, x2 - x1, y2 - y1, new RgbaColor(1f, 1f, 1f, highlight));
         }
@@ -346,7 +346,7 @@ internal class IconPainter
             overlay.DrawTextLayout(2u, overlay.Bounds.Height * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, charge);
@@ -364,10 +364,10 @@ internal class IconPainter
             hud.DrawDot(sprites, x3, y3, iconColor);
             hud.DrawDot(sprites, x4, y4, iconColor);
 
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             BuildString(this.mode);
             overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
@@ -496,7 +496,7 @@ internal class IconPainter
             }
         }
 
-        public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed)
+        public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open)
         {
             float iconColor = GetIconColor(dialog, charge) * 0.35f;
             HudOverlayRenderer hud = GameSession.Instance.Hud;
@@ -520,7 +520,7 @@ internal class IconPainter
             hud.DrawDot(sprites, x2 + step, y2 + step, iconColor);
         }
 
-        public override void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed)
+        public override void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open)
         {
         }
     }
@@ -568,13 +568,13 @@ internal class IconPainter
             }
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
 
@@ -747,13 +747,13 @@ internal class IconPainter
             this.mapStorage = mapStorage;
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
             this.PaintArrows(overlay, x, y, width, height, 0.2f, iconColor);
@@ -817,13 +817,13 @@ internal class IconPainter
             this.mapStorage = mapStorage;
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
@@ -871,13 +871,13 @@ internal class IconPainter
             this.labelText = new StringBuilder(StringTable.Get(20725));
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
             overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
@@ -921,13 +921,13 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
             this.PaintSquare(overlay, x, y, width, height, 0.2f, iconColor);
@@ -1014,13 +1014,13 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
             this.PaintPanel(overlay, x, y, width, height, 0.2f, iconColor, StatefulElement.HighlightColor);
@@ -1080,13 +1080,13 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
@@ -1134,13 +1134,13 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float x1 = x + 0.2f * width;
@@ -1187,13 +1187,13 @@ internal class IconPainter
         {
         }
 
-        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, hover);
+            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float x1 = x + 0.2f * width;

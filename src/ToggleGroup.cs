@@ -113,11 +113,11 @@ internal class ToggleGroup : RectItem
         }
     }
 
-    public virtual void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed)
+    public virtual void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open)
     {
     }
 
-    public virtual void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed)
+    public virtual void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open)
     {
     }
 

@@ -41,11 +41,11 @@ internal class ToggleItem : RectItem
         }
     }
 
-    public virtual void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+    public virtual void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
     {
     }
 
-    public virtual void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool pressed, bool hover)
+    public virtual void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
     {
     }
 
