@@ -533,7 +533,7 @@ internal class IconPainter
         /// <summary>
         /// Gets the item identifier.
         /// </summary>
-        public abstract uint ItemId { get; }
+        public abstract uint LineCellId { get; }
         /// <summary>
         /// Gets the width of the icon.
         /// </summary>
@@ -541,7 +541,7 @@ internal class IconPainter
         /// <summary>
         /// Gets the overlay identifier.
         /// </summary>
-        public abstract uint? OverlayId { get; }
+        public abstract uint? EndCellId { get; }
         /// <summary>
         /// Gets the height of the icon.
         /// </summary>
@@ -562,9 +562,9 @@ internal class IconPainter
 
         public override void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
         {
-            if (this.OverlayId.HasValue)
+            if (this.EndCellId.HasValue)
             {
-                overlay.DrawCell(6u, this.OverlayId.Value, x, y, dotSize, TextStyle.Additive, new RgbaColor(this.Tint, 192));
+                overlay.DrawCell(6u, this.EndCellId.Value, x, y, dotSize, TextStyle.Additive, new RgbaColor(this.Tint, 192));
             }
         }
 
@@ -583,12 +583,12 @@ internal class IconPainter
             float x4 = x + 0.68f * width;
             float y4 = y + 0.68f * height;
 
-            overlay.DrawCellStyled(6u, this.ItemId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+            overlay.DrawCellStyled(6u, this.LineCellId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
 
-            if (this.OverlayId.HasValue)
+            if (this.EndCellId.HasValue)
             {
-                overlay.DrawCell(6u, this.OverlayId.Value, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
-                overlay.DrawCell(6u, this.OverlayId.Value, x4, y4, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.EndCellId.Value, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.EndCellId.Value, x4, y4, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
             }
         }
 
@@ -597,7 +597,7 @@ internal class IconPainter
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawStretched(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
-            renderer.DrawStretched(overlayBatch, this.ItemId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
+            renderer.DrawStretched(overlayBatch, this.LineCellId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -613,9 +613,9 @@ internal class IconPainter
         {
         }
 
-        public override uint ItemId { get { return 1u; } }
+        public override uint LineCellId { get { return 1u; } }
         public override float IconWidth { get { return UiMetrics.SmallText; } }
-        public override uint? OverlayId { get { return 0u; } }
+        public override uint? EndCellId { get { return 0u; } }
         public override float IconHeight { get { return UiMetrics.MediumText; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
@@ -645,9 +645,9 @@ internal class IconPainter
         {
         }
 
-        public override uint ItemId { get { return 3u; } }
+        public override uint LineCellId { get { return 3u; } }
         public override float IconWidth { get { return UiMetrics.PanelPadding; } }
-        public override uint? OverlayId { get { return 2u; } }
+        public override uint? EndCellId { get { return 2u; } }
         public override float IconHeight { get { return UiMetrics.ScrollStep; } }
         public override RgbColor Tint { get { return new RgbColor(255, 64, 64); } }
 
@@ -677,9 +677,9 @@ internal class IconPainter
         {
         }
 
-        public override uint ItemId { get { return 5u; } }
+        public override uint LineCellId { get { return 5u; } }
         public override float IconWidth { get { return UiMetrics.RowHeight; } }
-        public override uint? OverlayId { get { return 4u; } }
+        public override uint? EndCellId { get { return 4u; } }
         public override float IconHeight { get { return UiMetrics.ScrollSpeed; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
@@ -709,9 +709,9 @@ internal class IconPainter
         {
         }
 
-        public override uint ItemId { get { return 7u; } }
+        public override uint LineCellId { get { return 7u; } }
         public override float IconWidth { get { return UiMetrics.SmallText; } }
-        public override uint? OverlayId { get { return null; } }
+        public override uint? EndCellId { get { return null; } }
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return new RgbColor(0, 255, 255); } }
 
@@ -982,9 +982,9 @@ internal class IconPainter
         {
         }
 
-        public override uint ItemId { get { return 9u; } }
+        public override uint LineCellId { get { return 9u; } }
         public override float IconWidth { get { return UiMetrics.CaptionSize; } }
-        public override uint? OverlayId { get { return null; } }
+        public override uint? EndCellId { get { return null; } }
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return StatefulElement.HighlightColor; } }
 
