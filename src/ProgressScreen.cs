@@ -18,7 +18,7 @@ class ProgressScreen : Actor
 
     public override void Refresh()
     {
-        ILoadQueue settings = SessionRunner.Instance.LoadQueue;
+        ILoadQueue loadQueue = SessionRunner.Instance.LoadQueue;
         if (!this.resourcesRegistered)
         {
             IRegistry registry = SessionRunner.Instance.Registry;
@@ -224,33 +224,33 @@ class ProgressScreen : Actor
             registry.SetText(0x000000bcu, StringTable.Get(18549));
             registry.SetText(0x000000bdu, StringTable.Get(18532));
             registry.SetText(0x000000beu, StringTable.Get(18537));
-            settings.AddSheet(0x00000000u, StringTable.Get(18525), false);
-            settings.AddSheet(0x00000001u, StringTable.Get(18497), false);
+            loadQueue.AddSheet(0x00000000u, StringTable.Get(18525), false);
+            loadQueue.AddSheet(0x00000001u, StringTable.Get(18497), false);
             if (SessionRunner.Instance.ActiveConsole.IsWideScreen)
             {
-                settings.AddSheet(0x00000002u, StringTable.Get(18506), false);
-                settings.AddSheet(0x00000003u, StringTable.Get(18593), false);
+                loadQueue.AddSheet(0x00000002u, StringTable.Get(18506), false);
+                loadQueue.AddSheet(0x00000003u, StringTable.Get(18593), false);
             } else
             {
-                settings.AddSheet(0x00000002u, StringTable.Get(18586), false);
-                settings.AddSheet(0x00000003u, StringTable.Get(18572), false);
+                loadQueue.AddSheet(0x00000002u, StringTable.Get(18586), false);
+                loadQueue.AddSheet(0x00000003u, StringTable.Get(18572), false);
             }
-            settings.AddSheet(0x00000004u, StringTable.Get(18672), false);
+            loadQueue.AddSheet(0x00000004u, StringTable.Get(18672), false);
             this.RegisterTextureGenerators();
-            settings.AddSound(0x00000000u, StringTable.Get(18686), false);
-            settings.AddSound(0x00000001u, StringTable.Get(18661), false);
-            settings.AddSound(0x00000002u, StringTable.Get(18658), false);
-            settings.AddSound(0x00000003u, StringTable.Get(18644), false);
-            settings.AddSound(0x00000004u, StringTable.Get(18641), false);
-            settings.AddSound(0x00000005u, StringTable.Get(18654), false);
-            settings.AddMusic(0x00000000u, StringTable.Get(18626));
-            settings.AddMusic(0x00000001u, StringTable.Get(18739));
-            settings.AddMusic(0x00000002u, StringTable.Get(18709));
-            settings.AddMusic(0x00000003u, StringTable.Get(18696));
-            settings.AddMusic(0x00000004u, StringTable.Get(18810));
+            loadQueue.AddSound(0x00000000u, StringTable.Get(18686), false);
+            loadQueue.AddSound(0x00000001u, StringTable.Get(18661), false);
+            loadQueue.AddSound(0x00000002u, StringTable.Get(18658), false);
+            loadQueue.AddSound(0x00000003u, StringTable.Get(18644), false);
+            loadQueue.AddSound(0x00000004u, StringTable.Get(18641), false);
+            loadQueue.AddSound(0x00000005u, StringTable.Get(18654), false);
+            loadQueue.AddMusic(0x00000000u, StringTable.Get(18626));
+            loadQueue.AddMusic(0x00000001u, StringTable.Get(18739));
+            loadQueue.AddMusic(0x00000002u, StringTable.Get(18709));
+            loadQueue.AddMusic(0x00000003u, StringTable.Get(18696));
+            loadQueue.AddMusic(0x00000004u, StringTable.Get(18810));
             this.resourcesRegistered = true;
         }
-        if (!settings.IsLoading())
+        if (!loadQueue.IsLoading())
         {
             this.BuildCursorScene();
             SessionRunner.Instance.Output.SetPointerDrawer(new PointerDrawer(this.DrawCursor));
@@ -281,9 +281,9 @@ class ProgressScreen : Actor
                 }
                 return;
             }
-        } else if (settings.QueuedCount != 0U)
+        } else if (loadQueue.QueuedCount != 0U)
         {
-            this.progress = (float)settings.LoadedCount / settings.QueuedCount;
+            this.progress = (float)loadQueue.LoadedCount / loadQueue.QueuedCount;
         } else
         {
             this.progress = 1f;
@@ -348,22 +348,22 @@ class ProgressScreen : Actor
 
     private void RegisterTextureGenerators()
     {
-        ILoadQueue settings = SessionRunner.Instance.LoadQueue;
+        ILoadQueue loadQueue = SessionRunner.Instance.LoadQueue;
         if (primarySheetGenerator == null)
         {
             primarySheetGenerator = new SheetGenerator(GeneratePrimarySheet);
         }
-        settings.AddSheet(0x00000005u, primarySheetGenerator, false);
+        loadQueue.AddSheet(0x00000005u, primarySheetGenerator, false);
         if (secondarySheetGenerator == null)
         {
             secondarySheetGenerator = new SheetGenerator(GenerateSecondarySheet);
         }
-        settings.AddSheet(0x00000006u, secondarySheetGenerator, false);
+        loadQueue.AddSheet(0x00000006u, secondarySheetGenerator, false);
         if (accentSheetGenerator == null)
         {
             accentSheetGenerator = new SheetGenerator(GenerateAccentSheet);
         }
-        settings.AddSheet(0x00000007u, accentSheetGenerator, false);
+        loadQueue.AddSheet(0x00000007u, accentSheetGenerator, false);
     }
 
     private void BuildCursorScene()
@@ -400,7 +400,7 @@ class ProgressScreen : Actor
         this.cursorBatch.Accept(renderer);
     }
 
-    private static void GeneratePrimarySheet(uint sheetId, ISheetStore engine)
+    private static void GeneratePrimarySheet(uint sheetId, ISheetStore store)
     {
         PixelBuffer atlas = new PixelBuffer(1024U, 64U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -420,7 +420,7 @@ class ProgressScreen : Actor
         tile1.detailWeight = 0.065f;
         tile1.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(192, 192, 192));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
+        store.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
         GradientPainter tile2 = new GradientPainter(new PixelBuffer(62U, 62U, false));
         SortedList<float, FloatColor> stops2 = new SortedList<float, FloatColor>();
@@ -429,13 +429,13 @@ class ProgressScreen : Actor
         stops2.Add(0f, new FloatColor(1f, 1f, 1f, 1f));
         tile2.PaintRadialGradientSorted(stops2);
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
+        store.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
         GradientPainter tile3 = new GradientPainter(new PixelBuffer(62U, 62U, false));
         tile3.PaintRadialGradient(new FloatColor(1f, 1f, 1f, 0.4f), new FloatColor(0.6f, 0.8f, 1f, 0f), 1f);
         tile3.PaintRadialGradient(new FloatColor(1f, 1f, 1f, 0.8f), new FloatColor(0.6f, 0.8f, 1f, 0f), 0.95f);
         tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
+        store.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
         column += 64U;
         GradientPainter tile4 = new GradientPainter(new PixelBuffer(62U, 62U, false));
         SortedList<float, FloatColor> stops4 = new SortedList<float, FloatColor>();
@@ -445,14 +445,14 @@ class ProgressScreen : Actor
         stops4.Add(0.75f, new FloatColor(0f, 0f, 0f, 0f));
         tile4.PaintRadialGradientSorted(stops4);
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
+        store.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
         GradientPainter tile5 = new GradientPainter(new PixelBuffer(62U, 62U, false));
         tile5.BlendOperation = BlendMode.Additive;
         tile5.PaintRadialGradient(new FloatColor(0.2f, 0.6f, 1f, 0.15f), new FloatColor(0.1f, 0.5f, 1f, 0f), 1f);
         tile5.PaintRadialGradient(new FloatColor(0.8f, 0.9f, 1f, 0.3f), new FloatColor(0.1f, 0.7f, 1f, 0f), 0.45f);
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
+        store.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
         ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.ApplyHighlights(new RgbColor(0.1f, 0.7f, 1f), new RgbColor(0.1f, 0.7f, 1f));
@@ -461,7 +461,7 @@ class ProgressScreen : Actor
         tile6Glow.PaintRadialGradient(new FloatColor(0.2f, 0.6f, 1f, 0.05f), new FloatColor(0.1f, 0.5f, 1f, 0f), 1f);
         tile6Glow.PaintRadialGradient(new FloatColor(0.8f, 0.9f, 1f, 0.15f), new FloatColor(0.1f, 0.7f, 1f, 0f), 0.45f);
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
+        store.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
         ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile7.detailStart = 0.8f;
@@ -472,7 +472,7 @@ class ProgressScreen : Actor
         tile7Fade.FadeTopRows(tile7Fade.Bitmap.PaddedHeight / 3U);
         tile7Fade.FadeBottomRows(tile7Fade.Bitmap.PaddedHeight / 3U);
         tile7.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
+        store.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
         column += 64U;
         GradientPainter tile8 = new GradientPainter(new PixelBuffer(62U, 62U, false));
         SortedList<float, FloatColor> stops8 = new SortedList<float, FloatColor>();
@@ -483,7 +483,7 @@ class ProgressScreen : Actor
         stops8.Add(0.45f, new FloatColor(0f, 0f, 0f, 0f));
         tile8.PaintRadialGradientSorted(stops8);
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
+        store.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
         column += 64U;
         GradientPainter tile9 = new GradientPainter(new PixelBuffer(62U, 62U, false));
         SortedList<float, FloatColor> stops9 = new SortedList<float, FloatColor>();
@@ -494,23 +494,23 @@ class ProgressScreen : Actor
         stops9.Add(0.35f, new FloatColor(0f, 0f, 0f, 0f));
         tile9.PaintRadialGradientSorted(stops9);
         tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
+        store.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
         column += 64U;
         ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile10.lowStart = 0.25f;
         tile10.ApplyShadows(new RgbColor(255, 64, 32), new RgbColor(255, 32, 0));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
+        store.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;
         ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile11.lowStart = 0.1f;
         tile11.ApplyShadows(new RgbColor(192, 192, 192), new RgbColor(192, 192, 192));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
-        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
+        store.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
+        store.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateSecondarySheet(uint sheetId, ISheetStore engine)
+    private static void GenerateSecondarySheet(uint sheetId, ISheetStore store)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 256U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -524,7 +524,7 @@ class ProgressScreen : Actor
         ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile1.ApplyHighlights(new RgbColor(64, 255, 64), new RgbColor(0, 255, 0));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
+        store.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
         ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile2.midWeight = 0.35f;
@@ -532,7 +532,7 @@ class ProgressScreen : Actor
         tile2.lowStart = 0.25f;
         tile2.ApplyShadows(new RgbColor(255, 64, 32), new RgbColor(192, 128, 64));
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
+        store.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
         ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile3.detailWeight = 0.025f;
@@ -542,7 +542,7 @@ class ProgressScreen : Actor
         tile3Fade.FadeTopRows(tile3Fade.Bitmap.PaddedHeight / 16U);
         tile3Fade.FadeBottomRows(tile3Fade.Bitmap.PaddedHeight / 16U);
         tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
+        store.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
         column += 64U;
         ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile4.midWeight = 0.35f;
@@ -550,7 +550,7 @@ class ProgressScreen : Actor
         tile4.lowStart = 0.25f;
         tile4.ApplyShadows(new RgbColor(224, 255, 255), new RgbColor(128, 192, 128));
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
+        store.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
         ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile5.detailWeight = 0.15f;
@@ -560,17 +560,17 @@ class ProgressScreen : Actor
         tile5Fade.FadeTopRows(tile5Fade.Bitmap.PaddedHeight / 16U);
         tile5Fade.FadeBottomRows(tile5Fade.Bitmap.PaddedHeight / 16U);
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
+        store.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
         ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
+        store.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
         ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile7.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile7.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
+        store.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
         row += 64U;
         column = 1U;
         ToneMapper tile8 = new ToneMapper(new PixelBuffer(62U, 62U, false));
@@ -579,7 +579,7 @@ class ProgressScreen : Actor
         tile8Fade.FadeTopRows(tile8Fade.Bitmap.PaddedHeight / 8U);
         tile8Fade.FadeBottomRows(tile8Fade.Bitmap.PaddedHeight / 8U);
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
+        store.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
         column += 64U;
         ToneMapper tile9 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile9.detailWeight = 0.0625f;
@@ -587,68 +587,68 @@ class ProgressScreen : Actor
         GradientPainter tile9Fade = new GradientPainter(tile9.Bitmap);
         tile9Fade.FadeBottomRows(tile9Fade.Bitmap.PaddedHeight / 16U);
         tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
+        store.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
         column += 64U;
         ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile10.ApplyShadows(new RgbColor(255, 255, 0), new RgbColor(255, 255, 64));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
+        store.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;
         ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile11.ApplyHighlights(new RgbColor(255, 255, 64), new RgbColor(255, 255, 128));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
+        store.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
         column += 64U;
         ToneMapper tile12 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile12.ApplyShadows(new RgbColor(255, 255, 128), new RgbColor(255, 255, 192));
         tile12.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 12U, tile12.Bitmap, column, row);
+        store.Schedule(sheetId, 12U, tile12.Bitmap, column, row);
         column += 64U;
         ToneMapper tile13 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile13.ApplyHighlights(new RgbColor(255, 255, 128), new RgbColor(255, 255, 0));
         tile13.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 13U, tile13.Bitmap, column, row);
+        store.Schedule(sheetId, 13U, tile13.Bitmap, column, row);
         column += 64U;
         ToneMapper tile14 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile14.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(224, 224, 255));
         tile14.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 14U, tile14.Bitmap, column, row);
+        store.Schedule(sheetId, 14U, tile14.Bitmap, column, row);
         column += 64U;
         ToneMapper tile15 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile15.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(192, 192, 255));
         tile15.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 15U, tile15.Bitmap, column, row);
+        store.Schedule(sheetId, 15U, tile15.Bitmap, column, row);
         row += 64U;
         column = 1U;
         ToneMapper tile16 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile16.ApplyShadows(new RgbColor(192, 128, 96), new RgbColor(192, 128, 64));
         tile16.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 16U, tile16.Bitmap, column, row);
+        store.Schedule(sheetId, 16U, tile16.Bitmap, column, row);
         column += 64U;
         ToneMapper tile17 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile17.ApplyHighlights(new RgbColor(192, 128, 64), new RgbColor(192, 128, 32));
         tile17.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 17U, tile17.Bitmap, column, row);
+        store.Schedule(sheetId, 17U, tile17.Bitmap, column, row);
         column += 64U;
         ToneMapper tile20 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile20.ApplyShadows(new RgbColor(255, 0, 0), new RgbColor(224, 0, 0));
         tile20.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 20U, tile20.Bitmap, column, row);
+        store.Schedule(sheetId, 20U, tile20.Bitmap, column, row);
         column += 64U;
         ToneMapper tile19 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile19.ApplyHighlights(new RgbColor(224, 0, 0), new RgbColor(192, 0, 0));
         tile19.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 19U, tile19.Bitmap, column, row);
+        store.Schedule(sheetId, 19U, tile19.Bitmap, column, row);
         column += 64U;
         ToneMapper tile18 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile18.lowStart = 0.1f;
         tile18.ApplyShadows(new RgbColor(96, 96, 96), new RgbColor(128, 128, 128));
         tile18.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 18U, tile18.Bitmap, column, row);
-        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
+        store.Schedule(sheetId, 18U, tile18.Bitmap, column, row);
+        store.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateAccentSheet(uint sheetId, ISheetStore engine)
+    private static void GenerateAccentSheet(uint sheetId, ISheetStore store)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 128U, 31f, 31f, false);
         atlas.Width = 62U;
@@ -662,27 +662,27 @@ class ProgressScreen : Actor
         ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile1.ApplyHighlights(new RgbColor(128, 255, 255), new RgbColor(0, 255, 255));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
+        store.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
         ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile2.ApplyShadows(new RgbColor(0, 255, 255), new RgbColor(0, 255, 255));
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
+        store.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
         ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile3.ApplyHighlights(new RgbColor(0, 255, 255), new RgbColor(0, 255, 255));
         tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
+        store.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
         column += 64U;
         ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile4.ApplyShadows(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
+        store.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
         ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile5.ApplyHighlights(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
+        store.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
         ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.detailWeight = 0.3125f;
@@ -691,12 +691,12 @@ class ProgressScreen : Actor
         tile6Fade.FadeTopRows(tile6Fade.Bitmap.PaddedHeight / 4U);
         tile6Fade.FadeBottomRows(tile6Fade.Bitmap.PaddedHeight / 4U);
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
+        store.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
         PixelBuffer tile7 = new PixelBuffer(62U, 62U, false);
         tile7.Fill(new RgbaColor(255, 255, 255, 255));
         tile7.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 7U, tile7, column, row);
+        store.Schedule(sheetId, 7U, tile7, column, row);
         row += 64U;
         column = 1U;
         GradientPainter tile8 = new GradientPainter(new PixelBuffer(62U, 62U, false));
@@ -704,7 +704,7 @@ class ProgressScreen : Actor
         tile8.FadeLeftColumns(46U);
         tile8.FadeRightColumns(1U);
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
-        engine.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
-        engine.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
+        store.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
+        store.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 }
