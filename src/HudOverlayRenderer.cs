@@ -566,11 +566,11 @@ class HudOverlayRenderer : Renderer {
     public void DrawIcon (IRenderTarget target, float x, float y, float fade, RenderFlags flags, bool active) {
         float distance = MathUtil.Magnitude(x, y);
 
-        if (distance < 8f || (fade > 0.50f && (flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels)) {
+        if (distance < MinPointerDistance || (fade > 0.50f && (flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels)) {
             GameSession.Instance.Player.DrawBody(target);
         }
 
-        if (distance >= 8f) {
+        if (distance >= MinPointerDistance) {
             bool pressed = SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.MouseButton1);
             float angle = MathUtil.AngleOf(x, y);
 
@@ -776,33 +776,33 @@ class HudOverlayRenderer : Renderer {
         float alpha = 0.1f;
 
         // vertical
-        float tmin, tmax, ortho_y;
+        float upStart, downStart, lineY;
 
-        tmin = 0f - offsetY;
+        upStart = 0f - offsetY;
 
-        for (ortho_y = tmin; ortho_y > output.Camera.Top; ortho_y -= grid) {
-            this.DrawGridLine(target, output.Camera.Left, ortho_y, output.Camera.Right, ortho_y, alpha);
+        for (lineY = upStart; lineY > output.Camera.Top; lineY -= grid) {
+            this.DrawGridLine(target, output.Camera.Left, lineY, output.Camera.Right, lineY, alpha);
         }
 
-        tmax = 0f - offsetY + grid;
+        downStart = 0f - offsetY + grid;
 
-        for (ortho_y = tmax; ortho_y < output.Camera.Bottom; ortho_y += grid) {
-            this.DrawGridLine(target, output.Camera.Left, ortho_y, output.Camera.Right, ortho_y, alpha);
+        for (lineY = downStart; lineY < output.Camera.Bottom; lineY += grid) {
+            this.DrawGridLine(target, output.Camera.Left, lineY, output.Camera.Right, lineY, alpha);
         }
 
         // horizontal
-        float min, max, ortho_x;
+        float leftStart, rightStart, lineX;
 
-        min = 0f - offsetX;
+        leftStart = 0f - offsetX;
 
-        for (ortho_x = min; ortho_x > output.Camera.Left; ortho_x -= grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.Top, ortho_x, output.Camera.Bottom, alpha);
+        for (lineX = leftStart; lineX > output.Camera.Left; lineX -= grid) {
+            this.DrawGridLine(target, lineX, output.Camera.Top, lineX, output.Camera.Bottom, alpha);
         }
 
-        max = 0f - offsetX + grid;
+        rightStart = 0f - offsetX + grid;
 
-        for (ortho_x = max; ortho_x < output.Camera.Right; ortho_x += grid) {
-            this.DrawGridLine(target, ortho_x, output.Camera.Top, ortho_x, output.Camera.Bottom, alpha);
+        for (lineX = rightStart; lineX < output.Camera.Right; lineX += grid) {
+            this.DrawGridLine(target, lineX, output.Camera.Top, lineX, output.Camera.Bottom, alpha);
         }
     }
 
