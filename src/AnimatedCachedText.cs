@@ -8,16 +8,16 @@ using System.Text;
 /// </summary>
 class AnimatedCachedText : CachedTextDrawable
 {
-    private uint m_textScrollIndex;
-    private float m_scrollTimeCounter;
-    private List<StringBuilder> m_textBuffer = new List<StringBuilder>();
-    private float m_scrollInTime = 0.5f;
-    private float m_scrollWaitTime = 3f;
+    private uint m_lineIndex;
+    private float m_lineTime;
+    private List<StringBuilder> m_lines = new List<StringBuilder>();
+    private float m_fadeTime = 0.5f;
+    private float m_waitTime = 3f;
 
     // Fade in, wait and fade out of a single line.
     private float TotalLineTime
     {
-        get { return m_scrollInTime + m_scrollWaitTime + m_scrollInTime; }
+        get { return m_fadeTime + m_waitTime + m_fadeTime; }
     }
 
     public AnimatedCachedText(ControlData data)
@@ -45,28 +45,28 @@ class AnimatedCachedText : CachedTextDrawable
 
     public float FadeTime
     {
-        get { return m_scrollInTime; }
+        get { return m_fadeTime; }
         set
         {
             // No meaningful in-time would exist, so set it to default;
             // Instantaneous appearance.
             if(value <= 0)
-                m_scrollInTime = 0.01f;
+                m_fadeTime = 0.01f;
             else
-                m_scrollInTime = value;
+                m_fadeTime = value;
         }
     }
 
     public float WaitTime
     {
-        get { return m_scrollWaitTime; }
+        get { return m_waitTime; }
         set
         {
             // No meaningful wait time would exist, so set it to default.
             if(value <= 0)
-                m_scrollWaitTime = 0.01f;
+                m_waitTime = 0.01f;
             else
-                m_scrollWaitTime = value;
+                m_waitTime = value;
         }
     }
 
@@ -75,8 +75,8 @@ class AnimatedCachedText : CachedTextDrawable
     /// </summary>
     public virtual void ResetAnimation()
     {
-        m_textScrollIndex = 0;
-        m_scrollTimeCounter = 0.0f;
+        m_lineIndex = 0;
+        m_lineTime = 0.0f;
         ApplyCurrentLine();
     }
 
@@ -112,9 +112,9 @@ class AnimatedCachedText : CachedTextDrawable
     /// </summary>
     public void ClearLines()
     {
-        m_textBuffer = new List<StringBuilder>();
-        m_textScrollIndex = 0;
-        m_scrollTimeCounter = 0.0f;
+        m_lines = new List<StringBuilder>();
+        m_lineIndex = 0;
+        m_lineTime = 0.0f;
     }
 
     /// <summary>
@@ -138,9 +138,9 @@ class AnimatedCachedText : CachedTextDrawable
     /// <param name="line"></param>
     public void AddLine(StringBuilder line)
     {
-        m_textBuffer.Add(line);
+        m_lines.Add(line);
 
-        if(m_textBuffer.Count == 1)
+        if(m_lines.Count == 1)
             SetBuilder(line);
     }
 
@@ -161,13 +161,13 @@ class AnimatedCachedText : CachedTextDrawable
     {
         // Ignore mouse inputs during the fade in time.
 
-        if (m_scrollTimeCounter > m_scrollInTime && m_scrollTimeCounter < (TotalLineTime - m_scrollInTime))
+        if (m_lineTime > m_fadeTime && m_lineTime < (TotalLineTime - m_fadeTime))
         {
             // If mouse over element, jump to after fade.
             if(SessionRunner.Instance.Source.IsButtonDown(0))
                 if (Intersects(screen, x, y, SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY))
                 {
-                    m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
+                    m_lineTime = TotalLineTime - m_fadeTime;
                     return; // Do not increment the timer.
                 }
 
@@ -175,16 +175,16 @@ class AnimatedCachedText : CachedTextDrawable
                 if(Intersects(screen, x, y,
                     SessionRunner.Instance.Source.GetTouchX(0), SessionRunner.Instance.Source.GetTouchY(0)))
                 {
-                    m_scrollTimeCounter = TotalLineTime - m_scrollInTime;
+                    m_lineTime = TotalLineTime - m_fadeTime;
                     return;
                 }
         }
 
-        m_scrollTimeCounter += 1.0f / 60.0f;
+        m_lineTime += 1.0f / 60.0f;
 
-        if (m_scrollTimeCounter >= TotalLineTime)
+        if (m_lineTime >= TotalLineTime)
         {
-            m_scrollTimeCounter = 0.0f;
+            m_lineTime = 0.0f;
 
             // Get the next line.
             AdvanceLine();
@@ -193,10 +193,10 @@ class AnimatedCachedText : CachedTextDrawable
 
     private void AdvanceLine()
     {
-        m_textScrollIndex++;
+        m_lineIndex++;
 
-        if (m_textScrollIndex >= m_textBuffer.Count)
-            m_textScrollIndex = 0;
+        if (m_lineIndex >= m_lines.Count)
+            m_lineIndex = 0;
 
         // We're displaying a new line.
         ApplyCurrentLine();
@@ -207,8 +207,8 @@ class AnimatedCachedText : CachedTextDrawable
     /// </summary>
     private void ApplyCurrentLine()
     {
-        if (m_textScrollIndex < m_textBuffer.Count)
-            SetBuilder(m_textBuffer[(int)m_textScrollIndex]);
+        if (m_lineIndex < m_lines.Count)
+            SetBuilder(m_lines[(int)m_lineIndex]);
     }
 
     #endregion
@@ -220,30 +220,30 @@ class AnimatedCachedText : CachedTextDrawable
     {
         float timeRatio;
 
-        if(m_scrollTimeCounter < m_scrollInTime)
+        if(m_lineTime < m_fadeTime)
         {
-            timeRatio = m_scrollTimeCounter / m_scrollInTime;
+            timeRatio = m_lineTime / m_fadeTime;
         }
-        else if(m_scrollTimeCounter > (TotalLineTime - m_scrollInTime))
+        else if(m_lineTime > (TotalLineTime - m_fadeTime))
         {
-            timeRatio = (TotalLineTime - m_scrollTimeCounter) / m_scrollInTime;
+            timeRatio = (TotalLineTime - m_lineTime) / m_fadeTime;
         }
         else
         {
             timeRatio = 1.0f;
         }
 
-        RgbaColor fadeColors;
+        RgbaColor color;
 
-        RgbaColor scrollColors = Tint;
-        fadeColors = scrollColors.ScaleAlpha(timeRatio);
+        RgbaColor baseColor = Tint;
+        color = baseColor.ScaleAlpha(timeRatio);
 
         if(!IsEnabled)	// Grey out.
         {
-            fadeColors = this.Fade(scrollColors).ScaleAlpha(timeRatio);
+            color = this.Fade(baseColor).ScaleAlpha(timeRatio);
         }
 
         renderer.DrawTextLayout(FontId, FontSize, x, y,
-            SizeX, SizeY, TextBuilder, Alignment, Style, fadeColors.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
+            SizeX, SizeY, TextBuilder, Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);
     }
 }
