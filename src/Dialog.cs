@@ -262,7 +262,7 @@ abstract class Dialog : Page
 
 	public abstract void OnUpdate();
 
-	public override void Initialize()
+	public override void ResetFocus()
 	{ }
 
 	/// <summary>

@@ -250,7 +250,7 @@ internal abstract class MenuScreen : Page
             return output.Camera.Top + this.top;
         }
     }
-    public override void Initialize()
+    public override void ResetFocus()
     {
         this.SetFocus(null, true);
     }

@@ -93,7 +93,7 @@ internal class ModalDialog : MenuScreen
         this.titleItem.SetId(titleId);
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoice(Page caller, uint titleId, uint confirmId, uint cancelId)
@@ -113,7 +113,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowNoticeText(Page caller, StringBuilder text, uint confirmId)
@@ -132,7 +132,7 @@ internal class ModalDialog : MenuScreen
         this.titleItem.SetBuilder(text);
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoiceText(Page caller, StringBuilder text, uint confirmId, uint cancelId)
@@ -152,7 +152,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public override void OnInitialize()

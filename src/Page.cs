@@ -6,7 +6,7 @@ abstract class Page : Actor, IBindingHost
     /// <summary>
     /// Scene has changed so reset internal delta time stuff.
     /// </summary>
-    public abstract void Initialize();
+    public abstract void ResetFocus();
 
     public virtual float HalfTransitionTime
     { get { return TransitionTime / 2.0f; } }
