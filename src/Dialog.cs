@@ -257,10 +257,10 @@ abstract class Dialog : Page
 			OnStart();
 		}
 
-		OnUpdate();
+		OnActivate();
 	}
 
-	public abstract void OnUpdate();
+	public abstract void OnActivate();
 
 	public override void ResetFocus()
 	{ }

@@ -33,7 +33,7 @@ internal class GameplayScreen : Dialog
 		get { return TextStyle.Additive; }
 	}
 
-	public override void OnUpdate()
+	public override void OnActivate()
 	{
 		GameSession.Instance.PlayMapMusic();
 	}

@@ -213,7 +213,7 @@ internal class MapEditorScreen : Dialog
 
 	uint GetSelectedCount() { return map.SelectedCount; }
 
-	public override void OnUpdate()
+	public override void OnActivate()
 	{
 		//Check we've got a map loaded
 		if (map == null)

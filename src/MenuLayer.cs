@@ -9,7 +9,7 @@ internal abstract class MenuLayer : Dialog
     {
         this.screen = screen;
     }
-    public override void OnUpdate()
+    public override void OnActivate()
     {
     }
     public override void OnPreUpdate(bool hasHover)

@@ -100,7 +100,7 @@ public class UiTests
             AddPanel(panel);
         }
 
-        public override void OnUpdate() { }
+        public override void OnActivate() { }
         public override void OnPreUpdate(bool hover) { }
         public override void OnDraw(IScreenRenderer renderer) { }
         public override void Deactivate() { }
