@@ -166,8 +166,8 @@ internal class ControlData
 
     public class BaseStyle
     {
-        public ModalDialog.AcceptHandler AcceptHandler;
-        public ModalDialog.CancelHandler CancelHandler;
+        public ModalDialog.LayoutHandler AcceptHandler;
+        public ModalDialog.PostUpdateHandler CancelHandler;
         public ModalDialog.DrawHandler DrawHandler;
 
         public BaseStyle()

@@ -90,8 +90,8 @@ internal class HudTheme : ControlData
 		secondaryButton = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
 		accentButton = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
-		Base.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
-		Base.CancelHandler = new ModalDialog.CancelHandler(ClosePanel);
+		Base.AcceptHandler = new ModalDialog.LayoutHandler(OpenPanel);
+		Base.CancelHandler = new ModalDialog.PostUpdateHandler(ClosePanel);
 		Base.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
 
 		Button.FontId = 2;

@@ -5,8 +5,8 @@ using SimpleEngineDotNet;
 
 internal class ModalDialog : MenuScreen
 {
-    private ModalDialog.AcceptHandler acceptHandler;
-    private ModalDialog.CancelHandler cancelHandler;
+    private ModalDialog.LayoutHandler layoutHandler;
+    private ModalDialog.PostUpdateHandler postUpdateHandler;
     private ModalDialog.DrawHandler drawHandler;
     private Page caller;
     private IBindingHost host;
@@ -26,8 +26,8 @@ internal class ModalDialog : MenuScreen
     }
     public ModalDialog(ControlData data, ControlData.BaseStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
     {
-        this.acceptHandler = style.AcceptHandler;
-        this.cancelHandler = style.CancelHandler;
+        this.layoutHandler = style.AcceptHandler;
+        this.postUpdateHandler = style.CancelHandler;
         this.drawHandler = style.DrawHandler;
         this.caller = null;
         this.host = null;
@@ -193,9 +193,9 @@ internal class ModalDialog : MenuScreen
         this.titleItem.SetBounds(spacing, spacing, width, height);
         this.confirmItem.SetPosition(spacing, this.titleItem.PosY + height + spacing);
         this.cancelItem.SetPosition(spacing, (this.confirmItem.PosY + this.confirmItem.SizeY) + (spacing / 2f));
-        if (this.caller != null && !(this.caller is MenuScreen) && this.acceptHandler != null)
+        if (this.caller != null && !(this.caller is MenuScreen) && this.layoutHandler != null)
         {
-            this.acceptHandler();
+            this.layoutHandler();
         }
     }
     public override void TickCountdown()
@@ -219,9 +219,9 @@ internal class ModalDialog : MenuScreen
             }
             else
             {
-                if (this.cancelHandler != null)
+                if (this.postUpdateHandler != null)
                 {
-                    this.cancelHandler();
+                    this.postUpdateHandler();
                 }
             }
         }
@@ -276,7 +276,7 @@ internal class ModalDialog : MenuScreen
             this.caller.Render(renderer);
         }
     }
-    public delegate void AcceptHandler();
-    public delegate void CancelHandler();
+    public delegate void LayoutHandler();
+    public delegate void PostUpdateHandler();
     public delegate void DrawHandler(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible);
 }
