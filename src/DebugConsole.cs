@@ -9,16 +9,16 @@ using SimpleEngineDotNet;
 internal class DebugConsole : Actor
 {
     private uint fontId;
-    private float size;
-    private float spacing;
+    private float fontSize;
+    private float lineSpacing;
     private List<CommandMatcher> commands;
     private StringBuilder line = new StringBuilder();
 
-    public DebugConsole(uint fontId, float size, float spacing, List<CommandMatcher> commands)
+    public DebugConsole(uint fontId, float fontSize, float lineSpacing, List<CommandMatcher> commands)
     {
         this.fontId = fontId;
-        this.size = size;
-        this.spacing = spacing;
+        this.fontSize = fontSize;
+        this.lineSpacing = lineSpacing;
         this.commands = commands;
     }
 
@@ -99,10 +99,10 @@ internal class DebugConsole : Actor
         }
 
         IViewport bounds = renderer.Bounds;
-        float lineHeight = size + spacing;
+        float lineHeight = fontSize + lineSpacing;
         renderer.DrawQuad(bounds.Left, bounds.Top, bounds.Width, bounds.Height, TextStyle.Normal, new RgbaColor(0, 0, 0, 224).ScaleAlphaPercent(Progress));
         RgbaColor color = new RgbaColor(160, 255, 255, 255).ScaleAlphaPercent(Progress);
-        renderer.DrawTextLayout(fontId, size, bounds.Left + spacing, bounds.Top, bounds.Width - spacing * 2f, bounds.Height - lineHeight * 1.5f, LogWriter.Instance.Transcript, TextAlign.Bottom, TextStyle.Normal, color, false, null);
-        renderer.DrawTextLayout(fontId, size, bounds.Left + spacing, bounds.Bottom - lineHeight * 1.5f, bounds.Width - spacing * 2f, lineHeight, line, TextAlign.VerticalCenter, TextStyle.Normal, color, true, null);
+        renderer.DrawTextLayout(fontId, fontSize, bounds.Left + lineSpacing, bounds.Top, bounds.Width - lineSpacing * 2f, bounds.Height - lineHeight * 1.5f, LogWriter.Instance.Transcript, TextAlign.Bottom, TextStyle.Normal, color, false, null);
+        renderer.DrawTextLayout(fontId, fontSize, bounds.Left + lineSpacing, bounds.Bottom - lineHeight * 1.5f, bounds.Width - lineSpacing * 2f, lineHeight, line, TextAlign.VerticalCenter, TextStyle.Normal, color, true, null);
     }
 }
