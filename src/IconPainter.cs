@@ -27,17 +27,17 @@ internal class IconPainter
     private static SpriteBatch overlayBatch = new SpriteBatch(StringTable.Get(20657), 10u, false);
 
     /// <summary>
-    /// Gets the icon color.
+    /// Gets the icon alpha.
     /// </summary>
-    private static float GetIconColor(Dialog dialog, float charge)
+    private static float GetIconAlpha(Dialog dialog, float charge)
     {
-        return GetIconColor(dialog, charge, 0.65f, 0.35f);
+        return GetIconAlpha(dialog, charge, 0.65f, 0.35f);
     }
 
     /// <summary>
-    /// Gets the icon color.
+    /// Gets the icon alpha.
     /// </summary>
-    private static float GetIconColor(Dialog dialog, float charge, float initial, float distance)
+    private static float GetIconAlpha(Dialog dialog, float charge, float initial, float distance)
     {
         return (initial + charge / 100f * distance) * dialog.ProgressFraction;
     }
@@ -86,7 +86,7 @@ internal class IconPainter
     /// <summary>
     /// Paints an outline given by point offsets around a center, the segments between them and the dots on them.
     /// </summary>
-    private static void PaintOutline(SpriteBatch sprites, float centerX, float centerY, float size, float[] offsetsX, float[] offsetsY, int[] segments, int[] dots, float iconColor)
+    private static void PaintOutline(SpriteBatch sprites, float centerX, float centerY, float size, float[] offsetsX, float[] offsetsY, int[] segments, int[] dots, float iconAlpha)
     {
         HudOverlayRenderer hud = GameSession.Instance.Hud;
         float[] pointsX = new float[offsetsX.Length];
@@ -102,12 +102,12 @@ internal class IconPainter
         {
             int from = segments[index];
             int to = segments[index + 1];
-            hud.DrawGridLine(sprites, pointsX[from], pointsY[from], pointsX[to], pointsY[to], iconColor);
+            hud.DrawGridLine(sprites, pointsX[from], pointsY[from], pointsX[to], pointsY[to], iconAlpha);
         }
 
         foreach (int dot in dots)
         {
-            hud.DrawDot(sprites, pointsX[dot], pointsY[dot], iconColor);
+            hud.DrawDot(sprites, pointsX[dot], pointsY[dot], iconAlpha);
         }
     }
 
@@ -139,7 +139,7 @@ internal class IconPainter
             }
 
             float size = Height / ratio;
-            RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
+            RgbaColor color = new RgbaColor(GetIconAlpha(dialog, charge, 0.75f, 0.25f));
             size *= 1f + charge / 100f * 0.1f;
             sprites.DrawRotatedColored(this.frameIndex, x + Width / 2f, y + Height / 2f, 0f, size, color);
         }
@@ -183,7 +183,7 @@ internal class IconPainter
         /// </summary>
         public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge)
         {
-            RgbaColor color = new RgbaColor(GetIconColor(dialog, charge, 0.75f, 0.25f));
+            RgbaColor color = new RgbaColor(GetIconAlpha(dialog, charge, 0.75f, 0.25f));
             float textSize = Height * textShare;
             textSize *= 1f + charge / 100f * textGrowth;
             overlay.DrawTextAligned(2u, textSize, x, y, Width, Height, this.textId, TextAlign.MiddleCenter, TextStyle.Normal, color, null);
@@ -211,8 +211,8 @@ internal class IconPainter
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.65f, 0.35f);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -221,9 +221,9 @@ internal class IconPainter
             float tailX = x + 0.2f * size;
             float y1 = y - 0.25f * size;
             float y2 = y + 0.25f * size;
-            hud.DrawGridLine(sprites, barX, y1, barX, y2, iconColor);
-            hud.DrawGridLine(sprites, tailX, y1, tipX, y, iconColor);
-            hud.DrawGridLine(sprites, tailX, y2, tipX, y, iconColor);
+            hud.DrawGridLine(sprites, barX, y1, barX, y2, iconAlpha);
+            hud.DrawGridLine(sprites, tailX, y1, tipX, y, iconAlpha);
+            hud.DrawGridLine(sprites, tailX, y2, tipX, y, iconAlpha);
         }
     }
 
@@ -240,8 +240,8 @@ internal class IconPainter
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge, 0.65f, 0.35f);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.65f, 0.35f);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
             x += Width * 0.5f;
             y += Height * 0.5f;
             float size = 0.7f * Width;
@@ -249,8 +249,8 @@ internal class IconPainter
             float rightX = x + 0.125f * size;
             float y1 = y - 0.25f * size;
             float y2 = y + 0.25f * size;
-            hud.DrawGridLine(sprites, leftX, y1, leftX, y2, iconColor);
-            hud.DrawGridLine(sprites, rightX, y1, rightX, y2, iconColor);
+            hud.DrawGridLine(sprites, leftX, y1, leftX, y2, iconAlpha);
+            hud.DrawGridLine(sprites, rightX, y1, rightX, y2, iconAlpha);
         }
     }
 
@@ -349,7 +349,7 @@ internal class IconPainter
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge);
+            float iconAlpha = GetIconAlpha(dialog, charge);
 
             float x2 = x + (width * 0.33f);
             float y2 = y + (height * 0.25f);
@@ -357,14 +357,14 @@ internal class IconPainter
             float y3 = y + (height * 0.75f);
             float x4 = x + (width * 0.66f);
             float y4 = y + (height * 0.6f);
-            hud.DrawGridLine(sprites, x2, y2, x3, y3, iconColor);
-            hud.DrawGridLine(sprites, x3, y3, x4, y4, iconColor);
-            hud.DrawGridLine(sprites, x4, y4, x2, y2, iconColor);
-            hud.DrawDot(sprites, x2, y2, iconColor);
-            hud.DrawDot(sprites, x3, y3, iconColor);
-            hud.DrawDot(sprites, x4, y4, iconColor);
+            hud.DrawGridLine(sprites, x2, y2, x3, y3, iconAlpha);
+            hud.DrawGridLine(sprites, x3, y3, x4, y4, iconAlpha);
+            hud.DrawGridLine(sprites, x4, y4, x2, y2, iconAlpha);
+            hud.DrawDot(sprites, x2, y2, iconAlpha);
+            hud.DrawDot(sprites, x3, y3, iconAlpha);
+            hud.DrawDot(sprites, x4, y4, iconAlpha);
 
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
@@ -449,8 +449,8 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
 
         public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge)
@@ -498,26 +498,26 @@ internal class IconPainter
 
         public override void RenderFrame(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open)
         {
-            float iconColor = GetIconColor(dialog, charge) * 0.35f;
+            float iconAlpha = GetIconAlpha(dialog, charge) * 0.35f;
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float step = width * 0.1f;
             float x1 = x + width * 0.1f;
             float x2 = x + width * 0.9f;
             float y1 = y + height * 0.1f;
             float y2 = y + height * 0.9f;
-            hud.DrawGridLine(sprites, x1, y1, x2, y1, iconColor);
-            hud.DrawGridLine(sprites, x2, y2, x1, y2, iconColor);
-            hud.DrawGridLine(sprites, x1, y1, x1, y2, iconColor);
-            hud.DrawGridLine(sprites, x2, y1, x2 + step, y1 - step, iconColor);
-            hud.DrawGridLine(sprites, x2, y2, x2 + step, y2 + step, iconColor);
-            hud.DrawGridLine(sprites, x2 + step, y1 - step, x2 + step, SessionRunner.Instance.Output.Camera.Top, iconColor);
-            hud.DrawGridLine(sprites, x2 + step, y2 + step, x2 + step, SessionRunner.Instance.Output.Camera.Bottom, iconColor);
-            hud.DrawDot(sprites, x1, y1, iconColor);
-            hud.DrawDot(sprites, x2, y1, iconColor);
-            hud.DrawDot(sprites, x1, y2, iconColor);
-            hud.DrawDot(sprites, x2, y2, iconColor);
-            hud.DrawDot(sprites, x2 + step, y1 - step, iconColor);
-            hud.DrawDot(sprites, x2 + step, y2 + step, iconColor);
+            hud.DrawGridLine(sprites, x1, y1, x2, y1, iconAlpha);
+            hud.DrawGridLine(sprites, x2, y2, x1, y2, iconAlpha);
+            hud.DrawGridLine(sprites, x1, y1, x1, y2, iconAlpha);
+            hud.DrawGridLine(sprites, x2, y1, x2 + step, y1 - step, iconAlpha);
+            hud.DrawGridLine(sprites, x2, y2, x2 + step, y2 + step, iconAlpha);
+            hud.DrawGridLine(sprites, x2 + step, y1 - step, x2 + step, SessionRunner.Instance.Output.Camera.Top, iconAlpha);
+            hud.DrawGridLine(sprites, x2 + step, y2 + step, x2 + step, SessionRunner.Instance.Output.Camera.Bottom, iconAlpha);
+            hud.DrawDot(sprites, x1, y1, iconAlpha);
+            hud.DrawDot(sprites, x2, y1, iconAlpha);
+            hud.DrawDot(sprites, x1, y2, iconAlpha);
+            hud.DrawDot(sprites, x2, y2, iconAlpha);
+            hud.DrawDot(sprites, x2 + step, y1 - step, iconAlpha);
+            hud.DrawDot(sprites, x2 + step, y2 + step, iconAlpha);
         }
 
         public override void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open)
@@ -570,25 +570,25 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
 
             float x3 = x + 0.32f * width;
             float y3 = y + 0.32f * height;
             float x4 = x + 0.68f * width;
             float y4 = y + 0.68f * height;
 
-            overlay.DrawCellStyled(6u, this.LineCellId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+            overlay.DrawCellStyled(6u, this.LineCellId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconAlpha));
 
             if (this.EndCellId.HasValue)
             {
-                overlay.DrawCell(6u, this.EndCellId.Value, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
-                overlay.DrawCell(6u, this.EndCellId.Value, x4, y4, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+                overlay.DrawCell(6u, this.EndCellId.Value, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconAlpha));
+                overlay.DrawCell(6u, this.EndCellId.Value, x4, y4, dotSize, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconAlpha));
             }
         }
 
@@ -749,16 +749,16 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            this.PaintArrows(overlay, x, y, width, height, 0.2f, iconColor);
-            this.PaintArrows(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
-            this.PaintArrows(overlay, x, y, width, height, 0.38f, iconColor * 0.15f);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            this.PaintArrows(overlay, x, y, width, height, 0.2f, iconAlpha);
+            this.PaintArrows(overlay, x, y, width, height, 0.3f, iconAlpha * 0.35f);
+            this.PaintArrows(overlay, x, y, width, height, 0.38f, iconAlpha * 0.15f);
         }
 
         private void PaintArrows(IScreenRenderer overlay, float x, float y, float width, float height, float offset, float alpha)
@@ -819,16 +819,16 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawMedal(overlayBatch, x + width * 0.2f, y + height * 0.2f, width * 0.6f, height * 0.6f, 0f, 0f, iconColor, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, false);
+            hud.DrawMedal(overlayBatch, x + width * 0.2f, y + height * 0.2f, width * 0.6f, height * 0.6f, 0f, 0f, iconAlpha, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -873,14 +873,14 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconColor), false, null);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconAlpha), false, null);
         }
 
         public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)
@@ -923,15 +923,15 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            this.PaintSquare(overlay, x, y, width, height, 0.2f, iconColor);
-            this.PaintSquare(overlay, x, y, width, height, 0.3f, iconColor * 0.35f);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            this.PaintSquare(overlay, x, y, width, height, 0.2f, iconAlpha);
+            this.PaintSquare(overlay, x, y, width, height, 0.3f, iconAlpha * 0.35f);
         }
 
         private void PaintSquare(IScreenRenderer overlay, float x, float y, float width, float height, float offset, float alpha)
@@ -1016,15 +1016,15 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            this.PaintPanel(overlay, x, y, width, height, 0.2f, iconColor, StatefulElement.HighlightColor);
-            this.PaintPanel(overlay, x, y, width, height, 0.29000002f, iconColor, StatefulElement.OffColor);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            this.PaintPanel(overlay, x, y, width, height, 0.2f, iconAlpha, StatefulElement.HighlightColor);
+            this.PaintPanel(overlay, x, y, width, height, 0.29000002f, iconAlpha, StatefulElement.OffColor);
         }
 
         private void PaintPanel(IScreenRenderer overlay, float x, float y, float width, float height, float offset, float alpha, RgbColor color)
@@ -1082,20 +1082,20 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
             float x1 = x + 0.2f * width;
             float y1 = y + 0.2f * height;
             float x2 = x + 0.8f * width;
             float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawButton(overlayBatch, x1, y1, x2, y2, UiMetrics.BorderSize, UiMetrics.FocusOffset, iconColor, StatefulElement.HighlightColor, false, false);
+            hud.DrawButton(overlayBatch, x1, y1, x2, y2, UiMetrics.BorderSize, UiMetrics.FocusOffset, iconAlpha, StatefulElement.HighlightColor, false, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1136,8 +1136,8 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
@@ -1189,8 +1189,8 @@ internal class IconPainter
 
         public override void Render(Dialog dialog, SpriteBatch sprites, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
-            float iconColor = GetIconColor(dialog, charge, 0.7f, 0.3f);
-            PaintFrame(sprites, x, y, width, height, iconColor, charge, selected);
+            float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
+            PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
         public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
@@ -1251,9 +1251,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
 
         public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge)
@@ -1287,9 +1287,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1306,18 +1306,18 @@ internal class IconPainter
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge);
+            float iconAlpha = GetIconAlpha(dialog, charge);
             float x1 = x + Width * 0.33f;
             float x2 = x + Width * 0.66f;
             float y1 = y + Height * 0.33f;
             float y2 = y + Height * 0.66f;
-            hud.DrawGridLine(sprites, x1, y1, x2, y2, iconColor);
-            hud.DrawGridLine(sprites, x1, y2, x2, y1, iconColor);
-            hud.DrawDot(sprites, x1, y1, iconColor);
-            hud.DrawDot(sprites, x2, y1, iconColor);
-            hud.DrawDot(sprites, x1, y2, iconColor);
-            hud.DrawDot(sprites, x2, y2, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            hud.DrawGridLine(sprites, x1, y1, x2, y2, iconAlpha);
+            hud.DrawGridLine(sprites, x1, y2, x2, y1, iconAlpha);
+            hud.DrawDot(sprites, x1, y1, iconAlpha);
+            hud.DrawDot(sprites, x2, y1, iconAlpha);
+            hud.DrawDot(sprites, x1, y2, iconAlpha);
+            hud.DrawDot(sprites, x2, y2, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1334,27 +1334,27 @@ internal class IconPainter
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
-            float iconColor = GetIconColor(dialog, charge);
+            float iconAlpha = GetIconAlpha(dialog, charge);
             float x1 = x + Width * 0.3f;
             float x2 = x + Width * 0.54999995f;
             float x3 = x + Width * 0.7f;
             float y1 = y + Height * 0.25f;
             float y2 = y + Height * 0.4f;
             float y3 = y + Height * 0.75f;
-            hud.DrawGridLine(sprites, x1, y1, x2, y1, iconColor);
-            hud.DrawGridLine(sprites, x2, y1, x3, y2, iconColor);
-            hud.DrawGridLine(sprites, x2, y1, x2, y2, iconColor);
-            hud.DrawGridLine(sprites, x2, y2, x3, y2, iconColor);
-            hud.DrawGridLine(sprites, x1, y1, x1, y3, iconColor);
-            hud.DrawGridLine(sprites, x3, y2, x3, y3, iconColor);
-            hud.DrawGridLine(sprites, x1, y3, x3, y3, iconColor);
-            hud.DrawDot(sprites, x1, y1, iconColor);
-            hud.DrawDot(sprites, x2, y1, iconColor);
-            hud.DrawDot(sprites, x2, y2, iconColor);
-            hud.DrawDot(sprites, x3, y2, iconColor);
-            hud.DrawDot(sprites, x1, y3, iconColor);
-            hud.DrawDot(sprites, x3, y3, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            hud.DrawGridLine(sprites, x1, y1, x2, y1, iconAlpha);
+            hud.DrawGridLine(sprites, x2, y1, x3, y2, iconAlpha);
+            hud.DrawGridLine(sprites, x2, y1, x2, y2, iconAlpha);
+            hud.DrawGridLine(sprites, x2, y2, x3, y2, iconAlpha);
+            hud.DrawGridLine(sprites, x1, y1, x1, y3, iconAlpha);
+            hud.DrawGridLine(sprites, x3, y2, x3, y3, iconAlpha);
+            hud.DrawGridLine(sprites, x1, y3, x3, y3, iconAlpha);
+            hud.DrawDot(sprites, x1, y1, iconAlpha);
+            hud.DrawDot(sprites, x2, y1, iconAlpha);
+            hud.DrawDot(sprites, x2, y2, iconAlpha);
+            hud.DrawDot(sprites, x3, y2, iconAlpha);
+            hud.DrawDot(sprites, x1, y3, iconAlpha);
+            hud.DrawDot(sprites, x3, y3, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1375,9 +1375,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.6f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1398,9 +1398,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1421,9 +1421,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1444,9 +1444,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1467,9 +1467,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 
@@ -1490,9 +1490,9 @@ internal class IconPainter
 
         public override void DrawWidget(Dialog dialog, SpriteBatch sprites, float x, float y, float charge)
         {
-            float iconColor = GetIconColor(dialog, charge);
-            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconColor);
-            PaintFrame(sprites, x, y, Width, Height, iconColor, charge, false);
+            float iconAlpha = GetIconAlpha(dialog, charge);
+            PaintOutline(sprites, x + Width * 0.5f, y + Height * 0.5f, 0.5f * Width, OutlineX, OutlineY, Segments, Dots, iconAlpha);
+            PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
     }
 }
