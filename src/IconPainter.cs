@@ -37,9 +37,9 @@ internal class IconPainter
     /// <summary>
     /// Gets the icon alpha.
     /// </summary>
-    private static float GetIconAlpha(Dialog dialog, float charge, float initial, float distance)
+    private static float GetIconAlpha(Dialog dialog, float charge, float initial, float range)
     {
-        return (initial + charge / 100f * distance) * dialog.ProgressFraction;
+        return (initial + charge / 100f * range) * dialog.ProgressFraction;
     }
 
     /// <summary>
