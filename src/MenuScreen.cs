@@ -69,7 +69,7 @@ internal abstract class MenuScreen : Page
     public virtual void OnFocusChanged(Entity previous, Entity next)
     {
     }
-    public virtual float AnimationRate
+    public virtual float HighlightFadeTime
     {
         get
         {
@@ -307,7 +307,7 @@ internal abstract class MenuScreen : Page
     }
     private void UpdateCharges()
     {
-        float step = (100f / this.AnimationRate) / FramesPerSecond;
+        float step = (100f / this.HighlightFadeTime) / FramesPerSecond;
         bool highlighted;
         foreach (Entity item in this.items)
         {
