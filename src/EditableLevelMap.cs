@@ -142,12 +142,12 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// Records a change made to an element in place (by the property grid), so it can be undone.
     /// </summary>
-    public override void OnEntityModified(ScreenElement member, ScreenElement orig)
+    public override void OnEntityModified(ScreenElement element, ScreenElement previous)
     {
         CompositeHandler handler = new CompositeHandler();
         foreach (IMapComponent component in Handlers)
         {
-            if (component.ReplaceElement(member, orig, handler))
+            if (component.ReplaceElement(element, previous, handler))
             {
                 break;
             }
