@@ -11,13 +11,13 @@ internal class GameplayScreen : Dialog
 	public override void OnStart()
 	{
 		restartButton = new LayoutConstants.IconButton(SidePanel.DockSide.Primary);
-		AddListener(restartButton);
+		AddPanel(restartButton);
 
 		restartIcon = new IconPainter.RestartIcon(0.0f);
 		restartButton.AddChild(restartIcon);
 
 		menuButton = new LayoutConstants.IconButton(SidePanel.DockSide.Secondary);
-		AddListener(menuButton);
+		AddPanel(menuButton);
 
 		menuIcon = new IconPainter.PauseIcon(0.0f);
 		menuButton.AddChild(menuIcon);
@@ -33,7 +33,7 @@ internal class GameplayScreen : Dialog
 		get { return TextStyle.Additive; }
 	}
 
-	public override void OnUpdate()
+	public override void OnActivate()
 	{
 		GameSession.Instance.PlayMapMusic();
 	}
@@ -50,9 +50,9 @@ internal class GameplayScreen : Dialog
 
 	public override void OnDraw(IScreenRenderer renderer)
 	{
-		if ((NextActor != null) && (Progress != 100.0f))
+		if ((ActorBelow != null) && (Progress != 100.0f))
 		{
-			NextActor.Render(renderer);
+			ActorBelow.Render(renderer);
 		}
 		else
 		{

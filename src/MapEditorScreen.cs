@@ -39,9 +39,9 @@ internal class MapEditorScreen : Dialog
 	RectItem undoButton;
 	RectItem redoButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
-	ElementPropertyPanel statusGauge;
+	ElementPropertyPanel propertyPanel;
 	LoadMapScreen mapSelector;
-	SaveMapScreen mapExporter;
+	SaveMapScreen saveAsScreen;
 
 	StringBuilder mapName = new StringBuilder("");
 	WireMesh bodyScene = PlayerCraft.BuildBodyMesh();
@@ -65,7 +65,7 @@ internal class MapEditorScreen : Dialog
 		storageRootText = new StringBuilder(LevelMap.GetStorageRoot(storageLocation));
 		float y = 0;
 		mainToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Top, 48);
-		AddListener(mainToolbar);
+		AddPanel(mainToolbar);
 		selectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
 		mainToolbar.AddChild(selectGroup);
 		lineGroup = new IconPainter.ToolGroupIcon(y); y += 24;
@@ -177,7 +177,7 @@ internal class MapEditorScreen : Dialog
 		//Advanced Menu
 		float sideY = 0;
 		sideToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Left, 24);
-		AddListener(sideToolbar);
+		AddPanel(sideToolbar);
 		exitButton = new IconPainter.ExitIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(exitButton);
 		sideY += 2.5f;
@@ -202,25 +202,25 @@ internal class MapEditorScreen : Dialog
 		newMapConfirmDialog = new ModalDialog(HudTheme.Instance);
 		openConfirmDialog = new ModalDialog(HudTheme.Instance);
 
-		statusGauge = new ElementPropertyPanel(); AddListener(statusGauge);
+		propertyPanel = new ElementPropertyPanel(); AddPanel(propertyPanel);
 
 		//Map selection
 		mapSelector = new LoadMapScreen(this);
 
-		//Map Exporter
-		mapExporter = new SaveMapScreen(this);
+		//Save As
+		saveAsScreen = new SaveMapScreen(this);
 	}
 
 	uint GetSelectedCount() { return map.SelectedCount; }
 
-	public override void OnUpdate()
+	public override void OnActivate()
 	{
 		//Check we've got a map loaded
 		if (map == null)
 			NewMap();
 	}
 
-	public override void OnPreUpdate(bool active)
+	public override void OnPreUpdate(bool hasHover)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (panStart.HasValue)
@@ -252,7 +252,7 @@ internal class MapEditorScreen : Dialog
 		{ view.Translate(0, -HudOverlayRenderer.DefaultStep); }
 		if (input.IsControlDown(SimpleEngineDotNet.FixedControl.Key_DownArrow))
 		{ view.Translate(0, HudOverlayRenderer.DefaultStep); }
-		statusGauge.Bind(138, map.PropertyTarget);
+		propertyPanel.Bind(138, map.PropertyTarget);
 	}
 
 	Vec2 Midpoint(Vec2 start, Vec2 end)
@@ -267,9 +267,9 @@ internal class MapEditorScreen : Dialog
 
 	public override void OnDraw(IScreenRenderer renderer)
 	{
-		if (Progress != 100 && NextActor != null)
+		if (Progress != 100 && ActorBelow != null)
 		{
-			NextActor.Render(renderer);
+			ActorBelow.Render(renderer);
 			renderer.SetTint(new RgbaColor(0, 0, 0, ProgressFraction));
 		}
 		else
@@ -295,20 +295,20 @@ internal class MapEditorScreen : Dialog
 		spriteBatch.Accept(renderer);
 
 		IViewport bounds = renderer.Bounds;
-		float y = bounds.Height * 0.08f;
-		float x = y * 0.5f;
-		renderer.DrawTextLayout(2, x * 0.8f, bounds.Left, bounds.Top, bounds.Width, x, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
+		float nameHeight = bounds.Height * 0.08f;
+		float rootHeight = nameHeight * 0.5f;
+		renderer.DrawTextLayout(2, rootHeight * 0.8f, bounds.Left, bounds.Top, bounds.Width, rootHeight, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
 		RgbaColor nameColour = new RgbaColor(255, 128, 0);
 		if (map.IsDirty == false)
 		{
 			nameColour = new RgbaColor(0, 255, 0);
 		}
-		renderer.DrawTextLayout(2, y * 0.8f, bounds.Left, bounds.Top + x, bounds.Width, y, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
+		renderer.DrawTextLayout(2, nameHeight * 0.8f, bounds.Left, bounds.Top + rootHeight, bounds.Width, nameHeight, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
-	public override void OnAfterDraw(IScreenRenderer renderer, bool deferFlush)
+	public override void OnAfterDraw(IScreenRenderer renderer, bool hasHover)
 	{
-		if (IsVisible && IsPaused == false)
+		if (IsVisible && IsInTransition == false)
 		{
 			view.Pointer = new Vec2(0, 0);
 			//Multi Touch
@@ -317,7 +317,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetTouchState(0)); }
 			if (input.IsButtonDown(0))
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
-			if (deferFlush == false)
+			if (hasHover == false)
 			{ renderer.DrawPointer(); }
 			IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
 
@@ -418,7 +418,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerPressed(uint button, PointerState box)
+	public override void OnPrimaryPointerUp(uint button, PointerState box)
 	{
 		if (button == 0)
 		{ ApplyTool(box); }
@@ -441,7 +441,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerReleased(uint button, PointerState box)
+	public override void OnSecondaryPointerUp(uint button, PointerState box)
 	{
 		if (twoFingerPanStart.HasValue == true)
 		{
@@ -486,7 +486,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsOverToolbar(box))
 			return;
-		if (statusGauge.IsValid == false)
+		if (propertyPanel.IsValid == false)
 		{
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
@@ -500,7 +500,7 @@ internal class MapEditorScreen : Dialog
 
 	bool IsOverToolbar(PointerState box)
 	{
-		if (HitAnyListener(box.X2, box.Y2) || HitAnyListener(box.X1, box.Y1))
+		if (HitAnyPanel(box.X2, box.Y2) || HitAnyPanel(box.X1, box.Y1))
 			return true;
 		return false;
 	}
@@ -548,7 +548,7 @@ internal class MapEditorScreen : Dialog
 
 	void SaveMap()
 	{
-		if (statusGauge.IsValid == false)
+		if (propertyPanel.IsValid == false)
 		{
 			noticeDialog.ShowNotice(this, 105u, 0);
 			return;
@@ -565,12 +565,12 @@ internal class MapEditorScreen : Dialog
 
 	void ShowSaveAs()
 	{
-		if (statusGauge.IsValid == false)
+		if (propertyPanel.IsValid == false)
 		{
 			noticeDialog.ShowNotice(this, 105u, 0);
 			return;
 		}
-		StartTransitionWith(mapExporter, HalfTransitionTime, 100, false);
+		StartTransitionWith(saveAsScreen, HalfTransitionTime, 100, false);
 	}
 
 	void PlayTest()

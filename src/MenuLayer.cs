@@ -9,10 +9,10 @@ internal abstract class MenuLayer : Dialog
     {
         this.screen = screen;
     }
-    public override void OnUpdate()
+    public override void OnActivate()
     {
     }
-    public override void OnPreUpdate(bool value)
+    public override void OnPreUpdate(bool hasHover)
     {
     }
     public override void OnDraw(IScreenRenderer renderer)

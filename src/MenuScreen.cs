@@ -49,7 +49,7 @@ internal abstract class MenuScreen : Page
     public virtual void OnItemDoubleActivated(Entity item)
     {
     }
-    public virtual void OnItemFocused(Entity item)
+    public virtual void OnItemChanged(Entity item)
     {
     }
     public virtual void OnCharacterInput(Entity item)
@@ -69,7 +69,7 @@ internal abstract class MenuScreen : Page
     public virtual void OnFocusChanged(Entity previous, Entity next)
     {
     }
-    public virtual float AnimationRate
+    public virtual float HighlightFadeTime
     {
         get
         {
@@ -250,7 +250,7 @@ internal abstract class MenuScreen : Page
             return output.Camera.Top + this.top;
         }
     }
-    public override void Initialize()
+    public override void ResetFocus()
     {
         this.SetFocus(null, true);
     }
@@ -307,7 +307,7 @@ internal abstract class MenuScreen : Page
     }
     private void UpdateCharges()
     {
-        float step = (100f / this.AnimationRate) / FramesPerSecond;
+        float step = (100f / this.HighlightFadeTime) / FramesPerSecond;
         bool highlighted;
         foreach (Entity item in this.items)
         {
@@ -324,9 +324,9 @@ internal abstract class MenuScreen : Page
     }
     public virtual void Render(IScreenRenderer renderer, float x, float y, float width, float height)
     {
-        if (this.NextActor != null && (!this.NextActor.IsOverlay && (this.IsVisible && this.Progress < 100f)))
+        if (this.ActorBelow != null && (!this.ActorBelow.IsOverlay && (this.IsVisible && this.Progress < 100f)))
         {
-            this.NextActor.Render(renderer);
+            this.ActorBelow.Render(renderer);
             this.DrawFrame(renderer, x, y, width, height);
             return;
         }
@@ -387,11 +387,11 @@ internal abstract class MenuScreen : Page
         this.TickCountdown();
         this.OnPostUpdate();
     }
-    public override void OnEnter()
+    public override void OnFadingOut()
     {
         if (this.childLayer != null)
         {
-            this.childLayer.OnEnter();
+            this.childLayer.OnFadingOut();
         }
         this.hoveredItem = null;
         this.UpdateCharges();
@@ -404,9 +404,9 @@ internal abstract class MenuScreen : Page
         this.Render(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
         this.DrawItems(renderer);
         this.DrawOverlay(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
-        if (this.NextActor != null && (this.NextActor.IsOverlay && this.NextActor.Progress > 0f))
+        if (this.ActorBelow != null && (this.ActorBelow.IsOverlay && this.ActorBelow.Progress > 0f))
         {
-            this.NextActor.Render(renderer);
+            this.ActorBelow.Render(renderer);
         }
         if (this.childLayer != null)
         {

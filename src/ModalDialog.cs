@@ -5,8 +5,8 @@ using SimpleEngineDotNet;
 
 internal class ModalDialog : MenuScreen
 {
-    private ModalDialog.AcceptHandler acceptHandler;
-    private ModalDialog.CancelHandler cancelHandler;
+    private ModalDialog.LayoutHandler layoutHandler;
+    private ModalDialog.PostUpdateHandler postUpdateHandler;
     private ModalDialog.DrawHandler drawHandler;
     private Page caller;
     private IBindingHost host;
@@ -26,8 +26,8 @@ internal class ModalDialog : MenuScreen
     }
     public ModalDialog(ControlData data, ControlData.BaseStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
     {
-        this.acceptHandler = style.AcceptHandler;
-        this.cancelHandler = style.CancelHandler;
+        this.layoutHandler = style.AcceptHandler;
+        this.postUpdateHandler = style.CancelHandler;
         this.drawHandler = style.DrawHandler;
         this.caller = null;
         this.host = null;
@@ -93,7 +93,7 @@ internal class ModalDialog : MenuScreen
         this.titleItem.SetId(titleId);
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoice(Page caller, uint titleId, uint confirmId, uint cancelId)
@@ -113,7 +113,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowNoticeText(Page caller, StringBuilder text, uint confirmId)
@@ -132,7 +132,7 @@ internal class ModalDialog : MenuScreen
         this.titleItem.SetBuilder(text);
         this.confirmItem.SetId(confirmId);
         this.cancelItem.IsVisible = false;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public void ShowChoiceText(Page caller, StringBuilder text, uint confirmId, uint cancelId)
@@ -152,7 +152,7 @@ internal class ModalDialog : MenuScreen
         this.confirmItem.SetId(confirmId);
         this.cancelItem.SetId(cancelId);
         this.cancelItem.IsVisible = true;
-        caller.Initialize();
+        caller.ResetFocus();
         this.StartTransitionWith(this, caller.HalfTransitionTime, 100f, false);
     }
     public override void OnInitialize()
@@ -193,9 +193,9 @@ internal class ModalDialog : MenuScreen
         this.titleItem.SetBounds(spacing, spacing, width, height);
         this.confirmItem.SetPosition(spacing, this.titleItem.PosY + height + spacing);
         this.cancelItem.SetPosition(spacing, (this.confirmItem.PosY + this.confirmItem.SizeY) + (spacing / 2f));
-        if (this.caller != null && !(this.caller is MenuScreen) && this.acceptHandler != null)
+        if (this.caller != null && !(this.caller is MenuScreen) && this.layoutHandler != null)
         {
-            this.acceptHandler();
+            this.layoutHandler();
         }
     }
     public override void TickCountdown()
@@ -219,9 +219,9 @@ internal class ModalDialog : MenuScreen
             }
             else
             {
-                if (this.cancelHandler != null)
+                if (this.postUpdateHandler != null)
                 {
-                    this.cancelHandler();
+                    this.postUpdateHandler();
                 }
             }
         }
@@ -276,7 +276,7 @@ internal class ModalDialog : MenuScreen
             this.caller.Render(renderer);
         }
     }
-    public delegate void AcceptHandler();
-    public delegate void CancelHandler();
+    public delegate void LayoutHandler();
+    public delegate void PostUpdateHandler();
     public delegate void DrawHandler(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible);
 }
