@@ -8,19 +8,19 @@ internal class MotionTuning
         public const float AccelerationRate = 10f;
         public const float MaxAcceleration = 11f;
         public const float SmallStep = 0.1f;
-        public const float TinyStep = 0.01f;
+        public const float BounceClearance = 0.01f;
         public const float ShortDelay = 4f;
         public const float DoubleFactor = 2f;
-        public const float UnitScale = 1f;
-        public const float FrictionSmall = 0.04f;
-        public const float FrictionLight = 0.03f;
-        public const float FrictionHeavy = 0.65f;
+        public const float NormalPitch = 1f;
+        public const float GrowInStep = 0.04f;
+        public const float DustMinSpeed = 0.03f;
+        public const float DustBounceDamping = 0.65f;
         public const float DriftAmount = 0.02f;
         public const float BrakeForce = 0.4f;
         public const float DragForce = 0.3f;
-        public const float GravityFactor = 0.025f;
+        public const float ThrustFactor = 0.025f;
         public const float GravityMinor = 0.02f;
-        public const float FullRatio = 1f;
+        public const float DustLife = 1f;
         public const float ShakeAmount = 0.05f;
         public const float HalfRatio = 0.5f;
         public const float JumpFrames = 6f;
@@ -37,9 +37,9 @@ internal class MotionTuning
         public const float DecelerationRate = 0.75f;
         public const float TurnAngle = 45f;
         public const float DampingFactor = 0.98f;
-        public const float MidRatio = 0.5f;
+        public const float ExhaustSpeedRatio = 0.5f;
         public const float LowRatio = 0.35f;
-        public const float OvershootRatio = 1.25f;
+        public const float BumperPitch = 1.25f;
         public const float HighRatio = 1.5f;
         public const float DoubleBoost = 2f;
     }
@@ -59,7 +59,7 @@ internal class MotionTuning
 
     public class LandingTuning
     {
-        public const float MainRatio = 0.6f;
+        public const float ExhaustLife = 0.6f;
         public const float NudgeAmount = 0.1f;
         public const float LightRatio = 0.3f;
         public const float UnitWeight = 1f;

@@ -136,7 +136,7 @@ internal class PlayerCraft
 
     public void Tick(float refSize, bool allowInput)
     {
-        stage.Amount += MotionTuning.JumpTuning.FrictionSmall;
+        stage.Amount += MotionTuning.JumpTuning.GrowInStep;
         GameSession.Instance.Hud.CameraDepth = HudOverlayRenderer.FarFadeDepth * (1f - stage.EasedAmount);
         if (!mapStarted)
         {
@@ -190,7 +190,7 @@ internal class PlayerCraft
 
     public void ApplyPhysics(float weight)
     {
-        float push = thrust * MotionTuning.JumpTuning.GravityFactor * MotionTuning.JumpTuning.DoubleFactor * weight / ThresholdTables.ZoomLimits.ZoomMax;
+        float push = thrust * MotionTuning.JumpTuning.ThrustFactor * MotionTuning.JumpTuning.DoubleFactor * weight / ThresholdTables.ZoomLimits.PushDivisor;
         velocity.Scale(MotionTuning.RunTuning.DampingFactor);
         velocity.AddXY(MathUtil.SinOffset(heading.Degrees, push), MathUtil.CosOffset(heading.Degrees, push));
         if (velocity.Length > MotionTuning.JumpTuning.TopSpeed)
@@ -208,15 +208,15 @@ internal class PlayerCraft
     {
         Vec2 normal = hit.VectorTo(position);
         normal.Normalize();
-        position = Vec2.Sum(hit, Vec2.Scaled(normal, Radius + MotionTuning.JumpTuning.TinyStep));
+        position = Vec2.Sum(hit, Vec2.Scaled(normal, Radius + MotionTuning.JumpTuning.BounceClearance));
         if (velocity.Dot(normal) >= 0f)
         {
             return;
         }
         velocity.Reflect(normal);
         velocity.Scale(1f - loss);
-        float pitch = bumper ? MotionTuning.RunTuning.OvershootRatio : MotionTuning.JumpTuning.UnitScale;
-        click.PlayTone(0u, 2u, Math.Min(velocity.Length * ThresholdTables.ScoreBands.FullBand, ThresholdTables.ScoreBands.FullBand), pitch);
+        float pitch = bumper ? MotionTuning.RunTuning.BumperPitch : MotionTuning.JumpTuning.NormalPitch;
+        click.PlayTone(0u, 2u, Math.Min(velocity.Length * ThresholdTables.ScoreBands.FullVolume, ThresholdTables.ScoreBands.FullVolume), pitch);
     }
 
     /// <summary>
@@ -224,7 +224,7 @@ internal class PlayerCraft
     /// </summary>
     public void Crash(ISoundOutput click)
     {
-        click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullBand, MotionTuning.JumpTuning.UnitScale);
+        click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullVolume, MotionTuning.JumpTuning.NormalPitch);
         velocity.Set(0f, 0f);
         thrust = 0f;
         SetState(CrashedState.Instance);

@@ -2,7 +2,7 @@ internal class ThresholdTables
 {
     public class ZoomLimits
     {
-        public const float ZoomMax = 100f;
+        public const float PushDivisor = 100f;
         public const float ZoomStep = 2f;
         public const float PanMax = 100f;
         public const float PanStep = 2f;
@@ -15,9 +15,9 @@ internal class ThresholdTables
         public const float MidBand = 50f;
         public const float LowStep = 25f;
         public const float FineStep = 5f;
-        public const float HalfBand = 50f;
+        public const float ExhaustVolume = 50f;
         public const float HalfStep = 50f;
-        public const float FullBand = 100f;
+        public const float FullVolume = 100f;
     }
 
     public class TimeBands
