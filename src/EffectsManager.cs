@@ -22,12 +22,12 @@ class EffectsManager
 
     public void DrawSmoke(IScreenRenderer renderer, float alpha)
     {
-        smoke.DrawTransformedScaled(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
+        smoke.DrawTransformedFaded(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
     }
 
     public void DrawSparks(IScreenRenderer renderer, float alpha)
     {
-        sparks.DrawTransformedScaled(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
+        sparks.DrawTransformedFaded(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
     }
 
     public void EmitSmoke(float x, float y, float width, float height)

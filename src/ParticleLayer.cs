@@ -82,14 +82,14 @@ internal class ParticleLayer
         }
     }
 
-    public void DrawBackground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawBackground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float alpha)
     {
-        dust.DrawAllScaled(target, x, y, scale);
-        sparks.DrawAllScaled(target, x, y, scale);
+        dust.DrawAllFaded(target, x, y, alpha);
+        sparks.DrawAllFaded(target, x, y, alpha);
     }
 
-    public void DrawForeground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawForeground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float alpha)
     {
-        exhaust.DrawAllScaled(target, x, y, scale);
+        exhaust.DrawAllFaded(target, x, y, alpha);
     }
 }

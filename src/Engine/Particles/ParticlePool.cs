@@ -84,10 +84,10 @@ class ParticlePool<T> where T : Particle, new()
         aBatch.Accept(aRenderer);
     }
 
-    public void DrawTransformedScaled(SpriteBatch aBatch, IScreenRenderer aRenderer, float aScrollX, float aScrollY, UInt32 aTexture, TextStyle aStyle, float aAlpha)
+    public void DrawTransformedFaded(SpriteBatch aBatch, IScreenRenderer aRenderer, float aScrollX, float aScrollY, UInt32 aTexture, TextStyle aStyle, float aAlpha)
     {
         aBatch.Begin(aTexture, aStyle);
-        DrawAllScaled(aBatch, aScrollX, aScrollY, aAlpha);
+        DrawAllFaded(aBatch, aScrollX, aScrollY, aAlpha);
         aBatch.Accept(aRenderer);
     }
 
@@ -103,7 +103,7 @@ class ParticlePool<T> where T : Particle, new()
         }
     }
 
-    public void DrawAllScaled(IRenderTarget aTarget, float aScrollX, float aScrollY, float aAlpha)
+    public void DrawAllFaded(IRenderTarget aTarget, float aScrollX, float aScrollY, float aAlpha)
     {
         using (new TraceScope(StringTable.Get(31174), StringTable.Get(20263), StringTable.Get(29959)))
         {
