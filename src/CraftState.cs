@@ -89,7 +89,7 @@ class SteerState : CraftState
 }
 
 /// <summary>
-/// After a crash: the last frames play back once, then the replay waits for the jump button.
+/// After a crash: the last frames play back once, then the replay waits for the retry button.
 /// </summary>
 class CrashedState : CraftState
 {
@@ -111,7 +111,7 @@ class CrashedState : CraftState
     {
         if (GameSession.Instance.IsReplayAtEnd)
         {
-            SwitchTo(craft, JumpButtonState.Instance);
+            SwitchTo(craft, WaitForRetryState.Instance);
         }
     }
 
@@ -147,7 +147,7 @@ class CrashedState : CraftState
 
 /// <summary>
 /// Leaves the current run: through the portal reached, or back to the start of the map
-/// (after the jump button, or when the results fireworks are over).
+/// (after the retry button, or when the results fireworks are over).
 /// </summary>
 class ReturnToStartState : CraftState
 {

@@ -386,7 +386,7 @@ class GameSession
                 depth = 200;
             }
             renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
-            if (player.State == JumpButtonState.Instance)
+            if (player.State == WaitForRetryState.Instance)
                 renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else

@@ -1,25 +1,25 @@
 using SimpleEngineDotNet;
 
 /// <summary>
-/// A state that waits for the jump button before returning to the start.
+/// A state that waits for the retry button before returning to the start.
 /// </summary>
-class JumpButtonState : CraftState
+class WaitForRetryState : CraftState
 {
-    private static JumpButtonState instance = null;
-    public static JumpButtonState Instance
+    private static WaitForRetryState instance = null;
+    public static WaitForRetryState Instance
     {
         get
         {
             if (instance == null)
             {
-                instance = new JumpButtonState();
+                instance = new WaitForRetryState();
             }
 
             return instance;
         }
     }
 
-    public static bool IsJumpPressed
+    public static bool IsRetryPressed
     {
         get
         {
@@ -36,7 +36,7 @@ class JumpButtonState : CraftState
 
     public override void Update(PlayerCraft craft, float weight, bool allowInput)
     {
-        if(IsJumpPressed)
+        if(IsRetryPressed)
         {
             SwitchTo(craft, ReturnToStartState.Instance);
         }
