@@ -32,13 +32,13 @@ class GameSession
     private PlayerCraft player = new PlayerCraft();
 
     private StringBuilder timeText = new StringBuilder(10);
-    private Vec2 stick = default(Vec2);
+    private Vec2 pointer = default(Vec2);
     private ParticleLayer particles = new ParticleLayer();
     private Tween titleFade = new Tween(0f);
 
     private StringBuilder mapTitle = new StringBuilder();
 
-    private static Dictionary<string, uint> levels = new Dictionary<string, uint>();
+    private static Dictionary<string, uint> mapRevisions = new Dictionary<string, uint>();
 
     /// <summary>
     /// Singleton
@@ -164,21 +164,21 @@ class GameSession
 
     private static bool ValidMap(string levelName, uint revision)
     {
-        if(levels.Count == 0)
+        if(mapRevisions.Count == 0)
         {
-            levels.Add(StringTable.Get(29750), 225574);
-            levels.Add(StringTable.Get(20840), 1291628);
-            levels.Add(StringTable.Get(29758), 288790);
-            levels.Add(StringTable.Get(29755), 423106);
-            levels.Add(StringTable.Get(29728), 238350);
-            levels.Add(StringTable.Get(29737), 554383);
-            levels.Add(StringTable.Get(29714), 381592);
-            levels.Add(StringTable.Get(29723), 337435);
-            levels.Add(StringTable.Get(29708), 248549);
-            levels.Add(StringTable.Get(29813), 395868);
+            mapRevisions.Add(StringTable.Get(29750), 225574);
+            mapRevisions.Add(StringTable.Get(20840), 1291628);
+            mapRevisions.Add(StringTable.Get(29758), 288790);
+            mapRevisions.Add(StringTable.Get(29755), 423106);
+            mapRevisions.Add(StringTable.Get(29728), 238350);
+            mapRevisions.Add(StringTable.Get(29737), 554383);
+            mapRevisions.Add(StringTable.Get(29714), 381592);
+            mapRevisions.Add(StringTable.Get(29723), 337435);
+            mapRevisions.Add(StringTable.Get(29708), 248549);
+            mapRevisions.Add(StringTable.Get(29813), 395868);
         }
 
-        return (levels.ContainsKey(levelName) && levels[levelName] == revision);
+        return (mapRevisions.ContainsKey(levelName) && mapRevisions[levelName] == revision);
     }
 
     private void AddRewardEffect(PreResultsEffects effect)
@@ -274,7 +274,7 @@ class GameSession
 
     public void Step(bool allowInput)
     {
-        stick.Set(SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY);
+        pointer.Set(SessionRunner.Instance.Source.PointerX, SessionRunner.Instance.Source.PointerY);
         player.Tick(hud.ReferenceSize, allowInput);
         map.Update(hud.ReferenceSize);
         particles.Update();
@@ -463,14 +463,14 @@ class GameSession
 
             if (display)
             {
-                hud.DrawIcon(overlayBatch, stick.X, stick.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
+                hud.DrawIcon(overlayBatch, pointer.X, pointer.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
             }
 
             overlayBatch.Accept(renderer);
         }
     }
 
-    public float ConvertRatio(float x, float y)
+    public float ThrottleFromPointer(float x, float y)
     {
         return hud.GetProgress(new Vec2(x, y).Length);
     }
@@ -483,7 +483,7 @@ class GameSession
         }
     }
 
-    public ParticleLayer Layers
+    public ParticleLayer Particles
     {
         get
         {

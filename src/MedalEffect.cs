@@ -144,7 +144,7 @@ class MedalEffect : ScreenElement
                 Point3 nodePoint = scene.GetTransformedNode(randomIdx);
 
                 CircleNode firstNode = (CircleNode)(scene.GetNode(0));
-                GameSession.Instance.Layers.AddSpark(GameSession.Instance.Hud.OffsetX + x, GameSession.Instance.Hud.OffsetY + y,
+                GameSession.Instance.Particles.AddSpark(GameSession.Instance.Hud.OffsetX + x, GameSession.Instance.Hud.OffsetY + y,
                     GameSession.Instance.Hud.OffsetX + nodePoint.X, GameSession.Instance.Hud.OffsetY + nodePoint.Y, // end x, end y
                     firstNode.Image, GameSession.Instance.Hud.Scale(sparkScale), sparkLength);
             }

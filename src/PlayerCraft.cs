@@ -157,7 +157,7 @@ internal class PlayerCraft
         {
             x = input.PointerX;
             y = input.PointerY;
-            throttle = GameSession.Instance.ConvertRatio(x, y);
+            throttle = GameSession.Instance.ThrottleFromPointer(x, y);
         }
         if (throttle > 0f)
         {
