@@ -71,7 +71,7 @@ internal class EditableLevelMap : LevelMap
     /// </summary>
     public void SelectAll()
     {
-        foreach (IMapComponent component in Handlers)
+        foreach (IMapComponent component in Components)
         {
             component.SelectAll();
         }
@@ -82,12 +82,12 @@ internal class EditableLevelMap : LevelMap
     /// </summary>
     public void DeleteSelected()
     {
-        CompositeHandler handler = new CompositeHandler();
-        foreach (IMapComponent component in Handlers)
+        CompositeAction handler = new CompositeAction();
+        foreach (IMapComponent component in Components)
         {
             component.DeleteSelected(handler);
         }
-        if (handler.HandlerCount > 0)
+        if (handler.ActionCount > 0)
         {
             Record(handler, true);
         }
@@ -101,7 +101,7 @@ internal class EditableLevelMap : LevelMap
         get
         {
             uint count = 0;
-            foreach (IMapComponent component in Handlers)
+            foreach (IMapComponent component in Components)
             {
                 count += component.SelectedCount;
             }
@@ -119,7 +119,7 @@ internal class EditableLevelMap : LevelMap
             object selection = this;
             if (SelectedCount == 1)
             {
-                foreach (IMapComponent component in Handlers)
+                foreach (IMapComponent component in Components)
                 {
                     if (component.TryGetSelection(ref selection))
                     {
@@ -133,7 +133,7 @@ internal class EditableLevelMap : LevelMap
 
     public void ClearSelection()
     {
-        foreach (IMapComponent component in Handlers)
+        foreach (IMapComponent component in Components)
         {
             component.ClearSelection();
         }
@@ -144,8 +144,8 @@ internal class EditableLevelMap : LevelMap
     /// </summary>
     public override void OnEntityModified(ScreenElement member, ScreenElement orig)
     {
-        CompositeHandler handler = new CompositeHandler();
-        foreach (IMapComponent component in Handlers)
+        CompositeAction handler = new CompositeAction();
+        foreach (IMapComponent component in Components)
         {
             if (component.ReplaceElement(member, orig, handler))
             {
@@ -165,7 +165,7 @@ internal class EditableLevelMap : LevelMap
             return false;
         }
         BoundingBox bounds = renderer.Transform(area, false);
-        foreach (IMapComponent component in Handlers)
+        foreach (IMapComponent component in Components)
         {
             if (component.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))
             {
@@ -204,20 +204,20 @@ internal class EditableLevelMap : LevelMap
         {
             BoundingBox snapped = renderer.Transform(area, true);
             Vec2 offset = new Vec2(snapped.X2 - snapped.X1, snapped.Y2 - snapped.Y1);
-            CompositeHandler removals = new CompositeHandler();
-            CompositeHandler additions = new CompositeHandler();
-            foreach (IMapComponent component in Handlers)
+            CompositeAction removals = new CompositeAction();
+            CompositeAction additions = new CompositeAction();
+            foreach (IMapComponent component in Components)
             {
                 component.CloneSelected(offset, removals, additions);
             }
-            CompositeHandler move = new CompositeHandler();
-            move.AddHandler(removals);
-            move.AddHandler(additions);
+            CompositeAction move = new CompositeAction();
+            move.AddAction(removals);
+            move.AddAction(additions);
             Record(move, true);
             return;
         }
         BoundingBox bounds = renderer.Transform(area, false);
-        foreach (IMapComponent component in Handlers)
+        foreach (IMapComponent component in Components)
         {
             if (IsClick(area))
             {

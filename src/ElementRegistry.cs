@@ -162,7 +162,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         return false;
     }
 
-    public void CloneSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions)
+    public void CloneSelected(Vec2 offset, CompositeAction removals, CompositeAction additions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -176,13 +176,13 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
                 change.key = key;
                 change.moved = (T)cell.Item.OffsetBy(offset);
                 change.moved.Selected = true;
-                removals.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.RemoveOriginal), new LevelMap.MapActionDelegate(change.RemoveMoved)));
-                additions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.AddMoved), new LevelMap.MapActionDelegate(change.AddOriginal)));
+                removals.AddAction(new GuardedActionPair(new LevelMap.MapActionDelegate(change.RemoveOriginal), new LevelMap.MapActionDelegate(change.RemoveMoved)));
+                additions.AddAction(new GuardedActionPair(new LevelMap.MapActionDelegate(change.AddMoved), new LevelMap.MapActionDelegate(change.AddOriginal)));
             }
         }
     }
 
-    public void DeleteSelected(CompositeHandler actions)
+    public void DeleteSelected(CompositeAction actions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -194,12 +194,12 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
                 change.cell = cell;
                 change.owner = this;
                 change.key = key;
-                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Remove), new LevelMap.MapActionDelegate(change.Add)));
+                actions.AddAction(new GuardedActionPair(new LevelMap.MapActionDelegate(change.Remove), new LevelMap.MapActionDelegate(change.Add)));
             }
         }
     }
 
-    public bool ReplaceElement(ScreenElement original, ScreenElement replacement, CompositeHandler actions)
+    public bool ReplaceElement(ScreenElement original, ScreenElement replacement, CompositeAction actions)
     {
         SwapContext context = new SwapContext();
         context.second = replacement;
@@ -214,8 +214,8 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
             {
                 this.OnItemRemoving(context.second);
                 this.OnItemAdded(original);
-                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(step.RemoveFirst), new LevelMap.MapActionDelegate(step.RemoveSecond)));
-                actions.AddHandler(new GuardedActionPair(new LevelMap.MapActionDelegate(step.SelectFirst), new LevelMap.MapActionDelegate(step.SelectSecond)));
+                actions.AddAction(new GuardedActionPair(new LevelMap.MapActionDelegate(step.RemoveFirst), new LevelMap.MapActionDelegate(step.RemoveSecond)));
+                actions.AddAction(new GuardedActionPair(new LevelMap.MapActionDelegate(step.SelectFirst), new LevelMap.MapActionDelegate(step.SelectSecond)));
                 return true;
             }
         }

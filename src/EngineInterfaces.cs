@@ -61,9 +61,9 @@ interface IMapComponent {
     bool TryGetSelection(ref object selection);
     void ClearSelection();
     bool IsSelectedAt(Vec2 point, float radius);
-    void CloneSelected(Vec2 offset, CompositeHandler undo, CompositeHandler redo);
-    void DeleteSelected(CompositeHandler handler);
-    bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeHandler handler);
+    void CloneSelected(Vec2 offset, CompositeAction undo, CompositeAction redo);
+    void DeleteSelected(CompositeAction handler);
+    bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeAction handler);
     void DrawAll(Renderer renderer, IRenderTarget target, bool selected);
     void DrawLabels(Renderer renderer, IScreenRenderer target, bool selected);
     void DrawOutlines(Renderer renderer, IScreenRenderer target);

@@ -36,7 +36,7 @@ internal class MapFileReader : ElementReader
                 ReadItem(map, current.Name, current.InnerText.Trim());
             }
         }
-        map.Revision = map.SumRevisions();
+        map.Revision = map.SumChecksums();
     }
 
     private void ReadItem(LevelMap map, string label, string key)
