@@ -159,13 +159,13 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (this.TryHitPoint(craft.Position, PlayerCraft.CrashRadius, out hit) && craft.IsInPlay)
         {
             this.glow.Amount = 1f;
-            craft.Crash(click);
+            craft.Crash(sound);
             GameSession.Instance.RecordCrash();
         }
     }

@@ -219,14 +219,14 @@ class Bumper : Wire
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
         {
             glow.Amount = 1f;
             cycle.Phase = 0.5f;
-            craft.Bounce(hit, click, true, velocityLossDecimal);
+            craft.Bounce(hit, sound, true, velocityLossDecimal);
             NotifyChildren(switchStateToSend, 32f, 0u);
         }
     }

@@ -182,7 +182,7 @@ class ColorBand : SizedElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
 }

@@ -65,13 +65,13 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    public void DeflectDust(ParticleLayer layer, ISoundOutput click)
+    public void DeflectDust(ParticleLayer layer, ISoundOutput sound)
     {
         foreach (Wire wire in Items.Values)
         {
             if (wire.DeflectsDust)
             {
-                layer.DeflectDust(wire.start, wire.end, wire, click);
+                layer.DeflectDust(wire.start, wire.end, wire, sound);
             }
         }
     }

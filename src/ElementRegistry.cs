@@ -258,13 +258,13 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void ClickAll(PlayerCraft craft, ISoundOutput click)
+    public void ClickAll(PlayerCraft craft, ISoundOutput sound)
     {
         foreach (T item in this.items.Values)
         {
             if (item.Collides)
             {
-                item.Collide(craft, click);
+                item.Collide(craft, sound);
             }
         }
     }

@@ -184,7 +184,7 @@ class Hovercraft : ScreenElement
             return false;
         }
     }
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
     private bool IsNearFloor

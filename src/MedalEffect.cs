@@ -171,7 +171,7 @@ class MedalEffect : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
 }

@@ -44,7 +44,7 @@ internal class ParticleLayer
     /// <summary>
     /// Follows the craft and blows exhaust behind it while it thrusts.
     /// </summary>
-    public void TrackPlayer(PlayerCraft player, ISoundOutput click)
+    public void TrackPlayer(PlayerCraft player, ISoundOutput sound)
     {
         center = player.Position;
         if (player.IsInPlay && player.Thrust > 0f)
@@ -53,7 +53,7 @@ internal class ParticleLayer
             float angle = player.Heading + 180f + (float)random.NextDouble() * 30f - 15f;
             puff.InitializeWithTarget(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.ExhaustSpeedRatio, MotionTuning.LandingTuning.ExhaustLife, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
             puff.AddVelocity(player.Velocity.X, player.Velocity.Y);
-            click.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.ExhaustVolume, 1f);
+            sound.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.ExhaustVolume, 1f);
         }
     }
 
@@ -69,7 +69,7 @@ internal class ParticleLayer
     /// <summary>
     /// A live wire this frame: dust crossing it bounces off and makes it glow.
     /// </summary>
-    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ISoundOutput click)
+    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ISoundOutput sound)
     {
         for (int i = 0; i < dust.Count; i++)
         {

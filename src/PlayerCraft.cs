@@ -204,7 +204,7 @@ internal class PlayerCraft
     /// <summary>
     /// Reflects the craft off the wall point it touches, losing the given share of its speed.
     /// </summary>
-    public void Bounce(Vec2 hit, ISoundOutput click, bool bumper, float loss)
+    public void Bounce(Vec2 hit, ISoundOutput sound, bool bumper, float loss)
     {
         Vec2 normal = hit.VectorTo(position);
         normal.Normalize();
@@ -216,15 +216,15 @@ internal class PlayerCraft
         velocity.Reflect(normal);
         velocity.Scale(1f - loss);
         float pitch = bumper ? MotionTuning.RunTuning.BumperPitch : MotionTuning.JumpTuning.NormalPitch;
-        click.PlayTone(0u, 2u, Math.Min(velocity.Length * ThresholdTables.ScoreBands.FullVolume, ThresholdTables.ScoreBands.FullVolume), pitch);
+        sound.PlayTone(0u, 2u, Math.Min(velocity.Length * ThresholdTables.ScoreBands.FullVolume, ThresholdTables.ScoreBands.FullVolume), pitch);
     }
 
     /// <summary>
     /// Crash into a live barrier: the craft stops and the instant replay starts.
     /// </summary>
-    public void Crash(ISoundOutput click)
+    public void Crash(ISoundOutput sound)
     {
-        click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullVolume, MotionTuning.JumpTuning.NormalPitch);
+        sound.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullVolume, MotionTuning.JumpTuning.NormalPitch);
         velocity.Set(0f, 0f);
         thrust = 0f;
         SetState(CrashedState.Instance);

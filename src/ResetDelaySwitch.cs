@@ -209,11 +209,11 @@ class ResetDelaySwitch : StatefulElement
         get { return true; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
         if (resetFade.Amount < 1 && this.ContainsPoint(craft.Position, PlayerCraft.Radius))
         {
-            click.PlayTone(1, 4, 35, 100 / 100.0f);
+            sound.PlayTone(1, 4, 35, 100 / 100.0f);
             this.NotifyChildren(switchState, 32, 0);
 
             this.Highlight.Amount = 1;

@@ -233,7 +233,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
 }

@@ -27,7 +27,7 @@ internal abstract class ScreenElement
 	public abstract bool Collides { get; }
 	public abstract bool DeflectsDust { get; }
 
-	public abstract void Collide(PlayerCraft controller, ISoundOutput click);
+	public abstract void Collide(PlayerCraft controller, ISoundOutput sound);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 

@@ -60,7 +60,7 @@ internal abstract class StatefulElement : SizedElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
 

@@ -114,7 +114,7 @@ abstract class WaveSpawner : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
 }

@@ -182,13 +182,13 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (this.TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
         {
             this.glow.Amount = 1f;
-            craft.Bounce(hit, click, false, 0.65f);
+            craft.Bounce(hit, sound, false, 0.65f);
         }
     }
 
