@@ -121,7 +121,7 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Notify(ScreenElement.SwitchStates newState, float duration, uint tag)
+    public override void Notify(ScreenElement.SwitchStates newState, float duration, uint depth)
     {
         this.state = newState;
     }

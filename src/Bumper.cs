@@ -168,7 +168,7 @@ class Bumper : Wire
         }
     }
 
-    public override void Notify(SwitchStates newState, float parameterData, uint sourceId)
+    public override void Notify(SwitchStates newState, float duration, uint depth)
     {
         switchState = newState;
     }

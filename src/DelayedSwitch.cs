@@ -147,7 +147,7 @@ class DelayedSwitch : StatefulElement
         }
     }
 
-    public override void ApplyState(ScreenElement.SwitchStates value, uint signalChain)
+    public override void ApplyState(ScreenElement.SwitchStates value, uint depth)
     {
         if (value == ScreenElement.SwitchStates.On)
             running = ScreenElement.YesNo.Yes;

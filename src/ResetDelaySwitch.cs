@@ -133,7 +133,7 @@ class ResetDelaySwitch : StatefulElement
         get { return true; }
     }
 
-    public override void ApplyState(ScreenElement.SwitchStates value, uint signalChain)
+    public override void ApplyState(ScreenElement.SwitchStates value, uint depth)
     {
         if (value == ScreenElement.SwitchStates.On)
         {

@@ -59,7 +59,7 @@ class SignalConverter : StatefulElement
         }
     }
 
-    public override void ApplyState(SwitchStates newState, uint sourceId)
+    public override void ApplyState(SwitchStates newState, uint depth)
     {
         Highlight.Amount = 1f;
         switch (signalConverterType)
@@ -91,7 +91,7 @@ class SignalConverter : StatefulElement
                 break;
         }
 
-        NotifyChildren(switchState, Duration, sourceId);
+        NotifyChildren(switchState, Duration, depth);
     }
 
     public override bool ReceivesSignals

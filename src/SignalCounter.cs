@@ -89,7 +89,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void ApplyState(SwitchStates newState, uint sourceId)
+    public override void ApplyState(SwitchStates newState, uint depth)
     {
         if (newState == SwitchStates.On)
         {
@@ -97,7 +97,7 @@ class SignalCounter : StatefulElement
 
             if (numSignalsReceived >= signalsRequired)
             {
-                NotifyChildren(switchStateToSend, Duration, sourceId);
+                NotifyChildren(switchStateToSend, Duration, depth);
                 Highlight.Amount = 1f;
                 SessionRunner.Instance.SoundOutput.PlayTone(1u, 5u, 60f, 1f);
             }

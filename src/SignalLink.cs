@@ -39,12 +39,12 @@ class SignalLink : Wire
         }
     }
 
-    public override void Notify(SwitchStates newState, float signalPhaseLength, uint sourceId)
+    public override void Notify(SwitchStates newState, float signalPhaseLength, uint depth)
     {
         switchState = newState;
         this.signalPhaseLength = signalPhaseLength;
         glow.Amount = 1f;
-        NotifyChildren(newState, signalPhaseLength, sourceId);
+        NotifyChildren(newState, signalPhaseLength, depth);
     }
 
     public override bool SendsSignals

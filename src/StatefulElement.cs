@@ -34,14 +34,14 @@ internal abstract class StatefulElement : SizedElement
         this.highlight.Amount -= 1f / this.duration;
     }
 
-    public virtual void ApplyState(ScreenElement.SwitchStates state, uint tag)
+    public virtual void ApplyState(ScreenElement.SwitchStates state, uint depth)
     {
     }
 
-    public override void Notify(ScreenElement.SwitchStates state, float duration, uint tag)
+    public override void Notify(ScreenElement.SwitchStates state, float duration, uint depth)
     {
         this.duration = duration;
-        this.ApplyState(state, tag);
+        this.ApplyState(state, depth);
     }
 
     public override bool Collides
