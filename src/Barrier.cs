@@ -9,9 +9,9 @@ internal class Barrier : Wire
     ScreenElement.SwitchStates state = ScreenElement.SwitchStates.On;
     PhaseCycle cycle = new PhaseCycle();
 
-    public Barrier(LevelMap map, float x1, float y1, float x2, float y2, ScreenElement.SwitchStates s) : base(map, x1, y1, x2, y2)
+    public Barrier(LevelMap map, float x1, float y1, float x2, float y2, ScreenElement.SwitchStates state) : base(map, x1, y1, x2, y2)
     {
-        this.state = s;
+        this.state = state;
     }
 
     public Barrier(LevelMap map, ElementReader reader) : base(map, reader)

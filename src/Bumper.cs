@@ -12,14 +12,14 @@ class Bumper : Wire
     private PhaseCycle cycle = new PhaseCycle();
     private float activeBrightness;
 
-    public Bumper(LevelMap gameWorld, float x, float y, float hx, float hy, float velocityLossDecimal, SwitchStates switchState, SwitchStates switchStateToSend) : base(gameWorld, x, y, hx, hy)
+    public Bumper(LevelMap map, float x1, float y1, float x2, float y2, float velocityLossDecimal, SwitchStates switchState, SwitchStates switchStateToSend) : base(map, x1, y1, x2, y2)
     {
         this.velocityLossDecimal = velocityLossDecimal;
         this.switchState = switchState;
         this.switchStateToSend = switchStateToSend;
     }
 
-    public Bumper(LevelMap gameWorld, ElementReader reader) : base(gameWorld, reader)
+    public Bumper(LevelMap map, ElementReader reader) : base(map, reader)
     {
         velocityLossDecimal = reader.GetFloat(VelocityLossKey, 0f);
         switchState = (SwitchStates)Enum.Parse(typeof(SwitchStates), reader.GetString(SwitchStateKey, StringTable.Get(18386)));
@@ -121,7 +121,7 @@ class Bumper : Wire
         }
     }
 
-    public override void Tick(float numTicks)
+    public override void Tick(float delta)
     {
         glow.Amount -= 0.03f;
 
@@ -173,10 +173,10 @@ class Bumper : Wire
         switchState = newState;
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         float brightness = activeBrightness;
-        if (debug)
+        if (editing)
         {
             if (switchState == SwitchStates.On)
             {
@@ -247,9 +247,9 @@ class Bumper : Wire
         }
     }
 
-    public override void Pulse(bool physicsResponseExecuted)
+    public override void Pulse(bool active)
     {
-        if (physicsResponseExecuted)
+        if (active)
         {
             glow.Amount += 0.03f;
         }
