@@ -87,7 +87,7 @@ class Hovercraft : ScreenElement
             throw new EngineException(StringTable.Get(19258));
         }
     }
-    public override void Tick(float numTicks)
+    public override void Tick(float delta)
     {
         if (!IsNearFloor)
         {
@@ -160,7 +160,7 @@ class Hovercraft : ScreenElement
     {
         return true;
     }
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         // Only draw the outline while above the floor.
         if (!IsNearFloor)

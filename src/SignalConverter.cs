@@ -110,7 +110,7 @@ class SignalConverter : StatefulElement
         }
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         renderer.DrawButton(target, X, Y, X + Width, Y + Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, Highlight.Lerp(0.5f, 1f), HighlightColor, signalConverterType == SignalConverterType.NotGate, true);
 

@@ -128,7 +128,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         RgbColor barColour = OffColor;
         if (switchStateToSend == SwitchStates.On)
@@ -146,9 +146,9 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool debug)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
-        if (debug)
+        if (editing)
         {
             debugText.Length = 0;
             debugText.Append(signalsRequired);

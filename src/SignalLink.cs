@@ -5,7 +5,7 @@ class SignalLink : Wire
     private SwitchStates switchState;
     private float signalPhaseLength = 40f;
 
-    public SignalLink(LevelMap gameWorld, float x, float y, float hx, float hy) : base(gameWorld, x, y, hx, hy)
+    public SignalLink(LevelMap gameWorld, float x1, float y1, float x2, float y2) : base(gameWorld, x1, y1, x2, y2)
     {
     }
 
@@ -55,12 +55,12 @@ class SignalLink : Wire
         }
     }
 
-    public override void Tick(float numTicks)
+    public override void Tick(float delta)
     {
         glow.Amount -= 1f / signalPhaseLength;
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         float alpha = glow.Lerp(0.5f, 0.85f);
         RgbaColor colourUsed = new RgbaColor(StatefulElement.HighlightColor, alpha);
