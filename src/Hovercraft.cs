@@ -210,11 +210,11 @@ class Hovercraft : ScreenElement
         if (p != null)
         {
             float angle = 160f + (float)random.NextDouble() * 40f;
-            float speedMpS = 1f * (float)random.NextDouble();
-            float radius = 0.1f + 0.20000002f * (float)random.NextDouble();
+            float distance = 1f * (float)random.NextDouble();
+            float speed = 0.1f + 0.20000002f * (float)random.NextDouble();
             float alpha = 0.8f + 0.2f * (float)random.NextDouble();
 
-            p.InitializeWithTarget(position.X, position.Y, angle, speedMpS, radius, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
+            p.InitializeWithTarget(position.X, position.Y, angle, distance, speed, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
         }
     }
     private void EmitBurst()
