@@ -7,7 +7,7 @@ class ArchWave : WaveSpawner
     {
     }
 
-    override protected uint SpriteIndex
+    override protected uint TitleTextId
     {
         get { return 94; }
     }

@@ -7,7 +7,7 @@ class PairWave : WaveSpawner
     {
     }
 
-    override protected uint SpriteIndex
+    override protected uint TitleTextId
     {
         get { return 95; }
     }

@@ -7,7 +7,7 @@ class RingWave : WaveSpawner
     {
     }
 
-    override protected uint SpriteIndex
+    override protected uint TitleTextId
     {
         get { return 96; }
     }

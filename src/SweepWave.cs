@@ -7,7 +7,7 @@ class SweepWave : WaveSpawner
     {
     }
 
-    override protected uint SpriteIndex
+    override protected uint TitleTextId
     {
         get { return 93; }
     }

@@ -4,7 +4,7 @@ using SimpleEngineDotNet;
 
 abstract class WaveSpawner : ScreenElement
 {
-    abstract protected uint SpriteIndex { get; }
+    abstract protected uint TitleTextId { get; }
 
 
     private Tween fade;
@@ -39,21 +39,21 @@ abstract class WaveSpawner : ScreenElement
     abstract protected void BuildFormation(LevelMap level);
 
 
-    public override bool ContainsPoint(Vec2 position, float rad)
+    public override bool ContainsPoint(Vec2 point, float radius)
     {
         return false;
     }
 
-    public override bool Overlaps(Vec2 point1, Vec2 point2)
+    public override bool Overlaps(Vec2 min, Vec2 max)
     {
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
     {
     }
 
-    public override ScreenElement OffsetBy(Vec2 setPoint)
+    public override ScreenElement OffsetBy(Vec2 offset)
     {
         throw new EngineException("Prototype used in game");
     }
@@ -63,19 +63,19 @@ abstract class WaveSpawner : ScreenElement
         get { throw new EngineException("Prototype used in game"); }
     }
 
-    public override void Tick(float gameSecondsDelta)
+    public override void Tick(float delta)
     {
         if (GameSession.Instance.Player.State != IdleState.Instance)
             return;
 
         bool hasStartedAnimating = false;
         bool allFinished = true;
-        foreach (Hovercraft st in hovercrafts)
+        foreach (Hovercraft hovercraft in hovercrafts)
         {
-            if (st.IsAboveLimit)
+            if (hovercraft.IsAboveLimit)
                 hasStartedAnimating = true;
 
-            if (st.IsIdleNearGround == false)
+            if (hovercraft.IsIdleNearGround == false)
                 allFinished = false;
         }
 
@@ -88,20 +88,20 @@ abstract class WaveSpawner : ScreenElement
             GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
-    public override bool IsInView(IViewport ss, float winLeft, float winTop)
+    public override bool IsInView(IViewport target, float x, float y)
     {
         return true;
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
-        font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.Left + 10, font.Bounds.Top + 25 - fade.EasedAmount * 5, font.Bounds.Width - 20, 60, SpriteIndex, TextAlign.Centre, TextStyle.Proportional, colour, 2);
+        overlay.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), overlay.Bounds.Left + 10, overlay.Bounds.Top + 25 - fade.EasedAmount * 5, overlay.Bounds.Width - 20, 60, TitleTextId, TextAlign.Centre, TextStyle.Proportional, colour, 2);
     }
 
     public override bool Collides
