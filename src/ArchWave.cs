@@ -17,28 +17,28 @@ class ArchWave : WaveSpawner
         IViewport cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 60;
-        float floorY = cam.Top + cam.Height * 0.8f;
+        float burstY = cam.Top + cam.Height * 0.8f;
         float posY2 = cam.Bottom + 50;
-        float floorY2 = cam.Top + cam.Height * 0.55f;
+        float burstY2 = cam.Top + cam.Height * 0.55f;
         float posY3 = cam.Bottom + 40;
-        float floorY3 = cam.Top + cam.Height * 0.3f;
+        float burstY3 = cam.Top + cam.Height * 0.3f;
 
         uint nodeColour = 14;
         uint linkColour = 15;
         float nodeSize = UiMetrics.Instance.LineHeightB;
         float linkSize = UiMetrics.Instance.LineHeightF;
 
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.125f, posY), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.005f), floorY, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.25f, posY2), new Vec2(0.125f, -0.55f),
-            new Vec2(0, -0.0075f), floorY2, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.375f, posY3), new Vec2(0.1f, -0.60f),
-            new Vec2(0, -0.01f), floorY3, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.625f, posY3), new Vec2(-0.1f, -0.60f),
-            new Vec2(0, -0.01f), floorY3, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.75f, posY2), new Vec2(-0.125f, -0.55f),
-            new Vec2(0, -0.0075f), floorY2, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.875f, posY), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.005f), floorY, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.125f, posY), new Vec2(0.15f, -0.50f),
+            new Vec2(0, -0.005f), burstY, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.25f, posY2), new Vec2(0.125f, -0.55f),
+            new Vec2(0, -0.0075f), burstY2, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.375f, posY3), new Vec2(0.1f, -0.60f),
+            new Vec2(0, -0.01f), burstY3, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.625f, posY3), new Vec2(-0.1f, -0.60f),
+            new Vec2(0, -0.01f), burstY3, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.75f, posY2), new Vec2(-0.125f, -0.55f),
+            new Vec2(0, -0.0075f), burstY2, 90, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.875f, posY), new Vec2(-0.15f, -0.50f),
+            new Vec2(0, -0.005f), burstY, 90, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

@@ -23,22 +23,22 @@ class PairWave : WaveSpawner
         IViewport cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 80 + addY;
-        float floorY = cam.Top + cam.Height * 0.65f + addFloorY;
+        float burstY = cam.Top + cam.Height * 0.65f + addFloorY;
         float posY2 = cam.Bottom + 40 + addY;
-        float floorY2 = cam.Top + cam.Height * 0.33f + addFloorY;
+        float burstY2 = cam.Top + cam.Height * 0.33f + addFloorY;
 
         uint nodeColour = 12;
         uint linkColour = 13;
         float nodeSize = UiMetrics.Instance.LineHeightA;
         float linkSize = UiMetrics.Instance.LineHeightE;
 
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
+            new Vec2(0, -0.01f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
+            new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
+            new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
+            new Vec2(0, -0.01f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

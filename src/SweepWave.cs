@@ -17,22 +17,22 @@ class SweepWave : WaveSpawner
         IViewport cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 60;
-        float floorY = cam.Top + cam.Height * 0.65f;
+        float burstY = cam.Top + cam.Height * 0.65f;
         float posY2 = cam.Bottom + 40;
-        float floorY2 = cam.Top + cam.Height * 0.33f;
+        float burstY2 = cam.Top + cam.Height * 0.33f;
 
         uint nodeColour = 16;
         uint linkColour = 17;
         float nodeSize = UiMetrics.Instance.LineHeightC;
         float linkSize = UiMetrics.Instance.LineHeightG;
 
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.33f, posY), new Vec2(0.15f, -0.50f),
-            new Vec2(0, -0.005f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.66f, posY2), new Vec2(0.1f, -0.60f),
-            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.33f, posY2), new Vec2(-0.1f, -0.60f),
-            new Vec2(0, -0.01f), floorY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.66f, posY), new Vec2(-0.15f, -0.50f),
-            new Vec2(0, -0.005f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.33f, posY), new Vec2(0.15f, -0.50f),
+            new Vec2(0, -0.005f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.66f, posY2), new Vec2(0.1f, -0.60f),
+            new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.33f, posY2), new Vec2(-0.1f, -0.60f),
+            new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
+        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.66f, posY), new Vec2(-0.15f, -0.50f),
+            new Vec2(0, -0.005f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

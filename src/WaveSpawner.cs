@@ -8,7 +8,7 @@ abstract class WaveSpawner : ScreenElement
 
 
     private Tween fade;
-    private List<Hovercraft> hovercrafts = new List<Hovercraft>();
+    private List<FireworkRocket> rockets = new List<FireworkRocket>();
 
 
     public WaveSpawner(LevelMap level)
@@ -20,9 +20,9 @@ abstract class WaveSpawner : ScreenElement
         System.Random rand = new System.Random();
         if (LevelProgress.Instance.NextFlyoverWanders)
         {
-            int idx = rand.Next(hovercrafts.Count);
-            if (idx < hovercrafts.Count && idx >= 0)
-                hovercrafts[idx].AutoReverse = true;
+            int idx = rand.Next(rockets.Count);
+            if (idx < rockets.Count && idx >= 0)
+                rockets[idx].AutoReverse = true;
         }
 
         if (rand.Next(3) == 0)
@@ -30,10 +30,10 @@ abstract class WaveSpawner : ScreenElement
         else
             LevelProgress.Instance.NextFlyoverWanders = false;
     }
-    protected void AddEntity(LevelMap level, Hovercraft hovercraft)
+    protected void AddEntity(LevelMap level, FireworkRocket rocket)
     {
-        hovercrafts.Add(hovercraft);
-        level.AddObjectEntity(Guid.NewGuid().ToString(), hovercraft);
+        rockets.Add(rocket);
+        level.AddObjectEntity(Guid.NewGuid().ToString(), rocket);
     }
 
     abstract protected void BuildFormation(LevelMap level);
@@ -70,12 +70,12 @@ abstract class WaveSpawner : ScreenElement
 
         bool hasStartedAnimating = false;
         bool allFinished = true;
-        foreach (Hovercraft hovercraft in hovercrafts)
+        foreach (FireworkRocket rocket in rockets)
         {
-            if (hovercraft.IsAboveLimit)
+            if (rocket.IsFlying)
                 hasStartedAnimating = true;
 
-            if (hovercraft.IsIdleNearGround == false)
+            if (rocket.IsSpent == false)
                 allFinished = false;
         }
 

@@ -1,4 +1,4 @@
-class Hovercraft : ScreenElement
+class FireworkRocket : ScreenElement
 {
     private const float NearRange = 40f;
     private const float FarRange = 120f;
@@ -6,23 +6,23 @@ class Hovercraft : ScreenElement
     private Vec2 position;
     private Vec2 velocity;
     private Vec2 acceleration;
-    private float floorHeight;
+    private float burstHeight;
     private int particleCount;
     private bool autoReverse;
     private bool inverted;
     private int switchTimer;
-    public bool IsAboveLimit
+    public bool IsFlying
     {
         get
         {
-            return !IsNearFloor;
+            return !HasBurst;
         }
     }
-    public bool IsIdleNearGround
+    public bool IsSpent
     {
         get
         {
-            return IsNearFloor && !particles.AnyActive;
+            return HasBurst && !particles.AnyActive;
         }
     }
     public bool AutoReverse
@@ -37,14 +37,14 @@ class Hovercraft : ScreenElement
     private System.Random random = new System.Random();
     private ParticlePool<Trail> particles = new ParticlePool<Trail>(StringTable.Get(19146), 200u);
     private Angle spin = new Angle(0f);
-    public Hovercraft(LevelMap gameWorld, Vec2 initialPosition, Vec2 initialVelocity, Vec2 initialAcceleration, float floorHeight, int particleCount, uint meshColour, uint linkColour, float nodeSize, float linkSize) : base(gameWorld)
+    public FireworkRocket(LevelMap gameWorld, Vec2 initialPosition, Vec2 initialVelocity, Vec2 initialAcceleration, float burstHeight, int particleCount, uint meshColour, uint linkColour, float nodeSize, float linkSize) : base(gameWorld)
     {
         float internalShipSize = 5f;
         float internalBallSize = 10f;
         position = initialPosition;
         velocity = initialVelocity;
         acceleration = initialAcceleration;
-        this.floorHeight = floorHeight;
+        this.burstHeight = burstHeight;
         this.particleCount = particleCount;
         autoReverse = false;
         inverted = true;
@@ -89,7 +89,7 @@ class Hovercraft : ScreenElement
     }
     public override void Tick(float delta)
     {
-        if (!IsNearFloor)
+        if (!HasBurst)
         {
             updateInvertStates();
             IViewport view = SessionRunner.Instance.Output.Camera;
@@ -122,8 +122,8 @@ class Hovercraft : ScreenElement
                 EmitTrail();
             }
 
-            // Create burst particles and sound when reaching the floor.
-            if (IsNearFloor)
+            // Create burst particles and sound when reaching the burst height.
+            if (HasBurst)
             {
                 float pitchScaler = 1f + 0.5f * (float)random.NextDouble();
                 SessionRunner.Instance.SoundOutput.PlayTone(0u, 2u, 100f, pitchScaler);
@@ -162,8 +162,8 @@ class Hovercraft : ScreenElement
     }
     public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        // Only draw the outline while above the floor.
-        if (!IsNearFloor)
+        // Only draw the outline until the rocket bursts.
+        if (!HasBurst)
         {
             outline.Draw(target, 1f);
         }
@@ -187,11 +187,11 @@ class Hovercraft : ScreenElement
     public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
-    private bool IsNearFloor
+    private bool HasBurst
     {
         get
         {
-            return position.Y <= floorHeight;
+            return position.Y <= burstHeight;
         }
     }
     private void EmitTrail()
