@@ -18,14 +18,14 @@ class PairWave : WaveSpawner
         AddFormationRow(level, 0.1f, 80, 60);
     }
 
-    private void AddFormationRow(LevelMap level, float addX, float addY, float addFloorY)
+    private void AddFormationRow(LevelMap level, float addX, float addY, float addBurstY)
     {
         IViewport cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 80 + addY;
-        float burstY = cam.Top + cam.Height * 0.65f + addFloorY;
+        float burstY = cam.Top + cam.Height * 0.65f + addBurstY;
         float posY2 = cam.Bottom + 40 + addY;
-        float burstY2 = cam.Top + cam.Height * 0.33f + addFloorY;
+        float burstY2 = cam.Top + cam.Height * 0.33f + addBurstY;
 
         uint nodeColour = 12;
         uint linkColour = 13;

@@ -19,19 +19,19 @@ class RingWave : WaveSpawner
         float nodeSize = UiMetrics.Instance.LineHeightD;
         float linkSize = UiMetrics.Instance.LineHeightH;
 
-        float startX = 0;
-        float endx = 170;
+        float angle = 0;
+        float launchOffset = 170;
 
         for (uint i = 0; i < 10; i++)
         {
-            Vec2 point = new Vec2(0, 0, startX, 50);
+            Vec2 point = new Vec2(0, 0, angle, 50);
             Vec2 start = point;
-            start.Y = start.Y + endx;
+            start.Y = start.Y + launchOffset;
             AddEntity(level, new FireworkRocket(level, start, new Vec2(0, -1),
                 new Vec2(0, -0.005f), point.Y, 100, nodeColour, linkColour, nodeSize, linkSize));
 
-            startX += 36;
-            endx += 20;
+            angle += 36;
+            launchOffset += 20;
         }
     }
 }
