@@ -12,10 +12,10 @@ class MedalEffect : ScreenElement
     private Angle spin = new Angle(0);
 
 
-    public MedalEffect(LevelMap level, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool doingLeftPart)
+    public MedalEffect(LevelMap level, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal medal, bool isLeftSide)
         : base(level)
     {
-        isLeftSide = doingLeftPart;
+        this.isLeftSide = isLeftSide;
 
         uint nodeColour;
         uint linkColour;
@@ -66,18 +66,18 @@ class MedalEffect : ScreenElement
         }
 
         scene = new Scene();
-        BuildPentagon(scene, outerRadius, innerRadius, nodeColour, nodeSize, linkColour, linkSize);
+        BuildStar(scene, outerRadius, innerRadius, nodeColour, nodeSize, linkColour, linkSize);
     }
 
-    public static void BuildPentagon(Scene polygon, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
+    public static void BuildStar(Scene star, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
     {
         float gap = 360.0f / 5.0f;
 
         for (uint i = 0; i < 5; i++)
-            polygon.AddNode(new CircleNode(i * gap, outerRadius, nodeColour, nodeSize));
+            star.AddNode(new CircleNode(i * gap, outerRadius, nodeColour, nodeSize));
 
         for (uint i = 0; i < 5; i++)
-            polygon.AddNode(new CircleNode((i + 0.5f) * gap, innerRadius, nodeColour, nodeSize));
+            star.AddNode(new CircleNode((i + 0.5f) * gap, innerRadius, nodeColour, nodeSize));
 
         for (uint i = 0; i < 5; i++)
         {
@@ -85,26 +85,26 @@ class MedalEffect : ScreenElement
             if (idx2 >= 5)
                 idx2 = 0;
 
-            polygon.AddLink(new ArcLink(i, i + 5, linkColour, linkSize));
-            polygon.AddLink(new ArcLink(idx2, i + 5, linkColour, linkSize));
+            star.AddLink(new ArcLink(i, i + 5, linkColour, linkSize));
+            star.AddLink(new ArcLink(idx2, i + 5, linkColour, linkSize));
         }
     }
 
-    public override bool ContainsPoint(Vec2 position, float rad)
+    public override bool ContainsPoint(Vec2 point, float radius)
     {
         return false;
     }
 
-    public override bool Overlaps(Vec2 point1, Vec2 point2)
+    public override bool Overlaps(Vec2 min, Vec2 max)
     {
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
     {
     }
 
-    public override ScreenElement OffsetBy(Vec2 setPoint)
+    public override ScreenElement OffsetBy(Vec2 offset)
     {
         throw new EngineException("Prototype used in game");
     }
@@ -114,7 +114,7 @@ class MedalEffect : ScreenElement
         get { throw new EngineException("Prototype used in game"); }
     }
 
-    public override void Tick(float gameSecondsDelta)
+    public override void Tick(float delta)
     {
         if (GameSession.Instance.Player.Stage.Amount == 0)
             return;
@@ -151,14 +151,14 @@ class MedalEffect : ScreenElement
         }
     }
 
-    public override bool IsInView(IViewport start, float winLeft, float winTop)
+    public override bool IsInView(IViewport target, float x, float y)
     {
         return true;
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        scene.Draw(layer, GameSession.Instance.Hud.Scale(0.8f));
+        scene.Draw(target, GameSession.Instance.Hud.Scale(0.8f));
     }
 
     public override bool Collides
