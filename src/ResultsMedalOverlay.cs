@@ -140,22 +140,22 @@ internal class ResultsMedalOverlay : ScreenElement
         return Medal.None;
     }
 
-    public override bool ContainsPoint(Vec2 a, float dst)
+    public override bool ContainsPoint(Vec2 point, float radius)
     {
         return false;
     }
 
-    public override bool Overlaps(Vec2 a, Vec2 b)
+    public override bool Overlaps(Vec2 min, Vec2 max)
     {
         return false;
     }
 
-    public override bool IsInView(IViewport target, float dx, float dy)
+    public override bool IsInView(IViewport target, float x, float y)
     {
         return true;
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
     }
 
@@ -163,18 +163,18 @@ internal class ResultsMedalOverlay : ScreenElement
     {
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer viewport, bool selected)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
         RgbaColor color = new RgbaColor(textColor.RedF, textColor.GreenF, textColor.BlueF,
             GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
         );
 
-        viewport.DrawTextLayout(
+        overlay.DrawTextLayout(
             3,
             GameSession.Instance.Hud.Scale(12.0f) * fader.InterpolateEased(0.99f, 1f),
-            viewport.Bounds.Left + 10f,
-            viewport.Bounds.Top + 20f + GameSession.Instance.Hud.CameraDepth * 0.25f,
-            viewport.Bounds.Width - 20f,
+            overlay.Bounds.Left + 10f,
+            overlay.Bounds.Top + 20f + GameSession.Instance.Hud.CameraDepth * 0.25f,
+            overlay.Bounds.Width - 20f,
             60.0f,
             description,
             TextAlign.Left,
@@ -184,13 +184,13 @@ internal class ResultsMedalOverlay : ScreenElement
             2f
         );
 
-        viewport.DrawCellStyled(
+        overlay.DrawCellStyled(
             7,
             6,
-            viewport.Bounds.Left,
-            viewport.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
-            viewport.Bounds.Right,
-            viewport.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
+            overlay.Bounds.Left,
+            overlay.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
+            overlay.Bounds.Right,
+            overlay.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
             GameSession.Instance.Hud.Scale(30.0f) * fader.InterpolateEased(0.8f, 1f),
             TextStyle.Outlined,
             new RgbaColor(GameSession.Instance.Hud.Scale(0.4f) * fader.InterpolateEased(0.8f, 1f))
