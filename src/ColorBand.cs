@@ -29,28 +29,28 @@ class ColorBand : SizedElement
         Validate();
     }
 
-    public ColorBand(LevelMap level, ElementReader entry)
-        : base(level, entry)
+    public ColorBand(LevelMap level, ElementReader reader)
+        : base(level, reader)
     {
-        bandBottomZ = entry.GetFloat(BottomZKey, 0);
-        bandHeightZ = entry.GetFloat(HeightZKey, 10);
-        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), entry.GetString(ColorKey, "Red")));
-        alphaBottom = entry.GetFloat(AlphaTopKey, 15);
-        alphaTop = entry.GetFloat(AlphaBottomKey, 50);
+        bandBottomZ = reader.GetFloat(BottomZKey, 0);
+        bandHeightZ = reader.GetFloat(HeightZKey, 10);
+        bandColor = (Colors)(System.Enum.Parse(typeof(Colors), reader.GetString(ColorKey, "Red")));
+        alphaBottom = reader.GetFloat(AlphaTopKey, 15);
+        alphaTop = reader.GetFloat(AlphaBottomKey, 50);
 
         Validate();
     }
 
 
-    public override void Write(ElementWriter saveFile)
+    public override void Write(ElementWriter writer)
     {
-        base.Write(saveFile);
+        base.Write(writer);
 
-        saveFile.SetValue(BottomZKey, bandBottomZ);
-        saveFile.SetValue(HeightZKey, bandHeightZ);
-        saveFile.SetValue(ColorKey, this.Color.ToString());
-        saveFile.SetValue(AlphaTopKey, alphaBottom);
-        saveFile.SetValue(AlphaBottomKey, alphaTop);
+        writer.SetValue(BottomZKey, bandBottomZ);
+        writer.SetValue(HeightZKey, bandHeightZ);
+        writer.SetValue(ColorKey, this.Color.ToString());
+        writer.SetValue(AlphaTopKey, alphaBottom);
+        writer.SetValue(AlphaBottomKey, alphaTop);
     }
 
 
@@ -152,9 +152,9 @@ class ColorBand : SizedElement
             throw new InvalidEntityException("Theme alpha percentage top must be greater than zero");
     }
 
-    public override ScreenElement OffsetBy(Vec2 setPoint)
+    public override ScreenElement OffsetBy(Vec2 offset)
     {
-        return new ColorBand(Owner, X + setPoint.X, Y + setPoint.Y, Width, Height, bandBottomZ, bandHeightZ, bandColor, alphaBottom, alphaTop);
+        return new ColorBand(Owner, X + offset.X, Y + offset.Y, Width, Height, bandBottomZ, bandHeightZ, bandColor, alphaBottom, alphaTop);
     }
 
     public override string Label
@@ -162,14 +162,14 @@ class ColorBand : SizedElement
         get { return "dyTheme"; }
     }
 
-    public override void Tick(float gameSecondsDelta)
+    public override void Tick(float delta)
     {
         // do nothing, aesthetic only
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        renderer.DrawDepthBox(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, bandBottomZ, bandHeightZ, new RgbaColor(bandColor, alphaBottom / 100), new RgbaColor(bandColor, alphaTop / 100));
+        renderer.DrawDepthBox(target, this.X, this.Y, this.X + this.Width, this.Y + this.Height, bandBottomZ, bandHeightZ, new RgbaColor(bandColor, alphaBottom / 100), new RgbaColor(bandColor, alphaTop / 100));
     }
 
     public override bool Collides

@@ -87,7 +87,7 @@ internal class ColorLine : Wire
         get { return StringTable.Get(20152); }
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         renderer.DrawStretched(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(tint, alphaPercentage / 100f));
     }

@@ -52,9 +52,9 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         RemoveConnectionPoint(end, wire.Kind);
     }
 
-    public override void DrawAll(Renderer renderer, IRenderTarget target, bool selected)
+    public override void DrawAll(Renderer renderer, IRenderTarget target, bool editing)
     {
-        base.DrawAll(renderer, target, selected);
+        base.DrawAll(renderer, target, editing);
         IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (ConnectionPoint point in connectionPoints)
         {

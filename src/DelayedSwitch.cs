@@ -29,13 +29,13 @@ class DelayedSwitch : StatefulElement
         Validate();
     }
 
-    public DelayedSwitch(LevelMap level, ElementReader entry)
-        : base(level, entry)
+    public DelayedSwitch(LevelMap level, ElementReader reader)
+        : base(level, reader)
     {
-        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString(IsRunningKey, "No")));
-        delay = entry.GetFloat(DelaySecondsKey, 0);
-        elapsed = entry.GetFloat(StartingDelaySecondsKey, 0);
-        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString(SignalSwitchSentKey, "Off")));
+        running = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), reader.GetString(IsRunningKey, "No")));
+        delay = reader.GetFloat(DelaySecondsKey, 0);
+        elapsed = reader.GetFloat(StartingDelaySecondsKey, 0);
+        signalSwitch = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), reader.GetString(SignalSwitchSentKey, "Off")));
 
         Validate();
     }
@@ -45,14 +45,14 @@ class DelayedSwitch : StatefulElement
         get { return "dxTimer"; }
     }
 
-    public override void Write(ElementWriter saveFile)
+    public override void Write(ElementWriter writer)
     {
-        base.Write(saveFile);
+        base.Write(writer);
 
-        saveFile.SetValue(IsRunningKey, this.IsRunning.ToString());
-        saveFile.SetValue(DelaySecondsKey, this.DelaySeconds);
-        saveFile.SetValue(StartingDelaySecondsKey, this.ElapsedSeconds);
-        saveFile.SetValue(SignalSwitchSentKey, this.SwitchState.ToString());
+        writer.SetValue(IsRunningKey, this.IsRunning.ToString());
+        writer.SetValue(DelaySecondsKey, this.DelaySeconds);
+        writer.SetValue(StartingDelaySecondsKey, this.ElapsedSeconds);
+        writer.SetValue(SignalSwitchSentKey, this.SwitchState.ToString());
     }
 
 
@@ -129,9 +129,9 @@ class DelayedSwitch : StatefulElement
             throw new InvalidEntityException("Timer switch widths/heights must be greater than zero");
     }
 
-    public override void Tick(float gameSecondsDelta)
+    public override void Tick(float delta)
     {
-        base.Tick(gameSecondsDelta);
+        base.Tick(delta);
 
         if (running == ScreenElement.YesNo.Yes && GameSession.Instance.Player.HasMotion)
         {
@@ -165,7 +165,7 @@ class DelayedSwitch : StatefulElement
         get { return true; }
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         float switchAlpha;
         if (IsRunning == ScreenElement.YesNo.Yes)
@@ -181,32 +181,32 @@ class DelayedSwitch : StatefulElement
         if (delay != 0.0f)
             pct = elapsed / delay;
 
-        renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.SmallText, UiMetrics.MediumText, switchAlpha, StatefulElement.HighlightColor, switchColor, pct, true);
+        renderer.DrawGauge(target, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.SmallText, UiMetrics.MediumText, switchAlpha, StatefulElement.HighlightColor, switchColor, pct, true);
 
         if (this.Highlight.Amount > 0)
         {
             float thickness = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.TabWidth);
             float cornerSize = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.TabHeight);
 
-            renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount * 0.65f, switchColor, switchColor, pct, true);
+            renderer.DrawGauge(target, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount * 0.65f, switchColor, switchColor, pct, true);
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
-        if (showLabel)
+        if (editing)
         {
             labelText.Length = 0;
             labelText.Append(DelaySeconds);
             labelText.Append("/");
             labelText.Append(elapsed);
 
-            this.DrawLabel(renderer, font, labelText, new RgbaColor(255, 192, 255, 192));
+            this.DrawLabel(renderer, overlay, labelText, new RgbaColor(255, 192, 255, 192));
         }
     }
 
-    public override ScreenElement OffsetBy(Vec2 setPoint)
+    public override ScreenElement OffsetBy(Vec2 offset)
     {
-        return new DelayedSwitch(Owner, X + setPoint.X, Y + setPoint.Y, Width, Height, running, delay, elapsed, signalSwitch);
+        return new DelayedSwitch(Owner, X + offset.X, Y + offset.Y, Width, Height, running, delay, elapsed, signalSwitch);
     }
 }

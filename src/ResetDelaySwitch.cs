@@ -26,12 +26,12 @@ class ResetDelaySwitch : StatefulElement
         Validate();
     }
 
-    public ResetDelaySwitch(LevelMap level, ElementReader entry)
-        : base(level, entry)
+    public ResetDelaySwitch(LevelMap level, ElementReader reader)
+        : base(level, reader)
     {
-        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), entry.GetString(SwitchStateSentKey, "Off")));
-        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), entry.GetString(IsRepeatableKey, "Yes")));
-        resetDelay = entry.GetFloat(ResetDelaySecondsKey, 0);
+        switchState = (ScreenElement.SwitchStates)(System.Enum.Parse(typeof(ScreenElement.SwitchStates), reader.GetString(SwitchStateSentKey, "Off")));
+        repeatable = (ScreenElement.YesNo)(System.Enum.Parse(typeof(ScreenElement.YesNo), reader.GetString(IsRepeatableKey, "Yes")));
+        resetDelay = reader.GetFloat(ResetDelaySecondsKey, 0);
 
         Validate();
     }
@@ -42,13 +42,13 @@ class ResetDelaySwitch : StatefulElement
     }
 
 
-    public override void Write(ElementWriter saveFile)
+    public override void Write(ElementWriter writer)
     {
-        base.Write(saveFile);
+        base.Write(writer);
 
-        saveFile.SetValue(SwitchStateSentKey, this.SwitchState.ToString());
-        saveFile.SetValue(IsRepeatableKey, this.IsRepeatable.ToString());
-        saveFile.SetValue(ResetDelaySecondsKey, this.ResetDelaySeconds);
+        writer.SetValue(SwitchStateSentKey, this.SwitchState.ToString());
+        writer.SetValue(IsRepeatableKey, this.IsRepeatable.ToString());
+        writer.SetValue(ResetDelaySecondsKey, this.ResetDelaySeconds);
     }
 
 
@@ -107,9 +107,9 @@ class ResetDelaySwitch : StatefulElement
             throw new InvalidEntityException("TargetRange switch widths/heights must be greater than zero");
     }
 
-    public override void Tick(float gameSecondsDelta)
+    public override void Tick(float delta)
     {
-        base.Tick(gameSecondsDelta);
+        base.Tick(delta);
 
         if (!this.ContainsPoint(GameSession.Instance.Player.Position, PlayerCraft.Radius))
         {
@@ -164,7 +164,7 @@ class ResetDelaySwitch : StatefulElement
     }
 
 
-    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         float switchAlpha = this.Highlight.InterpolateEased(0.5f, 1);
 
@@ -174,33 +174,33 @@ class ResetDelaySwitch : StatefulElement
 
         float bounceOffsetY = resetFade.InterpolateEased(switchOffsetY, switchOffsetY * 1.66f);
         float bounceOffsetX = resetFade.InterpolateEased(switchOffsetX, switchOffsetX * 1.66f);
-        renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, StatefulElement.HighlightColor, true);
+        renderer.DrawPanel(target, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, StatefulElement.HighlightColor, true);
 
         RgbColor switchColor = StatefulElement.OffColor;
         if (switchState == ScreenElement.SwitchStates.On)
             switchColor = StatefulElement.OnColor;
 
         switchAlpha *= resetFade.InterpolateEased(1.50f, 0.25f);
-        renderer.DrawPanel(layer, this.X + bounceOffsetX, this.Y + bounceOffsetY, this.X + this.Width - bounceOffsetX, this.Y + this.Height - bounceOffsetY, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, switchColor, true);
+        renderer.DrawPanel(target, this.X + bounceOffsetX, this.Y + bounceOffsetY, this.X + this.Width - bounceOffsetX, this.Y + this.Height - bounceOffsetY, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, switchColor, true);
 
         if (resetFade.Amount != 0)
         {
             float thickness = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton);
             float cornerSize = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton);
 
-            renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount, switchColor, true);
+            renderer.DrawPanel(target, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount, switchColor, true);
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
-        if (showLabel)
+        if (editing)
         {
             labelText.Length = 0;
             if (repeatable == ScreenElement.YesNo.Yes)
                 labelText.Append("Repeatable");
 
-            this.DrawLabel(renderer, font, labelText, new RgbaColor(255, 192, 255, 192));
+            this.DrawLabel(renderer, overlay, labelText, new RgbaColor(255, 192, 255, 192));
         }
     }
 
@@ -213,7 +213,7 @@ class ResetDelaySwitch : StatefulElement
     {
         if (resetFade.Amount < 1 && this.ContainsPoint(craft.Position, PlayerCraft.Radius))
         {
-            sound.PlayTone(1, 4, 35, 100 / 100.0f);
+            sound.PlayTone(1, 4, 35, 1f);
             this.NotifyChildren(switchState, 32, 0);
 
             this.Highlight.Amount = 1;
@@ -221,8 +221,8 @@ class ResetDelaySwitch : StatefulElement
         }
     }
 
-    public override ScreenElement OffsetBy(Vec2 setPoint)
+    public override ScreenElement OffsetBy(Vec2 offset)
     {
-        return new ResetDelaySwitch(Owner, X + setPoint.X, Y + setPoint.Y, Width, Height, switchState, repeatable, resetDelay);
+        return new ResetDelaySwitch(Owner, X + offset.X, Y + offset.Y, Width, Height, switchState, repeatable, resetDelay);
     }
 }

@@ -22,7 +22,7 @@ internal abstract class ScreenElement
 
 	public abstract bool IsInView(IViewport target, float x, float y);
 
-	public abstract void Draw(Renderer renderer, IRenderTarget target, bool highlighted);
+	public abstract void Draw(Renderer renderer, IRenderTarget target, bool editing);
 
 	public abstract bool Collides { get; }
 	public abstract bool DeflectsDust { get; }
@@ -79,7 +79,7 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual void DrawText(Renderer renderer, IScreenRenderer overlay, bool highlighted)
+	public virtual void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
 	{ }
 
 	public void Deselect()
