@@ -9,7 +9,7 @@ class SignalCounter : StatefulElement
     private int signalsRequired;
     private SwitchStates switchStateToSend;
     private int numSignalsReceived;
-    private StringBuilder debugText = new StringBuilder(6);
+    private StringBuilder labelText = new StringBuilder(6);
 
     public SignalCounter(LevelMap gameWorld, float x, float y, float width, float height, int signalsNeeded, SwitchStates switchStateToSend) : base(gameWorld, x, y, width, height)
     {
@@ -150,9 +150,9 @@ class SignalCounter : StatefulElement
     {
         if (editing)
         {
-            debugText.Length = 0;
-            debugText.Append(signalsRequired);
-            DrawLabel(renderer, overlay, debugText, new RgbaColor(255, 192, 255, 192));
+            labelText.Length = 0;
+            labelText.Append(signalsRequired);
+            DrawLabel(renderer, overlay, labelText, new RgbaColor(255, 192, 255, 192));
         }
     }
 
