@@ -1,18 +1,18 @@
 using System;
 
 class TwoSpeedRamp {
-    float Up;
-    float Down;
+    float PushRate;
+    float ReturnRate;
     float Current;
         
     public TwoSpeedRamp(float speed) {
-        this.UpSpeed = speed;
-        DownSpeed = speed;
+        this.PushSpeed = speed;
+        ReturnSpeed = speed;
     }
     
-    public TwoSpeedRamp(float speed, float downSpeed) {
-        this.UpSpeed = speed;
-        DownSpeed = downSpeed;
+    public TwoSpeedRamp(float speed, float returnSpeed) {
+        this.PushSpeed = speed;
+        ReturnSpeed = returnSpeed;
     }
 
     public void Reset() {
@@ -21,23 +21,23 @@ class TwoSpeedRamp {
         
     public void Advance(bool negative, bool positive) {
         if (positive) {
-            Current += UpSpeed;
+            Current += PushSpeed;
             if (Current > 1) {
                 Current = 1;
             }
         } else if (negative) {
-            Current -= UpSpeed;
+            Current -= PushSpeed;
             if (Current < -1) {
                 Current = -1;
             }
         } else {
             if (Current < 0) {
-                Current += DownSpeed;
+                Current += ReturnSpeed;
                 if (Current > 0) {
                     Current = 0;
                 }
             } else if (Current > 0) {
-                Current -= DownSpeed;
+                Current -= ReturnSpeed;
                 if (Current < 0) {
                     Current = 0;
                 }
@@ -51,20 +51,20 @@ class TwoSpeedRamp {
         }
     }
 
-    public float UpSpeed {
+    public float PushSpeed {
         get {
-            return Up;
+            return PushRate;
         }
         set {
-            Up = Math.Abs(value);
+            PushRate = Math.Abs(value);
         }
     }
-    public float DownSpeed {
+    public float ReturnSpeed {
         get {
-            return Down;
+            return ReturnRate;
         }
         set {
-            Down = Math.Abs(value);
+            ReturnRate = Math.Abs(value);
         }
     }
 }
