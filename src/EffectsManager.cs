@@ -53,7 +53,7 @@ class EffectsManager
             float fade = alpha / (500f);
 
             float size = 6f + (float)random.NextDouble() * 8f;
-            trail.InitializeStatic(x, y, speed, 0f, scale, fade, size, 1.0015f, 4u);
+            trail.InitializeWithVelocity(x, y, speed, 0f, scale, fade, size, 1.0015f, 4u);
         }
     }
 
@@ -88,7 +88,7 @@ class EffectsManager
                 scale *= 0.35f;
 
             float size = 3f + (float)random.NextDouble() * 5f;
-            trail.InitializeStatic(x, y, speed, 0f, scale, fade, size, 1.0015f, 4u);
+            trail.InitializeWithVelocity(x, y, speed, 0f, scale, fade, size, 1.0015f, 4u);
         }
     }
 }

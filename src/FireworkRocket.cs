@@ -214,7 +214,7 @@ class FireworkRocket : ScreenElement
             float speed = 0.1f + 0.20000002f * (float)random.NextDouble();
             float alpha = 0.8f + 0.2f * (float)random.NextDouble();
 
-            p.InitializeWithTarget(position.X, position.Y, angle, distance, speed, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
+            p.InitializeRadial(position.X, position.Y, angle, distance, speed, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
         }
     }
     private void EmitBurst()
@@ -259,7 +259,7 @@ class FireworkRocket : ScreenElement
             float decayFrames = 45f + 60f * (float)random.NextDouble();
             float speedRatioSpawnToTarget = 0.05f + 0.45f * (float)random.NextDouble();
             float alpha = 0.75f;
-            p.InitializeWithTarget(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
+            p.InitializeRadial(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
             p.AddVelocity(shipX * speedRatioSpawnToTarget, shipY * speedRatioSpawnToTarget);
         }
     }

@@ -37,7 +37,7 @@ class Trail : Particle
         set { m_Style = value; }
     }
 
-    public void InitializeWithTarget(float aX, float aY, float aAngle, float aDistance, float aSpeed, float aLife, float aDecay, float aWidth, float aWidthScale, UInt32 aStyle)
+    public void InitializeRadial(float aX, float aY, float aAngle, float aDistance, float aSpeed, float aLife, float aDecay, float aWidth, float aWidthScale, UInt32 aStyle)
     {
         m_Position.SetPolar(aAngle, aDistance);
         m_Position.AddXY(aX, aY);
@@ -45,7 +45,7 @@ class Trail : Particle
         Start(aLife, aDecay, aWidth, aWidthScale, aStyle);
     }
 
-    public void InitializeStatic(float aX, float aY, float aVelocityX, float aVelocityY, float aLife, float aDecay, float aWidth, float aWidthScale, UInt32 aStyle)
+    public void InitializeWithVelocity(float aX, float aY, float aVelocityX, float aVelocityY, float aLife, float aDecay, float aWidth, float aWidthScale, UInt32 aStyle)
     {
         m_Position.Set(aX, aY);
         m_Velocity.Set(aVelocityX, aVelocityY);
