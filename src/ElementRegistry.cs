@@ -117,15 +117,15 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
     {
         get
         {
-            uint num = 0u;
+            uint count = 0u;
             foreach (T item in this.items.Values)
             {
                 if (item.Selected)
                 {
-                    num += 1u;
+                    count += 1u;
                 }
             }
-            return num;
+            return count;
         }
     }
 
@@ -283,15 +283,15 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
 
     public uint ComputeChecksum()
     {
-        uint num = 0u;
+        uint checksum = 0u;
         foreach (string key in this.items.Keys)
         {
             foreach (char c in key)
             {
-                num += (uint)c;
+                checksum += (uint)c;
             }
         }
-        return num;
+        return checksum;
     }
 
     sealed class ItemCell

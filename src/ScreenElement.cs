@@ -65,9 +65,9 @@ internal abstract class ScreenElement
 		++depth;
 		if (depth >= 100)
 			return;
-		foreach (var x in children)
+		foreach (var child in children)
 		{
-			x.Notify(state, delay + 8, depth);
+			child.Notify(state, delay + 8, depth);
 		}
 	}
 
