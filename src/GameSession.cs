@@ -374,7 +374,7 @@ class GameSession
     public void Draw(IScreenRenderer renderer, bool display)
     {
         hud.SetOffset(player.Position.X, player.Position.Y);
-        renderer.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
+        renderer.Clear(new RgbColor(0, 0, 0));
 
         bool record = player.RecordsReplay;
         if (player.ShowsReplay)
@@ -422,13 +422,13 @@ class GameSession
         {
             timeText.Length = 0;
             timeText.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor(0, 255, 255, 128), false, null);
         }
         if (bestTime > 0.0f)
         {
             timeText.Length = 0;
             timeText.AppendFormat(StringTable.Get(29853), bestTime);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Counted, new RgbaColor(0, 255, 255, 128), false, null);
         }
         if (titleFade.EasedAmount > 0.0f)
         {
