@@ -380,14 +380,14 @@ class GameSession
         if (player.ShowsReplay)
         {
             replay.DrawBatches(renderer);
-            uint depth = 201;
+            uint promptTextId = 201;
             if (SessionRunner.Instance.ActiveConsole.IsVisible)
             {
-                depth = 200;
+                promptTextId = 200;
             }
             renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
             if (player.State == WaitForRetryState.Instance)
-                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, promptTextId, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
         {
