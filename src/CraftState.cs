@@ -3,7 +3,7 @@
 /// </summary>
 abstract class CraftState
 {
-    public abstract void Update(PlayerCraft craft, float weight, bool allowInput);
+    public abstract void Update(PlayerCraft craft, float refSize, bool allowInput);
 
     public abstract void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target);
 
@@ -47,10 +47,10 @@ class SteerState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         craft.SteerToward(allowInput ? craft.Throttle : 0f);
-        craft.ApplyPhysics(weight);
+        craft.ApplyPhysics(refSize);
         if (craft.HasMotion)
         {
             GameSession.Instance.CountFrame();
@@ -107,7 +107,7 @@ class CrashedState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         if (GameSession.Instance.IsReplayAtEnd)
         {
@@ -165,7 +165,7 @@ class ReturnToStartState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         craft.ReturnToStart();
     }

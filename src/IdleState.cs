@@ -18,10 +18,10 @@ class IdleState : CraftState
 		}
 	}
 
-	public override void Update(PlayerCraft craft, float weight, bool allowInput)
+	public override void Update(PlayerCraft craft, float refSize, bool allowInput)
 	{
 		craft.SteerToward(0);
-		craft.ApplyPhysics(weight);
+		craft.ApplyPhysics(refSize);
 	}
 
 	public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)

@@ -188,9 +188,9 @@ internal class PlayerCraft
         get { return throttle; }
     }
 
-    public void ApplyPhysics(float weight)
+    public void ApplyPhysics(float refSize)
     {
-        float push = thrust * MotionTuning.JumpTuning.ThrustFactor * MotionTuning.JumpTuning.DoubleFactor * weight / ThresholdTables.ZoomLimits.PushDivisor;
+        float push = thrust * MotionTuning.JumpTuning.ThrustFactor * MotionTuning.JumpTuning.DoubleFactor * refSize / ThresholdTables.ZoomLimits.PushDivisor;
         velocity.Scale(MotionTuning.RunTuning.DampingFactor);
         velocity.AddXY(MathUtil.SinOffset(heading.Degrees, push), MathUtil.CosOffset(heading.Degrees, push));
         if (velocity.Length > MotionTuning.JumpTuning.TopSpeed)

@@ -34,7 +34,7 @@ class WaitForRetryState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         if(IsRetryPressed)
         {
