@@ -255,11 +255,11 @@ class FireworkRocket : ScreenElement
         {
             float angle = random.Next(0, 359);
             float radius = startRadius * 0.9f + startRadius * 0.2f * (float)random.NextDouble();
-            float speedMpS = 0.1f + 0.5f * (float)random.NextDouble();
+            float speed = 0.1f + 0.5f * (float)random.NextDouble();
             float decayFrames = 45f + 60f * (float)random.NextDouble();
             float speedRatioSpawnToTarget = 0.05f + 0.45f * (float)random.NextDouble();
             float alpha = 0.75f;
-            p.InitializeRadial(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
+            p.InitializeRadial(startX, startY, angle, radius, speed, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
             p.AddVelocity(shipX * speedRatioSpawnToTarget, shipY * speedRatioSpawnToTarget);
         }
     }
