@@ -116,7 +116,7 @@ class MedalEffect : ScreenElement
 
     public override void Tick(float delta)
     {
-        if (GameSession.Instance.Player.Stage.Amount == 0)
+        if (GameSession.Instance.Player.GrowIn.Amount == 0)
             return;
 
         AffineMatrix rx = new AffineMatrix();

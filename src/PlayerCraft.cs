@@ -20,7 +20,7 @@ internal class PlayerCraft
     private float thrust;
     private bool hasMotion;
     private bool mapStarted;
-    private Tween stage = new Tween(0f);
+    private Tween growIn = new Tween(0f);
     private Scene body = BuildBodyMesh();
     private PreResultsEffects pendingEffects;
     private LevelMap.MapStorageLocations warpLocation;
@@ -66,9 +66,9 @@ internal class PlayerCraft
         get { return thrust; }
     }
 
-    public Tween Stage
+    public Tween GrowIn
     {
-        get { return stage; }
+        get { return growIn; }
     }
 
     public CraftState State
@@ -129,15 +129,15 @@ internal class PlayerCraft
         thrust = 0f;
         hasMotion = false;
         mapStarted = false;
-        stage.Amount = 0f;
+        growIn.Amount = 0f;
         pendingEffects = PreResultsEffects.None;
         state = SteerState.Instance;
     }
 
     public void Tick(float refSize, bool allowInput)
     {
-        stage.Amount += MotionTuning.JumpTuning.GrowInStep;
-        GameSession.Instance.Hud.CameraDepth = HudOverlayRenderer.FarFadeDepth * (1f - stage.EasedAmount);
+        growIn.Amount += MotionTuning.JumpTuning.GrowInStep;
+        GameSession.Instance.Hud.CameraDepth = HudOverlayRenderer.FarFadeDepth * (1f - growIn.EasedAmount);
         if (!mapStarted)
         {
             mapStarted = true;
@@ -271,10 +271,10 @@ internal class PlayerCraft
     {
         AffineMatrix matrix = default(AffineMatrix);
         matrix.SetIdentity();
-        matrix.ScaleUniform(stage.EasedAmount);
+        matrix.ScaleUniform(growIn.EasedAmount);
         matrix.RotateZ(heading.Degrees);
         body.Transform = matrix;
         body.ApplyTransform();
-        body.Draw(target, stage.EasedAmount);
+        body.Draw(target, growIn.EasedAmount);
     }
 }
