@@ -206,7 +206,7 @@ class GameSession
         map = new LevelMap();
         for (int i = 0; i < 1000; i++)
         {
-            particles.Simulate();
+            particles.AdvanceDust();
         }
 
         isUnscored = true;

@@ -24,7 +24,7 @@ internal class ParticleLayer
     /// <summary>
     /// Moves the dust on by one frame and lets a new grain drift in near the centre of the view.
     /// </summary>
-    public void Simulate()
+    public void AdvanceDust()
     {
         Trail grain = dust.Acquire();
         float angle = (float)random.NextDouble() * 360f;
@@ -36,7 +36,7 @@ internal class ParticleLayer
 
     public void Update()
     {
-        Simulate();
+        AdvanceDust();
         exhaust.AdvanceAll();
         sparks.AdvanceAll();
     }
