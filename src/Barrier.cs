@@ -9,9 +9,9 @@ internal class Barrier : Wire
     ScreenElement.SwitchStates state = ScreenElement.SwitchStates.On;
     PhaseCycle cycle = new PhaseCycle();
 
-    public Barrier(LevelMap map, float x1, float y1, float x2, float y2, ScreenElement.SwitchStates s) : base(map, x1, y1, x2, y2)
+    public Barrier(LevelMap map, float x1, float y1, float x2, float y2, ScreenElement.SwitchStates state) : base(map, x1, y1, x2, y2)
     {
-        this.state = s;
+        this.state = state;
     }
 
     public Barrier(LevelMap map, ElementReader reader) : base(map, reader)
@@ -121,7 +121,7 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Notify(ScreenElement.SwitchStates newState, float duration, uint tag)
+    public override void Notify(ScreenElement.SwitchStates newState, float duration, uint depth)
     {
         this.state = newState;
     }
@@ -159,13 +159,13 @@ internal class Barrier : Wire
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
         Vec2 hit = new Vec2(craft.Position);
         if (this.TryHitPoint(craft.Position, PlayerCraft.CrashRadius, out hit) && craft.IsInPlay)
         {
             this.glow.Amount = 1f;
-            craft.Crash(click);
+            craft.Crash(sound);
             GameSession.Instance.RecordCrash();
         }
     }

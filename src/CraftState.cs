@@ -3,7 +3,7 @@
 /// </summary>
 abstract class CraftState
 {
-    public abstract void Update(PlayerCraft craft, float weight, bool allowInput);
+    public abstract void Update(PlayerCraft craft, float refSize, bool allowInput);
 
     public abstract void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target);
 
@@ -47,10 +47,10 @@ class SteerState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         craft.SteerToward(allowInput ? craft.Throttle : 0f);
-        craft.ApplyPhysics(weight);
+        craft.ApplyPhysics(refSize);
         if (craft.HasMotion)
         {
             GameSession.Instance.CountFrame();
@@ -89,7 +89,7 @@ class SteerState : CraftState
 }
 
 /// <summary>
-/// After a crash: the last frames play back once, then the replay waits for the jump button.
+/// After a crash: the last frames play back once, then the replay waits for the retry button.
 /// </summary>
 class CrashedState : CraftState
 {
@@ -107,11 +107,11 @@ class CrashedState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         if (GameSession.Instance.IsReplayAtEnd)
         {
-            SwitchTo(craft, JumpButtonState.Instance);
+            SwitchTo(craft, WaitForRetryState.Instance);
         }
     }
 
@@ -147,7 +147,7 @@ class CrashedState : CraftState
 
 /// <summary>
 /// Leaves the current run: through the portal reached, or back to the start of the map
-/// (after the jump button, or when the results fireworks are over).
+/// (after the retry button, or when the results fireworks are over).
 /// </summary>
 class ReturnToStartState : CraftState
 {
@@ -165,7 +165,7 @@ class ReturnToStartState : CraftState
         }
     }
 
-    public override void Update(PlayerCraft craft, float weight, bool allowInput)
+    public override void Update(PlayerCraft craft, float refSize, bool allowInput)
     {
         craft.ReturnToStart();
     }

@@ -24,19 +24,19 @@ internal class ParticleLayer
     /// <summary>
     /// Moves the dust on by one frame and lets a new grain drift in near the centre of the view.
     /// </summary>
-    public void Simulate()
+    public void AdvanceDust()
     {
         Trail grain = dust.Acquire();
         float angle = (float)random.NextDouble() * 360f;
         float distance = (float)random.NextDouble() * DustRange;
-        float speed = MotionTuning.JumpTuning.FrictionLight + (float)random.NextDouble() * MotionTuning.JumpTuning.SmallStep;
-        grain.InitializeWithTarget(center.X, center.Y, angle, distance, speed, MotionTuning.JumpTuning.FullRatio, 1f / 600f, UiMetrics.HighlightOffset * 0.25f, 1f, 6u);
+        float speed = MotionTuning.JumpTuning.DustMinSpeed + (float)random.NextDouble() * MotionTuning.JumpTuning.SmallStep;
+        grain.InitializeRadial(center.X, center.Y, angle, distance, speed, MotionTuning.JumpTuning.DustLife, 1f / 600f, UiMetrics.HighlightOffset * 0.25f, 1f, 6u);
         dust.AdvanceAll();
     }
 
     public void Update()
     {
-        Simulate();
+        AdvanceDust();
         exhaust.AdvanceAll();
         sparks.AdvanceAll();
     }
@@ -44,16 +44,16 @@ internal class ParticleLayer
     /// <summary>
     /// Follows the craft and blows exhaust behind it while it thrusts.
     /// </summary>
-    public void TrackPlayer(PlayerCraft player, ISoundOutput click)
+    public void TrackPlayer(PlayerCraft player, ISoundOutput sound)
     {
         center = player.Position;
         if (player.IsInPlay && player.Thrust > 0f)
         {
             Trail puff = exhaust.Acquire();
             float angle = player.Heading + 180f + (float)random.NextDouble() * 30f - 15f;
-            puff.InitializeWithTarget(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.MidRatio, MotionTuning.LandingTuning.MainRatio, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
+            puff.InitializeRadial(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.ExhaustSpeedRatio, MotionTuning.LandingTuning.ExhaustLife, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
             puff.AddVelocity(player.Velocity.X, player.Velocity.Y);
-            click.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.HalfBand, 1f);
+            sound.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.ExhaustVolume, 1f);
         }
     }
 
@@ -69,27 +69,27 @@ internal class ParticleLayer
     /// <summary>
     /// A live wire this frame: dust crossing it bounces off and makes it glow.
     /// </summary>
-    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ISoundOutput click)
+    public void DeflectDust(Vec2 start, Vec2 end, Wire wire, ISoundOutput sound)
     {
         for (int i = 0; i < dust.Count; i++)
         {
             Trail grain = dust[i];
             if (grain.IsActive && grain.CollidesWithSegment(start, end))
             {
-                grain.BounceOff(start, end, MotionTuning.JumpTuning.FrictionHeavy, MotionTuning.JumpTuning.SmallStep);
+                grain.BounceOff(start, end, MotionTuning.JumpTuning.DustBounceDamping, MotionTuning.JumpTuning.SmallStep);
                 wire.Pulse(true);
             }
         }
     }
 
-    public void DrawBackground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawBackground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float alpha)
     {
-        dust.DrawAllScaled(target, x, y, scale);
-        sparks.DrawAllScaled(target, x, y, scale);
+        dust.DrawAllFaded(target, x, y, alpha);
+        sparks.DrawAllFaded(target, x, y, alpha);
     }
 
-    public void DrawForeground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float scale)
+    public void DrawForeground(IScreenRenderer renderer, IRenderTarget target, float x, float y, float alpha)
     {
-        exhaust.DrawAllScaled(target, x, y, scale);
+        exhaust.DrawAllFaded(target, x, y, alpha);
     }
 }

@@ -20,7 +20,7 @@ internal class PlayerCraft
     private float thrust;
     private bool hasMotion;
     private bool mapStarted;
-    private Tween stage = new Tween(0f);
+    private Tween growIn = new Tween(0f);
     private WireMesh body = BuildBodyMesh();
     private PreResultsEffects pendingEffects;
     private LevelMap.MapStorageLocations warpLocation;
@@ -66,9 +66,9 @@ internal class PlayerCraft
         get { return thrust; }
     }
 
-    public Tween Stage
+    public Tween GrowIn
     {
-        get { return stage; }
+        get { return growIn; }
     }
 
     public CraftState State
@@ -129,15 +129,15 @@ internal class PlayerCraft
         thrust = 0f;
         hasMotion = false;
         mapStarted = false;
-        stage.Amount = 0f;
+        growIn.Amount = 0f;
         pendingEffects = PreResultsEffects.None;
         state = SteerState.Instance;
     }
 
     public void Tick(float refSize, bool allowInput)
     {
-        stage.Amount += MotionTuning.JumpTuning.FrictionSmall;
-        GameSession.Instance.Hud.CameraDepth = HudOverlayRenderer.FarFadeDepth * (1f - stage.EasedAmount);
+        growIn.Amount += MotionTuning.JumpTuning.GrowInStep;
+        GameSession.Instance.Hud.CameraDepth = HudOverlayRenderer.FarFadeDepth * (1f - growIn.EasedAmount);
         if (!mapStarted)
         {
             mapStarted = true;
@@ -157,7 +157,7 @@ internal class PlayerCraft
         {
             x = input.PointerX;
             y = input.PointerY;
-            throttle = GameSession.Instance.ConvertRatio(x, y);
+            throttle = GameSession.Instance.ThrottleFromPointer(x, y);
         }
         if (throttle > 0f)
         {
@@ -188,9 +188,9 @@ internal class PlayerCraft
         get { return throttle; }
     }
 
-    public void ApplyPhysics(float weight)
+    public void ApplyPhysics(float refSize)
     {
-        float push = thrust * MotionTuning.JumpTuning.GravityFactor * MotionTuning.JumpTuning.DoubleFactor * weight / ThresholdTables.ZoomLimits.ZoomMax;
+        float push = thrust * MotionTuning.JumpTuning.ThrustFactor * MotionTuning.JumpTuning.DoubleFactor * refSize / ThresholdTables.ZoomLimits.PushDivisor;
         velocity.Scale(MotionTuning.RunTuning.DampingFactor);
         velocity.AddXY(MathUtil.SinOffset(heading.Degrees, push), MathUtil.CosOffset(heading.Degrees, push));
         if (velocity.Length > MotionTuning.JumpTuning.TopSpeed)
@@ -204,27 +204,27 @@ internal class PlayerCraft
     /// <summary>
     /// Reflects the craft off the wall point it touches, losing the given share of its speed.
     /// </summary>
-    public void Bounce(Vec2 hit, ISoundOutput click, bool bumper, float loss)
+    public void Bounce(Vec2 hit, ISoundOutput sound, bool bumper, float loss)
     {
         Vec2 normal = hit.VectorTo(position);
         normal.Normalize();
-        position = Vec2.Sum(hit, Vec2.Scaled(normal, Radius + MotionTuning.JumpTuning.TinyStep));
+        position = Vec2.Sum(hit, Vec2.Scaled(normal, Radius + MotionTuning.JumpTuning.BounceClearance));
         if (velocity.Dot(normal) >= 0f)
         {
             return;
         }
         velocity.Reflect(normal);
         velocity.Scale(1f - loss);
-        float pitch = bumper ? MotionTuning.RunTuning.OvershootRatio : MotionTuning.JumpTuning.UnitScale;
-        click.PlayTone(0u, 2u, Math.Min(velocity.Length * ThresholdTables.ScoreBands.FullBand, ThresholdTables.ScoreBands.FullBand), pitch);
+        float pitch = bumper ? MotionTuning.RunTuning.BumperPitch : MotionTuning.JumpTuning.NormalPitch;
+        sound.PlayTone(0u, 2u, Math.Min(velocity.Length * ThresholdTables.ScoreBands.FullVolume, ThresholdTables.ScoreBands.FullVolume), pitch);
     }
 
     /// <summary>
     /// Crash into a live barrier: the craft stops and the instant replay starts.
     /// </summary>
-    public void Crash(ISoundOutput click)
+    public void Crash(ISoundOutput sound)
     {
-        click.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullBand, MotionTuning.JumpTuning.UnitScale);
+        sound.PlayTone(0u, 0u, ThresholdTables.ScoreBands.FullVolume, MotionTuning.JumpTuning.NormalPitch);
         velocity.Set(0f, 0f);
         thrust = 0f;
         SetState(CrashedState.Instance);
@@ -271,10 +271,10 @@ internal class PlayerCraft
     {
         AffineMatrix matrix = default(AffineMatrix);
         matrix.SetIdentity();
-        matrix.ScaleUniform(stage.EasedAmount);
+        matrix.ScaleUniform(growIn.EasedAmount);
         matrix.RotateZ(heading.Degrees);
         body.Transform = matrix;
         body.ApplyTransform();
-        body.Draw(target, stage.EasedAmount);
+        body.Draw(target, growIn.EasedAmount);
     }
 }

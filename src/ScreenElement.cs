@@ -22,12 +22,12 @@ internal abstract class ScreenElement
 
 	public abstract bool IsInView(IViewport target, float x, float y);
 
-	public abstract void Draw(Renderer renderer, IRenderTarget target, bool highlighted);
+	public abstract void Draw(Renderer renderer, IRenderTarget target, bool editing);
 
 	public abstract bool Collides { get; }
 	public abstract bool DeflectsDust { get; }
 
-	public abstract void Collide(PlayerCraft controller, ISoundOutput click);
+	public abstract void Collide(PlayerCraft controller, ISoundOutput sound);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 
@@ -65,9 +65,9 @@ internal abstract class ScreenElement
 		++depth;
 		if (depth >= 100)
 			return;
-		foreach (var x in children)
+		foreach (var child in children)
 		{
-			x.Notify(state, delay + 8, depth);
+			child.Notify(state, delay + 8, depth);
 		}
 	}
 
@@ -79,7 +79,7 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual void DrawText(Renderer renderer, IScreenRenderer overlay, bool highlighted)
+	public virtual void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
 	{ }
 
 	public void Deselect()

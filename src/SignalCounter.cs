@@ -9,7 +9,7 @@ class SignalCounter : StatefulElement
     private int signalsRequired;
     private SwitchStates switchStateToSend;
     private int numSignalsReceived;
-    private StringBuilder debugText = new StringBuilder(6);
+    private StringBuilder labelText = new StringBuilder(6);
 
     public SignalCounter(LevelMap gameWorld, float x, float y, float width, float height, int signalsNeeded, SwitchStates switchStateToSend) : base(gameWorld, x, y, width, height)
     {
@@ -89,7 +89,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void ApplyState(SwitchStates newState, uint sourceId)
+    public override void ApplyState(SwitchStates newState, uint depth)
     {
         if (newState == SwitchStates.On)
         {
@@ -97,7 +97,7 @@ class SignalCounter : StatefulElement
 
             if (numSignalsReceived >= signalsRequired)
             {
-                NotifyChildren(switchStateToSend, Duration, sourceId);
+                NotifyChildren(switchStateToSend, Duration, depth);
                 Highlight.Amount = 1f;
                 SessionRunner.Instance.SoundOutput.PlayTone(1u, 5u, 60f, 1f);
             }
@@ -128,7 +128,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
         RgbColor barColour = OffColor;
         if (switchStateToSend == SwitchStates.On)
@@ -146,13 +146,13 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool debug)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
-        if (debug)
+        if (editing)
         {
-            debugText.Length = 0;
-            debugText.Append(signalsRequired);
-            DrawLabel(renderer, overlay, debugText, new RgbaColor(255, 192, 255, 192));
+            labelText.Length = 0;
+            labelText.Append(signalsRequired);
+            DrawLabel(renderer, overlay, labelText, new RgbaColor(255, 192, 255, 192));
         }
     }
 

@@ -4,11 +4,11 @@ using SimpleEngineDotNet;
 
 abstract class WaveSpawner : ScreenElement
 {
-    abstract protected uint SpriteIndex { get; }
+    abstract protected uint TitleTextId { get; }
 
 
     private Tween fade;
-    private List<Hovercraft> hovercrafts = new List<Hovercraft>();
+    private List<FireworkRocket> rockets = new List<FireworkRocket>();
 
 
     public WaveSpawner(LevelMap level)
@@ -20,9 +20,9 @@ abstract class WaveSpawner : ScreenElement
         System.Random rand = new System.Random();
         if (LevelProgress.Instance.NextFlyoverWanders)
         {
-            int idx = rand.Next(hovercrafts.Count);
-            if (idx < hovercrafts.Count && idx >= 0)
-                hovercrafts[idx].AutoReverse = true;
+            int idx = rand.Next(rockets.Count);
+            if (idx < rockets.Count && idx >= 0)
+                rockets[idx].AutoReverse = true;
         }
 
         if (rand.Next(3) == 0)
@@ -30,30 +30,30 @@ abstract class WaveSpawner : ScreenElement
         else
             LevelProgress.Instance.NextFlyoverWanders = false;
     }
-    protected void AddEntity(LevelMap level, Hovercraft hovercraft)
+    protected void AddEntity(LevelMap level, FireworkRocket rocket)
     {
-        hovercrafts.Add(hovercraft);
-        level.AddObjectEntity(Guid.NewGuid().ToString(), hovercraft);
+        rockets.Add(rocket);
+        level.AddObjectEntity(Guid.NewGuid().ToString(), rocket);
     }
 
     abstract protected void BuildFormation(LevelMap level);
 
 
-    public override bool ContainsPoint(Vec2 position, float rad)
+    public override bool ContainsPoint(Vec2 point, float radius)
     {
         return false;
     }
 
-    public override bool Overlaps(Vec2 point1, Vec2 point2)
+    public override bool Overlaps(Vec2 min, Vec2 max)
     {
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer camera)
+    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
     {
     }
 
-    public override ScreenElement OffsetBy(Vec2 setPoint)
+    public override ScreenElement OffsetBy(Vec2 offset)
     {
         throw new EngineException("Prototype used in game");
     }
@@ -63,19 +63,19 @@ abstract class WaveSpawner : ScreenElement
         get { throw new EngineException("Prototype used in game"); }
     }
 
-    public override void Tick(float gameSecondsDelta)
+    public override void Tick(float delta)
     {
         if (GameSession.Instance.Player.State != IdleState.Instance)
             return;
 
         bool hasStartedAnimating = false;
         bool allFinished = true;
-        foreach (Hovercraft st in hovercrafts)
+        foreach (FireworkRocket rocket in rockets)
         {
-            if (st.IsAboveLimit)
+            if (rocket.IsFlying)
                 hasStartedAnimating = true;
 
-            if (st.IsIdleNearGround == false)
+            if (rocket.IsSpent == false)
                 allFinished = false;
         }
 
@@ -88,20 +88,20 @@ abstract class WaveSpawner : ScreenElement
             GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
-    public override bool IsInView(IViewport ss, float winLeft, float winTop)
+    public override bool IsInView(IViewport target, float x, float y)
     {
         return true;
     }
 
-    public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer font, bool showLabel)
+    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
-        font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.Left + 10, font.Bounds.Top + 25 - fade.EasedAmount * 5, font.Bounds.Width - 20, 60, SpriteIndex, TextAlign.Centre, TextStyle.Proportional, colour, 2);
+        overlay.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), overlay.Bounds.Left + 10, overlay.Bounds.Top + 25 - fade.EasedAmount * 5, overlay.Bounds.Width - 20, 60, TitleTextId, TextAlign.Centre, TextStyle.Proportional, colour, 2);
     }
 
     public override bool Collides
@@ -114,7 +114,7 @@ abstract class WaveSpawner : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
 }

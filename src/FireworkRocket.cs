@@ -1,4 +1,4 @@
-class Hovercraft : ScreenElement
+class FireworkRocket : ScreenElement
 {
     private const float NearRange = 40f;
     private const float FarRange = 120f;
@@ -6,23 +6,23 @@ class Hovercraft : ScreenElement
     private Vec2 position;
     private Vec2 velocity;
     private Vec2 acceleration;
-    private float floorHeight;
+    private float burstHeight;
     private int particleCount;
     private bool autoReverse;
     private bool inverted;
     private int switchTimer;
-    public bool IsAboveLimit
+    public bool IsFlying
     {
         get
         {
-            return !IsNearFloor;
+            return !HasBurst;
         }
     }
-    public bool IsIdleNearGround
+    public bool IsSpent
     {
         get
         {
-            return IsNearFloor && !particles.AnyActive;
+            return HasBurst && !particles.AnyActive;
         }
     }
     public bool AutoReverse
@@ -37,14 +37,14 @@ class Hovercraft : ScreenElement
     private System.Random random = new System.Random();
     private ParticlePool<Trail> particles = new ParticlePool<Trail>(StringTable.Get(19146), 200u);
     private Angle spin = new Angle(0f);
-    public Hovercraft(LevelMap gameWorld, Vec2 initialPosition, Vec2 initialVelocity, Vec2 initialAcceleration, float floorHeight, int particleCount, uint meshColour, uint linkColour, float nodeSize, float linkSize) : base(gameWorld)
+    public FireworkRocket(LevelMap gameWorld, Vec2 initialPosition, Vec2 initialVelocity, Vec2 initialAcceleration, float burstHeight, int particleCount, uint meshColour, uint linkColour, float nodeSize, float linkSize) : base(gameWorld)
     {
         float internalShipSize = 5f;
         float internalBallSize = 10f;
         position = initialPosition;
         velocity = initialVelocity;
         acceleration = initialAcceleration;
-        this.floorHeight = floorHeight;
+        this.burstHeight = burstHeight;
         this.particleCount = particleCount;
         autoReverse = false;
         inverted = true;
@@ -87,9 +87,9 @@ class Hovercraft : ScreenElement
             throw new EngineException(StringTable.Get(19258));
         }
     }
-    public override void Tick(float numTicks)
+    public override void Tick(float delta)
     {
-        if (!IsNearFloor)
+        if (!HasBurst)
         {
             updateInvertStates();
             IViewport view = SessionRunner.Instance.Output.Camera;
@@ -122,8 +122,8 @@ class Hovercraft : ScreenElement
                 EmitTrail();
             }
 
-            // Create burst particles and sound when reaching the floor.
-            if (IsNearFloor)
+            // Create burst particles and sound when reaching the burst height.
+            if (HasBurst)
             {
                 float pitchScaler = 1f + 0.5f * (float)random.NextDouble();
                 SessionRunner.Instance.SoundOutput.PlayTone(0u, 2u, 100f, pitchScaler);
@@ -160,10 +160,10 @@ class Hovercraft : ScreenElement
     {
         return true;
     }
-    public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
+    public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        // Only draw the outline while above the floor.
-        if (!IsNearFloor)
+        // Only draw the outline until the rocket bursts.
+        if (!HasBurst)
         {
             outline.Draw(target, 1f);
         }
@@ -184,14 +184,14 @@ class Hovercraft : ScreenElement
             return false;
         }
     }
-    public override void Collide(PlayerCraft craft, ISoundOutput click)
+    public override void Collide(PlayerCraft craft, ISoundOutput sound)
     {
     }
-    private bool IsNearFloor
+    private bool HasBurst
     {
         get
         {
-            return position.Y <= floorHeight;
+            return position.Y <= burstHeight;
         }
     }
     private void EmitTrail()
@@ -210,11 +210,11 @@ class Hovercraft : ScreenElement
         if (p != null)
         {
             float angle = 160f + (float)random.NextDouble() * 40f;
-            float speedMpS = 1f * (float)random.NextDouble();
-            float radius = 0.1f + 0.20000002f * (float)random.NextDouble();
+            float distance = 1f * (float)random.NextDouble();
+            float speed = 0.1f + 0.20000002f * (float)random.NextDouble();
             float alpha = 0.8f + 0.2f * (float)random.NextDouble();
 
-            p.InitializeWithTarget(position.X, position.Y, angle, speedMpS, radius, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
+            p.InitializeRadial(position.X, position.Y, angle, distance, speed, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
         }
     }
     private void EmitBurst()
@@ -255,11 +255,11 @@ class Hovercraft : ScreenElement
         {
             float angle = random.Next(0, 359);
             float radius = startRadius * 0.9f + startRadius * 0.2f * (float)random.NextDouble();
-            float speedMpS = 0.1f + 0.5f * (float)random.NextDouble();
+            float speed = 0.1f + 0.5f * (float)random.NextDouble();
             float decayFrames = 45f + 60f * (float)random.NextDouble();
             float speedRatioSpawnToTarget = 0.05f + 0.45f * (float)random.NextDouble();
             float alpha = 0.75f;
-            p.InitializeWithTarget(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
+            p.InitializeRadial(startX, startY, angle, radius, speed, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
             p.AddVelocity(shipX * speedRatioSpawnToTarget, shipY * speedRatioSpawnToTarget);
         }
     }
