@@ -102,11 +102,11 @@ abstract class Actor : IInputSink
     {
     }
 
-    public virtual void OnPointerMove(uint button, BoundingBox area)
+    public virtual void OnTouchDown(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnPointerCancel(uint button, BoundingBox area)
+    public virtual void OnTouchUp(uint button, BoundingBox area)
     {
     }
 

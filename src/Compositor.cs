@@ -130,7 +130,7 @@ internal class Compositor
     {
         if (current != null)
         {
-            current.OnPointerMove(lane, box);
+            current.OnTouchDown(lane, box);
         }
     }
 
@@ -138,7 +138,7 @@ internal class Compositor
     {
         if (current != null)
         {
-            current.OnPointerCancel(lane, box);
+            current.OnTouchUp(lane, box);
         }
     }
 }

@@ -145,7 +145,7 @@ abstract class Dialog : Page
 		OnPointerPressed(button, area);
 	}
 
-	public sealed override void OnPointerCancel(uint button, BoundingBox area)
+	public sealed override void OnTouchUp(uint button, BoundingBox area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;

@@ -248,13 +248,13 @@ interface IInputSink {
     void OnCharTyped(char character);
     void OnPointerDown(uint pointerId, BoundingBox area);
     void OnPointerUp(uint pointerId, BoundingBox area);
-    void OnPointerMove(uint pointerId, BoundingBox area);
-    void OnPointerCancel(uint pointerId, BoundingBox area);
+    void OnTouchDown(uint touchId, BoundingBox area);
+    void OnTouchUp(uint touchId, BoundingBox area);
 }
 
-interface IBindingHost {
-    void AddItem(ModalDialog dialog);
-    void RemoveItem(ModalDialog dialog);
+interface IDialogHost {
+    void OnDialogConfirmed(ModalDialog dialog);
+    void OnDialogDismissed(ModalDialog dialog);
 }
 
 interface IBinding {

@@ -220,7 +220,7 @@ internal class HubMenuScreen : BaseMenuScreen
         }
     }
 
-    public override void AddItem(ModalDialog dialog)
+    public override void OnDialogConfirmed(ModalDialog dialog)
     {
         if (dialog == quitConfirmDialog)
         {

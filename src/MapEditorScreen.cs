@@ -393,7 +393,7 @@ internal class MapEditorScreen : Dialog
 		{ showHelp = (showHelp == false); }
 	}
 
-	public override void AddItem(ModalDialog dialog)
+	public override void OnDialogConfirmed(ModalDialog dialog)
 	{
 		if (dialog == exitConfirmDialog) { Exit(); }
 		if (dialog == newMapConfirmDialog) { NewMap(); }
@@ -429,7 +429,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerMove(uint button, BoundingBox box)
+	public override void OnTouchDown(uint button, BoundingBox box)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (button == 1 && input.IsTouchDown(0))

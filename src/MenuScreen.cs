@@ -560,11 +560,11 @@ internal abstract class MenuScreen : Page
             this.childLayer.OnPointerUp(pointer, bounds);
         }
     }
-    public override void OnPointerCancel(uint pointer, BoundingBox bounds)
+    public override void OnTouchUp(uint pointer, BoundingBox bounds)
     {
         if (this.childLayer != null)
         {
-            this.childLayer.OnPointerCancel(pointer, bounds);
+            this.childLayer.OnTouchUp(pointer, bounds);
         }
         if (this.Progress < 100f)
         {

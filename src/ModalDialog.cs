@@ -9,7 +9,7 @@ internal class ModalDialog : MenuScreen
     private ModalDialog.CancelHandler cancelHandler;
     private ModalDialog.DrawHandler drawHandler;
     private Page caller;
-    private IBindingHost host;
+    private IDialogHost host;
     private float timeoutFrames;
     private float remainingFrames;
     private CachedTextDrawable titleItem;
@@ -81,7 +81,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowNotice(caller, caller, titleId, confirmId);
     }
-    public void ShowNotice(Page caller, IBindingHost host, uint titleId, uint confirmId)
+    public void ShowNotice(Page caller, IDialogHost host, uint titleId, uint confirmId)
     {
         if (caller == null)
         {
@@ -100,7 +100,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowChoice(caller, caller, titleId, confirmId, cancelId);
     }
-    public void ShowChoice(Page caller, IBindingHost host, uint titleId, uint confirmId, uint cancelId)
+    public void ShowChoice(Page caller, IDialogHost host, uint titleId, uint confirmId, uint cancelId)
     {
         if (caller == null)
         {
@@ -120,7 +120,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowNoticeText(caller, caller, text, confirmId);
     }
-    public void ShowNoticeText(Page caller, IBindingHost host, StringBuilder text, uint confirmId)
+    public void ShowNoticeText(Page caller, IDialogHost host, StringBuilder text, uint confirmId)
     {
         if (caller == null)
         {
@@ -139,7 +139,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowChoiceText(caller, caller, text, confirmId, cancelId);
     }
-    public void ShowChoiceText(Page caller, IBindingHost host, StringBuilder text, uint confirmId, uint cancelId)
+    public void ShowChoiceText(Page caller, IDialogHost host, StringBuilder text, uint confirmId, uint cancelId)
     {
         if (caller == null)
         {
@@ -251,21 +251,21 @@ internal class ModalDialog : MenuScreen
     public override void Close()
     {
         this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
-        this.host.RemoveItem(this);
+        this.host.OnDialogDismissed(this);
     }
     public override void OnItemActivated(Entity item)
     {
         if (object.ReferenceEquals(item, this.confirmItem))
         {
             this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
-            this.host.AddItem(this);
+            this.host.OnDialogConfirmed(this);
         }
         else
         {
             if (object.ReferenceEquals(item, this.cancelItem))
             {
                 this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
-                this.host.RemoveItem(this);
+                this.host.OnDialogDismissed(this);
             }
         }
     }

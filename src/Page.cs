@@ -1,7 +1,7 @@
 /// <summary>
 /// Autonomous input/animator actor.
 /// </summary>
-abstract class Page : Actor, IBindingHost
+abstract class Page : Actor, IDialogHost
 {
     /// <summary>
     /// Scene has changed so reset internal delta time stuff.
@@ -11,7 +11,7 @@ abstract class Page : Actor, IBindingHost
     public virtual float HalfTransitionTime
     { get { return TransitionTime / 2.0f; } }
 
-    public virtual void AddItem(ModalDialog dialog)
+    public virtual void OnDialogConfirmed(ModalDialog dialog)
     { }
 
     /// <summary>
@@ -19,7 +19,7 @@ abstract class Page : Actor, IBindingHost
     /// an oob volume.
     /// </summary>
     /// <param name="dialog"></param>
-    public virtual void RemoveItem(ModalDialog dialog)
+    public virtual void OnDialogDismissed(ModalDialog dialog)
     { }
 
     protected Page()

@@ -33,7 +33,7 @@ internal class SaveMapScreen : MapNameScreen
 		}
 	}
 
-	public override void AddItem(ModalDialog dialog)
+	public override void OnDialogConfirmed(ModalDialog dialog)
 	{
 		if (ReferenceEquals(dialog, overwriteDialog))
 		{

@@ -158,7 +158,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
         }
     }
 
-    public override void AddItem(ModalDialog dialog)
+    public override void OnDialogConfirmed(ModalDialog dialog)
     {
         if (dialog == deleteConfirmDialog)
         {

@@ -91,7 +91,7 @@ class SettingsMenuScreen : BaseMenuScreen
         }
     }
 
-    public override void AddItem(ModalDialog dialog)
+    public override void OnDialogConfirmed(ModalDialog dialog)
     {
         if (dialog == successDialog)
         {

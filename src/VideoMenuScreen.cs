@@ -180,7 +180,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
     }
 
-    public override void AddItem(ModalDialog dialog)
+    public override void OnDialogConfirmed(ModalDialog dialog)
     {
         if (dialog == confirmDialog)
         {
@@ -190,7 +190,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
     }
 
-    public override void RemoveItem(ModalDialog dialog)
+    public override void OnDialogDismissed(ModalDialog dialog)
     {
         if (dialog == confirmDialog)
         {
