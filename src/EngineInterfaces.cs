@@ -77,9 +77,9 @@ interface IMapComponent {
 
 interface Renderer {
     BoundingBox Transform(BoundingBox bounds, bool snap = false);
-    float Scale(float alpha);
-    void GetOffset(ref float x, ref float y);
-    void GetOffset(float depth, ref float x, ref float y);
+    float ApplyDepthFade(float alpha);
+    void ProjectPoint(ref float x, ref float y);
+    void ProjectPoint(float depth, ref float x, ref float y);
     bool HasRotation {
         get;
     }
@@ -107,12 +107,12 @@ interface Renderer {
         get;
         set;
     }
-    void DrawImage(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera);
-    void DrawImage(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
-    void DrawImageTinted(IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
-    void DrawImageFlipped(IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color);
-    void DrawIcon(IRenderTarget target, float x, float y, float fade, HudOverlayRenderer.RenderFlags flags, bool active);
-    void DrawIconImage(IScreenRenderer renderer, float fade, HudOverlayRenderer.RenderFlags flags);
+    void DrawOutlineLine(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera);
+    void DrawOutlineLine(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
+    void DrawOutlineRect(IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
+    void DrawOutlinePoint(IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color);
+    void DrawPointer(IRenderTarget target, float x, float y, float fade, HudOverlayRenderer.RenderFlags flags, bool active);
+    void DrawHintPanels(IScreenRenderer renderer, float fade, HudOverlayRenderer.RenderFlags flags);
     void DrawTextBlock(IScreenRenderer renderer, System.Text.StringBuilder text, float fade);
 }
 

@@ -399,7 +399,7 @@ class GameSession
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29819), StringTable.Get(29780), ""))
             {
-                particles.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+                particles.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.ApplyDepthFade(1f));
             }
             replay.EndLongPass(renderer);
 
@@ -411,7 +411,7 @@ class GameSession
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29872), StringTable.Get(29857), ""))
             {
-                particles.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+                particles.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.ApplyDepthFade(1f));
             }
             replay.EndShortPass(renderer);
         }
@@ -434,7 +434,7 @@ class GameSession
         {
             if (!isReplay)
             {
-                hud.DrawIconImage(renderer, titleFade.EasedAmount, hudFlags);
+                hud.DrawHintPanels(renderer, titleFade.EasedAmount, hudFlags);
             }
 
             hud.DrawTextBlock(renderer, mapTitle, titleFade.EasedAmount);
@@ -463,7 +463,7 @@ class GameSession
 
             if (display)
             {
-                hud.DrawIcon(overlayBatch, stick.X, stick.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
+                hud.DrawPointer(overlayBatch, stick.X, stick.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
             }
 
             overlayBatch.Accept(renderer);

@@ -149,11 +149,11 @@ class HudOverlayRenderer : Renderer {
             x = ReferenceSize * x / depth;
             y = ReferenceSize * y / depth;
 
-            alpha = this.Scale(alpha);
+            alpha = this.ApplyDepthFade(alpha);
         }
     }
 
-    public float Scale (float alpha) {
+    public float ApplyDepthFade (float alpha) {
         if (fadeWithDepth) {
             if (cameraDepth < 0f) {
                 if (cameraDepth <= FarFadeDepth) {
@@ -176,11 +176,11 @@ class HudOverlayRenderer : Renderer {
         return alpha;
     }
 
-    public void GetOffset (ref float x, ref float y) {
-        GetOffset(0f, ref x, ref y);
+    public void ProjectPoint (ref float x, ref float y) {
+        ProjectPoint(0f, ref x, ref y);
     }
 
-    public void GetOffset (float depth, ref float x, ref float y) {
+    public void ProjectPoint (float depth, ref float x, ref float y) {
         x -= offsetX;
         y -= offsetY;
         if (cameraDepth != 0f || depth != 0f) {
@@ -221,7 +221,7 @@ class HudOverlayRenderer : Renderer {
     public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width) {
         float alpha = 1f;
         ProjectPoint(ref x1, ref y1, ref alpha);
-        this.GetOffset(ref x2, ref y2);
+        this.ProjectPoint(ref x2, ref y2);
         target.DrawStretched(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
     }
 
@@ -234,7 +234,7 @@ class HudOverlayRenderer : Renderer {
     public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color) {
         float alpha = color.AlphaF;
         ProjectPoint(ref x1, ref y1, ref alpha);
-        this.GetOffset(ref x2, ref y2);
+        this.ProjectPoint(ref x2, ref y2);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
         target.DrawStretched(sprite, x1, y1, x2, y2, width, color);
     }
@@ -271,10 +271,10 @@ class HudOverlayRenderer : Renderer {
         bool clamp = depth > 0f;
         if (clamp) {
             ProjectPoint(0f, ref minX, ref minY, ref alpha);
-            this.GetOffset(0f, ref maxX, ref maxY);
+            this.ProjectPoint(0f, ref maxX, ref maxY);
         }
         ProjectPoint(depth, ref x1, ref y1, ref alpha);
-        this.GetOffset(depth, ref x2, ref y2);
+        this.ProjectPoint(depth, ref x2, ref y2);
         if (clamp) {
             // limit to specified bounds
 
@@ -356,7 +356,7 @@ class HudOverlayRenderer : Renderer {
         if (useCamera) {
             scene.ApplyCamera(this.ReferenceSize, false);
 
-            alpha = this.Scale(alpha);
+            alpha = this.ApplyDepthFade(alpha);
         }
         else {
             scene.ApplyTransform();
@@ -372,7 +372,7 @@ class HudOverlayRenderer : Renderer {
         float farX2 = x2;
         float farY2 = y2;
         ProjectPoint(-depth, ref x1, ref y1, ref alpha);
-        this.GetOffset(-depth, ref x2, ref y2);
+        this.ProjectPoint(-depth, ref x2, ref y2);
         color.AlphaF = alpha;
 
         // simple
@@ -386,7 +386,7 @@ class HudOverlayRenderer : Renderer {
             float farAlpha = extrusionColor.AlphaF;
 
             ProjectPoint(-(depth + extrusion), ref farX1, ref farY1, ref farAlpha);
-            this.GetOffset(-(depth + extrusion), ref farX2, ref farY2);
+            this.ProjectPoint(-(depth + extrusion), ref farX2, ref farY2);
             extrusionColor.AlphaF = farAlpha;
             target.DrawStretched(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
             target.DrawStretched(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
@@ -407,7 +407,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // sides
@@ -433,7 +433,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // midpoints
@@ -470,7 +470,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // sides
@@ -513,7 +513,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // sides
@@ -563,7 +563,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawIcon (IRenderTarget target, float x, float y, float fade, RenderFlags flags, bool active) {
+    public void DrawPointer (IRenderTarget target, float x, float y, float fade, RenderFlags flags, bool active) {
         float distance = MathUtil.Magnitude(x, y);
 
         if (distance < 8f || (fade > 0.50f && (flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels)) {
@@ -582,7 +582,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawIconImage (IScreenRenderer renderer, float fade, RenderFlags flags) {
+    public void DrawHintPanels (IScreenRenderer renderer, float fade, RenderFlags flags) {
         uint distanceText = 198u;
         uint speedText = 197u;
         uint leftControlsText = 193u;
@@ -727,18 +727,18 @@ class HudOverlayRenderer : Renderer {
         target.DrawRectGradient(7u, x1, y1, x2, y2, light, shade, shade, shade);
     }
 
-    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
-        DrawImage(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
+    public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
+        DrawOutlineLine(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
     }
 
-    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
         if (pointer.Length != 0f) {
             color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF * 2f);
             thickness *= 0.5f;
         }
         if (useCamera) {
-            this.GetOffset(ref x1, ref y1);
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x1, ref y1);
+            this.ProjectPoint(ref x2, ref y2);
         }
         x1 += pointer.X;
         y1 += pointer.Y;
@@ -747,14 +747,14 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
     }
 
-    public void DrawImageTinted (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
-        DrawImage(renderer, x, y, x + width, y, useCamera, thickness, color); // top
-        DrawImage(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
-        DrawImage(renderer, x, y, x, y + height, useCamera, thickness, color); // left
-        DrawImage(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
+    public void DrawOutlineRect (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
+        DrawOutlineLine(renderer, x, y, x + width, y, useCamera, thickness, color); // top
+        DrawOutlineLine(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
+        DrawOutlineLine(renderer, x, y, x, y + height, useCamera, thickness, color); // left
+        DrawOutlineLine(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
     }
 
-    public void DrawImageFlipped (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
+    public void DrawOutlinePoint (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
         float alpha = color.AlphaF;
         if (pointer.Length != 0f) {
             alpha *= 2f;

@@ -838,7 +838,7 @@ internal class IconPainter
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawMedal(overlayBatch, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, 0f, 0f, 0.5f, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, true);
             overlayBatch.Accept(overlay);
-            renderer.DrawImageTinted(overlay, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
+            renderer.DrawOutlineRect(overlay, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
@@ -891,7 +891,7 @@ internal class IconPainter
             float width = bounds.Width;
             float height = bounds.Height;
             overlay.DrawTextLayout(3u, height * 0.8f, left, bottom, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0, 255, 255, 128), false, null);
-            renderer.DrawImageTinted(overlay, left, bottom, width, height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
+            renderer.DrawOutlineRect(overlay, left, bottom, width, height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 

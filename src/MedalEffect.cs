@@ -146,7 +146,7 @@ class MedalEffect : ScreenElement
                 CircleNode firstNode = (CircleNode)(scene.GetNode(0));
                 GameSession.Instance.Layers.AddSpark(GameSession.Instance.Hud.OffsetX + x, GameSession.Instance.Hud.OffsetY + y,
                     GameSession.Instance.Hud.OffsetX + nodePoint.X, GameSession.Instance.Hud.OffsetY + nodePoint.Y, // end x, end y
-                    firstNode.Image, GameSession.Instance.Hud.Scale(sparkScale), sparkLength);
+                    firstNode.Image, GameSession.Instance.Hud.ApplyDepthFade(sparkScale), sparkLength);
             }
         }
     }
@@ -158,7 +158,7 @@ class MedalEffect : ScreenElement
 
     public override void Draw(Renderer renderer, IRenderTarget layer, bool isVisible)
     {
-        scene.Draw(layer, GameSession.Instance.Hud.Scale(0.8f));
+        scene.Draw(layer, GameSession.Instance.Hud.ApplyDepthFade(0.8f));
     }
 
     public override bool Collides

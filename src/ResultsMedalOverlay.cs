@@ -166,12 +166,12 @@ internal class ResultsMedalOverlay : ScreenElement
     public override void DrawText(Renderer renderer, IScreenRenderer viewport, bool selected)
     {
         RgbaColor color = new RgbaColor(textColor.RedF, textColor.GreenF, textColor.BlueF,
-            GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
+            GameSession.Instance.Hud.ApplyDepthFade(0.75f) * fader.InterpolateEased(0.75f, 1f)
         );
 
         viewport.DrawTextLayout(
             3,
-            GameSession.Instance.Hud.Scale(12.0f) * fader.InterpolateEased(0.99f, 1f),
+            GameSession.Instance.Hud.ApplyDepthFade(12.0f) * fader.InterpolateEased(0.99f, 1f),
             viewport.Bounds.Left + 10f,
             viewport.Bounds.Top + 20f + GameSession.Instance.Hud.CameraDepth * 0.25f,
             viewport.Bounds.Width - 20f,
@@ -191,9 +191,9 @@ internal class ResultsMedalOverlay : ScreenElement
             viewport.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
             viewport.Bounds.Right,
             viewport.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
-            GameSession.Instance.Hud.Scale(30.0f) * fader.InterpolateEased(0.8f, 1f),
+            GameSession.Instance.Hud.ApplyDepthFade(30.0f) * fader.InterpolateEased(0.8f, 1f),
             TextStyle.Outlined,
-            new RgbaColor(GameSession.Instance.Hud.Scale(0.4f) * fader.InterpolateEased(0.8f, 1f))
+            new RgbaColor(GameSession.Instance.Hud.ApplyDepthFade(0.4f) * fader.InterpolateEased(0.8f, 1f))
         );
     }
 

@@ -94,10 +94,10 @@ internal abstract class SizedElement : PositionedElement
         {
             return;
         }
-        renderer.DrawImage(target, base.X, base.Y, base.X + this.Width, base.Y, true);
-        renderer.DrawImage(target, base.X, base.Y + this.Height, base.X + this.Width, base.Y + this.Height, true);
-        renderer.DrawImage(target, base.X, base.Y, base.X, base.Y + this.Height, true);
-        renderer.DrawImage(target, base.X + this.Width, base.Y, base.X + this.Width, base.Y + this.Height, true);
+        renderer.DrawOutlineLine(target, base.X, base.Y, base.X + this.Width, base.Y, true);
+        renderer.DrawOutlineLine(target, base.X, base.Y + this.Height, base.X + this.Width, base.Y + this.Height, true);
+        renderer.DrawOutlineLine(target, base.X, base.Y, base.X, base.Y + this.Height, true);
+        renderer.DrawOutlineLine(target, base.X + this.Width, base.Y, base.X + this.Width, base.Y + this.Height, true);
     }
 
     public void DrawLabel(Renderer renderer, IScreenRenderer target, System.Text.StringBuilder text, RgbaColor color)
@@ -106,8 +106,8 @@ internal abstract class SizedElement : PositionedElement
         float top = base.Y;
         float right = base.X + this.Width;
         float bottom = base.Y + this.Height;
-        renderer.GetOffset(ref left, ref top);
-        renderer.GetOffset(ref right, ref bottom);
+        renderer.ProjectPoint(ref left, ref top);
+        renderer.ProjectPoint(ref right, ref bottom);
         float width = right - left;
         float height = bottom - top;
         float size;

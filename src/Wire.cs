@@ -219,7 +219,7 @@ internal class Wire : ScreenElement
         {
             return;
         }
-        renderer.DrawImage(target, this.start.X, this.start.Y, this.end.X, this.end.Y, true);
+        renderer.DrawOutlineLine(target, this.start.X, this.start.Y, this.end.X, this.end.Y, true);
     }
 
     public override bool Overlaps(Vec2 from, Vec2 to)
