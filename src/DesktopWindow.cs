@@ -362,7 +362,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		GL.End();
 	}
 
-	public override void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha)
+	public override void DrawSolidQuad(float x, float y, float width, float height, RgbColor color, float alpha)
 	{
 		DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(color, alpha));
 	}

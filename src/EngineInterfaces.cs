@@ -626,11 +626,11 @@ interface IScreenRenderer {
     void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style, RgbaColor color);
     void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style, RgbaColor color);
     void DrawBatch(SpriteBatch batch);
-    void DrawLabel(uint fontId, float x, float y, float size, TextStyle style);
-    void DrawLabelAligned(uint fontId, float x, float y, float size, TextStyle style, uint frame, RgbaColor color);
+    void DrawSheet(uint sheetId, float x, float y, float scale, TextStyle style);
+    void DrawSheetWithFrameBox(uint sheetId, float x, float y, float scale, TextStyle style, uint frame, RgbaColor color);
     void DrawQuad(float x, float y, float width, float height, TextStyle style, RgbaColor color);
     void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
-    void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha);
+    void DrawSolidQuad(float x, float y, float width, float height, RgbColor color, float alpha);
     void DrawLine(float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
     void DrawTextAligned(uint fontId, float size, float x, float y, float width, float height, uint textId, TextAlign align, TextStyle style, RgbaColor color, System.Nullable<float> spacing = null);
     void DrawTextLayout(uint fontId, float size, float x, float y, float width, float height, System.Text.StringBuilder text, TextAlign align, TextStyle style, RgbaColor color, bool showCursor = false, System.Nullable<float> spacing = null);

@@ -105,7 +105,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public abstract void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor firstColor, RgbaColor secondColor, RgbaColor thirdColor, RgbaColor fourthColor);
 
-	public abstract void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha);
+	public abstract void DrawSolidQuad(float x, float y, float width, float height, RgbColor color, float alpha);
 
 	public abstract void DrawLine(float x1, float y1, float x2, float y2, float thickness, TextStyle style, RgbaColor color);
 
@@ -538,20 +538,20 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawBatch(sprites);
 	}
 
-	public void DrawLabel(uint font, float x, float y, float scale, TextStyle style)
+	public void DrawSheet(uint sheetId, float x, float y, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
-		batch.Begin(font, style);
+		batch.Begin(sheetId, style);
 		batch.DrawSheet(x, y, scale);
 		batch.Accept(this);
 	}
 
-	public void DrawLabelAligned(uint font, float x, float y, float scale, TextStyle style, uint frame, RgbaColor color)
+	public void DrawSheetWithFrameBox(uint sheetId, float x, float y, float scale, TextStyle style, uint frame, RgbaColor color)
 	{
-		DrawLabel(font, x, y, scale, style);
+		DrawSheet(sheetId, x, y, scale, style);
 
-		SpriteSheet sheet = sheets.GetSheet(font);
+		SpriteSheet sheet = sheets.GetSheet(sheetId);
 		if(sheet != null && frame < sheet.FrameCount)
 		{
 			float left = x + (sheet[frame].GetOffsetX(sheet[0]) * sheet[0].CellWidth * scale);
