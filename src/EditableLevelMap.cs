@@ -208,7 +208,7 @@ internal class EditableLevelMap : LevelMap
             CompositeHandler additions = new CompositeHandler();
             foreach (IMapComponent component in Handlers)
             {
-                component.CloneSelected(offset, removals, additions);
+                component.MoveSelected(offset, removals, additions);
             }
             CompositeHandler move = new CompositeHandler();
             move.AddHandler(removals);

@@ -162,7 +162,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         return false;
     }
 
-    public void CloneSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions)
+    public void MoveSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -258,7 +258,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void ClickAll(PlayerCraft craft, ISoundOutput click)
+    public void CollideAll(PlayerCraft craft, ISoundOutput click)
     {
         foreach (T item in this.items.Values)
         {

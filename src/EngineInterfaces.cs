@@ -61,14 +61,14 @@ interface IMapComponent {
     bool TryGetSelection(ref object selection);
     void ClearSelection();
     bool IsSelectedAt(Vec2 point, float radius);
-    void CloneSelected(Vec2 offset, CompositeHandler undo, CompositeHandler redo);
+    void MoveSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions);
     void DeleteSelected(CompositeHandler handler);
     bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeHandler handler);
     void DrawAll(Renderer renderer, IRenderTarget target, bool selected);
     void DrawLabels(Renderer renderer, IScreenRenderer target, bool selected);
     void DrawOutlines(Renderer renderer, IScreenRenderer target);
     void Update(float elapsed);
-    void ClickAll(PlayerCraft controller, ISoundOutput info);
+    void CollideAll(PlayerCraft craft, ISoundOutput click);
     void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
     void Attach(ScreenElement element);
     void Attach(Wire wire);
