@@ -8,15 +8,15 @@ internal class SessionRunner : IRunner
     private static SessionRunner instance;
     private DateTime startTime;
     private Assembly callingAssembly;
-    private ComponentBase layout;
+    private ComponentBase defaults;
     private DebugConsole console;
-    private ProfileStore pipeline;
+    private ProfileStore profiles;
     private Compositor compositor = new Compositor();
     private StringRegistry registry = new StringRegistry();
     private LoadQueue loadQueue = new LoadQueue();
-    private GameWindowBase encoder;
+    private GameWindowBase window;
     private IVoiceMixer voiceMixer;
-    private Controller controller;
+    private Controller license;
     private ButtonPoller buttonPoller = new ButtonPoller();
 
     private SessionRunner()
@@ -33,14 +33,14 @@ internal class SessionRunner : IRunner
     // elapsed since startup (milliseconds)
     public long ElapsedMilliseconds { get { return (long)(DateTime.Now - StartTime).TotalMilliseconds; } }
 
-    public void Launch(string[] args, Actor initialActor, ComponentBase layout, ConverterRegistry converters)
+    public void Launch(string[] args, Actor initialActor, ComponentBase defaults, ConverterRegistry converters)
     {
         try
         {
             callingAssembly = Assembly.GetCallingAssembly();
-            this.layout = layout;
-            console = new DebugConsole(layout.FontId, layout.FontSize, layout.LineSpacing, layout.Commands);
-            controller = new LicenseFeature(layout.Name, layout.Caption);
+            this.defaults = defaults;
+            console = new DebugConsole(defaults.FontId, defaults.FontSize, defaults.LineSpacing, defaults.Commands);
+            license = new LicenseFeature(defaults.Name, defaults.Caption);
             IRegistry texts = Instance.Registry;
             texts.SetText(2000000001U, StringTable.Get(7874));
             texts.SetText(2000000002U, StringTable.Get(7886));
@@ -54,7 +54,7 @@ internal class SessionRunner : IRunner
             texts.SetText(2000000010U, StringTable.Get(7961));
             texts.SetText(2000000011U, StringTable.Get(18390));
             texts.SetText(2000000012U, StringTable.Get(18386));
-            Platform.Instance.SetPadding(layout.PaddingX);
+            Platform.Instance.SetPadding(defaults.PaddingX);
             ArgumentReader arguments = new ArgumentReader(args);
             CommandProcessor ccParse = new CommandProcessor();
             if (!ccParse.ApplySettings(arguments))
@@ -76,9 +76,9 @@ internal class SessionRunner : IRunner
                 LogWriter.Instance.WriteError(StringTable.Get(8000));
             }
 
-            encoder = Application.CreateWindow();
+            window = Application.CreateWindow();
             voiceMixer = Application.CreateVoiceMixer(!arguments.NoSoundOption);
-            pipeline = new ProfileStore(Application.FileSystem);
+            profiles = new ProfileStore(Application.FileSystem);
             if (arguments.ProfileOption)
             {
                 Profiler.Instance.Start();
@@ -86,7 +86,7 @@ internal class SessionRunner : IRunner
 
             compositor.TransitionTo(initialActor, 0.0f, 0.0f, false);
             string title = CallingAssembly.GetName().Name + StringTable.Get(8069) + CallingAssembly.GetName().Version.ToString();
-            encoder.Configure(title, arguments.FullscreenOption, arguments.NoVSyncOption, arguments.MarkersOption);
+            window.Configure(title, arguments.FullscreenOption, arguments.NoVSyncOption, arguments.MarkersOption);
             ReleaseServices();
             if (arguments.ConsoleOption && arguments.PauseOption)
             {
@@ -119,10 +119,10 @@ internal class SessionRunner : IRunner
 
     public void ReleaseServices()
     {
-        if (encoder != null)
+        if (window != null)
         {
-            encoder.Dispose();
-            encoder = null;
+            window.Dispose();
+            window = null;
         }
 
         if (voiceMixer != null)
@@ -134,13 +134,13 @@ internal class SessionRunner : IRunner
         Profiler.Instance.Stop();
     }
 
-    internal uint FrameLimit { get { return layout.Id; } }
+    internal uint FrameLimit { get { return defaults.Id; } }
 
-    internal int DefaultMasterVolume { get { return layout.SfxVolume; } }
+    internal int DefaultMasterVolume { get { return defaults.SfxVolume; } }
 
-    internal int DefaultMusicVolume { get { return layout.MusicVolume; } }
+    internal int DefaultMusicVolume { get { return defaults.MusicVolume; } }
 
-    internal int DefaultSensitivity { get { return layout.StickDeadZone; } }
+    internal int DefaultSensitivity { get { return defaults.StickDeadZone; } }
 
     // show the console's command list, or bring the console up
     public void ApplyView()
@@ -175,13 +175,13 @@ internal class SessionRunner : IRunner
         }
     }
 
-    public ISettingsFile ProfileSettings { get { return pipeline.Settings.Profile; } }
+    public ISettingsFile ProfileSettings { get { return profiles.Settings.Profile; } }
 
-    public string SessionLabel { get { return pipeline.Label; } }
+    public string SessionLabel { get { return profiles.Label; } }
 
-    public long FrameCount { get { return encoder.FrameCount; } }
+    public long FrameCount { get { return window.FrameCount; } }
 
-    public Controller InputState { get { return controller; } }
+    public Controller InputState { get { return license; } }
 
     public HostConsole ActiveConsole { get { return Application.HostConsole; } }
 
@@ -197,15 +197,15 @@ internal class SessionRunner : IRunner
 
     public IAssetFolder Assets { get { return Application.ResourceProvider; } }
 
-    public ISession Session { get { return pipeline; } }
+    public ISession Session { get { return profiles; } }
 
-    public ISettingsFile SharedSettings { get { return pipeline.Settings.Shared; } }
+    public ISettingsFile SharedSettings { get { return profiles.Settings.Shared; } }
 
-    public IGameWindow Output { get { return encoder; } }
+    public IGameWindow Output { get { return window; } }
 
-    public ITextMeasurer TextMeasurer { get { return encoder; } }
+    public ITextMeasurer TextMeasurer { get { return window; } }
 
-    public InputState Source { get { return encoder; } }
+    public InputState Source { get { return window; } }
 
     public ISoundOutput SoundOutput { get { return voiceMixer; } }
 
@@ -231,14 +231,14 @@ internal class SessionRunner : IRunner
 
     public void Shutdown()
     {
-        encoder.Quit();
+        window.Quit();
     }
 
     internal Assembly CallingAssembly { get { return callingAssembly; } }
 
-    internal GameWindowBase ActiveWindow { get { return encoder; } }
+    internal GameWindowBase ActiveWindow { get { return window; } }
 
-    internal ISheetStore SheetStore { get { return encoder; } }
+    internal ISheetStore SheetStore { get { return window; } }
 
     internal IVoiceMixer VoiceMixer { get { return voiceMixer; } }
 

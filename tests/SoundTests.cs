@@ -12,8 +12,8 @@ public class SoundTests
     {
         AssetLocator.Instance.SetRoot(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
-        SetRunner("layout", new DefaultLayout());
-        SetRunner("pipeline", new ProfileStore(Application.FileSystem));
+        SetRunner("defaults", new GameDefaults());
+        SetRunner("profiles", new ProfileStore(Application.FileSystem));
     }
 
     private static void SetRunner(string field, object value)

@@ -13,9 +13,9 @@ public class UiTests
     static UiTests()
     {
         // what SessionRunner.Launch sets up before the window opens (no window is opened here)
-        SetUp("layout", new DefaultLayout());
-        SetUp("pipeline", new ProfileStore(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
-        SetUp("encoder", Application.CreateWindow());
+        SetUp("defaults", new GameDefaults());
+        SetUp("profiles", new ProfileStore(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
+        SetUp("window", Application.CreateWindow());
     }
 
     private static void SetUp(string name, object value)
@@ -226,7 +226,7 @@ public class UiTests
     public void ConsoleRunsTheCommandTypedOnItsLine()
     {
         int resets = 0;
-        DefaultLayout layout = new DefaultLayout();
+        GameDefaults layout = new GameDefaults();
         layout.AddCommand(new CommandMatcher(new string[] { "progress", "res[et]" }, "Reset progress",
             new CommandMatcher.NoArgHandler(() => resets++), true));
         DebugConsole console = new DebugConsole(layout.FontId, layout.FontSize, layout.LineSpacing, layout.Commands);

@@ -18,7 +18,7 @@ public class WorldTests
         Application.DocumentsFolder = new UserFolder(Path.Combine(Root, "documents"));
         AssetLocator.Instance.SetRoot(Path.Combine(Root, "assets"));
         SetRunner("voiceMixer", Application.CreateVoiceMixer(false));
-        SetRunner("controller", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
+        SetRunner("license", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
         LoadProfile();
     }
 
@@ -31,7 +31,7 @@ public class WorldTests
     {
         ProfileStore profiles = new ProfileStore(new UserFolder(Path.Combine(Root, "user")));
         profiles.SaveProfile("Tester");
-        SetRunner("pipeline", profiles);
+        SetRunner("profiles", profiles);
     }
 
     private static string Save(LevelMap map, string name)
