@@ -134,9 +134,9 @@ sealed class Profiler
             return;
         }
 
-        ProfileNode g = FindNode(path, func, args, currentNode);
+        ProfileNode existing = FindNode(path, func, args, currentNode);
 
-        if (g == null)
+        if (existing == null)
         {
             if (nodeCount == MaxNodes)
             {
@@ -154,7 +154,7 @@ sealed class Profiler
         }
         else
         {
-            currentNode = g;
+            currentNode = existing;
         }
 
 
@@ -267,21 +267,21 @@ sealed class Profiler
             {
                 ProfileNode n = nodes[i];
 
-                bool a = (contextName == null);
-                bool b = (contextDetail == null);
+                bool nameMatches = (contextName == null);
+                bool detailMatches = (contextDetail == null);
 
                 if (MatchesFilter(n.Category, contextName))
                 {
-                    a = true;
+                    nameMatches = true;
                 }
                 if (MatchesFilter(n.Label, contextDetail))
                 {
-                    b = true;
+                    detailMatches = true;
                 }
 
-                if (a)
+                if (nameMatches)
                 {
-                    if (b) { return true; }
+                    if (detailMatches) { return true; }
                 }
 
             }
@@ -290,14 +290,14 @@ sealed class Profiler
         }
     }
 
-    // if b is null, returns true... if both exist and are the same ignoring case, returns true, otherwise returns false
-    private bool MatchesFilter(String a, String b)
+    // if filter is null, returns true... if both exist and are the same ignoring case, returns true, otherwise returns false
+    private bool MatchesFilter(String value, String filter)
     {
-        if (b == null) { return true; }
+        if (filter == null) { return true; }
                             
-        if (a == null) { return false; }
+        if (value == null) { return false; }
 
-        return (a.ToUpper() == b.ToUpper());
+        return (value.ToUpper() == filter.ToUpper());
     }
 
     private void WriteNodes(ProfileNode node, int number_of_tabs, float tics_per_microsecond)
