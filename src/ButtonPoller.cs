@@ -70,7 +70,7 @@ class ButtonPoller
 			{
 				if(input.GetControlValue(control) > 0.33f)
 				{
-                    if (input.WasControlPressed(control))
+                    if (input.IsReservedControl(control))
                         receiver.OnControlReleased(control);
                     else
                         receiver.OnControlPressed(control);

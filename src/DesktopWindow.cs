@@ -414,9 +414,9 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// reserved controls act when they are let go
-	public override bool WasControlPressed(FixedControl control)
+	public override bool IsReservedControl(FixedControl control)
 	{
-		return bindings.IsHeldDown(control);
+		return bindings.IsReserved(control);
 	}
 
 	public override bool HasGamepad

@@ -540,7 +540,7 @@ interface InputState {
     string GetControlName(SimpleEngineDotNet.FixedControl control);
     bool IsControlDown(SimpleEngineDotNet.FixedControl control);
     float GetControlValue(SimpleEngineDotNet.FixedControl control);
-    bool WasControlPressed(SimpleEngineDotNet.FixedControl control);
+    bool IsReservedControl(SimpleEngineDotNet.FixedControl control);
     bool HasGamepad
     {
         get;

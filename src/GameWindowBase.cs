@@ -115,7 +115,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public abstract float GetControlValue(SimpleEngineDotNet.FixedControl control);
 
-	public abstract bool WasControlPressed(SimpleEngineDotNet.FixedControl control);
+	public abstract bool IsReservedControl(SimpleEngineDotNet.FixedControl control);
 
 	public abstract bool HasGamepad
 	{

@@ -20,7 +20,7 @@ class InputBindings
 {
 	const char cNotACharacter = (char)0;
 
-	private List<InputBinding> fmaFixedControlDescriptions;
+	private List<InputBinding> bindings;
 
 	// 依据Xbox 360有线手柄
 	static InputBinding.ValueSource sfmGetValueDelegateKey_DPadUp			= () => OpenTK.Input.GamePad.GetState(0).DPad.IsUp    ? 1.0f : 0.0f;
@@ -55,7 +55,7 @@ class InputBindings
 	public InputBindings()
 	{
 		// Controls
-		fmaFixedControlDescriptions = new List<InputBinding>()
+		bindings = new List<InputBinding>()
 		{
 			// General
 new InputBinding(FixedControl.None,                         StringTable.Get(7200),						null,		cNotACharacter, true),
@@ -201,10 +201,10 @@ new InputBinding(FixedControl.Joystick1_Start,					StringTable.Get(7859),						s
 		};
 
 		// 检查枚举是否与向量索引一致
-		for (int _i = 0 ; _i < fmaFixedControlDescriptions.Count ; ++_i)
+		for (int index = 0 ; index < bindings.Count ; ++index)
 		{
-			InputBinding _pCDesc = fmaFixedControlDescriptions[_i];
-			if (_i != (int)_pCDesc.Control)
+			InputBinding binding = bindings[index];
+			if (index != (int)binding.Control)
 				throw new ApplicationException(StringTable.Get(7865));
 		}
 	}
@@ -213,75 +213,75 @@ new InputBinding(FixedControl.Joystick1_Start,					StringTable.Get(7859),						s
 	{ 
 		get
 		{
-			return (uint)fmaFixedControlDescriptions.Count;
+			return (uint)bindings.Count;
 		}
 	}
 
-	public Key? GetKey(FixedControl pCFCType)
+	public Key? GetKey(FixedControl control)
 	{
-		if (IsFixedControlTypeValid(pCFCType))
-			return fmaFixedControlDescriptions[(int)pCFCType].Key;
+		if (IsControlValid(control))
+			return bindings[(int)control].Key;
 		return null;
 	}
 
-	public MouseButton? GetMouseButton(FixedControl pCFCType)
+	public MouseButton? GetMouseButton(FixedControl control)
 	{
-		if (IsFixedControlTypeValid(pCFCType))
-			return fmaFixedControlDescriptions[(int)pCFCType].MouseButton;
+		if (IsControlValid(control))
+			return bindings[(int)control].MouseButton;
 		return null;
 	}
 
-	public char GetChar(FixedControl pCFCType)
+	public char GetChar(FixedControl control)
 	{
-		if (IsFixedControlTypeValid(pCFCType))
-			return fmaFixedControlDescriptions[(int)pCFCType].Character;
+		if (IsControlValid(control))
+			return bindings[(int)control].Character;
 		return cNotACharacter;
 	}
 
-	public bool IsHeldDown(FixedControl pCFCType)
+	public bool IsReserved(FixedControl control)
 	{
-		return (IsFixedControlTypeValid(pCFCType) && fmaFixedControlDescriptions[(int)pCFCType].Repeats);
+		return (IsControlValid(control) && bindings[(int)control].Repeats);
 	}
 
-	public string GetName(FixedControl pCFCType)
+	public string GetName(FixedControl control)
 	{
-		if (IsFixedControlTypeValid(pCFCType))
-			return fmaFixedControlDescriptions[(int)pCFCType].Name;
+		if (IsControlValid(control))
+			return bindings[(int)control].Name;
 		return StringTable.Get(7915);
 	}
 
-	public FixedControl FindControlByKey(Key pCKey)
+	public FixedControl FindControlByKey(Key key)
 	{
-		foreach (InputBinding _pCFCDesc in fmaFixedControlDescriptions)
+		foreach (InputBinding binding in bindings)
 		{
-			if (_pCFCDesc.Key == pCKey)
-				return _pCFCDesc.Control;
+			if (binding.Key == key)
+				return binding.Control;
 		}
 		return FixedControl.None;
 	}
 
-	public FixedControl FindControlByMouseButton(MouseButton pCMouseButton)
+	public FixedControl FindControlByMouseButton(MouseButton button)
 	{
-		foreach (InputBinding _pCFCDesc in fmaFixedControlDescriptions)
+		foreach (InputBinding binding in bindings)
 		{
-			if (_pCFCDesc.MouseButton == pCMouseButton)
-				return _pCFCDesc.Control;
+			if (binding.MouseButton == button)
+				return binding.Control;
 		}
 		return FixedControl.None;
 	}
 
-	public InputBinding.ValueSource GetValueReader(FixedControl pCFCType)
+	public InputBinding.ValueSource GetValueReader(FixedControl control)
 	{
-		if (IsFixedControlTypeValid(pCFCType))
-			return fmaFixedControlDescriptions[(int)pCFCType].Handler;
+		if (IsControlValid(control))
+			return bindings[(int)control].Handler;
 		return null;
 	}
 
-	private bool IsFixedControlTypeValid(FixedControl pCFCType)
+	private bool IsControlValid(FixedControl control)
 	{
-		if ((int)pCFCType < 0)
+		if ((int)control < 0)
 			return false;
-		if ((int)pCFCType >= fmaFixedControlDescriptions.Count)
+		if ((int)control >= bindings.Count)
 			return false;
 		return true;
 	}

@@ -180,8 +180,8 @@ public class WindowTests
         GameWindowBase window = Application.CreateWindow();
         Assert.Equal("A", window.GetControlName(FixedControl.Key_A));
         Assert.Equal("Unknown", window.GetControlName((FixedControl)1000));
-        Assert.True(window.WasControlPressed(FixedControl.Reserved_Joystick1_Back));
-        Assert.False(window.WasControlPressed(FixedControl.Joystick1_A));
+        Assert.True(window.IsReservedControl(FixedControl.Reserved_Joystick1_Back));
+        Assert.False(window.IsReservedControl(FixedControl.Joystick1_A));
         Assert.False(window.IsControlDown(FixedControl.Key_A));
     }
 
