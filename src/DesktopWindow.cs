@@ -104,10 +104,10 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		}
 
 		GL.Disable(EnableCap.ScissorTest);
-		Clear(new RgbColor((byte)0, (byte)0, (byte)0));
+		Clear(new RgbColor(0, 0, 0));
 		SessionRunner.Instance.Compositor.Render(this);
 		if(markers == true)
-		{DrawMarkers(ScreenRect.Height / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
+		{DrawMarkers(ScreenRect.Height / 20.0f, new RgbaColor(0, 255, 255, 192), 2);}
 
 		((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
 		SessionRunner.Instance.UpdateSound();

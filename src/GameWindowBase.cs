@@ -22,7 +22,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	private TextStyle pointerStyle;
 
-	private RgbaColor pointerColor = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+	private RgbaColor pointerColor = new RgbaColor(255, 255, 255, 255);
 
 	private PointerDrawer pointerDrawer;
 
@@ -455,7 +455,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawCell(uint id, uint frame, float x, float y, float size, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawCell(id, frame, x, y, size);
 	}
@@ -463,7 +463,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
 	}
@@ -487,7 +487,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawFrame(id, frame, x, y);
 	}
@@ -495,7 +495,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawFrame(id, frame, x, y, angle, scale);
 	}
@@ -503,7 +503,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scaleX, float scaleY, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawFrame(id, frame, x, y, angle, scaleX, scaleY);
 	}
@@ -541,7 +541,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawSheet(uint sheetId, float x, float y, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255, 255));
 		batch.Begin(sheetId, style);
 		batch.DrawSheet(x, y, scale);
 		batch.Accept(this);

@@ -225,7 +225,7 @@ internal class PixelBuffer
 
         if (totalAlpha == 0f)
         {
-            return new RgbColor((byte)0, (byte)0, (byte)0);
+            return new RgbColor(0, 0, 0);
         }
 
         red /= totalAlpha;

@@ -132,7 +132,7 @@ internal class SpriteSheetStore : IDisposable
 	public RgbColor GetGlyphBounds(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
-		return item == null ? new RgbColor((byte)0, (byte)0, (byte)0) : item.Color;
+		return item == null ? new RgbColor(0, 0, 0) : item.Color;
 	}
 
 	// a square of the given size centred on (x, y)
@@ -260,7 +260,7 @@ internal class SpriteSheetStore : IDisposable
 		if(count != 0)
 		{item.Color = new RgbColor((byte)(red / count), (byte)(green / count), (byte)(blue / count));}
 		else
-		{item.Color = new RgbColor((byte)0, (byte)0, (byte)0);}
+		{item.Color = new RgbColor(0, 0, 0);}
 
 		return item;
 	}
