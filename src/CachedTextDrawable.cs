@@ -195,7 +195,7 @@ class CachedTextDrawable : Entity
 
     public float MeasuredSize
     {
-        get { return SessionRunner.Instance.TextMeasurer.MeasureBuilder(m_fontId, m_fontSize, TextBuilder, LetterSpacing); }
+        get { return SessionRunner.Instance.TextMeasurer.MeasureTextWidth(m_fontId, m_fontSize, TextBuilder, LetterSpacing); }
     }
 
     // HUD does not care about interactive areas.

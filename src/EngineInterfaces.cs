@@ -403,10 +403,10 @@ interface ITextMeasurer {
     float MeasureDescent(uint id, uint frame);
     float MeasureLineSpacing(uint id, uint frame);
     RgbColor GetGlyphBounds(uint id, uint frame);
-    float MeasureWrapped(uint font, float scale, uint textId, System.Nullable<float> spacing = null);
-    float MeasureLines(uint font, float scale, uint textId);
-    float MeasureBuilder(uint font, float scale, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
-    float MeasureBuilderLines(uint font, float scale, System.Text.StringBuilder text);
+    float MeasureTextWidth(uint font, float scale, uint textId, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint font, float scale, uint textId);
+    float MeasureTextWidth(uint font, float scale, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint font, float scale, System.Text.StringBuilder text);
 }
 
 interface ISheetStore {
@@ -634,10 +634,10 @@ interface IScreenRenderer {
     void DrawLine(float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
     void DrawTextAligned(uint fontId, float size, float x, float y, float width, float height, uint textId, TextAlign align, TextStyle style, RgbaColor color, System.Nullable<float> spacing = null);
     void DrawTextLayout(uint fontId, float size, float x, float y, float width, float height, System.Text.StringBuilder text, TextAlign align, TextStyle style, RgbaColor color, bool showCursor = false, System.Nullable<float> spacing = null);
-    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
-    float MeasureLines(uint fontId, float size, uint textId);
-    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
-    float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
+    float MeasureTextWidth(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint fontId, float size, uint textId);
+    float MeasureTextWidth(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint fontId, float size, System.Text.StringBuilder text);
     void DrawMarkers(float size, RgbaColor color, uint fontId);
 }
 

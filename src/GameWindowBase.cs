@@ -366,9 +366,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		pointerColor = color;
 	}
 
-	private static void DefaultDraw(IScreenRenderer target, float x, float y, uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
+	private static void DefaultDraw(IScreenRenderer target, float x, float y, uint sheet, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
-		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(layout, frame) == 0.0f)
+		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(sheet, frame) == 0.0f)
 		{
 			float width = (SessionRunner.Instance.ActiveWindow.ScreenRect.Width * 1.0f) / 50.0f;
 			float height = width*1.5f;
@@ -391,7 +391,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			);
 		}
 		else
-		{target.DrawTile(layout, frame, x, y, 0.0f, scale, style, color);}
+		{target.DrawTile(sheet, frame, x, y, 0.0f, scale, style, color);}
 	}
 
 	public float MeasureWidth(uint id, uint frame)
@@ -412,23 +412,23 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public RgbColor GetGlyphBounds(uint id, uint frame)
 	{return sheets.GetGlyphBounds(id, frame);}
 
-	public float MeasureWrapped(uint font, float scale, uint textId, float? spacing = null)
+	public float MeasureTextWidth(uint font, float scale, uint textId, float? spacing = null)
 	{
 		if(textId == StringRegistry.DefaultKey)
 		{return 0.0f;}
 	
-		return MeasureBuilder(font, scale, SessionRunner.Instance.Registry.GetText(textId), spacing);
+		return MeasureTextWidth(font, scale, SessionRunner.Instance.Registry.GetText(textId), spacing);
 	}
 
-	public float MeasureLines(uint font, float scale, uint textId)
+	public float MeasureTextHeight(uint font, float scale, uint textId)
 	{
 		if(textId == StringRegistry.DefaultKey)
 		{return 0.0f;}
 	
-		return MeasureBuilderLines(font, scale, SessionRunner.Instance.Registry.GetText(textId));
+		return MeasureTextHeight(font, scale, SessionRunner.Instance.Registry.GetText(textId));
 	}
 
-	public float MeasureBuilder(uint font, float scale, StringBuilder text, float? spacing = null) 
+	public float MeasureTextWidth(uint font, float scale, StringBuilder text, float? spacing = null) 
 	{
 		FontMetrics metrics = sheets.GetMetrics(font);
 		float letterSpacing = -(float)metrics.GlyphPadding;
@@ -438,7 +438,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return LayoutText(font, scale, 0.0f, 0.0f, 0.0f, text, TextAlign.None, letterSpacing, false, 0, TextLayoutMode.Probe);
 	}
 
-	public float MeasureBuilderLines(uint font, float scale, StringBuilder text)
+	public float MeasureTextHeight(uint font, float scale, StringBuilder text)
 	{
 		FontMetrics metrics = sheets.GetMetrics(font);
 

@@ -123,7 +123,7 @@ internal class HubMenuScreen : BaseMenuScreen
         float columnWidth = ColumnWidth;
         float textSize = bounds.Height * (0.13f - 0.02f * progress);
         StringBuilder measureText = new StringBuilder(StringTable.Get(20835));
-        float lineHeight = renderer.MeasureBuilderLines(3u, textSize, measureText);
+        float lineHeight = renderer.MeasureTextHeight(3u, textSize, measureText);
         renderer.DrawTextLayout(3u, textSize, bounds.Left, textY, columnWidth, lineHeight, stats.PercentageCompleteText, TextAlign.TopCenter, TextStyle.Plain, percentColor, false, null);
         textY += lineHeight;
         renderer.DrawTextAligned(3u, textSize * 0.4f, bounds.Left, textY, columnWidth, 1000f, 41u, TextAlign.TopCenter, TextStyle.Plain, captionColor, null);

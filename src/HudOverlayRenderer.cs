@@ -611,8 +611,8 @@ class HudOverlayRenderer : Renderer {
             position.SetPolar(GameSession.Instance.StartAngle - 180f, 45f);
             position.Y = position.Y * 0.75f;
             uint text = distanceText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = position.X - width * 0.5f;
             float top = position.Y - height * 0.5f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
@@ -623,8 +623,8 @@ class HudOverlayRenderer : Renderer {
             position.SetPolar(GameSession.Instance.StartAngle, 75f);
             position.Y = position.Y * 0.75f;
             uint text = speedText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = position.X - width * 0.5f;
             float top = position.Y - height * 0.5f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
@@ -634,8 +634,8 @@ class HudOverlayRenderer : Renderer {
         // controls
         if ((flags & RenderFlags.SkipRightPanels) != RenderFlags.SkipRightPanels) {
             uint text = leftControlsText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = renderer.Bounds.Left + LayoutConstants.HeaderHeight * 1.1f;
             float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
@@ -643,8 +643,8 @@ class HudOverlayRenderer : Renderer {
         }
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             uint text = rightControlsText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = renderer.Bounds.Right - LayoutConstants.HeaderHeight * 1.1f - width;
             float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
             renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
@@ -657,8 +657,8 @@ class HudOverlayRenderer : Renderer {
         float measureSize = 18f;
         float textSize = measureSize * (1f - fade * 0.2f);
         float lineSpacing = 2f;
-        float width = renderer.MeasureBuilder(font, measureSize, text, lineSpacing);
-        float height = renderer.MeasureBuilderLines(font, measureSize, text) * 2f;
+        float width = renderer.MeasureTextWidth(font, measureSize, text, lineSpacing);
+        float height = renderer.MeasureTextHeight(font, measureSize, text) * 2f;
         float left = renderer.Bounds.Left + (renderer.Bounds.Width - width) / 2f;
         float top = renderer.Bounds.Bottom - height;
 

@@ -194,7 +194,7 @@ internal class IconPainter
         /// </summary>
         private static float GetTextWidth(float height, uint textId)
         {
-            return SessionRunner.Instance.TextMeasurer.MeasureWrapped(2u, height * textShare * 1.1f, textId, null);
+            return SessionRunner.Instance.TextMeasurer.MeasureTextWidth(2u, height * textShare * 1.1f, textId, null);
         }
     }
 

@@ -163,8 +163,8 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.TextMeasurer.MeasureBuilder(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder, null);
-        float height = SessionRunner.Instance.TextMeasurer.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder);
+        float width = SessionRunner.Instance.TextMeasurer.MeasureTextWidth(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder, null);
+        float height = SessionRunner.Instance.TextMeasurer.MeasureTextHeight(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder);
         float spacing = this.titleItem.FontSize;
         this.titleItem.SetSize(width, height);
         if (this.confirmItem.SizeY == 0f)

@@ -239,7 +239,7 @@ class TextInput : Entity
     {
         get
         {
-            return SessionRunner.Instance.TextMeasurer.MeasureBuilder(this.fontId, this.fontSize, this.text, this.LetterSpacing);
+            return SessionRunner.Instance.TextMeasurer.MeasureTextWidth(this.fontId, this.fontSize, this.text, this.LetterSpacing);
         }
     }
 

@@ -155,10 +155,10 @@ public class WindowTests
             GameWindowBase window = SessionRunner.Instance.ActiveWindow;
             Load(2u, 18586);
             StringBuilder hello = new StringBuilder("Hello Rat Race");
-            float width = window.MeasureBuilder(2u, 20f, hello);
-            Assert.Equal(2f * width, window.MeasureBuilder(2u, 40f, hello), 3);
-            Assert.True(window.MeasureBuilder(2u, 20f, new StringBuilder("AV")) < window.MeasureBuilder(2u, 20f, new StringBuilder("A")) + window.MeasureBuilder(2u, 20f, new StringBuilder("V")));
-            Assert.Equal(2f * window.MeasureBuilderLines(2u, 20f, hello), window.MeasureBuilderLines(2u, 20f, new StringBuilder("Hello\nRat Race")), 3);
+            float width = window.MeasureTextWidth(2u, 20f, hello);
+            Assert.Equal(2f * width, window.MeasureTextWidth(2u, 40f, hello), 3);
+            Assert.True(window.MeasureTextWidth(2u, 20f, new StringBuilder("AV")) < window.MeasureTextWidth(2u, 20f, new StringBuilder("A")) + window.MeasureTextWidth(2u, 20f, new StringBuilder("V")));
+            Assert.Equal(2f * window.MeasureTextHeight(2u, 20f, hello), window.MeasureTextHeight(2u, 20f, new StringBuilder("Hello\nRat Race")), 3);
 
             window.Clear(new RgbColor((byte)0, (byte)0, (byte)0));
             window.DrawTextLayout(2u, 40f, -200f, -50f, 400f, 100f, hello, TextAlign.None, TextStyle.Normal, new RgbaColor(1f, 1f, 1f, 1f));
