@@ -8,9 +8,9 @@ using System.Collections.Generic;
 
 internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer, IScreenRenderer, InputState
 {
-	protected const uint SmallLaneCount = 2;
+	protected const uint ButtonLaneCount = 2;
 
-	protected const uint LargeLaneCount = 10;
+	protected const uint TouchLaneCount = 10;
 
 	protected Viewport viewport;
 
@@ -32,9 +32,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	private SpriteSheetStore sheets;
 
-	private StrokeTracker[] primaryTracks = new StrokeTracker[SmallLaneCount];
+	private StrokeTracker[] primaryTracks = new StrokeTracker[ButtonLaneCount];
 
-	private StrokeTracker[] secondaryTracks = new StrokeTracker[LargeLaneCount];
+	private StrokeTracker[] secondaryTracks = new StrokeTracker[TouchLaneCount];
 
 	internal abstract void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers);
 
@@ -195,7 +195,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected void EndPrimaryTracks(float x, float y)
 	{
-		for(uint lane = 0; lane < SmallLaneCount; lane ++)
+		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Update(x, y, SessionRunner.Instance.ElapsedMilliseconds);}
 	}
 
@@ -205,10 +205,10 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 		long now = SessionRunner.Instance.ElapsedMilliseconds;
 	
-		for(uint primaryLane = 0; primaryLane < SmallLaneCount; primaryLane ++)
+		for(uint primaryLane = 0; primaryLane < ButtonLaneCount; primaryLane ++)
 		{primaryTracks[primaryLane].SetTime(now);}
 
-		for(uint secondaryLane = 0; secondaryLane < LargeLaneCount; secondaryLane ++)
+		for(uint secondaryLane = 0; secondaryLane < TouchLaneCount; secondaryLane ++)
 		{secondaryTracks[secondaryLane].SetTime(now);}
 	}
 
@@ -225,7 +225,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected void ReleasePrimaryLanes()
 	{
-		for(uint lane = 0; lane < SmallLaneCount; lane ++)
+		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Reset();}
 	}
 
@@ -266,7 +266,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	
 	protected uint? FindFreeSecondary()
 	{
-		for(uint lane = 0; lane < LargeLaneCount; lane ++)
+		for(uint lane = 0; lane < TouchLaneCount; lane ++)
 		{
 			if(IsTouchDown(lane) == false)
 			{return lane;}
@@ -723,7 +723,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		for(uint secondaryLane = 0; secondaryLane < GetTouchCount(); secondaryLane ++)
 		{
 			StringBuilder secondaryLabel = new StringBuilder();
-			secondaryLabel.Append((uint)secondaryLane);
+			secondaryLabel.Append(secondaryLane);
 			
 			if(IsTouchDown(secondaryLane) == true)
 			{
@@ -740,10 +740,10 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			}
 		}
 		
-		for(uint primaryLane = 0; primaryLane < SmallLaneCount; primaryLane ++)
+		for(uint primaryLane = 0; primaryLane < ButtonLaneCount; primaryLane ++)
 		{
 			StringBuilder primaryLabel = new StringBuilder();
-			primaryLabel.Append((uint)primaryLane);
+			primaryLabel.Append(primaryLane);
 			
 			if(IsButtonDown(primaryLane) == true)
 			{
@@ -830,12 +830,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void ResetButtons()
 	{
-		for(uint lane = 0; lane < SmallLaneCount; lane ++)
+		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Reset();}
 	}
 
 	public uint GetTouchCount()
-	{return LargeLaneCount;}
+	{return TouchLaneCount;}
 
 	public bool IsTouchDown(uint lane)
 	{
@@ -871,7 +871,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void ResetTouches()
 	{
-		for(uint lane = 0; lane < LargeLaneCount; lane ++)
+		for(uint lane = 0; lane < TouchLaneCount; lane ++)
 		{secondaryTracks[lane].Reset();}
 	}
 
@@ -882,10 +882,10 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	}
 
 	private bool IsPrimaryLane(uint lane)
-	{return lane < SmallLaneCount;}
+	{return lane < ButtonLaneCount;}
 
 	private bool IsSecondaryLane(uint lane)
-	{return lane < LargeLaneCount;}
+	{return lane < TouchLaneCount;}
 
 	private float ToScreenX(float value)
 	{return ScreenRect.Left + (value * ScreenRect.Width);}
@@ -895,14 +895,14 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	internal struct NamePair
 	{
-		public string Primary;
+		public string Name;
 
-		public string Secondary;
+		public string Value;
 
-		public NamePair(string primary, string secondary)
+		public NamePair(string name, string value)
 		{
-			Primary = primary;
-			Secondary = secondary;
+			Name = name;
+			Value = value;
 		}
 	}
 
