@@ -47,7 +47,7 @@ class SpriteSheetReader
             privHeight = privFile.ReadUInt32();
 
             //Is there font information
-            if ((privFlags & 1) != 0)
+            if ((privFlags & SpriteSheetWriter.FlagHasFontSection) != 0)
             {
                 ReadFontSection();
             }
@@ -104,7 +104,7 @@ class SpriteSheetReader
 
     public bool HasFrameOffsets
     {
-        get { return (privFlags & 2) != 0; }
+        get { return (privFlags & SpriteSheetWriter.FlagHasFrameOffsets) != 0; }
     }
 
     public uint Width
@@ -119,7 +119,7 @@ class SpriteSheetReader
 
     public bool HasFontSection
     {
-        get { return (privFlags & 1) != 0; }
+        get { return (privFlags & SpriteSheetWriter.FlagHasFontSection) != 0; }
     }
 
     public uint FontSize
