@@ -399,10 +399,10 @@ interface ILoadQueue {
 interface ITextMeasurer {
     float MeasureWidth(uint id, uint frame);
     float MeasureHeight(uint id, uint frame);
-    float MeasureAscent(uint id, uint frame);
-    float MeasureDescent(uint id, uint frame);
+    float MeasureOriginX(uint id, uint frame);
+    float MeasureOriginY(uint id, uint frame);
     float MeasureLineSpacing(uint id, uint frame);
-    RgbColor GetGlyphBounds(uint id, uint frame);
+    RgbColor GetFrameColor(uint id, uint frame);
     float MeasureTextWidth(uint font, float scale, uint textId, System.Nullable<float> spacing = null);
     float MeasureTextHeight(uint font, float scale, uint textId);
     float MeasureTextWidth(uint font, float scale, System.Text.StringBuilder text, System.Nullable<float> spacing = null);

@@ -400,17 +400,17 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public float MeasureHeight(uint id, uint frame)
 	{return sheets.MeasureHeight(id, frame);}
 
-	public float MeasureAscent(uint id, uint frame)
-	{return sheets.MeasureAscent(id, frame);}
+	public float MeasureOriginX(uint id, uint frame)
+	{return sheets.MeasureOriginX(id, frame);}
 
-	public float MeasureDescent(uint id, uint frame)
-	{return sheets.MeasureDescent(id, frame);}
+	public float MeasureOriginY(uint id, uint frame)
+	{return sheets.MeasureOriginY(id, frame);}
 
 	public float MeasureLineSpacing(uint id, uint frame)
 	{return sheets.MeasureLineSpacing(id, frame);}
 
-	public RgbColor GetGlyphBounds(uint id, uint frame)
-	{return sheets.GetGlyphBounds(id, frame);}
+	public RgbColor GetFrameColor(uint id, uint frame)
+	{return sheets.GetFrameColor(id, frame);}
 
 	public float MeasureTextWidth(uint font, float scale, uint textId, float? spacing = null)
 	{
@@ -668,8 +668,8 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{
 			if(showCursor == true)
 			{
-				float baseDescent = ((MeasureDescent(font, 65) - 1.0f) * glyphScale);
-				float cursorDescent = ((MeasureDescent(font, 124) - 1.0f) * glyphScale);
+				float baseDescent = ((MeasureOriginY(font, 65) - 1.0f) * glyphScale);
+				float cursorDescent = ((MeasureOriginY(font, 124) - 1.0f) * glyphScale);
 				float descentOffset = cursorDescent - baseDescent;
 
 				float cursorHeight = ((MeasureHeight(font, 124) - 3.0f) * glyphScale);
@@ -683,7 +683,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 					if((align & TextAlign.Right) != 0)
 					{x += width;}
 					
-					x += (MeasureAscent(font, 124) - 1.0f) * glyphScale;
+					x += (MeasureOriginX(font, 124) - 1.0f) * glyphScale;
 				}
 
 				batch.DrawRotated(124, x, y, 0.0f, glyphScale);

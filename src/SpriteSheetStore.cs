@@ -110,13 +110,13 @@ internal class SpriteSheetStore : IDisposable
 		return item == null ? 0.0f : item.Height;
 	}
 
-	public float MeasureAscent(uint id, uint frame)
+	public float MeasureOriginX(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
 		return item == null ? 0.0f : item.OriginX;
 	}
 
-	public float MeasureDescent(uint id, uint frame)
+	public float MeasureOriginY(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
 		return item == null ? 0.0f : item.OriginY;
@@ -129,7 +129,7 @@ internal class SpriteSheetStore : IDisposable
 		return font.LineSpacing * font.Size;
 	}
 
-	public RgbColor GetGlyphBounds(uint id, uint frame)
+	public RgbColor GetFrameColor(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
 		return item == null ? new RgbColor(0, 0, 0) : item.Color;
