@@ -616,9 +616,9 @@ interface IScreenRenderer {
     void ResetClip();
     void DrawPointer();
     void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style);
-    void DrawCellStyled(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style);
+    void DrawStretched(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style);
     void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style, RgbaColor color);
-    void DrawCellStyled(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
+    void DrawStretched(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
     void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style);
     void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style);
     void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style);

@@ -460,12 +460,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawCell(id, frame, x, y, size);
 	}
 
-	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style)
+	public void DrawStretched(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style)
 	{
 		ApplyStyle(style);
 		ApplyColor(new RgbaColor(255, 255, 255));
 
-		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
+		sheets.DrawStretched(id, frame, x1, y1, x2, y2, width);
 	}
 
 	public void DrawCell(uint id, uint frame, float x, float y, float size, TextStyle style, RgbaColor color)
@@ -476,12 +476,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawCell(id, frame, x, y, size);
 	}
 
-	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color)
+	public void DrawStretched(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
+		sheets.DrawStretched(id, frame, x1, y1, x2, y2, width);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style)

@@ -744,7 +744,7 @@ class HudOverlayRenderer : Renderer {
         y1 += pointer.Y;
         x2 += pointer.X;
         y2 += pointer.Y;
-        renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
+        renderer.DrawStretched(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
     }
 
     public void DrawOutlineRect (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {

@@ -267,7 +267,7 @@ internal class HudTheme : ControlData
 
 		float left = x + item.SizeX / 2.0f - width / 2.0f;
 
-		renderer.DrawCellStyled(
+		renderer.DrawStretched(
 			7,
 			6,
 			left,
@@ -279,7 +279,7 @@ internal class HudTheme : ControlData
 			new RgbaColor(160, 255, 255, 128).ScaleAlphaPercent(alpha)
 		);
 
-		renderer.DrawCellStyled(
+		renderer.DrawStretched(
 			7,
 			6,
 			renderer.Bounds.Left,
@@ -311,7 +311,7 @@ internal class HudTheme : ControlData
 
 		float left = x + item.SizeX / 2.0f - width / 2.0f;
 
-		renderer.DrawCellStyled(
+		renderer.DrawStretched(
 			7,
 			6,
 			left,
@@ -347,7 +347,7 @@ internal class HudTheme : ControlData
 
 		float left = x + item.SizeX / 2.0f - width / 2.0f;
 
-		renderer.DrawCellStyled(
+		renderer.DrawStretched(
 			7,
 			6,
 			left,

@@ -583,7 +583,7 @@ internal class IconPainter
             float x4 = x + 0.68f * width;
             float y4 = y + 0.68f * height;
 
-            overlay.DrawCellStyled(6u, this.ItemId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
+            overlay.DrawStretched(6u, this.ItemId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconColor));
 
             if (this.OverlayId.HasValue)
             {
@@ -768,10 +768,10 @@ internal class IconPainter
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
-            overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
-            overlay.DrawCellStyled(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
 
             overlay.DrawCell(6u, 10u, x2, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
             overlay.DrawCell(6u, 10u, x3, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
@@ -941,10 +941,10 @@ internal class IconPainter
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
-            overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
-            overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
         }
 
         public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, BoundingBox area)

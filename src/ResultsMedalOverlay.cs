@@ -184,7 +184,7 @@ internal class ResultsMedalOverlay : ScreenElement
             2f
         );
 
-        viewport.DrawCellStyled(
+        viewport.DrawStretched(
             7,
             6,
             viewport.Bounds.Left,

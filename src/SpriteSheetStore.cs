@@ -143,7 +143,7 @@ internal class SpriteSheetStore : IDisposable
 	}
 
 	// the frame stretched from (x1, y1) to (x2, y2), width wide
-	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width)
+	public void DrawStretched(uint id, uint frame, float x1, float y1, float x2, float y2, float width)
 	{
 		float length = MathUtil.Magnitude(x2 - x1, y2 - y1);
 		if(length == 0.0f)
