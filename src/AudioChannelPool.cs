@@ -299,7 +299,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
     {
         get
         {
-            if (!SessionRunner.Instance.Session.HasChanges)
+            if (!SessionRunner.Instance.Session.IsProfileLoaded)
                 return SessionRunner.Instance.DefaultMasterVolume;
 
             return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume);
@@ -381,7 +381,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         {
             float volume;
 
-            if (!SessionRunner.Instance.Session.HasChanges)
+            if (!SessionRunner.Instance.Session.IsProfileLoaded)
                 volume = SessionRunner.Instance.DefaultMusicVolume;
 
             else

@@ -366,7 +366,7 @@ interface ISession {
     bool LoadProfile(string name);
     void SaveProfile(string name);
     void ClearAll();
-    bool HasChanges
+    bool IsProfileLoaded
     {
         get;
     }

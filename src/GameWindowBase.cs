@@ -771,7 +771,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	{
 		get
 		{
-			if(SessionRunner.Instance.Session.HasChanges == false)
+			if(SessionRunner.Instance.Session.IsProfileLoaded == false)
 			{return SessionRunner.Instance.DefaultSensitivity;}
 		
 			return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity);

@@ -44,7 +44,7 @@ internal class ProfileStore : ISession
     public SettingsFiles Settings { get { return settings; } }
 
     // name of the loaded profile
-    public string Label { get { return current; } }
+    public string LoadedProfileName { get { return current; } }
 
     public uint SlotCount { get { return (uint)Names.Count; } }
 
@@ -120,7 +120,7 @@ internal class ProfileStore : ISession
     }
 
     // a profile is loaded
-    public bool HasChanges { get { return current != null; } }
+    public bool IsProfileLoaded { get { return current != null; } }
 
     public string LastSavedName { get { return lastSaved; } }
 

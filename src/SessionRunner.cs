@@ -177,7 +177,7 @@ internal class SessionRunner : IRunner
 
     public ISettingsFile ProfileSettings { get { return profiles.Settings.Profile; } }
 
-    public string SessionLabel { get { return profiles.Label; } }
+    public string LoadedProfileName { get { return profiles.LoadedProfileName; } }
 
     public long FrameCount { get { return window.FrameCount; } }
 

@@ -34,7 +34,7 @@ public class PlatformTests
     {
         UserFolder folder = NewFolder();
         ProfileStore session = new ProfileStore(folder);
-        Assert.False(session.HasChanges);
+        Assert.False(session.IsProfileLoaded);
         session.SaveProfile("Bob");
         session.SaveProfile("Ann/1");
         session.Settings.Profile.SetValue("best", 42);
@@ -47,7 +47,7 @@ public class PlatformTests
         Assert.Equal("Bob", restarted.GetProfileName(0));
         Assert.Equal("Cat", restarted.GetProfileName(1));
         Assert.True(restarted.LoadProfile("Cat"));
-        Assert.True(restarted.HasChanges);
+        Assert.True(restarted.IsProfileLoaded);
         Assert.Equal(42, restarted.Settings.Profile.GetInt("best", 0));
         Assert.True(restarted.DeleteProfile("Bob"));
         Assert.False(restarted.LoadProfile("Bob"));
