@@ -95,9 +95,9 @@ internal class PixelBuffer
         {
             for (uint column = 0u; column < PaddedWidth; column++)
             {
-                RgbaColor testPixel = GetPixel(column, PaddedHeight - 1u - row);
+                RgbaColor bottomPixel = GetPixel(column, PaddedHeight - 1u - row);
                 SetPixel(column, PaddedHeight - 1u - row, GetPixel(column, row));
-                SetPixel(column, row, testPixel);
+                SetPixel(column, row, bottomPixel);
             }
         }
 
@@ -188,9 +188,9 @@ internal class PixelBuffer
         {
             for (uint column = 0u; column < regionWidth; column++)
             {
-                RgbaColor testPixel = GetPixel(sourceX + column, sourceY + row);
-                RgbaColor testPixel2 = target.GetPixel(targetX + column, targetY + row);
-                target.SetPixel(targetX + column, targetY + row, FloatColor.Blend(testPixel, testPixel2, mode).ToColor);
+                RgbaColor sourcePixel = GetPixel(sourceX + column, sourceY + row);
+                RgbaColor targetPixel = target.GetPixel(targetX + column, targetY + row);
+                target.SetPixel(targetX + column, targetY + row, FloatColor.Blend(sourcePixel, targetPixel, mode).ToColor);
             }
         }
     }
@@ -288,8 +288,7 @@ internal class PixelBuffer
             return value;
         }
 
-        int result = value;
-        result = value * 255 / alpha;
+        int result = value * 255 / alpha;
         return (byte)result;
     }
 
