@@ -221,8 +221,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsSoundIndexValid(index))
             return false;
 
-        TSound sound = sounds[(int)index];
-        return sound.IsLoaded;
+        return sounds[(int)index].IsLoaded;
     }
 
     public void UnloadSound(uint index)
@@ -233,8 +232,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsSoundIndexValid(index))
             return;
 
-        TSound sound = sounds[(int)index];
-        sound.Unload();
+        sounds[(int)index].Unload();
     }
 
     public void LoadSound(uint index, string path)
@@ -259,8 +257,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsTrackIndexValid(index))
             return false;
 
-        TTrack track = tracks[(int)index];
-        return track.IsLoaded;
+        return tracks[(int)index].IsLoaded;
     }
 
     public void UnloadMusic(uint index)
@@ -271,8 +268,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsTrackIndexValid(index))
             return;
 
-        TTrack track = tracks[(int)index];
-        track.Unload();
+        tracks[(int)index].Unload();
     }
 
     public void LoadMusic(uint index, string path)

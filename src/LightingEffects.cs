@@ -16,7 +16,6 @@ internal class LightingEffects
 
 	public static PixelBuffer ApplyHighlight(char ch, uint amount, PixelBuffer source) 
 	{
-		PixelBuffer buffer = source;
         System.Collections.Generic.SortedDictionary<float, RgbaColor> ramp = new System.Collections.Generic.SortedDictionary<float, RgbaColor>();
 
 		ramp.Add(-0.65f, new RgbaColor(255,255,255,192));
@@ -25,9 +24,9 @@ internal class LightingEffects
 			
 		ramp.Add(0.0f, new RgbaColor(255,255,255,136));
 			 
-		PixelBuffer shaded = GradientFilter.ApplyRamp(buffer, amount, ramp);
+		PixelBuffer shaded = GradientFilter.ApplyRamp(source, amount, ramp);
 
-		PixelBuffer result = buffer;
+		PixelBuffer result = source;
 
 		for (uint pass = 0; pass < 10; pass++)
 		{

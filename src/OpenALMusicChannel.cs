@@ -31,9 +31,7 @@ class OpenALMusicChannel
 
     protected override void StartTrack(MusicTrack track, float volume, float pitch)
     {
-        OpenALSound handle = ((OpenALMusicTrack)track).Sound;
-
-        voice.Play(handle, volume, pitch, true);
+        voice.Play(((OpenALMusicTrack)track).Sound, volume, pitch, true);
     }
 
 

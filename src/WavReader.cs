@@ -9,8 +9,7 @@ internal class WavReader
     {
         int channels, bitsPerSample, sampleRate;
         byte[] data = ReadWavData(stream, out channels, out bitsPerSample, out sampleRate);
-        SoundBuffer buffer = new SoundBuffer(SoundBuffer.GetFormat(channels, bitsPerSample), sampleRate, data);
-        return buffer;
+        return new SoundBuffer(SoundBuffer.GetFormat(channels, bitsPerSample), sampleRate, data);
     }
 
     public static byte[] ReadWavData(Stream stream, out int channels, out int bitsPerSample, out int sampleRate)
