@@ -29,10 +29,10 @@ class ColoredTextBox : RectItem
         RgbaColor bottom_color = new RgbaColor(privColor, 0.2f + 0.15f * highlight / 100f).ScaleAlphaPercent(parent.Progress);
         float border = Height * BORDER_SCALE;
 
-        renderer.DrawGradientQuad(x + border, y + border, Width - border * 2f, Height - border * 2f, TextStyle.Default, top_color, top_color, bottom_color, bottom_color);
+        renderer.DrawGradientQuad(x + border, y + border, Width - border * 2f, Height - border * 2f, TextStyle.Normal, top_color, top_color, bottom_color, bottom_color);
 
         RgbaColor text_color = new RgbaColor(1f, 1f, 1f, 0.75f + 0.25f * highlight / 100f);
 
-        renderer.DrawTextLayout(privFontId, Height * TEXT_SCALE, x, y, Width, Height, privText, TextAlign.Center, TextStyle.Default, text_color.ScaleAlphaPercent(parent.Progress), false, null);
+        renderer.DrawTextLayout(privFontId, Height * TEXT_SCALE, x, y, Width, Height, privText, TextAlign.Center, TextStyle.Normal, text_color.ScaleAlphaPercent(parent.Progress), false, null);
     }
 }

@@ -234,13 +234,13 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// additive
-	protected override void ApplyHighlightStyle()
+	protected override void ApplyAdditiveStyle()
 	{
 		GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.One);
 	}
 
 	// multiplies
-	protected override void ApplyAccentStyle()
+	protected override void ApplyMultiplyStyle()
 	{
 		GL.BlendFunc(BlendingFactorSrc.DstColor, BlendingFactorDest.OneMinusSrcAlpha);
 	}

@@ -178,10 +178,8 @@ enum EighthIndex : uint {
 enum TextStyle : int
 {
     Normal,
-    Highlight,
-    Accent,
-    None = 0, Default = 0, Plain = 0, Additive = 1,
-    Blended = 0, Counted = 0, Outlined = 0, Proportional = 0, Shadowed = 0
+    Additive,
+    Multiply
 }
 
 enum EngineTextCode : uint

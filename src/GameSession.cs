@@ -385,9 +385,9 @@ class GameSession
             {
                 depth = 200;
             }
-            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
+            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Normal, new RgbaColor(1f, 0f, 0f, 0.75f), null);
             if (player.State == JumpButtonState.Instance)
-                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Normal, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
         {
@@ -422,13 +422,13 @@ class GameSession
         {
             timeText.Length = 0;
             timeText.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (bestTime > 0.0f)
         {
             timeText.Length = 0;
             timeText.AppendFormat(StringTable.Get(29853), bestTime);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Counted, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Normal, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)128), false, null);
         }
         if (titleFade.EasedAmount > 0.0f)
         {
@@ -446,7 +446,7 @@ class GameSession
 
         using (TraceScope scope = new TraceScope(StringTable.Get(29830), StringTable.Get(20263), ""))
         {
-            overlayBatch.Begin(7, TextStyle.Counted);
+            overlayBatch.Begin(7, TextStyle.Normal);
             hud.DrawCrosshair(renderer, overlayBatch);
             if (player.ShowsReplay)
             {

@@ -56,9 +56,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected abstract void ApplyNormalStyle();
 
-	protected abstract void ApplyHighlightStyle();
+	protected abstract void ApplyAdditiveStyle();
 
-	protected abstract void ApplyAccentStyle();
+	protected abstract void ApplyMultiplyStyle();
 
 	protected abstract float NormalizedX
 	{
@@ -147,15 +147,15 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 				break;
 			}
 
-			case TextStyle.Highlight:
+			case TextStyle.Additive:
 			{
-				ApplyHighlightStyle();
+				ApplyAdditiveStyle();
 				break;
 			}
 
-			case TextStyle.Accent:
+			case TextStyle.Multiply:
 			{
-				ApplyAccentStyle();
+				ApplyMultiplyStyle();
 				break;
 			}
 
@@ -558,7 +558,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			float top = y + (sheet[frame].GetOffsetY(sheet[0]) * sheet[0].CellHeight * scale);
 			float width = sheet[frame].Width * scale;
 			float height = sheet[frame].Height * scale;
-			DrawQuad(left, top, width, height, TextStyle.Highlight, color);
+			DrawQuad(left, top, width, height, TextStyle.Additive, color);
 		}
 	}
 
@@ -736,7 +736,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 				StringBuilder secondaryFrame = new StringBuilder();
 				secondaryFrame.Append(secondaryState.FrameId);
-				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Width, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Width, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Additive, color);
 			}
 		}
 		
@@ -756,7 +756,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 				StringBuilder primaryFrame = new StringBuilder();
 				primaryFrame.Append(primaryState.FrameId);
-				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Width, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Width, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Additive, color);
 			}
 		}
 	}

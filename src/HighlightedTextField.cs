@@ -23,13 +23,13 @@ class HighlightedTextField : TextField
         RgbaColor bottom_color = new RgbaColor(0.5f, 1f, 0.75f, 0.1f + 0.05f * highlight / 100f).ScaleAlphaPercent(parent.Progress);
         float border = Height * BORDER_SCALE;
 
-        renderer.DrawGradientQuad(x + border, y + border, Width - border * 2f, Height - border * 2f, TextStyle.Default, top_color, top_color, bottom_color, bottom_color);
+        renderer.DrawGradientQuad(x + border, y + border, Width - border * 2f, Height - border * 2f, TextStyle.Normal, top_color, top_color, bottom_color, bottom_color);
 
         RgbaColor text_color = new RgbaColor(0.9f, 1f, 1f, 0.9f + 0.1f * highlight / 100f).ScaleAlphaPercent(parent.Progress);
 
         //Only show the caret when fully visible and on top
         bool show_caret = IsTopmost && CaretVisible && parent.Progress == 100f;
 
-        renderer.DrawTextLayout(privFontId, Height * TEXT_SCALE, x + border * 2f, y, Width - border * 2f, Height, ContentBuilder(), TextAlign.Left, TextStyle.Default, text_color, show_caret, null);
+        renderer.DrawTextLayout(privFontId, Height * TEXT_SCALE, x + border * 2f, y, Width - border * 2f, Height, ContentBuilder(), TextAlign.Left, TextStyle.Normal, text_color, show_caret, null);
     }
 }

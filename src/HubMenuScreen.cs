@@ -124,16 +124,16 @@ internal class HubMenuScreen : BaseMenuScreen
         float textSize = bounds.Height * (0.13f - 0.02f * progress);
         StringBuilder measureText = new StringBuilder(StringTable.Get(20835));
         float lineHeight = renderer.MeasureTextHeight(3u, textSize, measureText);
-        renderer.DrawTextLayout(3u, textSize, bounds.Left, textY, columnWidth, lineHeight, stats.PercentageCompleteText, TextAlign.TopCenter, TextStyle.Plain, percentColor, false, null);
+        renderer.DrawTextLayout(3u, textSize, bounds.Left, textY, columnWidth, lineHeight, stats.PercentageCompleteText, TextAlign.TopCenter, TextStyle.Normal, percentColor, false, null);
         textY += lineHeight;
-        renderer.DrawTextAligned(3u, textSize * 0.4f, bounds.Left, textY, columnWidth, 1000f, 41u, TextAlign.TopCenter, TextStyle.Plain, captionColor, null);
+        renderer.DrawTextAligned(3u, textSize * 0.4f, bounds.Left, textY, columnWidth, 1000f, 41u, TextAlign.TopCenter, TextStyle.Normal, captionColor, null);
 
         RgbaColor labelColor = new RgbaColor(1f, 1f, 1f, progress * 0.5f);
         float medalX = MedalColumnX;
         float rowY = ContentTop;
         float labelSize = bounds.Height * 0.04f;
 
-        medalBatch.Begin(6u, TextStyle.Shadowed);
+        medalBatch.Begin(6u, TextStyle.Normal);
         GameSession.Instance.Hud.DrawMedal(medalBatch, medalX, rowY, MedalSize, MedalSize, 0f, SpinAngle(30f, 120L), progress * 0.9f, ResultsIntermission.Medal.Bronze, false);
         rowY += RowSpacing;
         GameSession.Instance.Hud.DrawMedal(medalBatch, medalX, rowY, MedalSize, MedalSize, 0f, SpinAngle(60f, 118L), progress * 0.85f, ResultsIntermission.Medal.Silver, false);
@@ -144,11 +144,11 @@ internal class HubMenuScreen : BaseMenuScreen
         medalX = MedalColumnX + 20f;
         rowY = ContentTop;
         float labelWidth = labelSize * 3f;
-        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.BronzeCompleteText, TextAlign.MiddleLeft, TextStyle.Shadowed, labelColor, false, null);
+        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.BronzeCompleteText, TextAlign.MiddleLeft, TextStyle.Normal, labelColor, false, null);
         rowY += RowSpacing;
-        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.SilverCompleteText, TextAlign.MiddleLeft, TextStyle.Shadowed, labelColor, false, null);
+        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.SilverCompleteText, TextAlign.MiddleLeft, TextStyle.Normal, labelColor, false, null);
         rowY += RowSpacing;
-        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.GoldCompleteText, TextAlign.MiddleLeft, TextStyle.Shadowed, labelColor, false, null);
+        renderer.DrawTextLayout(3u, labelSize, medalX, rowY, labelWidth, MedalSize, stats.GoldCompleteText, TextAlign.MiddleLeft, TextStyle.Normal, labelColor, false, null);
     }
 
     private float ContentTop

@@ -615,8 +615,8 @@ class HudOverlayRenderer : Renderer {
             float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = position.X - width * 0.5f;
             float top = position.Y - height * 0.5f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
         }
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             Vec2 position = new Vec2();
@@ -627,8 +627,8 @@ class HudOverlayRenderer : Renderer {
             float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = position.X - width * 0.5f;
             float top = position.Y - height * 0.5f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
         }
 
         // controls
@@ -638,8 +638,8 @@ class HudOverlayRenderer : Renderer {
             float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = renderer.Bounds.Left + LayoutConstants.HeaderHeight * 1.1f;
             float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
         }
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             uint text = rightControlsText;
@@ -647,8 +647,8 @@ class HudOverlayRenderer : Renderer {
             float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = renderer.Bounds.Right - LayoutConstants.HeaderHeight * 1.1f - width;
             float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
         }
     }
 
@@ -664,9 +664,9 @@ class HudOverlayRenderer : Renderer {
 
         RgbaColor fadeTop = new RgbaColor(0, 0, 0, 64).ScaleAlpha(fade);
         RgbaColor fadeBottom = new RgbaColor(0, 4, 4, 0xff).ScaleAlpha(fade);
-        renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
+        renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.Normal, fadeTop, fadeTop, fadeBottom, fadeBottom);
         
-        renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
+        renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Normal, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
     public void DrawCrosshair (IScreenRenderer renderer, IRenderTarget target) {
@@ -744,7 +744,7 @@ class HudOverlayRenderer : Renderer {
         y1 += pointer.Y;
         x2 += pointer.X;
         y2 += pointer.Y;
-        renderer.DrawStretched(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
+        renderer.DrawStretched(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Normal, color);
     }
 
     public void DrawOutlineRect (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
@@ -766,7 +766,7 @@ class HudOverlayRenderer : Renderer {
         x += pointer.X;
         y += pointer.Y;
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
-        renderer.DrawCell(7u, 4u, x, y, UiMetrics.SliderTrack * size, TextStyle.Default, color);
+        renderer.DrawCell(7u, 4u, x, y, UiMetrics.SliderTrack * size, TextStyle.Normal, color);
     }
 
     public void DrawGrid (IRenderTarget target) {

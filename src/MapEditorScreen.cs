@@ -276,7 +276,7 @@ internal class MapEditorScreen : Dialog
 		{
 			renderer.Clear(new RgbColor(0, 0, 0));
 		}
-		spriteBatch.Begin(7, TextStyle.Blended);
+		spriteBatch.Begin(7, TextStyle.Normal);
 		//World From Top - Grid
 		view.DrawGrid(spriteBatch);
 		spriteBatch.Accept(renderer);
@@ -287,10 +287,10 @@ internal class MapEditorScreen : Dialog
 		matrix.Translate(-view.OffsetX, -view.OffsetY, 0);
 		bodyScene.Transform = matrix;
 		bodyScene.ApplyTransform();
-		spriteBatch.Begin(5, TextStyle.Blended);
+		spriteBatch.Begin(5, TextStyle.Normal);
 		bodyScene.Draw(spriteBatch, 1);
 		spriteBatch.Accept(renderer);
-		spriteBatch.Begin(6, TextStyle.Blended);
+		spriteBatch.Begin(6, TextStyle.Normal);
 		map.Draw(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 

@@ -61,7 +61,7 @@ internal abstract class MenuScreen : Page
     }
     public virtual void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
     }
     public virtual void DrawOverlay(IScreenRenderer renderer, float x, float y, float width, float height)
     {

@@ -246,7 +246,7 @@ internal class ModalDialog : MenuScreen
     public static void DrawDialogFrame(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible)
     {
         renderer.SetTint(new RgbaColor(0, 0, 0, 160).ScaleAlphaPercent(progress));
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
     }
     public override void Close()
     {

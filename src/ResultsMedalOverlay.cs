@@ -178,7 +178,7 @@ internal class ResultsMedalOverlay : ScreenElement
             60.0f,
             description,
             TextAlign.Left,
-            TextStyle.Outlined,
+            TextStyle.Normal,
             color,
             false,
             2f
@@ -192,7 +192,7 @@ internal class ResultsMedalOverlay : ScreenElement
             viewport.Bounds.Right,
             viewport.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
             GameSession.Instance.Hud.ApplyDepthFade(30.0f) * fader.InterpolateEased(0.8f, 1f),
-            TextStyle.Outlined,
+            TextStyle.Normal,
             new RgbaColor(GameSession.Instance.Hud.ApplyDepthFade(0.4f) * fader.InterpolateEased(0.8f, 1f))
         );
     }

@@ -52,7 +52,7 @@ internal class RingBatchPool
         {
             activeLongBatch = liveLongBatch;
         }
-        activeLongBatch.Begin(6u, TextStyle.Counted);
+        activeLongBatch.Begin(6u, TextStyle.Normal);
         return activeLongBatch;
     }
 
@@ -72,7 +72,7 @@ internal class RingBatchPool
         {
             activeShortBatch = liveShortBatch;
         }
-        activeShortBatch.Begin(5u, TextStyle.Counted);
+        activeShortBatch.Begin(5u, TextStyle.Normal);
         return activeShortBatch;
     }
 
