@@ -138,14 +138,8 @@ enum SelectMode : int
 {
     Replace,
     Add,
-    Subtract,
-    Intersect,
-    Remove = Intersect,
-    Toggle = Subtract,
-    Cell = Replace,
-    PlayerStart = Add,
-    RedSwitch = Subtract,
-    BlueSwitch = Intersect
+    Toggle,
+    Remove
 }
 
 interface InputSource {
@@ -459,7 +453,7 @@ interface IShell {
 enum TextAlign : int
 {
     None = 0, HorizontalCenter = 1, Center = 5, BottomCenter = 9, Left = 0, TopCenter = 1, Right = 2, TopLeft = 0, VerticalCenter = 4, Bottom = 8, NoKerning = 16,
-    Justify = 0, CenterTop = 1, TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, Centre = 5, BottomLeft = 8, CenterBottom = 9
+    TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, BottomLeft = 8
 }
 
 interface IRunner {

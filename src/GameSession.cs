@@ -385,9 +385,9 @@ class GameSession
             {
                 depth = 200;
             }
-            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Normal, new RgbaColor(1f, 0f, 0f, 0.75f), null);
+            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.TopCenter, TextStyle.Normal, new RgbaColor(1f, 0f, 0f, 0.75f), null);
             if (player.State == JumpButtonState.Instance)
-                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.CenterBottom, TextStyle.Normal, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, depth, TextAlign.BottomCenter, TextStyle.Normal, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
         {

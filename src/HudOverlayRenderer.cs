@@ -666,7 +666,7 @@ class HudOverlayRenderer : Renderer {
         RgbaColor fadeBottom = new RgbaColor(0, 4, 4, 0xff).ScaleAlpha(fade);
         renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.Normal, fadeTop, fadeTop, fadeBottom, fadeBottom);
         
-        renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Normal, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
+        renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
     public void DrawCrosshair (IScreenRenderer renderer, IRenderTarget target) {

@@ -331,9 +331,9 @@ internal class IconPainter
 
                 case SelectMode.Add:
                     return 110;
-                case SelectMode.Subtract:
+                case SelectMode.Toggle:
                     return 111;
-                case SelectMode.Intersect:
+                case SelectMode.Remove:
                     return 112;
                 default:
                     return 109;
@@ -384,10 +384,10 @@ internal class IconPainter
                 case SelectMode.Add:
                     this.textBuffer.Append(StringTable.Get(20621));
                     break;
-                case SelectMode.Subtract:
+                case SelectMode.Toggle:
                     this.textBuffer.Append(StringTable.Get(20617));
                     break;
-                case SelectMode.Intersect:
+                case SelectMode.Remove:
                     this.textBuffer.Append(StringTable.Get(20619));
                     break;
             }
@@ -418,12 +418,12 @@ internal class IconPainter
 
                 if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftShift) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightShift))
                 {
-                    return SelectMode.Subtract;
+                    return SelectMode.Toggle;
                 }
 
                 if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftAlt) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightAlt))
                 {
-                    return SelectMode.Intersect;
+                    return SelectMode.Remove;
                 }
 
                 return this.mode;

@@ -92,11 +92,11 @@ internal class MapEditorScreen : Dialog
 		selectY += 24;
 		mainToolbar.AddChild(addSelectTool);
 		selectGroup.AddChild(addSelectTool);
-		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Subtract);
+		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Toggle);
 		selectY += 24;
 		mainToolbar.AddChild(toggleSelectTool);
 		selectGroup.AddChild(toggleSelectTool);
-		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Intersect);
+		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Remove);
 		selectY += 24;
 		mainToolbar.AddChild(removeSelectTool);
 		selectGroup.AddChild(removeSelectTool);

@@ -101,7 +101,7 @@ abstract class WaveSpawner : ScreenElement
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
-        font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.Left + 10, font.Bounds.Top + 25 - fade.EasedAmount * 5, font.Bounds.Width - 20, 60, SpriteIndex, TextAlign.Centre, TextStyle.Normal, colour, 2);
+        font.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), font.Bounds.Left + 10, font.Bounds.Top + 25 - fade.EasedAmount * 5, font.Bounds.Width - 20, 60, SpriteIndex, TextAlign.Center, TextStyle.Normal, colour, 2);
     }
 
     public override bool Collides

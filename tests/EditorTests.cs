@@ -81,7 +81,7 @@ public class EditorTests
         IconPainter.ToolGroupIcon editGroup = new IconPainter.ToolGroupIcon(24f);
         toolbar.AddChild(selectGroup);
         toolbar.AddChild(editGroup);
-        IconPainter.ToolIcon selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Cell);
+        IconPainter.ToolIcon selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Replace);
         IconPainter.ToolIcon wireTool = new IconPainter.WireIcon(24f, 24f);
         selectGroup.AddChild(selectTool);
         editGroup.AddChild(wireTool);
@@ -137,11 +137,11 @@ public class EditorTests
         map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Replace);
         map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Add);
         Assert.Equal(2u, map.SelectedCount);
-        map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Subtract);
+        map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Toggle);
         Assert.Equal(1u, map.SelectedCount);
-        map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Subtract);
+        map.ApplySelection(view, Drag(25f, 100f, 25f, 100f), SelectMode.Toggle);
         Assert.Equal(2u, map.SelectedCount);
-        map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Intersect);
+        map.ApplySelection(view, Drag(25f, 0f, 25f, 0f), SelectMode.Remove);
         Assert.Equal(100f, ((Wire)map.PropertyTarget).start.Y);
         map.ApplySelection(view, Drag(25f, 50f, 25f, 50f), SelectMode.Replace);
         Assert.Equal(0u, map.SelectedCount);
