@@ -342,8 +342,7 @@ interface ISettingsFile {
 enum BlendMode : int
 {
     Alpha = 0,
-    Additive,
-    Normal = Alpha
+    Additive
 }
 
 interface ISession {

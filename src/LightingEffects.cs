@@ -35,7 +35,7 @@ internal class LightingEffects
             
 		result = ImageFilters.Scale(result, 0.2f);
 
-		shaded.BlendInto(result, 10, 10, BlendMode.Normal);
+		shaded.BlendInto(result, 10, 10, BlendMode.Alpha);
 		
          
         return result;
