@@ -58,7 +58,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (ConnectionPoint point in connectionPoints)
         {
-            if (renderer.HasRotation || camera.IntersectsCircle(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
+            if (renderer.HasCameraDepth || camera.IntersectsCircle(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
             {
                 renderer.DrawQuad(target, point.Kind, point.Position.X, point.Position.Y, point.Radius);
             }

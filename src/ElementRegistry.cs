@@ -227,7 +227,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (T item in this.items.Values)
         {
-            if (renderer.HasRotation || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
+            if (renderer.HasCameraDepth || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
             {
                 item.Draw(renderer, target, editing);
             }

@@ -80,7 +80,7 @@ interface Renderer {
     float ApplyDepthFade(float alpha);
     void ProjectPoint(ref float x, ref float y);
     void ProjectPoint(float depth, ref float x, ref float y);
-    bool HasRotation {
+    bool HasCameraDepth {
         get;
     }
     float OffsetX {

@@ -190,7 +190,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public bool HasRotation {
+    public bool HasCameraDepth {
         get {
             return cameraDepth != 0f;
         }
