@@ -103,7 +103,7 @@ interface Renderer {
     void DrawButton(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, bool showDivider, bool useCamera);
     void DrawGauge(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, RgbColor spinnerColor, float progress, bool useCamera);
     void DrawGrid(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, RgbColor barColor, int barCount, int activeBars, bool highlightActive, bool useCamera);
-    Vec2 Pointer {
+    Vec2 OutlineOffset {
         get;
         set;
     }

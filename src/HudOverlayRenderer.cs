@@ -23,7 +23,7 @@ class HudOverlayRenderer : Renderer {
 
     bool fadeWithDepth;
 
-    Vec2 pointer;
+    Vec2 outlineOffset;
 
     List<Vec2> hexagonPoints;
 
@@ -108,12 +108,12 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public Vec2 Pointer {
+    public Vec2 OutlineOffset {
         get {
-            return pointer;
+            return outlineOffset;
         }
         set {
-            pointer = value;
+            outlineOffset = value;
         }
     }
 
@@ -732,7 +732,7 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
-        if (pointer.Length != 0f) {
+        if (outlineOffset.Length != 0f) {
             color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF * 2f);
             thickness *= 0.5f;
         }
@@ -740,10 +740,10 @@ class HudOverlayRenderer : Renderer {
             this.ProjectPoint(ref x1, ref y1);
             this.ProjectPoint(ref x2, ref y2);
         }
-        x1 += pointer.X;
-        y1 += pointer.Y;
-        x2 += pointer.X;
-        y2 += pointer.Y;
+        x1 += outlineOffset.X;
+        y1 += outlineOffset.Y;
+        x2 += outlineOffset.X;
+        y2 += outlineOffset.Y;
         renderer.DrawStretched(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Normal, color);
     }
 
@@ -756,15 +756,15 @@ class HudOverlayRenderer : Renderer {
 
     public void DrawOutlinePoint (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
         float alpha = color.AlphaF;
-        if (pointer.Length != 0f) {
+        if (outlineOffset.Length != 0f) {
             alpha *= 2f;
             size *= 0.5f;
         }
         if (useCamera) {
             this.ProjectPoint(ref x, ref y, ref alpha);
         }
-        x += pointer.X;
-        y += pointer.Y;
+        x += outlineOffset.X;
+        y += outlineOffset.Y;
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
         renderer.DrawCell(7u, 4u, x, y, UiMetrics.SliderTrack * size, TextStyle.Normal, color);
     }

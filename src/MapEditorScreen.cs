@@ -310,7 +310,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsVisible && IsPaused == false)
 		{
-			view.Pointer = new Vec2(0, 0);
+			view.OutlineOffset = new Vec2(0, 0);
 			//Multi Touch
 			InputState input = SessionRunner.Instance.Source;
 			if (input.IsTouchDown(0) && twoFingerPanStart.HasValue == false)
