@@ -227,11 +227,11 @@ interface IRenderTarget {
 enum ColorDepth : int
 {
     [TextIdAttribute(2000000008u)]
-    Red = 0,
+    Bits16 = 0,
     [TextIdAttribute(2000000009u)]
-    Green,
+    Bits24,
     [TextIdAttribute(2000000010u)]
-    Blue
+    Bits32
 }
 
 interface IInputSink {
