@@ -367,14 +367,14 @@ interface ISession {
     }
 }
 
-delegate void SheetGenerator(uint channel, ISheetStore engine);
+delegate void SheetGenerator(uint sheetId, ISheetStore engine);
 
 interface ILoadQueue {
-    void AddSheet(uint channel, SheetGenerator callback, bool repeat = false);
-    void AddSheet(uint channel, string name, bool repeat = false);
-    void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false);
-    void AddSound(uint channel, string name, bool restart = false);
-    void AddMusic(uint channel, string name);
+    void AddSheet(uint sheetId, SheetGenerator callback, bool repeat = false);
+    void AddSheet(uint sheetId, string name, bool repeat = false);
+    void AddSheet(uint sheetId, string name, bool repeat, bool nearest, bool restart = false);
+    void AddSound(uint slot, string name, bool restart = false);
+    void AddMusic(uint slot, string name);
     uint QueuedCount
     {
         get;

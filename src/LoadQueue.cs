@@ -10,45 +10,45 @@ internal class LoadQueue : ILoadQueue
     private uint loaded;
 
     // a sheet made by a generator
-    public void AddSheet(uint channel, SheetGenerator callback, bool repeat = false)
+    public void AddSheet(uint sheetId, SheetGenerator callback, bool repeat = false)
     {
-        Add(() => callback(channel, SessionRunner.Instance.SheetStore));
+        Add(() => callback(sheetId, SessionRunner.Instance.SheetStore));
     }
 
     // a sheet file of the sprite folder
-    public void AddSheet(uint channel, string name, bool repeat = false)
+    public void AddSheet(uint sheetId, string name, bool repeat = false)
     {
-        AddSheet(channel, name, repeat, false, false);
+        AddSheet(sheetId, name, repeat, false, false);
     }
 
-    public void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false)
+    public void AddSheet(uint sheetId, string name, bool repeat, bool nearest, bool restart = false)
     {
         Add(() =>
         {
-            if (restart || !SessionRunner.Instance.SheetStore.HasSheet(channel))
+            if (restart || !SessionRunner.Instance.SheetStore.HasSheet(sheetId))
             {
-                SessionRunner.Instance.SheetStore.Unload(channel);
-                new SpriteLoader(name, repeat, nearest).LoadInto(channel, SessionRunner.Instance.SheetStore);
+                SessionRunner.Instance.SheetStore.Unload(sheetId);
+                new SpriteLoader(name, repeat, nearest).LoadInto(sheetId, SessionRunner.Instance.SheetStore);
             }
         });
     }
 
     // a sound effect
-    public void AddSound(uint channel, string name, bool restart = false)
+    public void AddSound(uint slot, string name, bool restart = false)
     {
         Add(() =>
         {
-            if (restart || !SessionRunner.Instance.VoiceMixer.IsSoundLoaded(channel))
+            if (restart || !SessionRunner.Instance.VoiceMixer.IsSoundLoaded(slot))
             {
-                SessionRunner.Instance.VoiceMixer.LoadSound(channel, name);
+                SessionRunner.Instance.VoiceMixer.LoadSound(slot, name);
             }
         });
     }
 
     // a music track
-    public void AddMusic(uint channel, string name)
+    public void AddMusic(uint slot, string name)
     {
-        Add(() => SessionRunner.Instance.VoiceMixer.LoadMusic(channel, name));
+        Add(() => SessionRunner.Instance.VoiceMixer.LoadMusic(slot, name));
     }
 
     // resources registered
