@@ -30,14 +30,14 @@ class ControlsMenuScreen : BaseMenuScreen
     public override void OnStart()
     {
         //Value
-        sensitivitySlider.Percent = SessionRunner.Instance.Source.Sensitivity;
+        sensitivitySlider.Percent = SessionRunner.Instance.Source.DeadZone;
     }
 
     public override void OnItemFocused(Entity item)
     {
         if (item == sensitivitySlider)
         {
-            SessionRunner.Instance.Source.Sensitivity = sensitivitySlider.Percent;
+            SessionRunner.Instance.Source.DeadZone = sensitivitySlider.Percent;
         }
     }
 
@@ -45,7 +45,7 @@ class ControlsMenuScreen : BaseMenuScreen
     {
         if (item == defaultButton)
         {
-            sensitivitySlider.Percent = SessionRunner.Instance.Source.ResetSensitivity();
+            sensitivitySlider.Percent = SessionRunner.Instance.Source.ResetDeadZone();
         }
 
         if (item == backButton)

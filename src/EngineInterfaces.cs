@@ -522,8 +522,8 @@ interface IRunner {
 }
 
 interface InputState {
-    float ResetSensitivity();
-    float Sensitivity
+    float ResetDeadZone();
+    float DeadZone
     {
         get;
         set;

@@ -761,20 +761,20 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		}
 	}
 
-	public float ResetSensitivity()
+	public float ResetDeadZone()
 	{
-		SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity, true);
-		return SessionRunner.Instance.DefaultSensitivity;
+		SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultDeadZone, true);
+		return SessionRunner.Instance.DefaultDeadZone;
 	}
 
-	public float Sensitivity
+	public float DeadZone
 	{
 		get
 		{
 			if(SessionRunner.Instance.Session.IsProfileLoaded == false)
-			{return SessionRunner.Instance.DefaultSensitivity;}
+			{return SessionRunner.Instance.DefaultDeadZone;}
 		
-			return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity);
+			return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultDeadZone);
 		}
 
 		set
@@ -785,7 +785,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected float NormalizeDeadzone(float value)
 	{
-		float deadzone = Sensitivity * 0.01f;
+		float deadzone = DeadZone * 0.01f;
 		
 		if(value <= deadzone)
 		{return 0.0f;}

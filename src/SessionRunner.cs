@@ -140,7 +140,7 @@ internal class SessionRunner : IRunner
 
     internal int DefaultMusicVolume { get { return defaults.MusicVolume; } }
 
-    internal int DefaultSensitivity { get { return defaults.StickDeadZone; } }
+    internal int DefaultDeadZone { get { return defaults.StickDeadZone; } }
 
     // show the console's command list, or bring the console up
     public void ApplyView()
