@@ -143,7 +143,7 @@ internal class SessionRunner : IRunner
     internal int DefaultDeadZone { get { return defaults.StickDeadZone; } }
 
     // show the console's command list, or bring the console up
-    public void ApplyView()
+    public void ShowConsoleCommands()
     {
         if (compositor.Current == console)
         {
