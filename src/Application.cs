@@ -42,7 +42,7 @@ internal class DesktopApplication
     }
 }
 
-// platform flags read by the screens, and the console the log is echoed to (option G)
+// platform flags read by the screens, and the console the log is echoed to (option -Console)
 internal class DesktopConsole : HostConsole
 {
     // the exe is a console program: its console (or redirected output) is already there

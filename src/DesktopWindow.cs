@@ -39,7 +39,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 
 	private ResolutionChoice pendingMode;
 
-	// L: full screen; M: no vertical sync; N: draw the pointer markers
+	// -Fullscreen: full screen; -NoVSync: no vertical sync; -Markers: draw the pointer markers
 	internal override void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers)
 	{
 		window = new GameWindow(1280, 720, GraphicsMode.Default, name);
