@@ -182,7 +182,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	{
 		mouseX = x;
 		mouseY = y;
-		EndPrimaryTracks(NormalizedX, NormalizedY);
+		MovePrimaryTracks(NormalizedX, NormalizedY);
 	}
 
 	// the picture of the screen scale, centred in the window, and the screen in units

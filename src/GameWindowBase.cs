@@ -193,7 +193,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		SessionRunner.Instance.Compositor.OnPrimaryDown(lane, new BoundingBox(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
-	protected void EndPrimaryTracks(float x, float y)
+	protected void MovePrimaryTracks(float x, float y)
 	{
 		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Update(x, y, SessionRunner.Instance.ElapsedMilliseconds);}
@@ -238,7 +238,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		SessionRunner.Instance.Compositor.OnSecondaryDown(lane, new BoundingBox(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
-	protected void EndSecondaryTrack(uint lane, float x, float y)
+	protected void MoveSecondaryTrack(uint lane, float x, float y)
 	{
 		if(!IsSecondaryLane(lane) == true)
 		{return;}
@@ -246,7 +246,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		secondaryTracks[lane].Update(x, y, SessionRunner.Instance.ElapsedMilliseconds);
 	}
 
-	protected void ReleaseSecondaryTrack(uint lane, float x, float y)
+	protected void EndSecondaryTrack(uint lane, float x, float y)
 	{
 		if(!IsSecondaryLane(lane) == true)
 		{return;}
