@@ -166,12 +166,12 @@ internal class PixelBuffer
                 target.pixels[targetIndex + 1u] = pixels[sourceIndex + 1u];
                 target.pixels[targetIndex + 2u] = pixels[sourceIndex + 2u];
                 target.pixels[targetIndex + 3u] = pixels[sourceIndex + 3u];
-                targetIndex += 4u;
-                sourceIndex += 4u;
+                targetIndex += BytesPerPixel;
+                sourceIndex += BytesPerPixel;
             }
 
-            targetIndex = targetRowStart + (target.PaddedWidth * 4u);
-            sourceIndex = sourceRowStart + (PaddedWidth * 4u);
+            targetIndex = targetRowStart + (target.PaddedWidth * BytesPerPixel);
+            sourceIndex = sourceRowStart + (PaddedWidth * BytesPerPixel);
         }
     }
 
@@ -276,7 +276,7 @@ internal class PixelBuffer
             pixels[index] = UnpremultiplyChannel(pixels[index], pixels[index + 3u]);
             pixels[index + 1u] = UnpremultiplyChannel(pixels[index + 1u], pixels[index + 3u]);
             pixels[index + 2u] = UnpremultiplyChannel(pixels[index + 2u], pixels[index + 3u]);
-            index += 4u;
+            index += BytesPerPixel;
         }
     }
 
