@@ -178,19 +178,19 @@ enum TextStyle : int
 
 enum EngineTextCode : uint
 {
-    Code0 = 2000000000,
-    Code1,
-    Code2,
-    Code3,
-    Code4,
-    Code5,
-    Code6,
-    Code7,
-    Code8,
-    Code9,
-    Code10,
-    Code11,
-    Code12
+    None = 2000000000,
+    ColorRed,
+    ColorGreen,
+    ColorBlue,
+    ColorYellow,
+    ColorCyan,
+    ColorMagenta,
+    ColorWhite,
+    Depth16,
+    Depth24,
+    Depth32,
+    VSyncOff,
+    VSyncOn
 }
 
 interface Controller {
@@ -226,11 +226,11 @@ interface IRenderTarget {
 
 enum ColorDepth : int
 {
-    [TextIdAttribute(2000000008u)]
+    [TextIdAttribute((uint)EngineTextCode.Depth16)]
     Bits16 = 0,
-    [TextIdAttribute(2000000009u)]
+    [TextIdAttribute((uint)EngineTextCode.Depth24)]
     Bits24,
-    [TextIdAttribute(2000000010u)]
+    [TextIdAttribute((uint)EngineTextCode.Depth32)]
     Bits32
 }
 
@@ -723,19 +723,19 @@ struct IntPoint {
 namespace SimpleEngineDotNet {
     internal enum Colors : int
     {
-        [TextIdAttribute(2000000001u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorRed)]
         Red,
-        [TextIdAttribute(2000000002u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorGreen)]
         Green,
-        [TextIdAttribute(2000000003u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorBlue)]
         Blue,
-        [TextIdAttribute(2000000004u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorYellow)]
         Yellow,
-        [TextIdAttribute(2000000005u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorCyan)]
         Cyan,
-        [TextIdAttribute(2000000006u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorMagenta)]
         Magenta,
-        [TextIdAttribute(2000000007u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorWhite)]
         White
     }
 }

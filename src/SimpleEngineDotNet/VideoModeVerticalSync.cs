@@ -2,9 +2,9 @@ namespace SimpleEngineDotNet
 {
     enum VideoModeVerticalSync
     {
-        [TextId(2000000011u)]
+        [TextId((uint)EngineTextCode.VSyncOff)]
         Off,
-        [TextId(2000000012u)]
+        [TextId((uint)EngineTextCode.VSyncOn)]
         On
     }
 }
