@@ -221,8 +221,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsSoundIndexValid(index))
             return false;
 
-        TSound sound = sounds[(int)index];
-        return sound.IsLoaded;
+        return sounds[(int)index].IsLoaded;
     }
 
     public void UnloadSound(uint index)
@@ -233,8 +232,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsSoundIndexValid(index))
             return;
 
-        TSound sound = sounds[(int)index];
-        sound.Unload();
+        sounds[(int)index].Unload();
     }
 
     public void LoadSound(uint index, string path)
@@ -259,8 +257,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsTrackIndexValid(index))
             return false;
 
-        TTrack track = tracks[(int)index];
-        return track.IsLoaded;
+        return tracks[(int)index].IsLoaded;
     }
 
     public void UnloadMusic(uint index)
@@ -271,8 +268,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         if (!IsTrackIndexValid(index))
             return;
 
-        TTrack track = tracks[(int)index];
-        track.Unload();
+        tracks[(int)index].Unload();
     }
 
     public void LoadMusic(uint index, string path)
@@ -299,7 +295,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
     {
         get
         {
-            if (!SessionRunner.Instance.Session.HasChanges)
+            if (!SessionRunner.Instance.Session.IsProfileLoaded)
                 return SessionRunner.Instance.DefaultMasterVolume;
 
             return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(1556), SessionRunner.Instance.DefaultMasterVolume);
@@ -381,7 +377,7 @@ internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IV
         {
             float volume;
 
-            if (!SessionRunner.Instance.Session.HasChanges)
+            if (!SessionRunner.Instance.Session.IsProfileLoaded)
                 volume = SessionRunner.Instance.DefaultMusicVolume;
 
             else

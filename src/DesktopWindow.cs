@@ -39,7 +39,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 
 	private ResolutionChoice pendingMode;
 
-	// L: full screen; M: no vertical sync; N: draw the pointer markers
+	// -Fullscreen: full screen; -NoVSync: no vertical sync; -Markers: draw the pointer markers
 	internal override void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers)
 	{
 		window = new GameWindow(1280, 720, GraphicsMode.Default, name);
@@ -104,10 +104,10 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		}
 
 		GL.Disable(EnableCap.ScissorTest);
-		Clear(new RgbColor((byte)0, (byte)0, (byte)0));
+		Clear(new RgbColor(0, 0, 0));
 		SessionRunner.Instance.Compositor.Render(this);
 		if(markers == true)
-		{DrawMarkers(ScreenRect.Height / 20.0f, new RgbaColor((byte)0, (byte)255, (byte)255, (byte)192), 2);}
+		{DrawMarkers(ScreenRect.Height / 20.0f, new RgbaColor(0, 255, 255, 192), 2);}
 
 		((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
 		SessionRunner.Instance.UpdateSound();
@@ -182,7 +182,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	{
 		mouseX = x;
 		mouseY = y;
-		EndPrimaryTracks(NormalizedX, NormalizedY);
+		MovePrimaryTracks(NormalizedX, NormalizedY);
 	}
 
 	// the picture of the screen scale, centred in the window, and the screen in units
@@ -234,13 +234,13 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// additive
-	protected override void ApplyHighlightStyle()
+	protected override void ApplyAdditiveStyle()
 	{
 		GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.One);
 	}
 
 	// multiplies
-	protected override void ApplyAccentStyle()
+	protected override void ApplyMultiplyStyle()
 	{
 		GL.BlendFunc(BlendingFactorSrc.DstColor, BlendingFactorDest.OneMinusSrcAlpha);
 	}
@@ -362,7 +362,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		GL.End();
 	}
 
-	public override void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha)
+	public override void DrawSolidQuad(float x, float y, float width, float height, RgbColor color, float alpha)
 	{
 		DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(color, alpha));
 	}
@@ -414,9 +414,9 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 	}
 
 	// reserved controls act when they are let go
-	public override bool WasControlPressed(FixedControl control)
+	public override bool IsReservedControl(FixedControl control)
 	{
-		return bindings.IsHeldDown(control);
+		return bindings.IsReserved(control);
 	}
 
 	public override bool HasGamepad
@@ -439,7 +439,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		{return pendingMode;}
 	}
 
-	// the display's modes of a colour depth: Red 16, Green 24, Blue 32 bits
+	// the display's modes of a colour depth: 16, 24 or 32 bits
 	public List<ResolutionChoice> GetModes(ColorDepth depth)
 	{
 		int bits = 16 + 8 * (int)depth;

@@ -145,7 +145,7 @@ abstract class Dialog : Page
 		OnPrimaryPointerUp(button, area);
 	}
 
-	public sealed override void OnPointerCancel(uint button, PointerState area)
+	public sealed override void OnTouchUp(uint button, PointerState area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;

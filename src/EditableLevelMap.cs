@@ -208,7 +208,7 @@ internal class EditableLevelMap : LevelMap
             CompositeAction additions = new CompositeAction();
             foreach (IMapComponent component in Components)
             {
-                component.CloneSelected(offset, removals, additions);
+                component.MoveSelected(offset, removals, additions);
             }
             CompositeAction move = new CompositeAction();
             move.AddAction(removals);

@@ -162,7 +162,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         return false;
     }
 
-    public void CloneSelected(Vec2 offset, CompositeAction removals, CompositeAction additions)
+    public void MoveSelected(Vec2 offset, CompositeAction removals, CompositeAction additions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -227,7 +227,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         IViewport camera = SessionRunner.Instance.Output.Camera;
         foreach (T item in this.items.Values)
         {
-            if (renderer.HasRotation || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
+            if (renderer.HasCameraDepth || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
             {
                 item.Draw(renderer, target, editing);
             }
@@ -258,7 +258,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void ClickAll(PlayerCraft craft, ISoundOutput sound)
+    public void CollideAll(PlayerCraft craft, ISoundOutput sound)
     {
         foreach (T item in this.items.Values)
         {

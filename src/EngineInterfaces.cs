@@ -61,14 +61,14 @@ interface IMapComponent {
     bool TryGetSelection(ref object selection);
     void ClearSelection();
     bool IsSelectedAt(Vec2 point, float radius);
-    void CloneSelected(Vec2 offset, CompositeAction undo, CompositeAction redo);
+    void MoveSelected(Vec2 offset, CompositeAction removals, CompositeAction additions);
     void DeleteSelected(CompositeAction handler);
     bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeAction handler);
     void DrawAll(Renderer renderer, IRenderTarget target, bool selected);
     void DrawLabels(Renderer renderer, IScreenRenderer target, bool selected);
     void DrawOutlines(Renderer renderer, IScreenRenderer target);
     void Update(float elapsed);
-    void ClickAll(PlayerCraft controller, ISoundOutput info);
+    void CollideAll(PlayerCraft craft, ISoundOutput click);
     void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
     void Attach(ScreenElement element);
     void Attach(Wire wire);
@@ -77,10 +77,10 @@ interface IMapComponent {
 
 interface Renderer {
     PointerState Transform(PointerState bounds, bool snap = false);
-    float Scale(float alpha);
-    void GetOffset(ref float x, ref float y);
-    void GetOffset(float depth, ref float x, ref float y);
-    bool HasRotation {
+    float ApplyDepthFade(float alpha);
+    void ProjectPoint(ref float x, ref float y);
+    void ProjectPoint(float depth, ref float x, ref float y);
+    bool HasCameraDepth {
         get;
     }
     float OffsetX {
@@ -103,16 +103,16 @@ interface Renderer {
     void DrawButton(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, bool showDivider, bool useCamera);
     void DrawGauge(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, RgbColor spinnerColor, float progress, bool useCamera);
     void DrawGrid(IRenderTarget target, float x1, float y1, float x2, float y2, float thickness, float cornerSize, float alpha, RgbColor color, RgbColor barColor, int barCount, int activeBars, bool highlightActive, bool useCamera);
-    Vec2 Pointer {
+    Vec2 OutlineOffset {
         get;
         set;
     }
-    void DrawImage(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera);
-    void DrawImage(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
-    void DrawImageTinted(IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
-    void DrawImageFlipped(IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color);
-    void DrawIcon(IRenderTarget target, float x, float y, float fade, HudOverlayRenderer.RenderFlags flags, bool active);
-    void DrawIconImage(IScreenRenderer renderer, float fade, HudOverlayRenderer.RenderFlags flags);
+    void DrawOutlineLine(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera);
+    void DrawOutlineLine(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
+    void DrawOutlineRect(IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
+    void DrawOutlinePoint(IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color);
+    void DrawPointer(IRenderTarget target, float x, float y, float fade, HudOverlayRenderer.RenderFlags flags, bool active);
+    void DrawHintPanels(IScreenRenderer renderer, float fade, HudOverlayRenderer.RenderFlags flags);
     void DrawTextBlock(IScreenRenderer renderer, System.Text.StringBuilder text, float fade);
 }
 
@@ -138,14 +138,8 @@ enum SelectMode : int
 {
     Replace,
     Add,
-    Subtract,
-    Intersect,
-    Remove = Intersect,
-    Toggle = Subtract,
-    Cell = Replace,
-    PlayerStart = Add,
-    RedSwitch = Subtract,
-    BlueSwitch = Intersect
+    Toggle,
+    Remove
 }
 
 interface InputSource {
@@ -178,27 +172,25 @@ enum EighthIndex : uint {
 enum TextStyle : int
 {
     Normal,
-    Highlight,
-    Accent,
-    None = 0, Default = 0, Plain = 0, Additive = 1,
-    Blended = 0, Counted = 0, Outlined = 0, Proportional = 0, Shadowed = 0
+    Additive,
+    Multiply
 }
 
 enum EngineTextCode : uint
 {
-    Code0 = 2000000000,
-    Code1,
-    Code2,
-    Code3,
-    Code4,
-    Code5,
-    Code6,
-    Code7,
-    Code8,
-    Code9,
-    Code10,
-    Code11,
-    Code12
+    None = 2000000000,
+    ColorRed,
+    ColorGreen,
+    ColorBlue,
+    ColorYellow,
+    ColorCyan,
+    ColorMagenta,
+    ColorWhite,
+    Depth16,
+    Depth24,
+    Depth32,
+    VSyncOff,
+    VSyncOn
 }
 
 interface Controller {
@@ -234,12 +226,12 @@ interface IRenderTarget {
 
 enum ColorDepth : int
 {
-    [TextIdAttribute(2000000008u)]
-    Red = 0,
-    [TextIdAttribute(2000000009u)]
-    Green,
-    [TextIdAttribute(2000000010u)]
-    Blue
+    [TextIdAttribute((uint)EngineTextCode.Depth16)]
+    Bits16 = 0,
+    [TextIdAttribute((uint)EngineTextCode.Depth24)]
+    Bits24,
+    [TextIdAttribute((uint)EngineTextCode.Depth32)]
+    Bits32
 }
 
 interface IInputSink {
@@ -248,13 +240,13 @@ interface IInputSink {
     void OnCharTyped(char character);
     void OnPointerDown(uint pointerId, PointerState area);
     void OnPointerUp(uint pointerId, PointerState area);
-    void OnPointerMove(uint pointerId, PointerState area);
-    void OnPointerCancel(uint pointerId, PointerState area);
+    void OnTouchDown(uint touchId, PointerState area);
+    void OnTouchUp(uint touchId, PointerState area);
 }
 
-interface IBindingHost {
-    void AddItem(ModalDialog dialog);
-    void RemoveItem(ModalDialog dialog);
+interface IDialogHost {
+    void OnDialogConfirmed(ModalDialog dialog);
+    void OnDialogDismissed(ModalDialog dialog);
 }
 
 interface IBinding {
@@ -350,8 +342,7 @@ interface ISettingsFile {
 enum BlendMode : int
 {
     Alpha = 0,
-    Additive,
-    Normal = Alpha
+    Additive
 }
 
 interface ISession {
@@ -366,7 +357,7 @@ interface ISession {
     bool LoadProfile(string name);
     void SaveProfile(string name);
     void ClearAll();
-    bool HasChanges
+    bool IsProfileLoaded
     {
         get;
     }
@@ -376,14 +367,14 @@ interface ISession {
     }
 }
 
-delegate void SheetGenerator(uint channel, ISheetStore engine);
+delegate void SheetGenerator(uint sheetId, ISheetStore engine);
 
 interface ILoadQueue {
-    void AddSheet(uint channel, SheetGenerator callback, bool repeat = false);
-    void AddSheet(uint channel, string name, bool repeat = false);
-    void AddSheet(uint channel, string name, bool repeat, bool nearest, bool restart = false);
-    void AddSound(uint channel, string name, bool restart = false);
-    void AddMusic(uint channel, string name);
+    void AddSheet(uint sheetId, SheetGenerator callback, bool repeat = false);
+    void AddSheet(uint sheetId, string name, bool repeat = false);
+    void AddSheet(uint sheetId, string name, bool repeat, bool nearest, bool restart = false);
+    void AddSound(uint slot, string name, bool restart = false);
+    void AddMusic(uint slot, string name);
     uint QueuedCount
     {
         get;
@@ -399,14 +390,14 @@ interface ILoadQueue {
 interface ITextMeasurer {
     float MeasureWidth(uint id, uint frame);
     float MeasureHeight(uint id, uint frame);
-    float MeasureAscent(uint id, uint frame);
-    float MeasureDescent(uint id, uint frame);
+    float MeasureOriginX(uint id, uint frame);
+    float MeasureOriginY(uint id, uint frame);
     float MeasureLineSpacing(uint id, uint frame);
-    RgbColor GetGlyphBounds(uint id, uint frame);
-    float MeasureWrapped(uint font, float scale, uint textId, System.Nullable<float> spacing = null);
-    float MeasureLines(uint font, float scale, uint textId);
-    float MeasureBuilder(uint font, float scale, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
-    float MeasureBuilderLines(uint font, float scale, System.Text.StringBuilder text);
+    RgbColor GetFrameColor(uint id, uint frame);
+    float MeasureTextWidth(uint font, float scale, uint textId, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint font, float scale, uint textId);
+    float MeasureTextWidth(uint font, float scale, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint font, float scale, System.Text.StringBuilder text);
 }
 
 interface ISheetStore {
@@ -461,7 +452,7 @@ interface IShell {
 enum TextAlign : int
 {
     None = 0, HorizontalCenter = 1, Center = 5, BottomCenter = 9, Left = 0, TopCenter = 1, Right = 2, TopLeft = 0, VerticalCenter = 4, Bottom = 8, NoKerning = 16,
-    Justify = 0, CenterTop = 1, TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, Centre = 5, BottomLeft = 8, CenterBottom = 9
+    TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, BottomLeft = 8
 }
 
 interface IRunner {
@@ -531,8 +522,8 @@ interface IRunner {
 }
 
 interface InputState {
-    float ResetSensitivity();
-    float Sensitivity
+    float ResetDeadZone();
+    float DeadZone
     {
         get;
         set;
@@ -540,7 +531,7 @@ interface InputState {
     string GetControlName(SimpleEngineDotNet.FixedControl control);
     bool IsControlDown(SimpleEngineDotNet.FixedControl control);
     float GetControlValue(SimpleEngineDotNet.FixedControl control);
-    bool WasControlPressed(SimpleEngineDotNet.FixedControl control);
+    bool IsReservedControl(SimpleEngineDotNet.FixedControl control);
     bool HasGamepad
     {
         get;
@@ -615,29 +606,29 @@ interface IScreenRenderer {
     void SetClipRect(float x, float y, float width, float height);
     void ResetClip();
     void DrawPointer();
-    void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style);
-    void DrawCellStyled(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style);
-    void DrawCell(uint textureId, uint cell, float x, float y, float size, TextStyle style, RgbaColor color);
-    void DrawCellStyled(uint textureId, uint cell, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
-    void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style);
-    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style);
-    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style);
-    void DrawTile(uint textureId, uint tile, float x, float y, TextStyle style, RgbaColor color);
-    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scale, TextStyle style, RgbaColor color);
-    void DrawTile(uint textureId, uint tile, float x, float y, float angle, float scaleX, float scaleY, TextStyle style, RgbaColor color);
+    void DrawCell(uint sheetId, uint frame, float x, float y, float size, TextStyle style);
+    void DrawStretched(uint sheetId, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style);
+    void DrawCell(uint sheetId, uint frame, float x, float y, float size, TextStyle style, RgbaColor color);
+    void DrawStretched(uint sheetId, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
+    void DrawTile(uint sheetId, uint frame, float x, float y, TextStyle style);
+    void DrawTile(uint sheetId, uint frame, float x, float y, float angle, float scale, TextStyle style);
+    void DrawTile(uint sheetId, uint frame, float x, float y, float angle, float scaleX, float scaleY, TextStyle style);
+    void DrawTile(uint sheetId, uint frame, float x, float y, TextStyle style, RgbaColor color);
+    void DrawTile(uint sheetId, uint frame, float x, float y, float angle, float scale, TextStyle style, RgbaColor color);
+    void DrawTile(uint sheetId, uint frame, float x, float y, float angle, float scaleX, float scaleY, TextStyle style, RgbaColor color);
     void DrawBatch(SpriteBatch batch);
-    void DrawLabel(uint fontId, float x, float y, float size, TextStyle style);
-    void DrawLabelAligned(uint fontId, float x, float y, float size, TextStyle style, uint frame, RgbaColor color);
+    void DrawSheet(uint sheetId, float x, float y, float scale, TextStyle style);
+    void DrawSheetWithFrameBox(uint sheetId, float x, float y, float scale, TextStyle style, uint frame, RgbaColor color);
     void DrawQuad(float x, float y, float width, float height, TextStyle style, RgbaColor color);
     void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
-    void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha);
+    void DrawSolidQuad(float x, float y, float width, float height, RgbColor color, float alpha);
     void DrawLine(float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color);
     void DrawTextAligned(uint fontId, float size, float x, float y, float width, float height, uint textId, TextAlign align, TextStyle style, RgbaColor color, System.Nullable<float> spacing = null);
     void DrawTextLayout(uint fontId, float size, float x, float y, float width, float height, System.Text.StringBuilder text, TextAlign align, TextStyle style, RgbaColor color, bool showCursor = false, System.Nullable<float> spacing = null);
-    float MeasureWrapped(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
-    float MeasureLines(uint fontId, float size, uint textId);
-    float MeasureBuilder(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
-    float MeasureBuilderLines(uint fontId, float size, System.Text.StringBuilder text);
+    float MeasureTextWidth(uint fontId, float size, uint textId, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint fontId, float size, uint textId);
+    float MeasureTextWidth(uint fontId, float size, System.Text.StringBuilder text, System.Nullable<float> spacing = null);
+    float MeasureTextHeight(uint fontId, float size, System.Text.StringBuilder text);
     void DrawMarkers(float size, RgbaColor color, uint fontId);
 }
 
@@ -732,19 +723,19 @@ struct IntPoint {
 namespace SimpleEngineDotNet {
     internal enum Colors : int
     {
-        [TextIdAttribute(2000000001u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorRed)]
         Red,
-        [TextIdAttribute(2000000002u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorGreen)]
         Green,
-        [TextIdAttribute(2000000003u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorBlue)]
         Blue,
-        [TextIdAttribute(2000000004u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorYellow)]
         Yellow,
-        [TextIdAttribute(2000000005u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorCyan)]
         Cyan,
-        [TextIdAttribute(2000000006u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorMagenta)]
         Magenta,
-        [TextIdAttribute(2000000007u)]
+        [TextIdAttribute((uint)EngineTextCode.ColorWhite)]
         White
     }
 }

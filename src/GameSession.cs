@@ -385,9 +385,9 @@ class GameSession
             {
                 promptTextId = 200;
             }
-            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.CenterTop, TextStyle.Counted, new RgbaColor(1f, 0f, 0f, 0.75f), null);
+            renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.TopCenter, TextStyle.Normal, new RgbaColor(1f, 0f, 0f, 0.75f), null);
             if (player.State == WaitForRetryState.Instance)
-                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, promptTextId, TextAlign.CenterBottom, TextStyle.Counted, new RgbaColor(0f, 1f, 1f, 0.75f), null);
+                renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, promptTextId, TextAlign.BottomCenter, TextStyle.Normal, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
         {
@@ -399,7 +399,7 @@ class GameSession
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29819), StringTable.Get(29780), ""))
             {
-                particles.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+                particles.DrawBackground(renderer, backTarget, player.Position.X, player.Position.Y, hud.ApplyDepthFade(1f));
             }
             replay.EndLongPass(renderer);
 
@@ -411,7 +411,7 @@ class GameSession
 
             using (TraceScope scope = new TraceScope(StringTable.Get(29872), StringTable.Get(29857), ""))
             {
-                particles.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.Scale(1f));
+                particles.DrawForeground(renderer, frontTarget, player.Position.X, player.Position.Y, hud.ApplyDepthFade(1f));
             }
             replay.EndShortPass(renderer);
         }
@@ -422,19 +422,19 @@ class GameSession
         {
             timeText.Length = 0;
             timeText.AppendFormat(StringTable.Get(29853), ElapsedSeconds);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Counted, new RgbaColor(0, 255, 255, 128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 128), false, null);
         }
         if (bestTime > 0.0f)
         {
             timeText.Length = 0;
             timeText.AppendFormat(StringTable.Get(29853), bestTime);
-            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Counted, new RgbaColor(0, 255, 255, 128), false, null);
+            renderer.DrawTextLayout(2, 20, renderer.Bounds.Left + marginSpacing, renderer.Bounds.Top + marginSpacing, renderer.Bounds.Width - marginSpacing * 2, 20, timeText, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(0, 255, 255, 128), false, null);
         }
         if (titleFade.EasedAmount > 0.0f)
         {
             if (!isReplay)
             {
-                hud.DrawIconImage(renderer, titleFade.EasedAmount, hudFlags);
+                hud.DrawHintPanels(renderer, titleFade.EasedAmount, hudFlags);
             }
 
             hud.DrawTextBlock(renderer, mapTitle, titleFade.EasedAmount);
@@ -446,7 +446,7 @@ class GameSession
 
         using (TraceScope scope = new TraceScope(StringTable.Get(29830), StringTable.Get(20263), ""))
         {
-            overlayBatch.Begin(7, TextStyle.Counted);
+            overlayBatch.Begin(7, TextStyle.Normal);
             hud.DrawCrosshair(renderer, overlayBatch);
             if (player.ShowsReplay)
             {
@@ -463,7 +463,7 @@ class GameSession
 
             if (display)
             {
-                hud.DrawIcon(overlayBatch, pointer.X, pointer.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
+                hud.DrawPointer(overlayBatch, pointer.X, pointer.Y, titleFade.EasedAmount, hudFlags, player.IsInPlay);
             }
 
             overlayBatch.Accept(renderer);

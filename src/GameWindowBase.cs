@@ -8,9 +8,9 @@ using System.Collections.Generic;
 
 internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer, IScreenRenderer, InputState
 {
-	protected const uint SmallLaneCount = 2;
+	protected const uint ButtonLaneCount = 2;
 
-	protected const uint LargeLaneCount = 10;
+	protected const uint TouchLaneCount = 10;
 
 	protected Viewport viewport;
 
@@ -22,7 +22,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	private TextStyle pointerStyle;
 
-	private RgbaColor pointerColor = new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255);
+	private RgbaColor pointerColor = new RgbaColor(255, 255, 255, 255);
 
 	private PointerDrawer pointerDrawer;
 
@@ -32,9 +32,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	private SpriteSheetStore sheets;
 
-	private StrokeTracker[] primaryTracks = new StrokeTracker[SmallLaneCount];
+	private StrokeTracker[] primaryTracks = new StrokeTracker[ButtonLaneCount];
 
-	private StrokeTracker[] secondaryTracks = new StrokeTracker[LargeLaneCount];
+	private StrokeTracker[] secondaryTracks = new StrokeTracker[TouchLaneCount];
 
 	internal abstract void Configure(string name, bool fullScreen, bool noVerticalSync, bool drawMarkers);
 
@@ -56,9 +56,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected abstract void ApplyNormalStyle();
 
-	protected abstract void ApplyHighlightStyle();
+	protected abstract void ApplyAdditiveStyle();
 
-	protected abstract void ApplyAccentStyle();
+	protected abstract void ApplyMultiplyStyle();
 
 	protected abstract float NormalizedX
 	{
@@ -105,7 +105,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public abstract void DrawGradientQuad(float x, float y, float width, float height, TextStyle style, RgbaColor firstColor, RgbaColor secondColor, RgbaColor thirdColor, RgbaColor fourthColor);
 
-	public abstract void DrawSprite(float x, float y, float width, float height, RgbColor color, float alpha);
+	public abstract void DrawSolidQuad(float x, float y, float width, float height, RgbColor color, float alpha);
 
 	public abstract void DrawLine(float x1, float y1, float x2, float y2, float thickness, TextStyle style, RgbaColor color);
 
@@ -115,7 +115,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public abstract float GetControlValue(SimpleEngineDotNet.FixedControl control);
 
-	public abstract bool WasControlPressed(SimpleEngineDotNet.FixedControl control);
+	public abstract bool IsReservedControl(SimpleEngineDotNet.FixedControl control);
 
 	public abstract bool HasGamepad
 	{
@@ -147,15 +147,15 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 				break;
 			}
 
-			case TextStyle.Highlight:
+			case TextStyle.Additive:
 			{
-				ApplyHighlightStyle();
+				ApplyAdditiveStyle();
 				break;
 			}
 
-			case TextStyle.Accent:
+			case TextStyle.Multiply:
 			{
-				ApplyAccentStyle();
+				ApplyMultiplyStyle();
 				break;
 			}
 
@@ -193,9 +193,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		SessionRunner.Instance.Compositor.OnPrimaryDown(lane, new PointerState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
-	protected void EndPrimaryTracks(float x, float y)
+	protected void MovePrimaryTracks(float x, float y)
 	{
-		for(uint lane = 0; lane < SmallLaneCount; lane ++)
+		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Update(x, y, SessionRunner.Instance.ElapsedMilliseconds);}
 	}
 
@@ -205,10 +205,10 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 		long now = SessionRunner.Instance.ElapsedMilliseconds;
 	
-		for(uint primaryLane = 0; primaryLane < SmallLaneCount; primaryLane ++)
+		for(uint primaryLane = 0; primaryLane < ButtonLaneCount; primaryLane ++)
 		{primaryTracks[primaryLane].SetTime(now);}
 
-		for(uint secondaryLane = 0; secondaryLane < LargeLaneCount; secondaryLane ++)
+		for(uint secondaryLane = 0; secondaryLane < TouchLaneCount; secondaryLane ++)
 		{secondaryTracks[secondaryLane].SetTime(now);}
 	}
 
@@ -225,7 +225,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected void ReleasePrimaryLanes()
 	{
-		for(uint lane = 0; lane < SmallLaneCount; lane ++)
+		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Reset();}
 	}
 
@@ -238,7 +238,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		SessionRunner.Instance.Compositor.OnSecondaryDown(lane, new PointerState(true, ToScreenX(x), ToScreenY(y), 0L, ToScreenX(x), ToScreenY(y)));
 	}
 
-	protected void EndSecondaryTrack(uint lane, float x, float y)
+	protected void MoveSecondaryTrack(uint lane, float x, float y)
 	{
 		if(!IsSecondaryLane(lane) == true)
 		{return;}
@@ -246,7 +246,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		secondaryTracks[lane].Update(x, y, SessionRunner.Instance.ElapsedMilliseconds);
 	}
 
-	protected void ReleaseSecondaryTrack(uint lane, float x, float y)
+	protected void EndSecondaryTrack(uint lane, float x, float y)
 	{
 		if(!IsSecondaryLane(lane) == true)
 		{return;}
@@ -266,7 +266,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	
 	protected uint? FindFreeSecondary()
 	{
-		for(uint lane = 0; lane < LargeLaneCount; lane ++)
+		for(uint lane = 0; lane < TouchLaneCount; lane ++)
 		{
 			if(IsTouchDown(lane) == false)
 			{return lane;}
@@ -366,9 +366,9 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		pointerColor = color;
 	}
 
-	private static void DefaultDraw(IScreenRenderer target, float x, float y, uint layout, uint frame, float scale, TextStyle style, RgbaColor color)
+	private static void DefaultDraw(IScreenRenderer target, float x, float y, uint sheet, uint frame, float scale, TextStyle style, RgbaColor color)
 	{
-		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(layout, frame) == 0.0f)
+		if(SessionRunner.Instance.ActiveWindow.MeasureWidth(sheet, frame) == 0.0f)
 		{
 			float width = (SessionRunner.Instance.ActiveWindow.ScreenRect.Width * 1.0f) / 50.0f;
 			float height = width*1.5f;
@@ -391,7 +391,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 			);
 		}
 		else
-		{target.DrawTile(layout, frame, x, y, 0.0f, scale, style, color);}
+		{target.DrawTile(sheet, frame, x, y, 0.0f, scale, style, color);}
 	}
 
 	public float MeasureWidth(uint id, uint frame)
@@ -400,35 +400,35 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public float MeasureHeight(uint id, uint frame)
 	{return sheets.MeasureHeight(id, frame);}
 
-	public float MeasureAscent(uint id, uint frame)
-	{return sheets.MeasureAscent(id, frame);}
+	public float MeasureOriginX(uint id, uint frame)
+	{return sheets.MeasureOriginX(id, frame);}
 
-	public float MeasureDescent(uint id, uint frame)
-	{return sheets.MeasureDescent(id, frame);}
+	public float MeasureOriginY(uint id, uint frame)
+	{return sheets.MeasureOriginY(id, frame);}
 
 	public float MeasureLineSpacing(uint id, uint frame)
 	{return sheets.MeasureLineSpacing(id, frame);}
 
-	public RgbColor GetGlyphBounds(uint id, uint frame)
-	{return sheets.GetGlyphBounds(id, frame);}
+	public RgbColor GetFrameColor(uint id, uint frame)
+	{return sheets.GetFrameColor(id, frame);}
 
-	public float MeasureWrapped(uint font, float scale, uint textId, float? spacing = null)
+	public float MeasureTextWidth(uint font, float scale, uint textId, float? spacing = null)
 	{
 		if(textId == StringRegistry.DefaultKey)
 		{return 0.0f;}
 	
-		return MeasureBuilder(font, scale, SessionRunner.Instance.Registry.GetText(textId), spacing);
+		return MeasureTextWidth(font, scale, SessionRunner.Instance.Registry.GetText(textId), spacing);
 	}
 
-	public float MeasureLines(uint font, float scale, uint textId)
+	public float MeasureTextHeight(uint font, float scale, uint textId)
 	{
 		if(textId == StringRegistry.DefaultKey)
 		{return 0.0f;}
 	
-		return MeasureBuilderLines(font, scale, SessionRunner.Instance.Registry.GetText(textId));
+		return MeasureTextHeight(font, scale, SessionRunner.Instance.Registry.GetText(textId));
 	}
 
-	public float MeasureBuilder(uint font, float scale, StringBuilder text, float? spacing = null) 
+	public float MeasureTextWidth(uint font, float scale, StringBuilder text, float? spacing = null) 
 	{
 		FontMetrics metrics = sheets.GetMetrics(font);
 		float letterSpacing = -(float)metrics.GlyphPadding;
@@ -438,7 +438,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		return LayoutText(font, scale, 0.0f, 0.0f, 0.0f, text, TextAlign.None, letterSpacing, false, 0, TextLayoutMode.Probe);
 	}
 
-	public float MeasureBuilderLines(uint font, float scale, StringBuilder text)
+	public float MeasureTextHeight(uint font, float scale, StringBuilder text)
 	{
 		FontMetrics metrics = sheets.GetMetrics(font);
 
@@ -455,17 +455,17 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawCell(uint id, uint frame, float x, float y, float size, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawCell(id, frame, x, y, size);
 	}
 
-	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style)
+	public void DrawStretched(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
-		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
+		sheets.DrawStretched(id, frame, x1, y1, x2, y2, width);
 	}
 
 	public void DrawCell(uint id, uint frame, float x, float y, float size, TextStyle style, RgbaColor color)
@@ -476,18 +476,18 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawCell(id, frame, x, y, size);
 	}
 
-	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color)
+	public void DrawStretched(uint id, uint frame, float x1, float y1, float x2, float y2, float width, TextStyle style, RgbaColor color)
 	{
 		ApplyStyle(style);
 		ApplyColor(color);
 
-		sheets.DrawCellStyled(id, frame, x1, y1, x2, y2, width);
+		sheets.DrawStretched(id, frame, x1, y1, x2, y2, width);
 	}
 
 	public void DrawTile(uint id, uint frame, float x, float y, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawFrame(id, frame, x, y);
 	}
@@ -495,7 +495,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawFrame(id, frame, x, y, angle, scale);
 	}
@@ -503,7 +503,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	public void DrawTile(uint id, uint frame, float x, float y, float angle, float scaleX, float scaleY, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255));
+		ApplyColor(new RgbaColor(255, 255, 255));
 
 		sheets.DrawFrame(id, frame, x, y, angle, scaleX, scaleY);
 	}
@@ -538,27 +538,27 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		sheets.DrawBatch(sprites);
 	}
 
-	public void DrawLabel(uint font, float x, float y, float scale, TextStyle style)
+	public void DrawSheet(uint sheetId, float x, float y, float scale, TextStyle style)
 	{
 		ApplyStyle(style);
-		ApplyColor(new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255));
-		batch.Begin(font, style);
+		ApplyColor(new RgbaColor(255, 255, 255, 255));
+		batch.Begin(sheetId, style);
 		batch.DrawSheet(x, y, scale);
 		batch.Accept(this);
 	}
 
-	public void DrawLabelAligned(uint font, float x, float y, float scale, TextStyle style, uint frame, RgbaColor color)
+	public void DrawSheetWithFrameBox(uint sheetId, float x, float y, float scale, TextStyle style, uint frame, RgbaColor color)
 	{
-		DrawLabel(font, x, y, scale, style);
+		DrawSheet(sheetId, x, y, scale, style);
 
-		SpriteSheet sheet = sheets.GetSheet(font);
+		SpriteSheet sheet = sheets.GetSheet(sheetId);
 		if(sheet != null && frame < sheet.FrameCount)
 		{
 			float left = x + (sheet[frame].GetOffsetX(sheet[0]) * sheet[0].CellWidth * scale);
 			float top = y + (sheet[frame].GetOffsetY(sheet[0]) * sheet[0].CellHeight * scale);
 			float width = sheet[frame].Width * scale;
 			float height = sheet[frame].Height * scale;
-			DrawQuad(left, top, width, height, TextStyle.Highlight, color);
+			DrawQuad(left, top, width, height, TextStyle.Additive, color);
 		}
 	}
 
@@ -668,8 +668,8 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		{
 			if(showCursor == true)
 			{
-				float baseDescent = ((MeasureDescent(font, 65) - 1.0f) * glyphScale);
-				float cursorDescent = ((MeasureDescent(font, 124) - 1.0f) * glyphScale);
+				float baseDescent = ((MeasureOriginY(font, 65) - 1.0f) * glyphScale);
+				float cursorDescent = ((MeasureOriginY(font, 124) - 1.0f) * glyphScale);
 				float descentOffset = cursorDescent - baseDescent;
 
 				float cursorHeight = ((MeasureHeight(font, 124) - 3.0f) * glyphScale);
@@ -683,7 +683,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 					if((align & TextAlign.Right) != 0)
 					{x += width;}
 					
-					x += (MeasureAscent(font, 124) - 1.0f) * glyphScale;
+					x += (MeasureOriginX(font, 124) - 1.0f) * glyphScale;
 				}
 
 				batch.DrawRotated(124, x, y, 0.0f, glyphScale);
@@ -723,7 +723,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 		for(uint secondaryLane = 0; secondaryLane < GetTouchCount(); secondaryLane ++)
 		{
 			StringBuilder secondaryLabel = new StringBuilder();
-			secondaryLabel.Append((uint)secondaryLane);
+			secondaryLabel.Append(secondaryLane);
 			
 			if(IsTouchDown(secondaryLane) == true)
 			{
@@ -736,14 +736,14 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 				StringBuilder secondaryFrame = new StringBuilder();
 				secondaryFrame.Append(secondaryState.ElapsedTime);
-				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Width, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, secondaryState.X2 + size, secondaryState.Y2 - size / 2.0f, ScreenRect.Width, size, secondaryFrame, TextAlign.VerticalCenter, TextStyle.Additive, color);
 			}
 		}
 		
-		for(uint primaryLane = 0; primaryLane < SmallLaneCount; primaryLane ++)
+		for(uint primaryLane = 0; primaryLane < ButtonLaneCount; primaryLane ++)
 		{
 			StringBuilder primaryLabel = new StringBuilder();
-			primaryLabel.Append((uint)primaryLane);
+			primaryLabel.Append(primaryLane);
 			
 			if(IsButtonDown(primaryLane) == true)
 			{
@@ -756,25 +756,25 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 				StringBuilder primaryFrame = new StringBuilder();
 				primaryFrame.Append(primaryState.ElapsedTime);
-				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Width, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Highlight, color);
+				DrawTextLayout(font, size, primaryState.X2 + size, primaryState.Y2 - size / 2.0f, ScreenRect.Width, size, primaryFrame, TextAlign.VerticalCenter, TextStyle.Additive, color);
 			}
 		}
 	}
 
-	public float ResetSensitivity()
+	public float ResetDeadZone()
 	{
-		SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity, true);
-		return SessionRunner.Instance.DefaultSensitivity;
+		SessionRunner.Instance.ProfileSettings.SetValue(StringTable.Get(342), SessionRunner.Instance.DefaultDeadZone, true);
+		return SessionRunner.Instance.DefaultDeadZone;
 	}
 
-	public float Sensitivity
+	public float DeadZone
 	{
 		get
 		{
-			if(SessionRunner.Instance.Session.HasChanges == false)
-			{return SessionRunner.Instance.DefaultSensitivity;}
+			if(SessionRunner.Instance.Session.IsProfileLoaded == false)
+			{return SessionRunner.Instance.DefaultDeadZone;}
 		
-			return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultSensitivity);
+			return SessionRunner.Instance.ProfileSettings.GetInt(StringTable.Get(342), SessionRunner.Instance.DefaultDeadZone);
 		}
 
 		set
@@ -785,7 +785,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	protected float NormalizeDeadzone(float value)
 	{
-		float deadzone = Sensitivity * 0.01f;
+		float deadzone = DeadZone * 0.01f;
 		
 		if(value <= deadzone)
 		{return 0.0f;}
@@ -830,12 +830,12 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void ResetButtons()
 	{
-		for(uint lane = 0; lane < SmallLaneCount; lane ++)
+		for(uint lane = 0; lane < ButtonLaneCount; lane ++)
 		{primaryTracks[lane].Reset();}
 	}
 
 	public uint GetTouchCount()
-	{return LargeLaneCount;}
+	{return TouchLaneCount;}
 
 	public bool IsTouchDown(uint lane)
 	{
@@ -871,7 +871,7 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	public void ResetTouches()
 	{
-		for(uint lane = 0; lane < LargeLaneCount; lane ++)
+		for(uint lane = 0; lane < TouchLaneCount; lane ++)
 		{secondaryTracks[lane].Reset();}
 	}
 
@@ -882,10 +882,10 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 	}
 
 	private bool IsPrimaryLane(uint lane)
-	{return lane < SmallLaneCount;}
+	{return lane < ButtonLaneCount;}
 
 	private bool IsSecondaryLane(uint lane)
-	{return lane < LargeLaneCount;}
+	{return lane < TouchLaneCount;}
 
 	private float ToScreenX(float value)
 	{return ScreenRect.Left + (value * ScreenRect.Width);}
@@ -895,14 +895,14 @@ internal abstract class GameWindowBase : ISheetStore, IGameWindow, ITextMeasurer
 
 	internal struct NamePair
 	{
-		public string Primary;
+		public string Name;
 
-		public string Secondary;
+		public string Value;
 
-		public NamePair(string primary, string secondary)
+		public NamePair(string name, string value)
 		{
-			Primary = primary;
-			Secondary = secondary;
+			Name = name;
+			Value = value;
 		}
 	}
 

@@ -23,7 +23,7 @@ class HudOverlayRenderer : Renderer {
 
     bool fadeWithDepth;
 
-    Vec2 pointer;
+    Vec2 outlineOffset;
 
     List<Vec2> hexagonPoints;
 
@@ -108,12 +108,12 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public Vec2 Pointer {
+    public Vec2 OutlineOffset {
         get {
-            return pointer;
+            return outlineOffset;
         }
         set {
-            pointer = value;
+            outlineOffset = value;
         }
     }
 
@@ -149,11 +149,11 @@ class HudOverlayRenderer : Renderer {
             x = ReferenceSize * x / depth;
             y = ReferenceSize * y / depth;
 
-            alpha = this.Scale(alpha);
+            alpha = this.ApplyDepthFade(alpha);
         }
     }
 
-    public float Scale (float alpha) {
+    public float ApplyDepthFade (float alpha) {
         if (fadeWithDepth) {
             if (cameraDepth < 0f) {
                 if (cameraDepth <= FarFadeDepth) {
@@ -176,11 +176,11 @@ class HudOverlayRenderer : Renderer {
         return alpha;
     }
 
-    public void GetOffset (ref float x, ref float y) {
-        GetOffset(0f, ref x, ref y);
+    public void ProjectPoint (ref float x, ref float y) {
+        ProjectPoint(0f, ref x, ref y);
     }
 
-    public void GetOffset (float depth, ref float x, ref float y) {
+    public void ProjectPoint (float depth, ref float x, ref float y) {
         x -= offsetX;
         y -= offsetY;
         if (cameraDepth != 0f || depth != 0f) {
@@ -190,7 +190,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public bool HasRotation {
+    public bool HasCameraDepth {
         get {
             return cameraDepth != 0f;
         }
@@ -221,7 +221,7 @@ class HudOverlayRenderer : Renderer {
     public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width) {
         float alpha = 1f;
         ProjectPoint(ref x1, ref y1, ref alpha);
-        this.GetOffset(ref x2, ref y2);
+        this.ProjectPoint(ref x2, ref y2);
         target.DrawStretched(sprite, x1, y1, x2, y2, width, new RgbaColor(alpha));
     }
 
@@ -234,7 +234,7 @@ class HudOverlayRenderer : Renderer {
     public void DrawStretched (IRenderTarget target, uint sprite, float x1, float y1, float x2, float y2, float width, RgbaColor color) {
         float alpha = color.AlphaF;
         ProjectPoint(ref x1, ref y1, ref alpha);
-        this.GetOffset(ref x2, ref y2);
+        this.ProjectPoint(ref x2, ref y2);
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
         target.DrawStretched(sprite, x1, y1, x2, y2, width, color);
     }
@@ -271,10 +271,10 @@ class HudOverlayRenderer : Renderer {
         bool clamp = depth > 0f;
         if (clamp) {
             ProjectPoint(0f, ref minX, ref minY, ref alpha);
-            this.GetOffset(0f, ref maxX, ref maxY);
+            this.ProjectPoint(0f, ref maxX, ref maxY);
         }
         ProjectPoint(depth, ref x1, ref y1, ref alpha);
-        this.GetOffset(depth, ref x2, ref y2);
+        this.ProjectPoint(depth, ref x2, ref y2);
         if (clamp) {
             // limit to specified bounds
 
@@ -356,7 +356,7 @@ class HudOverlayRenderer : Renderer {
         if (useCamera) {
             scene.ApplyCamera(this.ReferenceSize, false);
 
-            alpha = this.Scale(alpha);
+            alpha = this.ApplyDepthFade(alpha);
         }
         else {
             scene.ApplyTransform();
@@ -372,7 +372,7 @@ class HudOverlayRenderer : Renderer {
         float farX2 = x2;
         float farY2 = y2;
         ProjectPoint(-depth, ref x1, ref y1, ref alpha);
-        this.GetOffset(-depth, ref x2, ref y2);
+        this.ProjectPoint(-depth, ref x2, ref y2);
         color.AlphaF = alpha;
 
         // simple
@@ -386,7 +386,7 @@ class HudOverlayRenderer : Renderer {
             float farAlpha = extrusionColor.AlphaF;
 
             ProjectPoint(-(depth + extrusion), ref farX1, ref farY1, ref farAlpha);
-            this.GetOffset(-(depth + extrusion), ref farX2, ref farY2);
+            this.ProjectPoint(-(depth + extrusion), ref farX2, ref farY2);
             extrusionColor.AlphaF = farAlpha;
             target.DrawStretched(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
             target.DrawStretched(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
@@ -407,7 +407,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // sides
@@ -433,7 +433,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // midpoints
@@ -470,7 +470,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // sides
@@ -513,7 +513,7 @@ class HudOverlayRenderer : Renderer {
 
             ProjectPoint(ref x1, ref y1, ref alpha);
 
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x2, ref y2);
         }
 
         // sides
@@ -563,7 +563,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawIcon (IRenderTarget target, float x, float y, float fade, RenderFlags flags, bool active) {
+    public void DrawPointer (IRenderTarget target, float x, float y, float fade, RenderFlags flags, bool active) {
         float distance = MathUtil.Magnitude(x, y);
 
         if (distance < MinPointerDistance || (fade > 0.50f && (flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels)) {
@@ -582,7 +582,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawIconImage (IScreenRenderer renderer, float fade, RenderFlags flags) {
+    public void DrawHintPanels (IScreenRenderer renderer, float fade, RenderFlags flags) {
         uint distanceText = 198u;
         uint speedText = 197u;
         uint leftControlsText = 193u;
@@ -611,44 +611,44 @@ class HudOverlayRenderer : Renderer {
             position.SetPolar(GameSession.Instance.StartAngle - 180f, 45f);
             position.Y = position.Y * 0.75f;
             uint text = distanceText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = position.X - width * 0.5f;
             float top = position.Y - height * 0.5f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
         }
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             Vec2 position = new Vec2();
             position.SetPolar(GameSession.Instance.StartAngle, 75f);
             position.Y = position.Y * 0.75f;
             uint text = speedText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = position.X - width * 0.5f;
             float top = position.Y - height * 0.5f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(224, 255, 255, 192).ScaleAlpha(fade), null);
         }
 
         // controls
         if ((flags & RenderFlags.SkipRightPanels) != RenderFlags.SkipRightPanels) {
             uint text = leftControlsText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = renderer.Bounds.Left + LayoutConstants.HeaderHeight * 1.1f;
             float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(0xff, 64, 48, 224).ScaleAlpha(fade), null);
         }
         if ((flags & RenderFlags.SkipLeftPanels) != RenderFlags.SkipLeftPanels) {
             uint text = rightControlsText;
-            float width = renderer.MeasureWrapped(font, measureSize, text, null);
-            float height = renderer.MeasureLines(font, measureSize, text);
+            float width = renderer.MeasureTextWidth(font, measureSize, text, null);
+            float height = renderer.MeasureTextHeight(font, measureSize, text);
             float left = renderer.Bounds.Right - LayoutConstants.HeaderHeight * 1.1f - width;
             float top = renderer.Bounds.Top + LayoutConstants.HeaderHeight * 0.25f;
-            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.None, gradient1, gradient2, gradient3, gradient4);
-            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Default, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
+            renderer.DrawGradientQuad(left - padding, top, width + padding * 2f, height, TextStyle.Normal, gradient1, gradient2, gradient3, gradient4);
+            renderer.DrawTextAligned(font, textSize, left, top, width, height, text, TextAlign.Center, TextStyle.Normal, new RgbaColor(0xff, 255, 255, 192).ScaleAlpha(fade), null);
         }
     }
 
@@ -657,16 +657,16 @@ class HudOverlayRenderer : Renderer {
         float measureSize = 18f;
         float textSize = measureSize * (1f - fade * 0.2f);
         float lineSpacing = 2f;
-        float width = renderer.MeasureBuilder(font, measureSize, text, lineSpacing);
-        float height = renderer.MeasureBuilderLines(font, measureSize, text) * 2f;
+        float width = renderer.MeasureTextWidth(font, measureSize, text, lineSpacing);
+        float height = renderer.MeasureTextHeight(font, measureSize, text) * 2f;
         float left = renderer.Bounds.Left + (renderer.Bounds.Width - width) / 2f;
         float top = renderer.Bounds.Bottom - height;
 
         RgbaColor fadeTop = new RgbaColor(0, 0, 0, 64).ScaleAlpha(fade);
         RgbaColor fadeBottom = new RgbaColor(0, 4, 4, 0xff).ScaleAlpha(fade);
-        renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.None, fadeTop, fadeTop, fadeBottom, fadeBottom);
+        renderer.DrawGradientQuad(renderer.Bounds.Left, top, renderer.Bounds.Width, renderer.Bounds.Bottom - top, TextStyle.Normal, fadeTop, fadeTop, fadeBottom, fadeBottom);
         
-        renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.Justify, TextStyle.Default, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
+        renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
     public void DrawCrosshair (IScreenRenderer renderer, IRenderTarget target) {
@@ -727,46 +727,46 @@ class HudOverlayRenderer : Renderer {
         target.DrawRectGradient(7u, x1, y1, x2, y2, light, shade, shade, shade);
     }
 
-    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
-        DrawImage(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
+    public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
+        DrawOutlineLine(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
     }
 
-    public void DrawImage (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
-        if (pointer.Length != 0f) {
+    public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
+        if (outlineOffset.Length != 0f) {
             color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF * 2f);
             thickness *= 0.5f;
         }
         if (useCamera) {
-            this.GetOffset(ref x1, ref y1);
-            this.GetOffset(ref x2, ref y2);
+            this.ProjectPoint(ref x1, ref y1);
+            this.ProjectPoint(ref x2, ref y2);
         }
-        x1 += pointer.X;
-        y1 += pointer.Y;
-        x2 += pointer.X;
-        y2 += pointer.Y;
-        renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
+        x1 += outlineOffset.X;
+        y1 += outlineOffset.Y;
+        x2 += outlineOffset.X;
+        y2 += outlineOffset.Y;
+        renderer.DrawStretched(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Normal, color);
     }
 
-    public void DrawImageTinted (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
-        DrawImage(renderer, x, y, x + width, y, useCamera, thickness, color); // top
-        DrawImage(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
-        DrawImage(renderer, x, y, x, y + height, useCamera, thickness, color); // left
-        DrawImage(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
+    public void DrawOutlineRect (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
+        DrawOutlineLine(renderer, x, y, x + width, y, useCamera, thickness, color); // top
+        DrawOutlineLine(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
+        DrawOutlineLine(renderer, x, y, x, y + height, useCamera, thickness, color); // left
+        DrawOutlineLine(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
     }
 
-    public void DrawImageFlipped (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
+    public void DrawOutlinePoint (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
         float alpha = color.AlphaF;
-        if (pointer.Length != 0f) {
+        if (outlineOffset.Length != 0f) {
             alpha *= 2f;
             size *= 0.5f;
         }
         if (useCamera) {
             this.ProjectPoint(ref x, ref y, ref alpha);
         }
-        x += pointer.X;
-        y += pointer.Y;
+        x += outlineOffset.X;
+        y += outlineOffset.Y;
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
-        renderer.DrawCell(7u, 4u, x, y, UiMetrics.SliderTrack * size, TextStyle.Default, color);
+        renderer.DrawCell(7u, 4u, x, y, UiMetrics.SliderTrack * size, TextStyle.Normal, color);
     }
 
     public void DrawGrid (IRenderTarget target) {

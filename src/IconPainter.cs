@@ -194,7 +194,7 @@ internal class IconPainter
         /// </summary>
         private static float GetTextWidth(float height, uint textId)
         {
-            return SessionRunner.Instance.TextMeasurer.MeasureWrapped(2u, height * textShare * 1.1f, textId, null);
+            return SessionRunner.Instance.TextMeasurer.MeasureTextWidth(2u, height * textShare * 1.1f, textId, null);
         }
     }
 
@@ -331,9 +331,9 @@ internal class IconPainter
 
                 case SelectMode.Add:
                     return 110;
-                case SelectMode.Subtract:
+                case SelectMode.Toggle:
                     return 111;
-                case SelectMode.Intersect:
+                case SelectMode.Remove:
                     return 112;
                 default:
                     return 109;
@@ -384,10 +384,10 @@ internal class IconPainter
                 case SelectMode.Add:
                     this.textBuffer.Append(StringTable.Get(20621));
                     break;
-                case SelectMode.Subtract:
+                case SelectMode.Toggle:
                     this.textBuffer.Append(StringTable.Get(20617));
                     break;
-                case SelectMode.Intersect:
+                case SelectMode.Remove:
                     this.textBuffer.Append(StringTable.Get(20619));
                     break;
             }
@@ -418,12 +418,12 @@ internal class IconPainter
 
                 if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftShift) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightShift))
                 {
-                    return SelectMode.Subtract;
+                    return SelectMode.Toggle;
                 }
 
                 if (SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_LeftAlt) || SessionRunner.Instance.Source.IsControlDown(SimpleEngineDotNet.FixedControl.Key_RightAlt))
                 {
-                    return SelectMode.Intersect;
+                    return SelectMode.Remove;
                 }
 
                 return this.mode;
@@ -583,7 +583,7 @@ internal class IconPainter
             float x4 = x + 0.68f * width;
             float y4 = y + 0.68f * height;
 
-            overlay.DrawCellStyled(6u, this.LineCellId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconAlpha));
+            overlay.DrawStretched(6u, this.LineCellId, x3, y3, x4, y4, lineWidth, TextStyle.Additive, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, iconAlpha));
 
             if (this.EndCellId.HasValue)
             {
@@ -768,10 +768,10 @@ internal class IconPainter
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
-            overlay.DrawCellStyled(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
-            overlay.DrawCellStyled(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
-            overlay.DrawCellStyled(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
+            overlay.DrawStretched(6u, 11u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(alpha));
 
             overlay.DrawCell(6u, 10u, x2, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
             overlay.DrawCell(6u, 10u, x3, y2, dotSize, TextStyle.Additive, new RgbaColor(alpha));
@@ -838,7 +838,7 @@ internal class IconPainter
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawMedal(overlayBatch, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, 0f, 0f, 0.5f, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, true);
             overlayBatch.Accept(overlay);
-            renderer.DrawImageTinted(overlay, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
+            renderer.DrawOutlineRect(overlay, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
@@ -891,7 +891,7 @@ internal class IconPainter
             float width = bounds.Width;
             float height = bounds.Height;
             overlay.DrawTextLayout(3u, height * 0.8f, left, bottom, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0, 255, 255, 128), false, null);
-            renderer.DrawImageTinted(overlay, left, bottom, width, height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
+            renderer.DrawOutlineRect(overlay, left, bottom, width, height, true, 0.2f, new RgbaColor(0, 255, 255, 128));
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
@@ -941,10 +941,10 @@ internal class IconPainter
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
 
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
-            overlay.DrawCellStyled(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
-            overlay.DrawCellStyled(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
-            overlay.DrawCellStyled(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x2, y2, x3, y2, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x2, y3, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x2, y2, x2, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
+            overlay.DrawStretched(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
         }
 
         public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)

@@ -92,11 +92,11 @@ internal class MapEditorScreen : Dialog
 		selectY += 24;
 		mainToolbar.AddChild(addSelectTool);
 		selectGroup.AddChild(addSelectTool);
-		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Subtract);
+		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Toggle);
 		selectY += 24;
 		mainToolbar.AddChild(toggleSelectTool);
 		selectGroup.AddChild(toggleSelectTool);
-		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Intersect);
+		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Remove);
 		selectY += 24;
 		mainToolbar.AddChild(removeSelectTool);
 		selectGroup.AddChild(removeSelectTool);
@@ -276,7 +276,7 @@ internal class MapEditorScreen : Dialog
 		{
 			renderer.Clear(new RgbColor(0, 0, 0));
 		}
-		spriteBatch.Begin(7, TextStyle.Blended);
+		spriteBatch.Begin(7, TextStyle.Normal);
 		//World From Top - Grid
 		view.DrawGrid(spriteBatch);
 		spriteBatch.Accept(renderer);
@@ -287,10 +287,10 @@ internal class MapEditorScreen : Dialog
 		matrix.Translate(-view.OffsetX, -view.OffsetY, 0);
 		bodyScene.Transform = matrix;
 		bodyScene.ApplyTransform();
-		spriteBatch.Begin(5, TextStyle.Blended);
+		spriteBatch.Begin(5, TextStyle.Normal);
 		bodyScene.Draw(spriteBatch, 1);
 		spriteBatch.Accept(renderer);
-		spriteBatch.Begin(6, TextStyle.Blended);
+		spriteBatch.Begin(6, TextStyle.Normal);
 		map.Draw(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 
@@ -310,7 +310,7 @@ internal class MapEditorScreen : Dialog
 	{
 		if (IsVisible && IsInTransition == false)
 		{
-			view.Pointer = new Vec2(0, 0);
+			view.OutlineOffset = new Vec2(0, 0);
 			//Multi Touch
 			InputState input = SessionRunner.Instance.Source;
 			if (input.IsTouchDown(0) && twoFingerPanStart.HasValue == false)
@@ -393,7 +393,7 @@ internal class MapEditorScreen : Dialog
 		{ showHelp = (showHelp == false); }
 	}
 
-	public override void AddItem(ModalDialog dialog)
+	public override void OnDialogConfirmed(ModalDialog dialog)
 	{
 		if (dialog == exitConfirmDialog) { Exit(); }
 		if (dialog == newMapConfirmDialog) { NewMap(); }
@@ -429,7 +429,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPointerMove(uint button, PointerState box)
+	public override void OnTouchDown(uint button, PointerState box)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (button == 1 && input.IsTouchDown(0))

@@ -61,7 +61,7 @@ internal abstract class MenuScreen : Page
     }
     public virtual void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
     {
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
     }
     public virtual void DrawOverlay(IScreenRenderer renderer, float x, float y, float width, float height)
     {
@@ -560,11 +560,11 @@ internal abstract class MenuScreen : Page
             this.childLayer.OnPointerUp(pointer, bounds);
         }
     }
-    public override void OnPointerCancel(uint pointer, PointerState bounds)
+    public override void OnTouchUp(uint pointer, PointerState bounds)
     {
         if (this.childLayer != null)
         {
-            this.childLayer.OnPointerCancel(pointer, bounds);
+            this.childLayer.OnTouchUp(pointer, bounds);
         }
         if (this.Progress < 100f)
         {

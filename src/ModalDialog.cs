@@ -9,7 +9,7 @@ internal class ModalDialog : MenuScreen
     private ModalDialog.PostUpdateHandler postUpdateHandler;
     private ModalDialog.DrawHandler drawHandler;
     private Page caller;
-    private IBindingHost host;
+    private IDialogHost host;
     private float timeoutFrames;
     private float remainingFrames;
     private CachedTextDrawable titleItem;
@@ -81,7 +81,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowNotice(caller, caller, titleId, confirmId);
     }
-    public void ShowNotice(Page caller, IBindingHost host, uint titleId, uint confirmId)
+    public void ShowNotice(Page caller, IDialogHost host, uint titleId, uint confirmId)
     {
         if (caller == null)
         {
@@ -100,7 +100,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowChoice(caller, caller, titleId, confirmId, cancelId);
     }
-    public void ShowChoice(Page caller, IBindingHost host, uint titleId, uint confirmId, uint cancelId)
+    public void ShowChoice(Page caller, IDialogHost host, uint titleId, uint confirmId, uint cancelId)
     {
         if (caller == null)
         {
@@ -120,7 +120,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowNoticeText(caller, caller, text, confirmId);
     }
-    public void ShowNoticeText(Page caller, IBindingHost host, StringBuilder text, uint confirmId)
+    public void ShowNoticeText(Page caller, IDialogHost host, StringBuilder text, uint confirmId)
     {
         if (caller == null)
         {
@@ -139,7 +139,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowChoiceText(caller, caller, text, confirmId, cancelId);
     }
-    public void ShowChoiceText(Page caller, IBindingHost host, StringBuilder text, uint confirmId, uint cancelId)
+    public void ShowChoiceText(Page caller, IDialogHost host, StringBuilder text, uint confirmId, uint cancelId)
     {
         if (caller == null)
         {
@@ -163,8 +163,8 @@ internal class ModalDialog : MenuScreen
     }
     public override void OnLayout()
     {
-        float width = SessionRunner.Instance.TextMeasurer.MeasureBuilder(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder, null);
-        float height = SessionRunner.Instance.TextMeasurer.MeasureBuilderLines(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder);
+        float width = SessionRunner.Instance.TextMeasurer.MeasureTextWidth(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder, null);
+        float height = SessionRunner.Instance.TextMeasurer.MeasureTextHeight(this.titleItem.FontId, this.titleItem.FontSize, this.titleItem.TextBuilder);
         float spacing = this.titleItem.FontSize;
         this.titleItem.SetSize(width, height);
         if (this.confirmItem.SizeY == 0f)
@@ -246,26 +246,26 @@ internal class ModalDialog : MenuScreen
     public static void DrawDialogFrame(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible)
     {
         renderer.SetTint(new RgbaColor(0, 0, 0, 160).ScaleAlphaPercent(progress));
-        renderer.DrawQuad(x, y, width, height, TextStyle.None, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
+        renderer.DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
     }
     public override void Close()
     {
         this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
-        this.host.RemoveItem(this);
+        this.host.OnDialogDismissed(this);
     }
     public override void OnItemActivated(Entity item)
     {
         if (object.ReferenceEquals(item, this.confirmItem))
         {
             this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
-            this.host.AddItem(this);
+            this.host.OnDialogConfirmed(this);
         }
         else
         {
             if (object.ReferenceEquals(item, this.cancelItem))
             {
                 this.StartTransitionWith(this.caller, this.caller.HalfTransitionTime, 100f, true);
-                this.host.RemoveItem(this);
+                this.host.OnDialogDismissed(this);
             }
         }
     }

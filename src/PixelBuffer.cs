@@ -95,9 +95,9 @@ internal class PixelBuffer
         {
             for (uint column = 0u; column < PaddedWidth; column++)
             {
-                RgbaColor testPixel = GetPixel(column, PaddedHeight - 1u - row);
+                RgbaColor bottomPixel = GetPixel(column, PaddedHeight - 1u - row);
                 SetPixel(column, PaddedHeight - 1u - row, GetPixel(column, row));
-                SetPixel(column, row, testPixel);
+                SetPixel(column, row, bottomPixel);
             }
         }
 
@@ -166,12 +166,12 @@ internal class PixelBuffer
                 target.pixels[targetIndex + 1u] = pixels[sourceIndex + 1u];
                 target.pixels[targetIndex + 2u] = pixels[sourceIndex + 2u];
                 target.pixels[targetIndex + 3u] = pixels[sourceIndex + 3u];
-                targetIndex += 4u;
-                sourceIndex += 4u;
+                targetIndex += BytesPerPixel;
+                sourceIndex += BytesPerPixel;
             }
 
-            targetIndex = targetRowStart + (target.PaddedWidth * 4u);
-            sourceIndex = sourceRowStart + (PaddedWidth * 4u);
+            targetIndex = targetRowStart + (target.PaddedWidth * BytesPerPixel);
+            sourceIndex = sourceRowStart + (PaddedWidth * BytesPerPixel);
         }
     }
 
@@ -188,9 +188,9 @@ internal class PixelBuffer
         {
             for (uint column = 0u; column < regionWidth; column++)
             {
-                RgbaColor testPixel = GetPixel(sourceX + column, sourceY + row);
-                RgbaColor testPixel2 = target.GetPixel(targetX + column, targetY + row);
-                target.SetPixel(targetX + column, targetY + row, FloatColor.Blend(testPixel, testPixel2, mode).ToColor);
+                RgbaColor sourcePixel = GetPixel(sourceX + column, sourceY + row);
+                RgbaColor targetPixel = target.GetPixel(targetX + column, targetY + row);
+                target.SetPixel(targetX + column, targetY + row, FloatColor.Blend(sourcePixel, targetPixel, mode).ToColor);
             }
         }
     }
@@ -225,7 +225,7 @@ internal class PixelBuffer
 
         if (totalAlpha == 0f)
         {
-            return new RgbColor((byte)0, (byte)0, (byte)0);
+            return new RgbColor(0, 0, 0);
         }
 
         red /= totalAlpha;
@@ -276,7 +276,7 @@ internal class PixelBuffer
             pixels[index] = UnpremultiplyChannel(pixels[index], pixels[index + 3u]);
             pixels[index + 1u] = UnpremultiplyChannel(pixels[index + 1u], pixels[index + 3u]);
             pixels[index + 2u] = UnpremultiplyChannel(pixels[index + 2u], pixels[index + 3u]);
-            index += 4u;
+            index += BytesPerPixel;
         }
     }
 
@@ -288,8 +288,7 @@ internal class PixelBuffer
             return value;
         }
 
-        int result = value;
-        result = value * 255 / alpha;
+        int result = value * 255 / alpha;
         return (byte)result;
     }
 

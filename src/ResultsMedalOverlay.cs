@@ -166,34 +166,34 @@ internal class ResultsMedalOverlay : ScreenElement
     public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
     {
         RgbaColor color = new RgbaColor(textColor.RedF, textColor.GreenF, textColor.BlueF,
-            GameSession.Instance.Hud.Scale(0.75f) * fader.InterpolateEased(0.75f, 1f)
+            GameSession.Instance.Hud.ApplyDepthFade(0.75f) * fader.InterpolateEased(0.75f, 1f)
         );
 
         overlay.DrawTextLayout(
             3,
-            GameSession.Instance.Hud.Scale(12.0f) * fader.InterpolateEased(0.99f, 1f),
+            GameSession.Instance.Hud.ApplyDepthFade(12.0f) * fader.InterpolateEased(0.99f, 1f),
             overlay.Bounds.Left + 10f,
             overlay.Bounds.Top + 20f + GameSession.Instance.Hud.CameraDepth * 0.25f,
             overlay.Bounds.Width - 20f,
             60.0f,
             description,
             TextAlign.Left,
-            TextStyle.Outlined,
+            TextStyle.Normal,
             color,
             false,
             2f
         );
 
-        overlay.DrawCellStyled(
+        overlay.DrawStretched(
             7,
             6,
             overlay.Bounds.Left,
             overlay.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
             overlay.Bounds.Right,
             overlay.Bounds.Top + 50f + GameSession.Instance.Hud.CameraDepth * 0.125f,
-            GameSession.Instance.Hud.Scale(30.0f) * fader.InterpolateEased(0.8f, 1f),
-            TextStyle.Outlined,
-            new RgbaColor(GameSession.Instance.Hud.Scale(0.4f) * fader.InterpolateEased(0.8f, 1f))
+            GameSession.Instance.Hud.ApplyDepthFade(30.0f) * fader.InterpolateEased(0.8f, 1f),
+            TextStyle.Normal,
+            new RgbaColor(GameSession.Instance.Hud.ApplyDepthFade(0.4f) * fader.InterpolateEased(0.8f, 1f))
         );
     }
 

@@ -110,13 +110,13 @@ internal class SpriteSheetStore : IDisposable
 		return item == null ? 0.0f : item.Height;
 	}
 
-	public float MeasureAscent(uint id, uint frame)
+	public float MeasureOriginX(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
 		return item == null ? 0.0f : item.OriginX;
 	}
 
-	public float MeasureDescent(uint id, uint frame)
+	public float MeasureOriginY(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
 		return item == null ? 0.0f : item.OriginY;
@@ -129,10 +129,10 @@ internal class SpriteSheetStore : IDisposable
 		return font.LineSpacing * font.Size;
 	}
 
-	public RgbColor GetGlyphBounds(uint id, uint frame)
+	public RgbColor GetFrameColor(uint id, uint frame)
 	{
 		SpriteFrame item = GetFrame(id, frame);
-		return item == null ? new RgbColor((byte)0, (byte)0, (byte)0) : item.Color;
+		return item == null ? new RgbColor(0, 0, 0) : item.Color;
 	}
 
 	// a square of the given size centred on (x, y)
@@ -143,7 +143,7 @@ internal class SpriteSheetStore : IDisposable
 	}
 
 	// the frame stretched from (x1, y1) to (x2, y2), width wide
-	public void DrawCellStyled(uint id, uint frame, float x1, float y1, float x2, float y2, float width)
+	public void DrawStretched(uint id, uint frame, float x1, float y1, float x2, float y2, float width)
 	{
 		float length = MathUtil.Magnitude(x2 - x1, y2 - y1);
 		if(length == 0.0f)
@@ -260,7 +260,7 @@ internal class SpriteSheetStore : IDisposable
 		if(count != 0)
 		{item.Color = new RgbColor((byte)(red / count), (byte)(green / count), (byte)(blue / count));}
 		else
-		{item.Color = new RgbColor((byte)0, (byte)0, (byte)0);}
+		{item.Color = new RgbColor(0, 0, 0);}
 
 		return item;
 	}

@@ -48,7 +48,7 @@ class VideoMenuScreen : BaseMenuScreen
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)ColorDepth.Blue : (System.Enum)ColorDepth.Red;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)ColorDepth.Bits32 : (System.Enum)ColorDepth.Bits16;
         modePicker.SizeY *= 0.65f;
         modePicker.FontSize *= 0.65f;
 
@@ -180,7 +180,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
     }
 
-    public override void AddItem(ModalDialog dialog)
+    public override void OnDialogConfirmed(ModalDialog dialog)
     {
         if (dialog == confirmDialog)
         {
@@ -190,7 +190,7 @@ class VideoMenuScreen : BaseMenuScreen
         }
     }
 
-    public override void RemoveItem(ModalDialog dialog)
+    public override void OnDialogDismissed(ModalDialog dialog)
     {
         if (dialog == confirmDialog)
         {

@@ -101,7 +101,7 @@ abstract class WaveSpawner : ScreenElement
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
-        overlay.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), overlay.Bounds.Left + 10, overlay.Bounds.Top + 25 - fade.EasedAmount * 5, overlay.Bounds.Width - 20, 60, TitleTextId, TextAlign.Centre, TextStyle.Proportional, colour, 2);
+        overlay.DrawTextAligned(3, 18 * fade.InterpolateEased(0.4f, 1), overlay.Bounds.Left + 10, overlay.Bounds.Top + 25 - fade.EasedAmount * 5, overlay.Bounds.Width - 20, 60, TitleTextId, TextAlign.Center, TextStyle.Normal, colour, 2);
     }
 
     public override bool Collides
