@@ -10,7 +10,7 @@ class StringRegistry :
             IRegistry
 {
     public static uint DefaultKey {
-        get { return ((uint)EngineTextCode.None); }
+        get { return (2000000000); }
     }
 
     private readonly StringBuilder defaultText = new StringBuilder("// EVERYTHING's fine :) - for the VC to be informed, the user helped, or what already exists must be displayed");
