@@ -178,19 +178,19 @@ enum TextStyle : int
 
 enum EngineTextCode : uint
 {
-    None = 2000000000,
-    ColorRed,
-    ColorGreen,
-    ColorBlue,
-    ColorYellow,
-    ColorCyan,
-    ColorMagenta,
-    ColorWhite,
-    Depth16,
-    Depth24,
-    Depth32,
-    VSyncOff,
-    VSyncOn
+    Code0 = 2000000000,
+    Code1,
+    Code2,
+    Code3,
+    Code4,
+    Code5,
+    Code6,
+    Code7,
+    Code8,
+    Code9,
+    Code10,
+    Code11,
+    Code12
 }
 
 interface Controller {
@@ -226,11 +226,11 @@ interface IRenderTarget {
 
 enum ColorDepth : int
 {
-    [TextIdAttribute((uint)EngineTextCode.Depth16)]
+    [TextIdAttribute(2000000008u)]
     Bits16 = 0,
-    [TextIdAttribute((uint)EngineTextCode.Depth24)]
+    [TextIdAttribute(2000000009u)]
     Bits24,
-    [TextIdAttribute((uint)EngineTextCode.Depth32)]
+    [TextIdAttribute(2000000010u)]
     Bits32
 }
 
@@ -723,19 +723,19 @@ struct IntPoint {
 namespace SimpleEngineDotNet {
     internal enum Colors : int
     {
-        [TextIdAttribute((uint)EngineTextCode.ColorRed)]
+        [TextIdAttribute(2000000001u)]
         Red,
-        [TextIdAttribute((uint)EngineTextCode.ColorGreen)]
+        [TextIdAttribute(2000000002u)]
         Green,
-        [TextIdAttribute((uint)EngineTextCode.ColorBlue)]
+        [TextIdAttribute(2000000003u)]
         Blue,
-        [TextIdAttribute((uint)EngineTextCode.ColorYellow)]
+        [TextIdAttribute(2000000004u)]
         Yellow,
-        [TextIdAttribute((uint)EngineTextCode.ColorCyan)]
+        [TextIdAttribute(2000000005u)]
         Cyan,
-        [TextIdAttribute((uint)EngineTextCode.ColorMagenta)]
+        [TextIdAttribute(2000000006u)]
         Magenta,
-        [TextIdAttribute((uint)EngineTextCode.ColorWhite)]
+        [TextIdAttribute(2000000007u)]
         White
     }
 }

@@ -2,9 +2,9 @@ namespace SimpleEngineDotNet
 {
     enum VideoModeVerticalSync
     {
-        [TextId((uint)EngineTextCode.VSyncOff)]
+        [TextId(2000000011u)]
         Off,
-        [TextId((uint)EngineTextCode.VSyncOn)]
+        [TextId(2000000012u)]
         On
     }
 }
