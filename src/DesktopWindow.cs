@@ -439,7 +439,7 @@ internal class DesktopWindow : GameWindowBase, IDisplayModes
 		{return pendingMode;}
 	}
 
-	// the display's modes of a colour depth: 16, 24 or 32 bits
+	// the display's modes of a colour depth: Red 16, Green 24, Blue 32 bits
 	public List<ResolutionChoice> GetModes(ColorDepth depth)
 	{
 		int bits = 16 + 8 * (int)depth;

@@ -227,11 +227,11 @@ interface IRenderTarget {
 enum ColorDepth : int
 {
     [TextIdAttribute(2000000008u)]
-    Bits16 = 0,
+    Red = 0,
     [TextIdAttribute(2000000009u)]
-    Bits24,
+    Green,
     [TextIdAttribute(2000000010u)]
-    Bits32
+    Blue
 }
 
 interface IInputSink {
