@@ -11,18 +11,18 @@ internal class Program
         converters.AddConverter(StringTable.Get(18506), new ConverterRegistry.GlyphFilter(LightingEffects.ApplyShadow));
         converters.AddConverter(StringTable.Get(18593), new ConverterRegistry.GlyphFilter(LightingEffects.ApplyHighlight));
 
-        GameDefaults defaults = new GameDefaults();
-        defaults.AddCommand(new CommandMatcher(
+        DefaultLayout layout = new DefaultLayout();
+        layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29615) },
             StringTable.Get(29584),
             new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.HubMenuScreen.OpenAssetMapEditor)),
             false));
-        defaults.AddCommand(new CommandMatcher(
+        layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29693) },
             StringTable.Get(29670),
             new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.HubMenuScreen.OpenDocumentMapEditor)),
             false));
 
-        SessionRunner.Instance.Launch(args, GameServices.Instance.ProgressScreen, defaults, converters);
+        SessionRunner.Instance.Launch(args, GameServices.Instance.ProgressScreen, layout, converters);
     }
 }

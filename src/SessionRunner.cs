@@ -8,7 +8,7 @@ internal class SessionRunner : IRunner
     private static SessionRunner instance;
     private DateTime startTime;
     private Assembly callingAssembly;
-    private ComponentBase defaults;
+    private ComponentBase layout;
     private DebugConsole console;
     private ProfileStore profiles;
     private Compositor compositor = new Compositor();
@@ -16,7 +16,7 @@ internal class SessionRunner : IRunner
     private LoadQueue loadQueue = new LoadQueue();
     private GameWindowBase window;
     private IVoiceMixer voiceMixer;
-    private Controller license;
+    private Controller controller;
     private ButtonPoller buttonPoller = new ButtonPoller();
 
     private SessionRunner()
@@ -33,14 +33,14 @@ internal class SessionRunner : IRunner
     // elapsed since startup (milliseconds)
     public long ElapsedMilliseconds { get { return (long)(DateTime.Now - StartTime).TotalMilliseconds; } }
 
-    public void Launch(string[] args, Actor initialActor, ComponentBase defaults, ConverterRegistry converters)
+    public void Launch(string[] args, Actor initialActor, ComponentBase layout, ConverterRegistry converters)
     {
         try
         {
             callingAssembly = Assembly.GetCallingAssembly();
-            this.defaults = defaults;
-            console = new DebugConsole(defaults.FontId, defaults.FontSize, defaults.LineSpacing, defaults.Commands);
-            license = new LicenseFeature(defaults.Name, defaults.Caption);
+            this.layout = layout;
+            console = new DebugConsole(layout.FontId, layout.FontSize, layout.LineSpacing, layout.Commands);
+            controller = new LicenseFeature(layout.Name, layout.Caption);
             IRegistry texts = Instance.Registry;
             texts.SetText(2000000001U, StringTable.Get(7874));
             texts.SetText(2000000002U, StringTable.Get(7886));
@@ -54,7 +54,7 @@ internal class SessionRunner : IRunner
             texts.SetText(2000000010U, StringTable.Get(7961));
             texts.SetText(2000000011U, StringTable.Get(18390));
             texts.SetText(2000000012U, StringTable.Get(18386));
-            Platform.Instance.SetPadding(defaults.PaddingX);
+            Platform.Instance.SetPadding(layout.PaddingX);
             ArgumentReader arguments = new ArgumentReader(args);
             CommandProcessor ccParse = new CommandProcessor();
             if (!ccParse.ApplySettings(arguments))
@@ -134,13 +134,13 @@ internal class SessionRunner : IRunner
         Profiler.Instance.Stop();
     }
 
-    internal uint FrameLimit { get { return defaults.Id; } }
+    internal uint FrameLimit { get { return layout.Id; } }
 
-    internal int DefaultMasterVolume { get { return defaults.SfxVolume; } }
+    internal int DefaultMasterVolume { get { return layout.SfxVolume; } }
 
-    internal int DefaultMusicVolume { get { return defaults.MusicVolume; } }
+    internal int DefaultMusicVolume { get { return layout.MusicVolume; } }
 
-    internal int DefaultDeadZone { get { return defaults.StickDeadZone; } }
+    internal int DefaultDeadZone { get { return layout.StickDeadZone; } }
 
     // show the console's command list, or bring the console up
     public void ShowConsoleCommands()
@@ -181,7 +181,7 @@ internal class SessionRunner : IRunner
 
     public long FrameCount { get { return window.FrameCount; } }
 
-    public Controller InputState { get { return license; } }
+    public Controller InputState { get { return controller; } }
 
     public HostConsole ActiveConsole { get { return Application.HostConsole; } }
 

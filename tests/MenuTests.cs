@@ -143,7 +143,7 @@ public class MenuTests
                 existing.SaveProfile(save);
             }
             Driver driver = new Driver((Action<Driver>)domain.GetData("script"));
-            SessionRunner.Instance.Launch(new string[0], driver, new GameDefaults(), new ConverterRegistry());
+            SessionRunner.Instance.Launch(new string[0], driver, new DefaultLayout(), new ConverterRegistry());
             Assert.True(driver.Failure == null, driver.Failure == null ? "" : driver.Failure.ToString());
             Assert.True(driver.Done, LogWriter.Instance.Transcript.ToString());
         }

@@ -161,7 +161,7 @@ public class PlatformTests
     [Fact]
     public void LicenceIsRefusedWithoutAKeyFileWithAWrongKeyAndForABadEntry()
     {
-        ComponentBase layout = new GameDefaults();
+        ComponentBase layout = new DefaultLayout();
         Controller licence = new LicenseFeature(layout.Name, layout.Caption);
         Assert.False(licence.IsLoaded);
 

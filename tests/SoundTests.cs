@@ -12,7 +12,7 @@ public class SoundTests
     {
         AssetLocator.Instance.SetRoot(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
-        SetRunner("defaults", new GameDefaults());
+        SetRunner("layout", new DefaultLayout());
         SetRunner("profiles", new ProfileStore(Application.FileSystem));
     }
 

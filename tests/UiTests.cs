@@ -13,7 +13,7 @@ public class UiTests
     static UiTests()
     {
         // what SessionRunner.Launch sets up before the window opens (no window is opened here)
-        SetUp("defaults", new GameDefaults());
+        SetUp("layout", new DefaultLayout());
         SetUp("profiles", new ProfileStore(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
         SetUp("window", Application.CreateWindow());
     }
@@ -226,7 +226,7 @@ public class UiTests
     public void ConsoleRunsTheCommandTypedOnItsLine()
     {
         int resets = 0;
-        GameDefaults layout = new GameDefaults();
+        DefaultLayout layout = new DefaultLayout();
         layout.AddCommand(new CommandMatcher(new string[] { "progress", "res[et]" }, "Reset progress",
             new CommandMatcher.NoArgHandler(() => resets++), true));
         DebugConsole console = new DebugConsole(layout.FontId, layout.FontSize, layout.LineSpacing, layout.Commands);

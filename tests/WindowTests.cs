@@ -82,7 +82,7 @@ public class WindowTests
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceWindowTests-" + Guid.NewGuid().ToString("N")));
         AssetLocator.Instance.SetRoot(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assets"));
         Probe probe = new Probe(script);
-        SessionRunner.Instance.Launch(new string[0], probe, new GameDefaults(), new ConverterRegistry());
+        SessionRunner.Instance.Launch(new string[0], probe, new DefaultLayout(), new ConverterRegistry());
         Assert.Null(probe.Failure);
         Assert.True(probe.Done);
     }

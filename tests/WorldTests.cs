@@ -18,7 +18,7 @@ public class WorldTests
         Application.DocumentsFolder = new UserFolder(Path.Combine(Root, "documents"));
         AssetLocator.Instance.SetRoot(Path.Combine(Root, "assets"));
         SetRunner("voiceMixer", Application.CreateVoiceMixer(false));
-        SetRunner("license", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
+        SetRunner("controller", new LicenseFeature(StringTable.Get(20602), StringTable.Get(20579)));
         LoadProfile();
     }
 

@@ -1,0 +1,8 @@
+internal class DefaultLayout : ComponentBase
+{
+    public DefaultLayout() : base(StringTable.Get(20602),StringTable.Get(20579), 2) 
+    { 
+		StickDeadZone = 25; 
+	}
+
+}

@@ -1,8 +1,0 @@
-internal class GameDefaults : ComponentBase
-{
-    public GameDefaults() : base(StringTable.Get(20602),StringTable.Get(20579), 2) 
-    { 
-		StickDeadZone = 25; 
-	}
-
-}
