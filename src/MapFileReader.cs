@@ -36,7 +36,7 @@ internal class MapFileReader : ElementReader
                 ReadItem(map, current.Name, current.InnerText.Trim());
             }
         }
-        map.Revision = map.SumChecksums();
+        map.Revision = map.SumRevisions();
     }
 
     private void ReadItem(LevelMap map, string label, string key)

@@ -84,7 +84,7 @@ public class WorldTests
         Assert.Equal("Round trip", read.Name);
         Assert.Equal(90f, read.StartAngle);
         Assert.Equal(5.5f, read.GoldThreshold);
-        Assert.Equal(map.SumChecksums(), read.Revision);
+        Assert.Equal(map.SumRevisions(), read.Revision);
         Assert.False(read.IsDirty);
     }
 
