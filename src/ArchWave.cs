@@ -25,8 +25,8 @@ class ArchWave : WaveSpawner
 
         uint nodeColour = 14;
         uint linkColour = 15;
-        float nodeSize = UiMetrics.Instance.LineHeightB;
-        float linkSize = UiMetrics.Instance.LineHeightF;
+        float nodeSize = UiMetrics.Instance.SilverNodeSize;
+        float linkSize = UiMetrics.Instance.SilverLinkSize;
 
         AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.125f, posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.005f), floorY, 90, nodeColour, linkColour, nodeSize, linkSize));

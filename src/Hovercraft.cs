@@ -214,7 +214,7 @@ class Hovercraft : ScreenElement
             float radius = 0.1f + 0.20000002f * (float)random.NextDouble();
             float alpha = 0.8f + 0.2f * (float)random.NextDouble();
 
-            p.InitializeWithTarget(position.X, position.Y, angle, speedMpS, radius, alpha, alpha / 120f, UiMetrics.Instance.LineHeightI, UiMetrics.Instance.ScaleFactorA, colour);
+            p.InitializeWithTarget(position.X, position.Y, angle, speedMpS, radius, alpha, alpha / 120f, UiMetrics.Instance.TrailWidth, UiMetrics.Instance.TrailWidthScale, colour);
         }
     }
     private void EmitBurst()
@@ -259,7 +259,7 @@ class Hovercraft : ScreenElement
             float decayFrames = 45f + 60f * (float)random.NextDouble();
             float speedRatioSpawnToTarget = 0.05f + 0.45f * (float)random.NextDouble();
             float alpha = 0.75f;
-            p.InitializeWithTarget(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.MarginD, UiMetrics.Instance.ScaleFactorF, colour);
+            p.InitializeWithTarget(startX, startY, angle, radius, speedMpS, alpha, alpha / decayFrames, UiMetrics.Instance.BurstTrailWidth, UiMetrics.Instance.BurstTrailWidthScale, colour);
             p.AddVelocity(shipX * speedRatioSpawnToTarget, shipY * speedRatioSpawnToTarget);
         }
     }

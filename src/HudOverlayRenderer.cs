@@ -51,22 +51,22 @@ class HudOverlayRenderer : Renderer {
 
         // none
         Scene none = new Scene();
-        MedalEffect.BuildPentagon(none, 0.5f, 0.25f, 6u, UiMetrics.Instance.LineHeightC, 7u, UiMetrics.Instance.LineHeightG);
+        MedalEffect.BuildPentagon(none, 0.5f, 0.25f, 6u, UiMetrics.Instance.BronzeNodeSize, 7u, UiMetrics.Instance.BronzeLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.None, none);
 
         // bronze
         Scene bronze = new Scene();
-        MedalEffect.BuildPentagon(bronze, 0.5f, 0.25f, 16u, UiMetrics.Instance.LineHeightC, 17u, UiMetrics.Instance.LineHeightG);
+        MedalEffect.BuildPentagon(bronze, 0.5f, 0.25f, 16u, UiMetrics.Instance.BronzeNodeSize, 17u, UiMetrics.Instance.BronzeLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.Bronze, bronze);
 
         // silver
         Scene silver = new Scene();
-        MedalEffect.BuildPentagon(silver, 0.5f, 0.25f, 14u, UiMetrics.Instance.LineHeightB, 15u, UiMetrics.Instance.LineHeightF);
+        MedalEffect.BuildPentagon(silver, 0.5f, 0.25f, 14u, UiMetrics.Instance.SilverNodeSize, 15u, UiMetrics.Instance.SilverLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.Silver, silver);
 
         // gold
         Scene gold = new Scene();
-        MedalEffect.BuildPentagon(gold, 0.5f, 0.25f, 12u, UiMetrics.Instance.LineHeightA, 13u, UiMetrics.Instance.LineHeightE);
+        MedalEffect.BuildPentagon(gold, 0.5f, 0.25f, 12u, UiMetrics.Instance.GoldNodeSize, 13u, UiMetrics.Instance.GoldLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.Gold, gold);
 
         if (Enum.GetValues(typeof(ResultsIntermission.Medal)).Length != this.medalScenes.Count) {

@@ -33,8 +33,8 @@ class MedalEffect : ScreenElement
                     sparkLength = 125;
                     nodeColour = 12;
                     linkColour = 13;
-                    nodeSize = UiMetrics.Instance.LineHeightA;
-                    linkSize = UiMetrics.Instance.LineHeightE;
+                    nodeSize = UiMetrics.Instance.GoldNodeSize;
+                    linkSize = UiMetrics.Instance.GoldLinkSize;
                     outerRadius = 12;
                     innerRadius = 6;
                     break;
@@ -45,8 +45,8 @@ class MedalEffect : ScreenElement
                     sparkLength = 100;
                     nodeColour = 14;
                     linkColour = 15;
-                    nodeSize = UiMetrics.Instance.LineHeightB;
-                    linkSize = UiMetrics.Instance.LineHeightF;
+                    nodeSize = UiMetrics.Instance.SilverNodeSize;
+                    linkSize = UiMetrics.Instance.SilverLinkSize;
                     outerRadius = 11;
                     innerRadius = 5.5f;
                     break;
@@ -57,8 +57,8 @@ class MedalEffect : ScreenElement
                     sparkLength = 75;
                     nodeColour = 16;
                     linkColour = 17;
-                    nodeSize = UiMetrics.Instance.LineHeightC;
-                    linkSize = UiMetrics.Instance.LineHeightG;
+                    nodeSize = UiMetrics.Instance.BronzeNodeSize;
+                    linkSize = UiMetrics.Instance.BronzeLinkSize;
                     outerRadius = 10;
                     innerRadius = 5;
                     break;

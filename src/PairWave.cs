@@ -29,8 +29,8 @@ class PairWave : WaveSpawner
 
         uint nodeColour = 12;
         uint linkColour = 13;
-        float nodeSize = UiMetrics.Instance.LineHeightA;
-        float linkSize = UiMetrics.Instance.LineHeightE;
+        float nodeSize = UiMetrics.Instance.GoldNodeSize;
+        float linkSize = UiMetrics.Instance.GoldLinkSize;
 
         AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.01f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));

@@ -16,8 +16,8 @@ class RingWave : WaveSpawner
     {
         uint nodeColour = 20;
         uint linkColour = 19;
-        float nodeSize = UiMetrics.Instance.LineHeightD;
-        float linkSize = UiMetrics.Instance.LineHeightH;
+        float nodeSize = UiMetrics.Instance.RingNodeSize;
+        float linkSize = UiMetrics.Instance.RingLinkSize;
 
         float startX = 0;
         float endx = 170;

@@ -23,8 +23,8 @@ class SweepWave : WaveSpawner
 
         uint nodeColour = 16;
         uint linkColour = 17;
-        float nodeSize = UiMetrics.Instance.LineHeightC;
-        float linkSize = UiMetrics.Instance.LineHeightG;
+        float nodeSize = UiMetrics.Instance.BronzeNodeSize;
+        float linkSize = UiMetrics.Instance.BronzeLinkSize;
 
         AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.33f, posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.005f), floorY, 80, nodeColour, linkColour, nodeSize, linkSize));

@@ -54,16 +54,16 @@ internal class UiMetrics
 	public static float BadgeText { get { return 9; } }
 	public static float BannerHeight { get { return 23; } }
 	public static float OutlineWidth { get { return 1.5f; } }
-	public float LineHeightA { get { return 13; } }
-	public float LineHeightB { get { return 12; } }
-	public float LineHeightC { get { return 11; } }
-	public float LineHeightD { get { return 12; } }
-	public float LineHeightE { get { return 12; } }
-	public float LineHeightF { get { return 11; } }
-	public float LineHeightG { get { return 10; } }
-	public float LineHeightH { get { return 11; } }
-	public float LineHeightI { get { return 15; } }
-	public float ScaleFactorA { get { return 1.00175f; } }
+	public float GoldNodeSize { get { return 13; } }
+	public float SilverNodeSize { get { return 12; } }
+	public float BronzeNodeSize { get { return 11; } }
+	public float RingNodeSize { get { return 12; } }
+	public float GoldLinkSize { get { return 12; } }
+	public float SilverLinkSize { get { return 11; } }
+	public float BronzeLinkSize { get { return 10; } }
+	public float RingLinkSize { get { return 11; } }
+	public float TrailWidth { get { return 15; } }
+	public float TrailWidthScale { get { return 1.00175f; } }
 	public float LineHeightJ { get { return 12; } }
 	public float ScaleFactorB { get { return 1.005f; } }
 	public float MarginA { get { return 20; } }
@@ -72,7 +72,7 @@ internal class UiMetrics
 	public float ScaleFactorD { get { return 1.005f; } }
 	public float MarginC { get { return 20; } }
 	public float ScaleFactorE { get { return 0.995f; } }
-	public float MarginD { get { return 20; } }
-	public float ScaleFactorF { get { return 1.005f; } }
+	public float BurstTrailWidth { get { return 20; } }
+	public float BurstTrailWidthScale { get { return 1.005f; } }
 
 }
