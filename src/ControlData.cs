@@ -150,8 +150,8 @@ internal class ControlData
         public float Width;
         public float Height;
         public float Y;
-        public Entity.MovedHandler Background;
-        public Entity.ActionHandler Foreground;
+        public Entity.UpdateEffectHandler UpdateEffect;
+        public Entity.DrawEffectHandler DrawEffect;
 
         public ElementStyle(float x, float width, float height, float y)
         {
@@ -159,8 +159,8 @@ internal class ControlData
             Width = width;
             Height = height;
             Y = y;
-            Background = null;
-            Foreground = null;
+            UpdateEffect = null;
+            DrawEffect = null;
         }
     }
 

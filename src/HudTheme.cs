@@ -103,35 +103,35 @@ internal class HudTheme : ControlData
 		TextInput.FontId = 2;
 		TextInput.Color = PressedColor;
 		TextInput.FocusColor = PressedFillColor;
-		TextInput.Foreground = DrawShadow;
-		TextInput.Background = EmitHalfSparks;
+		TextInput.DrawEffect = DrawShadow;
+		TextInput.UpdateEffect = EmitHalfSparks;
 
 		Highlight.FontId = 3;
 		Highlight.LetterSpacing = 2;
 		Highlight.Color = HighlightColor;
 		Highlight.HoverColor = HighlightFillColor;
-		Highlight.Foreground = DrawGlow;
-		Highlight.Background = EmitFullSparks;
+		Highlight.DrawEffect = DrawGlow;
+		Highlight.UpdateEffect = EmitFullSparks;
 
 		Dropdown.FontId = 3;
 		Dropdown.Color = DropdownColor;
 		Dropdown.HoverColor = DropdownFillColor;
-		Dropdown.Foreground = DrawGlow;
-		Dropdown.Background = EmitFullSparks;
+		Dropdown.DrawEffect = DrawGlow;
+		Dropdown.UpdateEffect = EmitFullSparks;
 
 		Pressed.FontId = 2;
 		Pressed.Color = PressedColor;
 		Pressed.HoverColor = PressedFillColor;
 		Pressed.SelectedColor = PressedActiveColor;
-		Pressed.Foreground = DrawFrameBack;
-		Pressed.Background = EmitHalfSparks;
+		Pressed.DrawEffect = DrawFrameBack;
+		Pressed.UpdateEffect = EmitHalfSparks;
 
 		Scrollbar.FontId = 3;
 		Scrollbar.LetterSpacing = 2;
 		Scrollbar.Color = HighlightColor;
 		Scrollbar.HoverColor = HighlightFillColor;
-		Scrollbar.Foreground = DrawShadow;
-		Scrollbar.Background = EmitHalfSparks;
+		Scrollbar.DrawEffect = DrawShadow;
+		Scrollbar.UpdateEffect = EmitHalfSparks;
 
 		largeTextStyle.FontId = 3;
 		largeTextStyle.LetterSpacing = 1;
@@ -150,23 +150,23 @@ internal class HudTheme : ControlData
 		secondaryButton.LetterSpacing = 2;
 		secondaryButton.Color = DropdownColor;
 		secondaryButton.HoverColor = DropdownFillColor;
-		secondaryButton.Foreground = DrawGlow;
-		secondaryButton.Background = EmitFullSparks;
+		secondaryButton.DrawEffect = DrawGlow;
+		secondaryButton.UpdateEffect = EmitFullSparks;
 
 		accentButton.FontId = 3;
 		accentButton.LetterSpacing = 2;
 		accentButton.Color = AccentColor;
 		accentButton.HoverColor = AccentFillColor;
-		accentButton.Foreground = DrawGlow;
-		accentButton.Background = EmitFullSparks;
+		accentButton.DrawEffect = DrawGlow;
+		accentButton.UpdateEffect = EmitFullSparks;
 
 		Slider.DrawCallback = DrawBorderedBox;
 		Slider.BorderWidth = 1;
 		Slider.InnerSpacing = 1;
 		Slider.TrackColor = SliderTrackColor;
 		Slider.FillColor = SliderFillColor;
-		Slider.Foreground = DrawShadow;
-		Slider.Background = EmitHalfSparks;
+		Slider.DrawEffect = DrawShadow;
+		Slider.UpdateEffect = EmitHalfSparks;
 
 		Button.FontSize *= 0.9f;
 		Pressed.FontSize = Button.FontSize;

@@ -618,7 +618,7 @@ internal abstract class MenuScreen : Page
         }
         foreach (Entity movedItem in this.items)
         {
-            movedItem.RaiseMoved(this.GetItemX(movedItem), this.GetItemY(movedItem));
+            movedItem.RunUpdateEffect(this.GetItemX(movedItem), this.GetItemY(movedItem));
         }
         if ((input.IsControlDown(FixedControl.Joystick1_ThumbStickLeftY_Up) || input.IsControlDown(FixedControl.Joystick1_ThumbStickRightY_Up)))
         {
@@ -682,7 +682,7 @@ internal abstract class MenuScreen : Page
         {
             if (actedItem.IsVisible)
             {
-                actedItem.RaiseActed(renderer, this.GetItemX(actedItem), this.GetItemY(actedItem), actedItem.Charge);
+                actedItem.RunDrawEffect(renderer, this.GetItemX(actedItem), this.GetItemY(actedItem), actedItem.Charge);
             }
         }
     }

@@ -729,8 +729,8 @@ abstract class Entity {
     bool Visible;
     bool Enabled;
     float ChargeValue;
-    Entity.MovedHandler Moved;
-    Entity.ActionHandler Acted;
+    Entity.UpdateEffectHandler UpdateEffect;
+    Entity.DrawEffectHandler DrawEffect;
 
     public abstract void Apply(MenuScreen screen, float x, float y, bool flag);
     public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float alpha);
@@ -746,8 +746,8 @@ abstract class Entity {
         Visible = true;
         Enabled = true;
         ChargeValue = 0;
-        Moved = style.Background;
-        Acted = style.Foreground;
+        UpdateEffect = style.UpdateEffect;
+        DrawEffect = style.DrawEffect;
     }
 
     internal void SetOwner(MenuScreen screen) {
@@ -859,15 +859,15 @@ abstract class Entity {
         }
     }
     
-    internal void RaiseMoved(float x, float y) {
-        if (Moved != null) {
-            Moved(x, y, Charge, this);
+    internal void RunUpdateEffect(float x, float y) {
+        if (UpdateEffect != null) {
+            UpdateEffect(x, y, Charge, this);
         }
     }
     
-    internal void RaiseActed(IScreenRenderer renderer, float x, float y, float alpha) {
-        if (Acted != null) {
-            Acted(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
+    internal void RunDrawEffect(IScreenRenderer renderer, float x, float y, float alpha) {
+        if (DrawEffect != null) {
+            DrawEffect(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
         }
     }
 
@@ -927,7 +927,7 @@ abstract class Entity {
     
     internal virtual void OnBlur() {
     }
-    public delegate void MovedHandler(float x, float y, float charge, Entity entity);
-    public delegate void ActionHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
+    public delegate void UpdateEffectHandler(float x, float y, float charge, Entity entity);
+    public delegate void DrawEffectHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
     public delegate void EntityHandler(Entity entity);
 }
