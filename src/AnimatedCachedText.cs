@@ -21,23 +21,23 @@ class AnimatedCachedText : CachedTextDrawable
     }
 
     public AnimatedCachedText(ControlData data)
-        : this(data.ButtonHover)
+        : this(data.ScrollingText)
     {
     }
 
-    public AnimatedCachedText(ControlData.ButtonHoverStyle style)
+    public AnimatedCachedText(ControlData.ScrollingTextStyle style)
         : base(style)
     {
     }
 
-    public AnimatedCachedText(ControlData.ButtonHoverStyle style, float lineScale)
+    public AnimatedCachedText(ControlData.ScrollingTextStyle style, float lineScale)
         : base(style)
     {
         SizeY = style.Height * lineScale;
     }
 
     public AnimatedCachedText(ControlData data, float lineScale)
-        : this(data.ButtonHover, lineScale)
+        : this(data.ScrollingText, lineScale)
     {
     }
 

@@ -5,12 +5,12 @@ internal class ControlData
     private BaseStyle baseStyle;
     private FrameStyle frame;
     private ButtonStyle button;
-    private ButtonHoverStyle buttonHover;
+    private ScrollingTextStyle scrollingText;
     private LabelStyle label;
     private HighlightStyle highlight;
     private HighlightStyle dropdown;
-    private PressedStyle pressed;
-    private ScrollbarStyle scrollbar;
+    private RadioButtonStyle radioButton;
+    private TitleStyle title;
     private TextInputStyle textInput;
     private SliderStyle slider;
 
@@ -30,12 +30,12 @@ internal class ControlData
         baseStyle = new BaseStyle();
         frame = new FrameStyle(width, height);
         button = new ButtonStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        buttonHover = new ButtonHoverStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        scrollingText = new ScrollingTextStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         label = new LabelStyle(margin, innerWidth, labelHeight, 0f);
         highlight = new HighlightStyle(margin, innerWidth, largeRowHeight, largeRowHeight * padRatio);
         dropdown = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        pressed = new PressedStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
-        scrollbar = new ScrollbarStyle(largeRowHeight * 2f, largeRowHeight);
+        radioButton = new RadioButtonStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
+        title = new TitleStyle(largeRowHeight * 2f, largeRowHeight);
         textInput = new TextInputStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         slider = new SliderStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
     }
@@ -62,10 +62,10 @@ internal class ControlData
         set { button = value; }
     }
 
-    public ButtonHoverStyle ButtonHover
+    public ScrollingTextStyle ScrollingText
     {
-        get { return buttonHover; }
-        set { buttonHover = value; }
+        get { return scrollingText; }
+        set { scrollingText = value; }
     }
 
     public LabelStyle Label
@@ -86,16 +86,16 @@ internal class ControlData
         set { dropdown = value; }
     }
 
-    public PressedStyle Pressed
+    public RadioButtonStyle RadioButton
     {
-        get { return pressed; }
-        set { pressed = value; }
+        get { return radioButton; }
+        set { radioButton = value; }
     }
 
-    public ScrollbarStyle Scrollbar
+    public TitleStyle Title
     {
-        get { return scrollbar; }
-        set { scrollbar = value; }
+        get { return title; }
+        set { title = value; }
     }
 
     public TextInputStyle TextInput
@@ -192,9 +192,9 @@ internal class ControlData
         }
     }
 
-    public class ButtonHoverStyle : ButtonStyle
+    public class ScrollingTextStyle : ButtonStyle
     {
-        public ButtonHoverStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public ScrollingTextStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
@@ -217,18 +217,18 @@ internal class ControlData
         }
     }
 
-    public class PressedStyle : HighlightStyle
+    public class RadioButtonStyle : HighlightStyle
     {
         public RgbaColor SelectedColor = viewFieldDragColor;
 
-        public PressedStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public RadioButtonStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
-    public class ScrollbarStyle : HighlightStyle
+    public class TitleStyle : HighlightStyle
     {
-        public ScrollbarStyle(float width, float height) : base(0f, width, height, 0f)
+        public TitleStyle(float width, float height) : base(0f, width, height, 0f)
         {
             FontSize = height;
         }

@@ -96,9 +96,9 @@ internal class HudTheme : ControlData
 
 		Button.FontId = 2;
 		Button.Color = SelectedTint;
-		ButtonHover.FontId = 2;
-		ButtonHover.Color = SelectedTint;
-		ButtonHover.FontSize *= 0.6f;
+		ScrollingText.FontId = 2;
+		ScrollingText.Color = SelectedTint;
+		ScrollingText.FontSize *= 0.6f;
 
 		TextInput.FontId = 2;
 		TextInput.Color = PressedColor;
@@ -119,19 +119,19 @@ internal class HudTheme : ControlData
 		Dropdown.DrawEffect = DrawGlow;
 		Dropdown.UpdateEffect = EmitFullSparks;
 
-		Pressed.FontId = 2;
-		Pressed.Color = PressedColor;
-		Pressed.HoverColor = PressedFillColor;
-		Pressed.SelectedColor = PressedActiveColor;
-		Pressed.DrawEffect = DrawFrameBack;
-		Pressed.UpdateEffect = EmitHalfSparks;
+		RadioButton.FontId = 2;
+		RadioButton.Color = PressedColor;
+		RadioButton.HoverColor = PressedFillColor;
+		RadioButton.SelectedColor = PressedActiveColor;
+		RadioButton.DrawEffect = DrawFrameBack;
+		RadioButton.UpdateEffect = EmitHalfSparks;
 
-		Scrollbar.FontId = 3;
-		Scrollbar.LetterSpacing = 2;
-		Scrollbar.Color = HighlightColor;
-		Scrollbar.HoverColor = HighlightFillColor;
-		Scrollbar.DrawEffect = DrawShadow;
-		Scrollbar.UpdateEffect = EmitHalfSparks;
+		Title.FontId = 3;
+		Title.LetterSpacing = 2;
+		Title.Color = HighlightColor;
+		Title.HoverColor = HighlightFillColor;
+		Title.DrawEffect = DrawShadow;
+		Title.UpdateEffect = EmitHalfSparks;
 
 		largeTextStyle.FontId = 3;
 		largeTextStyle.LetterSpacing = 1;
@@ -169,7 +169,7 @@ internal class HudTheme : ControlData
 		Slider.UpdateEffect = EmitHalfSparks;
 
 		Button.FontSize *= 0.9f;
-		Pressed.FontSize = Button.FontSize;
+		RadioButton.FontSize = Button.FontSize;
 	}
 
 	public static HudTheme Instance

@@ -5,18 +5,18 @@ using SimpleEngineDotNet;
 class RadioButton : Button
 {
     public RadioButton(ControlData data)
-      : this(data.Pressed, StringRegistry.DefaultKey)
+      : this(data.RadioButton, StringRegistry.DefaultKey)
     {
     }
     public RadioButton(ControlData data, uint key)
-      : this(data.Pressed, key)
+      : this(data.RadioButton, key)
     {
     }
-    public RadioButton(ControlData.PressedStyle style)
+    public RadioButton(ControlData.RadioButtonStyle style)
       : this(style, StringRegistry.DefaultKey)
     {
     }
-    public RadioButton(ControlData.PressedStyle style, uint key)
+    public RadioButton(ControlData.RadioButtonStyle style, uint key)
       : base(style, key)
     {
         this.selected = false;
