@@ -3,7 +3,7 @@
 /// </summary>
 class EmptyPanel : AnchoredPanel
 {
-    public EmptyPanel() : base(AnchoredPanel.VerticalAlign2.Top, UnsetValue, 0f, AnchoredPanel.HorizontalAlign2.Left)
+    public EmptyPanel() : base(AnchoredPanel.VerticalAnchor.Top, UnsetValue, 0f, AnchoredPanel.HorizontalAnchor.Left)
     {
     }
 

@@ -293,7 +293,7 @@ internal class HubMenuScreen : BaseMenuScreen
 
         public override void OnStart()
         {
-            leftGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Left);
+            leftGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAnchor.Left);
             AddListener(leftGroup);
             float leftX = LayoutConstants.HeaderInset;
             scaleUpIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 43u, 1u);
@@ -310,7 +310,7 @@ internal class HubMenuScreen : BaseMenuScreen
             footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
             AddListener(footerBar);
 
-            rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Right);
+            rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAnchor.Right);
             AddListener(rightGroup);
             float rightX = LayoutConstants.HeaderInset;
             fullscreenIcon = new IconPainter.TextIcon(rightX, LayoutConstants.HeaderInset, 46u);

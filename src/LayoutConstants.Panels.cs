@@ -26,7 +26,7 @@ partial class LayoutConstants
 
     public class HeaderGroup : AnchoredPanel
    {
-       public HeaderGroup(AnchoredPanel.HorizontalAlign2 align) : base(AnchoredPanel.VerticalAlign2.Top, AnchoredPanel.UnsetValue, LayoutConstants.HeaderHeight, align) { }
+       public HeaderGroup(AnchoredPanel.HorizontalAnchor align) : base(AnchoredPanel.VerticalAnchor.Top, AnchoredPanel.UnsetValue, LayoutConstants.HeaderHeight, align) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
        }

@@ -378,17 +378,17 @@ abstract class Panel {
 class AnchoredPanel : Panel {
     public const float UnsetValue = -1000000;
     
-    AnchoredPanel.VerticalAlign2 VAlign;
-    AnchoredPanel.HorizontalAlign2 HAlign;
+    AnchoredPanel.VerticalAnchor VAlign;
+    AnchoredPanel.HorizontalAnchor HAlign;
     float PanelWidth;
     float PanelHeight;
     
-    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, UnsetValue, h, HorizontalAlign2.Left) {
+    public AnchoredPanel(AnchoredPanel.VerticalAnchor vertical, float h) : this(vertical, UnsetValue, h, HorizontalAnchor.Left) {
     }
     
-    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float w, float h, AnchoredPanel.HorizontalAlign2 al) {
-        VAlign = position;
-        HAlign = al;
+    public AnchoredPanel(AnchoredPanel.VerticalAnchor vertical, float w, float h, AnchoredPanel.HorizontalAnchor horizontal) {
+        VAlign = vertical;
+        HAlign = horizontal;
         PanelWidth = w;
         PanelHeight = h;
         
@@ -403,9 +403,9 @@ class AnchoredPanel : Panel {
             }
             
             switch (HAlign) {
-                case HorizontalAlign2.Left:
+                case HorizontalAnchor.Left:
                     return view.Left;
-                case HorizontalAlign2.Center:
+                case HorizontalAnchor.Center:
                     return view.Left + (view.Width - PanelWidth) / 2.0f;
                 default:
                     return view.Right - PanelWidth;
@@ -416,7 +416,7 @@ class AnchoredPanel : Panel {
     public override float Y {
         get {
             switch (VAlign) {
-                case VerticalAlign2.Top:
+                case VerticalAnchor.Top:
                     return SessionRunner.Instance.Output.Camera.Top;
                 default:
                     return SessionRunner.Instance.Output.Camera.Bottom - Height;
@@ -445,24 +445,24 @@ class AnchoredPanel : Panel {
         }
     }
 
-    public AnchoredPanel.VerticalAlign2 VerticalAlign {
+    public AnchoredPanel.VerticalAnchor VerticalAlign {
         get {
             return VAlign;
         }
     }
     
-    public AnchoredPanel.HorizontalAlign2 HorizontalAlign {
+    public AnchoredPanel.HorizontalAnchor HorizontalAlign {
         get {
             return HAlign;
         }
     }
     
-    public enum VerticalAlign2 {
+    public enum VerticalAnchor {
         Top,
         Bottom
     }
     
-    public enum HorizontalAlign2 {
+    public enum HorizontalAnchor {
         Left,
         Center,
         Right
@@ -472,7 +472,7 @@ class AnchoredPanel : Panel {
 class ColorBar : AnchoredPanel {
     ColorBar.ColorBarItem BarItem;
     
-    public ColorBar(float size, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, size) {
+    public ColorBar(float size, uint color, uint texture) : base(AnchoredPanel.VerticalAnchor.Top, size) {
         BarItem = new ColorBar.ColorBarItem(size, color, texture);
         AddChild(BarItem);
     }

@@ -94,7 +94,7 @@ public class UiTests
 
         public override void OnStart()
         {
-            AnchoredPanel panel = new AnchoredPanel(AnchoredPanel.VerticalAlign2.Top, 20f);
+            AnchoredPanel panel = new AnchoredPanel(AnchoredPanel.VerticalAnchor.Top, 20f);
             panel.AddChild(Field);
             panel.AddChild(Other);
             AddListener(panel);
