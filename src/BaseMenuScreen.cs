@@ -19,7 +19,7 @@ abstract class BaseMenuScreen : MenuScreen
 
     public override void OnPostUpdate()
     {
-        GameServices.Instance.EffectsManager.ReleaseParticles();
+        GameServices.Instance.EffectsManager.AdvanceParticles();
 
         IViewport viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)

@@ -14,7 +14,7 @@ class EffectsManager
         sparks.ResetAll();
     }
 
-    public void ReleaseParticles()
+    public void AdvanceParticles()
     {
         smoke.AdvanceAll();
         sparks.AdvanceAll();

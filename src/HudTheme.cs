@@ -91,7 +91,7 @@ internal class HudTheme : ControlData
 		accentButton = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
 		Base.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
-		Base.CancelHandler = new ModalDialog.CancelHandler(ClosePanel);
+		Base.CancelHandler = new ModalDialog.CancelHandler(UpdatePanel);
 		Base.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
 
 		Button.FontId = 2;
@@ -215,9 +215,9 @@ internal class HudTheme : ControlData
 		GameServices.Instance.EffectsManager.ResetParticles(true);
 	}
 
-	public static void ClosePanel()
+	public static void UpdatePanel()
 	{
-		GameServices.Instance.EffectsManager.ReleaseParticles();
+		GameServices.Instance.EffectsManager.AdvanceParticles();
 	}
 
 	public static void DrawPanelFrame(IScreenRenderer renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)

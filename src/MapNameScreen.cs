@@ -76,7 +76,7 @@ internal abstract class MapNameScreen : MenuScreen
 
 	public override void OnPostUpdate()
 	{
-		GameServices.Instance.EffectsManager.ReleaseParticles();
+		GameServices.Instance.EffectsManager.AdvanceParticles();
 	}
 
 	public override void DrawBackground(IScreenRenderer renderer)
