@@ -66,7 +66,7 @@ internal class ChoicePicker : Button
             color = Fade(color);
         }
         displayBuilder.Length = 0;
-        displayBuilder.Append((object)TextBuilder);
+        displayBuilder.Append(TextBuilder);
         displayBuilder.Append(StringTable.Get(31047));
         if (selectedValue == null)
         {
@@ -74,7 +74,7 @@ internal class ChoicePicker : Button
         }
         else
         {
-            displayBuilder.Append((object)DisplayText);
+            displayBuilder.Append(DisplayText);
         }
         renderer.DrawTextLayout(FontId, ScaleFor(highlight), x, y, SizeX, SizeY, displayBuilder,
             Alignment, Style, color.ScaleAlphaPercent(screen.Progress), false, LetterSpacing);

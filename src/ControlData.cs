@@ -115,13 +115,13 @@ internal class ControlData
     #region Static precalculated readonly colors
 
     private static readonly RgbaColor viewFieldGenericBackGroundColor =
-        new RgbaColor((byte)128, (byte)128, (byte)128, (byte)255);
+        new RgbaColor(128, 128, 128, 255);
 
     private static readonly RgbaColor viewFieldMouseOverColor =
-        new RgbaColor((byte)192, (byte)192, (byte)192, (byte)255);
+        new RgbaColor(192, 192, 192, 255);
 
     private static readonly RgbaColor viewFieldDragColor =
-        new RgbaColor((byte)224, (byte)224, (byte)224, (byte)255);
+        new RgbaColor(224, 224, 224, 255);
 
     #endregion
 

@@ -43,6 +43,6 @@ internal class EnumSelector : Widget
     public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
     {
         renderer.DrawTextLayout(0u, Height * 0.8f, x, y, Width, Height, valueText, TextAlign.Center, TextStyle.Normal,
-            new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255).ScaleAlphaPercent(dialog.Progress), false, null);
+            new RgbaColor(255, 255, 255, 255).ScaleAlphaPercent(dialog.Progress), false, null);
     }
 }

@@ -76,10 +76,10 @@ internal class HubMenuScreen : BaseMenuScreen
 
         if (completionColors.Count == 0)
         {
-            completionColors.Add(0f, new FloatColor((byte)128, (byte)128, (byte)128, (byte)128));
-            completionColors.Add(0.33f, new FloatColor((byte)224, (byte)144, (byte)64, (byte)170));
-            completionColors.Add(0.66f, new FloatColor((byte)224, (byte)224, (byte)255, (byte)212));
-            completionColors.Add(1f, new FloatColor((byte)255, (byte)255, (byte)128, (byte)255));
+            completionColors.Add(0f, new FloatColor(128, 128, 128, 128));
+            completionColors.Add(0.33f, new FloatColor(224, 144, 64, 170));
+            completionColors.Add(0.66f, new FloatColor(224, 224, 255, 212));
+            completionColors.Add(1f, new FloatColor(255, 255, 128, 255));
         }
     }
 
@@ -173,7 +173,7 @@ internal class HubMenuScreen : BaseMenuScreen
             return baseAngle;
         }
         long phase = SessionRunner.Instance.FrameCount % period;
-        return baseAngle + (float)phase / (float)period * 360f;
+        return baseAngle + (float)phase / period * 360f;
     }
 
     public override void OnItemActivated(Entity item)

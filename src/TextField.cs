@@ -86,6 +86,6 @@ internal class TextField : Widget
     public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
     {
         renderer.DrawTextLayout(0u, Height * 0.8f, x, y, Width, Height, content, TextAlign.Center, TextStyle.Normal,
-            new RgbaColor((byte)255, (byte)255, (byte)255, (byte)255).ScaleAlphaPercent(dialog.Progress), CaretVisible, null);
+            new RgbaColor(255, 255, 255, 255).ScaleAlphaPercent(dialog.Progress), CaretVisible, null);
     }
 }

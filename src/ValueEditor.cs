@@ -77,7 +77,7 @@ internal class ValueEditor : TextField, IBinding
         {
             renderer.DrawTextLayout(0u, Height * 0.8f, x, y, Width, Height, ContentBuilder(),
                 TextAlign.Center, TextStyle.Normal,
-                new RgbaColor((byte)255, (byte)0, (byte)0, (byte)255).ScaleAlphaPercent(dialog.Progress),
+                new RgbaColor(255, 0, 0, 255).ScaleAlphaPercent(dialog.Progress),
                 CaretVisible, null);
         }
     }

@@ -48,7 +48,7 @@ class VideoMenuScreen : BaseMenuScreen
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? (System.Enum)ColorDepth.Blue : (System.Enum)ColorDepth.Red;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? ColorDepth.Blue : ColorDepth.Red;
         modePicker.SizeY *= 0.65f;
         modePicker.FontSize *= 0.65f;
 
