@@ -202,7 +202,7 @@ class TextInput : Entity
     {
         get
         {
-            return SessionRunner.Instance.ElapsedMilliseconds % 1000L / 1000.0 < 0.5;
+            return SessionRunner.Instance.ElapsedMilliseconds % BlinkPeriod / 1000.0 < 0.5;
         }
     }
 
