@@ -2,7 +2,7 @@ partial class LayoutConstants
 {
     public class ToolbarPanel : SidePanel
    {
-       public ToolbarPanel(SidePanel.DockSide style, float size) : base(style, size) { }
+       public ToolbarPanel(SidePanel.DockSide side, float size) : base(side, size) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
            if (Side == SidePanel.DockSide.Absolute)
@@ -14,7 +14,7 @@ partial class LayoutConstants
 
     public class IconButton : SidePanel
    {
-       public IconButton(SidePanel.DockSide style) : base(style, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, SidePanel.DockAlign.Center) { }
+       public IconButton(SidePanel.DockSide side) : base(side, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, SidePanel.DockAlign.Center) { }
        protected override void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float width, float height)
        {
            if (Side == SidePanel.DockSide.Absolute)
