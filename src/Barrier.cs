@@ -50,7 +50,7 @@ internal class Barrier : Wire
     {
         get
         {
-            return UiMetrics.ScrollStep;
+            return UiMetrics.BarrierHitRadius;
         }
     }
 
@@ -139,7 +139,7 @@ internal class Barrier : Wire
                 this.brightness = 0.35f;
             }
         }
-        float width = this.glow.InterpolateEased(this.cycle.InterpolateEased(UiMetrics.PanelPadding, UiMetrics.HeaderHeight), this.cycle.InterpolateEased(UiMetrics.ListWidth, UiMetrics.ListHeight));
+        float width = this.glow.InterpolateEased(this.cycle.InterpolateEased(UiMetrics.BarrierWidth, UiMetrics.BarrierPulseWidth), this.cycle.InterpolateEased(UiMetrics.BarrierGlowWidth, UiMetrics.BarrierGlowPulseWidth));
         renderer.DrawStretched(target, 3u, this.start.X, this.start.Y, this.end.X, this.end.Y, width, new RgbaColor(this.brightness));
     }
 

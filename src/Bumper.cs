@@ -117,7 +117,7 @@ class Bumper : Wire
     {
         get
         {
-            return UiMetrics.ScrollSpeed;
+            return UiMetrics.BumperHitRadius;
         }
     }
 
@@ -188,7 +188,7 @@ class Bumper : Wire
             }
         }
 
-        float lineWidth = glow.Lerp(cycle.InterpolateEased(UiMetrics.RowHeight, UiMetrics.FooterHeight), cycle.InterpolateEased(UiMetrics.CellHeight, UiMetrics.CellWidth));
+        float lineWidth = glow.Lerp(cycle.InterpolateEased(UiMetrics.BumperWidth, UiMetrics.BumperPulseWidth), cycle.InterpolateEased(UiMetrics.BumperGlowWidth, UiMetrics.BumperGlowPulseWidth));
         lineWidth *= 1.0f - velocityLossDecimal * 0.75f;
         float alphaMultiplier = 1f - velocityLossDecimal * 0.5f;
 
@@ -197,9 +197,9 @@ class Bumper : Wire
         if (glow.Amount != 0f)
         {
             RgbaColor glowColour = new RgbaColor(alphaMultiplier, alphaMultiplier, 1f, glow.Amount);
-            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton), glowColour);
-            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
-            renderer.DrawQuad(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColour);
+            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.LineWidth, UiMetrics.GlowLineWidth), glowColour);
+            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.CornerSize, UiMetrics.GlowCornerSize), glowColour);
+            renderer.DrawQuad(target, 6u, end.X, end.Y, glow.InterpolateEased(UiMetrics.CornerSize, UiMetrics.GlowCornerSize), glowColour);
         }
     }
 

@@ -89,7 +89,7 @@ internal class ColorLine : Wire
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool selected)
     {
-        renderer.DrawStretched(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.SmallText, new RgbaColor(tint, alphaPercentage / 100f));
+        renderer.DrawStretched(target, 7, start.X, start.Y, end.X, end.Y, UiMetrics.LineWidth, new RgbaColor(tint, alphaPercentage / 100f));
     }
 
     public override bool Collides

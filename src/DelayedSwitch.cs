@@ -181,12 +181,12 @@ class DelayedSwitch : StatefulElement
         if (delay != 0.0f)
             pct = elapsed / delay;
 
-        renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.SmallText, UiMetrics.MediumText, switchAlpha, StatefulElement.HighlightColor, switchColor, pct, true);
+        renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.LineWidth, UiMetrics.CornerSize, switchAlpha, StatefulElement.HighlightColor, switchColor, pct, true);
 
         if (this.Highlight.Amount > 0)
         {
-            float thickness = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float cornerSize = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.TabHeight);
+            float thickness = this.Highlight.InterpolateEased(UiMetrics.LineWidth, UiMetrics.HighlightLineWidth);
+            float cornerSize = this.Highlight.InterpolateEased(UiMetrics.CornerSize, UiMetrics.HighlightCornerSize);
 
             renderer.DrawGauge(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount * 0.65f, switchColor, switchColor, pct, true);
         }

@@ -455,10 +455,10 @@ class GameSession
                 float width = renderer.Bounds.Width * 0.5f;
                 float height = renderer.Bounds.Height * 0.5f;
                 RgbaColor c = new RgbaColor(0.4f);
-                overlayBatch.DrawStretched(3, x, y, x + width, y, UiMetrics.ShadowOffset, c);
-                overlayBatch.DrawStretched(3, x, y + height, x + width, y + height, UiMetrics.ShadowOffset, c);
-                overlayBatch.DrawStretched(3, x, y, x, y + height, UiMetrics.ShadowOffset, c);
-                overlayBatch.DrawStretched(3, x + width, y, x + width, y + height, UiMetrics.ShadowOffset, c);
+                overlayBatch.DrawStretched(3, x, y, x + width, y, UiMetrics.ThinLineWidth, c);
+                overlayBatch.DrawStretched(3, x, y + height, x + width, y + height, UiMetrics.ThinLineWidth, c);
+                overlayBatch.DrawStretched(3, x, y, x, y + height, UiMetrics.ThinLineWidth, c);
+                overlayBatch.DrawStretched(3, x + width, y, x + width, y + height, UiMetrics.ThinLineWidth, c);
             }
 
             if (display)

@@ -305,24 +305,24 @@ class HudOverlayRenderer : Renderer {
         }
         else {
             // don't limit to specified bounds; lines into "infinite" are going to extend far off and cause artifacts, so cross out instead
-            target.DrawQuad(10u, x1, y1, UiMetrics.FocusOffset, new RgbaColor(alpha));
-            target.DrawQuad(10u, x2, y1, UiMetrics.FocusOffset, new RgbaColor(alpha));
-            target.DrawQuad(10u, x1, y2, UiMetrics.FocusOffset, new RgbaColor(alpha));
-            target.DrawQuad(10u, x2, y2, UiMetrics.FocusOffset, new RgbaColor(alpha));
+            target.DrawQuad(10u, x1, y1, UiMetrics.FrameCornerSize, new RgbaColor(alpha));
+            target.DrawQuad(10u, x2, y1, UiMetrics.FrameCornerSize, new RgbaColor(alpha));
+            target.DrawQuad(10u, x1, y2, UiMetrics.FrameCornerSize, new RgbaColor(alpha));
+            target.DrawQuad(10u, x2, y2, UiMetrics.FrameCornerSize, new RgbaColor(alpha));
         }
 
         // sides
         if (y1 > minY || !clamp) {
-            target.DrawStretched(11u, x1, y1, x2, y1, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y1, x2, y1, UiMetrics.FrameLineWidth, new RgbaColor(alpha));
         }
         if (y2 < maxY || !clamp) {
-            target.DrawStretched(11u, x1, y2, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y2, x2, y2, UiMetrics.FrameLineWidth, new RgbaColor(alpha));
         }
         if (x1 > minX || !clamp) {
-            target.DrawStretched(11u, x1, y1, x1, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x1, y1, x1, y2, UiMetrics.FrameLineWidth, new RgbaColor(alpha));
         }
         if (x2 < maxX || !clamp) {
-            target.DrawStretched(11u, x2, y1, x2, y2, UiMetrics.BorderSize, new RgbaColor(alpha));
+            target.DrawStretched(11u, x2, y1, x2, y2, UiMetrics.FrameLineWidth, new RgbaColor(alpha));
         }
     }
 
@@ -376,10 +376,10 @@ class HudOverlayRenderer : Renderer {
         color.AlphaF = alpha;
 
         // simple
-        target.DrawStretched(7u, x1, y1, x2, y1, UiMetrics.BorderSize, color);
-        target.DrawStretched(7u, x1, y2, x2, y2, UiMetrics.BorderSize, color);
-        target.DrawStretched(7u, x1, y1, x1, y2, UiMetrics.BorderSize, color);
-        target.DrawStretched(7u, x2, y1, x2, y2, UiMetrics.BorderSize, color);
+        target.DrawStretched(7u, x1, y1, x2, y1, UiMetrics.FrameLineWidth, color);
+        target.DrawStretched(7u, x1, y2, x2, y2, UiMetrics.FrameLineWidth, color);
+        target.DrawStretched(7u, x1, y1, x1, y2, UiMetrics.FrameLineWidth, color);
+        target.DrawStretched(7u, x2, y1, x2, y2, UiMetrics.FrameLineWidth, color);
 
         // directional
         if (extrusion != 0f) {
@@ -388,16 +388,16 @@ class HudOverlayRenderer : Renderer {
             ProjectPoint(-(depth + extrusion), ref farX1, ref farY1, ref farAlpha);
             this.GetOffset(-(depth + extrusion), ref farX2, ref farY2);
             extrusionColor.AlphaF = farAlpha;
-            target.DrawStretched(7u, farX1, farY1, farX2, farY1, UiMetrics.BorderSize, extrusionColor);
-            target.DrawStretched(7u, farX1, farY2, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.DrawStretched(7u, farX1, farY1, farX1, farY2, UiMetrics.BorderSize, extrusionColor);
-            target.DrawStretched(7u, farX2, farY1, farX2, farY2, UiMetrics.BorderSize, extrusionColor);
+            target.DrawStretched(7u, farX1, farY1, farX2, farY1, UiMetrics.FrameLineWidth, extrusionColor);
+            target.DrawStretched(7u, farX1, farY2, farX2, farY2, UiMetrics.FrameLineWidth, extrusionColor);
+            target.DrawStretched(7u, farX1, farY1, farX1, farY2, UiMetrics.FrameLineWidth, extrusionColor);
+            target.DrawStretched(7u, farX2, farY1, farX2, farY2, UiMetrics.FrameLineWidth, extrusionColor);
 
             // connecting
-            target.DrawStretched(7u, x1, y1, farX1, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawStretched(7u, x2, y1, farX2, farY1, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawStretched(7u, x1, y2, farX1, farY2, UiMetrics.BorderSize, color, extrusionColor);
-            target.DrawStretched(7u, x2, y2, farX2, farY2, UiMetrics.BorderSize, color, extrusionColor);
+            target.DrawStretched(7u, x1, y1, farX1, farY1, UiMetrics.FrameLineWidth, color, extrusionColor);
+            target.DrawStretched(7u, x2, y1, farX2, farY1, UiMetrics.FrameLineWidth, color, extrusionColor);
+            target.DrawStretched(7u, x1, y2, farX1, farY2, UiMetrics.FrameLineWidth, color, extrusionColor);
+            target.DrawStretched(7u, x2, y2, farX2, farY2, UiMetrics.FrameLineWidth, color, extrusionColor);
         }
     }
 
@@ -453,7 +453,7 @@ class HudOverlayRenderer : Renderer {
         // middle
 
         if (showDivider) {
-            target.DrawStretched(7u, midX, y1, midX, y2, UiMetrics.BorderSize, lineColor);
+            target.DrawStretched(7u, midX, y1, midX, y2, UiMetrics.FrameLineWidth, lineColor);
         }
 
         // corners
@@ -686,15 +686,15 @@ class HudOverlayRenderer : Renderer {
     }
 
     public void DrawGridLine (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha) {
-        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(alpha));
+        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ThinLineWidth, new RgbaColor(alpha));
     }
 
     public void DrawDot (IRenderTarget target, float x, float y, float alpha) {
-        target.DrawQuad(2u, x, y, UiMetrics.HighlightOffset, new RgbaColor(alpha));
+        target.DrawQuad(2u, x, y, UiMetrics.DotSize, new RgbaColor(alpha));
     }
 
     public void DrawDualLine (IRenderTarget target, float x1, float y1, float x2, float y2, float startAlpha, float endAlpha) {
-        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ShadowOffset, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
+        target.DrawStretched(3u, x1, y1, x2, y2, UiMetrics.ThinLineWidth, new RgbaColor(startAlpha), new RgbaColor(endAlpha));
     }
 
     public void DrawFlatBevel (IRenderTarget target, float x1, float y1, float x2, float y2, float alpha = 0.5f) {
@@ -744,7 +744,7 @@ class HudOverlayRenderer : Renderer {
         y1 += pointer.Y;
         x2 += pointer.X;
         y2 += pointer.Y;
-        renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.SliderWidth * thickness, TextStyle.Default, color);
+        renderer.DrawCellStyled(7u, 5u, x1, y1, x2, y2, UiMetrics.ImageLineWidth * thickness, TextStyle.Default, color);
     }
 
     public void DrawImageTinted (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
@@ -766,7 +766,7 @@ class HudOverlayRenderer : Renderer {
         x += pointer.X;
         y += pointer.Y;
         color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, alpha);
-        renderer.DrawCell(7u, 4u, x, y, UiMetrics.SliderTrack * size, TextStyle.Default, color);
+        renderer.DrawCell(7u, 4u, x, y, UiMetrics.ImageCellSize * size, TextStyle.Default, color);
     }
 
     public void DrawGrid (IRenderTarget target) {
@@ -849,16 +849,16 @@ class HudOverlayRenderer : Renderer {
 
     private float GetCenterSize (bool active, bool pressed) {
         if (active && pressed) {
-            return UiMetrics.HintText;
+            return UiMetrics.PressedPointerCenterSize;
         }
-        return UiMetrics.TickSize;
+        return UiMetrics.PointerCenterSize;
     }
 
     private float GetLineWidth (bool active, bool pressed) {
         if (active && pressed) {
-            return UiMetrics.LegendText;
+            return UiMetrics.PressedPointerLineWidth;
         }
-        return UiMetrics.KnobSize;
+        return UiMetrics.PointerLineWidth;
     }
 
     private RgbaColor GetPointerColor (bool active, bool pressed) {

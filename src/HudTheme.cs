@@ -386,15 +386,15 @@ internal class HudTheme : ControlData
 		float right = x + slider.SizeX - slider.BorderWidth * 0.5f;
 		float bottom = y + slider.SizeY - slider.BorderWidth * 0.5f;
 
-		spriteBatch.DrawStretched(3, left, top, right, top, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawStretched(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawStretched(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawStretched(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, top, right, top, UiMetrics.SliderFrameWidth, lineColor);
+		spriteBatch.DrawStretched(3, left, bottom, right, bottom, UiMetrics.SliderFrameWidth, lineColor);
+		spriteBatch.DrawStretched(3, left, top, left, bottom, UiMetrics.SliderFrameWidth, lineColor);
+		spriteBatch.DrawStretched(3, right, top, right, bottom, UiMetrics.SliderFrameWidth, lineColor);
 
-		spriteBatch.DrawQuad(2, left, top, UiMetrics.BadgeText, cornerColor);
-		spriteBatch.DrawQuad(2, right, top, UiMetrics.BadgeText, cornerColor);
-		spriteBatch.DrawQuad(2, left, bottom, UiMetrics.BadgeText, cornerColor);
-		spriteBatch.DrawQuad(2, right, bottom, UiMetrics.BadgeText, cornerColor);
+		spriteBatch.DrawQuad(2, left, top, UiMetrics.SliderCornerSize, cornerColor);
+		spriteBatch.DrawQuad(2, right, top, UiMetrics.SliderCornerSize, cornerColor);
+		spriteBatch.DrawQuad(2, left, bottom, UiMetrics.SliderCornerSize, cornerColor);
+		spriteBatch.DrawQuad(2, right, bottom, UiMetrics.SliderCornerSize, cornerColor);
 
 		float inset = slider.BorderWidth + slider.InnerSpacing;
 

@@ -596,7 +596,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawStretched(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
+            renderer.DrawStretched(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.LineWidth, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
             renderer.DrawStretched(overlayBatch, this.ItemId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
@@ -614,9 +614,9 @@ internal class IconPainter
         }
 
         public override uint ItemId { get { return 1u; } }
-        public override float IconWidth { get { return UiMetrics.SmallText; } }
+        public override float IconWidth { get { return UiMetrics.LineWidth; } }
         public override uint? OverlayId { get { return 0u; } }
-        public override float IconHeight { get { return UiMetrics.MediumText; } }
+        public override float IconHeight { get { return UiMetrics.CornerSize; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
         public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
@@ -646,9 +646,9 @@ internal class IconPainter
         }
 
         public override uint ItemId { get { return 3u; } }
-        public override float IconWidth { get { return UiMetrics.PanelPadding; } }
+        public override float IconWidth { get { return UiMetrics.BarrierWidth; } }
         public override uint? OverlayId { get { return 2u; } }
-        public override float IconHeight { get { return UiMetrics.ScrollStep; } }
+        public override float IconHeight { get { return UiMetrics.BarrierHitRadius; } }
         public override RgbColor Tint { get { return new RgbColor(255, 64, 64); } }
 
         public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
@@ -678,9 +678,9 @@ internal class IconPainter
         }
 
         public override uint ItemId { get { return 5u; } }
-        public override float IconWidth { get { return UiMetrics.RowHeight; } }
+        public override float IconWidth { get { return UiMetrics.BumperWidth; } }
         public override uint? OverlayId { get { return 4u; } }
-        public override float IconHeight { get { return UiMetrics.ScrollSpeed; } }
+        public override float IconHeight { get { return UiMetrics.BumperHitRadius; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
         public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
@@ -710,7 +710,7 @@ internal class IconPainter
         }
 
         public override uint ItemId { get { return 7u; } }
-        public override float IconWidth { get { return UiMetrics.SmallText; } }
+        public override float IconWidth { get { return UiMetrics.LineWidth; } }
         public override uint? OverlayId { get { return null; } }
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return new RgbColor(0, 255, 255); } }
@@ -951,7 +951,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawOutline(overlayBatch, 7u, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, UiMetrics.SmallText, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, 0.5f));
+            renderer.DrawOutline(overlayBatch, 7u, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, UiMetrics.LineWidth, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, 0.5f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -983,7 +983,7 @@ internal class IconPainter
         }
 
         public override uint ItemId { get { return 9u; } }
-        public override float IconWidth { get { return UiMetrics.CaptionSize; } }
+        public override float IconWidth { get { return UiMetrics.SignalLinkWidth; } }
         public override uint? OverlayId { get { return null; } }
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return StatefulElement.HighlightColor; } }
@@ -1034,7 +1034,7 @@ internal class IconPainter
             float x3 = x + width * (1f - offset);
             float y3 = y + height * (1f - offset);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.BorderSize, UiMetrics.FocusOffset, alpha, color, false);
+            GameSession.Instance.Hud.DrawPanel(overlayBatch, x2, y2, x3, y3, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, alpha, color, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1042,14 +1042,14 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawPanel(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.HighlightColor, true);
+            renderer.DrawPanel(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, 0.5f, StatefulElement.HighlightColor, true);
             float borderX, borderY;
             ResetDelaySwitch.ComputeBorderSize(bounds.Width, bounds.Height, out borderX, out borderY);
             float innerX2 = bounds.X2 + borderX;
             float innerY2 = bounds.Y2 + borderY;
             float innerX1 = bounds.X1 - borderX;
             float innerY1 = bounds.Y1 - borderY;
-            renderer.DrawPanel(overlayBatch, innerX2, innerY2, innerX1, innerY1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.OffColor, true);
+            renderer.DrawPanel(overlayBatch, innerX2, innerY2, innerX1, innerY1, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, 0.5f, StatefulElement.OffColor, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -1095,7 +1095,7 @@ internal class IconPainter
             float x2 = x + 0.8f * width;
             float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawButton(overlayBatch, x1, y1, x2, y2, UiMetrics.BorderSize, UiMetrics.FocusOffset, iconColor, StatefulElement.HighlightColor, false, false);
+            hud.DrawButton(overlayBatch, x1, y1, x2, y2, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, iconColor, StatefulElement.HighlightColor, false, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1103,7 +1103,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawButton(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.BorderSize, UiMetrics.FocusOffset, 0.5f, StatefulElement.HighlightColor, false, true);
+            renderer.DrawButton(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, 0.5f, StatefulElement.HighlightColor, false, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -1148,7 +1148,7 @@ internal class IconPainter
             float x2 = x + 0.8f * width;
             float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawGauge(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, false);
+            hud.DrawGauge(overlayBatch, x1, y1, x2, y2, UiMetrics.LineWidth, UiMetrics.CornerSize, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1156,7 +1156,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawGauge(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, true);
+            renderer.DrawGauge(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.LineWidth, UiMetrics.CornerSize, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
@@ -1201,7 +1201,7 @@ internal class IconPainter
             float x2 = x + 0.8f * width;
             float y2 = y + 0.8f * height;
             overlayBatch.Begin(6u, TextStyle.Additive);
-            hud.DrawGrid(overlayBatch, x1, y1, x2, y2, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 5, 2, true, false);
+            hud.DrawGrid(overlayBatch, x1, y1, x2, y2, UiMetrics.LineWidth, UiMetrics.CornerSize, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 5, 2, true, false);
             overlayBatch.Accept(overlay);
         }
 
@@ -1209,7 +1209,7 @@ internal class IconPainter
         {
             BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
-            renderer.DrawGrid(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.SmallText, UiMetrics.MediumText, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 3, 0, true, true);
+            renderer.DrawGrid(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.LineWidth, UiMetrics.CornerSize, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 3, 0, true, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }

@@ -30,7 +30,7 @@ internal class ParticleLayer
         float angle = (float)random.NextDouble() * 360f;
         float distance = (float)random.NextDouble() * DustRange;
         float speed = MotionTuning.JumpTuning.FrictionLight + (float)random.NextDouble() * MotionTuning.JumpTuning.SmallStep;
-        grain.InitializeWithTarget(center.X, center.Y, angle, distance, speed, MotionTuning.JumpTuning.FullRatio, 1f / 600f, UiMetrics.HighlightOffset * 0.25f, 1f, 6u);
+        grain.InitializeWithTarget(center.X, center.Y, angle, distance, speed, MotionTuning.JumpTuning.FullRatio, 1f / 600f, UiMetrics.DotSize * 0.25f, 1f, 6u);
         dust.AdvanceAll();
     }
 
@@ -51,7 +51,7 @@ internal class ParticleLayer
         {
             Trail puff = exhaust.Acquire();
             float angle = player.Heading + 180f + (float)random.NextDouble() * 30f - 15f;
-            puff.InitializeWithTarget(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.MidRatio, MotionTuning.LandingTuning.MainRatio, 1f / 30f, UiMetrics.HighlightOffset * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
+            puff.InitializeWithTarget(center.X, center.Y, angle, PlayerCraft.Radius, player.Thrust * MotionTuning.RunTuning.MidRatio, MotionTuning.LandingTuning.MainRatio, 1f / 30f, UiMetrics.DotSize * 0.25f, MotionTuning.RunTuning.DampingFactor, 0u);
             puff.AddVelocity(player.Velocity.X, player.Velocity.Y);
             click.PlayVoice(1u, 1u, player.Thrust * ThresholdTables.ScoreBands.HalfBand, 1f);
         }

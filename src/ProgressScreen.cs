@@ -373,12 +373,12 @@ class ProgressScreen : Actor
             return;
         }
         this.cursorScene = new Scene();
-        this.cursorScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.KnobSize));
-        this.cursorScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
-        this.cursorScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.KnobSize));
-        this.cursorScene.AddLink(new ArcLink(0U, 1U, 1U, UiMetrics.TickSize));
-        this.cursorScene.AddLink(new ArcLink(0U, 2U, 1U, UiMetrics.TickSize));
-        this.cursorScene.AddLink(new ArcLink(1U, 2U, 1U, UiMetrics.TickSize));
+        this.cursorScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.PointerLineWidth));
+        this.cursorScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.PointerLineWidth));
+        this.cursorScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.PointerLineWidth));
+        this.cursorScene.AddLink(new ArcLink(0U, 1U, 1U, UiMetrics.PointerCenterSize));
+        this.cursorScene.AddLink(new ArcLink(0U, 2U, 1U, UiMetrics.PointerCenterSize));
+        this.cursorScene.AddLink(new ArcLink(1U, 2U, 1U, UiMetrics.PointerCenterSize));
     }
 
     private SpriteBatch cursorBatch = new SpriteBatch(StringTable.Get(18775), 0x00000006u, true);

@@ -174,19 +174,19 @@ class ResetDelaySwitch : StatefulElement
 
         float bounceOffsetY = resetFade.InterpolateEased(switchOffsetY, switchOffsetY * 1.66f);
         float bounceOffsetX = resetFade.InterpolateEased(switchOffsetX, switchOffsetX * 1.66f);
-        renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, StatefulElement.HighlightColor, true);
+        renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, switchAlpha, StatefulElement.HighlightColor, true);
 
         RgbColor switchColor = StatefulElement.OffColor;
         if (switchState == ScreenElement.SwitchStates.On)
             switchColor = StatefulElement.OnColor;
 
         switchAlpha *= resetFade.InterpolateEased(1.50f, 0.25f);
-        renderer.DrawPanel(layer, this.X + bounceOffsetX, this.Y + bounceOffsetY, this.X + this.Width - bounceOffsetX, this.Y + this.Height - bounceOffsetY, UiMetrics.BorderSize, UiMetrics.FocusOffset, switchAlpha, switchColor, true);
+        renderer.DrawPanel(layer, this.X + bounceOffsetX, this.Y + bounceOffsetY, this.X + this.Width - bounceOffsetX, this.Y + this.Height - bounceOffsetY, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, switchAlpha, switchColor, true);
 
         if (resetFade.Amount != 0)
         {
-            float thickness = this.Highlight.InterpolateEased(UiMetrics.SmallText, UiMetrics.WideButton);
-            float cornerSize = this.Highlight.InterpolateEased(UiMetrics.MediumText, UiMetrics.NarrowButton);
+            float thickness = this.Highlight.InterpolateEased(UiMetrics.LineWidth, UiMetrics.GlowLineWidth);
+            float cornerSize = this.Highlight.InterpolateEased(UiMetrics.CornerSize, UiMetrics.GlowCornerSize);
 
             renderer.DrawPanel(layer, this.X, this.Y, this.X + this.Width, this.Y + this.Height, thickness, cornerSize, this.Highlight.Amount, switchColor, true);
         }

@@ -112,10 +112,10 @@ class SignalConverter : StatefulElement
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool debug)
     {
-        renderer.DrawButton(target, X, Y, X + Width, Y + Height, UiMetrics.BorderSize, UiMetrics.FocusOffset, Highlight.Lerp(0.5f, 1f), HighlightColor, signalConverterType == SignalConverterType.NotGate, true);
+        renderer.DrawButton(target, X, Y, X + Width, Y + Height, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, Highlight.Lerp(0.5f, 1f), HighlightColor, signalConverterType == SignalConverterType.NotGate, true);
 
-        float symbolSquareSize = UiMetrics.FocusOffset * 2f;
-        float symbolTriangleSize = UiMetrics.FocusOffset * 1.5f;
+        float symbolSquareSize = UiMetrics.FrameCornerSize * 2f;
+        float symbolTriangleSize = UiMetrics.FrameCornerSize * 1.5f;
         switch (signalConverterType)
         {
             case SignalConverterType.OffSender:
@@ -142,8 +142,8 @@ class SignalConverter : StatefulElement
 
         if (Highlight.Amount != 0f)
         {
-            float thickness = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float cornerSize = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
+            float thickness = Highlight.Lerp(UiMetrics.LineWidth, UiMetrics.HighlightLineWidth);
+            float cornerSize = Highlight.Lerp(UiMetrics.CornerSize, UiMetrics.HighlightCornerSize);
 
             RgbColor stateColour = OffColor;
             if (switchState == SwitchStates.On)

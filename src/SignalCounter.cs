@@ -136,12 +136,12 @@ class SignalCounter : StatefulElement
             barColour = OnColor;
         }
 
-        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.SmallText, UiMetrics.MediumText, Highlight.Lerp(0.5f, 1f), HighlightColor, barColour, signalsRequired, numSignalsReceived, true, true);
+        renderer.DrawGrid(target, X, Y, X + Width, Y + Height, UiMetrics.LineWidth, UiMetrics.CornerSize, Highlight.Lerp(0.5f, 1f), HighlightColor, barColour, signalsRequired, numSignalsReceived, true, true);
 
         if (Highlight.Amount > 0f)
         {
-            float thickness = Highlight.Lerp(UiMetrics.SmallText, UiMetrics.TabWidth);
-            float cornerSize = Highlight.Lerp(UiMetrics.MediumText, UiMetrics.TabHeight);
+            float thickness = Highlight.Lerp(UiMetrics.LineWidth, UiMetrics.HighlightLineWidth);
+            float cornerSize = Highlight.Lerp(UiMetrics.CornerSize, UiMetrics.HighlightCornerSize);
             renderer.DrawGrid(target, X, Y, X + Width, Y + Height, thickness, cornerSize, Highlight.Amount * 0.65f, barColour, barColour, signalsRequired, numSignalsReceived, false, true);
         }
     }

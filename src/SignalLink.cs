@@ -77,7 +77,7 @@ class SignalLink : Wire
             }
         }
 
-        renderer.DrawStretched(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.CaptionSize, colourUsed);
+        renderer.DrawStretched(target, 9u, start.X, start.Y, end.X, end.Y, UiMetrics.SignalLinkWidth, colourUsed);
 
         if (glow.Amount != 0f)
         {
@@ -87,8 +87,8 @@ class SignalLink : Wire
                 pulseColour = StatefulElement.OnColor;
             }
             RgbaColor flashColour = new RgbaColor(pulseColour, glow.Amount * 0.4f);
-            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.CaptionSize, UiMetrics.SectionGap), flashColour);
-            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.CaptionGap, UiMetrics.SectionWidth), flashColour);
+            renderer.DrawStretched(target, 8u, start.X, start.Y, end.X, end.Y, glow.InterpolateEased(UiMetrics.SignalLinkWidth, UiMetrics.SignalLinkGlowWidth), flashColour);
+            renderer.DrawQuad(target, 6u, start.X, start.Y, glow.InterpolateEased(UiMetrics.SignalDotSize, UiMetrics.SignalGlowDotSize), flashColour);
         }
     }
 

@@ -70,7 +70,7 @@ internal abstract class SizedElement : PositionedElement
 
     public override bool IsInView(IViewport target, float offsetX, float offsetY)
     {
-        return target.IntersectsRect(base.X - offsetX, base.Y - offsetY, this.Width, this.Height, UiMetrics.ButtonHeight);
+        return target.IntersectsRect(base.X - offsetX, base.Y - offsetY, this.Width, this.Height, UiMetrics.InViewMargin);
     }
 
     public override bool ContainsPoint(Vec2 point, float tolerance)

@@ -14,44 +14,44 @@ internal class UiMetrics
 		}
 	}
 
-	public static float ButtonHeight { get { return 50; } }
+	public static float InViewMargin { get { return 50; } }
 	public static float ButtonMargin { get { return 12; } }
 	public static float LabelWidth { get { return 16; } }
 	public static float LineGap { get { return 2; } }
 	public static float IconSize { get { return 10; } }
 	public static float TextGap { get { return 15; } }
-	public static float PanelPadding { get { return 15; } }
-	public static float HeaderHeight { get { return 25; } }
-	public static float ListWidth { get { return 70; } }
-	public static float ListHeight { get { return 80; } }
-	public static float ScrollStep { get { return 6.5f; } }
-	public static float RowHeight { get { return 20; } }
-	public static float FooterHeight { get { return 30; } }
-	public static float CellHeight { get { return 25; } }
-	public static float CellWidth { get { return 35; } }
-	public static float ScrollSpeed { get { return 6.5f; } }
-	public static float SmallText { get { return 12; } }
-	public static float MediumText { get { return 18; } }
-	public static float WideButton { get { return 50; } }
-	public static float NarrowButton { get { return 35; } }
-	public static float TabWidth { get { return 30; } }
-	public static float TabHeight { get { return 25; } }
-	public static float CaptionSize { get { return 11; } }
-	public static float CaptionGap { get { return 15; } }
-	public static float SectionGap { get { return 25; } }
-	public static float SectionWidth { get { return 50; } }
-	public static float BorderSize { get { return 10; } }
-	public static float FocusOffset { get { return 12.5f; } }
-	public static float ShadowOffset { get { return 10; } }
-	public static float HighlightOffset { get { return 12.5f; } }
-	public static float SliderWidth { get { return 50; } }
-	public static float SliderTrack { get { return 62.5f; } }
-	public static float KnobSize { get { return 10; } }
-	public static float TickSize { get { return 10; } }
-	public static float LegendText { get { return 12; } }
-	public static float HintText { get { return 12; } }
-	public static float CounterText { get { return 8; } }
-	public static float BadgeText { get { return 9; } }
+	public static float BarrierWidth { get { return 15; } }
+	public static float BarrierPulseWidth { get { return 25; } }
+	public static float BarrierGlowWidth { get { return 70; } }
+	public static float BarrierGlowPulseWidth { get { return 80; } }
+	public static float BarrierHitRadius { get { return 6.5f; } }
+	public static float BumperWidth { get { return 20; } }
+	public static float BumperPulseWidth { get { return 30; } }
+	public static float BumperGlowWidth { get { return 25; } }
+	public static float BumperGlowPulseWidth { get { return 35; } }
+	public static float BumperHitRadius { get { return 6.5f; } }
+	public static float LineWidth { get { return 12; } }
+	public static float CornerSize { get { return 18; } }
+	public static float GlowLineWidth { get { return 50; } }
+	public static float GlowCornerSize { get { return 35; } }
+	public static float HighlightLineWidth { get { return 30; } }
+	public static float HighlightCornerSize { get { return 25; } }
+	public static float SignalLinkWidth { get { return 11; } }
+	public static float SignalDotSize { get { return 15; } }
+	public static float SignalLinkGlowWidth { get { return 25; } }
+	public static float SignalGlowDotSize { get { return 50; } }
+	public static float FrameLineWidth { get { return 10; } }
+	public static float FrameCornerSize { get { return 12.5f; } }
+	public static float ThinLineWidth { get { return 10; } }
+	public static float DotSize { get { return 12.5f; } }
+	public static float ImageLineWidth { get { return 50; } }
+	public static float ImageCellSize { get { return 62.5f; } }
+	public static float PointerLineWidth { get { return 10; } }
+	public static float PointerCenterSize { get { return 10; } }
+	public static float PressedPointerLineWidth { get { return 12; } }
+	public static float PressedPointerCenterSize { get { return 12; } }
+	public static float SliderFrameWidth { get { return 8; } }
+	public static float SliderCornerSize { get { return 9; } }
 	public static float BannerHeight { get { return 23; } }
 	public static float OutlineWidth { get { return 1.5f; } }
 	public float GoldNodeSize { get { return 13; } }

@@ -68,7 +68,7 @@ internal class Wire : ScreenElement
     {
         get
         {
-            return UiMetrics.MediumText;
+            return UiMetrics.CornerSize;
         }
     }
 
@@ -135,18 +135,18 @@ internal class Wire : ScreenElement
 
     public override bool IsInView(IViewport target, float offsetX, float offsetY)
     {
-        return target.IntersectsBox(this.start.X - offsetX, this.start.Y - offsetY, this.end.X - offsetX, this.end.Y - offsetY, UiMetrics.ButtonHeight);
+        return target.IntersectsBox(this.start.X - offsetX, this.start.Y - offsetY, this.end.X - offsetX, this.end.Y - offsetY, UiMetrics.InViewMargin);
     }
 
     public override void Draw(Renderer renderer, IRenderTarget target, bool editing)
     {
-        renderer.DrawStretched(target, 1u, this.start.X, this.start.Y, this.end.X, this.end.Y, UiMetrics.SmallText);
+        renderer.DrawStretched(target, 1u, this.start.X, this.start.Y, this.end.X, this.end.Y, UiMetrics.LineWidth);
         if (this.glow.Amount != 0f)
         {
             RgbaColor glowColor = new RgbaColor(0.75f, 1f, 0.75f, this.glow.Amount);
-            renderer.DrawStretched(target, 8u, this.start.X, this.start.Y, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.SmallText, UiMetrics.WideButton), glowColor);
-            renderer.DrawQuad(target, 6u, this.start.X, this.start.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
-            renderer.DrawQuad(target, 6u, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.MediumText, UiMetrics.NarrowButton), glowColor);
+            renderer.DrawStretched(target, 8u, this.start.X, this.start.Y, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.LineWidth, UiMetrics.GlowLineWidth), glowColor);
+            renderer.DrawQuad(target, 6u, this.start.X, this.start.Y, this.glow.Lerp(UiMetrics.CornerSize, UiMetrics.GlowCornerSize), glowColor);
+            renderer.DrawQuad(target, 6u, this.end.X, this.end.Y, this.glow.Lerp(UiMetrics.CornerSize, UiMetrics.GlowCornerSize), glowColor);
         }
     }
 
