@@ -348,12 +348,12 @@ internal class MapEditorScreen : Dialog
 				{
 					if (toggle.IsSelected)
 					{
-						renderer.DrawTextAligned(2, 5, this.mainToolbar.X + this.mainToolbar.Width + item.Width * 0.25f, item.Y, item.Width, item.Height, item.TextureId, TextAlign.Left, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
+						renderer.DrawTextAligned(2, 5, this.mainToolbar.X + this.mainToolbar.Width + item.Width * 0.25f, item.Y, item.Width, item.Height, item.TextId, TextAlign.Left, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
 					}
 				}
 				else
 				{
-					renderer.DrawTextAligned(2, 5, this.mainToolbar.X, item.Y, item.Width, item.Height, item.TextureId, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
+					renderer.DrawTextAligned(2, 5, this.mainToolbar.X, item.Y, item.Width, item.Height, item.TextId, TextAlign.TopRight, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
 				}
 			}
 		}
@@ -362,7 +362,7 @@ internal class MapEditorScreen : Dialog
 		{
 			var item = this.sideToolbar.GetChild(index) as RectItem;
 			if (item != null && item.IsVisible)
-			{ renderer.DrawTextAligned(2, 5, item.X - 250 - item.Width * 0.25f, item.Y, 250, item.Height, item.TextureId, TextAlign.BottomLeft, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null); }
+			{ renderer.DrawTextAligned(2, 5, item.X - 250 - item.Width * 0.25f, item.Y, 250, item.Height, item.TextId, TextAlign.BottomLeft, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null); }
 		}
 		renderer.DrawTextAligned(2, 4, renderer.Bounds.CenterX, renderer.Bounds.Top + renderer.Bounds.Height * 0.1f, renderer.Bounds.Width * 0.25f, renderer.Bounds.Height, 137, TextAlign.None, TextStyle.Normal, new RgbaColor(128, 255, 255, 255), null);
 	}

@@ -472,8 +472,8 @@ class AnchoredPanel : Panel {
 class ColorBar : AnchoredPanel {
     ColorBar.ColorBarItem BarItem;
     
-    public ColorBar(float size, uint color, uint texture) : base(AnchoredPanel.VerticalAnchor.Top, size) {
-        BarItem = new ColorBar.ColorBarItem(size, color, texture);
+    public ColorBar(float size, uint textId, uint texture) : base(AnchoredPanel.VerticalAnchor.Top, size) {
+        BarItem = new ColorBar.ColorBarItem(size, textId, texture);
         AddChild(BarItem);
     }
     
@@ -489,7 +489,7 @@ class ColorBar : AnchoredPanel {
     public class ColorBarItem : RectItem {
         uint BarTexture;
         
-        public ColorBarItem(float w, uint color, uint texture) : base(0, 0, w, w, color) {
+        public ColorBarItem(float w, uint textId, uint texture) : base(0, 0, w, w, textId) {
             BarTexture = texture;
         }
         
@@ -682,13 +682,13 @@ abstract class Widget {
 }
 
 class RectItem : Widget {
-    uint Texture;
+    uint TextIdValue;
 
     public RectItem(float x, float y, float w, float h) : this(x, y, w, h, StringRegistry.DefaultKey) {
     }
 
-    public RectItem(float x, float y, float w, float h, uint c) : base(x, y, w, h) {
-        Texture = c;
+    public RectItem(float x, float y, float w, float h, uint textId) : base(x, y, w, h) {
+        TextIdValue = textId;
     }
 
     public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
@@ -703,19 +703,19 @@ class RectItem : Widget {
     public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge) {
     }
     
-    public void ResetTextureId() {
-        Texture = StringRegistry.DefaultKey;
+    public void ResetTextId() {
+        TextIdValue = StringRegistry.DefaultKey;
     }
-    public void SetTextureId(uint c) {
-        Texture = c;
+    public void SetTextId(uint textId) {
+        TextIdValue = textId;
     }
     
-    public uint TextureId {
+    public uint TextId {
         get {
-            return Texture;
+            return TextIdValue;
         }
         set {
-            Texture = value;
+            TextIdValue = value;
         }
     }
 }
