@@ -4,8 +4,8 @@ using System;
 internal sealed class PropertyAttribute : Attribute
 {
     uint order;
-    uint group;
-    string label = "";
+    uint maxLength;
+    string characterSet = "";
 
     public PropertyAttribute(uint order)
     {
@@ -18,15 +18,15 @@ internal sealed class PropertyAttribute : Attribute
         set { order = value; }
     }
 
-    public string Label
+    public string CharacterSet
     {
-        get { return label; }
-        set { label = value; }
+        get { return characterSet; }
+        set { characterSet = value; }
     }
 
-    public uint Group
+    public uint MaxLength
     {
-        get { return group; }
-        set { group = value; }
+        get { return maxLength; }
+        set { maxLength = value; }
     }
 }
