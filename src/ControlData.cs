@@ -2,7 +2,7 @@ internal class ControlData
 {
     #region Fields
 
-    private BaseStyle baseStyle;
+    private DialogStyle dialogStyle;
     private FrameStyle frame;
     private ButtonStyle button;
     private ScrollingTextStyle scrollingText;
@@ -27,7 +27,7 @@ internal class ControlData
         float padRatio = 0.25f;
         float shadeRatio = 0.125f;
         float labelHeight = height / 32f;
-        baseStyle = new BaseStyle();
+        dialogStyle = new DialogStyle();
         frame = new FrameStyle(width, height);
         button = new ButtonStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         scrollingText = new ScrollingTextStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
@@ -44,10 +44,10 @@ internal class ControlData
 
     #region Properties
 
-    public BaseStyle Base
+    public DialogStyle Dialog
     {
-        get { return baseStyle; }
-        set { baseStyle = value; }
+        get { return dialogStyle; }
+        set { dialogStyle = value; }
     }
 
     public FrameStyle Frame
@@ -164,13 +164,13 @@ internal class ControlData
         }
     }
 
-    public class BaseStyle
+    public class DialogStyle
     {
         public ModalDialog.AcceptHandler AcceptHandler;
         public ModalDialog.CancelHandler CancelHandler;
         public ModalDialog.DrawHandler DrawHandler;
 
-        public BaseStyle()
+        public DialogStyle()
         {
             CancelHandler = null;
             DrawHandler = new ModalDialog.DrawHandler(ModalDialog.DrawDialogFrame);

@@ -14,7 +14,7 @@ class ElementPropertyPanel : PropertyPanel
     private const float TextScale = 6f;
     private static float PanelX { get { return SessionRunner.Instance.Output.Camera.Left + 48f; } }
 
-    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Top, PanelWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Base, 107u, 2u, 3u) { }
+    public ElementPropertyPanel() : base(PanelX, SessionRunner.Instance.Output.Camera.Top, PanelWidth, 0f, RowGap, ColumnGap, HudTheme.Instance, HudTheme.Instance.Dialog, 107u, 2u, 3u) { }
 
     public override void Prepare()
     {

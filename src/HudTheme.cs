@@ -90,9 +90,9 @@ internal class HudTheme : ControlData
 		secondaryButton = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
 		accentButton = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
-		Base.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
-		Base.CancelHandler = new ModalDialog.CancelHandler(UpdatePanel);
-		Base.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
+		Dialog.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
+		Dialog.CancelHandler = new ModalDialog.CancelHandler(UpdatePanel);
+		Dialog.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
 
 		Button.FontId = 2;
 		Button.Color = SelectedTint;

@@ -15,16 +15,16 @@ internal class ModalDialog : MenuScreen
     private CachedTextDrawable titleItem;
     private Button confirmItem;
     private Button cancelItem;
-    public ModalDialog(ControlData data) : this(data, data.Base)
+    public ModalDialog(ControlData data) : this(data, data.Dialog)
     {
     }
-    public ModalDialog(ControlData data, ControlData.BaseStyle style) : this(data, style, new CachedTextDrawable(data), new Button(data), new Button(data))
+    public ModalDialog(ControlData data, ControlData.DialogStyle style) : this(data, style, new CachedTextDrawable(data), new Button(data), new Button(data))
     {
     }
-    public ModalDialog(ControlData data, CachedTextDrawable title, Button confirm, Button cancel) : this(data, data.Base, title, confirm, cancel)
+    public ModalDialog(ControlData data, CachedTextDrawable title, Button confirm, Button cancel) : this(data, data.Dialog, title, confirm, cancel)
     {
     }
-    public ModalDialog(ControlData data, ControlData.BaseStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
+    public ModalDialog(ControlData data, ControlData.DialogStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
     {
         this.acceptHandler = style.AcceptHandler;
         this.cancelHandler = style.CancelHandler;

@@ -19,7 +19,7 @@ internal abstract class PropertyPanel : Panel
     private uint textId;
     private object target;
 
-    public PropertyPanel(float x, float y, float width, float height, float rowGap, float colGap, ControlData data, ControlData.BaseStyle style, uint titleId, uint labelShare, uint editorShare)
+    public PropertyPanel(float x, float y, float width, float height, float rowGap, float colGap, ControlData data, ControlData.DialogStyle style, uint titleId, uint labelShare, uint editorShare)
     {
         this.x = x;
         this.y = y;
