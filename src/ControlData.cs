@@ -6,7 +6,7 @@ internal class ControlData
     private FrameStyle frame;
     private ButtonStyle button;
     private ScrollingTextStyle scrollingText;
-    private LabelStyle label;
+    private MenuSpacerStyle menuSpacer;
     private HighlightStyle highlight;
     private HighlightStyle dropdown;
     private RadioButtonStyle radioButton;
@@ -26,12 +26,12 @@ internal class ControlData
         float largeRowHeight = height / 8f;
         float padRatio = 0.25f;
         float shadeRatio = 0.125f;
-        float labelHeight = height / 32f;
+        float spacerHeight = height / 32f;
         dialogStyle = new DialogStyle();
         frame = new FrameStyle(width, height);
         button = new ButtonStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         scrollingText = new ScrollingTextStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        label = new LabelStyle(margin, innerWidth, labelHeight, 0f);
+        menuSpacer = new MenuSpacerStyle(margin, innerWidth, spacerHeight, 0f);
         highlight = new HighlightStyle(margin, innerWidth, largeRowHeight, largeRowHeight * padRatio);
         dropdown = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         radioButton = new RadioButtonStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
@@ -68,10 +68,10 @@ internal class ControlData
         set { scrollingText = value; }
     }
 
-    public LabelStyle Label
+    public MenuSpacerStyle MenuSpacer
     {
-        get { return label; }
-        set { label = value; }
+        get { return menuSpacer; }
+        set { menuSpacer = value; }
     }
 
     public HighlightStyle Highlight
@@ -199,9 +199,9 @@ internal class ControlData
         }
     }
 
-    public class LabelStyle : ElementStyle
+    public class MenuSpacerStyle : ElementStyle
     {
-        public LabelStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public MenuSpacerStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }

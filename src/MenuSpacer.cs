@@ -3,16 +3,16 @@ using SimpleEngineDotNet;
 
 internal class MenuSpacer : Entity
 {
-    public MenuSpacer(ControlData data) : this(data.Label)
+    public MenuSpacer(ControlData data) : this(data.MenuSpacer)
     {
     }
-    public MenuSpacer(ControlData.LabelStyle style) : base(style)
+    public MenuSpacer(ControlData.MenuSpacerStyle style) : base(style)
     {
     }
-    public MenuSpacer(ControlData data, float lines) : this(data.Label, lines)
+    public MenuSpacer(ControlData data, float lines) : this(data.MenuSpacer, lines)
     {
     }
-    public MenuSpacer(ControlData.LabelStyle style, float lines) : base(style)
+    public MenuSpacer(ControlData.MenuSpacerStyle style, float lines) : base(style)
     {
         this.SizeY = style.Height * lines;
     }
