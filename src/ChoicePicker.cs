@@ -12,11 +12,11 @@ internal class ChoicePicker : Button
 
     #region Constructors
 
-    public ChoicePicker(ControlData data) : this(data.Dropdown, StringRegistry.DefaultKey)
+    public ChoicePicker(ControlData data) : this(data.ChoicePicker, StringRegistry.DefaultKey)
     {
     }
 
-    public ChoicePicker(ControlData data, uint textId) : this(data.Dropdown, textId)
+    public ChoicePicker(ControlData data, uint textId) : this(data.ChoicePicker, textId)
     {
     }
 

@@ -8,7 +8,7 @@ internal class ControlData
     private ScrollingTextStyle scrollingText;
     private MenuSpacerStyle menuSpacer;
     private HighlightStyle highlight;
-    private HighlightStyle dropdown;
+    private HighlightStyle choicePicker;
     private RadioButtonStyle radioButton;
     private TitleStyle title;
     private TextInputStyle textInput;
@@ -33,7 +33,7 @@ internal class ControlData
         scrollingText = new ScrollingTextStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         menuSpacer = new MenuSpacerStyle(margin, innerWidth, spacerHeight, 0f);
         highlight = new HighlightStyle(margin, innerWidth, largeRowHeight, largeRowHeight * padRatio);
-        dropdown = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        choicePicker = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         radioButton = new RadioButtonStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
         title = new TitleStyle(largeRowHeight * 2f, largeRowHeight);
         textInput = new TextInputStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
@@ -80,10 +80,10 @@ internal class ControlData
         set { highlight = value; }
     }
 
-    public HighlightStyle Dropdown
+    public HighlightStyle ChoicePicker
     {
-        get { return dropdown; }
-        set { dropdown = value; }
+        get { return choicePicker; }
+        set { choicePicker = value; }
     }
 
     public RadioButtonStyle RadioButton

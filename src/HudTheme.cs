@@ -113,11 +113,11 @@ internal class HudTheme : ControlData
 		Highlight.DrawEffect = DrawGlow;
 		Highlight.UpdateEffect = EmitFullSparks;
 
-		Dropdown.FontId = 3;
-		Dropdown.Color = DropdownColor;
-		Dropdown.HoverColor = DropdownFillColor;
-		Dropdown.DrawEffect = DrawGlow;
-		Dropdown.UpdateEffect = EmitFullSparks;
+		ChoicePicker.FontId = 3;
+		ChoicePicker.Color = DropdownColor;
+		ChoicePicker.HoverColor = DropdownFillColor;
+		ChoicePicker.DrawEffect = DrawGlow;
+		ChoicePicker.UpdateEffect = EmitFullSparks;
 
 		RadioButton.FontId = 2;
 		RadioButton.Color = PressedColor;
