@@ -280,7 +280,7 @@ internal class HubMenuScreen : BaseMenuScreen
         private RectItem signupIcon;
         private LayoutConstants.HeaderGroup rightGroup;
         private RectItem fullscreenIcon;
-        private ColorBar footerBar;
+        private ColorBar consoleBar;
 
         public ToolbarLayer(MenuScreen owner) : base(owner)
         {
@@ -307,8 +307,8 @@ internal class HubMenuScreen : BaseMenuScreen
             leftX += signupIcon.Width + LayoutConstants.HeaderInset * 2f;
             leftGroup.Width = leftX;
 
-            footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
-            AddListener(footerBar);
+            consoleBar = new ColorBar(LayoutConstants.HeaderIconSize, 42u, 2u);
+            AddListener(consoleBar);
 
             rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAnchor.Right);
             AddListener(rightGroup);
@@ -321,12 +321,12 @@ internal class HubMenuScreen : BaseMenuScreen
 
         private float IconSpacing
         {
-            get { return LayoutConstants.FooterHeight + LayoutConstants.HeaderInset * 2f; }
+            get { return LayoutConstants.HeaderIconSize + LayoutConstants.HeaderInset * 2f; }
         }
 
         public override void OnCommit(Widget widget)
         {
-            if (widget == footerBar.Bar)
+            if (widget == consoleBar.Bar)
             {
                 SessionRunner.Instance.ShowConsole();
             }

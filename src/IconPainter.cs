@@ -122,7 +122,7 @@ internal class IconPainter
         /// Initializes a new instance of the <see cref="PulseIcon" /> class.
         /// </summary>
         public PulseIcon(float x, float y, uint itemId, uint frameIndex)
-            : base(x, y, LayoutConstants.FooterHeight, LayoutConstants.FooterHeight, itemId)
+            : base(x, y, LayoutConstants.HeaderIconSize, LayoutConstants.HeaderIconSize, itemId)
         {
             this.frameIndex = frameIndex;
         }
@@ -169,7 +169,7 @@ internal class IconPainter
         /// Initializes a new instance of the <see cref="TextIcon" /> class.
         /// </summary>
         public TextIcon(float x, float y, uint textId)
-            : base(x, y, GetTextWidth(LayoutConstants.FooterHeight, textId), LayoutConstants.FooterHeight)
+            : base(x, y, GetTextWidth(LayoutConstants.HeaderIconSize, textId), LayoutConstants.HeaderIconSize)
         {
             this.textId = textId;
         }
