@@ -59,7 +59,7 @@ internal class Button : CachedTextDrawable
         return FontSize + FontSize * (HoverScale - 1f) * (percent / 100f);
     }
 
-    public override void Apply(MenuScreen screen, float x, float y, bool pressed)
+    public override void Apply(MenuScreen screen, float x, float y, bool focused)
     {
     }
 

@@ -732,10 +732,10 @@ abstract class Entity {
     Entity.UpdateEffectHandler UpdateEffect;
     Entity.DrawEffectHandler DrawEffect;
 
-    public abstract void Apply(MenuScreen screen, float x, float y, bool flag);
-    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float alpha);
+    public abstract void Apply(MenuScreen screen, float x, float y, bool focused);
+    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight);
     public abstract bool IsBlocking { get; }
-    public abstract bool Intersects(MenuScreen screen, float x, float y, float w, float h);
+    public abstract bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY);
         
     public Entity(ControlData.ElementStyle style) {
         OwnerScreen = null;
