@@ -151,7 +151,7 @@ internal abstract class MapNameScreen : MenuScreen
 
 	protected string EnteredName
 	{
-		get { return nameInput.Text.ToString(); }
+		get { return nameInput.Text; }
 	}
 
 	protected void ShowError(uint code, string message = "")
