@@ -62,8 +62,8 @@ abstract class Sprite : SceneItem {
         return Tint;
     }
 
-    public void SetColor(RgbaColor v) {
-        Tint = v;
+    public void SetColor(RgbaColor color) {
+        Tint = color;
     }
     
     public Sprite() {
@@ -93,9 +93,9 @@ abstract class Line : SceneItem {
     uint Texture;
     RgbaColor Tint;
 
-    public void SetPoints(Vec2 v1, Vec2 v2) {
-        start = v1;
-        end = v2;
+    public void SetPoints(Vec2 startPoint, Vec2 endPoint) {
+        start = startPoint;
+        end = endPoint;
     }
     
     public void SetPoints(float x1, float y1, float x2, float y2) {
@@ -137,8 +137,8 @@ abstract class Line : SceneItem {
         return Tint;
     }
 
-    public void SetColor(RgbaColor v) {
-        Tint = v;
+    public void SetColor(RgbaColor color) {
+        Tint = color;
     }
 
     public Line() {
@@ -261,8 +261,8 @@ abstract class Panel {
     public abstract float Width { get; set; }
     public abstract float Height { get; set; }
 
-    internal void SetOwner(Dialog v) {
-        OwnerDialog = v;
+    internal void SetOwner(Dialog dialog) {
+        OwnerDialog = dialog;
     }
     
     protected virtual void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float w, float h) {
@@ -294,11 +294,11 @@ abstract class Panel {
         }
     }
     
-    public Widget GetChild(uint j) {
-        if (j >= Children.Count) {
+    public Widget GetChild(uint index) {
+        if (index >= Children.Count) {
             return null;
         }
-        return Children[(int)j];
+        return Children[(int)index];
     }
 
     public bool Contains(float x, float y) {
@@ -765,14 +765,14 @@ abstract class Entity {
         SetSize(w, h);
     }
 
-    public void SetPosition(float v1, float v2) {
-        X = v1;
-        Y = v2;
+    public void SetPosition(float x, float y) {
+        X = x;
+        Y = y;
     }
         
-    public void SetSize(float v1, float v2) {
-        W = v1;
-        H = v2;
+    public void SetSize(float w, float h) {
+        W = w;
+        H = h;
     }
         
     public float PosX {
