@@ -22,9 +22,9 @@ namespace RetroRatRace.GameWorld
 			{
 				levelNames = GetLevelList();
 			}
-			foreach (var i in levelNames)
+			foreach (var levelName in levelNames)
 			{
-				switch (GetBestMedal(i))
+				switch (GetBestMedal(levelName))
 				{
 					case ResultsIntermission.Medal.Bronze:
 						++bronzeCount;
@@ -73,11 +73,11 @@ namespace RetroRatRace.GameWorld
 			var baseLevelNames = LevelMap.ListMapNames(LevelMap.MapStorageLocations.AssetStorage);
 			var finalLevelNames = new List<string>();
 
-			foreach (var i in baseLevelNames)
+			foreach (var levelName in baseLevelNames)
 			{
-				if (i.StartsWith("TestLevel"))
+				if (levelName.StartsWith("TestLevel"))
 				{
-					finalLevelNames.Add(i);
+					finalLevelNames.Add(levelName);
 				}
 			}
 			return finalLevelNames.ToArray();
