@@ -2,15 +2,15 @@ internal class ControlData
 {
     #region Fields
 
-    private BaseStyle baseStyle;
+    private DialogStyle dialogStyle;
     private FrameStyle frame;
     private ButtonStyle button;
-    private ButtonHoverStyle buttonHover;
-    private LabelStyle label;
+    private ScrollingTextStyle scrollingText;
+    private MenuSpacerStyle menuSpacer;
     private HighlightStyle highlight;
-    private HighlightStyle dropdown;
-    private PressedStyle pressed;
-    private ScrollbarStyle scrollbar;
+    private HighlightStyle choicePicker;
+    private RadioButtonStyle radioButton;
+    private TitleStyle title;
     private TextInputStyle textInput;
     private SliderStyle slider;
 
@@ -26,16 +26,16 @@ internal class ControlData
         float largeRowHeight = height / 8f;
         float padRatio = 0.25f;
         float shadeRatio = 0.125f;
-        float labelHeight = height / 32f;
-        baseStyle = new BaseStyle();
+        float spacerHeight = height / 32f;
+        dialogStyle = new DialogStyle();
         frame = new FrameStyle(width, height);
         button = new ButtonStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        buttonHover = new ButtonHoverStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        label = new LabelStyle(margin, innerWidth, labelHeight, 0f);
+        scrollingText = new ScrollingTextStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        menuSpacer = new MenuSpacerStyle(margin, innerWidth, spacerHeight, 0f);
         highlight = new HighlightStyle(margin, innerWidth, largeRowHeight, largeRowHeight * padRatio);
-        dropdown = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        pressed = new PressedStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
-        scrollbar = new ScrollbarStyle(largeRowHeight * 2f, largeRowHeight);
+        choicePicker = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        radioButton = new RadioButtonStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
+        title = new TitleStyle(largeRowHeight * 2f, largeRowHeight);
         textInput = new TextInputStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
         slider = new SliderStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
     }
@@ -44,10 +44,10 @@ internal class ControlData
 
     #region Properties
 
-    public BaseStyle Base
+    public DialogStyle Dialog
     {
-        get { return baseStyle; }
-        set { baseStyle = value; }
+        get { return dialogStyle; }
+        set { dialogStyle = value; }
     }
 
     public FrameStyle Frame
@@ -62,16 +62,16 @@ internal class ControlData
         set { button = value; }
     }
 
-    public ButtonHoverStyle ButtonHover
+    public ScrollingTextStyle ScrollingText
     {
-        get { return buttonHover; }
-        set { buttonHover = value; }
+        get { return scrollingText; }
+        set { scrollingText = value; }
     }
 
-    public LabelStyle Label
+    public MenuSpacerStyle MenuSpacer
     {
-        get { return label; }
-        set { label = value; }
+        get { return menuSpacer; }
+        set { menuSpacer = value; }
     }
 
     public HighlightStyle Highlight
@@ -80,22 +80,22 @@ internal class ControlData
         set { highlight = value; }
     }
 
-    public HighlightStyle Dropdown
+    public HighlightStyle ChoicePicker
     {
-        get { return dropdown; }
-        set { dropdown = value; }
+        get { return choicePicker; }
+        set { choicePicker = value; }
     }
 
-    public PressedStyle Pressed
+    public RadioButtonStyle RadioButton
     {
-        get { return pressed; }
-        set { pressed = value; }
+        get { return radioButton; }
+        set { radioButton = value; }
     }
 
-    public ScrollbarStyle Scrollbar
+    public TitleStyle Title
     {
-        get { return scrollbar; }
-        set { scrollbar = value; }
+        get { return title; }
+        set { title = value; }
     }
 
     public TextInputStyle TextInput
@@ -115,13 +115,13 @@ internal class ControlData
     #region Static precalculated readonly colors
 
     private static readonly RgbaColor viewFieldGenericBackGroundColor =
-        new RgbaColor((byte)128, (byte)128, (byte)128, (byte)255);
+        new RgbaColor(128, 128, 128, 255);
 
     private static readonly RgbaColor viewFieldMouseOverColor =
-        new RgbaColor((byte)192, (byte)192, (byte)192, (byte)255);
+        new RgbaColor(192, 192, 192, 255);
 
     private static readonly RgbaColor viewFieldDragColor =
-        new RgbaColor((byte)224, (byte)224, (byte)224, (byte)255);
+        new RgbaColor(224, 224, 224, 255);
 
     #endregion
 
@@ -150,8 +150,8 @@ internal class ControlData
         public float Width;
         public float Height;
         public float Y;
-        public Entity.MovedHandler Background;
-        public Entity.ActionHandler Foreground;
+        public Entity.UpdateEffectHandler UpdateEffect;
+        public Entity.DrawEffectHandler DrawEffect;
 
         public ElementStyle(float x, float width, float height, float y)
         {
@@ -159,18 +159,18 @@ internal class ControlData
             Width = width;
             Height = height;
             Y = y;
-            Background = null;
-            Foreground = null;
+            UpdateEffect = null;
+            DrawEffect = null;
         }
     }
 
-    public class BaseStyle
+    public class DialogStyle
     {
         public ModalDialog.LayoutHandler AcceptHandler;
         public ModalDialog.PostUpdateHandler CancelHandler;
         public ModalDialog.DrawHandler DrawHandler;
 
-        public BaseStyle()
+        public DialogStyle()
         {
             CancelHandler = null;
             DrawHandler = new ModalDialog.DrawHandler(ModalDialog.DrawDialogFrame);
@@ -192,16 +192,16 @@ internal class ControlData
         }
     }
 
-    public class ButtonHoverStyle : ButtonStyle
+    public class ScrollingTextStyle : ButtonStyle
     {
-        public ButtonHoverStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public ScrollingTextStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
-    public class LabelStyle : ElementStyle
+    public class MenuSpacerStyle : ElementStyle
     {
-        public LabelStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public MenuSpacerStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
@@ -217,18 +217,18 @@ internal class ControlData
         }
     }
 
-    public class PressedStyle : HighlightStyle
+    public class RadioButtonStyle : HighlightStyle
     {
         public RgbaColor SelectedColor = viewFieldDragColor;
 
-        public PressedStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public RadioButtonStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
-    public class ScrollbarStyle : HighlightStyle
+    public class TitleStyle : HighlightStyle
     {
-        public ScrollbarStyle(float width, float height) : base(0f, width, height, 0f)
+        public TitleStyle(float width, float height) : base(0f, width, height, 0f)
         {
             FontSize = height;
         }

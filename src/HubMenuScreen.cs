@@ -76,10 +76,10 @@ internal class HubMenuScreen : BaseMenuScreen
 
         if (completionColors.Count == 0)
         {
-            completionColors.Add(0f, new FloatColor((byte)128, (byte)128, (byte)128, (byte)128));
-            completionColors.Add(0.33f, new FloatColor((byte)224, (byte)144, (byte)64, (byte)170));
-            completionColors.Add(0.66f, new FloatColor((byte)224, (byte)224, (byte)255, (byte)212));
-            completionColors.Add(1f, new FloatColor((byte)255, (byte)255, (byte)128, (byte)255));
+            completionColors.Add(0f, new FloatColor(128, 128, 128, 128));
+            completionColors.Add(0.33f, new FloatColor(224, 144, 64, 170));
+            completionColors.Add(0.66f, new FloatColor(224, 224, 255, 212));
+            completionColors.Add(1f, new FloatColor(255, 255, 128, 255));
         }
     }
 
@@ -173,7 +173,7 @@ internal class HubMenuScreen : BaseMenuScreen
             return baseAngle;
         }
         long phase = SessionRunner.Instance.FrameCount % period;
-        return baseAngle + (float)phase / (float)period * 360f;
+        return baseAngle + (float)phase / period * 360f;
     }
 
     public override void OnItemActivated(Entity item)
@@ -280,7 +280,7 @@ internal class HubMenuScreen : BaseMenuScreen
         private RectItem signupIcon;
         private LayoutConstants.HeaderGroup rightGroup;
         private RectItem fullscreenIcon;
-        private ColorBar footerBar;
+        private ColorBar consoleBar;
 
         public ToolbarLayer(MenuScreen owner) : base(owner)
         {
@@ -293,7 +293,7 @@ internal class HubMenuScreen : BaseMenuScreen
 
         public override void OnStart()
         {
-            leftGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Left);
+            leftGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAnchor.Left);
             AddPanel(leftGroup);
             float leftX = LayoutConstants.HeaderInset;
             scaleUpIcon = new IconPainter.PulseIcon(leftX, LayoutConstants.HeaderInset, 43u, 1u);
@@ -307,10 +307,10 @@ internal class HubMenuScreen : BaseMenuScreen
             leftX += signupIcon.Width + LayoutConstants.HeaderInset * 2f;
             leftGroup.Width = leftX;
 
-            footerBar = new ColorBar(LayoutConstants.FooterHeight, 42u, 2u);
-            AddPanel(footerBar);
+            consoleBar = new ColorBar(LayoutConstants.HeaderIconSize, 42u, 2u);
+            AddPanel(consoleBar);
 
-            rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAlign2.Right);
+            rightGroup = new LayoutConstants.HeaderGroup(AnchoredPanel.HorizontalAnchor.Right);
             AddPanel(rightGroup);
             float rightX = LayoutConstants.HeaderInset;
             fullscreenIcon = new IconPainter.TextIcon(rightX, LayoutConstants.HeaderInset, 46u);
@@ -321,12 +321,12 @@ internal class HubMenuScreen : BaseMenuScreen
 
         private float IconSpacing
         {
-            get { return LayoutConstants.FooterHeight + LayoutConstants.HeaderInset * 2f; }
+            get { return LayoutConstants.HeaderIconSize + LayoutConstants.HeaderInset * 2f; }
         }
 
         public override void OnCommit(Widget widget)
         {
-            if (widget == footerBar.Bar)
+            if (widget == consoleBar.Bar)
             {
                 SessionRunner.Instance.ShowConsole();
             }

@@ -90,48 +90,48 @@ internal class HudTheme : ControlData
 		secondaryButton = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
 		accentButton = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
-		Base.AcceptHandler = new ModalDialog.LayoutHandler(OpenPanel);
-		Base.CancelHandler = new ModalDialog.PostUpdateHandler(ClosePanel);
-		Base.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
+		Dialog.AcceptHandler = new ModalDialog.LayoutHandler(OpenPanel);
+		Dialog.CancelHandler = new ModalDialog.PostUpdateHandler(UpdatePanel);
+		Dialog.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
 
 		Button.FontId = 2;
 		Button.Color = SelectedTint;
-		ButtonHover.FontId = 2;
-		ButtonHover.Color = SelectedTint;
-		ButtonHover.FontSize *= 0.6f;
+		ScrollingText.FontId = 2;
+		ScrollingText.Color = SelectedTint;
+		ScrollingText.FontSize *= 0.6f;
 
 		TextInput.FontId = 2;
 		TextInput.Color = PressedColor;
 		TextInput.FocusColor = PressedFillColor;
-		TextInput.Foreground = DrawShadow;
-		TextInput.Background = EmitHalfSparks;
+		TextInput.DrawEffect = DrawShadow;
+		TextInput.UpdateEffect = EmitHalfSparks;
 
 		Highlight.FontId = 3;
 		Highlight.LetterSpacing = 2;
 		Highlight.Color = HighlightColor;
 		Highlight.HoverColor = HighlightFillColor;
-		Highlight.Foreground = DrawGlow;
-		Highlight.Background = EmitFullSparks;
+		Highlight.DrawEffect = DrawGlow;
+		Highlight.UpdateEffect = EmitFullSparks;
 
-		Dropdown.FontId = 3;
-		Dropdown.Color = DropdownColor;
-		Dropdown.HoverColor = DropdownFillColor;
-		Dropdown.Foreground = DrawGlow;
-		Dropdown.Background = EmitFullSparks;
+		ChoicePicker.FontId = 3;
+		ChoicePicker.Color = DropdownColor;
+		ChoicePicker.HoverColor = DropdownFillColor;
+		ChoicePicker.DrawEffect = DrawGlow;
+		ChoicePicker.UpdateEffect = EmitFullSparks;
 
-		Pressed.FontId = 2;
-		Pressed.Color = PressedColor;
-		Pressed.HoverColor = PressedFillColor;
-		Pressed.SelectedColor = PressedActiveColor;
-		Pressed.Foreground = DrawFrameBack;
-		Pressed.Background = EmitHalfSparks;
+		RadioButton.FontId = 2;
+		RadioButton.Color = PressedColor;
+		RadioButton.HoverColor = PressedFillColor;
+		RadioButton.SelectedColor = PressedActiveColor;
+		RadioButton.DrawEffect = DrawFrameBack;
+		RadioButton.UpdateEffect = EmitHalfSparks;
 
-		Scrollbar.FontId = 3;
-		Scrollbar.LetterSpacing = 2;
-		Scrollbar.Color = HighlightColor;
-		Scrollbar.HoverColor = HighlightFillColor;
-		Scrollbar.Foreground = DrawShadow;
-		Scrollbar.Background = EmitHalfSparks;
+		Title.FontId = 3;
+		Title.LetterSpacing = 2;
+		Title.Color = HighlightColor;
+		Title.HoverColor = HighlightFillColor;
+		Title.DrawEffect = DrawShadow;
+		Title.UpdateEffect = EmitHalfSparks;
 
 		largeTextStyle.FontId = 3;
 		largeTextStyle.LetterSpacing = 1;
@@ -150,26 +150,26 @@ internal class HudTheme : ControlData
 		secondaryButton.LetterSpacing = 2;
 		secondaryButton.Color = DropdownColor;
 		secondaryButton.HoverColor = DropdownFillColor;
-		secondaryButton.Foreground = DrawGlow;
-		secondaryButton.Background = EmitFullSparks;
+		secondaryButton.DrawEffect = DrawGlow;
+		secondaryButton.UpdateEffect = EmitFullSparks;
 
 		accentButton.FontId = 3;
 		accentButton.LetterSpacing = 2;
 		accentButton.Color = AccentColor;
 		accentButton.HoverColor = AccentFillColor;
-		accentButton.Foreground = DrawGlow;
-		accentButton.Background = EmitFullSparks;
+		accentButton.DrawEffect = DrawGlow;
+		accentButton.UpdateEffect = EmitFullSparks;
 
 		Slider.DrawCallback = DrawBorderedBox;
 		Slider.BorderWidth = 1;
 		Slider.InnerSpacing = 1;
 		Slider.TrackColor = SliderTrackColor;
 		Slider.FillColor = SliderFillColor;
-		Slider.Foreground = DrawShadow;
-		Slider.Background = EmitHalfSparks;
+		Slider.DrawEffect = DrawShadow;
+		Slider.UpdateEffect = EmitHalfSparks;
 
 		Button.FontSize *= 0.9f;
-		Pressed.FontSize = Button.FontSize;
+		RadioButton.FontSize = Button.FontSize;
 	}
 
 	public static HudTheme Instance
@@ -215,9 +215,9 @@ internal class HudTheme : ControlData
 		GameServices.Instance.EffectsManager.ResetParticles(true);
 	}
 
-	public static void ClosePanel()
+	public static void UpdatePanel()
 	{
-		GameServices.Instance.EffectsManager.ReleaseParticles();
+		GameServices.Instance.EffectsManager.AdvanceParticles();
 	}
 
 	public static void DrawPanelFrame(IScreenRenderer renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
@@ -386,15 +386,15 @@ internal class HudTheme : ControlData
 		float right = x + slider.SizeX - slider.BorderWidth * 0.5f;
 		float bottom = y + slider.SizeY - slider.BorderWidth * 0.5f;
 
-		spriteBatch.DrawStretched(3, left, top, right, top, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawStretched(3, left, bottom, right, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawStretched(3, left, top, left, bottom, UiMetrics.CounterText, lineColor);
-		spriteBatch.DrawStretched(3, right, top, right, bottom, UiMetrics.CounterText, lineColor);
+		spriteBatch.DrawStretched(3, left, top, right, top, UiMetrics.SliderFrameWidth, lineColor);
+		spriteBatch.DrawStretched(3, left, bottom, right, bottom, UiMetrics.SliderFrameWidth, lineColor);
+		spriteBatch.DrawStretched(3, left, top, left, bottom, UiMetrics.SliderFrameWidth, lineColor);
+		spriteBatch.DrawStretched(3, right, top, right, bottom, UiMetrics.SliderFrameWidth, lineColor);
 
-		spriteBatch.DrawQuad(2, left, top, UiMetrics.BadgeText, cornerColor);
-		spriteBatch.DrawQuad(2, right, top, UiMetrics.BadgeText, cornerColor);
-		spriteBatch.DrawQuad(2, left, bottom, UiMetrics.BadgeText, cornerColor);
-		spriteBatch.DrawQuad(2, right, bottom, UiMetrics.BadgeText, cornerColor);
+		spriteBatch.DrawQuad(2, left, top, UiMetrics.SliderCornerSize, cornerColor);
+		spriteBatch.DrawQuad(2, right, top, UiMetrics.SliderCornerSize, cornerColor);
+		spriteBatch.DrawQuad(2, left, bottom, UiMetrics.SliderCornerSize, cornerColor);
+		spriteBatch.DrawQuad(2, right, bottom, UiMetrics.SliderCornerSize, cornerColor);
 
 		float inset = slider.BorderWidth + slider.InnerSpacing;
 

@@ -76,7 +76,7 @@ internal abstract class MapNameScreen : MenuScreen
 
 	public override void OnPostUpdate()
 	{
-		GameServices.Instance.EffectsManager.ReleaseParticles();
+		GameServices.Instance.EffectsManager.AdvanceParticles();
 	}
 
 	public override void DrawBackground(IScreenRenderer renderer)
@@ -151,7 +151,7 @@ internal abstract class MapNameScreen : MenuScreen
 
 	protected string EnteredName
 	{
-		get { return nameInput.Text.ToString(); }
+		get { return nameInput.Text; }
 	}
 
 	protected void ShowError(uint code, string message = "")

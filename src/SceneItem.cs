@@ -62,8 +62,8 @@ abstract class Sprite : SceneItem {
         return Tint;
     }
 
-    public void SetColor(RgbaColor v) {
-        Tint = v;
+    public void SetColor(RgbaColor color) {
+        Tint = color;
     }
     
     public Sprite() {
@@ -93,9 +93,9 @@ abstract class Line : SceneItem {
     uint Texture;
     RgbaColor Tint;
 
-    public void SetPoints(Vec2 v1, Vec2 v2) {
-        start = v1;
-        end = v2;
+    public void SetPoints(Vec2 startPoint, Vec2 endPoint) {
+        start = startPoint;
+        end = endPoint;
     }
     
     public void SetPoints(float x1, float y1, float x2, float y2) {
@@ -137,8 +137,8 @@ abstract class Line : SceneItem {
         return Tint;
     }
 
-    public void SetColor(RgbaColor v) {
-        Tint = v;
+    public void SetColor(RgbaColor color) {
+        Tint = color;
     }
 
     public Line() {
@@ -261,8 +261,8 @@ abstract class Panel {
     public abstract float Width { get; set; }
     public abstract float Height { get; set; }
 
-    internal void SetOwner(Dialog v) {
-        OwnerDialog = v;
+    internal void SetOwner(Dialog dialog) {
+        OwnerDialog = dialog;
     }
     
     protected virtual void DrawBackground(Dialog dialog, SpriteBatch batch, float x, float y, float w, float h) {
@@ -294,11 +294,11 @@ abstract class Panel {
         }
     }
     
-    public Widget GetChild(uint j) {
-        if (j >= Children.Count) {
+    public Widget GetChild(uint index) {
+        if (index >= Children.Count) {
             return null;
         }
-        return Children[(int)j];
+        return Children[(int)index];
     }
 
     public bool Contains(float x, float y) {
@@ -378,17 +378,17 @@ abstract class Panel {
 class AnchoredPanel : Panel {
     public const float UnsetValue = -1000000;
     
-    AnchoredPanel.VerticalAlign2 VAlign;
-    AnchoredPanel.HorizontalAlign2 HAlign;
+    AnchoredPanel.VerticalAnchor VAlign;
+    AnchoredPanel.HorizontalAnchor HAlign;
     float PanelWidth;
     float PanelHeight;
     
-    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float h) : this(position, UnsetValue, h, HorizontalAlign2.Left) {
+    public AnchoredPanel(AnchoredPanel.VerticalAnchor vertical, float h) : this(vertical, UnsetValue, h, HorizontalAnchor.Left) {
     }
     
-    public AnchoredPanel(AnchoredPanel.VerticalAlign2 position, float w, float h, AnchoredPanel.HorizontalAlign2 al) {
-        VAlign = position;
-        HAlign = al;
+    public AnchoredPanel(AnchoredPanel.VerticalAnchor vertical, float w, float h, AnchoredPanel.HorizontalAnchor horizontal) {
+        VAlign = vertical;
+        HAlign = horizontal;
         PanelWidth = w;
         PanelHeight = h;
         
@@ -403,9 +403,9 @@ class AnchoredPanel : Panel {
             }
             
             switch (HAlign) {
-                case HorizontalAlign2.Left:
+                case HorizontalAnchor.Left:
                     return view.Left;
-                case HorizontalAlign2.Center:
+                case HorizontalAnchor.Center:
                     return view.Left + (view.Width - PanelWidth) / 2.0f;
                 default:
                     return view.Right - PanelWidth;
@@ -416,7 +416,7 @@ class AnchoredPanel : Panel {
     public override float Y {
         get {
             switch (VAlign) {
-                case VerticalAlign2.Top:
+                case VerticalAnchor.Top:
                     return SessionRunner.Instance.Output.Camera.Top;
                 default:
                     return SessionRunner.Instance.Output.Camera.Bottom - Height;
@@ -445,24 +445,24 @@ class AnchoredPanel : Panel {
         }
     }
 
-    public AnchoredPanel.VerticalAlign2 VerticalAlign {
+    public AnchoredPanel.VerticalAnchor VerticalAlign {
         get {
             return VAlign;
         }
     }
     
-    public AnchoredPanel.HorizontalAlign2 HorizontalAlign {
+    public AnchoredPanel.HorizontalAnchor HorizontalAlign {
         get {
             return HAlign;
         }
     }
     
-    public enum VerticalAlign2 {
+    public enum VerticalAnchor {
         Top,
         Bottom
     }
     
-    public enum HorizontalAlign2 {
+    public enum HorizontalAnchor {
         Left,
         Center,
         Right
@@ -472,8 +472,8 @@ class AnchoredPanel : Panel {
 class ColorBar : AnchoredPanel {
     ColorBar.ColorBarItem BarItem;
     
-    public ColorBar(float size, uint color, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, size) {
-        BarItem = new ColorBar.ColorBarItem(size, color, texture);
+    public ColorBar(float size, uint textId, uint texture) : base(AnchoredPanel.VerticalAnchor.Top, size) {
+        BarItem = new ColorBar.ColorBarItem(size, textId, texture);
         AddChild(BarItem);
     }
     
@@ -489,7 +489,7 @@ class ColorBar : AnchoredPanel {
     public class ColorBarItem : RectItem {
         uint BarTexture;
         
-        public ColorBarItem(float w, uint color, uint texture) : base(0, 0, w, w, color) {
+        public ColorBarItem(float w, uint textId, uint texture) : base(0, 0, w, w, textId) {
             BarTexture = texture;
         }
         
@@ -682,13 +682,13 @@ abstract class Widget {
 }
 
 class RectItem : Widget {
-    uint Texture;
+    uint TextIdValue;
 
     public RectItem(float x, float y, float w, float h) : this(x, y, w, h, StringRegistry.DefaultKey) {
     }
 
-    public RectItem(float x, float y, float w, float h, uint c) : base(x, y, w, h) {
-        Texture = c;
+    public RectItem(float x, float y, float w, float h, uint textId) : base(x, y, w, h) {
+        TextIdValue = textId;
     }
 
     public override void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge) {
@@ -703,19 +703,19 @@ class RectItem : Widget {
     public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge) {
     }
     
-    public void ResetTextureId() {
-        Texture = StringRegistry.DefaultKey;
+    public void ResetTextId() {
+        TextIdValue = StringRegistry.DefaultKey;
     }
-    public void SetTextureId(uint c) {
-        Texture = c;
+    public void SetTextId(uint textId) {
+        TextIdValue = textId;
     }
     
-    public uint TextureId {
+    public uint TextId {
         get {
-            return Texture;
+            return TextIdValue;
         }
         set {
-            Texture = value;
+            TextIdValue = value;
         }
     }
 }
@@ -729,13 +729,13 @@ abstract class Entity {
     bool Visible;
     bool Enabled;
     float ChargeValue;
-    Entity.MovedHandler Moved;
-    Entity.ActionHandler Acted;
+    Entity.UpdateEffectHandler UpdateEffect;
+    Entity.DrawEffectHandler DrawEffect;
 
-    public abstract void Apply(MenuScreen screen, float x, float y, bool flag);
-    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float alpha);
+    public abstract void Apply(MenuScreen screen, float x, float y, bool focused);
+    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight);
     public abstract bool IsBlocking { get; }
-    public abstract bool Intersects(MenuScreen screen, float x, float y, float w, float h);
+    public abstract bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY);
         
     public Entity(ControlData.ElementStyle style) {
         OwnerScreen = null;
@@ -746,8 +746,8 @@ abstract class Entity {
         Visible = true;
         Enabled = true;
         ChargeValue = 0;
-        Moved = style.Background;
-        Acted = style.Foreground;
+        UpdateEffect = style.UpdateEffect;
+        DrawEffect = style.DrawEffect;
     }
 
     internal void SetOwner(MenuScreen screen) {
@@ -765,14 +765,14 @@ abstract class Entity {
         SetSize(w, h);
     }
 
-    public void SetPosition(float v1, float v2) {
-        X = v1;
-        Y = v2;
+    public void SetPosition(float x, float y) {
+        X = x;
+        Y = y;
     }
         
-    public void SetSize(float v1, float v2) {
-        W = v1;
-        H = v2;
+    public void SetSize(float w, float h) {
+        W = w;
+        H = h;
     }
         
     public float PosX {
@@ -859,15 +859,15 @@ abstract class Entity {
         }
     }
     
-    internal void RaiseMoved(float x, float y) {
-        if (Moved != null) {
-            Moved(x, y, Charge, this);
+    internal void RunUpdateEffect(float x, float y) {
+        if (UpdateEffect != null) {
+            UpdateEffect(x, y, Charge, this);
         }
     }
     
-    internal void RaiseActed(IScreenRenderer renderer, float x, float y, float alpha) {
-        if (Acted != null) {
-            Acted(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
+    internal void RunDrawEffect(IScreenRenderer renderer, float x, float y, float alpha) {
+        if (DrawEffect != null) {
+            DrawEffect(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
         }
     }
 
@@ -927,7 +927,7 @@ abstract class Entity {
     
     internal virtual void OnBlur() {
     }
-    public delegate void MovedHandler(float x, float y, float charge, Entity entity);
-    public delegate void ActionHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
+    public delegate void UpdateEffectHandler(float x, float y, float charge, Entity entity);
+    public delegate void DrawEffectHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
     public delegate void EntityHandler(Entity entity);
 }
