@@ -16,7 +16,7 @@ abstract class Actor : IInputSink
 
     public abstract void Deactivate();
 
-    public abstract void Render(IScreenRenderer renderer);
+    public abstract void Render(Renderer2 renderer);
 
     public abstract bool IsActive
     { get; }
@@ -94,19 +94,19 @@ abstract class Actor : IInputSink
     {
     }
 
-    public virtual void OnPointerDown(uint button, PointerState area)
+    public virtual void OnPointerDown(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnPointerUp(uint button, PointerState area)
+    public virtual void OnPointerUp(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnTouchDown(uint button, PointerState area)
+    public virtual void OnTouchDown(uint button, BoundingBox area)
     {
     }
 
-    public virtual void OnTouchUp(uint button, PointerState area)
+    public virtual void OnTouchUp(uint button, BoundingBox area)
     {
     }
 

@@ -25,12 +25,12 @@ class AnimatedCachedText : CachedTextDrawable
     {
     }
 
-    public AnimatedCachedText(ControlData.ScrollingTextStyle style)
+    public AnimatedCachedText(ControlData.ButtonHoverStyle style)
         : base(style)
     {
     }
 
-    public AnimatedCachedText(ControlData.ScrollingTextStyle style, float lineScale)
+    public AnimatedCachedText(ControlData.ButtonHoverStyle style, float lineScale)
         : base(style)
     {
         SizeY = style.Height * lineScale;
@@ -216,7 +216,7 @@ class AnimatedCachedText : CachedTextDrawable
     /// <summary>
     /// Renders the string in the buffer with calculated scroll color/alpha.
     /// </summary>
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         float timeRatio;
 

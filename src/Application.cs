@@ -14,7 +14,7 @@ internal static class Application
     // the assets that ship beside the exe
     public static readonly AssetFolder ResourceProvider = new AssetFolder();
 
-    public static readonly IShell Shell = new DesktopShell();
+    public static readonly IRenderer Shell = new DesktopRenderer();
 
     public static readonly DesktopConsole HostConsole = new DesktopConsole();
 
@@ -22,9 +22,9 @@ internal static class Application
 
     public static readonly DesktopApplication Current = new DesktopApplication();
 
-    public static GameWindowBase CreateWindow()
+    public static Encoder CreateWindow()
     {
-        return new DesktopWindow();
+        return new GameWindowEncoder();
     }
 
     public static IVoiceMixer CreateVoiceMixer(bool enabled)
@@ -105,7 +105,7 @@ internal class DesktopConsole : HostConsole
     }
 }
 
-internal class DesktopShell : IShell
+internal class DesktopRenderer : IRenderer
 {
     private const int ScaleStep = 10;
 
@@ -124,13 +124,13 @@ internal class DesktopShell : IShell
 
     public void IncreaseScale()
     {
-        IGameWindow output = SessionRunner.Instance.Output;
+        ITimed output = SessionRunner.Instance.Output;
         output.ScreenScale = Math.Min(100, output.ScreenScale + ScaleStep);
     }
 
     public void DecreaseScale()
     {
-        IGameWindow output = SessionRunner.Instance.Output;
+        ITimed output = SessionRunner.Instance.Output;
         output.ScreenScale = Math.Max(0, output.ScreenScale - ScaleStep);
     }
 

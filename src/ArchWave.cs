@@ -14,7 +14,7 @@ class ArchWave : WaveSpawner
 
     protected override void BuildFormation(LevelMap level)
     {
-        IViewport cam = SessionRunner.Instance.Output.Camera;
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 60;
         float burstY = cam.Top + cam.Height * 0.8f;
@@ -28,17 +28,17 @@ class ArchWave : WaveSpawner
         float nodeSize = UiMetrics.Instance.SilverNodeSize;
         float linkSize = UiMetrics.Instance.SilverLinkSize;
 
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.125f, posY), new Vec2(0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.125f, posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.005f), burstY, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.25f, posY2), new Vec2(0.125f, -0.55f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.25f, posY2), new Vec2(0.125f, -0.55f),
             new Vec2(0, -0.0075f), burstY2, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.375f, posY3), new Vec2(0.1f, -0.60f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.375f, posY3), new Vec2(0.1f, -0.60f),
             new Vec2(0, -0.01f), burstY3, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.625f, posY3), new Vec2(-0.1f, -0.60f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.625f, posY3), new Vec2(-0.1f, -0.60f),
             new Vec2(0, -0.01f), burstY3, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.75f, posY2), new Vec2(-0.125f, -0.55f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.75f, posY2), new Vec2(-0.125f, -0.55f),
             new Vec2(0, -0.0075f), burstY2, 90, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.875f, posY), new Vec2(-0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.875f, posY), new Vec2(-0.15f, -0.50f),
             new Vec2(0, -0.005f), burstY, 90, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

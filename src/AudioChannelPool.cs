@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IVoiceMixer, ISoundOutput, IDisposable
+internal abstract class AudioChannelPool<TPlayer, TSound, TChannel, TTrack> : IVoiceMixer, ClickInfo, IDisposable
     where TPlayer : IVoicePlayer<TSound>, new()
     where TSound : ISoundData, new()
-    where TChannel : MusicChannel<TTrack>, new()
-    where TTrack : MusicTrack, new()
+    where TChannel : Tween2<TTrack>, new()
+    where TTrack : ResourceBase, new()
 {
     private const int ChannelCount = 16;
     private const int ReservedChannelCount = 16;

@@ -1,91 +1,75 @@
-using SimpleEngineDotNet;
-
-internal class AudioMenuScreen : BaseMenuScreen
+class AudioMenuScreen : BaseMenuScreen
 {
-	private CachedTextDrawable titleLabel;
-	private CachedTextDrawable volumeLabel;
-	private SliderControl volumeSlider;
-	private CachedTextDrawable musicLabel;
-	private SliderControl musicSlider;
-	private Button resetButton;
-	private Button backButton;
+    CachedTextDrawable titleText;
+    Button audioButton;
+    Button videoButton;
+    Button controlsButton;
+    Button aboutButton;
+    Button backButton;
 
-	public override void OnInitialize()
-	{
-		base.OnInitialize();
+    public override void OnInitialize()
+    {
+        base.OnInitialize();
 
-		titleLabel = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 52);
-		AddItem(titleLabel, true);
-		AddItem(new MenuSpacer(HudTheme.Instance, 2), true);
-		volumeLabel = new CachedTextDrawable(HudTheme.Instance, 53);
-		AddItem(volumeLabel, true);
+        titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 47u);
+        AddItem(titleText, true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-		// Volume slider
-		volumeSlider = new SliderControl(HudTheme.Instance);
-		AddItem(volumeSlider, true);
-		AddItem(new MenuSpacer(HudTheme.Instance), true);
-		musicLabel = new CachedTextDrawable(HudTheme.Instance, 54);
-		AddItem(musicLabel, true);
+        audioButton = new Button(HudTheme.Instance, 48u);
+        AddItem(audioButton, true);
 
-		// Music slider
-		musicSlider = new SliderControl(HudTheme.Instance);
-		AddItem(musicSlider, true);
-		AddItem(new MenuSpacer(HudTheme.Instance, 2), true);
+        if (SessionRunner.Instance.ActiveConsole.IsSmallScreen)
+        {
+            AddItem(new Spacer2(HudTheme.Instance, 0.25f), true);
 
-		resetButton = new Button(HudTheme.Instance.SecondaryButton, 55);
-		AddItem(resetButton, true);
-		backButton = new Button(HudTheme.Instance.SecondaryButton, 4);
-		AddItem(backButton, true);
-		backButton.PosY = Height - backButton.SizeY;
-	}
+            videoButton = new Button(HudTheme.Instance, 49u);
+            AddItem(videoButton, true);
 
-	public override void OnStart()
-	{
-		volumeSlider.Percent = SessionRunner.Instance.SoundOutput.MasterVolume;
-		musicSlider.Percent = SessionRunner.Instance.SoundOutput.MusicVolume;
-	}
+            AddItem(new Spacer2(HudTheme.Instance, 0.25f), true);
 
-	public override void TickCountdown()
-	{
-		if (volumeSlider.IsFocused && SessionRunner.Instance.FrameCount % 60 == 0)
-		{
-			SessionRunner.Instance.SoundOutput.PlayTone(
-				1,
-				4,
-				35.0f,
-				1
-			);
-		}
-	}
+            controlsButton = new Button(HudTheme.Instance, 50u);
+            AddItem(controlsButton, true);
+        }
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
-	public override void OnItemChanged(Entity item)
-	{
-		if (ReferenceEquals(item, volumeSlider))
-		{
-			SessionRunner.Instance.SoundOutput.MasterVolume = volumeSlider.Percent;
-		}
-		else if (ReferenceEquals(item, musicSlider))
-		{
-			SessionRunner.Instance.SoundOutput.MusicVolume = musicSlider.Percent;
-		}
-	}
+        aboutButton = new Button(HudTheme.Instance.SecondaryButton, 51u);
+        AddItem(aboutButton, true);
+        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
-	public override void OnItemActivated(Entity item)
-	{
-		if (ReferenceEquals(item, resetButton))
-		{
-			volumeSlider.Percent = SessionRunner.Instance.SoundOutput.ResetMasterVolume();
-			musicSlider.Percent = SessionRunner.Instance.SoundOutput.ResetMusicVolume();
-		}
+        backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
+        AddItem(backButton, true);
+    }
 
-		if (ReferenceEquals(item, backButton))
-		{
-			Close();
-		}
-	}
+    public override void OnItemActivated(Entity item)
+    {
+        if (item == audioButton)
+        {
+            TransitionTo(GameServices.Instance.OptionsPanel, false);
+        }
 
-	public override void Close()
-	{
-		TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
-	}
+        if (item == videoButton)
+        {
+            TransitionTo(GameServices.Instance.VideoMenuScreen, false);
+        }
+
+        if (item == controlsButton)
+        {
+            TransitionTo(GameServices.Instance.ControlsMenuScreen, false);
+        }
+
+        if (item == aboutButton)
+        {
+            TransitionTo(GameServices.Instance.SpeedMenuScreen, false);
+        }
+
+        if (item == backButton)
+        {
+            Close();
+        }
+    }
+
+    public override void Close()
+    {
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
+    }
 }

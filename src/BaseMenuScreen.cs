@@ -21,12 +21,12 @@ abstract class BaseMenuScreen : MenuScreen
     {
         GameServices.Instance.EffectsManager.AdvanceParticles();
 
-        IViewport viewport = SessionRunner.Instance.Output.Camera;
+        HitTestTarget viewport = SessionRunner.Instance.Output.Camera;
         if (IsVisible)
             GameServices.Instance.EffectsManager.EmitSmoke(viewport.Left, viewport.Top + Top * 0.375f, viewport.Width, Top * 0.25f);
     }
 
-    public override void DrawBackground(IScreenRenderer renderer)
+    public override void DrawBackground(Renderer2 renderer)
     {
         if (GameSession.Instance.IsActive)
         {
@@ -45,7 +45,7 @@ abstract class BaseMenuScreen : MenuScreen
         DrawInfoBox(renderer, percent, IsVisible);
     }
 
-    public override void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
+    public override void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
     {
         if (Progress != 100f)
         {
@@ -57,9 +57,9 @@ abstract class BaseMenuScreen : MenuScreen
     }
 
     //Information box
-    void DrawInfoBox(IScreenRenderer renderer, float percent, bool withSparks)
+    void DrawInfoBox(Renderer2 renderer, float percent, bool withSparks)
     {
-        IViewport bounds = renderer.Bounds;
+        HitTestTarget bounds = renderer.Bounds;
         RgbaColor tint = new RgbaColor(4, 12, 12, 200).ScaleAlphaPercent(percent);
         RgbaColor edgeOuter = new RgbaColor(0, 16, 16, 0).ScaleAlphaPercent(percent);
         RgbaColor edgeInner = new RgbaColor(0, 8, 8, 0).ScaleAlphaPercent(percent);

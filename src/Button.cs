@@ -63,7 +63,7 @@ internal class Button : CachedTextDrawable
     {
     }
 
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         RgbaColor color = Tint;
         if (highlight > 0f)

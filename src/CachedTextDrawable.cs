@@ -182,7 +182,7 @@ class CachedTextDrawable : Entity
         // Do nothing.
     }
 
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         RgbaColor color = Tint;
 

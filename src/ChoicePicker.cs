@@ -54,7 +54,7 @@ internal class ChoicePicker : Button
         }
     }
 
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         RgbaColor color = Tint;
         if (highlight > 0f)
@@ -86,7 +86,7 @@ internal class ChoicePicker : Button
 
     protected StringBuilder DisplayText
     {
-        get { return SessionRunner.Instance.Registry.GetText(TextIdAttribute.GetTextId(selectedValue)); }
+        get { return SessionRunner.Instance.Registry.GetText(CodeAttribute.GetTextId(selectedValue)); }
     }
 
     public Enum SelectedValue

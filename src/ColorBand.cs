@@ -182,7 +182,7 @@ class ColorBand : SizedElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
     }
 }

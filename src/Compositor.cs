@@ -94,7 +94,7 @@ internal class Compositor
         current.Refresh();
     }
 
-    public void Render(IScreenRenderer renderer)
+    public void Render(Renderer2 renderer)
     {
         if (current != null)
         {
@@ -110,7 +110,7 @@ internal class Compositor
         }
     }
 
-    public void OnPrimaryDown(uint lane, PointerState box)
+    public void OnPrimaryDown(uint lane, BoundingBox box)
     {
         if (current != null)
         {
@@ -118,7 +118,7 @@ internal class Compositor
         }
     }
 
-    public void OnPrimaryUp(uint lane, PointerState box)
+    public void OnPrimaryUp(uint lane, BoundingBox box)
     {
         if (current != null)
         {
@@ -126,7 +126,7 @@ internal class Compositor
         }
     }
 
-    public void OnSecondaryDown(uint lane, PointerState box)
+    public void OnSecondaryDown(uint lane, BoundingBox box)
     {
         if (current != null)
         {
@@ -134,7 +134,7 @@ internal class Compositor
         }
     }
 
-    public void OnSecondaryUp(uint lane, PointerState box)
+    public void OnSecondaryUp(uint lane, BoundingBox box)
     {
         if (current != null)
         {

@@ -55,7 +55,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
     public override void DrawAll(Renderer renderer, IRenderTarget target, bool editing)
     {
         base.DrawAll(renderer, target, editing);
-        IViewport camera = SessionRunner.Instance.Output.Camera;
+        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
         foreach (ConnectionPoint point in connectionPoints)
         {
             if (renderer.HasCameraDepth || camera.IntersectsCircle(point.Position.X - renderer.OffsetX, point.Position.Y - renderer.OffsetY, point.Radius))
@@ -65,7 +65,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
         }
     }
 
-    public void DeflectDust(ParticleLayer layer, ISoundOutput sound)
+    public void DeflectDust(ActorLayer layer, ClickInfo sound)
     {
         foreach (Wire wire in Items.Values)
         {
@@ -112,7 +112,7 @@ internal class ConnectorRegistry : ElementRegistry<Wire>, IMapComponent
             if (other.ReceivesSignals && !ReferenceEquals(other, wire))
             {
                 if (Wire.AreNear(other.start, wire.end, 0.5f) || Wire.AreNear(other.end, wire.end, 0.5f)
-                    || (!(wire is SignalLink) && (Wire.AreNear(other.start, wire.start, 0.5f) || Wire.AreNear(other.end, wire.start, 0.5f))))
+                    || (!(wire is TimedSwitch) && (Wire.AreNear(other.start, wire.start, 0.5f) || Wire.AreNear(other.end, wire.start, 0.5f))))
                 {
                     wire.AddChild(other);
                 }

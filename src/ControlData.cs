@@ -2,17 +2,17 @@ internal class ControlData
 {
     #region Fields
 
-    private DialogStyle dialogStyle;
+    private BaseStyle dialogStyle;
     private FrameStyle frame;
     private ButtonStyle button;
-    private ScrollingTextStyle scrollingText;
-    private MenuSpacerStyle menuSpacer;
+    private ButtonHoverStyle scrollingText;
+    private LabelStyle menuSpacer;
     private HighlightStyle highlight;
     private HighlightStyle choicePicker;
-    private RadioButtonStyle radioButton;
-    private TitleStyle title;
-    private TextInputStyle textInput;
-    private SliderStyle slider;
+    private PressedStyle radioButton;
+    private ScrollbarStyle title;
+    private SliderStyle textInput;
+    private ToggleStyle slider;
 
     #endregion
 
@@ -27,24 +27,24 @@ internal class ControlData
         float padRatio = 0.25f;
         float shadeRatio = 0.125f;
         float spacerHeight = height / 32f;
-        dialogStyle = new DialogStyle();
+        dialogStyle = new BaseStyle();
         frame = new FrameStyle(width, height);
         button = new ButtonStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        scrollingText = new ScrollingTextStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        menuSpacer = new MenuSpacerStyle(margin, innerWidth, spacerHeight, 0f);
+        scrollingText = new ButtonHoverStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        menuSpacer = new LabelStyle(margin, innerWidth, spacerHeight, 0f);
         highlight = new HighlightStyle(margin, innerWidth, largeRowHeight, largeRowHeight * padRatio);
         choicePicker = new HighlightStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        radioButton = new RadioButtonStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
-        title = new TitleStyle(largeRowHeight * 2f, largeRowHeight);
-        textInput = new TextInputStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
-        slider = new SliderStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        radioButton = new PressedStyle(margin, innerWidth, rowHeight, rowHeight * shadeRatio);
+        title = new ScrollbarStyle(largeRowHeight * 2f, largeRowHeight);
+        textInput = new SliderStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
+        slider = new ToggleStyle(margin, innerWidth, rowHeight, rowHeight * padRatio);
     }
 
     #endregion
 
     #region Properties
 
-    public DialogStyle Dialog
+    public BaseStyle Dialog
     {
         get { return dialogStyle; }
         set { dialogStyle = value; }
@@ -62,13 +62,13 @@ internal class ControlData
         set { button = value; }
     }
 
-    public ScrollingTextStyle ScrollingText
+    public ButtonHoverStyle ScrollingText
     {
         get { return scrollingText; }
         set { scrollingText = value; }
     }
 
-    public MenuSpacerStyle MenuSpacer
+    public LabelStyle Spacer2
     {
         get { return menuSpacer; }
         set { menuSpacer = value; }
@@ -86,25 +86,25 @@ internal class ControlData
         set { choicePicker = value; }
     }
 
-    public RadioButtonStyle RadioButton
+    public PressedStyle RadioButton
     {
         get { return radioButton; }
         set { radioButton = value; }
     }
 
-    public TitleStyle Title
+    public ScrollbarStyle Title
     {
         get { return title; }
         set { title = value; }
     }
 
-    public TextInputStyle TextInput
+    public SliderStyle TextInput
     {
         get { return textInput; }
         set { textInput = value; }
     }
 
-    public SliderStyle Slider
+    public ToggleStyle Slider
     {
         get { return slider; }
         set { slider = value; }
@@ -150,8 +150,8 @@ internal class ControlData
         public float Width;
         public float Height;
         public float Y;
-        public Entity.UpdateEffectHandler UpdateEffect;
-        public Entity.DrawEffectHandler DrawEffect;
+        public Entity.MovedHandler UpdateEffect;
+        public Entity.ActionHandler DrawEffect;
 
         public ElementStyle(float x, float width, float height, float y)
         {
@@ -164,13 +164,13 @@ internal class ControlData
         }
     }
 
-    public class DialogStyle
+    public class BaseStyle
     {
-        public ModalDialog.LayoutHandler AcceptHandler;
-        public ModalDialog.PostUpdateHandler CancelHandler;
+        public ModalDialog.AcceptHandler AcceptHandler;
+        public ModalDialog.CancelHandler CancelHandler;
         public ModalDialog.DrawHandler DrawHandler;
 
-        public DialogStyle()
+        public BaseStyle()
         {
             CancelHandler = null;
             DrawHandler = new ModalDialog.DrawHandler(ModalDialog.DrawDialogFrame);
@@ -192,16 +192,16 @@ internal class ControlData
         }
     }
 
-    public class ScrollingTextStyle : ButtonStyle
+    public class ButtonHoverStyle : ButtonStyle
     {
-        public ScrollingTextStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public ButtonHoverStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
-    public class MenuSpacerStyle : ElementStyle
+    public class LabelStyle : ElementStyle
     {
-        public MenuSpacerStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public LabelStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
@@ -217,24 +217,24 @@ internal class ControlData
         }
     }
 
-    public class RadioButtonStyle : HighlightStyle
+    public class PressedStyle : HighlightStyle
     {
         public RgbaColor SelectedColor = viewFieldDragColor;
 
-        public RadioButtonStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public PressedStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }
 
-    public class TitleStyle : HighlightStyle
+    public class ScrollbarStyle : HighlightStyle
     {
-        public TitleStyle(float width, float height) : base(0f, width, height, 0f)
+        public ScrollbarStyle(float width, float height) : base(0f, width, height, 0f)
         {
             FontSize = height;
         }
     }
 
-    public class TextInputStyle : ElementStyle
+    public class SliderStyle : ElementStyle
     {
         public uint FontId;
         public float FontSize;
@@ -245,13 +245,13 @@ internal class ControlData
         public RgbaColor Color = viewFieldGenericBackGroundColor;
         public RgbaColor FocusColor = viewFieldMouseOverColor;
 
-        public TextInputStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public SliderStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
             FontSize = height;
         }
     }
 
-    public class SliderStyle : ElementStyle
+    public class ToggleStyle : ElementStyle
     {
         public SliderControl.DrawCallback DrawCallback;
         public TextStyle Style;
@@ -262,7 +262,7 @@ internal class ControlData
         public float StepSize = 1f;
         public float Speed = 2f;
 
-        public SliderStyle(float x, float width, float height, float y) : base(x, width, height, y)
+        public ToggleStyle(float x, float width, float height, float y) : base(x, width, height, y)
         {
         }
     }

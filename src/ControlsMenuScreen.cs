@@ -12,13 +12,13 @@ class ControlsMenuScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 56u);
         AddItem(titleText, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         sensitivityLabel = new CachedTextDrawable(HudTheme.Instance, 57u);
         AddItem(sensitivityLabel, true);
         sensitivitySlider = new SliderControl(HudTheme.Instance);
         AddItem(sensitivitySlider, true);
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         defaultButton = new Button(HudTheme.Instance.SecondaryButton, 55u);
         AddItem(defaultButton, true);
@@ -56,6 +56,6 @@ class ControlsMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
     }
 }

@@ -91,14 +91,14 @@ internal class DebugConsole : Actor
         }
     }
 
-    public override void Render(IScreenRenderer renderer)
+    public override void Render(Renderer2 renderer)
     {
         if (ActorBelow != null && Progress < 100f)
         {
             ActorBelow.Render(renderer);
         }
 
-        IViewport bounds = renderer.Bounds;
+        HitTestTarget bounds = renderer.Bounds;
         float lineHeight = fontSize + lineSpacing;
         renderer.DrawQuad(bounds.Left, bounds.Top, bounds.Width, bounds.Height, TextStyle.Normal, new RgbaColor(0, 0, 0, 224).ScaleAlphaPercent(Progress));
         RgbaColor color = new RgbaColor(160, 255, 255, 255).ScaleAlphaPercent(Progress);

@@ -192,7 +192,7 @@ class DelayedSwitch : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
+    public override void DrawText(Renderer renderer, Renderer2 overlay, bool editing)
     {
         if (editing)
         {

@@ -133,7 +133,7 @@ abstract class Dialog : Page
 
 	public override bool IsOverlay { get { return false; } }
 
-	public sealed override void OnPointerUp(uint button, PointerState area)
+	public sealed override void OnPointerUp(uint button, BoundingBox area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
@@ -145,7 +145,7 @@ abstract class Dialog : Page
 		OnPrimaryPointerUp(button, area);
 	}
 
-	public sealed override void OnTouchUp(uint button, PointerState area)
+	public sealed override void OnTouchUp(uint button, BoundingBox area)
 	{
 		if(Progress < 100.0f)	// Event still fading in.
 			return;
@@ -158,11 +158,11 @@ abstract class Dialog : Page
 		OnSecondaryPointerUp(button, area);
 	}
 
-	public virtual void OnPrimaryPointerUp(uint button, PointerState area)
+	public virtual void OnPrimaryPointerUp(uint button, BoundingBox area)
 	{
 	}
 
-	public virtual void OnSecondaryPointerUp(uint button, PointerState area)
+	public virtual void OnSecondaryPointerUp(uint button, BoundingBox area)
 	{
 	}
 
@@ -348,7 +348,7 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Draws the actor, its list entries and a following overlay actor.
 	/// </summary>
-	public sealed override void Render(IScreenRenderer renderer)
+	public sealed override void Render(Renderer2 renderer)
 	{
 		OnDraw(renderer);			// Get numerical control override first - virtual.
 
@@ -374,12 +374,12 @@ abstract class Dialog : Page
 	/// <summary>
 	/// Supplies an override on a per-class basis for number key table usage.
 	/// </summary>
-	public abstract void OnDraw(IScreenRenderer renderer);
+	public abstract void OnDraw(Renderer2 renderer);
 
 	/// <summary>
 	/// Supplies the as-of-call-time updated textbase availability.
 	/// </summary>
-	public virtual void OnAfterDraw(IScreenRenderer renderer, bool hasHover)
+	public virtual void OnAfterDraw(Renderer2 renderer, bool hasHover)
 	{
 	}
 

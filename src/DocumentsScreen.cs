@@ -51,7 +51,7 @@ internal class DocumentsScreen : BaseMenuScreen
                 return;
             }
             GameSession.Instance.StartSession(true, LevelMap.MapStorageLocations.DocumentStorage, selected.TextBuilder.ToString(), "");
-            StartTransitionWith(GameServices.Instance.GameplayScreen, TransitionTime / 2f, 100f, false);
+            StartTransitionWith(GameServices.Instance.GameMenuPanel, TransitionTime / 2f, 100f, false);
         }
 
         if (item == backButton)
@@ -62,7 +62,7 @@ internal class DocumentsScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.HubMenuScreen, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 
     private RadioButton[] mapButtons = new RadioButton[PageSize];

@@ -7,8 +7,8 @@ internal class EditableLevelMap : LevelMap
 {
     private const float PickRadius = 5f;
 
-    private List<IUndoableAction> undoActions = new List<IUndoableAction>();
-    private List<IUndoableAction> redoActions = new List<IUndoableAction>();
+    private List<IActionHandler> undoActions = new List<IActionHandler>();
+    private List<IActionHandler> redoActions = new List<IActionHandler>();
 
     public EditableLevelMap()
     {
@@ -27,7 +27,7 @@ internal class EditableLevelMap : LevelMap
         Record(new GuardedActionPair(action, undo), true);
     }
 
-    private void Record(IUndoableAction action, bool run)
+    private void Record(IActionHandler action, bool run)
     {
         if (run)
         {
@@ -45,7 +45,7 @@ internal class EditableLevelMap : LevelMap
     {
         if (undoActions.Count > 0)
         {
-            IUndoableAction action = undoActions[undoActions.Count - 1];
+            IActionHandler action = undoActions[undoActions.Count - 1];
             undoActions.RemoveAt(undoActions.Count - 1);
             action.Undo(this);
             redoActions.Add(action);
@@ -59,7 +59,7 @@ internal class EditableLevelMap : LevelMap
     {
         if (redoActions.Count > 0)
         {
-            IUndoableAction action = redoActions[redoActions.Count - 1];
+            IActionHandler action = redoActions[redoActions.Count - 1];
             redoActions.RemoveAt(redoActions.Count - 1);
             action.Do(this);
             undoActions.Add(action);
@@ -82,7 +82,7 @@ internal class EditableLevelMap : LevelMap
     /// </summary>
     public void DeleteSelected()
     {
-        CompositeAction handler = new CompositeAction();
+        CompositeHandler handler = new CompositeHandler();
         foreach (IMapComponent component in Components)
         {
             component.DeleteSelected(handler);
@@ -144,7 +144,7 @@ internal class EditableLevelMap : LevelMap
     /// </summary>
     public override void OnEntityModified(ScreenElement element, ScreenElement previous)
     {
-        CompositeAction handler = new CompositeAction();
+        CompositeHandler handler = new CompositeHandler();
         foreach (IMapComponent component in Components)
         {
             if (component.ReplaceElement(element, previous, handler))
@@ -158,13 +158,13 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// A drag that starts on a selected element moves the selection.
     /// </summary>
-    private bool IsMove(Renderer renderer, PointerState area, SelectMode mode)
+    private bool IsMove(Renderer renderer, BoundingBox area, SelectMode mode)
     {
         if (mode != SelectMode.Replace || IsClick(area))
         {
             return false;
         }
-        PointerState bounds = renderer.Transform(area, false);
+        BoundingBox bounds = renderer.Transform(area, false);
         foreach (IMapComponent component in Components)
         {
             if (component.IsSelectedAt(new Vec2(bounds.X1, bounds.Y1), PickRadius))
@@ -175,12 +175,12 @@ internal class EditableLevelMap : LevelMap
         return false;
     }
 
-    private static bool IsClick(PointerState area)
+    private static bool IsClick(BoundingBox area)
     {
         return area.Width < PickRadius && area.Height < PickRadius;
     }
 
-    public void DrawSelectionPreview(Renderer renderer, IScreenRenderer overlay, PointerState area)
+    public void DrawSelectionPreview(Renderer renderer, Renderer2 overlay, BoundingBox area)
     {
         RgbaColor color = new RgbaColor(0, 255, 255, 128);
         if (IsMove(renderer, area, SelectMode.Replace))
@@ -198,25 +198,25 @@ internal class EditableLevelMap : LevelMap
     /// <summary>
     /// Moves the selection, or selects at a point or in a rectangle.
     /// </summary>
-    public void ApplySelection(Renderer renderer, PointerState area, SelectMode mode)
+    public void ApplySelection(Renderer renderer, BoundingBox area, SelectMode mode)
     {
         if (IsMove(renderer, area, mode))
         {
-            PointerState snapped = renderer.Transform(area, true);
+            BoundingBox snapped = renderer.Transform(area, true);
             Vec2 offset = new Vec2(snapped.X2 - snapped.X1, snapped.Y2 - snapped.Y1);
-            CompositeAction removals = new CompositeAction();
-            CompositeAction additions = new CompositeAction();
+            CompositeHandler removals = new CompositeHandler();
+            CompositeHandler additions = new CompositeHandler();
             foreach (IMapComponent component in Components)
             {
                 component.MoveSelected(offset, removals, additions);
             }
-            CompositeAction move = new CompositeAction();
+            CompositeHandler move = new CompositeHandler();
             move.AddAction(removals);
             move.AddAction(additions);
             Record(move, true);
             return;
         }
-        PointerState bounds = renderer.Transform(area, false);
+        BoundingBox bounds = renderer.Transform(area, false);
         foreach (IMapComponent component in Components)
         {
             if (IsClick(area))

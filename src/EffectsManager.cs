@@ -20,12 +20,12 @@ class EffectsManager
         sparks.AdvanceAll();
     }
 
-    public void DrawSmoke(IScreenRenderer renderer, float alpha)
+    public void DrawSmoke(Renderer2 renderer, float alpha)
     {
         smoke.DrawTransformedFaded(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
     }
 
-    public void DrawSparks(IScreenRenderer renderer, float alpha)
+    public void DrawSparks(Renderer2 renderer, float alpha)
     {
         sparks.DrawTransformedFaded(batch, renderer, 0f, 0f, 7u, TextStyle.Additive, alpha);
     }

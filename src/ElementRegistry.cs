@@ -162,7 +162,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         return false;
     }
 
-    public void MoveSelected(Vec2 offset, CompositeAction removals, CompositeAction additions)
+    public void MoveSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -182,7 +182,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void DeleteSelected(CompositeAction actions)
+    public void DeleteSelected(CompositeHandler actions)
     {
         foreach (string key in this.items.Keys)
         {
@@ -199,7 +199,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public bool ReplaceElement(ScreenElement original, ScreenElement replacement, CompositeAction actions)
+    public bool ReplaceElement(ScreenElement original, ScreenElement replacement, CompositeHandler actions)
     {
         SwapContext context = new SwapContext();
         context.second = replacement;
@@ -224,7 +224,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
 
     public virtual void DrawAll(Renderer renderer, IRenderTarget target, bool editing)
     {
-        IViewport camera = SessionRunner.Instance.Output.Camera;
+        HitTestTarget camera = SessionRunner.Instance.Output.Camera;
         foreach (T item in this.items.Values)
         {
             if (renderer.HasCameraDepth || item.IsInView(camera, renderer.OffsetX, renderer.OffsetY))
@@ -234,7 +234,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public virtual void DrawLabels(Renderer renderer, IScreenRenderer target, bool editing)
+    public virtual void DrawLabels(Renderer renderer, Renderer2 target, bool editing)
     {
         foreach (T item in this.items.Values)
         {
@@ -242,7 +242,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void DrawOutlines(Renderer renderer, IScreenRenderer target)
+    public void DrawOutlines(Renderer renderer, Renderer2 target)
     {
         foreach (T item in this.items.Values)
         {
@@ -258,7 +258,7 @@ internal abstract class ElementRegistry<T> where T : ScreenElement
         }
     }
 
-    public void CollideAll(PlayerCraft craft, ISoundOutput sound)
+    public void CollideAll(ShotController craft, ClickInfo sound)
     {
         foreach (T item in this.items.Values)
         {

@@ -332,7 +332,7 @@ struct Vec2
 	}
 }
 
-struct PointerState
+struct BoundingBox
 {
 	private bool down;
 	// first corner
@@ -341,7 +341,7 @@ struct PointerState
 	// second corner
 	private float x2, y2;
 	//initialisation
-	public PointerState(bool _down, float _x1, float _y1, long _elapsedTime, float _x2, float _y2)
+	public BoundingBox(bool _down, float _x1, float _y1, long _elapsedTime, float _x2, float _y2)
 	{
 		down = _down;
 		x1 = _x1;
@@ -372,7 +372,7 @@ struct PointerState
 		y2 += _byY;
 	}
 }
-class WireMesh
+class Scene
 {
 	/// <summary>
 	/// Returns the number of nodes that are currently stored
@@ -1182,7 +1182,7 @@ class SpriteBatch : IRenderTarget
 		AddRect(_image, _x, _y, _xsize, _ysize, _topLeft, _topRight, _bottomLeft, _bottomRight);
 	}
 	// hands the collected quads to the renderer
-	public void Accept(IScreenRenderer _renderer)
+	public void Accept(Renderer2 _renderer)
 	{
 		if (quadCount == 0)
 			return;

@@ -28,15 +28,15 @@ Id200 = 200, Id201 = 201,
 
 namespace RetroRatRace.GameWorld.Entities.PreResultsReward {
     enum PreResultsEffects {
-        [TextIdAttribute(186u)]
+        [CodeAttribute(186u)]
         None,
-        [TextIdAttribute(187u)]
+        [CodeAttribute(187u)]
         BronzeFlyover,
-        [TextIdAttribute(188u)]
+        [CodeAttribute(188u)]
         SilverFlyover,
-        [TextIdAttribute(189u)]
+        [CodeAttribute(189u)]
         GoldFlyover,
-        [TextIdAttribute(190u)]
+        [CodeAttribute(190u)]
         RedFlyover
     }
 }
@@ -61,14 +61,14 @@ interface IMapComponent {
     bool TryGetSelection(ref object selection);
     void ClearSelection();
     bool IsSelectedAt(Vec2 point, float radius);
-    void MoveSelected(Vec2 offset, CompositeAction removals, CompositeAction additions);
-    void DeleteSelected(CompositeAction handler);
-    bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeAction handler);
+    void MoveSelected(Vec2 offset, CompositeHandler removals, CompositeHandler additions);
+    void DeleteSelected(CompositeHandler handler);
+    bool ReplaceElement(ScreenElement oldElement, ScreenElement newElement, CompositeHandler handler);
     void DrawAll(Renderer renderer, IRenderTarget target, bool selected);
-    void DrawLabels(Renderer renderer, IScreenRenderer target, bool selected);
-    void DrawOutlines(Renderer renderer, IScreenRenderer target);
+    void DrawLabels(Renderer renderer, Renderer2 target, bool selected);
+    void DrawOutlines(Renderer renderer, Renderer2 target);
     void Update(float elapsed);
-    void CollideAll(PlayerCraft craft, ISoundOutput click);
+    void CollideAll(ShotController craft, ClickInfo click);
     void SaveItems(ElementWriter writer, System.Xml.XmlWriter xml);
     void Attach(ScreenElement element);
     void Attach(Wire wire);
@@ -76,7 +76,7 @@ interface IMapComponent {
 }
 
 interface Renderer {
-    PointerState Transform(PointerState bounds, bool snap = false);
+    BoundingBox Transform(BoundingBox bounds, bool snap = false);
     float ApplyDepthFade(float alpha);
     void ProjectPoint(ref float x, ref float y);
     void ProjectPoint(float depth, ref float x, ref float y);
@@ -107,13 +107,13 @@ interface Renderer {
         get;
         set;
     }
-    void DrawOutlineLine(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera);
-    void DrawOutlineLine(IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
-    void DrawOutlineRect(IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
-    void DrawOutlinePoint(IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color);
+    void DrawOutlineLine(Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera);
+    void DrawOutlineLine(Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color);
+    void DrawOutlineRect(Renderer2 renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color);
+    void DrawOutlinePoint(Renderer2 renderer, float x, float y, bool useCamera, float size, RgbaColor color);
     void DrawPointer(IRenderTarget target, float x, float y, float fade, HudOverlayRenderer.RenderFlags flags, bool active);
-    void DrawHintPanels(IScreenRenderer renderer, float fade, HudOverlayRenderer.RenderFlags flags);
-    void DrawTextBlock(IScreenRenderer renderer, System.Text.StringBuilder text, float fade);
+    void DrawHintPanels(Renderer2 renderer, float fade, HudOverlayRenderer.RenderFlags flags);
+    void DrawTextBlock(Renderer2 renderer, System.Text.StringBuilder text, float fade);
 }
 
 interface ElementReader {
@@ -129,7 +129,7 @@ interface ElementWriter {
     void SetValue(string name, bool value);
 }
 
-interface IUndoableAction {
+interface IActionHandler {
     void Do(LevelMap map);
     void Undo(LevelMap map);
 }
@@ -224,13 +224,13 @@ interface IRenderTarget {
     void DrawRectGradient(uint textureId, float x, float y, float width, float height, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
 }
 
-enum ColorDepth : int
+enum QualityLevel : int
 {
-    [TextIdAttribute(2000000008u)]
+    [CodeAttribute(2000000008u)]
     Red = 0,
-    [TextIdAttribute(2000000009u)]
+    [CodeAttribute(2000000009u)]
     Green,
-    [TextIdAttribute(2000000010u)]
+    [CodeAttribute(2000000010u)]
     Blue
 }
 
@@ -238,13 +238,13 @@ interface IInputSink {
     void OnControlPressed(SimpleEngineDotNet.FixedControl control);
     void OnControlReleased(SimpleEngineDotNet.FixedControl control);
     void OnCharTyped(char character);
-    void OnPointerDown(uint pointerId, PointerState area);
-    void OnPointerUp(uint pointerId, PointerState area);
-    void OnTouchDown(uint touchId, PointerState area);
-    void OnTouchUp(uint touchId, PointerState area);
+    void OnPointerDown(uint pointerId, BoundingBox area);
+    void OnPointerUp(uint pointerId, BoundingBox area);
+    void OnTouchDown(uint touchId, BoundingBox area);
+    void OnTouchUp(uint touchId, BoundingBox area);
 }
 
-interface IDialogHost {
+interface IBindingHost {
     void OnDialogConfirmed(ModalDialog dialog);
     void OnDialogDismissed(ModalDialog dialog);
 }
@@ -280,7 +280,7 @@ interface IFileSystem {
     bool DeleteFile(string directory, string fileName);
 }
 
-interface IAssetFolder {
+interface IHost {
     bool IsReadOnly
     {
         get;
@@ -293,7 +293,7 @@ interface IAssetFolder {
     bool DeleteDirectory(string path);
 }
 
-interface ILogSink {
+interface LogSinkBase {
     void Write(string message);
     void WriteError(string message);
 }
@@ -329,7 +329,7 @@ interface HostConsole {
     bool SupportsSignIn { get; }
 }
 
-interface ISettingsFile {
+interface ImageSource {
     System.Collections.Generic.List<string> GetKeys();
     int GetInt(string key);
     int GetInt(string key, int defaultValue);
@@ -367,10 +367,10 @@ interface ISession {
     }
 }
 
-delegate void SheetGenerator(uint sheetId, ISheetStore engine);
+delegate void PlaybackCallback(uint sheetId, IEngineBase engine);
 
-interface ILoadQueue {
-    void AddSheet(uint sheetId, SheetGenerator callback, bool repeat = false);
+interface ISettings {
+    void AddSheet(uint sheetId, PlaybackCallback callback, bool repeat = false);
     void AddSheet(uint sheetId, string name, bool repeat = false);
     void AddSheet(uint sheetId, string name, bool repeat, bool nearest, bool restart = false);
     void AddSound(uint slot, string name, bool restart = false);
@@ -387,7 +387,7 @@ interface ILoadQueue {
     void DropPending();
 }
 
-interface ITextMeasurer {
+interface FrameSink {
     float MeasureWidth(uint id, uint frame);
     float MeasureHeight(uint id, uint frame);
     float MeasureOriginX(uint id, uint frame);
@@ -400,7 +400,7 @@ interface ITextMeasurer {
     float MeasureTextHeight(uint font, float scale, System.Text.StringBuilder text);
 }
 
-interface ISheetStore {
+interface IEngineBase {
     void Unload(uint id);
     void AddFrame(uint id, uint frame, PixelBuffer buffer, bool repeat = false, bool nearest = false);
     void AddAtlas(uint id, PixelBuffer buffer, uint column, uint row, bool repeat = false, bool nearest = false);
@@ -414,7 +414,7 @@ interface IRegistry {
     System.Text.StringBuilder GetText(uint id);
 }
 
-interface IDisplayModes {
+interface Theme {
     ResolutionChoice CurrentMode
     {
         get;
@@ -423,7 +423,7 @@ interface IDisplayModes {
     {
         get;
     }
-    System.Collections.Generic.List<ResolutionChoice> GetModes(ColorDepth depth);
+    System.Collections.Generic.List<ResolutionChoice> GetModes(QualityLevel depth);
     void ChooseMode(ResolutionChoice choice);
     void ApplyMode();
     void RestoreMode();
@@ -438,7 +438,7 @@ interface IDisplayModes {
     }
 }
 
-interface IShell {
+interface IRenderer {
     bool TrySignUp(string email);
     bool FilesEqual(string first, string second);
     string ReadAllText(string path);
@@ -455,7 +455,7 @@ enum TextAlign : int
     TopRight = 2, MiddleLeft = 4, MiddleCenter = 5, BottomLeft = 8
 }
 
-interface IRunner {
+interface RunnerBase {
     long FrameCount
     {
         get;
@@ -468,7 +468,7 @@ interface IRunner {
     {
         get;
     }
-    ILogSink Log
+    LogSinkBase Log
     {
         get;
     }
@@ -476,7 +476,7 @@ interface IRunner {
     {
         get;
     }
-    ILoadQueue LoadQueue
+    ISettings SettingsStore
     {
         get;
     }
@@ -492,15 +492,15 @@ interface IRunner {
     {
         get;
     }
-    ISettingsFile ProfileSettings
+    ImageSource ProfileSettings
     {
         get;
     }
-    IGameWindow Output
+    ITimed Output
     {
         get;
     }
-    ITextMeasurer TextMeasurer
+    FrameSink TextMeasurer
     {
         get;
     }
@@ -508,11 +508,11 @@ interface IRunner {
     {
         get;
     }
-    ISoundOutput SoundOutput
+    ClickInfo SoundOutput
     {
         get;
     }
-    IShell Renderer
+    IRenderer Renderer
     {
         get;
     }
@@ -545,17 +545,17 @@ interface InputState {
     {
         get;
     }
-    PointerState GetButtonState(uint button = 0u);
+    BoundingBox GetButtonState(uint button = 0u);
     void ResetButtons();
     uint GetTouchCount();
     bool IsTouchDown(uint touch);
     float GetTouchX(uint touch);
     float GetTouchY(uint touch);
-    PointerState GetTouchState(uint touch);
+    BoundingBox GetTouchState(uint touch);
     void ResetTouches();
 }
 
-interface ISoundOutput {
+interface ClickInfo {
     float ResetMasterVolume();
     float MasterVolume
     {
@@ -596,10 +596,10 @@ interface ISoundOutput {
     }
 }
 
-interface IScreenRenderer {
+interface Renderer2 {
     void Clear(RgbColor color);
     void SetTint(RgbaColor color);
-    IViewport Bounds
+    HitTestTarget Bounds
     {
         get;
     }
@@ -632,7 +632,7 @@ interface IScreenRenderer {
     void DrawMarkers(float size, RgbaColor color, uint fontId);
 }
 
-interface IViewport {
+interface HitTestTarget {
     void MoveTo(float x, float y, float z);
     void Resize(float x, float y, float z);
     float Left
@@ -673,19 +673,19 @@ interface IViewport {
     bool IntersectsRect(float x, float y, float width, float height, float margin);
 }
 
-delegate void PointerDrawer(IScreenRenderer target, float x, float y, uint sheet, uint frame, float scale, TextStyle style, RgbaColor color);
+delegate void DrawHandler(Renderer2 target, float x, float y, uint sheet, uint frame, float scale, TextStyle style, RgbaColor color);
 
-interface IGameWindow {
-    IViewport Camera
+interface ITimed {
+    HitTestTarget Camera
     {
         get;
     }
     void SetPointer(uint sheet, uint frame, float scale, TextStyle style, RgbaColor color);
-    void SetPointerDrawer(PointerDrawer handler);
+    void SetPointerDrawer(DrawHandler handler);
     void ResetPointerDrawer();
     void Exit();
     void SetPaused(bool paused);
-    IDisplayModes DisplayModes
+    Theme DisplayModes
     {
         get;
     }
@@ -701,7 +701,7 @@ interface IGameWindow {
     void ToggleFullscreen();
 }
 
-interface IVoiceMixer : ISoundOutput, System.IDisposable {
+interface IVoiceMixer : ClickInfo, System.IDisposable {
     bool IsSoundLoaded(uint sound);
     void UnloadSound(uint sound);
     void LoadSound(uint sound, string path);
@@ -723,19 +723,19 @@ struct IntPoint {
 namespace SimpleEngineDotNet {
     internal enum Colors : int
     {
-        [TextIdAttribute(2000000001u)]
+        [CodeAttribute(2000000001u)]
         Red,
-        [TextIdAttribute(2000000002u)]
+        [CodeAttribute(2000000002u)]
         Green,
-        [TextIdAttribute(2000000003u)]
+        [CodeAttribute(2000000003u)]
         Blue,
-        [TextIdAttribute(2000000004u)]
+        [CodeAttribute(2000000004u)]
         Yellow,
-        [TextIdAttribute(2000000005u)]
+        [CodeAttribute(2000000005u)]
         Cyan,
-        [TextIdAttribute(2000000006u)]
+        [CodeAttribute(2000000006u)]
         Magenta,
-        [TextIdAttribute(2000000007u)]
+        [CodeAttribute(2000000007u)]
         White
     }
 }

@@ -20,7 +20,7 @@ internal class EnumSelector : Widget
         {
             this.value = value;
             valueText.Length = 0;
-            valueText.Append(SessionRunner.Instance.Registry.GetText(TextIdAttribute.GetTextId(value)));
+            valueText.Append(SessionRunner.Instance.Registry.GetText(CodeAttribute.GetTextId(value)));
         }
     }
 
@@ -40,7 +40,7 @@ internal class EnumSelector : Widget
     {
     }
 
-    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge)
     {
         renderer.DrawTextLayout(0u, Height * 0.8f, x, y, Width, Height, valueText, TextAlign.Center, TextStyle.Normal,
             new RgbaColor(255, 255, 255, 255).ScaleAlphaPercent(dialog.Progress), false, null);

@@ -14,9 +14,9 @@ partial class FontConverter
     /// <summary>
     /// Gets all kerning pairs of a font, the amounts in 1/1000 em (the font is selected 1000 pixels high).
     /// </summary>
-    private static List<GdiKerningPair> ReadGdiKerningPairs(Font font)
+    private static List<GlyphRange> ReadGdiKerningPairs(Font font)
     {
-        List<GdiKerningPair> font_pairs = new List<GdiKerningPair>();
+        List<GlyphRange> font_pairs = new List<GlyphRange>();
         using (Font em_font = new Font(font.FontFamily, 1000f, font.Style, GraphicsUnit.Pixel))
         using (Bitmap bitmap = new Bitmap(1, 1))
         using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -25,12 +25,12 @@ partial class FontConverter
             IntPtr hfont = em_font.ToHfont();
             IntPtr old_font = SelectObject(hdc, hfont);
             uint count = GetKerningPairsW(hdc, 0u, IntPtr.Zero);
-            int size = Marshal.SizeOf(typeof(GdiKerningPair));
+            int size = Marshal.SizeOf(typeof(GlyphRange));
             IntPtr pairs = Marshal.AllocHGlobal(size * (int)Math.Max(count, 1u));
             count = GetKerningPairsW(hdc, count, pairs);
             for (int index = 0; index < count; index++)
             {
-                font_pairs.Add((GdiKerningPair)Marshal.PtrToStructure(new IntPtr(pairs.ToInt64() + index * size), typeof(GdiKerningPair)));
+                font_pairs.Add((GlyphRange)Marshal.PtrToStructure(new IntPtr(pairs.ToInt64() + index * size), typeof(GlyphRange)));
             }
             Marshal.FreeHGlobal(pairs);
             SelectObject(hdc, old_font);

@@ -182,9 +182,9 @@ partial class FontConverter
             System.Drawing.FontFamily family = collection.Families[0];
             using (System.Drawing.Font font = new System.Drawing.Font(family, 1000f))
             {
-                List<GdiKerningPair> font_pairs = ReadGdiKerningPairs(font);
+                List<GlyphRange> font_pairs = ReadGdiKerningPairs(font);
                 List<KerningPair> pairs = new List<KerningPair>();
-                foreach (GdiKerningPair font_pair in font_pairs)
+                foreach (GlyphRange font_pair in font_pairs)
                 {
                     if (font_pair.First >= 0 && font_pair.First <= 255 && font_pair.Second >= 0 && font_pair.Second <= 255)
                     {
@@ -199,7 +199,7 @@ partial class FontConverter
     // Dynamic padding of the last conversion.
     private Nullable<uint> mGlyphPadding = null;
 
-    private struct GdiKerningPair
+    private struct GlyphRange
     {
         public ushort First;
         public ushort Second;

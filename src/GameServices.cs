@@ -5,20 +5,20 @@ internal class GameServices
 	private static GameServices instance;
 	EffectsManager effectsManager = new EffectsManager();
 	SaveSlotsScreen saveSlotsScreen = new SaveSlotsScreen();
-	NewSaveScreen newSaveScreen = new NewSaveScreen();
+	ConfirmSaveScreen confirmSaveScreen = new ConfirmSaveScreen();
 	RenameSaveScreen renameSaveScreen = new RenameSaveScreen();
-	NewsSignupScreen newsSignupScreen = new NewsSignupScreen();
-	HubMenuScreen hubMenuScreen = new HubMenuScreen();
-	OptionsMenuScreen optionsMenuScreen = new OptionsMenuScreen();
+	ProfileNameScreen profileNameScreen = new ProfileNameScreen();
+	ResultsScreen resultsScreen = new ResultsScreen();
 	AudioMenuScreen audioMenuScreen = new AudioMenuScreen();
+	OptionsPanel optionsPanel = new OptionsPanel();
 	VideoMenuScreen videoMenuScreen = new VideoMenuScreen();
 	ControlsMenuScreen controlsMenuScreen = new ControlsMenuScreen();
-	AboutMenuScreen aboutMenuScreen = new AboutMenuScreen();
+	SpeedMenuScreen speedMenuScreen = new SpeedMenuScreen();
 	DocumentsScreen documentsScreen = new DocumentsScreen();
 	MainMenuScreen mainMenuScreen = new MainMenuScreen();
 	SettingsMenuScreen settingsMenuScreen = new SettingsMenuScreen();
 	ProgressScreen progressScreen = new ProgressScreen();
-	GameplayScreen gameplayScreen = new GameplayScreen();
+	GameMenuPanel gameMenuPanel = new GameMenuPanel();
 	MapEditorScreen assetMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.AssetStorage);
 	MapEditorScreen documentMapScreen = new MapEditorScreen(LevelMap.MapStorageLocations.DocumentStorage);
 	GameServices()
@@ -45,9 +45,9 @@ internal class GameServices
 		get { return saveSlotsScreen; }
 	}
 
-	public NewSaveScreen NewSaveScreen
+	public ConfirmSaveScreen ConfirmSaveScreen
 	{
-		get { return newSaveScreen; }
+		get { return confirmSaveScreen; }
 	}
 
 	public RenameSaveScreen RenameSaveScreen
@@ -55,24 +55,24 @@ internal class GameServices
 		get { return renameSaveScreen; }
 	}
 
-	public NewsSignupScreen NewsSignupScreen
+	public ProfileNameScreen ProfileNameScreen
 	{
-		get { return newsSignupScreen; }
+		get { return profileNameScreen; }
 	}
 
-	public HubMenuScreen HubMenuScreen
+	public ResultsScreen ResultsScreen
 	{
-		get { return hubMenuScreen; }
-	}
-
-	public OptionsMenuScreen OptionsMenuScreen
-	{
-		get { return optionsMenuScreen; }
+		get { return resultsScreen; }
 	}
 
 	public AudioMenuScreen AudioMenuScreen
 	{
 		get { return audioMenuScreen; }
+	}
+
+	public OptionsPanel OptionsPanel
+	{
+		get { return optionsPanel; }
 	}
 
 	public VideoMenuScreen VideoMenuScreen
@@ -85,9 +85,9 @@ internal class GameServices
 		get { return controlsMenuScreen; }
 	}
 
-	public AboutMenuScreen AboutMenuScreen
+	public SpeedMenuScreen SpeedMenuScreen
 	{
-		get { return aboutMenuScreen; }
+		get { return speedMenuScreen; }
 	}
 
 	public DocumentsScreen DocumentsScreen
@@ -105,9 +105,9 @@ internal class GameServices
 		get { return settingsMenuScreen; }
 	}
 
-	public GameplayScreen GameplayScreen
+	public GameMenuPanel GameMenuPanel
 	{
-		get { return gameplayScreen; }
+		get { return gameMenuPanel; }
 	}
 
 	public ProgressScreen ProgressScreen

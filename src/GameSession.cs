@@ -29,11 +29,11 @@ class GameSession
     private string currentMapName = "";
 
     private LevelMap map = new LevelMap();
-    private PlayerCraft player = new PlayerCraft();
+    private ShotController player = new ShotController();
 
     private StringBuilder timeText = new StringBuilder(10);
     private Vec2 pointer = default(Vec2);
-    private ParticleLayer particles = new ParticleLayer();
+    private ActorLayer particles = new ActorLayer();
     private Tween titleFade = new Tween(0f);
 
     private StringBuilder mapTitle = new StringBuilder();
@@ -371,7 +371,7 @@ class GameSession
         }
     }
 
-    public void Draw(IScreenRenderer renderer, bool display)
+    public void Draw(Renderer2 renderer, bool display)
     {
         hud.SetOffset(player.Position.X, player.Position.Y);
         renderer.Clear(new RgbColor(0, 0, 0));
@@ -386,7 +386,7 @@ class GameSession
                 promptTextId = 200;
             }
             renderer.DrawTextAligned(3, 16f, renderer.Bounds.Left, renderer.Bounds.Top, renderer.Bounds.Width, renderer.Bounds.Height * 0.35f, 199, TextAlign.TopCenter, TextStyle.Normal, new RgbaColor(1f, 0f, 0f, 0.75f), null);
-            if (player.State == WaitForRetryState.Instance)
+            if (player.State == JumpButtonState.Instance)
                 renderer.DrawTextAligned(3, 12f, renderer.Bounds.Left, renderer.Bounds.Top + (renderer.Bounds.Height * 0.77f), renderer.Bounds.Width, renderer.Bounds.Height * 0.23f, promptTextId, TextAlign.BottomCenter, TextStyle.Normal, new RgbaColor(0f, 1f, 1f, 0.75f), null);
         }
         else
@@ -475,7 +475,7 @@ class GameSession
         return hud.GetProgress(new Vec2(x, y).Length);
     }
 
-    public PlayerCraft Player
+    public ShotController Player
     {
         get
         {
@@ -483,7 +483,7 @@ class GameSession
         }
     }
 
-    public ParticleLayer Particles
+    public ActorLayer Particles
     {
         get
         {

@@ -27,7 +27,7 @@ class HudOverlayRenderer : Renderer {
 
     List<Vec2> hexagonPoints;
 
-    Dictionary<ResultsIntermission.Medal, WireMesh> medalScenes;
+    Dictionary<ResultsIntermission.Medal, Scene> medalScenes;
 
     #endregion members
 
@@ -47,25 +47,25 @@ class HudOverlayRenderer : Renderer {
             this.hexagonPoints.Add(point);
         }
 
-        medalScenes = new Dictionary<ResultsIntermission.Medal, WireMesh>(Enum.GetValues(typeof(ResultsIntermission.Medal)).Length);
+        medalScenes = new Dictionary<ResultsIntermission.Medal, Scene>(Enum.GetValues(typeof(ResultsIntermission.Medal)).Length);
 
         // none
-        WireMesh none = new WireMesh();
+        Scene none = new Scene();
         MedalEffect.BuildStar(none, 0.5f, 0.25f, 6u, UiMetrics.Instance.BronzeNodeSize, 7u, UiMetrics.Instance.BronzeLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.None, none);
 
         // bronze
-        WireMesh bronze = new WireMesh();
+        Scene bronze = new Scene();
         MedalEffect.BuildStar(bronze, 0.5f, 0.25f, 16u, UiMetrics.Instance.BronzeNodeSize, 17u, UiMetrics.Instance.BronzeLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.Bronze, bronze);
 
         // silver
-        WireMesh silver = new WireMesh();
+        Scene silver = new Scene();
         MedalEffect.BuildStar(silver, 0.5f, 0.25f, 14u, UiMetrics.Instance.SilverNodeSize, 15u, UiMetrics.Instance.SilverLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.Silver, silver);
 
         // gold
-        WireMesh gold = new WireMesh();
+        Scene gold = new Scene();
         MedalEffect.BuildStar(gold, 0.5f, 0.25f, 12u, UiMetrics.Instance.GoldNodeSize, 13u, UiMetrics.Instance.GoldLinkSize);
         this.medalScenes.Add(ResultsIntermission.Medal.Gold, gold);
 
@@ -117,8 +117,8 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public PointerState Transform (PointerState bounds, bool snap = false) {
-        PointerState result = bounds;
+    public BoundingBox Transform (BoundingBox bounds, bool snap = false) {
+        BoundingBox result = bounds;
 
         result.X1 += offsetX;
         result.Y1 += offsetY;
@@ -344,7 +344,7 @@ class HudOverlayRenderer : Renderer {
             matrix.Translate(x, y, 0);
         }
 
-        WireMesh scene = this.medalScenes[ResultsIntermission.Medal.None];
+        Scene scene = this.medalScenes[ResultsIntermission.Medal.None];
         try {
             scene = medalScenes[medal];
         }
@@ -582,7 +582,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawHintPanels (IScreenRenderer renderer, float fade, RenderFlags flags) {
+    public void DrawHintPanels (Renderer2 renderer, float fade, RenderFlags flags) {
         uint distanceText = 198u;
         uint speedText = 197u;
         uint leftControlsText = 193u;
@@ -652,7 +652,7 @@ class HudOverlayRenderer : Renderer {
         }
     }
 
-    public void DrawTextBlock (IScreenRenderer renderer, System.Text.StringBuilder text, float fade) {
+    public void DrawTextBlock (Renderer2 renderer, System.Text.StringBuilder text, float fade) {
         uint font = 3u;
         float measureSize = 18f;
         float textSize = measureSize * (1f - fade * 0.2f);
@@ -669,7 +669,7 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawTextLayout(font, textSize, left, top, width, height, text, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(160, 255, 255, 224).ScaleAlpha(fade), false, lineSpacing);
     }
 
-    public void DrawCrosshair (IScreenRenderer renderer, IRenderTarget target) {
+    public void DrawCrosshair (Renderer2 renderer, IRenderTarget target) {
         const float gap = 30f;
 
         // left horizontal
@@ -727,11 +727,11 @@ class HudOverlayRenderer : Renderer {
         target.DrawRectGradient(7u, x1, y1, x2, y2, light, shade, shade, shade);
     }
 
-    public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera) {
+    public void DrawOutlineLine (Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera) {
         DrawOutlineLine(renderer, x1, y1, x2, y2, useCamera, 1, new RgbaColor(1, 1, 1, 0.8f));
     }
 
-    public void DrawOutlineLine (IScreenRenderer renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawOutlineLine (Renderer2 renderer, float x1, float y1, float x2, float y2, bool useCamera, float thickness, RgbaColor color) {
         if (outlineOffset.Length != 0f) {
             color = new RgbaColor(color.RedF, color.GreenF, color.BlueF, color.AlphaF * 2f);
             thickness *= 0.5f;
@@ -747,14 +747,14 @@ class HudOverlayRenderer : Renderer {
         renderer.DrawStretched(7u, 5u, x1, y1, x2, y2, UiMetrics.ImageLineWidth * thickness, TextStyle.Normal, color);
     }
 
-    public void DrawOutlineRect (IScreenRenderer renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
+    public void DrawOutlineRect (Renderer2 renderer, float x, float y, float width, float height, bool useCamera, float thickness, RgbaColor color) {
         DrawOutlineLine(renderer, x, y, x + width, y, useCamera, thickness, color); // top
         DrawOutlineLine(renderer, x, y + height, x + width, y + height, useCamera, thickness, color); // bottom
         DrawOutlineLine(renderer, x, y, x, y + height, useCamera, thickness, color); // left
         DrawOutlineLine(renderer, x + width, y, x + width, y + height, useCamera, thickness, color); // right
     }
 
-    public void DrawOutlinePoint (IScreenRenderer renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
+    public void DrawOutlinePoint (Renderer2 renderer, float x, float y, bool useCamera, float size, RgbaColor color) {
         float alpha = color.AlphaF;
         if (outlineOffset.Length != 0f) {
             alpha *= 2f;

@@ -90,8 +90,8 @@ internal class HudTheme : ControlData
 		secondaryButton = new ControlData.HighlightStyle(Button.X, Button.Width, Button.Height, Button.Y);
 		accentButton = new ControlData.HighlightStyle(Highlight.X, Highlight.Width, Highlight.Height * 1.1f, Highlight.Y * 1.25f);
 
-		Dialog.AcceptHandler = new ModalDialog.LayoutHandler(OpenPanel);
-		Dialog.CancelHandler = new ModalDialog.PostUpdateHandler(UpdatePanel);
+		Dialog.AcceptHandler = new ModalDialog.AcceptHandler(OpenPanel);
+		Dialog.CancelHandler = new ModalDialog.CancelHandler(UpdatePanel);
 		Dialog.DrawHandler = new ModalDialog.DrawHandler(DrawPanelFrame);
 
 		Button.FontId = 2;
@@ -220,9 +220,9 @@ internal class HudTheme : ControlData
 		GameServices.Instance.EffectsManager.AdvanceParticles();
 	}
 
-	public static void DrawPanelFrame(IScreenRenderer renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
+	public static void DrawPanelFrame(Renderer2 renderer, float x, float top, float width, float height, float alpha, bool fullBrightness)
 	{
-		IViewport bounds = renderer.Bounds;
+		HitTestTarget bounds = renderer.Bounds;
 
 		RgbaColor tint = new RgbaColor(2, 12, 12, 192).ScaleAlphaPercent(alpha);
 		RgbaColor fill = new RgbaColor(4, 24, 24, 160).ScaleAlphaPercent(alpha);
@@ -248,7 +248,7 @@ internal class HudTheme : ControlData
 		GameServices.Instance.EffectsManager.DrawSparks(renderer, alpha / 100.0f);
 	}
 
-	public static void DrawGlow(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
+	public static void DrawGlow(Renderer2 renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -292,7 +292,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawFrameBack(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
+	public static void DrawFrameBack(Renderer2 renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -324,7 +324,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawShadow(IScreenRenderer renderer, float x, float y, float alpha, Entity item)
+	public static void DrawShadow(Renderer2 renderer, float x, float y, float alpha, Entity item)
 	{
 		if (alpha <= 0)
 		{
@@ -360,7 +360,7 @@ internal class HudTheme : ControlData
 		);
 	}
 
-	public static void DrawBorderedBox(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider)
+	public static void DrawBorderedBox(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
 	{
 		spriteBatch.Begin(7, TextStyle.Additive);
 		RgbaColor color = slider.TrackColor;

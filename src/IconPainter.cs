@@ -146,9 +146,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TextIcon
+    /// Class ChargeIcon
     /// </summary>
-    public class TextIcon : RectItem
+    public class ChargeIcon : RectItem
     {
         /// <summary>
         /// The text share
@@ -166,9 +166,9 @@ internal class IconPainter
         private uint textId;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="TextIcon" /> class.
+        /// Initializes a new instance of the <see cref="ChargeIcon" /> class.
         /// </summary>
-        public TextIcon(float x, float y, uint textId)
+        public ChargeIcon(float x, float y, uint textId)
             : base(x, y, GetTextWidth(LayoutConstants.HeaderIconSize, textId), LayoutConstants.HeaderIconSize)
         {
             this.textId = textId;
@@ -181,7 +181,7 @@ internal class IconPainter
         /// <summary>
         /// Draws the text.
         /// </summary>
-        public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
             RgbaColor color = new RgbaColor(GetIconAlpha(dialog, charge, 0.75f, 0.25f));
             float textSize = Height * textShare;
@@ -199,11 +199,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class RestartIcon
+    /// Class LeftArrowIcon
     /// </summary>
-    public class RestartIcon : RectItem
+    public class LeftArrowIcon : RectItem
     {
-        public RestartIcon(float y)
+        public LeftArrowIcon(float y)
             : base(0f, y, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, 191u)
         {
         }
@@ -228,11 +228,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class PauseIcon
+    /// Class RightArrowIcon
     /// </summary>
-    public class PauseIcon : RectItem
+    public class RightArrowIcon : RectItem
     {
-        public PauseIcon(float y)
+        public RightArrowIcon(float y)
             : base(0f, y, LayoutConstants.ButtonDiameter, LayoutConstants.ButtonDiameter, 192u)
         {
         }
@@ -255,41 +255,41 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Interface IEditorTool
+    /// Interface IIconRenderer
     /// </summary>
-    public interface IEditorTool
+    public interface IIconRenderer
     {
-        void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y);
+        void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y);
 
-        void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area);
+        void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area);
 
-        void Place(Renderer renderer, EditableLevelMap host, PointerState area);
+        void Place(Renderer renderer, EditableLevelMap host, BoundingBox area);
     }
 
     /// <summary>
-    /// Class ToolIcon
+    /// Class IconBase
     /// </summary>
-    public abstract class ToolIcon : ToggleItem, IEditorTool
+    public abstract class IconBase : ToggleItem, IIconRenderer
     {
         private StringBuilder valuesText = new StringBuilder(21);
 
-        public ToolIcon(float x, float y, uint itemId)
+        public IconBase(float x, float y, uint itemId)
             : base(x, y, 24f, 24f, itemId)
         {
         }
 
-        public abstract void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area);
+        public abstract void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area);
 
-        public abstract void Place(Renderer renderer, EditableLevelMap host, PointerState area);
+        public abstract void Place(Renderer renderer, EditableLevelMap host, BoundingBox area);
 
-        public virtual void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
+        public virtual void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
         }
 
         /// <summary>
         /// Shows the width, the height and the diagonal of the area.
         /// </summary>
-        protected void ShowValues(IScreenRenderer overlay, float x, float y, float width, float height)
+        protected void ShowValues(Renderer2 overlay, float x, float y, float width, float height)
         {
             float length = (float)Math.Sqrt(width * width + height * height);
             valuesText.Length = 0;
@@ -299,9 +299,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SelectIcon
+    /// Class ModifierIcon
     /// </summary>
-    public class SelectIcon : ToolIcon
+    public class ModifierIcon : IconBase
     {
         private SelectMode mode;
 
@@ -311,9 +311,9 @@ internal class IconPainter
         private StringBuilder textBuffer = new StringBuilder(3);
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="SelectIcon" /> class.
+        /// Initializes a new instance of the <see cref="ModifierIcon" /> class.
         /// </summary>
-        public SelectIcon(float x, float y, SelectMode mode)
+        public ModifierIcon(float x, float y, SelectMode mode)
             : base(x, y, GetTextId(mode))
         {
             this.mode = mode;
@@ -340,7 +340,7 @@ internal class IconPainter
             }
         }
 
-        public override void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
+        public override void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
             BuildString(this.ActiveMode);
             overlay.DrawTextLayout(2u, overlay.Bounds.Height * 0.025f, x + 3.5f, y - 500f, 1000f, 1000f, this.textBuffer, TextAlign.BottomCenter, TextStyle.Additive, new RgbaColor(64, 255, 255, 255), false, null);
@@ -367,7 +367,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             BuildString(this.mode);
             overlay.DrawTextLayout(2u, Height * 0.25f, x + Width * 0.25f, y + Height * 0.1f, Width * 0.5f, Height * 0.8f, this.textBuffer, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
@@ -393,13 +393,13 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
             host.DrawSelectionPreview(renderer, overlay, area);
             ShowValues(overlay, area.X1, area.Y1, area.Width, area.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
             host.ApplySelection(renderer, area, this.ActiveMode);
         }
@@ -432,16 +432,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SelectAllIcon
+    /// Class LabelIcon
     /// </summary>
-    public class SelectAllIcon : RectItem
+    public class LabelIcon : RectItem
     {
         private StringBuilder textBuffer = new StringBuilder(3);
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="SelectAllIcon" /> class.
+        /// Initializes a new instance of the <see cref="LabelIcon" /> class.
         /// </summary>
-        public SelectAllIcon(float x, float y)
+        public LabelIcon(float x, float y)
             : base(x, y, 24f, 24f, 113u)
         {
             this.textBuffer.Append(SessionRunner.Instance.Registry.GetText(108u));
@@ -453,43 +453,43 @@ internal class IconPainter
             PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
             overlay.DrawTextLayout(2u, Height * 0.2f, x, y, Width, Height, this.textBuffer, TextAlign.MiddleCenter, TextStyle.Normal, new RgbaColor(64, 255, 255, 255).ScaleAlphaPercent(70f + 0.3f * charge), false, null);
         }
     }
 
     /// <summary>
-    /// Class ToolGroupIcon
+    /// Class ForwardingIcon
     /// </summary>
-    public class ToolGroupIcon : ToggleGroup, IEditorTool
+    public class ForwardingIcon : ToggleGroup, IIconRenderer
     {
-        public ToolGroupIcon(float y)
+        public ForwardingIcon(float y)
             : base(0f, y, 24f, 24f)
         {
         }
 
-        public void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
+        public void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
-            ToolIcon selected = FindSelected() as ToolIcon;
+            IconBase selected = FindSelected() as IconBase;
             if (selected != null)
             {
                 selected.DrawCursor(renderer, overlay, x, y);
             }
         }
 
-        public void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            ToolIcon selected = FindSelected() as ToolIcon;
+            IconBase selected = FindSelected() as IconBase;
             if (selected != null)
             {
                 selected.DrawPreview(renderer, overlay, host, area);
             }
         }
 
-        public void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            ToolIcon selected = FindSelected() as ToolIcon;
+            IconBase selected = FindSelected() as IconBase;
             if (selected != null)
             {
                 selected.Place(renderer, host, area);
@@ -520,15 +520,15 @@ internal class IconPainter
             hud.DrawDot(sprites, x2 + step, y2 + step, iconAlpha);
         }
 
-        public override void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open)
+        public override void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open)
         {
         }
     }
 
     /// <summary>
-    /// Class LineToolIcon
+    /// Class ToggleIconBase
     /// </summary>
-    public abstract class LineToolIcon : ToolIcon
+    public abstract class ToggleIconBase : IconBase
     {
         /// <summary>
         /// Gets the item identifier.
@@ -552,15 +552,15 @@ internal class IconPainter
         public abstract RgbColor Tint { get; }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="LineToolIcon" /> class.
+        /// Initializes a new instance of the <see cref="ToggleIconBase" /> class.
         /// </summary>
-        public LineToolIcon(float x, float y, uint textId)
+        public ToggleIconBase(float x, float y, uint textId)
             : base(x, y, textId)
         {
 
         }
 
-        public override void DrawCursor(Renderer renderer, IScreenRenderer overlay, float x, float y)
+        public override void DrawCursor(Renderer renderer, Renderer2 overlay, float x, float y)
         {
             if (this.EndCellId.HasValue)
             {
@@ -574,7 +574,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
 
@@ -592,9 +592,9 @@ internal class IconPainter
             }
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawStretched(overlayBatch, 7u, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.LineWidth, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 0.5f));
             renderer.DrawStretched(overlayBatch, this.LineCellId, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 10f, new RgbaColor(this.Tint.RedF, this.Tint.GreenF, this.Tint.BlueF, 1f));
@@ -604,11 +604,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class WireIcon
+    /// Class SaveIcon
     /// </summary>
-    public class WireIcon : LineToolIcon
+    public class SaveIcon : ToggleIconBase
     {
-        public WireIcon(float x, float y)
+        public SaveIcon(float x, float y)
             : base(x, y, 114u)
         {
         }
@@ -619,9 +619,9 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.CornerSize; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -636,11 +636,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class BarrierIcon
+    /// Class DeleteIcon
     /// </summary>
-    public class BarrierIcon : LineToolIcon
+    public class DeleteIcon : ToggleIconBase
     {
-        public BarrierIcon(float x, float y)
+        public DeleteIcon(float x, float y)
             : base(x, y, 116u)
         {
         }
@@ -651,15 +651,15 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.BarrierHitRadius; } }
         public override RgbColor Tint { get { return new RgbColor(255, 64, 64); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
                 {
                     host.ClearSelection();
-                    Barrier part = new Barrier(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, ScreenElement.SwitchStates.On);
+                    Switch part = new Switch(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, ScreenElement.SwitchStates.On);
                     part.Selected = true;
                     host.AddConnector(commandKey, part);
                 },
@@ -668,11 +668,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class BumperIcon
+    /// Class CopyIcon
     /// </summary>
-    public class BumperIcon : LineToolIcon
+    public class CopyIcon : ToggleIconBase
     {
-        public BumperIcon(float x, float y)
+        public CopyIcon(float x, float y)
             : base(x, y, 115u)
         {
         }
@@ -683,15 +683,15 @@ internal class IconPainter
         public override float IconHeight { get { return UiMetrics.BumperHitRadius; } }
         public override RgbColor Tint { get { return new RgbColor(255, 255, 255); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
                 {
                     host.ClearSelection();
-                    Bumper part = new Bumper(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off);
+                    Switch2 part = new Switch2(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off);
                     part.Selected = true;
                     host.AddConnector(commandKey, part);
                 },
@@ -700,11 +700,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TintZoneIcon
+    /// Class HighlightIcon
     /// </summary>
-    public class TintZoneIcon : LineToolIcon
+    public class HighlightIcon : ToggleIconBase
     {
-        public TintZoneIcon(float x, float y)
+        public HighlightIcon(float x, float y)
             : base(x, y, 117u)
         {
         }
@@ -715,15 +715,15 @@ internal class IconPainter
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return new RgbColor(0, 255, 255); } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
                 {
                     host.ClearSelection();
-                    ColorLine zone = new ColorLine(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, SimpleEngineDotNet.Colors.Cyan, 30f);
+                    ColorTintZone zone = new ColorTintZone(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, SimpleEngineDotNet.Colors.Cyan, 30f);
                     zone.Selected = true;
                     host.AddLink(commandKey, zone);
                 },
@@ -732,16 +732,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ExitPortalIcon
+    /// Class StorageIcon
     /// </summary>
-    public class ExitPortalIcon : ToolIcon
+    public class StorageIcon : IconBase
     {
         private LevelMap.MapStorageLocations mapStorage;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ExitPortalIcon" /> class.
+        /// Initializes a new instance of the <see cref="StorageIcon" /> class.
         /// </summary>
-        public ExitPortalIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
+        public StorageIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
             : base(x, y, 118u)
         {
             this.mapStorage = mapStorage;
@@ -753,7 +753,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
             this.PaintArrows(overlay, x, y, width, height, 0.2f, iconAlpha);
@@ -761,7 +761,7 @@ internal class IconPainter
             this.PaintArrows(overlay, x, y, width, height, 0.38f, iconAlpha * 0.15f);
         }
 
-        private void PaintArrows(IScreenRenderer overlay, float x, float y, float width, float height, float offset, float alpha)
+        private void PaintArrows(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha)
         {
             float x2 = x + width * offset;
             float y2 = y + height * offset;
@@ -779,18 +779,18 @@ internal class IconPainter
             overlay.DrawCell(6u, 10u, x3, y3, dotSize, TextStyle.Additive, new RgbaColor(alpha));
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawBar(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, 0f, 1f);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -805,13 +805,13 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class MedalMarkerIcon
+    /// Class StorageMedalIcon
     /// </summary>
-    public class MedalMarkerIcon : ToolIcon
+    public class StorageMedalIcon : IconBase
     {
         private LevelMap.MapStorageLocations mapStorage;
 
-        public MedalMarkerIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
+        public StorageMedalIcon(float x, float y, LevelMap.MapStorageLocations mapStorage)
             : base(x, y, 119u)
         {
             this.mapStorage = mapStorage;
@@ -823,7 +823,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
@@ -832,9 +832,9 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawMedal(overlayBatch, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, 0f, 0f, 0.5f, RetroRatRace.GameWorld.Entities.ResultsIntermission.Medal.Silver, true);
             overlayBatch.Accept(overlay);
@@ -842,9 +842,9 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -859,13 +859,13 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TextLabelIcon
+    /// Class LogIcon
     /// </summary>
-    public class TextLabelIcon : ToolIcon
+    public class LogIcon : IconBase
     {
         private StringBuilder labelText;
 
-        public TextLabelIcon(float x, float y)
+        public LogIcon(float x, float y)
             : base(x, y, 120u)
         {
             this.labelText = new StringBuilder(StringTable.Get(20725));
@@ -877,15 +877,15 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
             overlay.DrawTextLayout(3u, height * 0.8f, x, y, width, height, this.labelText, TextAlign.MiddleCenter, TextStyle.Additive, new RgbaColor(0f, 255f, 255f, iconAlpha), false, null);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             float left = bounds.MinX;
             float bottom = bounds.MinY;
             float width = bounds.Width;
@@ -895,9 +895,9 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -912,11 +912,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ColorBandIcon
+    /// Class CrossIcon
     /// </summary>
-    public class ColorBandIcon : ToolIcon
+    public class CrossIcon : IconBase
     {
-        public ColorBandIcon(float x, float y)
+        public CrossIcon(float x, float y)
             : base(x, y, 121u)
         {
         }
@@ -927,14 +927,14 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
             this.PaintSquare(overlay, x, y, width, height, 0.2f, iconAlpha);
             this.PaintSquare(overlay, x, y, width, height, 0.3f, iconAlpha * 0.35f);
         }
 
-        private void PaintSquare(IScreenRenderer overlay, float x, float y, float width, float height, float offset, float alpha)
+        private void PaintSquare(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha)
         {
             float x2 = x + width * offset;
             float y2 = y + height * offset;
@@ -947,18 +947,18 @@ internal class IconPainter
             overlay.DrawStretched(6u, 7u, x3, y2, x3, y3, lineWidth, TextStyle.Additive, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, alpha));
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawOutline(overlayBatch, 7u, bounds.MinX, bounds.MinY, bounds.Width, bounds.Height, UiMetrics.LineWidth, new RgbaColor(SimpleEngineDotNet.Colors.Cyan, 0.5f));
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -973,11 +973,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class TimedSwitchIcon
+    /// Class LockIcon
     /// </summary>
-    public class TimedSwitchIcon : LineToolIcon
+    public class LockIcon : ToggleIconBase
     {
-        public TimedSwitchIcon(float x, float y)
+        public LockIcon(float x, float y)
             : base(x, y, 122u)
         {
         }
@@ -988,15 +988,15 @@ internal class IconPainter
         public override float IconHeight { get { return 0f; } }
         public override RgbColor Tint { get { return StatefulElement.HighlightColor; } }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
                 {
                     host.ClearSelection();
-                    SignalLink part = new SignalLink(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1);
+                    TimedSwitch part = new TimedSwitch(host, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1);
                     part.Selected = true;
                     host.AddLink(commandKey, part);
                 },
@@ -1005,11 +1005,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class PressurePadIcon
+    /// Class SignalIcon
     /// </summary>
-    public class PressurePadIcon : ToolIcon
+    public class SignalIcon : IconBase
     {
-        public PressurePadIcon(float x, float y)
+        public SignalIcon(float x, float y)
             : base(x, y, 123u)
         {
         }
@@ -1020,14 +1020,14 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
             this.PaintPanel(overlay, x, y, width, height, 0.2f, iconAlpha, StatefulElement.HighlightColor);
             this.PaintPanel(overlay, x, y, width, height, 0.29000002f, iconAlpha, StatefulElement.OffColor);
         }
 
-        private void PaintPanel(IScreenRenderer overlay, float x, float y, float width, float height, float offset, float alpha, RgbColor color)
+        private void PaintPanel(Renderer2 overlay, float x, float y, float width, float height, float offset, float alpha, RgbColor color)
         {
             float x2 = x + width * offset;
             float y2 = y + height * offset;
@@ -1038,9 +1038,9 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawPanel(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, 0.5f, StatefulElement.HighlightColor, true);
             float borderX, borderY;
@@ -1054,9 +1054,9 @@ internal class IconPainter
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1071,11 +1071,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SignalConverterIcon
+    /// Class SwitchIcon
     /// </summary>
-    public class SignalConverterIcon : ToolIcon
+    public class SwitchIcon : IconBase
     {
-        public SignalConverterIcon(float x, float y)
+        public SwitchIcon(float x, float y)
             : base(x, y, 124u)
         {
         }
@@ -1086,7 +1086,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float iconAlpha = GetIconAlpha(dialog, charge, 0.7f, 0.3f);
@@ -1099,18 +1099,18 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawButton(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.FrameLineWidth, UiMetrics.FrameCornerSize, 0.5f, StatefulElement.HighlightColor, false, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1125,11 +1125,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class DelaySwitchIcon
+    /// Class GateIcon
     /// </summary>
-    public class DelaySwitchIcon : ToolIcon
+    public class GateIcon : IconBase
     {
-        public DelaySwitchIcon(float x, float y)
+        public GateIcon(float x, float y)
             : base(x, y, 125u)
         {
         }
@@ -1140,7 +1140,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float x1 = x + 0.2f * width;
@@ -1152,18 +1152,18 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawGauge(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.LineWidth, UiMetrics.CornerSize, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 0f, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1178,11 +1178,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class CounterIcon
+    /// Class ToggleBarIcon
     /// </summary>
-    public class CounterIcon : ToolIcon
+    public class ToggleBarIcon : IconBase
     {
-        public CounterIcon(float x, float y)
+        public ToggleBarIcon(float x, float y)
             : base(x, y, 126u)
         {
         }
@@ -1193,7 +1193,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, width, height, iconAlpha, charge, selected);
         }
 
-        public override void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+        public override void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
         {
             HudOverlayRenderer hud = GameSession.Instance.Hud;
             float x1 = x + 0.2f * width;
@@ -1205,18 +1205,18 @@ internal class IconPainter
             overlayBatch.Accept(overlay);
         }
 
-        public override void DrawPreview(Renderer renderer, IScreenRenderer overlay, EditableLevelMap host, PointerState area)
+        public override void DrawPreview(Renderer renderer, Renderer2 overlay, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             overlayBatch.Begin(6u, TextStyle.Additive);
             renderer.DrawGrid(overlayBatch, bounds.X2, bounds.Y2, bounds.X1, bounds.Y1, UiMetrics.LineWidth, UiMetrics.CornerSize, 0.5f, StatefulElement.HighlightColor, StatefulElement.OffColor, 3, 0, true, true);
             overlayBatch.Accept(overlay);
             ShowValues(overlay, area.X1, area.Y1, bounds.Width, bounds.Height);
         }
 
-        public override void Place(Renderer renderer, EditableLevelMap host, PointerState area)
+        public override void Place(Renderer renderer, EditableLevelMap host, BoundingBox area)
         {
-            PointerState bounds = renderer.Transform(area, true);
+            BoundingBox bounds = renderer.Transform(area, true);
             string commandKey = Guid.NewGuid().ToString();
             host.Execute(
                 () =>
@@ -1231,9 +1231,9 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class DeleteIcon
+    /// Class TimerIcon
     /// </summary>
-    public class DeleteIcon : RectItem
+    public class TimerIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.3f, -0.3f, 0.3f, 0.3f, -0.3f, 0.3f, -0.1f, -0.1f, 0.1f, 0.1f, -0.15f, -0.15f, 0f, 0f, 0.15f, 0.15f };
         private static readonly float[] OutlineY = { -0.4f, 0.5f, 0.5f, -0.4f, -0.3f, -0.3f, -0.4f, -0.5f, -0.5f, -0.4f, -0.2f, 0.4f, -0.2f, 0.4f, -0.2f, 0.4f };
@@ -1243,7 +1243,7 @@ internal class IconPainter
         private CountProvider counter;
         private StringBuilder countText = new StringBuilder(3);
 
-        public DeleteIcon(float y, CountProvider counter)
+        public TimerIcon(float y, CountProvider counter)
             : base(0f, y, 24f, 24f, 127u)
         {
             this.counter = counter;
@@ -1256,7 +1256,7 @@ internal class IconPainter
             PaintFrame(sprites, x, y, Width, Height, iconAlpha, charge, false);
         }
 
-        public override void DrawOverlay(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge)
+        public override void DrawOverlay(Dialog dialog, Renderer2 overlay, float x, float y, float charge)
         {
             uint count = this.counter();
             this.countText.Length = 0;
@@ -1271,16 +1271,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class HelpIcon
+    /// Class GearIcon
     /// </summary>
-    public class HelpIcon : RectItem
+    public class GearIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, -0.2f, 0.2f, 0.5f, 0.5f, 0.2f, -0.2f, -0.5f, -0.075f, 0.075f, 0.075f, -0.075f, -0.075f, 0.075f, 0.075f, -0.075f };
         private static readonly float[] OutlineY = { -0.2f, -0.5f, -0.5f, -0.2f, 0.2f, 0.5f, 0.5f, 0.2f, -0.35f, -0.35f, -0.2f, -0.2f, -0.1f, -0.1f, 0.35f, 0.35f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 0, 8, 9, 9, 10, 10, 11, 11, 8, 12, 13, 13, 14, 14, 15, 15, 12 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public HelpIcon(float y)
+        public GearIcon(float y)
             : base(0f, y, 24f, 24f, 128u)
         {
         }
@@ -1294,11 +1294,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class ExitIcon
+    /// Class CornerIcon
     /// </summary>
-    public class ExitIcon : RectItem
+    public class CornerIcon : RectItem
     {
-        public ExitIcon(float y)
+        public CornerIcon(float y)
             : base(0f, y, 24f, 24f, 129u)
         {
         }
@@ -1322,11 +1322,11 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class NewMapIcon
+    /// Class FlagIcon
     /// </summary>
-    public class NewMapIcon : RectItem
+    public class FlagIcon : RectItem
     {
-        public NewMapIcon(float y)
+        public FlagIcon(float y)
             : base(0f, y, 24f, 24f, 130u)
         {
         }
@@ -1359,16 +1359,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class OpenMapIcon
+    /// Class ArrowIcon
     /// </summary>
-    public class OpenMapIcon : RectItem
+    public class ArrowIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, -0.5f, -0.25f, -0.15f, 0.3f, 0.3f, -0.3f, 0.5f, 0.3f };
         private static readonly float[] OutlineY = { 0.4f, -0.4f, -0.4f, -0.25f, -0.25f, -0.1f, -0.1f, -0.1f, 0.4f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 6, 7, 7, 8, 8, 0 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 
-        public OpenMapIcon(float y)
+        public ArrowIcon(float y)
             : base(0f, y, 24f, 24f, 131u)
         {
         }
@@ -1382,16 +1382,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SaveMapIcon
+    /// Class ShieldIcon
     /// </summary>
-    public class SaveMapIcon : RectItem
+    public class ShieldIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.5f, 0.5f, -0.334f, -0.5f, -0.33f, -0.33f, 0.33f, 0.33f, -0.25f, -0.25f, 0.25f, 0.25f };
         private static readonly float[] OutlineY = { -0.5f, -0.5f, 0.5f, 0.5f, 0.334f, -0.5f, 0f, 0f, -0.5f, 0.5f, 0.166f, 0.166f, 0.5f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 0, 5, 6, 6, 7, 7, 8, 9, 10, 10, 11, 11, 12 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
 
-        public SaveMapIcon(float y)
+        public ShieldIcon(float y)
             : base(0f, y, 24f, 24f, 132u)
         {
         }
@@ -1405,16 +1405,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class SaveMapAsIcon
+    /// Class DoorIcon
     /// </summary>
-    public class SaveMapAsIcon : RectItem
+    public class DoorIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.5f, 0.5f, 0.5f, 0.5f, -0.334f, -0.5f, -0.33f, -0.33f, 0.33f, 0.33f, 0.33f, 0.33f, -0.25f, -0.25f, 0.25f, 0.25f, 0f, 0.666f, 0.666f, 0f, -0.25f };
         private static readonly float[] OutlineY = { -0.5f, -0.5f, -0.334f, -0.166f, 0.5f, 0.5f, 0.334f, -0.5f, 0f, 0f, -0.166f, -0.334f, -0.5f, 0.5f, 0.166f, 0.166f, 0.5f, -0.33f, -0.33f, -0.166f, -0.166f, -0.25f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 3, 4, 4, 5, 5, 6, 6, 0, 7, 8, 8, 9, 9, 10, 11, 12, 13, 14, 14, 15, 15, 16, 17, 18, 18, 19, 19, 20, 20, 17, 17, 21, 21, 20 };
         private static readonly int[] Dots = { 0, 1, 4, 5, 6, 7, 8, 9, 12, 13, 14, 15, 16, 21 };
 
-        public SaveMapAsIcon(float y)
+        public DoorIcon(float y)
             : base(0f, y, 24f, 24f, 133u)
         {
         }
@@ -1428,16 +1428,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class PlayTestIcon
+    /// Class TriangleIcon
     /// </summary>
-    public class PlayTestIcon : RectItem
+    public class TriangleIcon : RectItem
     {
         private static readonly float[] OutlineX = { 0.5f, -0.5f, -0.5f };
         private static readonly float[] OutlineY = { 0f, -0.5f, 0.5f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 0 };
         private static readonly int[] Dots = { 0, 1, 2 };
 
-        public PlayTestIcon(float y)
+        public TriangleIcon(float y)
             : base(0f, y, 24f, 24f, 134u)
         {
         }
@@ -1451,16 +1451,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class UndoIcon
+    /// Class ShoeIcon
     /// </summary>
-    public class UndoIcon : RectItem
+    public class ShoeIcon : RectItem
     {
         private static readonly float[] OutlineX = { -0.5f, 0.3f, 0.5f, 0.5f, 0.3f, -0.1f, -0.3f, -0.3f };
         private static readonly float[] OutlineY = { -0.3f, -0.3f, -0.1f, 0.2f, 0.4f, 0.4f, -0.5f, -0.1f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 0, 7 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public UndoIcon(float y)
+        public ShoeIcon(float y)
             : base(0f, y, 24f, 24f, 135u)
         {
         }
@@ -1474,16 +1474,16 @@ internal class IconPainter
     }
 
     /// <summary>
-    /// Class RedoIcon
+    /// Class MirroredShoeIcon
     /// </summary>
-    public class RedoIcon : RectItem
+    public class MirroredShoeIcon : RectItem
     {
         private static readonly float[] OutlineX = { 0.5f, -0.3f, -0.5f, -0.5f, -0.3f, 0.1f, 0.3f, 0.3f };
         private static readonly float[] OutlineY = { -0.3f, -0.3f, -0.1f, 0.2f, 0.4f, 0.4f, -0.5f, -0.1f };
         private static readonly int[] Segments = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 0, 6, 0, 7 };
         private static readonly int[] Dots = { 0, 1, 2, 3, 4, 5, 6, 7 };
 
-        public RedoIcon(float y)
+        public MirroredShoeIcon(float y)
             : base(0f, y, 24f, 24f, 136u)
         {
         }

@@ -2,7 +2,7 @@
 /// A state that lets the craft move on its own without steering and without
 /// showing anything extra on the screen.
 /// </summary>
-class IdleState : CraftState
+class IdleState : ShotState
 {
 	private static IdleState instance = null;
 	public static IdleState Instance
@@ -18,18 +18,18 @@ class IdleState : CraftState
 		}
 	}
 
-	public override void Update(PlayerCraft craft, float refSize, bool allowInput)
+	public override void Update(ShotController craft, float refSize, bool allowInput)
 	{
 		craft.SteerToward(0);
 		craft.ApplyPhysics(refSize);
 	}
 
-	public override void Draw(PlayerCraft craft, Renderer renderer, IRenderTarget target)
+	public override void Draw(ShotController craft, Renderer renderer, IRenderTarget target)
 	{
 		craft.DrawBody(target);
 	}
 
-	public override bool CollidesWithMap(PlayerCraft craft)
+	public override bool CollidesWithMap(ShotController craft)
 	{
 		return false;
 	}
@@ -39,17 +39,17 @@ class IdleState : CraftState
 		get { return false; }
 	}
 
-	public override bool RecordsReplay(PlayerCraft craft)
+	public override bool RecordsReplay(ShotController craft)
 	{
 		return false;
 	}
 
-	public override bool ShowsReplay(PlayerCraft craft)
+	public override bool ShowsReplay(ShotController craft)
 	{
 		return false;
 	}
 
-	public override int GetFramesPerReplayStep(PlayerCraft craft)
+	public override int GetFramesPerReplayStep(ShotController craft)
 	{
 		return 0;
 	}

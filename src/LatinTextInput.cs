@@ -7,7 +7,7 @@ class LatinTextInput : TextInput
     {
     }
 
-    public LatinTextInput(ControlData.TextInputStyle style)
+    public LatinTextInput(ControlData.SliderStyle style)
         : base(style)
     {
         this.MaxLength = 256U;

@@ -23,7 +23,7 @@ internal class LevelProgress
 
     private LevelProgress() { }
 
-    private static ISettingsFile Store
+    private static ImageSource Store
     {
         get { return SessionRunner.Instance.ProfileSettings; }
     }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 
 // output channel that writes to file, and uses CL output as an optional extra
-internal class LogWriter : ILogSink
+internal class LogWriter : LogSinkBase
 {
     // Maximum number of lines to keep buffered in memory.
     private const int MaxLines = 250;

@@ -15,11 +15,11 @@ class MainMenuScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 74u);
         AddItem(titleText, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         subtitleText = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 75u);
         AddItem(subtitleText, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         creditText1 = new CachedTextDrawable(HudTheme.Instance.TinyTextStyle, 76u);
         AddItem(creditText1, true);
@@ -27,15 +27,15 @@ class MainMenuScreen : BaseMenuScreen
         AddItem(creditText2, true);
         creditText3 = new CachedTextDrawable(HudTheme.Instance.TinyTextStyle, 78u);
         AddItem(creditText3, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         supportButton = new Button(HudTheme.Instance.AccentButton, 79u);
         AddItem(supportButton, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 1f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
         nextButton = new Button(HudTheme.Instance.SecondaryButton, 81u);
         AddItem(nextButton, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 1f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
 
         backButton = new Button(HudTheme.Instance.SecondaryButton, 80u);
         AddItem(backButton, true);
@@ -66,6 +66,6 @@ class MainMenuScreen : BaseMenuScreen
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.HubMenuScreen, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 }

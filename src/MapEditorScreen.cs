@@ -10,26 +10,26 @@ internal class MapEditorScreen : Dialog
 	StringBuilder storageRootText;
 	EditableLevelMap map;
 	HudOverlayRenderer view;
-	SidePanel mainToolbar;
-	IconPainter.ToolGroupIcon selectGroup;
-	IconPainter.ToolIcon selectTool, addSelectTool, toggleSelectTool, removeSelectTool;
+	IconControl mainToolbar;
+	IconPainter.ForwardingIcon selectGroup;
+	IconPainter.IconBase selectTool, addSelectTool, toggleSelectTool, removeSelectTool;
 	RectItem selectAllButton;
-	IconPainter.ToolGroupIcon lineGroup;
-	IconPainter.ToolIcon wireTool, bumperTool, barrierTool, tintZoneTool;
-	IconPainter.ToolGroupIcon objectGroup;
-	IconPainter.ToolIcon exitPortalTool;
-	IconPainter.ToolIcon medalMarkerTool;
-	IconPainter.ToolIcon textLabelTool;
-	IconPainter.ToolIcon colorBandTool;
-	IconPainter.ToolGroupIcon logicGroup;
-	IconPainter.ToolIcon timedSwitchTool;
-	IconPainter.ToolIcon pressurePadTool;
-	IconPainter.ToolIcon signalConverterTool;
-	IconPainter.ToolIcon delaySwitchTool;
-	IconPainter.ToolIcon counterTool;
+	IconPainter.ForwardingIcon lineGroup;
+	IconPainter.IconBase wireTool, bumperTool, barrierTool, tintZoneTool;
+	IconPainter.ForwardingIcon objectGroup;
+	IconPainter.IconBase exitPortalTool;
+	IconPainter.IconBase medalMarkerTool;
+	IconPainter.IconBase textLabelTool;
+	IconPainter.IconBase colorBandTool;
+	IconPainter.ForwardingIcon logicGroup;
+	IconPainter.IconBase timedSwitchTool;
+	IconPainter.IconBase pressurePadTool;
+	IconPainter.IconBase signalConverterTool;
+	IconPainter.IconBase delaySwitchTool;
+	IconPainter.IconBase counterTool;
 	RectItem deleteButton, helpButton;
 	bool showHelp;
-	SidePanel sideToolbar;
+	IconControl sideToolbar;
 	RectItem exitButton;
 	RectItem newButton;
 	RectItem openButton;
@@ -39,12 +39,12 @@ internal class MapEditorScreen : Dialog
 	RectItem undoButton;
 	RectItem redoButton;
 	ModalDialog noticeDialog, exitConfirmDialog, newMapConfirmDialog, openConfirmDialog;
-	ElementPropertyPanel propertyPanel;
-	LoadMapScreen mapSelector;
-	SaveMapScreen saveAsScreen;
+	StatusGauge propertyPanel;
+	SaveSlotPanel mapSelector;
+	LoadSlotPanel saveAsScreen;
 
 	StringBuilder mapName = new StringBuilder("");
-	WireMesh bodyScene = PlayerCraft.BuildBodyMesh();
+	Scene bodyScene = ShotController.BuildBodyMesh();
 	SpriteBatch spriteBatch = new SpriteBatch("EditWorld.DrawWorld", 1500, false);
 
 	Vec2? panStart = null;
@@ -64,101 +64,101 @@ internal class MapEditorScreen : Dialog
 		//Setup UI's
 		storageRootText = new StringBuilder(LevelMap.GetStorageRoot(storageLocation));
 		float y = 0;
-		mainToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Top, 48);
+		mainToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Top, 48);
 		AddPanel(mainToolbar);
-		selectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		selectGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(selectGroup);
-		lineGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		lineGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(lineGroup);
-		objectGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		objectGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(objectGroup);
-		logicGroup = new IconPainter.ToolGroupIcon(y); y += 24;
+		logicGroup = new IconPainter.ForwardingIcon(y); y += 24;
 		mainToolbar.AddChild(logicGroup);
 		y += 2.5f;
-		deleteButton = new IconPainter.DeleteIcon(y, new IconPainter.DeleteIcon.CountProvider(GetSelectedCount));
+		deleteButton = new IconPainter.TimerIcon(y, new IconPainter.TimerIcon.CountProvider(GetSelectedCount));
 		y += 24;
 		mainToolbar.AddChild(deleteButton);
 		y += 2.5f;
-		helpButton = new IconPainter.HelpIcon(y);
+		helpButton = new IconPainter.GearIcon(y);
 		y += 24;
 		mainToolbar.AddChild(helpButton);
 		float selectY = selectGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		selectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Replace);
+		selectTool = new IconPainter.ModifierIcon(24, selectY, SelectMode.Replace);
 		selectY += 24;
 		mainToolbar.AddChild(selectTool);
 		selectGroup.AddChild(selectTool);
-		addSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Add);
+		addSelectTool = new IconPainter.ModifierIcon(24, selectY, SelectMode.Add);
 		selectY += 24;
 		mainToolbar.AddChild(addSelectTool);
 		selectGroup.AddChild(addSelectTool);
-		toggleSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Toggle);
+		toggleSelectTool = new IconPainter.ModifierIcon(24, selectY, SelectMode.Toggle);
 		selectY += 24;
 		mainToolbar.AddChild(toggleSelectTool);
 		selectGroup.AddChild(toggleSelectTool);
-		removeSelectTool = new IconPainter.SelectIcon(24, selectY, SelectMode.Remove);
+		removeSelectTool = new IconPainter.ModifierIcon(24, selectY, SelectMode.Remove);
 		selectY += 24;
 		mainToolbar.AddChild(removeSelectTool);
 		selectGroup.AddChild(removeSelectTool);
-		selectAllButton = new IconPainter.SelectAllIcon(24, selectY);
+		selectAllButton = new IconPainter.LabelIcon(24, selectY);
 		selectY += 24;
 		mainToolbar.AddChild(selectAllButton);
 		selectGroup.AddChild(selectAllButton);
 		float lineY = lineGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		wireTool = new IconPainter.WireIcon(24, lineY);
+		wireTool = new IconPainter.SaveIcon(24, lineY);
 		lineY += 24;
 		mainToolbar.AddChild(wireTool);
 		lineGroup.AddChild(wireTool);
-		bumperTool = new IconPainter.BumperIcon(24, lineY);
+		bumperTool = new IconPainter.CopyIcon(24, lineY);
 		lineY += 24;
 		mainToolbar.AddChild(bumperTool);
 		lineGroup.AddChild(bumperTool);
-		barrierTool = new IconPainter.BarrierIcon(24, lineY);
+		barrierTool = new IconPainter.DeleteIcon(24, lineY);
 		lineY += 24;
 		mainToolbar.AddChild(barrierTool);
 		lineGroup.AddChild(barrierTool);
-		tintZoneTool = new IconPainter.TintZoneIcon(24, lineY);
+		tintZoneTool = new IconPainter.HighlightIcon(24, lineY);
 		lineY += 24;
 		mainToolbar.AddChild(tintZoneTool);
 		lineGroup.AddChild(tintZoneTool);
 		float objectY = objectGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		exitPortalTool = new IconPainter.ExitPortalIcon(24, objectY, storageLocation);
+		exitPortalTool = new IconPainter.StorageIcon(24, objectY, storageLocation);
 		objectY += 24;
 		mainToolbar.AddChild(exitPortalTool);
 		objectGroup.AddChild(exitPortalTool);
-		medalMarkerTool = new IconPainter.MedalMarkerIcon(24, objectY, storageLocation);
+		medalMarkerTool = new IconPainter.StorageMedalIcon(24, objectY, storageLocation);
 		objectY += 24;
 		mainToolbar.AddChild(medalMarkerTool);
 		objectGroup.AddChild(medalMarkerTool);
-		textLabelTool = new IconPainter.TextLabelIcon(24, objectY);
+		textLabelTool = new IconPainter.LogIcon(24, objectY);
 		objectY += 24;
 		mainToolbar.AddChild(textLabelTool);
 		objectGroup.AddChild(textLabelTool);
-		colorBandTool = new IconPainter.ColorBandIcon(24, objectY);
+		colorBandTool = new IconPainter.CrossIcon(24, objectY);
 		objectY += 24;
 		mainToolbar.AddChild(colorBandTool);
 		objectGroup.AddChild(colorBandTool);
 		float logicY = logicGroup.OffsetY;
 		mainToolbar.AddChild(new Spacer());
-		timedSwitchTool = new IconPainter.TimedSwitchIcon(24, logicY);
+		timedSwitchTool = new IconPainter.LockIcon(24, logicY);
 		logicY += 24;
 		mainToolbar.AddChild(timedSwitchTool);
 		logicGroup.AddChild(timedSwitchTool);
-		pressurePadTool = new IconPainter.PressurePadIcon(24, logicY);
+		pressurePadTool = new IconPainter.SignalIcon(24, logicY);
 		logicY += 24;
 		mainToolbar.AddChild(pressurePadTool);
 		logicGroup.AddChild(pressurePadTool);
-		signalConverterTool = new IconPainter.SignalConverterIcon(24, logicY);
+		signalConverterTool = new IconPainter.SwitchIcon(24, logicY);
 		logicY += 24;
 		mainToolbar.AddChild(signalConverterTool);
 		logicGroup.AddChild(signalConverterTool);
-		delaySwitchTool = new IconPainter.DelaySwitchIcon(24, logicY);
+		delaySwitchTool = new IconPainter.GateIcon(24, logicY);
 		logicY += 24;
 		mainToolbar.AddChild(delaySwitchTool);
 		logicGroup.AddChild(delaySwitchTool);
-		counterTool = new IconPainter.CounterIcon(24, logicY);
+		counterTool = new IconPainter.ToggleBarIcon(24, logicY);
 		logicY += 24;
 		mainToolbar.AddChild(counterTool);
 		logicGroup.AddChild(counterTool);
@@ -176,39 +176,39 @@ internal class MapEditorScreen : Dialog
 		timedSwitchTool.Select();
 		//Advanced Menu
 		float sideY = 0;
-		sideToolbar = new LayoutConstants.ToolbarPanel(SidePanel.DockSide.Left, 24);
+		sideToolbar = new LayoutConstants.ToggleIconButton(IconControl.IconStyle.Left, 24);
 		AddPanel(sideToolbar);
-		exitButton = new IconPainter.ExitIcon(sideY); sideY += 24;
+		exitButton = new IconPainter.CornerIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(exitButton);
 		sideY += 2.5f;
-		newButton = new IconPainter.NewMapIcon(sideY); sideY += 24;
+		newButton = new IconPainter.FlagIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(newButton);
-		openButton = new IconPainter.OpenMapIcon(sideY); sideY += 24;
+		openButton = new IconPainter.ArrowIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(openButton);
-		saveButton = new IconPainter.SaveMapIcon(sideY); sideY += 24;
+		saveButton = new IconPainter.ShieldIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(saveButton);
-		saveAsButton = new IconPainter.SaveMapAsIcon(sideY); sideY += 24;
+		saveAsButton = new IconPainter.DoorIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(saveAsButton);
 		sideY += 2.5f;
-		playButton = new IconPainter.PlayTestIcon(sideY); sideY += 24;
+		playButton = new IconPainter.TriangleIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(playButton);
 		sideY += 2.5f;
-		undoButton = new IconPainter.UndoIcon(sideY); sideY += 24;
+		undoButton = new IconPainter.ShoeIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(undoButton);
-		redoButton = new IconPainter.RedoIcon(sideY); sideY += 24;
+		redoButton = new IconPainter.MirroredShoeIcon(sideY); sideY += 24;
 		sideToolbar.AddChild(redoButton);
 		noticeDialog = new ModalDialog(HudTheme.Instance);
 		exitConfirmDialog = new ModalDialog(HudTheme.Instance);
 		newMapConfirmDialog = new ModalDialog(HudTheme.Instance);
 		openConfirmDialog = new ModalDialog(HudTheme.Instance);
 
-		propertyPanel = new ElementPropertyPanel(); AddPanel(propertyPanel);
+		propertyPanel = new StatusGauge(); AddPanel(propertyPanel);
 
 		//Map selection
-		mapSelector = new LoadMapScreen(this);
+		mapSelector = new SaveSlotPanel(this);
 
 		//Save As
-		saveAsScreen = new SaveMapScreen(this);
+		saveAsScreen = new LoadSlotPanel(this);
 	}
 
 	uint GetSelectedCount() { return map.SelectedCount; }
@@ -225,7 +225,7 @@ internal class MapEditorScreen : Dialog
 		InputState input = SessionRunner.Instance.Source;
 		if (panStart.HasValue)
 		{
-			PointerState pointer = input.GetButtonState(1);
+			BoundingBox pointer = input.GetButtonState(1);
 			if (pointer.IsDown)
 			{
 				pointer = view.Transform(pointer, false);
@@ -237,8 +237,8 @@ internal class MapEditorScreen : Dialog
 		// Two Finger
 		if (twoFingerPanStart.HasValue && input.IsTouchDown(0) && input.IsTouchDown(1))
 		{
-			PointerState first = view.Transform(input.GetTouchState(0), false);
-			PointerState second = view.Transform(input.GetTouchState(1), false);
+			BoundingBox first = view.Transform(input.GetTouchState(0), false);
+			BoundingBox second = view.Transform(input.GetTouchState(1), false);
 			Vec2 currentMid = Midpoint(new Vec2(first.X2, first.Y2), new Vec2(second.X2, second.Y2));
 			Vec2 startMid = Midpoint(new Vec2(first.X1, first.Y1), new Vec2(second.X1, second.Y1));
 			view.SetOffset(twoFingerPanStart.Value.X + (currentMid.X - startMid.X), twoFingerPanStart.Value.Y + (currentMid.Y - startMid.Y));
@@ -265,7 +265,7 @@ internal class MapEditorScreen : Dialog
 	{
 	}
 
-	public override void OnDraw(IScreenRenderer renderer)
+	public override void OnDraw(Renderer2 renderer)
 	{
 		if (Progress != 100 && ActorBelow != null)
 		{
@@ -294,7 +294,7 @@ internal class MapEditorScreen : Dialog
 		map.Draw(view, spriteBatch, renderer, true);
 		spriteBatch.Accept(renderer);
 
-		IViewport bounds = renderer.Bounds;
+		HitTestTarget bounds = renderer.Bounds;
 		float nameHeight = bounds.Height * 0.08f;
 		float rootHeight = nameHeight * 0.5f;
 		renderer.DrawTextLayout(2, rootHeight * 0.8f, bounds.Left, bounds.Top, bounds.Width, rootHeight, storageRootText, TextAlign.TopLeft, TextStyle.Normal, new RgbaColor(0, 255, 255, 192), false);
@@ -306,7 +306,7 @@ internal class MapEditorScreen : Dialog
 		renderer.DrawTextLayout(2, nameHeight * 0.8f, bounds.Left, bounds.Top + rootHeight, bounds.Width, nameHeight, mapName, TextAlign.TopLeft, TextStyle.Normal, nameColour, false);
 	}
 
-	public override void OnAfterDraw(IScreenRenderer renderer, bool hasHover)
+	public override void OnAfterDraw(Renderer2 renderer, bool hasHover)
 	{
 		if (IsVisible && IsInTransition == false)
 		{
@@ -319,7 +319,7 @@ internal class MapEditorScreen : Dialog
 			{ PreviewTool(renderer, input.GetButtonState(0)); }
 			if (hasHover == false)
 			{ renderer.DrawPointer(); }
-			IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
+			IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
 
 			if (tool != null)
 			{
@@ -335,7 +335,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	void DrawHelpOverlay(IScreenRenderer renderer)
+	void DrawHelpOverlay(Renderer2 renderer)
 	{
 		renderer.DrawGradientQuad(this.mainToolbar.X + this.mainToolbar.Width, renderer.Bounds.Top, renderer.Bounds.Width - this.mainToolbar.Width - this.sideToolbar.Width, renderer.Bounds.Height, TextStyle.Normal, new RgbaColor(16, 16, 16, 192), new RgbaColor(8, 8, 8, 160), new RgbaColor(8, 8, 8, 160), new RgbaColor(0, 0, 0, 128));
 		for (uint index = 0; index < this.mainToolbar.ChildCount; ++index)
@@ -409,7 +409,7 @@ internal class MapEditorScreen : Dialog
 		{ RequestExit(); }
 	}
 
-	public override void OnPointerDown(uint button, PointerState box)
+	public override void OnPointerDown(uint button, BoundingBox box)
 	{
 		if (button == 1)
 		{
@@ -418,7 +418,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnPrimaryPointerUp(uint button, PointerState box)
+	public override void OnPrimaryPointerUp(uint button, BoundingBox box)
 	{
 		if (button == 0)
 		{ ApplyTool(box); }
@@ -429,7 +429,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnTouchDown(uint button, PointerState box)
+	public override void OnTouchDown(uint button, BoundingBox box)
 	{
 		InputState input = SessionRunner.Instance.Source;
 		if (button == 1 && input.IsTouchDown(0))
@@ -441,7 +441,7 @@ internal class MapEditorScreen : Dialog
 		}
 	}
 
-	public override void OnSecondaryPointerUp(uint button, PointerState box)
+	public override void OnSecondaryPointerUp(uint button, BoundingBox box)
 	{
 		if (twoFingerPanStart.HasValue == true)
 		{
@@ -469,20 +469,20 @@ internal class MapEditorScreen : Dialog
 	}
 
 	void Exit()
-	{ StartTransitionWith(GameServices.Instance.HubMenuScreen, TransitionTime, 100, false); }
+	{ StartTransitionWith(GameServices.Instance.ResultsScreen, TransitionTime, 100, false); }
 
-	void PreviewTool(IScreenRenderer renderer, PointerState box)
+	void PreviewTool(Renderer2 renderer, BoundingBox box)
 	{
 		if (IsOverToolbar(box))
 			return;
-		IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
+		IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
 			tool.DrawPreview(view, renderer, map, box);
 		}
 	}
 
-	void ApplyTool(PointerState box)
+	void ApplyTool(BoundingBox box)
 	{
 		if (IsOverToolbar(box))
 			return;
@@ -491,14 +491,14 @@ internal class MapEditorScreen : Dialog
 			noticeDialog.ShowNotice(this, 106u, 0);
 			return;
 		}
-		IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
+		IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
 		if (tool != null)
 		{
 			tool.Place(view, map, box);
 		}
 	}
 
-	bool IsOverToolbar(PointerState box)
+	bool IsOverToolbar(BoundingBox box)
 	{
 		if (HitAnyPanel(box.X2, box.Y2) || HitAnyPanel(box.X1, box.Y1))
 			return true;
@@ -582,7 +582,7 @@ internal class MapEditorScreen : Dialog
 		}
 		GameSession.Instance.StartSession(true, storageLocation, mapName.ToString(), "");
 
-		StartTransitionWith(GameServices.Instance.GameplayScreen, 0.5f, 100, false);
+		StartTransitionWith(GameServices.Instance.GameMenuPanel, 0.5f, 100, false);
 	}
 
 	public void LoadMap(string name)

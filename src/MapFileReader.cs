@@ -44,13 +44,13 @@ internal class MapFileReader : ElementReader
         if (label == StringTable.Get(19152))
             map.AddConnector(key, new Wire(map, this));
         else if (label == StringTable.Get(19137))
-            map.AddConnector(key, new Barrier(map, this));
+            map.AddConnector(key, new Switch(map, this));
         else if (label == StringTable.Get(19479))
-            map.AddConnector(key, new Bumper(map, this));
+            map.AddConnector(key, new Switch2(map, this));
         else if (label == StringTable.Get(19689))
-            map.AddLink(key, new SignalLink(map, this));
+            map.AddLink(key, new TimedSwitch(map, this));
         else if (label == StringTable.Get(20152))
-            map.AddLink(key, new ColorLine(map, this));
+            map.AddLink(key, new ColorTintZone(map, this));
         else if (label == StringTable.Get(19017))
             map.AddObjectEntity(key, new TextLabel(map, this));
         else if (label == StringTable.Get(19338))

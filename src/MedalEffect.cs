@@ -4,7 +4,7 @@ using SimpleEngineDotNet;
 
 class MedalEffect : ScreenElement
 {
-    private WireMesh scene;
+    private Scene scene;
     private float sparkScale;
     private float sparkLength;
     private bool isLeftSide;
@@ -65,11 +65,11 @@ class MedalEffect : ScreenElement
                 }
         }
 
-        scene = new WireMesh();
+        scene = new Scene();
         BuildStar(scene, outerRadius, innerRadius, nodeColour, nodeSize, linkColour, linkSize);
     }
 
-    public static void BuildStar(WireMesh star, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
+    public static void BuildStar(Scene star, float outerRadius, float innerRadius, uint nodeColour, float nodeSize, uint linkColour, float linkSize)
     {
         float gap = 360.0f / 5.0f;
 
@@ -100,7 +100,7 @@ class MedalEffect : ScreenElement
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
+    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
     {
     }
 
@@ -124,7 +124,7 @@ class MedalEffect : ScreenElement
         rx.RotateY(spin.Degrees);
         spin.Degrees += 4;
 
-        IViewport cam = SessionRunner.Instance.Output.Camera;
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
         float y = cam.Top + 65 - GameSession.Instance.Hud.CameraDepth * 1.75f;
         float x;
         if (isLeftSide)
@@ -151,7 +151,7 @@ class MedalEffect : ScreenElement
         }
     }
 
-    public override bool IsInView(IViewport target, float x, float y)
+    public override bool IsInView(HitTestTarget target, float x, float y)
     {
         return true;
     }
@@ -171,7 +171,7 @@ class MedalEffect : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
     }
 }

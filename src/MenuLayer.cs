@@ -15,7 +15,7 @@ internal abstract class MenuLayer : Dialog
     public override void OnPreUpdate(bool hasHover)
     {
     }
-    public override void OnDraw(IScreenRenderer renderer)
+    public override void OnDraw(Renderer2 renderer)
     {
     }
     public override void Deactivate()

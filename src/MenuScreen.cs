@@ -55,15 +55,15 @@ internal abstract class MenuScreen : Page
     public virtual void OnCharacterInput(Entity item)
     {
     }
-    public virtual void DrawBackground(IScreenRenderer renderer)
+    public virtual void DrawBackground(Renderer2 renderer)
     {
         renderer.Clear(new RgbColor(0, 0, 0));
     }
-    public virtual void DrawFrame(IScreenRenderer renderer, float x, float y, float width, float height)
+    public virtual void DrawFrame(Renderer2 renderer, float x, float y, float width, float height)
     {
         renderer.DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(255, 255, 255, 16).ScaleAlphaPercent(Progress));
     }
-    public virtual void DrawOverlay(IScreenRenderer renderer, float x, float y, float width, float height)
+    public virtual void DrawOverlay(Renderer2 renderer, float x, float y, float width, float height)
     {
     }
     public virtual void OnFocusChanged(Entity previous, Entity next)
@@ -218,7 +218,7 @@ internal abstract class MenuScreen : Page
             {
                 return 0f;
             }
-            IGameWindow output = SessionRunner.Instance.Output;
+            ITimed output = SessionRunner.Instance.Output;
             if ((this.anchor & Alignment.CenterX) != Alignment.None)
             {
                 return output.Camera.Left + this.left + (output.Camera.Width - this.left - this.right - this.Width) / 2f;
@@ -238,7 +238,7 @@ internal abstract class MenuScreen : Page
             {
                 return 0f;
             }
-            IGameWindow output = SessionRunner.Instance.Output;
+            ITimed output = SessionRunner.Instance.Output;
             if ((this.anchor & Alignment.Up) != Alignment.None)
             {
                 return output.Camera.Top + this.top + (output.Camera.Height - this.top - this.bottom - this.Height) / 2f;
@@ -322,7 +322,7 @@ internal abstract class MenuScreen : Page
             }
         }
     }
-    public virtual void Render(IScreenRenderer renderer, float x, float y, float width, float height)
+    public virtual void Render(Renderer2 renderer, float x, float y, float width, float height)
     {
         if (this.ActorBelow != null && (!this.ActorBelow.IsOverlay && (this.IsVisible && this.Progress < 100f)))
         {
@@ -399,7 +399,7 @@ internal abstract class MenuScreen : Page
     public override void Deactivate()
     {
     }
-    public override void Render(IScreenRenderer renderer)
+    public override void Render(Renderer2 renderer)
     {
         this.Render(renderer, this.ScreenX, this.ScreenY, this.Width, this.Height);
         this.DrawItems(renderer);
@@ -553,14 +553,14 @@ internal abstract class MenuScreen : Page
             this.SetFocus(this.editItem, true);
         }
     }
-    public override void OnPointerUp(uint pointer, PointerState bounds)
+    public override void OnPointerUp(uint pointer, BoundingBox bounds)
     {
         if (this.childLayer != null)
         {
             this.childLayer.OnPointerUp(pointer, bounds);
         }
     }
-    public override void OnTouchUp(uint pointer, PointerState bounds)
+    public override void OnTouchUp(uint pointer, BoundingBox bounds)
     {
         if (this.childLayer != null)
         {
@@ -669,7 +669,7 @@ internal abstract class MenuScreen : Page
             }
         }
     }
-    private void DrawItems(IScreenRenderer renderer)
+    private void DrawItems(Renderer2 renderer)
     {
         foreach (Entity item in this.items)
         {

@@ -5,11 +5,11 @@ using SimpleEngineDotNet;
 
 internal class ModalDialog : MenuScreen
 {
-    private ModalDialog.LayoutHandler layoutHandler;
-    private ModalDialog.PostUpdateHandler postUpdateHandler;
+    private ModalDialog.AcceptHandler layoutHandler;
+    private ModalDialog.CancelHandler postUpdateHandler;
     private ModalDialog.DrawHandler drawHandler;
     private Page caller;
-    private IDialogHost host;
+    private IBindingHost host;
     private float timeoutFrames;
     private float remainingFrames;
     private CachedTextDrawable titleItem;
@@ -18,13 +18,13 @@ internal class ModalDialog : MenuScreen
     public ModalDialog(ControlData data) : this(data, data.Dialog)
     {
     }
-    public ModalDialog(ControlData data, ControlData.DialogStyle style) : this(data, style, new CachedTextDrawable(data), new Button(data), new Button(data))
+    public ModalDialog(ControlData data, ControlData.BaseStyle style) : this(data, style, new CachedTextDrawable(data), new Button(data), new Button(data))
     {
     }
     public ModalDialog(ControlData data, CachedTextDrawable title, Button confirm, Button cancel) : this(data, data.Dialog, title, confirm, cancel)
     {
     }
-    public ModalDialog(ControlData data, ControlData.DialogStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
+    public ModalDialog(ControlData data, ControlData.BaseStyle style, CachedTextDrawable title, Button confirm, Button cancel) : base(data)
     {
         this.layoutHandler = style.AcceptHandler;
         this.postUpdateHandler = style.CancelHandler;
@@ -81,7 +81,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowNotice(caller, caller, titleId, confirmId);
     }
-    public void ShowNotice(Page caller, IDialogHost host, uint titleId, uint confirmId)
+    public void ShowNotice(Page caller, IBindingHost host, uint titleId, uint confirmId)
     {
         if (caller == null)
         {
@@ -100,7 +100,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowChoice(caller, caller, titleId, confirmId, cancelId);
     }
-    public void ShowChoice(Page caller, IDialogHost host, uint titleId, uint confirmId, uint cancelId)
+    public void ShowChoice(Page caller, IBindingHost host, uint titleId, uint confirmId, uint cancelId)
     {
         if (caller == null)
         {
@@ -120,7 +120,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowNoticeText(caller, caller, text, confirmId);
     }
-    public void ShowNoticeText(Page caller, IDialogHost host, StringBuilder text, uint confirmId)
+    public void ShowNoticeText(Page caller, IBindingHost host, StringBuilder text, uint confirmId)
     {
         if (caller == null)
         {
@@ -139,7 +139,7 @@ internal class ModalDialog : MenuScreen
     {
         this.ShowChoiceText(caller, caller, text, confirmId, cancelId);
     }
-    public void ShowChoiceText(Page caller, IDialogHost host, StringBuilder text, uint confirmId, uint cancelId)
+    public void ShowChoiceText(Page caller, IBindingHost host, StringBuilder text, uint confirmId, uint cancelId)
     {
         if (caller == null)
         {
@@ -226,7 +226,7 @@ internal class ModalDialog : MenuScreen
             }
         }
     }
-    public override void Render(IScreenRenderer renderer, float x, float y, float width, float height)
+    public override void Render(Renderer2 renderer, float x, float y, float width, float height)
     {
         if (this.IsVisible)
         {
@@ -243,7 +243,7 @@ internal class ModalDialog : MenuScreen
         }
         handler(renderer, x, y, width, height, this.Progress, this.IsVisible);
     }
-    public static void DrawDialogFrame(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible)
+    public static void DrawDialogFrame(Renderer2 renderer, float x, float y, float width, float height, float progress, bool visible)
     {
         renderer.SetTint(new RgbaColor(0, 0, 0, 160).ScaleAlphaPercent(progress));
         renderer.DrawQuad(x, y, width, height, TextStyle.Normal, new RgbaColor(16, 16, 16, 160).ScaleAlphaPercent(progress));
@@ -269,14 +269,14 @@ internal class ModalDialog : MenuScreen
             }
         }
     }
-    protected void RenderCaller(IScreenRenderer renderer)
+    protected void RenderCaller(Renderer2 renderer)
     {
         if (this.caller != null)
         {
             this.caller.Render(renderer);
         }
     }
-    public delegate void LayoutHandler();
-    public delegate void PostUpdateHandler();
-    public delegate void DrawHandler(IScreenRenderer renderer, float x, float y, float width, float height, float progress, bool visible);
+    public delegate void AcceptHandler();
+    public delegate void CancelHandler();
+    public delegate void DrawHandler(Renderer2 renderer, float x, float y, float width, float height, float progress, bool visible);
 }

@@ -3,7 +3,7 @@ using OpenTK.Audio;
 
 // the voice mixer over OpenAL (OpenTK.Audio): one context on the default device;
 // no OpenAL library or no device (OpenTK then throws DllNotFoundException): sound stays off
-internal class OpenALVoiceMixer : AudioChannelPool<OpenALVoice, OpenALSound, OpenALMusicChannel, OpenALMusicTrack>
+internal class OpenALVoiceMixer : AudioChannelPool<OpenALVoice, OpenALSound, ResourceController, ResourceHandle>
 {
     private AudioContext context;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Autonomous input/animator actor.
 /// </summary>
-abstract class Page : Actor, IDialogHost
+abstract class Page : Actor, IBindingHost
 {
     /// <summary>
     /// Scene has changed so reset internal delta time stuff.

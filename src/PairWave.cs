@@ -20,7 +20,7 @@ class PairWave : WaveSpawner
 
     private void AddFormationRow(LevelMap level, float addX, float addY, float addBurstY)
     {
-        IViewport cam = SessionRunner.Instance.Output.Camera;
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 80 + addY;
         float burstY = cam.Top + cam.Height * 0.65f + addBurstY;
@@ -32,13 +32,13 @@ class PairWave : WaveSpawner
         float nodeSize = UiMetrics.Instance.GoldNodeSize;
         float linkSize = UiMetrics.Instance.GoldLinkSize;
 
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.33f - addX), posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.01f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (0.66f - addX), posY2), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.33f + addX), posY2), new Vec2(-0.15f, -0.50f),
             new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * (1.66f + addX), posY), new Vec2(-0.15f, -0.50f),
             new Vec2(0, -0.01f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

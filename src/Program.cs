@@ -15,12 +15,12 @@ internal class Program
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29615) },
             StringTable.Get(29584),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.HubMenuScreen.OpenAssetMapEditor)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.ResultsScreen.OpenAssetMapEditor)),
             false));
         layout.AddCommand(new CommandMatcher(
             new string[] { StringTable.Get(29601), StringTable.Get(29693) },
             StringTable.Get(29670),
-            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.HubMenuScreen.OpenDocumentMapEditor)),
+            new CommandMatcher.NoArgHandler(new CommandMatcher.NoArgHandler.NoArgCallback(GameServices.Instance.ResultsScreen.OpenDocumentMapEditor)),
             false));
 
         SessionRunner.Instance.Launch(args, GameServices.Instance.ProgressScreen, layout, converters);

@@ -7,10 +7,10 @@ class ProgressScreen : Actor
 {
     private bool resourcesRegistered;
     private float progress;
-    private WireMesh cursorScene;
-    private static SheetGenerator primarySheetGenerator;
-    private static SheetGenerator secondarySheetGenerator;
-    private static SheetGenerator accentSheetGenerator;
+    private Scene cursorScene;
+    private static PlaybackCallback primarySheetGenerator;
+    private static PlaybackCallback secondarySheetGenerator;
+    private static PlaybackCallback accentSheetGenerator;
 
     public override void Activate()
     {
@@ -18,7 +18,7 @@ class ProgressScreen : Actor
 
     public override void Refresh()
     {
-        ILoadQueue loadQueue = SessionRunner.Instance.LoadQueue;
+        ISettings loadQueue = SessionRunner.Instance.SettingsStore;
         if (!this.resourcesRegistered)
         {
             IRegistry registry = SessionRunner.Instance.Registry;
@@ -253,7 +253,7 @@ class ProgressScreen : Actor
         if (!loadQueue.IsLoading())
         {
             this.BuildCursorScene();
-            SessionRunner.Instance.Output.SetPointerDrawer(new PointerDrawer(this.DrawCursor));
+            SessionRunner.Instance.Output.SetPointerDrawer(new DrawHandler(this.DrawCursor));
             if (this.ActorBelow != null)
             {
                 this.TransitionTo(this.ActorBelow, true);
@@ -262,7 +262,7 @@ class ProgressScreen : Actor
                 ISession session = SessionRunner.Instance.Session;
                 if (session.SlotCount == 0U)
                 {
-                    this.TransitionTo(GameServices.Instance.NewSaveScreen, false);
+                    this.TransitionTo(GameServices.Instance.ConfirmSaveScreen, false);
                 } else
                 {
                     if (session.SlotCount == 1U)
@@ -270,7 +270,7 @@ class ProgressScreen : Actor
                         try
                         {
                             session.SaveProfile(session.GetProfileName(0U));
-                            this.TransitionTo(GameServices.Instance.HubMenuScreen, false);
+                            this.TransitionTo(GameServices.Instance.ResultsScreen, false);
                             return;
                         }
                         catch (Exception)
@@ -302,7 +302,7 @@ class ProgressScreen : Actor
         }
     }
 
-    public override void Render(IScreenRenderer renderer)
+    public override void Render(Renderer2 renderer)
     {
         if (this.IsVisible)
         {
@@ -348,20 +348,20 @@ class ProgressScreen : Actor
 
     private void RegisterTextureGenerators()
     {
-        ILoadQueue loadQueue = SessionRunner.Instance.LoadQueue;
+        ISettings loadQueue = SessionRunner.Instance.SettingsStore;
         if (primarySheetGenerator == null)
         {
-            primarySheetGenerator = new SheetGenerator(GeneratePrimarySheet);
+            primarySheetGenerator = new PlaybackCallback(GeneratePrimarySheet);
         }
         loadQueue.AddSheet(0x00000005u, primarySheetGenerator, false);
         if (secondarySheetGenerator == null)
         {
-            secondarySheetGenerator = new SheetGenerator(GenerateSecondarySheet);
+            secondarySheetGenerator = new PlaybackCallback(GenerateSecondarySheet);
         }
         loadQueue.AddSheet(0x00000006u, secondarySheetGenerator, false);
         if (accentSheetGenerator == null)
         {
-            accentSheetGenerator = new SheetGenerator(GenerateAccentSheet);
+            accentSheetGenerator = new PlaybackCallback(GenerateAccentSheet);
         }
         loadQueue.AddSheet(0x00000007u, accentSheetGenerator, false);
     }
@@ -372,7 +372,7 @@ class ProgressScreen : Actor
         {
             return;
         }
-        this.cursorScene = new WireMesh();
+        this.cursorScene = new Scene();
         this.cursorScene.AddNode(new CircleNode(0f, 0f, 0f, 0U, UiMetrics.PointerLineWidth));
         this.cursorScene.AddNode(new CircleNode(-3.25f, 9f, -1f, 0U, UiMetrics.PointerLineWidth));
         this.cursorScene.AddNode(new CircleNode(3.25f, 9f, -1f, 0U, UiMetrics.PointerLineWidth));
@@ -383,7 +383,7 @@ class ProgressScreen : Actor
 
     private SpriteBatch cursorBatch = new SpriteBatch(StringTable.Get(18775), 0x00000006u, true);
 
-    private void DrawCursor(IScreenRenderer renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
+    private void DrawCursor(Renderer2 renderer, float x, float y, uint column, uint row, float scale, TextStyle style, RgbaColor tint)
     {
         if (this.cursorScene == null)
         {
@@ -400,21 +400,21 @@ class ProgressScreen : Actor
         this.cursorBatch.Accept(renderer);
     }
 
-    private static void GeneratePrimarySheet(uint sheetId, ISheetStore store)
+    private static void GeneratePrimarySheet(uint sheetId, IEngineBase store)
     {
         PixelBuffer atlas = new PixelBuffer(1024U, 64U, 31f, 31f, false);
         atlas.Width = 62U;
         atlas.Height = 62U;
         uint column = 1U;
         uint row = 1U;
-        GradientTilePainter tile0 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile0.spotStartAlpha = 1f;
         tile0.spotEndAlpha = 0.35f;
         tile0.spotRange = 0.065f;
         tile0.PaintRadialTile(new RgbColor(255, 255, 255), new RgbColor(192, 192, 192));
         tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         column += 64U;
-        GradientTilePainter tile1 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile1.stripeStartAlpha = 0.8f;
         tile1.stripeEndAlpha = 0.2f;
         tile1.stripeRange = 0.065f;
@@ -454,7 +454,7 @@ class ProgressScreen : Actor
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile6 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.PaintLinearTile(new RgbColor(0.1f, 0.7f, 1f), new RgbColor(0.1f, 0.7f, 1f));
         GradientPainter tile6Glow = new GradientPainter(tile6.Bitmap);
         tile6Glow.BlendOperation = BlendMode.Additive;
@@ -463,7 +463,7 @@ class ProgressScreen : Actor
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile7 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile7.stripeStartAlpha = 0.8f;
         tile7.stripeEndAlpha = 0.1f;
         tile7.stripeRange = 0.35f;
@@ -496,13 +496,13 @@ class ProgressScreen : Actor
         tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile10 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile10.radialStartAlpha = 0.25f;
         tile10.PaintRadialTile(new RgbColor(255, 64, 32), new RgbColor(255, 32, 0));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile11 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile11.radialStartAlpha = 0.1f;
         tile11.PaintRadialTile(new RgbColor(192, 192, 192), new RgbColor(192, 192, 192));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
@@ -510,23 +510,23 @@ class ProgressScreen : Actor
         store.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateSecondarySheet(uint sheetId, ISheetStore store)
+    private static void GenerateSecondarySheet(uint sheetId, IEngineBase store)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 256U, 31f, 31f, false);
         atlas.Width = 62U;
         atlas.Height = 62U;
         uint column = 1U;
         uint row = 1U;
-        GradientTilePainter tile0 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile0.PaintRadialTile(new RgbColor(64, 255, 64), new RgbColor(0, 255, 0));
         tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         column += 64U;
-        GradientTilePainter tile1 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile1.PaintLinearTile(new RgbColor(64, 255, 64), new RgbColor(0, 255, 0));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile2 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile2.spotRange = 0.35f;
         tile2.spotEndAlpha = 0f;
         tile2.radialStartAlpha = 0.25f;
@@ -534,7 +534,7 @@ class ProgressScreen : Actor
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile3 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile3.stripeRange = 0.025f;
         tile3.fadedRowsRatio = 0f;
         tile3.PaintLinearTile(new RgbColor(255, 64, 32), new RgbColor(255, 32, 0));
@@ -544,7 +544,7 @@ class ProgressScreen : Actor
         tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile4 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile4.spotRange = 0.35f;
         tile4.spotEndAlpha = 0f;
         tile4.radialStartAlpha = 0.25f;
@@ -552,7 +552,7 @@ class ProgressScreen : Actor
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile5 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile5.stripeRange = 0.15f;
         tile5.fadedRowsRatio = 0f;
         tile5.PaintLinearTile(new RgbColor(255, 255, 255), new RgbColor(96, 128, 128));
@@ -562,18 +562,18 @@ class ProgressScreen : Actor
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile6 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.PaintRadialTile(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile6.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 6U, tile6.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile7 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile7 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile7.PaintLinearTile(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile7.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 7U, tile7.Bitmap, column, row);
         row += 64U;
         column = 1U;
-        GradientTilePainter tile8 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile8 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile8.PaintLinearTile(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         GradientPainter tile8Fade = new GradientPainter(tile8.Bitmap);
         tile8Fade.FadeTopRows(tile8Fade.Bitmap.PaddedHeight / 8U);
@@ -581,7 +581,7 @@ class ProgressScreen : Actor
         tile8.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 8U, tile8.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile9 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile9 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile9.stripeRange = 0.0625f;
         tile9.PaintBlendedTile(new RgbColor(255, 255, 255), new RgbColor(224, 224, 224), new RgbColor(192, 192, 192), new RgbColor(192, 192, 192), 0.05f);
         GradientPainter tile9Fade = new GradientPainter(tile9.Bitmap);
@@ -589,58 +589,58 @@ class ProgressScreen : Actor
         tile9.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 9U, tile9.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile10 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile10 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile10.PaintRadialTile(new RgbColor(255, 255, 0), new RgbColor(255, 255, 64));
         tile10.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 10U, tile10.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile11 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile11 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile11.PaintLinearTile(new RgbColor(255, 255, 64), new RgbColor(255, 255, 128));
         tile11.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 11U, tile11.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile12 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile12 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile12.PaintRadialTile(new RgbColor(255, 255, 128), new RgbColor(255, 255, 192));
         tile12.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 12U, tile12.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile13 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile13 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile13.PaintLinearTile(new RgbColor(255, 255, 128), new RgbColor(255, 255, 0));
         tile13.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 13U, tile13.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile14 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile14 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile14.PaintRadialTile(new RgbColor(255, 255, 255), new RgbColor(224, 224, 255));
         tile14.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 14U, tile14.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile15 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile15 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile15.PaintLinearTile(new RgbColor(255, 255, 255), new RgbColor(192, 192, 255));
         tile15.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 15U, tile15.Bitmap, column, row);
         row += 64U;
         column = 1U;
-        GradientTilePainter tile16 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile16 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile16.PaintRadialTile(new RgbColor(192, 128, 96), new RgbColor(192, 128, 64));
         tile16.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 16U, tile16.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile17 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile17 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile17.PaintLinearTile(new RgbColor(192, 128, 64), new RgbColor(192, 128, 32));
         tile17.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 17U, tile17.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile20 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile20 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile20.PaintRadialTile(new RgbColor(255, 0, 0), new RgbColor(224, 0, 0));
         tile20.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 20U, tile20.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile19 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile19 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile19.PaintLinearTile(new RgbColor(224, 0, 0), new RgbColor(192, 0, 0));
         tile19.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 19U, tile19.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile18 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile18 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile18.radialStartAlpha = 0.1f;
         tile18.PaintRadialTile(new RgbColor(96, 96, 96), new RgbColor(128, 128, 128));
         tile18.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
@@ -648,43 +648,43 @@ class ProgressScreen : Actor
         store.AddAtlas(sheetId, atlas, 1U, 1U, false, false);
     }
 
-    private static void GenerateAccentSheet(uint sheetId, ISheetStore store)
+    private static void GenerateAccentSheet(uint sheetId, IEngineBase store)
     {
         PixelBuffer atlas = new PixelBuffer(512U, 128U, 31f, 31f, false);
         atlas.Width = 62U;
         atlas.Height = 62U;
         uint column = 1U;
         uint row = 1U;
-        GradientTilePainter tile0 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile0 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile0.PaintRadialTile(new RgbColor(128, 255, 255), new RgbColor(0, 255, 255));
         tile0.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         column += 64U;
-        GradientTilePainter tile1 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile1 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile1.PaintLinearTile(new RgbColor(128, 255, 255), new RgbColor(0, 255, 255));
         tile1.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 1U, tile1.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile2 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile2 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile2.PaintRadialTile(new RgbColor(0, 255, 255), new RgbColor(0, 255, 255));
         tile2.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 2U, tile2.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile3 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile3 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile3.PaintLinearTile(new RgbColor(0, 255, 255), new RgbColor(0, 255, 255));
         tile3.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 3U, tile3.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile4 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile4 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile4.PaintRadialTile(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile4.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 4U, tile4.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile5 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile5 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile5.PaintLinearTile(new RgbColor(255, 255, 255), new RgbColor(255, 255, 255));
         tile5.Bitmap.CopyRegion(0U, 0U, 62U, 62U, atlas, column, row);
         store.Schedule(sheetId, 5U, tile5.Bitmap, column, row);
         column += 64U;
-        GradientTilePainter tile6 = new GradientTilePainter(new PixelBuffer(62U, 62U, false));
+        ToneMapper tile6 = new ToneMapper(new PixelBuffer(62U, 62U, false));
         tile6.stripeRange = 0.3125f;
         tile6.PaintLinearTile(new RgbColor(255, 255, 255), new RgbColor(140, 150, 160));
         GradientPainter tile6Fade = new GradientPainter(tile6.Bitmap);

@@ -19,7 +19,7 @@ internal abstract class PropertyPanel : Panel
     private uint textId;
     private object target;
 
-    public PropertyPanel(float x, float y, float width, float height, float rowGap, float colGap, ControlData data, ControlData.DialogStyle style, uint titleId, uint labelShare, uint editorShare)
+    public PropertyPanel(float x, float y, float width, float height, float rowGap, float colGap, ControlData data, ControlData.BaseStyle style, uint titleId, uint labelShare, uint editorShare)
     {
         this.x = x;
         this.y = y;
@@ -46,11 +46,11 @@ internal abstract class PropertyPanel : Panel
         this.y = y;
     }
 
-    protected abstract TextIdLabel CreateLabel(float x, float y, float width);
+    protected abstract ColoredLabel CreateLabel(float x, float y, float width);
 
-    protected abstract TextIdLabel CreateValueLabel(float x, float y, float width);
+    protected abstract ColoredLabel CreateValueLabel(float x, float y, float width);
 
-    protected abstract ValueEditor CreateEditor(float x, float y, float width);
+    protected abstract BarBase CreateEditor(float x, float y, float width);
 
     protected abstract EnumEditor CreateEnumEditor(float x, float y, float width);
 
@@ -76,7 +76,7 @@ internal abstract class PropertyPanel : Panel
             .OrderBy(p => p.Attribute.Order);
         foreach (var property in properties)
         {
-            TextIdLabel label = CreateLabel(0f, top, labelWidth);
+            ColoredLabel label = CreateLabel(0f, top, labelWidth);
             label.TextId = property.Attribute.Order;
             AddChild(label);
             Widget editor;
@@ -88,7 +88,7 @@ internal abstract class PropertyPanel : Panel
             }
             else
             {
-                ValueEditor valueEditor = CreateEditor(labelWidth + colGap, top, width - labelWidth - colGap);
+                BarBase valueEditor = CreateEditor(labelWidth + colGap, top, width - labelWidth - colGap);
                 valueEditor.BindProperty(target, property.Info);
                 editor = valueEditor;
             }
@@ -132,7 +132,7 @@ internal abstract class PropertyPanel : Panel
         }
     }
 
-    private float AddLabel(TextIdLabel label, uint key)
+    private float AddLabel(ColoredLabel label, uint key)
     {
         label.TextId = key;
         AddChild(label);

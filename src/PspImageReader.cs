@@ -19,7 +19,7 @@ class PspImageReader
         ValidateImageInfo(info);
 
         bool hasMask = true;
-        if ((info.Contents & (uint)GraphicContents.FlatImage) != 0u)
+        if ((info.Contents & (uint)ImageFlags.FlatImage) != 0u)
         {
             hasMask = false;
         }
@@ -148,12 +148,12 @@ class PspImageReader
             throw new EngineException(StringTable.Get(26437));
         }
 
-        if ((info.Contents & (uint)GraphicContents.RasterLayers) == 0u)
+        if ((info.Contents & (uint)ImageFlags.RasterLayers) == 0u)
         {
             throw new EngineException(StringTable.Get(26547));
         }
 
-        if ((info.Contents & (uint)GraphicContents.AlphaChannels) == (uint)GraphicContents.AlphaChannels)
+        if ((info.Contents & (uint)ImageFlags.AlphaChannels) == (uint)ImageFlags.AlphaChannels)
         {
             throw new EngineException(StringTable.Get(26499));
         }
@@ -196,7 +196,7 @@ class PspImageReader
         LogLayer(layer);
     }
 
-    private void ValidateLayerBitmapInfo(BinaryReader reader, LayerBitmapInfo header, bool hasMask)
+    private void ValidateLayerBitmapInfo(BinaryReader reader, LayerHeader header, bool hasMask)
     {
         if (hasMask)
         {
@@ -310,15 +310,15 @@ class PspImageReader
         layer.Extra10 = reader.ReadBytes(4);
         SkipToEnd(reader, layerStart, layer.Length);
         ValidateLayer(reader, layer, info);
-        LayerBitmapInfo bitmapInfo = ReadLayerBitmapInfo(reader);
-        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & (uint)GraphicContents.FlatImage) == 0u);
+        LayerHeader bitmapInfo = ReadLayerBitmapInfo(reader);
+        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & (uint)ImageFlags.FlatImage) == 0u);
         ReadChannels(reader, layer.SavedImageRect, (CompressionMode)info.Compression, bitmapInfo.ChannelCount, image);
         SkipToEnd(reader, blockStart, block.BlockLength);
     }
 
-    private LayerBitmapInfo ReadLayerBitmapInfo(BinaryReader reader)
+    private LayerHeader ReadLayerBitmapInfo(BinaryReader reader)
     {
-        LayerBitmapInfo header = new LayerBitmapInfo();
+        LayerHeader header = new LayerHeader();
         long start = reader.BaseStream.Position;
         header.Length = reader.ReadUInt32();
         header.BitmapCount = reader.ReadUInt16();
@@ -327,7 +327,7 @@ class PspImageReader
         return header;
     }
 
-    private void ReadChannels(BinaryReader reader, Rect bounds, CompressionMode compression, int channelCount, PixelBuffer image)
+    private void ReadChannels(BinaryReader reader, Rect2 bounds, CompressionMode compression, int channelCount, PixelBuffer image)
     {
         for (int channel = 0; channel < channelCount; channel++)
         {
@@ -348,7 +348,7 @@ class PspImageReader
         }
     }
 
-    private void ReadChannel(BinaryReader reader, Rect bounds, CompressionMode compression,
+    private void ReadChannel(BinaryReader reader, Rect2 bounds, CompressionMode compression,
         PixelBuffer image)
     {
         ChannelHeader channel = new ChannelHeader();
@@ -394,7 +394,7 @@ class PspImageReader
         throw new EngineException(StringTable.Get(27538));
     }
 
-    private void ReadRawChannel(BinaryReader reader, Rect bounds, uint dataLength,
+    private void ReadRawChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
         uint channelOffset, PixelBuffer image)
     {
         uint pixelCount = (uint)((bounds.Right - bounds.Left) * (bounds.Bottom - bounds.Top));
@@ -426,7 +426,7 @@ class PspImageReader
         }
     }
 
-    private void ReadRleChannel(BinaryReader reader, Rect bounds, uint dataLength,
+    private void ReadRleChannel(BinaryReader reader, Rect2 bounds, uint dataLength,
         uint channelOffset, PixelBuffer image)
     {
         if (bounds.Left < 0 || bounds.Top < 0 || bounds.Right > image.PaddedWidth ||
@@ -524,9 +524,9 @@ class PspImageReader
         }
     }
 
-    private Rect ReadRect(BinaryReader reader)
+    private Rect2 ReadRect(BinaryReader reader)
     {
-        Rect rect = new Rect();
+        Rect2 rect = new Rect2();
         rect.Left = reader.ReadInt32();
         rect.Top = reader.ReadInt32();
         rect.Right = reader.ReadInt32();
@@ -572,7 +572,7 @@ class PspImageReader
         LogWriter.Instance.Write(String.Concat(StringTable.Get(4194), layer.MaskLinked, StringTable.Get(4160), layer.MaskDisabled, StringTable.Get(4263), layer.InvertMask, StringTable.Get(4230), layer.BlendRangeCount, StringTable.Get(20882)));
     }
 
-    private void LogLayerBitmapInfo(LayerBitmapInfo header)
+    private void LogLayerBitmapInfo(LayerHeader header)
     {
         if (!DebugOutput)
         {
@@ -592,7 +592,7 @@ class PspImageReader
         LogWriter.Instance.Write(String.Concat(StringTable.Get(4451), channel.Length, StringTable.Get(4512), channel.CompressedSize, StringTable.Get(4493), channel.UncompressedSize, StringTable.Get(4586), channel.BitmapType, StringTable.Get(4663), channel.ChannelType, StringTable.Get(20882)));
     }
 
-    private void LogRect(string name, Rect rect)
+    private void LogRect(string name, Rect2 rect)
     {
         if (!DebugOutput)
         {
@@ -654,63 +654,63 @@ class PspImageReader
             return;
         }
 
-        if ((contents & (uint)GraphicContents.RasterLayers) != 0u)
+        if ((contents & (uint)ImageFlags.RasterLayers) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4784));
         }
 
-        if ((contents & (uint)GraphicContents.VectorLayers) != 0u)
+        if ((contents & (uint)ImageFlags.VectorLayers) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4743));
         }
 
-        if ((contents & (uint)GraphicContents.AdjustmentLayers) != 0u)
+        if ((contents & (uint)ImageFlags.AdjustmentLayers) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4822));
         }
 
-        if ((contents & (uint)GraphicContents.Thumbnail) != 0u)
+        if ((contents & (uint)ImageFlags.Thumbnail) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4901));
         }
 
-        if ((contents & (uint)GraphicContents.ThumbnailTransparency) != 0u)
+        if ((contents & (uint)ImageFlags.ThumbnailTransparency) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4980));
         }
 
-        if ((contents & (uint)GraphicContents.Composite) != 0u)
+        if ((contents & (uint)ImageFlags.Composite) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4955));
         }
 
-        if ((contents & (uint)GraphicContents.CompositeTransparency) != 0u)
+        if ((contents & (uint)ImageFlags.CompositeTransparency) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5034));
         }
 
-        if ((contents & (uint)GraphicContents.FlatImage) != 0u)
+        if ((contents & (uint)ImageFlags.FlatImage) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5113));
         }
 
-        if ((contents & (uint)GraphicContents.Selection) != 0u)
+        if ((contents & (uint)ImageFlags.Selection) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5064));
         }
 
-        if ((contents & (uint)GraphicContents.FloatingSelectionLayer) != 0u)
+        if ((contents & (uint)ImageFlags.FloatingSelectionLayer) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5151));
         }
 
-        if ((contents & (uint)GraphicContents.AlphaChannels) != 0u)
+        if ((contents & (uint)ImageFlags.AlphaChannels) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5230));
         }
     }
 
-    private class Rect
+    private class Rect2
     {
         public int Left;
         public int Top;
@@ -754,15 +754,15 @@ class PspImageReader
     {
         public uint Length;
         public byte Type;
-        public Rect ImageRect;
-        public Rect SavedImageRect;
+        public Rect2 ImageRect;
+        public Rect2 SavedImageRect;
         public byte Opacity;
         public byte BlendMode;
         public byte Visible;
         public byte TransparencyProtected;
         public byte LinkGroup;
-        public Rect MaskRect;
-        public Rect SavedMaskRect;
+        public Rect2 MaskRect;
+        public Rect2 SavedMaskRect;
         public byte MaskLinked;
         public byte MaskDisabled;
         public byte InvertMask;
@@ -779,7 +779,7 @@ class PspImageReader
         public byte[] Extra10 = new byte[4];
     }
 
-    private class LayerBitmapInfo
+    private class LayerHeader
     {
         public uint Length;
         public ushort BitmapCount;
@@ -831,7 +831,7 @@ class PspImageReader
         Reserved3
     }
 
-    private enum GraphicContents : uint
+    private enum ImageFlags : uint
     {
         RasterLayers = 1u,
         VectorLayers = 2u,

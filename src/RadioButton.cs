@@ -12,11 +12,11 @@ class RadioButton : Button
       : this(data.RadioButton, key)
     {
     }
-    public RadioButton(ControlData.RadioButtonStyle style)
+    public RadioButton(ControlData.PressedStyle style)
       : this(style, StringRegistry.DefaultKey)
     {
     }
-    public RadioButton(ControlData.RadioButtonStyle style, uint key)
+    public RadioButton(ControlData.PressedStyle style, uint key)
       : base(style, key)
     {
         this.selected = false;
@@ -120,7 +120,7 @@ class RadioButton : Button
         }
     }
 
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         RgbaColor color;
         if (this.IsSelected)

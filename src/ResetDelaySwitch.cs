@@ -111,7 +111,7 @@ class ResetDelaySwitch : StatefulElement
     {
         base.Tick(delta);
 
-        if (!this.ContainsPoint(GameSession.Instance.Player.Position, PlayerCraft.Radius))
+        if (!this.ContainsPoint(GameSession.Instance.Player.Position, ShotController.Radius))
         {
             if (IsRepeatable == ScreenElement.YesNo.Yes || resetFade.Amount < 1)
             {
@@ -192,7 +192,7 @@ class ResetDelaySwitch : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
+    public override void DrawText(Renderer renderer, Renderer2 overlay, bool editing)
     {
         if (editing)
         {
@@ -209,9 +209,9 @@ class ResetDelaySwitch : StatefulElement
         get { return true; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
-        if (resetFade.Amount < 1 && this.ContainsPoint(craft.Position, PlayerCraft.Radius))
+        if (resetFade.Amount < 1 && this.ContainsPoint(craft.Position, ShotController.Radius))
         {
             sound.PlayTone(1, 4, 35, 1f);
             this.NotifyChildren(switchState, 32, 0);

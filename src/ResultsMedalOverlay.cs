@@ -150,7 +150,7 @@ internal class ResultsMedalOverlay : ScreenElement
         return false;
     }
 
-    public override bool IsInView(IViewport target, float x, float y)
+    public override bool IsInView(HitTestTarget target, float x, float y)
     {
         return true;
     }
@@ -159,11 +159,11 @@ internal class ResultsMedalOverlay : ScreenElement
     {
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
+    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
     {
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
+    public override void DrawText(Renderer renderer, Renderer2 overlay, bool editing)
     {
         RgbaColor color = new RgbaColor(textColor.RedF, textColor.GreenF, textColor.BlueF,
             GameSession.Instance.Hud.ApplyDepthFade(0.75f) * fader.InterpolateEased(0.75f, 1f)
@@ -233,7 +233,7 @@ internal class ResultsMedalOverlay : ScreenElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
     }
 }

@@ -56,7 +56,7 @@ internal class RingBatchPool
         return activeLongBatch;
     }
 
-    public void EndLongPass(IScreenRenderer renderer)
+    public void EndLongPass(Renderer2 renderer)
     {
         activeLongBatch.Accept(renderer);
         activeLongBatch = null;
@@ -76,7 +76,7 @@ internal class RingBatchPool
         return activeShortBatch;
     }
 
-    public void EndShortPass(IScreenRenderer renderer)
+    public void EndShortPass(Renderer2 renderer)
     {
         activeShortBatch.Accept(renderer);
         activeShortBatch = null;
@@ -137,7 +137,7 @@ internal class RingBatchPool
         }
     }
 
-    public void DrawBatches(IScreenRenderer renderer)
+    public void DrawBatches(Renderer2 renderer)
     {
         longRing[playbackIndex].Accept(renderer);
         shortRing[playbackIndex].Accept(renderer);

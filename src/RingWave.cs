@@ -27,7 +27,7 @@ class RingWave : WaveSpawner
             Vec2 point = new Vec2(0, 0, angle, 50);
             Vec2 start = point;
             start.Y = start.Y + launchOffset;
-            AddEntity(level, new FireworkRocket(level, start, new Vec2(0, -1),
+            AddEntity(level, new Hovercraft(level, start, new Vec2(0, -1),
                 new Vec2(0, -0.005f), point.Y, 100, nodeColour, linkColour, nodeSize, linkSize));
 
             angle += 36;

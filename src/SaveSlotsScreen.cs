@@ -22,7 +22,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
     {
         headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, 5u);
         AddItem(headerLabel, true);
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         slotButtons = new RadioButton[MaxSlots];
         for (uint i = 0u; i < MaxSlots; i++)
@@ -31,7 +31,7 @@ internal class SaveSlotsScreen : BaseMenuScreen
             AddItem(slotButtons[i], true);
         }
 
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         loadButton = new Button(HudTheme.Instance, 0u);
         AddItem(loadButton, true);
@@ -112,8 +112,8 @@ internal class SaveSlotsScreen : BaseMenuScreen
                 noticeDialog.ShowNotice(this, 16u, 0u);
                 return;
             }
-            TransitionTo(GameServices.Instance.NewSaveScreen, false);
-            GameServices.Instance.NewSaveScreen.SetText("");
+            TransitionTo(GameServices.Instance.ConfirmSaveScreen, false);
+            GameServices.Instance.ConfirmSaveScreen.SetText("");
             return;
         }
 
@@ -203,6 +203,6 @@ internal class SaveSlotsScreen : BaseMenuScreen
             noticeDialog.ShowNotice(this, 19u, 0u);
             return;
         }
-        TransitionTo(GameServices.Instance.HubMenuScreen, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 }

@@ -218,13 +218,13 @@ class ObjectPool<T> where T : SceneItem, new() {
         return created;
     }
 
-    public void Render(SpriteBatch batch, IScreenRenderer renderer, float x, float y, uint textureId, TextStyle style) {
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style) {
         batch.Begin(textureId, style);
         DrawItems(batch, x, y);
         batch.Accept(renderer);
     }
 
-    public void Render(SpriteBatch batch, IScreenRenderer renderer, float x, float y, uint textureId, TextStyle style, float alpha) {
+    public void Render(SpriteBatch batch, Renderer2 renderer, float x, float y, uint textureId, TextStyle style, float alpha) {
         batch.Begin(textureId, style);
         DrawItems(batch, x, y, alpha);
         batch.Accept(renderer);
@@ -356,7 +356,7 @@ abstract class Panel {
         }
     }
     
-    internal void DrawAllWith(Dialog dialog, IScreenRenderer renderer) {
+    internal void DrawAllWith(Dialog dialog, Renderer2 renderer) {
         foreach (Widget child in Children) {
             if (child.IsVisible) {
                 child.DrawOverlay(dialog, renderer, child.X, child.Y, child.Charge);
@@ -378,15 +378,15 @@ abstract class Panel {
 class AnchoredPanel : Panel {
     public const float UnsetValue = -1000000;
     
-    AnchoredPanel.VerticalAnchor VAlign;
-    AnchoredPanel.HorizontalAnchor HAlign;
+    AnchoredPanel.VerticalAlign2 VAlign;
+    AnchoredPanel.HorizontalAlign2 HAlign;
     float PanelWidth;
     float PanelHeight;
     
-    public AnchoredPanel(AnchoredPanel.VerticalAnchor vertical, float h) : this(vertical, UnsetValue, h, HorizontalAnchor.Left) {
+    public AnchoredPanel(AnchoredPanel.VerticalAlign2 vertical, float h) : this(vertical, UnsetValue, h, HorizontalAlign2.Left) {
     }
     
-    public AnchoredPanel(AnchoredPanel.VerticalAnchor vertical, float w, float h, AnchoredPanel.HorizontalAnchor horizontal) {
+    public AnchoredPanel(AnchoredPanel.VerticalAlign2 vertical, float w, float h, AnchoredPanel.HorizontalAlign2 horizontal) {
         VAlign = vertical;
         HAlign = horizontal;
         PanelWidth = w;
@@ -396,16 +396,16 @@ class AnchoredPanel : Panel {
     
     public override float X {
         get {
-            IViewport view = SessionRunner.Instance.Output.Camera;
+            HitTestTarget view = SessionRunner.Instance.Output.Camera;
 
             if (PanelWidth == UnsetValue) {
                 return view.Left;
             }
             
             switch (HAlign) {
-                case HorizontalAnchor.Left:
+                case HorizontalAlign2.Left:
                     return view.Left;
-                case HorizontalAnchor.Center:
+                case HorizontalAlign2.Center:
                     return view.Left + (view.Width - PanelWidth) / 2.0f;
                 default:
                     return view.Right - PanelWidth;
@@ -416,7 +416,7 @@ class AnchoredPanel : Panel {
     public override float Y {
         get {
             switch (VAlign) {
-                case VerticalAnchor.Top:
+                case VerticalAlign2.Top:
                     return SessionRunner.Instance.Output.Camera.Top;
                 default:
                     return SessionRunner.Instance.Output.Camera.Bottom - Height;
@@ -445,24 +445,24 @@ class AnchoredPanel : Panel {
         }
     }
 
-    public AnchoredPanel.VerticalAnchor VerticalAlign {
+    public AnchoredPanel.VerticalAlign2 VerticalAlign {
         get {
             return VAlign;
         }
     }
     
-    public AnchoredPanel.HorizontalAnchor HorizontalAlign {
+    public AnchoredPanel.HorizontalAlign2 HorizontalAlign {
         get {
             return HAlign;
         }
     }
     
-    public enum VerticalAnchor {
+    public enum VerticalAlign2 {
         Top,
         Bottom
     }
     
-    public enum HorizontalAnchor {
+    public enum HorizontalAlign2 {
         Left,
         Center,
         Right
@@ -472,7 +472,7 @@ class AnchoredPanel : Panel {
 class ColorBar : AnchoredPanel {
     ColorBar.ColorBarItem BarItem;
     
-    public ColorBar(float size, uint textId, uint texture) : base(AnchoredPanel.VerticalAnchor.Top, size) {
+    public ColorBar(float size, uint textId, uint texture) : base(AnchoredPanel.VerticalAlign2.Top, size) {
         BarItem = new ColorBar.ColorBarItem(size, textId, texture);
         AddChild(BarItem);
     }
@@ -517,7 +517,7 @@ abstract class Widget {
     bool Enabled;
     
     public abstract void DrawWidget(Dialog dialog, SpriteBatch batch, float x, float y, float charge);
-    public abstract void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge);
+    public abstract void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge);
     
     internal void SetParent(Panel p) {
         ParentPanel = p;
@@ -700,7 +700,7 @@ class RectItem : Widget {
         batch.DrawRectColored(0, x, y, Width, Height, color.ScaleAlphaPercent(dialog.Progress));
     }
 
-    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge) {
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge) {
     }
     
     public void ResetTextId() {
@@ -729,11 +729,11 @@ abstract class Entity {
     bool Visible;
     bool Enabled;
     float ChargeValue;
-    Entity.UpdateEffectHandler UpdateEffect;
-    Entity.DrawEffectHandler DrawEffect;
+    Entity.MovedHandler UpdateEffect;
+    Entity.ActionHandler DrawEffect;
 
     public abstract void Apply(MenuScreen screen, float x, float y, bool focused);
-    public abstract void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight);
+    public abstract void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight);
     public abstract bool IsBlocking { get; }
     public abstract bool Intersects(MenuScreen screen, float left, float top, float pointX, float pointY);
         
@@ -865,7 +865,7 @@ abstract class Entity {
         }
     }
     
-    internal void RunDrawEffect(IScreenRenderer renderer, float x, float y, float alpha) {
+    internal void RunDrawEffect(Renderer2 renderer, float x, float y, float alpha) {
         if (DrawEffect != null) {
             DrawEffect(renderer, x, y, alpha * ((Actor)Owner).ProgressFraction, this);
         }
@@ -927,7 +927,7 @@ abstract class Entity {
     
     internal virtual void OnBlur() {
     }
-    public delegate void UpdateEffectHandler(float x, float y, float charge, Entity entity);
-    public delegate void DrawEffectHandler(IScreenRenderer renderer, float x, float y, float alpha, Entity entity);
+    public delegate void MovedHandler(float x, float y, float charge, Entity entity);
+    public delegate void ActionHandler(Renderer2 renderer, float x, float y, float alpha, Entity entity);
     public delegate void EntityHandler(Entity entity);
 }

@@ -20,20 +20,20 @@ internal abstract class ScreenElement
 
 	public abstract void Tick(float elapsed);
 
-	public abstract bool IsInView(IViewport target, float x, float y);
+	public abstract bool IsInView(HitTestTarget target, float x, float y);
 
 	public abstract void Draw(Renderer renderer, IRenderTarget target, bool editing);
 
 	public abstract bool Collides { get; }
 	public abstract bool DeflectsDust { get; }
 
-	public abstract void Collide(PlayerCraft controller, ISoundOutput sound);
+	public abstract void Collide(ShotController controller, ClickInfo sound);
 
 	public abstract bool ContainsPoint(Vec2 point, float radius);
 
 	public abstract bool Overlaps(Vec2 min, Vec2 max);
 
-	public abstract void DrawOverlay(Renderer renderer, IScreenRenderer overlay);
+	public abstract void DrawOverlay(Renderer renderer, Renderer2 overlay);
 
 	public abstract ScreenElement OffsetBy(Vec2 offset);
 
@@ -42,9 +42,9 @@ internal abstract class ScreenElement
 
 	public enum SwitchStates : int
 	{
-		[TextId(178)]
+		[Code(178)]
 		Off = 0,
-		[TextId(179)]
+		[Code(179)]
 		On = 1
 	}
 
@@ -79,7 +79,7 @@ internal abstract class ScreenElement
 	{
 	}
 
-	public virtual void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
+	public virtual void DrawText(Renderer renderer, Renderer2 overlay, bool editing)
 	{ }
 
 	public void Deselect()
@@ -94,9 +94,9 @@ internal abstract class ScreenElement
 
 	public enum YesNo
 	{
-		[TextId(176)]
+		[Code(176)]
 		No = 0,
-		[TextId(177)]
+		[Code(177)]
 		Yes = 1
 	}
 }

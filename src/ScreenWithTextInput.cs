@@ -22,17 +22,17 @@ internal abstract class ScreenWithTextInput : BaseMenuScreen
     {
         base.OnInitialize();
 
-        AddItem(new MenuSpacer(HudTheme.Instance, 4f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 4f), true);
 
         headerLabel = new CachedTextDrawable(HudTheme.Instance.SmallTextStyle, GetTitleId());
         AddItem(headerLabel, true);
 
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
         textInput = new TextInput(HudTheme.Instance);
         textInput.AllowedChars = StringTable.Get(20673);
         textInput.MaxLength = 20u;
         AddItem(textInput, true);
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         okButton = new Button(HudTheme.Instance, 0u);
         AddItem(okButton, true);

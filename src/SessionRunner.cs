@@ -3,18 +3,18 @@ using System.IO;
 using System.Reflection;
 using OpenTK;
 
-internal class SessionRunner : IRunner
+internal class SessionRunner : RunnerBase
 {
     private static SessionRunner instance;
     private DateTime startTime;
     private Assembly callingAssembly;
     private ComponentBase layout;
     private DebugConsole console;
-    private ProfileStore profiles;
+    private Pipeline profiles;
     private Compositor compositor = new Compositor();
     private StringRegistry registry = new StringRegistry();
-    private LoadQueue loadQueue = new LoadQueue();
-    private GameWindowBase window;
+    private SettingsStore loadQueue = new SettingsStore();
+    private Encoder window;
     private IVoiceMixer voiceMixer;
     private Controller controller;
     private ButtonPoller buttonPoller = new ButtonPoller();
@@ -78,7 +78,7 @@ internal class SessionRunner : IRunner
 
             window = Application.CreateWindow();
             voiceMixer = Application.CreateVoiceMixer(!arguments.NoSoundOption);
-            profiles = new ProfileStore(Application.FileSystem);
+            profiles = new Pipeline(Application.FileSystem);
             if (arguments.ProfileOption)
             {
                 Profiler.Instance.Start();
@@ -175,7 +175,7 @@ internal class SessionRunner : IRunner
         }
     }
 
-    public ISettingsFile ProfileSettings { get { return profiles.Settings.Profile; } }
+    public ImageSource ProfileSettings { get { return profiles.Settings.Profile; } }
 
     public string LoadedProfileName { get { return profiles.LoadedProfileName; } }
 
@@ -185,31 +185,31 @@ internal class SessionRunner : IRunner
 
     public HostConsole ActiveConsole { get { return Application.HostConsole; } }
 
-    public ILogSink Log { get { return LogWriter.Instance; } }
+    public LogSinkBase Log { get { return LogWriter.Instance; } }
 
     public IRegistry Registry { get { return registry; } }
 
-    public ILoadQueue LoadQueue { get { return loadQueue; } }
+    public ISettings SettingsStore { get { return loadQueue; } }
 
     public IFileSystem FileSystem2 { get { return Application.FileSystem; } }
 
     public IFileSystem DocumentsFolder { get { return Application.DocumentsFolder; } }
 
-    public IAssetFolder Assets { get { return Application.ResourceProvider; } }
+    public IHost Assets { get { return Application.ResourceProvider; } }
 
     public ISession Session { get { return profiles; } }
 
-    public ISettingsFile SharedSettings { get { return profiles.Settings.Shared; } }
+    public ImageSource SharedSettings { get { return profiles.Settings.Shared; } }
 
-    public IGameWindow Output { get { return window; } }
+    public ITimed Output { get { return window; } }
 
-    public ITextMeasurer TextMeasurer { get { return window; } }
+    public FrameSink TextMeasurer { get { return window; } }
 
     public InputState Source { get { return window; } }
 
-    public ISoundOutput SoundOutput { get { return voiceMixer; } }
+    public ClickInfo SoundOutput { get { return voiceMixer; } }
 
-    public IShell Renderer { get { return Application.Shell; } }
+    public IRenderer Renderer { get { return Application.Shell; } }
 
     public void ShowConsole()
     {
@@ -236,9 +236,9 @@ internal class SessionRunner : IRunner
 
     internal Assembly CallingAssembly { get { return callingAssembly; } }
 
-    internal GameWindowBase ActiveWindow { get { return window; } }
+    internal Encoder ActiveWindow { get { return window; } }
 
-    internal ISheetStore SheetStore { get { return window; } }
+    internal IEngineBase SheetStore { get { return window; } }
 
     internal IVoiceMixer VoiceMixer { get { return voiceMixer; } }
 

@@ -17,25 +17,25 @@ class SettingsMenuScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 69u);
         AddItem(titleText, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         //Name edit
         nameInput = new TextInput(HudTheme.Instance);
         nameInput.AllowedChars = SessionRunner.Instance.InputState.Name;
         nameInput.MaxLength = SessionRunner.Instance.InputState.Version;
         AddItem(nameInput, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         editorButton = new Button(HudTheme.Instance.SecondaryButton, 70u);
         AddItem(editorButton, true);
         pasteButton = new Button(HudTheme.Instance.SecondaryButton, 71u);
         AddItem(pasteButton, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         //Name validation
         confirmButton = new Button(HudTheme.Instance, 0u);
         AddItem(confirmButton, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 1f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 1f), true);
         backButton = new Button(HudTheme.Instance.SecondaryButton, 4u);
         AddItem(backButton, true);
 
@@ -95,13 +95,13 @@ class SettingsMenuScreen : BaseMenuScreen
     {
         if (dialog == successDialog)
         {
-            TransitionTo(GameServices.Instance.HubMenuScreen, false);
+            TransitionTo(GameServices.Instance.ResultsScreen, false);
         }
     }
 
     public override void Close()
     {
-        TransitionTo(GameServices.Instance.HubMenuScreen, false);
+        TransitionTo(GameServices.Instance.ResultsScreen, false);
     }
 
     void PasteFromClipboard()

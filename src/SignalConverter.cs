@@ -161,17 +161,17 @@ class SignalConverter : StatefulElement
 
     public enum SignalConverterType
     {
-        [TextId(180u)]
+        [Code(180u)]
         NoChange = 0,
-        [TextId(181u)]
+        [Code(181u)]
         NotGate = 1,
-        [TextId(182u)]
+        [Code(182u)]
         OffSender = 2,
-        [TextId(183u)]
+        [Code(183u)]
         OnSender = 3,
-        [TextId(184u)]
+        [Code(184u)]
         OffOnSender = 4,
-        [TextId(185u)]
+        [Code(185u)]
         OnOffSender = 5,
     }
 }

@@ -146,7 +146,7 @@ class SignalCounter : StatefulElement
         }
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
+    public override void DrawText(Renderer renderer, Renderer2 overlay, bool editing)
     {
         if (editing)
         {

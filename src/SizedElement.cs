@@ -68,7 +68,7 @@ internal abstract class SizedElement : PositionedElement
         }
     }
 
-    public override bool IsInView(IViewport target, float offsetX, float offsetY)
+    public override bool IsInView(HitTestTarget target, float offsetX, float offsetY)
     {
         return target.IntersectsRect(base.X - offsetX, base.Y - offsetY, this.Width, this.Height, UiMetrics.InViewMargin);
     }
@@ -88,7 +88,7 @@ internal abstract class SizedElement : PositionedElement
         return point.X >= base.X - margin && point.X <= base.X + this.Width + margin && point.Y >= base.Y - margin && point.Y <= base.Y + this.Height + margin;
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer target)
+    public override void DrawOverlay(Renderer renderer, Renderer2 target)
     {
         if (!this.Selected)
         {
@@ -100,7 +100,7 @@ internal abstract class SizedElement : PositionedElement
         renderer.DrawOutlineLine(target, base.X + this.Width, base.Y, base.X + this.Width, base.Y + this.Height, true);
     }
 
-    public void DrawLabel(Renderer renderer, IScreenRenderer target, System.Text.StringBuilder text, RgbaColor color)
+    public void DrawLabel(Renderer renderer, Renderer2 target, System.Text.StringBuilder text, RgbaColor color)
     {
         float left = base.X;
         float top = base.Y;

@@ -8,7 +8,7 @@ class SliderControl : Entity
       : this(data.Slider)
     {
     }
-    public SliderControl(ControlData.SliderStyle style)
+    public SliderControl(ControlData.ToggleStyle style)
       : base(style)
     {
         this.drawCallback = style.DrawCallback;
@@ -181,7 +181,7 @@ class SliderControl : Entity
             this.rightRepeat = 0.0f;
     }
 
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         SliderControl.DrawCallback callback;
         if (this.drawCallback == null)
@@ -191,7 +191,7 @@ class SliderControl : Entity
         callback(renderer, x, y, screen.Progress, highlight, this);
     }
 
-    public static void DrawSlider(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider)
+    public static void DrawSlider(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider)
     {
         RgbaColor color = slider.TrackColor;
         if (highlight > 0.0)
@@ -270,5 +270,5 @@ class SliderControl : Entity
     private float leftRepeat;
     private float rightRepeat;
 
-    public delegate void DrawCallback(IScreenRenderer renderer, float x, float y, float alpha, float highlight, SliderControl slider);
+    public delegate void DrawCallback(Renderer2 renderer, float x, float y, float alpha, float highlight, SliderControl slider);
 }

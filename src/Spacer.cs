@@ -12,7 +12,7 @@ internal class Spacer : Widget
     {
     }
 
-    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge)
     {
     }
 }

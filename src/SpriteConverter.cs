@@ -17,7 +17,7 @@ internal class SpriteConverter
         {
             if (string.Equals(Path.GetExtension(file_name), ".tga", StringComparison.OrdinalIgnoreCase))
             {
-                image = new TgaImageReader(stream).ReadImage();
+                image = new PspThumbnailReader(stream).ReadImage();
             }
             else
             {

@@ -16,7 +16,7 @@ class SpriteLoader
         privNearest = nearest;
     }
 
-    public void LoadInto(uint sprite_id, ISheetStore engine)
+    public void LoadInto(uint sprite_id, IEngineBase engine)
     {
         using (new TraceScope(StringTable.Get(24618), StringTable.Get(24579), privPath))
         {

@@ -60,7 +60,7 @@ internal abstract class StatefulElement : SizedElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
     }
 

@@ -9,10 +9,10 @@ internal class StaticLabel : Button
     public StaticLabel(ControlData data, uint textId) : this(data.Title, textId)
     {
     }
-    public StaticLabel(ControlData.TitleStyle style) : this(style, StringRegistry.DefaultKey)
+    public StaticLabel(ControlData.ScrollbarStyle style) : this(style, StringRegistry.DefaultKey)
     {
     }
-    public StaticLabel(ControlData.TitleStyle style, uint textId) : base(style, textId)
+    public StaticLabel(ControlData.ScrollbarStyle style, uint textId) : base(style, textId)
     {
     }
     public override bool IsBlocking

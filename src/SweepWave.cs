@@ -14,7 +14,7 @@ class SweepWave : WaveSpawner
 
     protected override void BuildFormation(LevelMap level)
     {
-        IViewport cam = SessionRunner.Instance.Output.Camera;
+        HitTestTarget cam = SessionRunner.Instance.Output.Camera;
 
         float posY = cam.Bottom + 60;
         float burstY = cam.Top + cam.Height * 0.65f;
@@ -26,13 +26,13 @@ class SweepWave : WaveSpawner
         float nodeSize = UiMetrics.Instance.BronzeNodeSize;
         float linkSize = UiMetrics.Instance.BronzeLinkSize;
 
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.33f, posY), new Vec2(0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.33f, posY), new Vec2(0.15f, -0.50f),
             new Vec2(0, -0.005f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.66f, posY2), new Vec2(0.1f, -0.60f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 0.66f, posY2), new Vec2(0.1f, -0.60f),
             new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.33f, posY2), new Vec2(-0.1f, -0.60f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.33f, posY2), new Vec2(-0.1f, -0.60f),
             new Vec2(0, -0.01f), burstY2, 80, nodeColour, linkColour, nodeSize, linkSize));
-        AddEntity(level, new FireworkRocket(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.66f, posY), new Vec2(-0.15f, -0.50f),
+        AddEntity(level, new Hovercraft(level, new Vec2(cam.Left + cam.Width * 0.5f * 1.66f, posY), new Vec2(-0.15f, -0.50f),
             new Vec2(0, -0.005f), burstY, 80, nodeColour, linkColour, nodeSize, linkSize));
     }
 }

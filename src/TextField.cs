@@ -83,7 +83,7 @@ internal class TextField : Widget
         batch.DrawRectColored(0, x, y, Width, Height, color.ScaleAlphaPercent(dialog.Progress));
     }
 
-    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge)
     {
         renderer.DrawTextLayout(0u, Height * 0.8f, x, y, Width, Height, content, TextAlign.Center, TextStyle.Normal,
             new RgbaColor(255, 255, 255, 255).ScaleAlphaPercent(dialog.Progress), CaretVisible, null);

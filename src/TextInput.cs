@@ -10,7 +10,7 @@ class TextInput : Entity
       : this(data.TextInput)
     {
     }
-    public TextInput(ControlData.TextInputStyle style)
+    public TextInput(ControlData.SliderStyle style)
       : base(style)
     {
         this.fontId = style.FontId;
@@ -222,7 +222,7 @@ class TextInput : Entity
     {
     }
 
-    public override void DrawEntity(MenuScreen screen, IScreenRenderer renderer, float x, float y, float highlight)
+    public override void DrawEntity(MenuScreen screen, Renderer2 renderer, float x, float y, float highlight)
     {
         RgbaColor color = this.ActiveColor;
         if (this.IsActive)

@@ -117,7 +117,7 @@ internal class ToggleGroup : RectItem
     {
     }
 
-    public virtual void DrawFrame(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open)
+    public virtual void DrawFrame(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open)
     {
     }
 
@@ -131,7 +131,7 @@ internal class ToggleGroup : RectItem
         }
     }
 
-    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge)
     {
         DrawFrame(dialog, renderer, x, y, charge, Width, Height, open);
         ToggleItem selected = FindSelected() as ToggleItem;

@@ -45,7 +45,7 @@ internal class ToggleItem : RectItem
     {
     }
 
-    public virtual void Draw(Dialog dialog, IScreenRenderer overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
+    public virtual void Draw(Dialog dialog, Renderer2 overlay, float x, float y, float charge, float width, float height, bool open, bool selected)
     {
     }
 
@@ -54,7 +54,7 @@ internal class ToggleItem : RectItem
         Render(dialog, batch, x, y, charge, Width, Height, false, selected);
     }
 
-    public override void DrawOverlay(Dialog dialog, IScreenRenderer renderer, float x, float y, float charge)
+    public override void DrawOverlay(Dialog dialog, Renderer2 renderer, float x, float y, float charge)
     {
         Draw(dialog, renderer, x, y, charge, Width, Height, false, selected);
     }

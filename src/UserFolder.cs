@@ -97,7 +97,7 @@ internal class UserFolder : IFileSystem
 }
 
 // the asset folder beside the exe (or the one given with -AssetPath); maps live in its "maps" folder
-internal class AssetFolder : IAssetFolder
+internal class AssetFolder : IHost
 {
     private const string MapFolder = "maps";
 

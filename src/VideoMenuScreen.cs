@@ -28,7 +28,7 @@ class VideoMenuScreen : BaseMenuScreen
 
         titleText = new CachedTextDrawable(HudTheme.Instance.LargeTextStyle, 59u);
         AddItem(titleText, true);
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         //Resolution
         resolutionLabel = new CachedTextDrawable(HudTheme.Instance, 60u);
@@ -44,11 +44,11 @@ class VideoMenuScreen : BaseMenuScreen
         fullscreenButton.SizeY *= 0.65f;
         fullscreenButton.FontSize *= 0.65f;
         AddItem(fullscreenButton, true);
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         //Fullscreen mode
         modePicker = new ChoicePicker(HudTheme.Instance, 62u);
-        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? ColorDepth.Blue : ColorDepth.Red;
+        modePicker.SelectedValue = SessionRunner.Instance.Output.DisplayModes.SupportsModes ? QualityLevel.Blue : QualityLevel.Red;
         modePicker.SizeY *= 0.65f;
         modePicker.FontSize *= 0.65f;
 
@@ -65,7 +65,7 @@ class VideoMenuScreen : BaseMenuScreen
             resolutionButtons[index].FontSize *= 0.65f;
             AddItem(resolutionButtons[index], true);
         }
-        AddItem(new MenuSpacer(HudTheme.Instance), true);
+        AddItem(new Spacer2(HudTheme.Instance), true);
 
         previousLabel = new StaticLabel(HudTheme.Instance, 82u);
         AddItem(previousLabel, true);
@@ -79,7 +79,7 @@ class VideoMenuScreen : BaseMenuScreen
         vsyncPicker.SizeY *= 0.65f;
         vsyncPicker.FontSize *= 0.65f;
         AddItem(vsyncPicker, true);
-        AddItem(new MenuSpacer(HudTheme.Instance, 2f), true);
+        AddItem(new Spacer2(HudTheme.Instance, 2f), true);
 
         applyButton = new Button(HudTheme.Instance.SecondaryButton, 65u);
         AddItem(applyButton, true);
@@ -104,7 +104,7 @@ class VideoMenuScreen : BaseMenuScreen
     void RefreshResolutions()
     {
         resolutionNavigator.ClearLabels();
-        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.DisplayModes.GetModes((ColorDepth)modePicker.SelectedValue))
+        foreach (ResolutionChoice mode in SessionRunner.Instance.Output.DisplayModes.GetModes((QualityLevel)modePicker.SelectedValue))
             resolutionNavigator.AddLabel(mode.ToString());
 
         SelectCurrentResolution();
@@ -137,11 +137,11 @@ class VideoMenuScreen : BaseMenuScreen
             RadioButton selected = resolutionButtons[0].SelectedButton;
             if (selected == null)
             {
-                TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+                TransitionTo(GameServices.Instance.AudioMenuScreen, false);
             }
             else if (selected.TextBuilder.ToString() == SessionRunner.Instance.Output.DisplayModes.CurrentMode.ToString())
             {
-                TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+                TransitionTo(GameServices.Instance.AudioMenuScreen, false);
             }
             else
             {
@@ -161,7 +161,7 @@ class VideoMenuScreen : BaseMenuScreen
     {
         SessionRunner.Instance.Output.ScreenScale = originalScale;
         SessionRunner.Instance.Output.DisplayModes.VerticalSync = originalVerticalSync;
-        TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+        TransitionTo(GameServices.Instance.AudioMenuScreen, false);
     }
 
     public override void OnItemChanged(Entity item)
@@ -186,7 +186,7 @@ class VideoMenuScreen : BaseMenuScreen
         {
             SessionRunner.Instance.Output.DisplayModes.ApplyMode();
 
-            TransitionTo(GameServices.Instance.OptionsMenuScreen, false);
+            TransitionTo(GameServices.Instance.AudioMenuScreen, false);
         }
     }
 

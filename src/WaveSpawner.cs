@@ -8,7 +8,7 @@ abstract class WaveSpawner : ScreenElement
 
 
     private Tween fade;
-    private List<FireworkRocket> rockets = new List<FireworkRocket>();
+    private List<Hovercraft> rockets = new List<Hovercraft>();
 
 
     public WaveSpawner(LevelMap level)
@@ -30,7 +30,7 @@ abstract class WaveSpawner : ScreenElement
         else
             LevelProgress.Instance.NextFlyoverWanders = false;
     }
-    protected void AddEntity(LevelMap level, FireworkRocket rocket)
+    protected void AddEntity(LevelMap level, Hovercraft rocket)
     {
         rockets.Add(rocket);
         level.AddObjectEntity(Guid.NewGuid().ToString(), rocket);
@@ -49,7 +49,7 @@ abstract class WaveSpawner : ScreenElement
         return false;
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer overlay)
+    public override void DrawOverlay(Renderer renderer, Renderer2 overlay)
     {
     }
 
@@ -70,7 +70,7 @@ abstract class WaveSpawner : ScreenElement
 
         bool hasStartedAnimating = false;
         bool allFinished = true;
-        foreach (FireworkRocket rocket in rockets)
+        foreach (Hovercraft rocket in rockets)
         {
             if (rocket.IsFlying)
                 hasStartedAnimating = true;
@@ -88,7 +88,7 @@ abstract class WaveSpawner : ScreenElement
             GameSession.Instance.Player.SetState(ReturnToStartState.Instance);
     }
 
-    public override bool IsInView(IViewport target, float x, float y)
+    public override bool IsInView(HitTestTarget target, float x, float y)
     {
         return true;
     }
@@ -97,7 +97,7 @@ abstract class WaveSpawner : ScreenElement
     {
     }
 
-    public override void DrawText(Renderer renderer, IScreenRenderer overlay, bool editing)
+    public override void DrawText(Renderer renderer, Renderer2 overlay, bool editing)
     {
         RgbaColor colour = new RgbaColor(0.5f, 1, 1, fade.EasedAmount * 0.90f);
 
@@ -114,7 +114,7 @@ abstract class WaveSpawner : ScreenElement
         get { return false; }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
     }
 }

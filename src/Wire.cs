@@ -133,7 +133,7 @@ internal class Wire : ScreenElement
         this.glow.Amount -= 0.025f;
     }
 
-    public override bool IsInView(IViewport target, float offsetX, float offsetY)
+    public override bool IsInView(HitTestTarget target, float offsetX, float offsetY)
     {
         return target.IntersectsBox(this.start.X - offsetX, this.start.Y - offsetY, this.end.X - offsetX, this.end.Y - offsetY, UiMetrics.InViewMargin);
     }
@@ -182,10 +182,10 @@ internal class Wire : ScreenElement
         }
     }
 
-    public override void Collide(PlayerCraft craft, ISoundOutput sound)
+    public override void Collide(ShotController craft, ClickInfo sound)
     {
         Vec2 hit = new Vec2(craft.Position);
-        if (this.TryHitPoint(craft.Position, PlayerCraft.Radius, out hit))
+        if (this.TryHitPoint(craft.Position, ShotController.Radius, out hit))
         {
             this.glow.Amount = 1f;
             craft.Bounce(hit, sound, false, 0.65f);
@@ -213,7 +213,7 @@ internal class Wire : ScreenElement
         return Geometry2.TryFindClosest(point, tolerance, this.start, this.end, out closest);
     }
 
-    public override void DrawOverlay(Renderer renderer, IScreenRenderer target)
+    public override void DrawOverlay(Renderer renderer, Renderer2 target)
     {
         if (!this.Selected)
         {

@@ -7,9 +7,9 @@ public class EditorTests
     private static readonly HudOverlayRenderer view = new HudOverlayRenderer(false);
 
     // a pointer drag from (x1, y1) to (x2, y2), as the editor screen hands it to a tool
-    private static PointerState Drag(float x1, float y1, float x2, float y2)
+    private static BoundingBox Drag(float x1, float y1, float x2, float y2)
     {
-        return new PointerState(true, x1, y1, 0, x2, y2);
+        return new BoundingBox(true, x1, y1, 0, x2, y2);
     }
 
     private static uint CountAll(EditableLevelMap map)
@@ -25,7 +25,7 @@ public class EditorTests
         EditableLevelMap map = new EditableLevelMap();
         foreach (float y in heights)
         {
-            new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, y, 50f, y));
+            new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, y, 50f, y));
         }
         map.ClearSelection();
         return map;
@@ -35,7 +35,7 @@ public class EditorTests
     public void PlacedWireIsUndoneAndRedone()
     {
         EditableLevelMap map = new EditableLevelMap();
-        new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
+        new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, 0f, 50f, 20f));
         Wire wire = (Wire)map.PropertyTarget;
         Assert.Equal(50f, wire.start.X);
         Assert.Equal(0f, wire.end.X);
@@ -51,13 +51,13 @@ public class EditorTests
     [Fact]
     public void EveryPlacingToolPlacesUndoably()
     {
-        IconPainter.ToolIcon[] tools =
+        IconPainter.IconBase[] tools =
         {
-            new IconPainter.WireIcon(24f, 0f), new IconPainter.BarrierIcon(24f, 0f), new IconPainter.BumperIcon(24f, 0f),
-            new IconPainter.TintZoneIcon(24f, 0f), new IconPainter.ExitPortalIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
-            new IconPainter.TextLabelIcon(24f, 0f),
-            new IconPainter.ColorBandIcon(24f, 0f), new IconPainter.TimedSwitchIcon(24f, 0f), new IconPainter.PressurePadIcon(24f, 0f),
-            new IconPainter.SignalConverterIcon(24f, 0f), new IconPainter.DelaySwitchIcon(24f, 0f), new IconPainter.CounterIcon(24f, 0f),
+            new IconPainter.SaveIcon(24f, 0f), new IconPainter.DeleteIcon(24f, 0f), new IconPainter.CopyIcon(24f, 0f),
+            new IconPainter.HighlightIcon(24f, 0f), new IconPainter.StorageIcon(24f, 0f, LevelMap.MapStorageLocations.DocumentStorage),
+            new IconPainter.LogIcon(24f, 0f),
+            new IconPainter.CrossIcon(24f, 0f), new IconPainter.LockIcon(24f, 0f), new IconPainter.SignalIcon(24f, 0f),
+            new IconPainter.SwitchIcon(24f, 0f), new IconPainter.GateIcon(24f, 0f), new IconPainter.ToggleBarIcon(24f, 0f),
         };
         EditableLevelMap map = new EditableLevelMap();
         for (int index = 0; index < tools.Length; index++)
@@ -66,7 +66,7 @@ public class EditorTests
             Assert.Equal(1u, map.SelectedCount);
         }
         Assert.Equal((uint)tools.Length, CountAll(map));
-        foreach (IconPainter.ToolIcon tool in tools)
+        foreach (IconPainter.IconBase tool in tools)
         {
             map.Undo();
         }
@@ -76,13 +76,13 @@ public class EditorTests
     [Fact]
     public void TheToolInUseIsTheSelectedItemOfTheSelectedGroup()
     {
-        SidePanel toolbar = new SidePanel(SidePanel.DockSide.Top, 48f);
-        IconPainter.ToolGroupIcon selectGroup = new IconPainter.ToolGroupIcon(0f);
-        IconPainter.ToolGroupIcon editGroup = new IconPainter.ToolGroupIcon(24f);
+        IconControl toolbar = new IconControl(IconControl.IconStyle.Top, 48f);
+        IconPainter.ForwardingIcon selectGroup = new IconPainter.ForwardingIcon(0f);
+        IconPainter.ForwardingIcon editGroup = new IconPainter.ForwardingIcon(24f);
         toolbar.AddChild(selectGroup);
         toolbar.AddChild(editGroup);
-        IconPainter.ToolIcon selectTool = new IconPainter.SelectIcon(24f, 0f, SelectMode.Replace);
-        IconPainter.ToolIcon wireTool = new IconPainter.WireIcon(24f, 24f);
+        IconPainter.IconBase selectTool = new IconPainter.ModifierIcon(24f, 0f, SelectMode.Replace);
+        IconPainter.IconBase wireTool = new IconPainter.SaveIcon(24f, 24f);
         selectGroup.AddChild(selectTool);
         editGroup.AddChild(wireTool);
         editGroup.Select();
@@ -90,7 +90,7 @@ public class EditorTests
         wireTool.Select();
 
         EditableLevelMap map = new EditableLevelMap();
-        IconPainter.IEditorTool tool = selectGroup.ActiveGroup as IconPainter.IEditorTool;
+        IconPainter.IIconRenderer tool = selectGroup.ActiveGroup as IconPainter.IIconRenderer;
         tool.Place(view, map, Drag(0f, 0f, 50f, 0f));
         Assert.Equal(1u, CountAll(map));
         selectGroup.Select();
@@ -103,7 +103,7 @@ public class EditorTests
         EditableLevelMap map = MapWithWires(0f);
         map.Undo();
         map.Undo();
-        new IconPainter.WireIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
+        new IconPainter.SaveIcon(24f, 0f).Place(view, map, Drag(0f, 50f, 50f, 50f));
         map.Redo();
         Assert.Equal(1u, CountAll(map));
     }
@@ -152,7 +152,7 @@ public class EditorTests
     {
         EditableLevelMap map = MapWithWires(0f);
         map.SelectAll();
-        ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
+        StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
         editor.BindProperty(map.PropertyTarget, typeof(Wire).GetProperty("OffsetX"));
         editor.SetContent("20");
         Assert.True(editor.TryCommit());
@@ -173,7 +173,7 @@ public class EditorTests
         {
             EditableLevelMap map = MapWithWires(0f);
             map.SelectAll();
-            ElementPropertyPanel.ValueField editor = new ElementPropertyPanel.ValueField(0f, 0f, 50f, 8f);
+            StatusGauge.LevelBar editor = new StatusGauge.LevelBar(0f, 0f, 50f, 8f);
             editor.BindProperty(map.PropertyTarget, typeof(Wire).GetProperty("OffsetX"));
             editor.SetContent("2.5");
             Assert.True(editor.TryCommit());

@@ -19,7 +19,7 @@ public class FormatTests
             stream.Write(part, 0, part.Length);
         }
         stream.Position = 0;
-        return new TgaImageReader(stream).ReadImage();
+        return new PspThumbnailReader(stream).ReadImage();
     }
 
     [Fact]

@@ -46,7 +46,7 @@ public class MenuTests
         {
         }
 
-        public override void Render(IScreenRenderer renderer)
+        public override void Render(Renderer2 renderer)
         {
         }
 
@@ -66,7 +66,7 @@ public class MenuTests
             for (int frame = 0; frame < 2000 && !(Current == screen && screen.Progress >= 100f); frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
-                ((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
+                ((SettingsStore)SessionRunner.Instance.SettingsStore).LoadNext();
             }
             Assert.Same(screen, Current);
             return screen;
@@ -86,7 +86,7 @@ public class MenuTests
             for (int frame = 0; frame < 2000 && Current == GameServices.Instance.ProgressScreen; frame++)
             {
                 SessionRunner.Instance.Compositor.Update();
-                ((LoadQueue)SessionRunner.Instance.LoadQueue).LoadNext();
+                ((SettingsStore)SessionRunner.Instance.SettingsStore).LoadNext();
             }
             return Current;
         }
@@ -137,7 +137,7 @@ public class MenuTests
         try
         {
             Application.FileSystem = new UserFolder((string)domain.GetData("folder"));
-            ProfileStore existing = new ProfileStore(Application.FileSystem);
+            Pipeline existing = new Pipeline(Application.FileSystem);
             foreach (string save in (string[])domain.GetData("saves"))
             {
                 existing.SaveProfile(save);
@@ -163,8 +163,8 @@ public class MenuTests
     {
         Run(driver =>
         {
-            Assert.Same(GameServices.Instance.HubMenuScreen, driver.Load());
-            ILoadQueue settings = SessionRunner.Instance.LoadQueue;
+            Assert.Same(GameServices.Instance.ResultsScreen, driver.Load());
+            ISettings settings = SessionRunner.Instance.SettingsStore;
             Assert.False(settings.IsLoading());
             Assert.Equal(settings.QueuedCount, settings.LoadedCount);
             Assert.Equal("Ann", SessionRunner.Instance.Session.LastSavedName);
@@ -178,12 +178,12 @@ public class MenuTests
         Run(driver =>
         {
             ISession session = SessionRunner.Instance.Session;
-            Assert.Same(GameServices.Instance.NewSaveScreen, driver.Load());
-            driver.Type(driver.Reach(GameServices.Instance.NewSaveScreen), "Ann");
-            driver.Reach(GameServices.Instance.NewsSignupScreen);
+            Assert.Same(GameServices.Instance.ConfirmSaveScreen, driver.Load());
+            driver.Type(driver.Reach(GameServices.Instance.ConfirmSaveScreen), "Ann");
+            driver.Reach(GameServices.Instance.ProfileNameScreen);
             Assert.Equal(1u, session.SlotCount);
 
-            HubMenuScreen hub = driver.Open(GameServices.Instance.HubMenuScreen);
+            ResultsScreen hub = driver.Open(GameServices.Instance.ResultsScreen);
             hub.OnItemActivated(Item<Button>(hub));
             SaveSlotsScreen slots = driver.Reach(GameServices.Instance.SaveSlotsScreen);
             slots.OnItemActivated(Item<Button>(slots, 2));
@@ -215,7 +215,7 @@ public class MenuTests
         Run(driver =>
         {
             driver.Load();
-            NewSaveScreen newSave = driver.Open(GameServices.Instance.NewSaveScreen);
+            ConfirmSaveScreen newSave = driver.Open(GameServices.Instance.ConfirmSaveScreen);
             driver.Type(newSave, "Ann");
             driver.Confirm();
             driver.Reach(newSave);
@@ -229,12 +229,12 @@ public class MenuTests
         string folder = Run(driver =>
         {
             driver.Load();
-            AudioMenuScreen audio = driver.Open(GameServices.Instance.AudioMenuScreen);
+            OptionsPanel audio = driver.Open(GameServices.Instance.OptionsPanel);
             Item<SliderControl>(audio).Percent = 35f;
             Assert.Equal(35f, SessionRunner.Instance.SoundOutput.MasterVolume);
         }, "Ann");
 
-        ProfileStore restarted = new ProfileStore(new UserFolder(folder));
+        Pipeline restarted = new Pipeline(new UserFolder(folder));
         restarted.SaveProfile("Ann");
         Assert.Equal(35, restarted.Settings.Profile.GetInt(StringTable.Get(1556), 0));
     }

@@ -33,7 +33,7 @@ public class PlatformTests
     public void SaveProfilesAreCreatedListedRenamedDeletedAndLoadedFromDisk()
     {
         UserFolder folder = NewFolder();
-        ProfileStore session = new ProfileStore(folder);
+        Pipeline session = new Pipeline(folder);
         Assert.False(session.IsProfileLoaded);
         session.SaveProfile("Bob");
         session.SaveProfile("Ann/1");
@@ -42,7 +42,7 @@ public class PlatformTests
         Assert.False(session.RenameProfile("Bob", "Cat"));
         Assert.Equal("Cat", session.LastSavedName);
 
-        ProfileStore restarted = new ProfileStore(folder);
+        Pipeline restarted = new Pipeline(folder);
         Assert.Equal(2u, restarted.SlotCount);
         Assert.Equal("Bob", restarted.GetProfileName(0));
         Assert.Equal("Cat", restarted.GetProfileName(1));
@@ -51,20 +51,20 @@ public class PlatformTests
         Assert.Equal(42, restarted.Settings.Profile.GetInt("best", 0));
         Assert.True(restarted.DeleteProfile("Bob"));
         Assert.False(restarted.LoadProfile("Bob"));
-        Assert.Equal(1u, new ProfileStore(folder).SlotCount);
+        Assert.Equal(1u, new Pipeline(folder).SlotCount);
     }
 
     [Fact]
     public void SettingsAreReadBackAfterTheStoreRestarts()
     {
         UserFolder folder = NewFolder();
-        ProfileStore session = new ProfileStore(folder);
+        Pipeline session = new Pipeline(folder);
         session.Settings.Shared.SetValue(StringTable.Get(1556), 40);
         session.SaveProfile("Ann");
         session.Settings.Profile.SetValue(StringTable.Get(1538), 25);
         session.Settings.Profile.SetValue(StringTable.Get(342), 99, false);
 
-        ProfileStore restarted = new ProfileStore(folder);
+        Pipeline restarted = new Pipeline(folder);
         Assert.Equal(40, restarted.Settings.Shared.GetInt(StringTable.Get(1556), 100));
         restarted.SaveProfile("Ann");
         Assert.Equal(25, restarted.Settings.Profile.GetInt(StringTable.Get(1538), 80));

@@ -13,7 +13,7 @@ public class SoundTests
         AssetLocator.Instance.SetRoot(Path.Combine(Path.GetDirectoryName(new Uri(typeof(SoundTests).Assembly.CodeBase).LocalPath), "assets"));
         Application.FileSystem = new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceSound-" + Guid.NewGuid().ToString("N")));
         SetRunner("layout", new DefaultLayout());
-        SetRunner("profiles", new ProfileStore(Application.FileSystem));
+        SetRunner("profiles", new Pipeline(Application.FileSystem));
     }
 
     private static void SetRunner(string field, object value)

@@ -14,7 +14,7 @@ public class UiTests
     {
         // what SessionRunner.Launch sets up before the window opens (no window is opened here)
         SetUp("layout", new DefaultLayout());
-        SetUp("profiles", new ProfileStore(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
+        SetUp("profiles", new Pipeline(new UserFolder(Path.Combine(Path.GetTempPath(), "RetroRatRaceUiTests-" + Guid.NewGuid().ToString("N")))));
         SetUp("window", Application.CreateWindow());
     }
 
@@ -72,9 +72,9 @@ public class UiTests
         public override void Activate() { Activations++; }
         public override void Refresh() { }
         public override void Deactivate() { }
-        public override void Render(IScreenRenderer renderer) { }
+        public override void Render(Renderer2 renderer) { }
         public override bool IsActive { get { return true; } }
-        public override void OnPointerDown(uint button, PointerState box) { Presses++; }
+        public override void OnPointerDown(uint button, BoundingBox box) { Presses++; }
     }
 
     private class CountingField : TextField
@@ -94,7 +94,7 @@ public class UiTests
 
         public override void OnStart()
         {
-            AnchoredPanel panel = new AnchoredPanel(AnchoredPanel.VerticalAnchor.Top, 20f);
+            AnchoredPanel panel = new AnchoredPanel(AnchoredPanel.VerticalAlign2.Top, 20f);
             panel.AddChild(Field);
             panel.AddChild(Other);
             AddPanel(panel);
@@ -102,7 +102,7 @@ public class UiTests
 
         public override void OnActivate() { }
         public override void OnPreUpdate(bool hover) { }
-        public override void OnDraw(IScreenRenderer renderer) { }
+        public override void OnDraw(Renderer2 renderer) { }
         public override void Deactivate() { }
         public override void OnCommit(Widget widget) { Committed.Add(widget); }
     }
@@ -179,7 +179,7 @@ public class UiTests
         }
         Assert.Equal(100f, second.Progress);
         Assert.Equal(50f, first.Progress);
-        compositor.OnPrimaryDown(0, new PointerState(true, 1f, 2f, 0L, 1f, 2f));
+        compositor.OnPrimaryDown(0, new BoundingBox(true, 1f, 2f, 0L, 1f, 2f));
         Assert.Equal(1, second.Presses);
         Assert.Equal(0, first.Presses);
     }
@@ -208,7 +208,7 @@ public class UiTests
         dialog.Field.Activate();
         // the pointer rests on the other field, as the frame's hover test found it
         typeof(Dialog).GetField("m_hoverWidget", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, dialog.Other);
-        dialog.OnPointerUp(0, new PointerState(false, dialog.Other.X + 1f, dialog.Other.Y + 1f, 0L, dialog.Other.X + 1f, dialog.Other.Y + 1f));
+        dialog.OnPointerUp(0, new BoundingBox(false, dialog.Other.X + 1f, dialog.Other.Y + 1f, 0L, dialog.Other.X + 1f, dialog.Other.Y + 1f));
         Assert.True(dialog.IsFocused(dialog.Other));
         Assert.Equal(1, dialog.Field.Deactivations);
         Assert.Equal(0, dialog.Other.Deactivations);

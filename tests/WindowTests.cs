@@ -67,7 +67,7 @@ public class WindowTests
         {
         }
 
-        public override void Render(IScreenRenderer renderer)
+        public override void Render(Renderer2 renderer)
         {
         }
 
@@ -90,7 +90,7 @@ public class WindowTests
     // queues a sheet file and lets the queue load it, as the loading screen does
     private static void Load(uint id, int file)
     {
-        LoadQueue settings = (LoadQueue)SessionRunner.Instance.LoadQueue;
+        SettingsStore settings = (SettingsStore)SessionRunner.Instance.SettingsStore;
         settings.DropPending();
         settings.AddSheet(id, StringTable.Get(file), false);
         while (settings.IsLoading())
@@ -102,7 +102,7 @@ public class WindowTests
     // the columns of the picture (in screen units) that are not black along the given screen row band
     private static float[] LitSpan(float top, float bottom)
     {
-        IViewport screen = SessionRunner.Instance.ActiveWindow.ScreenRect;
+        HitTestTarget screen = SessionRunner.Instance.ActiveWindow.ScreenRect;
         int[] view = new int[4];
         GL.GetInteger(GetPName.Viewport, view);
         float scale = view[3] / screen.Height;
@@ -129,7 +129,7 @@ public class WindowTests
     {
         Run(() =>
         {
-            GameWindowBase window = SessionRunner.Instance.ActiveWindow;
+            Encoder window = SessionRunner.Instance.ActiveWindow;
             Load(0u, 18525);
             Assert.True(window.HasSheet(0u));
             Assert.Equal(1024f, window.MeasureWidth(0u, 0u));
@@ -152,7 +152,7 @@ public class WindowTests
     {
         Run(() =>
         {
-            GameWindowBase window = SessionRunner.Instance.ActiveWindow;
+            Encoder window = SessionRunner.Instance.ActiveWindow;
             Load(2u, 18586);
             StringBuilder hello = new StringBuilder("Hello Rat Race");
             float width = window.MeasureTextWidth(2u, 20f, hello);
@@ -177,7 +177,7 @@ public class WindowTests
         Assert.Equal(FixedControl.MouseButton2, bindings.FindControlByMouseButton(MouseButton.Right));
         Assert.Equal(FixedControl.None, bindings.FindControlByKey(Key.LWin));
 
-        GameWindowBase window = Application.CreateWindow();
+        Encoder window = Application.CreateWindow();
         Assert.Equal("A", window.GetControlName(FixedControl.Key_A));
         Assert.Equal("Unknown", window.GetControlName((FixedControl)1000));
         Assert.True(window.IsReservedControl(FixedControl.Reserved_Joystick1_Back));
@@ -188,7 +188,7 @@ public class WindowTests
     [Fact]
     public void TheQueueCountsWhatIsRegisteredAndLoadedAndDropsWhatIsStopped()
     {
-        LoadQueue settings = new LoadQueue();
+        SettingsStore settings = new SettingsStore();
         int made = 0;
         settings.AddSheet(5u, (id, engine) => made++);
         settings.AddSheet(6u, (id, engine) => made++);
@@ -209,7 +209,7 @@ public class WindowTests
     [Fact]
     public void TheViewportIsCentredAndHitTestsRectanglesAndCircles()
     {
-        Viewport viewport = new Viewport(() => { });
+        Scheduler viewport = new Scheduler(() => { });
         viewport.Resize(800f, 480f, 0f);
         viewport.MoveTo(-400f, -240f, 0f);
         Assert.Equal(400f, viewport.Right);

@@ -29,7 +29,7 @@ public class WorldTests
 
     private static void LoadProfile()
     {
-        ProfileStore profiles = new ProfileStore(new UserFolder(Path.Combine(Root, "user")));
+        Pipeline profiles = new Pipeline(new UserFolder(Path.Combine(Root, "user")));
         profiles.SaveProfile("Tester");
         SetRunner("profiles", profiles);
     }
@@ -41,7 +41,7 @@ public class WorldTests
     }
 
     // steers the craft ahead for the given frames as the steering state does, colliding with the map
-    private static void Fly(PlayerCraft craft, LevelMap map, int frames, Func<bool> until)
+    private static void Fly(ShotController craft, LevelMap map, int frames, Func<bool> until)
     {
         for (int i = 0; i < frames && !until(); i++)
         {
@@ -61,10 +61,10 @@ public class WorldTests
         map.StartAngle = 90f;
         map.GoldThreshold = 5.5f;
         map.AddConnector("a", new Wire(map, 0f, 0f, 10f, 0f));
-        map.AddConnector("b", new Barrier(map, 10f, 0f, 10f, 10f, ScreenElement.SwitchStates.Off));
-        map.AddConnector("c", new Bumper(map, 0f, 10f, 10f, 10.5f, 0.25f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
-        map.AddLink("d", new SignalLink(map, 1f, 1f, 5f, 5f));
-        map.AddLink("e", new ColorLine(map, 2f, 2f, 8f, 8f, Colors.Red, 40f));
+        map.AddConnector("b", new Switch(map, 10f, 0f, 10f, 10f, ScreenElement.SwitchStates.Off));
+        map.AddConnector("c", new Switch2(map, 0f, 10f, 10f, 10.5f, 0.25f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
+        map.AddLink("d", new TimedSwitch(map, 1f, 1f, 5f, 5f));
+        map.AddLink("e", new ColorTintZone(map, 2f, 2f, 8f, 8f, Colors.Red, 40f));
         map.AddObjectEntity("f", new TextLabel(map, 1f, 2f, 30f, 8f, "Hello", Colors.Yellow, 75f));
         map.AddObjectEntity("g", new SignalCounter(map, 20f, 20f, 4f, 4f, 3, ScreenElement.SwitchStates.Off));
         map.AddObjectEntity("h", new SignalConverter(map, 30f, 20f, 4f, 4f, SignalConverter.SignalConverterType.NotGate));
@@ -93,13 +93,13 @@ public class WorldTests
     {
         LevelMap map = new LevelMap();
         map.AddConnector("wall", new Wire(map, 30f, -20f, 30f, 20f));
-        PlayerCraft craft = new PlayerCraft();
+        ShotController craft = new ShotController();
         craft.Reset(90f);
 
         Fly(craft, map, 300, () => craft.Velocity.X < 0f);
 
         Assert.True(craft.Velocity.X < 0f);
-        Assert.True(craft.Position.X < 30f - PlayerCraft.Radius);
+        Assert.True(craft.Position.X < 30f - ShotController.Radius);
         Assert.Same(SteerState.Instance, craft.State);
     }
 
@@ -107,18 +107,18 @@ public class WorldTests
     public void CraftSteeredIntoALiveBarrierCrashesAndAnOffOneLetsItThrough()
     {
         LevelMap map = new LevelMap();
-        map.AddConnector("barrier", new Barrier(map, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.On));
-        PlayerCraft craft = new PlayerCraft();
+        map.AddConnector("barrier", new Switch(map, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.On));
+        ShotController craft = new ShotController();
         craft.Reset(90f);
 
         Fly(craft, map, 300, () => !craft.IsInPlay);
 
-        Assert.Same(CrashedState.Instance, craft.State);
+        Assert.Same(SwingState.Instance, craft.State);
         Assert.True(craft.ShowsReplay);
         Assert.Equal(0f, craft.Velocity.Length);
 
         LevelMap open = new LevelMap();
-        open.AddConnector("barrier", new Barrier(open, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.Off));
+        open.AddConnector("barrier", new Switch(open, 30f, -20f, 30f, 20f, ScreenElement.SwitchStates.Off));
         craft.Reset(90f);
         Fly(craft, open, 300, () => craft.Position.X > 40f);
         Assert.True(craft.Position.X > 40f);
@@ -135,7 +135,7 @@ public class WorldTests
         Save(new LevelMap(), "testnext");
         LevelMap level = new LevelMap();
         level.AddObjectEntity("exit", new MapWarpPortal(level, 30f, -10f, 10f, 20f, Documents, "testnext", "testresults", ""));
-        PlayerCraft craft = GameSession.Instance.Player;
+        ShotController craft = GameSession.Instance.Player;
         craft.Reset(90f);
 
         Fly(craft, level, 300, () => craft.State == ReturnToStartState.Instance);
@@ -151,15 +151,15 @@ public class WorldTests
     public void BumperSignalPassesThroughACounterAndATimerToOpenABarrier()
     {
         LevelMap map = new LevelMap();
-        map.AddConnector("bumper", new Bumper(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.On));
+        map.AddConnector("bumper", new Switch2(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.On));
         map.AddObjectEntity("counter", new SignalCounter(map, 8f, 18f, 4f, 4f, 2, ScreenElement.SwitchStates.On));
-        map.AddLink("link", new SignalLink(map, 11f, 21f, 100f, 1f));
+        map.AddLink("link", new TimedSwitch(map, 11f, 21f, 100f, 1f));
         DelayedSwitch timer = new DelayedSwitch(map, 98f, -2f, 4f, 4f, ScreenElement.YesNo.No, 0.5f, 0f, ScreenElement.SwitchStates.Off);
         map.AddObjectEntity("timer", timer);
-        Barrier barrier = new Barrier(map, 100f, 0f, 100f, -10f, ScreenElement.SwitchStates.On);
+        Switch barrier = new Switch(map, 100f, 0f, 100f, -10f, ScreenElement.SwitchStates.On);
         map.AddConnector("barrier", barrier);
         map.ConnectSignals();
-        PlayerCraft craft = GameSession.Instance.Player;
+        ShotController craft = GameSession.Instance.Player;
         craft.Reset(180f);
 
         int bounces = 0;
@@ -190,13 +190,13 @@ public class WorldTests
     public void BumperSignalsTheBarriersAtBothItsEnds()
     {
         LevelMap map = new LevelMap();
-        map.AddConnector("bumper", new Bumper(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
-        Barrier atStart = new Barrier(map, -30f, 20f, -10f, 20f, ScreenElement.SwitchStates.On);
-        Barrier atEnd = new Barrier(map, 10f, 20f, 30f, 20f, ScreenElement.SwitchStates.On);
+        map.AddConnector("bumper", new Switch2(map, -10f, 20f, 10f, 20f, 0f, ScreenElement.SwitchStates.On, ScreenElement.SwitchStates.Off));
+        Switch atStart = new Switch(map, -30f, 20f, -10f, 20f, ScreenElement.SwitchStates.On);
+        Switch atEnd = new Switch(map, 10f, 20f, 30f, 20f, ScreenElement.SwitchStates.On);
         map.AddConnector("start", atStart);
         map.AddConnector("end", atEnd);
         map.ConnectSignals();
-        PlayerCraft craft = new PlayerCraft();
+        ShotController craft = new ShotController();
         craft.Reset(180f);
 
         Fly(craft, map, 300, () => craft.Velocity.Y < 0f);

@@ -2,9 +2,9 @@ namespace SimpleEngineDotNet
 {
     enum VideoModeVerticalSync
     {
-        [TextId(2000000011u)]
+        [Code(2000000011u)]
         Off,
-        [TextId(2000000012u)]
+        [Code(2000000012u)]
         On
     }
 }

@@ -77,14 +77,14 @@ class ParticlePool<T> where T : Particle, new()
         }
     }
 
-    public void DrawTransformed(SpriteBatch aBatch, IScreenRenderer aRenderer, float aScrollX, float aScrollY, UInt32 aTexture, TextStyle aStyle)
+    public void DrawTransformed(SpriteBatch aBatch, Renderer2 aRenderer, float aScrollX, float aScrollY, UInt32 aTexture, TextStyle aStyle)
     {
         aBatch.Begin(aTexture, aStyle);
         DrawAll(aBatch, aScrollX, aScrollY);
         aBatch.Accept(aRenderer);
     }
 
-    public void DrawTransformedFaded(SpriteBatch aBatch, IScreenRenderer aRenderer, float aScrollX, float aScrollY, UInt32 aTexture, TextStyle aStyle, float aAlpha)
+    public void DrawTransformedFaded(SpriteBatch aBatch, Renderer2 aRenderer, float aScrollX, float aScrollY, UInt32 aTexture, TextStyle aStyle, float aAlpha)
     {
         aBatch.Begin(aTexture, aStyle);
         DrawAllFaded(aBatch, aScrollX, aScrollY, aAlpha);
