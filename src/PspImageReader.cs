@@ -19,7 +19,7 @@ class PspImageReader
         ValidateImageInfo(info);
 
         bool hasMask = true;
-        if ((info.Contents & (uint)ImageFlags.FlatImage) != 0u)
+        if ((info.Contents & (uint)ImageFlags.Bit28) != 0u)
         {
             hasMask = false;
         }
@@ -148,12 +148,12 @@ class PspImageReader
             throw new EngineException(StringTable.Get(26437));
         }
 
-        if ((info.Contents & (uint)ImageFlags.RasterLayers) == 0u)
+        if ((info.Contents & (uint)ImageFlags.Bit0) == 0u)
         {
             throw new EngineException(StringTable.Get(26547));
         }
 
-        if ((info.Contents & (uint)ImageFlags.AlphaChannels) == (uint)ImageFlags.AlphaChannels)
+        if ((info.Contents & (uint)ImageFlags.Bit31) == (uint)ImageFlags.Bit31)
         {
             throw new EngineException(StringTable.Get(26499));
         }
@@ -311,7 +311,7 @@ class PspImageReader
         SkipToEnd(reader, layerStart, layer.Length);
         ValidateLayer(reader, layer, info);
         LayerHeader bitmapInfo = ReadLayerBitmapInfo(reader);
-        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & (uint)ImageFlags.FlatImage) == 0u);
+        ValidateLayerBitmapInfo(reader, bitmapInfo, (info.Contents & (uint)ImageFlags.Bit28) == 0u);
         ReadChannels(reader, layer.SavedImageRect, (CompressionMode)info.Compression, bitmapInfo.ChannelCount, image);
         SkipToEnd(reader, blockStart, block.BlockLength);
     }
@@ -654,57 +654,57 @@ class PspImageReader
             return;
         }
 
-        if ((contents & (uint)ImageFlags.RasterLayers) != 0u)
+        if ((contents & (uint)ImageFlags.Bit0) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4784));
         }
 
-        if ((contents & (uint)ImageFlags.VectorLayers) != 0u)
+        if ((contents & (uint)ImageFlags.Bit1) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4743));
         }
 
-        if ((contents & (uint)ImageFlags.AdjustmentLayers) != 0u)
+        if ((contents & (uint)ImageFlags.Bit2) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4822));
         }
 
-        if ((contents & (uint)ImageFlags.Thumbnail) != 0u)
+        if ((contents & (uint)ImageFlags.Bit24) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4901));
         }
 
-        if ((contents & (uint)ImageFlags.ThumbnailTransparency) != 0u)
+        if ((contents & (uint)ImageFlags.Bit25) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4980));
         }
 
-        if ((contents & (uint)ImageFlags.Composite) != 0u)
+        if ((contents & (uint)ImageFlags.Bit26) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(4955));
         }
 
-        if ((contents & (uint)ImageFlags.CompositeTransparency) != 0u)
+        if ((contents & (uint)ImageFlags.Bit27) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5034));
         }
 
-        if ((contents & (uint)ImageFlags.FlatImage) != 0u)
+        if ((contents & (uint)ImageFlags.Bit28) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5113));
         }
 
-        if ((contents & (uint)ImageFlags.Selection) != 0u)
+        if ((contents & (uint)ImageFlags.Bit29) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5064));
         }
 
-        if ((contents & (uint)ImageFlags.FloatingSelectionLayer) != 0u)
+        if ((contents & (uint)ImageFlags.Bit30) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5151));
         }
 
-        if ((contents & (uint)ImageFlags.AlphaChannels) != 0u)
+        if ((contents & (uint)ImageFlags.Bit31) != 0u)
         {
             LogWriter.Instance.Write(StringTable.Get(5230));
         }
@@ -833,17 +833,17 @@ class PspImageReader
 
     private enum ImageFlags : uint
     {
-        RasterLayers = 1u,
-        VectorLayers = 2u,
-        AdjustmentLayers = 4u,
-        Thumbnail = 16777216u,
-        ThumbnailTransparency = 33554432u,
-        Composite = 67108864u,
-        CompositeTransparency = 134217728u,
-        FlatImage = 268435456u,
-        Selection = 536870912u,
-        FloatingSelectionLayer = 1073741824u,
-        AlphaChannels = 2147483648u
+        Bit0 = 1u,
+        Bit1 = 2u,
+        Bit2 = 4u,
+        Bit24 = 16777216u,
+        Bit25 = 33554432u,
+        Bit26 = 67108864u,
+        Bit27 = 134217728u,
+        Bit28 = 268435456u,
+        Bit29 = 536870912u,
+        Bit30 = 1073741824u,
+        Bit31 = 2147483648u
     }
 
     private enum SampleKind : byte
