@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-# Stand-in for the news sign-up server that NewsSignupScreen posts to (DesktopShell.TrySignUp).
+# Stand-in for the news sign-up server that ProfileNameScreen posts to (DesktopRenderer.TrySignUp).
 # It listens at the address of the setting RETRORATRACE_SIGNUP_URL (the same one the game reads),
 # accepts the url-encoded form (field "email"), prints the address and answers OK.
 import os
