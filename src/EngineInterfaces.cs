@@ -221,7 +221,7 @@ interface IRenderTarget {
     void DrawRotatedColored(uint textureId, float x, float y, float angle, float scale, RgbaColor color);
     void DrawRotatedColored(uint textureId, float x, float y, float angle, float scaleX, float scaleY, RgbaColor color);
     void DrawRectColored(uint textureId, float x, float y, float width, float height, RgbaColor color);
-    void DrawRectGradient(uint textureId, float x, float y, float width, float height, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomRight, RgbaColor bottomLeft);
+    void DrawRectGradient(uint textureId, float x, float y, float width, float height, RgbaColor topLeft, RgbaColor topRight, RgbaColor bottomLeft, RgbaColor bottomRight);
 }
 
 enum QualityLevel : int

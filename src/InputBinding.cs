@@ -6,18 +6,18 @@ class InputBinding
     private FixedControl mControl;
     private string mName;
     private char mCharacter;
-    private bool mRepeats;
+    private bool mReserved;
     private InputBinding.ValueSource mValueReader;
     private Key? mKey = null;
     private MouseButton? mMouseButton = null;
 
-    public InputBinding(FixedControl control, string name, Key? key, char character, bool repeats = false)
+    public InputBinding(FixedControl control, string name, Key? key, char character, bool reserved = false)
     {
         mControl = control;
         mName = name;
         mKey = key;
         mCharacter = character;
-        mRepeats = repeats;
+        mReserved = reserved;
     }
 
     public InputBinding(FixedControl control, string name, MouseButton button)
@@ -27,12 +27,12 @@ class InputBinding
         mMouseButton = button;
     }
 
-    public InputBinding(FixedControl control, string name, InputBinding.ValueSource valueReader, bool repeats = false)
+    public InputBinding(FixedControl control, string name, InputBinding.ValueSource valueReader, bool reserved = false)
     {
         mControl = control;
         mName = name;
         mValueReader = valueReader;
-        mRepeats = repeats;
+        mReserved = reserved;
     }
 
     public FixedControl Control { get { return mControl; } }
@@ -43,7 +43,7 @@ class InputBinding
 
     public char Character { get { return mCharacter; } }
 
-    public bool Repeats { get { return mRepeats; } }
+    public bool IsReserved { get { return mReserved; } }
 
     public MouseButton? MouseButton { get { return mMouseButton; } }
 

@@ -240,7 +240,7 @@ new InputBinding(FixedControl.Joystick1_Start,					StringTable.Get(7859),						s
 
 	public bool IsReserved(FixedControl control)
 	{
-		return (IsControlValid(control) && bindings[(int)control].Repeats);
+		return (IsControlValid(control) && bindings[(int)control].IsReserved);
 	}
 
 	public string GetName(FixedControl control)
