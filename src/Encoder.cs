@@ -153,7 +153,7 @@ internal abstract class Encoder : IEngineBase, ITimed, FrameSink, Renderer2, Inp
 				break;
 			}
 
-			case TextStyle.Multiply:
+			case TextStyle.Accent:
 			{
 				ApplyMultiplyStyle();
 				break;

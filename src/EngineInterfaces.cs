@@ -173,7 +173,7 @@ enum TextStyle : int
 {
     Normal,
     Additive,
-    Multiply
+    Accent
 }
 
 enum EngineTextCode : uint
